@@ -1,0 +1,1611 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics.CodeAnalysis;
+using System.IO;
+using System.Reflection;
+using System.Threading.Tasks;
+#pragma warning disable IDE0022
+internal static class ProjectConversion
+{
+	private static string _nugetPackagesFolder;
+	private const string LastAssemblyResolutionFolderKey = "last_assembly_resolution_folder";
+
+	public static async Task<bool> ConvertProjectAsync(string projectSourcePath, string targetFolder, bool partOfProjectGroup)
+	{
+		if (_g18.Copyright_LorriVik_g26)
+		{
+			await _g2812._g2818(_g2874._g2875);
+			return false;
+		}
+
+		if (projectSourcePath.Length == 0)
+		{
+			await _g2812._g2818("Select a " + _g65._g92 + " project to convert.");
+			_g2812.Copyright_LorriVik_g2816.FocusOnProjectSource();
+			return false;
+		}
+		else if (File.Exists(projectSourcePath) == false)
+		{
+			await _g2812._g2818("The " + _g65._g92 + " project specified does not exist.");
+			_g2812.Copyright_LorriVik_g2816.FocusOnProjectSource();
+			return false;
+		}
+
+		var projectFile = new FileInfo(projectSourcePath);
+		string projectFolder = projectFile.DirectoryName;
+
+		if (_g2880.Copyright_LorriVik_g2886(targetFolder, projectFolder, out string s) == false)
+		{
+			await _g2812._g2818(s);
+			_g2812.Copyright_LorriVik_g2816.FocusOnTarget();
+			return false;
+		}
+
+		string fileName = _g1465._g1498(projectFile.Name, _g65.Copyright_LorriVik_g96, _g65._g97, false, false);
+
+		if (_g65.Copyright_LorriVik_g81)
+			fileName = _g1465._g1498(fileName, ".csdproj", ".vbdproj", false, false);
+		else
+			fileName = _g1465._g1498(fileName, ".vbdproj", ".csdproj", false, false);
+
+		string projectFilePath = targetFolder + Path.DirectorySeparatorChar + fileName;
+
+		if (partOfProjectGroup == false && File.Exists(projectFilePath))
+		{
+			if (await _g2812.Copyright_LorriVik_g2821("The converted " + _g65._g93 + " project has already been written to the target directory. Overwrite these files with a new conversion?") == false)
+				return false;
+		}
+
+		_g2812.Copyright_LorriVik_g2816.ProjectConversionEnabled = false;
+
+		_g353._g12();
+
+		try
+		{
+			int startTickCount = Environment.TickCount;
+			Copyright_LorriVik_g1041._g1054();
+
+			ConversionResultInfo conversionResultInfo = await _g3237._g3239(projectFolder, projectSourcePath, targetFolder, projectFilePath, false, partOfProjectGroup);
+
+			if (conversionResultInfo.IsLegacyProject)
+			{
+				await _g2812._g2818(ProjectConversion.LegacyProjectMessage);
+				return false;
+			}
+			else if (AppCore._g55)
+			{
+				await _g2812._g2818(_g2874.Copyright_LorriVik_g2876);
+				return false;
+			}
+			else if (AppCore.Copyright_LorriVik_g56)
+			{
+				await _g2812._g2818(_g2874._g2878);
+			}
+
+			if (!partOfProjectGroup)
+				await _g2812._g2818(_g2874._g2877(startTickCount, conversionResultInfo.ConvertedFileCount));
+
+			int lineCount = 0;
+			int reusableLineCount = 0;
+			int linesLeft = 0;
+			Copyright_LorriVik_g1041.Copyright_LorriVik_g1051(ref lineCount, ref reusableLineCount, ref linesLeft);
+
+			_g2920._g2990(projectSourcePath, targetFolder, lineCount, reusableLineCount, linesLeft);
+
+			if (conversionResultInfo.ConvertedFileCount > 0 && _g18._g23 && _g18._g28)
+			{
+				_g18._g28 = false;
+				await new Dorbevo.winFreeEditionNag().ShowDialog(_g2812.Copyright_LorriVik_g2816);
+			}
+			return true;
+		}
+		finally
+		{
+			_g2812.Copyright_LorriVik_g2816.ProjectConversionEnabled = true;
+		}
+	}
+
+	public static async Task ConvertProjectGroupAsync(string projectGroupPath)
+	{
+		IReadOnlyList<_g1625> projectPaths = _g1632._g1702(projectGroupPath);
+
+		if (projectPaths == null)
+			return;
+
+		int numberOfProjects = projectPaths.Count;
+
+		if (numberOfProjects == 0)
+		{
+			await _g2812._g2818("The project group " + projectGroupPath + " has no projects.");
+			return;
+		}
+
+		for (int project = 0; project < numberOfProjects; project++)
+		{
+			string projectPath = projectPaths[project].Copyright_LorriVik_g1626;
+			string targetPath = projectPaths[project]._g1627; // e.g. c:\MyProject\VBNET_WPF
+
+			_g2812.Copyright_LorriVik_g2816.SpecifiedProjectSource = projectPath;
+			_g2812.Copyright_LorriVik_g2816.SpecifiedTarget = targetPath;
+
+			await ConvertProjectAsync(projectPath, targetPath, true);
+
+			if (AppCore._g55)
+			{
+				await _g2812._g2818(_g2874.Copyright_LorriVik_g2876);
+				return;
+			}
+			else if (AppCore.Copyright_LorriVik_g56)
+			{
+				await _g2812._g2818(_g2874._g2878);
+			}
+		}
+
+		if (_g18._g23 && _g18._g28)
+		{
+			_g18._g28 = false;
+			await new Dorbevo.winFreeEditionNag().ShowDialog(_g2812.Copyright_LorriVik_g2816);
+		}
+
+		await _g2812._g2818("The conversion of the project group " + projectGroupPath + " is complete.");
+	}
+
+	public static async Task<bool> CheckLinkedFileTargetAsync(string targetFolder, List<string> sourceFiles, string sourceFolder, List<string> relativeFolders)
+	{
+		int folderDepth;
+
+		if (targetFolder.IndexOf('/') > -1)
+			folderDepth = targetFolder.Split('/').Length - 1;
+		else
+			folderDepth = targetFolder.Split('\\').Length - 1;
+
+		for (int i = 0; i < sourceFiles.Count; i++)
+		{
+			int x = _g1465._g1517(relativeFolders[i], "..");
+
+			if (x > 0)
+			{
+				if (x > folderDepth)
+				{
+					await _g2812._g2818("The target path must be deep enough to contain the relative paths of the converted files (original file: " + sourceFiles[i] + ").");
+					return false;
+				}
+
+				if (_g2880._g2905(sourceFolder, targetFolder))
+				{
+					await _g2812._g2818("The target folder cannot have any path in common with the source project folder when the source project has linked files.");
+					return false;
+				}
+			}
+		}
+
+		return true;
+	}
+
+	public static string LegacyProjectMessage => "Legacy pre-MSBuild projects are not converted by " + AppCore.CurrentProductName + ". " + "Upgrade this project before converting.";
+
+	public static async Task<bool> ResolveProjectAssembliesAsync(string projectFolder, string projectFileData, string referencePathFile, bool silent, string projectFilePath)
+	{
+		bool stopConversion = false;
+
+		bool projectHasBinAssembly = File.Exists(referencePathFile);
+
+		var assembliesForUserToFind = new List<Copyright_LorriVik_g2851>();
+
+		var referencePathFolders = new List<string>();
+
+		if (projectHasBinAssembly)
+		{
+			AddReferencePathFolders(referencePathFile, referencePathFolders);
+		}
+
+		bool projectBinAssemblyFound;
+
+		try
+		{
+			_g2629.Copyright_LorriVik_g2136._g1302.Clear(); // Clear for system assemblies of earlier projects
+			string simpleProjectFileName = Path.GetFileName(projectFilePath); // e.g. MyForms.csproj
+
+			_g3205._g3218();
+
+			FindReferencedAssemblies(projectFolder, simpleProjectFileName, projectFileData, assembliesForUserToFind, referencePathFolders, out projectBinAssemblyFound);
+
+			if (_g3205.Copyright_LorriVik_g3206.Length > 0)
+				await _g2812._g2818(_g3205.Copyright_LorriVik_g3206);
+
+			if (projectBinAssemblyFound == false)
+			{
+				if (_g2629.Copyright_LorriVik_g2136._g1304)
+				{
+					if (await _g2812.Copyright_LorriVik_g2821("No assembly was found in the bin folder for the " + simpleProjectFileName + " project (this is used to determine the .NET system assemblies used by the project).\n" + "You should build the project to create the bin assembly before converting. Cancel conversion?"))
+					{
+						return false;
+					}
+				}
+				else
+				{
+					AddAssemblyReferences(projectFolder, projectFileData, assembliesForUserToFind, referencePathFolders);
+				}
+			}
+
+			if (_g2629.Copyright_LorriVik_g2136._g1303 == false)
+				_g2629.Copyright_LorriVik_g2136._g1302.Add("System.Core"); // Always required for LINQ methods
+
+			if (assembliesForUserToFind.Count > 0 && silent == false && Options._g894.Copyright_LorriVik_g896 == false)
+			{
+				if (_g3205._g1657.Length == 0) // .NET installation folder not found
+				{
+					await _g2812._g2818("Assemblies were not resolved since the .NET shared folder was not found.");
+				}
+				else
+				{
+					bool cancel;
+					var inst = new Dorbevo.winAssemblyResolution(projectFolder, simpleProjectFileName, assembliesForUserToFind, out cancel);
+
+					if (!cancel)
+					{
+						await inst.ShowDialog(_g2812.Copyright_LorriVik_g2816);
+						stopConversion = !inst.ContinueWithConversion;
+
+						if (stopConversion)
+						{
+							return false;
+						}
+					}
+				}
+			}
+		}
+		finally
+		{
+			if (stopConversion == false)
+			{
+				_g2135.Copyright_LorriVik_g2136._g128._g278();
+
+				_g3205._g3218();
+
+				projectBinAssemblyFound = false;
+
+				if (_g2135.Copyright_LorriVik_g2136._g128.Copyright_LorriVik_g256)
+					await _g2812._g2813();
+
+				if (projectBinAssemblyFound == false)
+				{
+					if (_g2135.Copyright_LorriVik_g2136._g127.Copyright_LorriVik_g256)
+						await _g2812._g2814();
+
+					if (_g3205.Copyright_LorriVik_g3206.Length > 0)
+						await _g2812._g2818(_g3205.Copyright_LorriVik_g3206);
+				}
+			}
+		}
+
+		return true;
+	}
+
+	private static void FindReferencedAssemblies(string projectFolder, string projectFileName, string projectFileData, List<Copyright_LorriVik_g2851> assembliesForUserToFind, List<string> referencePathFolders, out bool projectBinAssemblyFound)
+	{
+		AddPackageReferences(projectFolder, projectFileData, assembliesForUserToFind);
+
+		AddBinAssemblyReferences(projectFolder, projectFileName, projectFileData, assembliesForUserToFind, referencePathFolders, out projectBinAssemblyFound);
+		AddComReferences(projectFolder, projectFileData, assembliesForUserToFind, referencePathFolders);
+		AddProjectReferences(projectFolder, projectFileData, assembliesForUserToFind); // must be done after AddBinAssemblyReferences so any additional libraries are in the bin folder
+	}
+
+	private static string NuGetPackagesFolder
+	{
+		get
+		{
+			if (_nugetPackagesFolder == null)
+				_nugetPackagesFolder = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile) + @"\.nuget\packages";
+
+			return _nugetPackagesFolder;
+		}
+	}
+
+	private static void AddPackageReferences(string projectFolder, string projectFileData, List<Copyright_LorriVik_g2851> assembliesForUserToFind)
+	{
+		if (string.IsNullOrEmpty(NuGetPackagesFolder))
+			return;
+
+		var packageInfos = new List<_g3167>();
+		var notDirectPackageDependencies = new HashSet<string>(); // will contain dlls from bin folder
+
+		int i = -1;
+
+		while ((i = _g1432._g1443(projectFileData, "<PackageReference Include", i + 1)) > -1)
+		{
+			string nugetPackageName = _g2629.Copyright_LorriVik_g2136.Copyright_LorriVik_g1311(projectFileData, "<PackageReference Include", i);
+
+			// try <PackageReference Include="DocumentFormat.OpenXml" />
+
+			if (FindNewestBuildOutput(projectFolder, nugetPackageName + ".dll", out string foundPath))
+			{
+				packageInfos.Add(new _g3167(foundPath, false));
+
+				var fi = new FileInfo(foundPath);
+				string assemblyFolder = fi.Directory.FullName;
+
+				var assemblies = new List<string>();
+				_g2880._g2894(assemblyFolder, "*.dll", assemblies, false);
+
+				var uniqueAssemblyNames = new HashSet<string>();
+
+				foreach (string fp in assemblies)
+				{
+					if (_g3205._g3232(fp))
+					{
+						var fi2 = new FileInfo(fp);
+
+						string assemblyName;
+
+						int dot = fi2.Name.LastIndexOf('.');
+						if (dot > 0)
+							assemblyName = fi2.Name.Substring(0, dot);
+						else
+							assemblyName = fi2.Name;
+
+						if (!uniqueAssemblyNames.Contains(assemblyName))
+						{
+							uniqueAssemblyNames.Add(assemblyName);
+
+							if (_g2629.Copyright_LorriVik_g2136._g1303)
+							{
+								if (!_g3205._g3225(ref assemblyName))
+									notDirectPackageDependencies.Add(fp); // Different version than that specified - need to find this one later
+							}
+							else
+							{
+								if (!_g3205.Copyright_LorriVik_g3226(ref assemblyName, out string _))
+									notDirectPackageDependencies.Add(fp); // Different version or file not found - need to find it later
+							}
+						}
+					}
+				}
+			}
+			else
+			{
+				int k = _g1432._g1443(projectFileData, @"/>", i);
+				if (k == -1)
+					return; // invalid data - shouldn't happen
+
+				if (FindAssemblyInKnownLocations(projectFolder, nugetPackageName, nugetPackageName, false, out string path1))
+				{
+					packageInfos.Add(new _g3167(path1, false));
+				}
+				else
+				{
+					// Not resolved yet - look for the version, e.g. <PackageReference Include="DocumentFormat.OpenXml" Version="3.1.0" />
+
+					int v = _g1432._g1443(projectFileData, "Version", i);
+					string version;
+
+					if (v > -1 && v < k)
+						version = _g2629.Copyright_LorriVik_g2136.Copyright_LorriVik_g1311(projectFileData, "Version", v);
+					else
+						version = ""; // find any version
+
+					string filePath = projectFolder + Path.DirectorySeparatorChar + "obj" + Path.DirectorySeparatorChar + "project.assets.json";
+
+					if (File.Exists(filePath))
+					{
+						// Find the path for this type of file: <PackageReference Include="DocumentFormat.OpenXml" Version="3.1.0" />
+
+						_g2880._g2889(filePath, out string assetsJson);
+
+						int libraries = _g1432._g1443(assetsJson, "\"libraries\":");
+
+						if (libraries > -1)
+						{
+							int start1;
+
+							// e.g. DocumentFormat.OpenXml/3.1.0
+
+							if (version.Length > 0)
+								start1 = _g1432._g1443(assetsJson, "\"" + nugetPackageName + "/" + version + "\"", libraries);
+							else
+								start1 = _g1432._g1443(assetsJson, "\"" + nugetPackageName + "/", libraries);
+
+							if (start1 > -1)
+							{
+								int end1 = assetsJson.IndexOf('}', start1);
+
+								if (end1 > -1)
+								{
+									int pathIndex = _g1432._g1443(assetsJson, "\"path\":", start1);
+
+									if (pathIndex > -1 && pathIndex < end1)
+									{
+										int pathEnd = assetsJson.IndexOf(',', pathIndex);
+										if (pathEnd > -1)
+										{
+											int colon = assetsJson.IndexOf(':', pathIndex);
+											string pathValue = assetsJson.Substring(colon + 1, (pathEnd - colon) - 1).Trim();
+
+											if (pathValue.StartsWith('"') && pathValue.EndsWith('"'))
+											{
+												string packagesPath = pathValue.Substring(1, pathValue.Length - 2).Replace("/", @"\"); // e.g. documentformat.openxml/3.1.0
+
+												int files = _g1432._g1443(assetsJson, "\"files\":", start1);
+
+												if (files > -1)
+												{
+													int end2 = assetsJson.IndexOf(']', files);
+
+													if (end2 > -1)
+													{
+														string depFilesText = assetsJson.Substring(files, end2 - files);
+
+														var addedAssemblyNames = new HashSet<string>();
+
+														int dll = -1;
+
+														while ((dll = _g1432._g1444(depFilesText, ".dll", dll + 1)) > -1)
+														{
+															int quote1 = depFilesText.LastIndexOf('"', dll);
+															if (quote1 > -1)
+															{
+																int quote2 = depFilesText.IndexOf('"', dll);
+																if (quote2 > -1)
+																{
+																	string filename = depFilesText.Substring(quote1 + 1, (quote2 - quote1) - 1);
+																	string path2 = NuGetPackagesFolder + Path.DirectorySeparatorChar + packagesPath + Path.DirectorySeparatorChar + filename;
+																	path2 = path2.Replace("/", @"\");
+
+																	if (File.Exists(path2) && _g3205._g3232(path2))
+																	{
+																		string assemblyName = new FileInfo(path2).Name;
+
+																		if (!addedAssemblyNames.Contains(assemblyName))
+																		{
+																			addedAssemblyNames.Add(assemblyName);
+																			packageInfos.Add(new _g3167(path2, false));
+																		}
+																	}
+																}
+															}
+														}
+
+														if (addedAssemblyNames.Count > 0)
+															continue;
+													}
+												}
+											}
+										}
+									}
+								}
+							}
+						}
+					}
+
+					Copyright_LorriVik_g2851.Copyright_LorriVik_g2856(assembliesForUserToFind, nugetPackageName, "", false);
+				}
+			}
+		}
+
+		if (packageInfos.Count > 0)
+			LoadPackageAssemblies(packageInfos, notDirectPackageDependencies);
+	}
+
+	public static void LoadPackageAssemblies(List<_g3167> packageInfos, HashSet<string> notDirectPackageDependencies)
+	{
+		List<string> fullPaths = _g3205.Copyright_LorriVik_g3236;
+
+		foreach (var packageInfo in packageInfos)
+		{
+			if (fullPaths.Contains(packageInfo._g2927) == false)
+			{
+				foreach (string path in fullPaths)
+				{
+					int i = _g1432._g1434(path, -1);
+					if (i > -1 && _g1432._g1435(path.Substring(i + 1), packageInfo._g3168 + ".dll"))
+					{
+						packageInfo._g3169 = true; // found a path for a package we only have a .dll for
+						break;
+					}
+				}
+
+				if (packageInfo._g3169 == false)
+				{
+					fullPaths.Add(packageInfo._g2927);
+				}
+			}
+		}
+
+		if (notDirectPackageDependencies != null)
+		{
+			foreach (string path in notDirectPackageDependencies)
+			{
+				if (fullPaths.Contains(path) == false)
+				{
+					fullPaths.Add(path);
+				}
+			}
+		}
+
+		var resolver = new System.Reflection.PathAssemblyResolver(fullPaths);
+
+		var mlc = new MetadataLoadContext(resolver, _g258.Copyright_LorriVik_g271);
+
+		foreach (var packageInfo in packageInfos)
+		{
+			if (packageInfo._g3169 == false)
+			{
+				_g3205._g3235(mlc, packageInfo);
+			}
+		}
+	}
+
+	private static void AddProjectReferences(string projectFolder, string projectFileData, List<Copyright_LorriVik_g2851> assembliesForUserToFind, bool referencedProject = false)
+	{
+		var packageInfos = new List<_g3167>();
+
+		int i = -1;
+
+		while ((i = _g1432._g1444(projectFileData, "<ProjectReference Include", i + 1)) > -1)
+		{
+			string projectName = "";
+			string data;
+
+			int end = _g1432._g1444(projectFileData, "</ProjectReference>", i);
+
+			if (end > -1)
+			{
+				if (referencedProject)
+				{
+					// Check if private assets was ignored
+
+					int x = _g1432._g1444(projectFileData, "PrivateAssets>All</PrivateAssets>", i);
+					if (x > -1 && x < end) // private
+						continue;
+				}
+
+				data = projectFileData.Substring(i, end - i);
+
+				data = _g2629.Copyright_LorriVik_g2136._g1313(data);
+
+				int n = _g1432._g1444(data, "<Name>", 0);
+				if (n > -1)
+				{
+					int m = _g1432._g1444(data, "</Name>", n);
+					if (m > -1)
+					{
+						int startName = n + "<Name>".Length;
+						projectName = data.Substring(startName, m - startName);
+					}
+				}
+			}
+			else
+			{
+				end = _g1432._g1443(projectFileData, "/>", i);
+
+				if (referencedProject)
+				{
+					// Check if private assets was ignored
+
+					int x = _g1432._g1444(projectFileData, "PrivateAssets=\"All\"", i);
+					if (x > -1 && x < end) // private
+						continue;
+				}
+
+				data = projectFileData.Substring(i, end - i);
+
+				data = _g2629.Copyright_LorriVik_g2136._g1313(data);
+
+				int csp = _g1432._g1444(data, ".vbproj");
+
+				if (csp == -1)
+					csp = _g1432._g1444(data, ".csproj");
+
+				if (csp == -1)
+					csp = _g1432._g1444(data, ".fsproj");
+
+				if (csp > -1)
+				{
+					int backslash = data.LastIndexOfAny(new [] { '/', '\\', '"' }, csp);
+					if (backslash > -1)
+					{
+						projectName = data.Substring(backslash + 1, csp - backslash - 1);
+					}
+				}
+			}
+
+			if (projectName.Length == 0)
+				continue;
+
+			if (referencedProject && _g2135.Copyright_LorriVik_g2136._g127._g255(projectName))
+				continue; // private
+
+			string assemblyName = projectName;
+			int q = data.IndexOf('"');
+			if (q > -1)
+			{
+				int q2 = data.IndexOf('"', q + 1);
+
+				if (q2 > -1)
+				{
+					int projectPathLength = q2 - q - 1;
+					string projectPath = data.Substring(q + 1, projectPathLength).Replace('/', Path.DirectorySeparatorChar);
+
+					if (projectPath.Contains("..", StringComparison.Ordinal))
+					{
+						int lastBackslash = _g1432._g1434(projectPath, -1);
+						if (lastBackslash > -1)
+						{
+							string left = projectPath.Substring(0, lastBackslash);
+							string right = projectPath.Substring(lastBackslash + 1);
+
+							projectPath = _g2880.Copyright_LorriVik_g2901(projectFolder, left) + Path.DirectorySeparatorChar + right;
+						}
+					}
+
+					if (File.Exists(projectPath))
+					{
+						_g2880._g2889(projectPath, out string projectData);
+
+						int an = _g1432._g1443(projectData, "<AssemblyName>");
+						if (an > -1)
+						{
+							int end2 = _g1432._g1443(projectData, "</AssemblyName", an);
+							if (end2 > -1)
+							{
+								int start = an + "<AssemblyName>".Length;
+								assemblyName = projectData.Substring(start, end2 - start).Trim();
+								assemblyName = _g2629.Copyright_LorriVik_g2136._g1313(assemblyName);
+							}
+						}
+
+						var fi = new FileInfo(projectPath);
+						AddProjectReferences(fi.DirectoryName, projectData, assembliesForUserToFind, true);
+					}
+				}
+			}
+
+			if (FindNewestBuildOutput(projectFolder, assemblyName + ".dll", out string fullPath))
+			{
+				packageInfos.Add(new _g3167(fullPath, false));
+			}
+			else if (FindNewestBuildOutput(projectFolder, assemblyName + ".exe", out string fullPath2))
+			{
+				packageInfos.Add(new _g3167(fullPath2, false));
+			}
+			else if (FindAssemblyInKnownLocations(projectFolder, projectName, assemblyName, true, out string assemblyPath))
+			{
+				packageInfos.Add(new _g3167(assemblyPath, false));
+			}
+			else
+			{
+				Copyright_LorriVik_g2851.Copyright_LorriVik_g2856(assembliesForUserToFind, "", projectName, false);
+			}
+		}
+
+		if (packageInfos.Count > 0)
+			LoadPackageAssemblies(packageInfos, null);
+	}
+
+	private static void AddBinAssemblyReferences(string projectFolder, string projectFileName, string projectFileData, List<Copyright_LorriVik_g2851> assembliesForUserToFind, List<string> referencePathFolders, out bool projectBinAssemblyFound)
+	{
+		projectBinAssemblyFound = false;
+
+		int asmName = _g1432._g1444(projectFileData, "<AssemblyName>");
+
+		string asmName1;
+
+		if (asmName > -1)
+		{
+			asmName1 = _g2629.Copyright_LorriVik_g2136._g1312(projectFileData, "<AssemblyName>", asmName);
+		}
+		else
+		{
+			int i2 = projectFileName.LastIndexOf('.'); // e.g. MyForms.csproj
+
+			if (i2 > 0)
+				asmName1 = projectFileName.Substring(0, i2); // e.g. MyForms
+			else
+				return;
+		}
+
+		string text2 = asmName1 + ".dll";
+		string assemblyFilenameForExe = asmName1+ ".exe";
+
+		if (_g2880._g2895(projectFolder + (projectFolder.Contains("/", StringComparison.Ordinal) ? '/' : '\\') + "bin", text2, out string result1) == false)
+		{
+			if (_g2629.Copyright_LorriVik_g2136._g1303 || _g2880._g2895(projectFolder + (projectFolder.Contains("/", StringComparison.Ordinal) ? '/' : '\\') + "bin", assemblyFilenameForExe, out result1) == false)
+			{
+				return;
+			}
+		}
+
+		projectBinAssemblyFound = true;
+
+		AssemblyName[] referencedAssemblies = GetReferencedAssemblies(result1);
+
+		foreach (var similar in referencedAssemblies)
+		{
+			string name = similar.Name; // e.g. Microsoft.CSharp
+
+			if (_g2629.Copyright_LorriVik_g2136._g1303)
+			{
+				if (_g3205._g3225(ref name) == false) // not a standard .NET assembly
+					continue;
+			}
+			else
+			{
+				if (_g3205.Copyright_LorriVik_g3226(ref name, out string _) == false) // not a standard .NET assembly
+					continue;
+			}
+
+			ResolveAssembly(projectFileData, "", name, false, projectFolder, referencePathFolders, assembliesForUserToFind, out _);
+		}
+	}
+
+	[UnconditionalSuppressMessage("ReflectionAnalysis", "IL2026", Justification = "This method inspects user-provided assemblies at runtime, not trimmed application assemblies.")]
+	private static AssemblyName[] GetReferencedAssemblies(string dllPath)
+	{
+		List<string> fullPaths = _g3205.Copyright_LorriVik_g3236;
+
+		if (fullPaths.Contains(dllPath) == false)
+		{
+			fullPaths.Add(dllPath);
+		}
+
+		var resolver = new System.Reflection.PathAssemblyResolver(fullPaths);
+
+		var mlc = new MetadataLoadContext(resolver, _g258.Copyright_LorriVik_g271);
+		Assembly a = mlc.LoadFromAssemblyPath(dllPath);
+
+		if (a != null)
+			return a.GetReferencedAssemblies();
+
+		return null;
+	}
+
+	private static void AddAssemblyReferences(string projectFolder, string projectFileData, List<Copyright_LorriVik_g2851> assembliesForUserToFind, List<string> referencePathFolders)
+	{
+		int i = -1;
+
+		while ((i = _g1432._g1444(projectFileData, "<Reference Include", i + 1)) > -1)
+		{
+			string assemblyName = _g834._g835(_g2629.Copyright_LorriVik_g2136.Copyright_LorriVik_g1311(projectFileData, "<Reference Include", i));
+
+			if (_g3205.Copyright_LorriVik_g3226(ref assemblyName, out string version))
+			{
+				string hintPath = "";
+
+				if (i > -1)
+				{
+					int end = _g1432._g1443(projectFileData, "</Reference>", i);
+
+					if (end > -1)
+					{
+						// Look for hint path:
+						// <Reference Include="Microsoft.SqlServer.ManagedDTS, ...">
+						//	 <HintPath>C:\Program Files (x86)\Microsoft SQL Server\100\SDK\Assemblies\Microsoft.SqlServer.ManagedDTS.dll</HintPath>
+						// </Reference>
+
+						int i2 = _g1432._g1443(projectFileData, "<HintPath>", i);
+
+						if (i2 > -1 && i2 < end)
+						{
+							hintPath = _g2629.Copyright_LorriVik_g2136._g1312(projectFileData, "<HintPath>", i2);
+						}
+					}
+				}
+
+				ResolveAssembly(projectFileData, hintPath, assemblyName, false, projectFolder, referencePathFolders, assembliesForUserToFind, out _);
+			}
+		}
+	}
+
+	private static void AddComReferences(string projectFolder, string projectFileData, List<Copyright_LorriVik_g2851> assembliesForUserToFind, List<string> referencePathFolders)
+	{
+		var packageInfos = new List<_g3167>(); // Don't send to "LoadPackageAssemblies" until finished processing .NET assemblies first
+
+		int i = -1;
+
+		while ((i = _g1432._g1444(projectFileData, "<COMReference Include", i + 1)) > -1)
+		{
+			string comObjName = _g2629.Copyright_LorriVik_g2136.Copyright_LorriVik_g1311(projectFileData, "<COMReference Include", i);
+
+			if (comObjName == "Microsoft.Office.Core")
+				comObjName = "office";
+			else if (comObjName == "VBIDE")
+				comObjName = "Microsoft.Vbe.Interop";
+
+			string hintPath = "";
+
+			if (i > -1)
+			{
+				int end = _g1432._g1443(projectFileData, "</ComReference>", i);
+
+				if (end > -1)
+				{
+					int i2 = _g1432._g1443(projectFileData, "<HintPath>", i);
+
+					if (i2 > -1 && i2 < end)
+					{
+						hintPath = _g2629.Copyright_LorriVik_g2136._g1312(projectFileData, "<HintPath>", i2);
+					}
+				}
+			}
+
+			ResolveAssembly(projectFileData, hintPath, comObjName, true, projectFolder, referencePathFolders, assembliesForUserToFind, out string pathOfCOMAssembly);
+
+			if (pathOfCOMAssembly.Length > 0)
+				packageInfos.Add(new _g3167(pathOfCOMAssembly, true));
+		}
+
+		if (packageInfos.Count > 0)
+			LoadPackageAssemblies(packageInfos, null);
+	}
+
+	private static void ResolveAssembly(string projectFileData, string hintPath, string assemblyReference, bool isComReference, string projectFolder, List<string> referencePathFolders, List<Copyright_LorriVik_g2851> assembliesForUserToFind, out string resolvedPath)
+	{
+		resolvedPath = "";
+
+		string name = _g834._g835(assemblyReference); // e.g. used for handling: "System.Data.DataSetExtensions, Version=4.1.0.0, PublicKeyToken=b03f5f7f11d50a3a"
+
+		string nonPublicSharedFolderPath = "";
+		if (_g2629.Copyright_LorriVik_g2136._g1303 == false && _g3205.Copyright_LorriVik_g3226(ref name, out nonPublicSharedFolderPath) && nonPublicSharedFolderPath.Length == 0)
+		{
+			if (!_g2629.Copyright_LorriVik_g2136._g1302.Contains(name))
+			{
+				_g2629.Copyright_LorriVik_g2136._g1302.Add(name); // .NET Framework assembly
+				return;
+			}
+		}
+		else if (_g2629.Copyright_LorriVik_g2136._g1303 && _g3205._g3225(ref name))
+		{
+			if (!_g2629.Copyright_LorriVik_g2136._g1302.Contains(name))
+			{
+				_g2629.Copyright_LorriVik_g2136._g1302.Add(name);
+				return;
+			}
+		}
+		else
+		{
+			if (_g3205._g3229(assemblyReference))
+			{
+				return;
+			}
+
+			if (nonPublicSharedFolderPath.Length > 0)
+			{
+				string[] dirs = Directory.GetDirectories(nonPublicSharedFolderPath);
+
+				if (dirs != null && dirs.Length >= 1)
+				{
+					foreach (string dir in dirs)
+					{
+						string path = dir + Path.DirectorySeparatorChar + name + ".dll";
+						if (File.Exists(path))
+						{
+							resolvedPath = path;
+							return;
+						}
+					}
+				}
+			}
+
+			if (hintPath.Length > 0 && _g1432._g1442(hintPath, ".dll"))
+			{
+				if (hintPath.Contains(".."))
+					hintPath = _g2880.Copyright_LorriVik_g2901(projectFolder, hintPath);
+
+				if (File.Exists(hintPath))
+				{
+					resolvedPath = hintPath;
+					return;
+				}
+				else
+				{
+					// Maybe the hintpath has a folder structure that is not in the latest version of the project
+
+					string assemblyFolder = projectFolder + Path.DirectorySeparatorChar + "bin" + Path.DirectorySeparatorChar + "Debug"; // assumes Debug for now
+
+					var fi = new FileInfo(hintPath);
+					if (_g2880._g2895(assemblyFolder, fi.Name, out string result2))
+					{
+						resolvedPath = result2;
+						return;
+					}
+				}
+			}
+
+			if (HasStrongNameParts(assemblyReference)) // Version, Culture, PublicKeyToken
+				resolvedPath = _g3205.Copyright_LorriVik_g3231(name);
+
+			string interopName; 
+			if (isComReference)
+				interopName = "Interop." + name; // Strong name may have "Interop" in front of it, e.g. Microsoft.Office.Interop.MSProject may exist as Interop.Microsoft.Office.Interop.MSProject 
+			else
+				interopName = name;
+
+			if (referencePathFolders.Count > 0)
+			{
+				foreach (string path in referencePathFolders)
+				{
+					string path1 = path + Path.DirectorySeparatorChar + interopName + ".dll";
+					if (File.Exists(path1))
+					{
+						resolvedPath = path1;
+						return;
+					}
+
+					string path2 = path + Path.DirectorySeparatorChar + interopName + ".exe";
+					if (File.Exists(path2))
+					{
+						resolvedPath = path2;
+						return;
+					}
+				}
+			}
+
+			if (FindNewestBuildOutput(projectFolder, interopName + ".dll", out string fullPath))
+			{
+				resolvedPath = fullPath;
+				return;
+			}
+			else if (FindNewestBuildOutput(projectFolder, interopName + ".exe", out string fullPath2))
+			{
+				resolvedPath = fullPath2;
+				return;
+			}
+			else if (FindAssemblyInKnownLocations(projectFolder, name, interopName, true, out string gacPath))
+			{
+				resolvedPath = gacPath;
+				return;
+			}
+
+			Copyright_LorriVik_g2851.Copyright_LorriVik_g2856(assembliesForUserToFind, name, "", isComReference);
+		}
+	}
+
+	private static bool HasStrongNameParts(string assemblyReference)
+	{
+		return assemblyReference.Contains("Version") && assemblyReference.Contains("Culture") && assemblyReference.Contains("PublicKeyToken");
+	}
+
+	private static bool FindAssemblyInKnownLocations(string projectFolder, string projectName, string assemblyName, bool allowExe, out string assemblyPath)
+	{
+		assemblyPath = "";
+
+		string result = _g2920.Copyright_LorriVik_g2971(projectFolder, projectName);
+
+		if (result.Length > 0 && File.Exists(result))
+		{
+			assemblyPath = result;
+			return true;
+		}
+
+		string folderForAssemblyResolution = LastAssemblyResolutionFolder;
+
+		if (folderForAssemblyResolution.Length > 0 && Directory.Exists(folderForAssemblyResolution))
+		{
+			string fullPath = folderForAssemblyResolution + Path.DirectorySeparatorChar + assemblyName + ".dll";
+
+			if (File.Exists(fullPath))
+			{
+				assemblyPath = fullPath;
+				return true;
+			}
+
+			if (allowExe)
+			{
+				fullPath = folderForAssemblyResolution + Path.DirectorySeparatorChar + assemblyName + ".exe";
+
+				if (File.Exists(fullPath))
+				{
+					assemblyPath = fullPath;
+					return true;
+				}
+			}
+		}
+
+		return false;
+	}
+
+	public static string LastAssemblyResolutionFolder
+	{
+		get
+		{
+			return _g2920._g1668(LastAssemblyResolutionFolderKey, "");
+		}
+		set
+		{
+			_g2920._g1672(LastAssemblyResolutionFolderKey, value);
+		}
+	}
+
+	private static bool FindNewestBuildOutput(string projectFolder, string fileName, out string fullPath)
+	{
+		fullPath = "";
+
+		if (projectFolder.Length > 0)
+		{
+			string result = "";
+
+			var folders = new List<string>();
+
+			_g2880._g2894(projectFolder + Path.DirectorySeparatorChar + "obj", fileName, folders, false);
+
+			foreach (string file in folders)
+			{
+				if (IsNewerFile(file, result))
+				{
+					result = file;
+				}
+			}
+
+			var folders2 = new List<string>();
+
+			_g2880._g2894(projectFolder + Path.DirectorySeparatorChar + "bin", fileName, folders2, false);
+
+			foreach (string file in folders2)
+			{
+				if (IsNewerFile(file, result))
+				{
+					result = file;
+				}
+			}
+
+			if (result.Length > 0)
+			{
+				fullPath = result;
+				return true;
+			}
+		}
+
+		return false;
+	}
+
+	private static bool IsNewerFile(string path, string otherPath)
+	{
+		// Returns true if path is newer
+
+		if (File.Exists(path))
+		{
+			if (otherPath.Length == 0)
+				return true;
+
+			DateTime lastWriteTime1 = File.GetLastWriteTimeUtc(path);
+			DateTime lastWriteTime2 = File.GetLastWriteTimeUtc(otherPath);
+
+			if (lastWriteTime1 > lastWriteTime2)
+				return true;
+
+			return false;
+		}
+
+		return false;
+	}
+
+	private static void AddReferencePathFolders(string referencePathFile, List<string> referencePathFolders)
+	{
+		try
+		{
+			_g2880._g2889(referencePathFile, out string projectFileData);
+
+			int i = _g1432._g1443(projectFileData, "<ReferencePath>");
+
+			if (i > -1)
+			{
+				int end = _g1432._g1443(projectFileData, "</ReferencePath>", i);
+
+				if (end > -1)
+				{
+					int start = i + "<ReferencePath>".Length;
+					string paths = projectFileData.Substring(start, end - start).Trim();
+
+					if (paths.Length > 0)
+					{
+						List<string> items = _g1465.Copyright_LorriVik_g1501(paths, ';', false);
+
+						// This was observed for an interop assembly that exists in the bin as well
+						// ...\bin\Debug\netcoreapp3.1\win-x64\
+
+						for (int i2 = 0; i2 < items.Count; i2++)
+						{
+							string path = items[i2].Trim().TrimEnd('\\').TrimEnd('/');
+
+							if (Directory.Exists(path) && !referencePathFolders.Contains(path))
+							{
+								referencePathFolders.Add(path);
+							}
+						}
+					}
+				}
+			}
+		}
+		catch
+		{
+		}
+	}
+
+	public static void ResolveProjectFile(string projectFolder, string projectFileData, out string resolvedProjectFileData, List<string> codeFiles, List<string> codeFolders, List<string> markupFiles, List<string> markupFolders, List<string> otherFiles, List<string> otherFolders, out bool skipProject)
+	{
+		resolvedProjectFileData = projectFileData;
+
+		int i = -1;
+
+		while ((i = _g1432._g1444(resolvedProjectFileData, "<Import Project=", i + 1)) > -1)
+		{
+			if (AppCore._g55)
+				break;
+
+			string path = _g2629.Copyright_LorriVik_g2136.Copyright_LorriVik_g1311(resolvedProjectFileData, "<Import Project", i); // e.g. "$(MSBuildExtensionsPath)\$(MSBuildToolsVersion)\Bin\Microsoft.CodeAnalysis.VisualBasic.targets"
+
+			if (path.StartsWith('$')) // built-in, e.g. paths with build environment variables
+				continue;
+
+			int end;
+			int endLength;
+
+			// <Import Project="$(MSBuildExtensionsPath)\$(MSBuildToolsVersion)\Microsoft.Common.targets" Condition="Exists('$(MSBuildExtensionsPath)\$(MSBuildToolsVersion)\Microsoft.Common.targets')" />
+
+			int projEnd = resolvedProjectFileData.IndexOf('\n', i);
+			int end1 = _g1432._g1443(resolvedProjectFileData, @"/>", i);
+
+			if (end1 > -1 && end1 < projEnd)
+			{
+				end = end1;
+				endLength = @"/>".Length;
+			}
+			else
+			{
+				// <Import Project="$(MSBuildBinPath)\Microsoft.VisualBasic.targets"></Import>
+
+				end = _g1432._g1444(resolvedProjectFileData, "</Import>", i);
+				endLength = "</Import>".Length;
+			}
+
+			if (end > -1)
+			{
+				string filePath = _g2880.Copyright_LorriVik_g2901(projectFolder, path);
+
+				if (File.Exists(filePath))
+				{
+					_g2880._g2889(filePath, out string data);
+
+					int end3 = end + endLength;
+
+					resolvedProjectFileData = _g1432._g1437(resolvedProjectFileData, i, end3 - i, data);
+				}
+			}
+		}
+
+		_g2629.Copyright_LorriVik_g2136._g1314(projectFileData, out skipProject);
+
+		if (skipProject)
+			return;
+
+		CollectProjectFiles(ref projectFileData, projectFolder, codeFiles, codeFolders, markupFiles, markupFolders, otherFiles, otherFolders);
+	}
+
+	// We must process in the order that the files are included in the project file, in case it dictates the namespace
+	// Can't enumerate through the files in the folder, for example - the files might not even be in the same folder as the project
+
+	private static void CollectProjectFiles(ref string projectFileData, string projectFolder, List<string> codeFiles, List<string> codeFolders, List<string> markupFiles, List<string> markupFolders, List<string> otherFiles, List<string> otherFolders)
+	{
+		NormalizeAttributeSpacing(ref projectFileData, "Include");
+
+		if (_g2629.Copyright_LorriVik_g2136._g1304)
+			projectFileData = "<Compile Include=\"**\\*.*\" />\r\n" + projectFileData; // Helps in case of no Compile Include in the project file data
+
+		try
+		{
+			// Check for any project files - generally do this first so the correct root namespace is found
+
+			int i = -1;
+
+			while ((i = _g1432._g1443(projectFileData, ".projitems\"", i + 1)) > -1)
+			{
+				int end = projectFileData.IndexOf('"', i);
+				int start2 = projectFileData.LastIndexOf('"', i);
+
+				if (start2 == -1)
+					break;
+
+				string path = projectFileData.Substring(start2 + 1, end - start2 - 1);
+
+				string simplePath;
+				string fileName;
+				string folder;
+				int b = _g1432._g1434(path, -1);
+
+				if (b > -1)
+				{
+					simplePath = path.Substring(0, b);
+					fileName = path.Substring(b + 1);
+
+					folder = projectFolder + Path.DirectorySeparatorChar + simplePath;
+				}
+				else
+				{
+					simplePath = "";
+					fileName = path;
+					folder = projectFolder;
+				}
+
+				if (folder.EndsWith(Path.DirectorySeparatorChar))
+					path = folder + fileName;
+				else
+					path = folder + Path.DirectorySeparatorChar + fileName;
+
+				path = Path.GetFullPath(path);
+
+				if (File.Exists(path))
+				{
+					_g2880._g2889(path, out string projectItemsData);
+					NormalizeAttributeSpacing(ref projectItemsData, "Include");
+
+					string path3;
+					if (simplePath.Length > 0) // .NET Core project
+						path3 = simplePath;
+					else
+						path3 = projectFolder;
+
+					int k = -1;
+
+					while ((k = _g1432._g1443(projectItemsData, "Include=\"", k + 1)) > -1)
+					{
+						int pos = k + "Include=\"".Length;
+
+						string subString = projectItemsData.Substring(pos);
+						if (_g1432._g1439(subString, "$(MSBuildThisFileDirectory)"))
+						{
+							projectItemsData = projectItemsData.Remove(pos, "$(MSBuildThisFileDirectory)".Length);
+							projectItemsData = projectItemsData.Insert(pos, path3 + Path.DirectorySeparatorChar);
+						}
+						else if (!_g1432._g1439(subString, "..") && !_g1432._g1439(subString, "$"))
+							projectItemsData = projectItemsData.Insert(pos, path3 + Path.DirectorySeparatorChar);
+					}
+
+					CollectProjectFiles(ref projectItemsData, projectFolder, codeFiles, codeFolders, markupFiles, markupFolders, otherFiles, otherFolders);
+
+					string path2;
+
+					if (_g1432._g1434(path, -1) > -1)
+						path2 = _g2880._g2899(projectFolder, Path.GetDirectoryName(path)).TrimEnd(Path.DirectorySeparatorChar);
+					else
+						path2 = "";
+
+					markupFiles.Add(path);
+					markupFolders.Add(path2);
+
+					string shPath = path.Substring(0, path.Length - ".projitems".Length) + ".shproj";
+					if (File.Exists(shPath))
+					{
+						markupFiles.Add(shPath);
+						markupFolders.Add(path2);
+					}
+
+					string slnPath = path.Substring(0, path.Length - ".projitems".Length) + ".sln";
+					if (File.Exists(slnPath))
+					{
+						markupFiles.Add(slnPath);
+						markupFolders.Add(path2);
+					}
+				}
+			}
+
+			int k2 = _g1432._g1443(projectFileData, "<AssemblyOriginatorKeyFile>");
+			if (k2 > -1)
+			{
+				int end = _g1432._g1443(projectFileData, "</AssemblyOriginatorKeyFile>", k2);
+				if (end > -1)
+				{
+					int start2 = k2 + "<AssemblyOriginatorKeyFile>".Length;
+					string path = projectFileData.Substring(start2, end - start2).Trim();
+
+					path = projectFolder + Path.DirectorySeparatorChar + path;
+
+					if (File.Exists(path) && _g1432._g1434(path, -1) > -1) // some exist in the project/solution root folder
+					{
+						string path2 = Path.GetDirectoryName(path);
+
+						path2 = _g2880._g2899(projectFolder, path2).TrimEnd(Path.DirectorySeparatorChar);
+
+						otherFiles.Add(path);
+						otherFolders.Add(path2);
+					}
+				}
+			}
+
+			int k4 = _g1432._g1443(projectFileData, "<ApplicationIcon>");
+			if (k4 > -1)
+			{
+				int end = _g1432._g1443(projectFileData, "</ApplicationIcon>", k4);
+				if (end > -1)
+				{
+					int start2 = k4 + "<ApplicationIcon>".Length;
+					string path = projectFileData.Substring(start2, end - start2).Trim();
+
+					path = projectFolder + Path.DirectorySeparatorChar + path;
+
+					if (File.Exists(path) && _g1432._g1434(path, -1) > -1) // some exist in the project root folder
+					{
+						string path2 = Path.GetDirectoryName(path);
+
+						path2 = _g2880._g2899(projectFolder, path2).TrimEnd(Path.DirectorySeparatorChar);
+
+						otherFiles.Add(path);
+						otherFolders.Add(path2);
+					}
+				}
+			}
+
+			int start = -1;
+
+			while ((start = _g1432._g1444(projectFileData, "Include=", start + 1)) > -1)
+			{
+				string before = _g947._g953(projectFileData, start - 1);
+
+				if (before == "Reference" || before == "PackageReference" || before == "Folder" || before == "WebReferenceUrl" || before == "Import" || before == "AppDesigner" || before == "BinFile" || before == "ProjectReference" || before == "BootstrapperPackage")
+					continue;
+
+				string includedFile = _g2629.Copyright_LorriVik_g2136.Copyright_LorriVik_g1311(projectFileData, "Include", start); // e.g. Include="Form1.cs;Form2.cs" PackagePath="lib" />
+
+				if (_g2629.Copyright_LorriVik_g2136._g1315(includedFile))
+					continue;
+
+				includedFile = includedFile.Replace("&amp;", "&");
+
+				var paths = includedFile.Split(';');
+
+				foreach (string path in paths)
+				{
+					string includedFile2 = path.Trim();
+
+					if (_g1432._g1439(includedFile2, "$(MSBuildThisFileDirectory)"))
+						includedFile2 = includedFile2.Substring("$(MSBuildThisFileDirectory)".Length);
+
+					string fileName;
+					string folder;
+					int b = _g1432._g1434(includedFile2, -1);
+
+					if (b > -1)
+					{
+						string simplePath = includedFile2.Substring(0, b); // Exists for .NET Core projects
+						fileName = includedFile2.Substring(b + 1);
+
+						folder = projectFolder + Path.DirectorySeparatorChar + simplePath;
+					}
+					else
+					{
+						fileName = includedFile2;
+						folder = projectFolder;
+					}
+
+					if (fileName == "*")
+						fileName = "*.*";
+
+					var files = new List<string>();
+
+					if (_g1432.Copyright_LorriVik_g1441(folder, @"\**") || _g1432.Copyright_LorriVik_g1441(folder, @"/**"))
+					{
+						_g2880._g2894(folder.Substring(0, folder.Length - @"\**".Length), fileName, files, false); // C:\Projects\Name\Form1.cs;C:\Projects\Name\Form2.cs
+
+						for (int i2 = 0; i2 < files.Count; i2++)
+						{
+							if (IsExcludedFile(files[i2]))
+							{
+								files.RemoveAt(i2);
+								i2--;
+							}
+						}
+					}
+					else if (_g1432.Copyright_LorriVik_g1441(folder, @"\*") || _g1432.Copyright_LorriVik_g1441(folder, @"/*"))
+					{
+						string[] directories = Directory.GetDirectories(folder.Substring(0, folder.Length - @"\*".Length));
+
+						foreach (string dir in directories)
+						{
+							string[] files2 = Directory.GetFiles(dir, fileName);
+							files.AddRange(files2);
+
+							for (int i2 = 0; i2 < files.Count; i2++)
+							{
+								if (IsExcludedFile(files[i2]))
+								{
+									files.RemoveAt(i2);
+									i2--;
+								}
+							}
+						}
+					}
+					else if (fileName.IndexOf('*') > -1)
+					{
+						string[] files2 = Directory.GetFiles(folder, fileName);
+						files.AddRange(files2);
+
+						for (int i2 = 0; i2 < files.Count; i2++)
+						{
+							if (IsExcludedFile(files[i2]))
+							{
+								files.RemoveAt(i2);
+								i2--;
+							}
+						}
+					}
+					else
+					{
+						string path2;
+
+						if (folder.EndsWith(Path.DirectorySeparatorChar))
+							path2 = folder + fileName;
+						else
+							path2 = folder + Path.DirectorySeparatorChar + fileName;
+
+						files.Add(path2);
+					}
+
+					for (int i2 = 0; i2 < files.Count; i2++)
+					{
+						try
+						{
+							string fullPath = files[i2];
+							fullPath = Path.GetFullPath(fullPath);
+
+							string path2;
+
+							if (_g1432._g1434(fullPath, -1) > -1)
+							{
+								string dir = Path.GetDirectoryName(fullPath);
+								path2 = _g2880._g2899(projectFolder, dir).TrimEnd(Path.DirectorySeparatorChar);
+							}
+							else
+								path2 = "";
+
+							if (_g65.Copyright_LorriVik_g66)
+							{
+								// Property file in VB, but Properties folder in C#
+
+								if (path2 == "My Project")
+									path2 = "Properties";
+								else if (_g1432._g1439(path2, "My Project" + Path.DirectorySeparatorChar))
+									path2 = path2.Replace("My Project" + Path.DirectorySeparatorChar, "Properties" + Path.DirectorySeparatorChar);
+								else
+									path2 = path2.Replace(Path.DirectorySeparatorChar + "My Project" + Path.DirectorySeparatorChar, Path.DirectorySeparatorChar + "Properties" + Path.DirectorySeparatorChar);
+							}
+							else if (_g65._g67)
+							{
+								if (path2 == "Properties")
+									path2 = "My Project";
+								else if (_g1432._g1439(path2, "Properties" + Path.DirectorySeparatorChar))
+									path2 = path2.Replace("Properties" + Path.DirectorySeparatorChar, "My Project" + Path.DirectorySeparatorChar);
+								else
+									path2 = path2.Replace(Path.DirectorySeparatorChar + "Properties" + Path.DirectorySeparatorChar, Path.DirectorySeparatorChar + "My Project" + Path.DirectorySeparatorChar);
+							}
+
+							if (File.Exists(fullPath))
+							{
+								string filename = Path.GetFileName(fullPath);
+
+								if (_g1432._g1442(filename, _g65._g94))
+								{
+									if (!codeFiles.Contains(fullPath))
+									{
+										// Don't convert designer files if they are linked to a corresponding resx file (already converted - avoid duplicates)
+
+										bool shouldProcessDesignerFile = false; // unless determined otherwise below
+
+										if (_g1432._g1442(fullPath, ".Designer" + _g65._g94))
+										{
+											string designerFilenameWithoutExtension = Path.GetFileNameWithoutExtension(fullPath);
+											designerFilenameWithoutExtension = designerFilenameWithoutExtension.Substring(0, designerFilenameWithoutExtension.Length - ".Designer".Length); // remove .Designer
+
+											if (_g65._g77 || _g1432._g1440(designerFilenameWithoutExtension, "Resource"))
+											{
+												string resxPath = Path.Combine(Path.GetDirectoryName(fullPath), designerFilenameWithoutExtension + ".resx");
+												if (File.Exists(resxPath))
+												{
+													if (_g1432._g1444(resxPath, Path.DirectorySeparatorChar + "Properties" + Path.DirectorySeparatorChar) == -1) // in VB.NET projects the SettingsNotes.Designer.vb and Settings.Designer.vb files have corresponding .resx files, but because they're in the Properties folder are not converted
+													{
+														shouldProcessDesignerFile = true;
+														_g2629.Copyright_LorriVik_g2136._g1309.Add(designerFilenameWithoutExtension); // Keeps track of where Resource designer files found, in case of no data in the project file
+														_g2629.Copyright_LorriVik_g2136.Copyright_LorriVik_g2636(0); // Keeps track of whether the process has used this path so far or not
+													}
+												}
+											}
+										}
+
+										if (shouldProcessDesignerFile == false)
+										{
+											codeFiles.Add(fullPath);
+											codeFolders.Add(path2);
+										}
+									}
+								}
+								else if (_g1432._g1442(filename, ".resx"))
+								{
+									if (!markupFiles.Contains(fullPath))
+									{
+										markupFiles.Add(fullPath);
+										markupFolders.Add(path2);
+									}
+								}
+								else if (_g1432._g1442(filename, ".xaml"))
+								{
+									if (!markupFiles.Contains(fullPath))
+									{
+										markupFiles.Add(fullPath);
+										markupFolders.Add(path2);
+									}
+								}
+								else
+								{
+									if (!otherFiles.Contains(fullPath)) // not already found in the project folder
+									{
+										if (!markupFiles.Contains(fullPath))
+										{
+											otherFiles.Add(fullPath);
+											otherFolders.Add(path2);
+										}
+									}
+								}
+							}
+						}
+						catch
+						{
+						}
+					}
+				}
+			}
+		}
+		finally
+		{
+			// Remove the Compile Include line added above
+			if (_g2629.Copyright_LorriVik_g2136._g1304)
+			{
+				int i2 = _g1432._g1443(projectFileData, "<Compile Include=\"**\\*.*\" />\r\n");
+
+				if (i2 > -1)
+					projectFileData = projectFileData.Remove(i2, "<Compile Include=\"**\\*.*\" />\r\n".Length);
+			}
+		}
+	}
+
+	private static bool IsExcludedFile(string path)
+	{
+		// excludes files in known build output or editor folders or files
+		if (_g1432._g1444(path, @"\bin\") > -1 || _g1432._g1444(path, @"\obj\") > -1 || _g1432._g1444(path, @"\.vs\") > -1)
+		{
+			return true;
+		}
+
+		// Unix paths
+		if (_g1432._g1444(path, @"/bin/") > -1 || _g1432._g1444(path, @"/obj/") > -1 || _g1432._g1444(path, @"/.vs/") > -1)
+		{
+			return true;
+		}
+
+		if (_g1432._g1442(path, ".sln") || _g1432._g1442(path, ".csproj") || _g1432._g1442(path, ".vbproj") || _g1432._g1442(path, ".webinfo") || _g1432._g1442(path, ".config") || _g1432._g1442(path, ".projitems") || _g1432._g1442(path, ".shproj") || _g1432._g1442(path, ".suo") || _g1432._g1442(path, ".user"))
+		{
+			return true;
+		}
+
+		if (_g2629.Copyright_LorriVik_g2136._g1315(path))
+			return true;
+
+		return false;
+	}
+
+	private static void NormalizeAttributeSpacing(ref string data, string attributeName)
+	{
+		if (data.IndexOf('=') > -1 && _g1432._g1443(data, attributeName) > -1)
+		{
+			data = _g1465._g1498(data, attributeName + " = ", attributeName + "=", true, true);
+			data = _g1465._g1498(data, attributeName + " =", attributeName + "=", true, true);
+			data = _g1465._g1498(data, attributeName + "= ", attributeName + "=", true, true);
+		}
+	}
+
+	internal class ConversionResultInfo
+	{
+		public bool Completed;
+		public int ConvertedFileCount;
+		public bool IsLegacyProject;
+		public string Message = "";
+	}
+}
+#pragma warning restore IDE0022

@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Diagnostics.CodeAnalysis;
+
+namespace AvaloniaMVVM.ViewModels;
+
+public class SnippetAndFolderDotNetCoreSelectedAssembliesViewModel : ViewModelBase
+{
+	public ObservableCollection<NETAssembly> _assemblies { get; }
+
+	[DynamicDependency(DynamicallyAccessedMemberTypes.All, typeof(NETAssembly))] // So XAML binding sees all properties and fields.
+	public SnippetAndFolderDotNetCoreSelectedAssembliesViewModel(_g1628 options)
+	{
+		_assemblies = new ObservableCollection<NETAssembly>();
+
+		IReadOnlyList<string> assemblyLocations = _g3205.Copyright_LorriVik_g3221(options._g1629);
+		if (assemblyLocations == null)
+			return;
+
+		foreach (string path in assemblyLocations)
+			_assemblies.Add(new NETAssembly(path, options.Copyright_LorriVik_g1631.Contains(path)));
+	}
+
+} // class SnippetAndFolderDotNetCoreSelectedAssembliesViewModel
+
+public class NETAssembly
+{
+	public string _name { get; }
+	public bool _selected { get; set; }
+
+	public NETAssembly(string name, bool selected)
+	{
+		_name = name;
+		_selected = selected;
+	}
+} // class NETAssembly

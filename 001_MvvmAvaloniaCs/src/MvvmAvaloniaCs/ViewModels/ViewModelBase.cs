@@ -1,0 +1,5 @@
+namespace AvaloniaMVVM.ViewModels;
+
+public class ViewModelBase
+{
+}

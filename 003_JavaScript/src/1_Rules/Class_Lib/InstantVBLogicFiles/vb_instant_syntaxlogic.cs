@@ -1,0 +1,1050 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+namespace InstantVBLogic;
+
+internal sealed partial class CSharpToVbConverter
+{
+    /// <summary>
+    /// Converts the given line of C# code and appends the VB result to the output block.
+    /// </summary>
+    public void ConvertLine(ref string Line, List<string> Lines, ref int LineNumber,
+        StringBuilder block, bool ConvertIndividualLine, bool proc, LanguageConversion converter)
+    {
+        int originalLineNumber = LineNumber;
+        if (!ConvertIndividualLine)
+        {
+            Issues.StartLine();
+            LineInfo.CurrentLine = Line;
+            LineInfo.OriginalLine = Line;
+        }
+        if (!ConvertIndividualLine || proc)
+            TextUtil.CurrentIndent = TextUtil.Indent(Line);
+
+        string trailingComment = "";
+        bool isUnchecked = false;
+        bool hasAttributes = false;
+        string attributes = "";
+        string originalAttributes = "";
+        string returnAttributes = "";
+        bool isExtensionMethod = false;
+        string typeHeaderSuffix = "";
+        bool isClassHeader = false;
+        string headerSuffix = "";
+        string apiDeclarationSuffix = "";
+        bool isLocalFunction = false;
+        bool isDeclaration = false;
+        bool isLocalDeclaration = false;
+        bool closedDoWhile = false;
+        bool isAutoProperty = false;
+
+        try
+        {
+            if (!TextUtil.StartsWith(Line, 0, "Dim ", true, true))
+            {
+                LineRewriter.Prepare(ref Line);
+                if (!LineInfo.IsSnippet && Options.Current.IndentFileScopedNamespace && Namespaces.Instance.FileScopedNamespace.Length > 0)
+                {
+                    if (closingFileScopedNamespace)
+                    {
+                        if (Types.Instance.CurrentNamespace == Namespaces.Instance.FileScopedNamespace && Ordinal.StartsWith(Line, Formatting.IndentUnit))
+                            Line = Line.Substring(Formatting.IndentUnit.Length);
+                    }
+                    else if (Line.Length > 0 && inFileScopedNamespace && !TextUtil.StartsWith(Line, 0, "namespace ", true, true))
+                    {
+                        Line = Formatting.IndentUnit + Line;
+                    }
+                }
+                pendingLines.Clear();
+                if (!TextUtil.StartsWith(Line, 0, Comments.Marker, true, true))
+                {
+                    if (Line.IndexOf('#') > -1 && TextUtil.StartsWith(Line, 0, '#', true))
+                    {
+                        converter.HandleDirective(Line);
+                        if (TextUtil.StartsWith(Line, 0, "#Region", true, true) || TextUtil.StartsWith(Line, 0, "#End Region", true, true))
+                        {
+                            //regions are not allowed inside method bodies
+                            if (inMethodBody)
+                                Line = Comments.CommentOut(Line);
+                        }
+                        else
+                            LineRewriter.ConvertOperators(ref Line);
+                    }
+                    else if (!string.IsNullOrWhiteSpace(Line))
+                    {
+                        if (Line.IndexOf('(') > -1 && Ordinal.StartsWith(Ordinal.RemoveWhitespace(Line), "fixed("))
+                        {
+                            inMethodBody = true;
+                            blocks.Push(new Block(BlockType.FixedBlock, TextUtil.Indent(Line), null));
+                            Issues.Add(IssueType.FixedBlock);
+                            Line = Comments.CommentOut(Line);
+                        }
+                        else if (TextUtil.StartsWith(Line, 0, "extern alias", true, true))
+                            Issues.Add(IssueType.ExternAlias);
+                        else
+                        {
+                            Comments.ExtractTrailing(ref Line, out trailingComment);
+                            LineFlags.Reset();
+                            if (Options.Current.KeepOriginalLines)
+                                Options.Current.RecordOriginal(Line, Lines, LineNumber, ref originalLineNumber);
+                            PrepareStringLiterals(ref Line);
+                            LineConversions.Protect(ref Line, protectedStrings);
+                            LineConversions.Protect(ref Line, protectedComments);
+                            LineConversions.JoinContinuedLines(ref Line, Lines, LineNumber, ref trailingComment);
+                            Initializers.Convert(ref Line);
+                            MultiLineStatements.Collect(ref Line, Lines, LineNumber, ref originalLineNumber, this, block);
+
+                            bool bracesSplit;
+                            ControlFlow.SplitBraces(ref Line, out bracesSplit);
+
+                            bool attributeLineDone = false;
+                            if (Line.IndexOf('[') > -1 && TextUtil.StartsWith(Line, 0, '[', true))
+                            {
+                                LineInfo.CurrentLine = Line;
+                                ConvertAttributeLine(ref Line, Lines, LineNumber, out hasAttributes, out attributes, out returnAttributes, out attributeLineDone, out originalAttributes);
+                            }
+
+                            if (!attributeLineDone)
+                            {
+                                if (!ConvertIndividualLine)
+                                    LineInfo.CurrentLine = Line;
+                                LineConversions.PrepareLine(ref Line);
+
+                                bool isBlockLine, stopConversion;
+                                ConvertBlockBoundary(ref Line, out isBlockLine, out stopConversion, ConvertIndividualLine, block, Lines, LineNumber,
+                                    ref originalLineNumber, ref trailingComment, ref closedDoWhile, converter);
+                                if (stopConversion)
+                                    return;
+
+                                if (!isBlockLine)
+                                {
+                                    //set when the line is finished and only needs to be written out
+                                    bool done = false;
+                                    StatementType preliminaryType = StatementType.None;
+                                    StatementType statementType = StatementType.None;
+                                    bool endsWithSemicolon = false;
+
+                                    if (inEnum)
+                                    {
+                                        bool enumMemberDone;
+                                        ConvertEnumMember(Line, block, ref trailingComment, hasAttributes, attributes, out enumMemberDone);
+                                        if (enumMemberDone)
+                                            return;
+                                    }
+                                    else if (Types.Instance.CurrentKind == TypeKind.InterfaceType)
+                                    {
+                                        Line = Line.TrimEnd(';', ' ');
+                                        if (Line.Length == 0)
+                                            done = true;
+                                        else
+                                        {
+                                            preliminaryType = StatementTypes.GetMatchingStatementType(Line, BlockLines.IsFollowedByBlock(Line, Lines, LineNumber), "", true, out _);
+                                            if (preliminaryType == StatementType.FieldDeclaration)
+                                            {
+                                                Line = Comments.CommentOut(Line);
+                                                Issues.Add(IssueType.NoEquivalentToInterfaceFields);
+                                                done = true;
+                                            }
+                                            else if ((preliminaryType == StatementType.StandardMethodHeader ||
+                                                      preliminaryType == StatementType.PropertyMethodHeader && !StatementTypes.IsAutoProperty(Line)) &&
+                                                     !StatementTypes.IsBodyless(Line))
+                                            {
+                                                BlockLines.CommentOutBlock(ref Line, Lines, LineNumber);
+                                                if (TextUtil.IndexOfWord(Line, CSharpKeywords.Static, 0, true) > -1)
+                                                    Issues.Add(IssueType.StaticInterfaceMethod);
+                                                else if (TextUtil.IndexOfWord(Line, CSharpKeywords.Private, 0, true) > -1)
+                                                    Issues.Add(IssueType.NoEquivalentToInterfacePrivateMethods);
+                                                else
+                                                    Issues.Add(IssueType.NoEquivalentToInterfaceDefaultMethods);
+                                                done = true;
+                                            }
+                                            else if (StatementTypes.IsUnconvertible(Line))
+                                            {
+                                                Line = Comments.CommentOut(Line);
+                                                done = true;
+                                            }
+                                            else if (preliminaryType == StatementType.EventDeclaration)
+                                            {
+                                                ConvertEventDeclaration(ref Line, true, false, Lines, LineNumber);
+                                                LineConversions.Restore(ref Line, protectedComments);
+                                                GenericTypes.Convert(ref Line);
+                                                done = true;
+                                            }
+                                            else if (!StatementTypes.IsInterfaceMemberType(preliminaryType))
+                                            {
+                                                if (StatementTypes.UsesUnsupportedFeature(Line))
+                                                {
+                                                    Issues.Add(IssueType.UnsupportedFeature);
+                                                    Line = Comments.CommentOut(Line);
+                                                    done = true;
+                                                }
+                                                else
+                                                {
+                                                    Types.Instance.SetNextLine(TextUtil.NextLine(Lines, LineNumber));
+                                                    bool skipMember;
+                                                    LineConversions.CheckInterfaceMember(ref Line, out skipMember);
+                                                    if (skipMember)
+                                                        done = true;
+                                                    else
+                                                    {
+                                                        MethodHeaders.Convert(ref Line, Lines, LineNumber, out _, "", false, false,
+                                                            preliminaryType == StatementType.PropertyMethodHeader, true, out _, returnAttributes, null, "", 0,
+                                                            false, false, null, out _, out isExtensionMethod, false, null, out _, out _);
+                                                        Types.Instance.ClearNextLine();
+                                                        returnAttributes = "";
+                                                        if (preliminaryType != StatementType.PropertyMethodHeader)
+                                                            preliminaryType = StatementType.StandardMethodHeader;
+                                                    }
+                                                }
+                                            }
+                                        }
+                                    }
+
+                                    if (!done)
+                                    {
+                                        if (preliminaryType == StatementType.StandardMethodHeader || preliminaryType == StatementType.PropertyMethodHeader)
+                                            endsWithSemicolon = true;
+                                        else
+                                        {
+                                            endsWithSemicolon = Line.EndsWith(';');
+                                            if (endsWithSemicolon)
+                                                Line = Line.TrimEnd(';', ' ');
+                                            if (string.IsNullOrWhiteSpace(Line))
+                                                done = true;
+                                        }
+                                    }
+
+                                    if (!done)
+                                    {
+                                        if (inMethodBody)
+                                            statementType = StatementType.MethodLogic;
+                                        else if (preliminaryType == StatementType.StandardMethodHeader)
+                                            statementType = StatementType.StandardMethodHeader;
+                                        else if (preliminaryType == StatementType.PropertyMethodHeader)
+                                            statementType = StatementType.PropertyMethodHeader;
+                                        else
+                                        {
+                                            bool isFollowedByBlock = BlockLines.IsFollowedByBlock(Line, Lines, LineNumber);
+                                            bool isConstantField;
+                                            statementType = StatementTypes.GetMatchingStatementType(Line, isFollowedByBlock, Types.Instance.CurrentTypeName(), false, out isConstantField);
+                                            switch (statementType)
+                                            {
+                                                case StatementType.ExtensionBlock:
+                                                    Line = LineInfo.OriginalLine;
+                                                    BlockLines.CommentOutBlock(ref Line, Lines, LineNumber);
+                                                    Issues.Add(IssueType.ExtensionBlock);
+                                                    done = true;
+                                                    break;
+                                                case StatementType.APIDeclaration:
+                                                    if (StatementTypes.IsUnconvertible(Line))
+                                                    {
+                                                        Line = Comments.CommentOut(TextUtil.Indent(Line) + originalAttributes + " " + Line.TrimStart() + ";");
+                                                        hasAttributes = false;
+                                                        attributes = "";
+                                                        done = true;
+                                                        break;
+                                                    }
+                                                    ConvertApiDeclaration(ref Line, Lines, LineNumber, ref returnAttributes, out apiDeclarationSuffix);
+                                                    break;
+                                                case StatementType.DelegateDeclaration:
+                                                    if (StatementTypes.IsUnconvertible(Line))
+                                                    {
+                                                        Line = Comments.CommentOut(Line);
+                                                        done = true;
+                                                        break;
+                                                    }
+                                                    PrepareTypeHeader(ref Line, block);
+                                                    ConvertDelegateDeclaration(ref Line, Lines, LineNumber, ref returnAttributes);
+                                                    break;
+                                                case StatementType.PartialConstructorDefinition:
+                                                    Issues.Add(IssueType.PartialConstructors);
+                                                    Line = Comments.CommentOut(Line);
+                                                    done = true;
+                                                    break;
+                                                case StatementType.ConstructorMethodHeader:
+                                                    int partialIndex = TextUtil.IndexOfWord(Line, "partial ", 0, true);
+                                                    if (partialIndex > -1 && Line.LastIndexOf('(', partialIndex) == -1)
+                                                    {
+                                                        Line = Line.Remove(partialIndex, "partial ".Length);
+                                                        Issues.Add(IssueType.PartialConstructors);
+                                                    }
+                                                    if (StatementTypes.IsUnconvertible(Line))
+                                                    {
+                                                        BlockLines.CommentOutBlock(ref Line, Lines, LineNumber);
+                                                        done = true;
+                                                        break;
+                                                    }
+                                                    ConvertConstructorHeader(ref Line, block, Lines, LineNumber);
+                                                    break;
+                                                case StatementType.OperatorMethodHeader:
+                                                    if (StatementTypes.IsCompoundAssignmentOperator(Line))
+                                                    {
+                                                        BlockLines.CommentOutBlock(ref Line, Lines, LineNumber);
+                                                        Issues.Add(IssueType.CompoundAssignmentOperator);
+                                                        done = true;
+                                                        break;
+                                                    }
+                                                    if (StatementTypes.IsInstanceIncrementOrDecrementOperator(Line))
+                                                    {
+                                                        BlockLines.CommentOutBlock(ref Line, Lines, LineNumber);
+                                                        Issues.Add(IssueType.NonStaticIncrementOrDecrementOperator);
+                                                        done = true;
+                                                        break;
+                                                    }
+                                                    if (StatementTypes.IsUnconvertible(Line))
+                                                    {
+                                                        BlockLines.CommentOutBlock(ref Line, Lines, LineNumber);
+                                                        done = true;
+                                                        break;
+                                                    }
+                                                    if (StatementTypes.UsesUnsupportedFeature(Line))
+                                                    {
+                                                        BlockLines.CommentOutBlock(ref Line, Lines, LineNumber);
+                                                        Issues.Add(IssueType.UnsupportedFeature);
+                                                        done = true;
+                                                        break;
+                                                    }
+                                                    ConvertOperatorHeader(ref Line, block, Lines, LineNumber, ref returnAttributes);
+                                                    break;
+                                                case StatementType.StandardMethodHeader:
+                                                case StatementType.PropertyMethodHeader:
+                                                    if (statementType == StatementType.PropertyMethodHeader)
+                                                        LineConversions.CheckPropertyHeader(Line, Lines, LineNumber, block);
+                                                    if (StatementTypes.IsUnconvertible(Line))
+                                                    {
+                                                        if (isFollowedByBlock)
+                                                            BlockLines.CommentOutBlock(ref Line, Lines, LineNumber);
+                                                        else
+                                                            Line = Comments.CommentOut(Line);
+                                                        done = true;
+                                                        break;
+                                                    }
+                                                    bool isBodyless = StatementTypes.IsBodyless(Line);
+                                                    isAutoProperty = statementType == StatementType.PropertyMethodHeader && !isBodyless &&
+                                                                     Types.Instance.CurrentKind != TypeKind.InterfaceType && StatementTypes.IsAutoProperty(Line);
+                                                    if (isAutoProperty)
+                                                    {
+                                                        bool autoPropertyDone;
+                                                        ConvertAutoProperty(ref Line, block, Lines, LineNumber, hasAttributes, attributes, ref returnAttributes, out autoPropertyDone, converter);
+                                                        if (!autoPropertyDone)
+                                                            break;
+                                                        Issues.Flush(block);
+                                                        return;
+                                                    }
+                                                    if (statementType == StatementType.StandardMethodHeader && StatementTypes.IsPartialMember(Line, isFollowedByBlock))
+                                                    {
+                                                        if (TextUtil.IndexOfWord(Line, "get;", 0, true) > -1 || TextUtil.IndexOfWord(Line, "set;", 0, true) > -1)
+                                                        {
+                                                            Issues.Add(IssueType.PartialProperty);
+                                                            Line = Comments.CommentOut(Line);
+                                                            done = true;
+                                                            break;
+                                                        }
+                                                        if (StatementTypes.UsesUnsupportedFeature(Line))
+                                                        {
+                                                            Issues.Add(IssueType.UnsupportedFeature);
+                                                            Line = Comments.CommentOut(Line);
+                                                            done = true;
+                                                            break;
+                                                        }
+                                                        ConvertPartialMethodHeader(ref Line, Lines, LineNumber, ref returnAttributes, out isExtensionMethod, out headerSuffix);
+                                                    }
+                                                    else if (StatementTypes.IsBodyless(Line))
+                                                    {
+                                                        if (StatementTypes.UsesUnsupportedFeature(Line))
+                                                        {
+                                                            Issues.Add(IssueType.UnsupportedFeature);
+                                                            Line = Comments.CommentOut(Line);
+                                                            done = true;
+                                                            break;
+                                                        }
+                                                        ConvertBodylessHeader(ref Line, statementType, Lines, LineNumber, ref returnAttributes);
+                                                    }
+                                                    else
+                                                    {
+                                                        if (StatementTypes.UsesUnsupportedFeature(Line))
+                                                        {
+                                                            BlockLines.CommentOutBlock(ref Line, Lines, LineNumber);
+                                                            Issues.Add(IssueType.UnsupportedFeature);
+                                                            done = true;
+                                                            break;
+                                                        }
+                                                        ConvertMethodHeader(ref Line, block, Lines, LineNumber, out isExtensionMethod, ref returnAttributes);
+                                                    }
+                                                    break;
+                                                case StatementType.ClassHeader:
+                                                    if (StatementTypes.IsUnconvertible(Line))
+                                                    {
+                                                        BlockLines.CommentOutBlock(ref Line, Lines, LineNumber);
+                                                        done = true;
+                                                        break;
+                                                    }
+                                                    PrepareTypeHeader(ref Line, block);
+                                                    isClassHeader = true;
+                                                    ConvertClassHeader(ref Line, ref typeHeaderSuffix);
+                                                    break;
+                                                case StatementType.StructureHeader:
+                                                    if (StatementTypes.IsUnconvertible(Line))
+                                                    {
+                                                        BlockLines.CommentOutBlock(ref Line, Lines, LineNumber);
+                                                        done = true;
+                                                        break;
+                                                    }
+                                                    PrepareTypeHeader(ref Line, block);
+                                                    ConvertStructureHeader(ref Line, ref typeHeaderSuffix);
+                                                    break;
+                                                case StatementType.InterfaceHeader:
+                                                    if (StatementTypes.IsUnconvertible(Line))
+                                                    {
+                                                        BlockLines.CommentOutBlock(ref Line, Lines, LineNumber);
+                                                        done = true;
+                                                        break;
+                                                    }
+                                                    PrepareTypeHeader(ref Line, block);
+                                                    ConvertInterfaceHeader(ref Line, ref typeHeaderSuffix);
+                                                    break;
+                                                case StatementType.RecordHeader:
+                                                    Issues.Add(IssueType.RecordsNotConverted);
+                                                    if (isFollowedByBlock)
+                                                        BlockLines.CommentOutBlock(ref Line, Lines, LineNumber);
+                                                    else
+                                                        Line = Comments.CommentOut(Line);
+                                                    done = true;
+                                                    break;
+                                                case StatementType.EnumHeader:
+                                                    PrepareTypeHeader(ref Line, block);
+                                                    firstEnumMember = true;
+                                                    inEnum = true;
+                                                    enumUnderlyingType = StatementTypes.EnumUnderlyingType(Line);
+                                                    Enums.ConvertHeader(ref Line);
+                                                    blocks.Push(new Block(BlockType.EnumBlock, TextUtil.Indent(Line), null));
+                                                    break;
+                                                case StatementType.EventDeclaration:
+                                                    if (StatementTypes.IsPartialEvent(Line, isFollowedByBlock))
+                                                    {
+                                                        Issues.Add(IssueType.PartialEvents);
+                                                        Line = Comments.CommentOut(Line);
+                                                        done = true;
+                                                        break;
+                                                    }
+                                                    if (StatementTypes.IsUnconvertible(Line))
+                                                    {
+                                                        Line = Comments.CommentOut(Line);
+                                                        done = true;
+                                                        break;
+                                                    }
+                                                    LineConversions.JoinDeclaration(ref Line, Lines, LineNumber);
+                                                    if (Line.EndsWith(';'))
+                                                        Line = Line.TrimEnd(';');
+                                                    ConvertEventDeclaration(ref Line, false, false, Lines, LineNumber);
+                                                    RecordDeclaredEvents(Line);
+                                                    isDeclaration = true;
+                                                    if (hasAttributes && attributes.Contains("NonSerialized"))
+                                                    {
+                                                        Issues.AddTo(block, IssueType.NonSerializedAttributeOnEvents);
+                                                        block.Append("\r\n" + Comments.CommentOut(TextUtil.Indent(Line) + originalAttributes));
+                                                        hasAttributes = false;
+                                                        attributes = "";
+                                                    }
+                                                    break;
+                                                case StatementType.CustomEventHeader:
+                                                    int partialIndex1 = TextUtil.IndexOfWord(Line, "partial ", 0, true);
+                                                    if (partialIndex1 > -1 && Line.LastIndexOf('(', partialIndex1) == -1)
+                                                    {
+                                                        Line = Line.Remove(partialIndex1, "partial ".Length);
+                                                        Issues.Add(IssueType.PartialEvents);
+                                                    }
+                                                    if (StatementTypes.IsUnconvertible(Line))
+                                                    {
+                                                        BlockLines.CommentOutBlock(ref Line, Lines, LineNumber);
+                                                        done = true;
+                                                        break;
+                                                    }
+                                                    inMethodBody = true;
+                                                    accessorCount = 0;
+                                                    caseCount = 0;
+                                                    ConvertEventDeclaration(ref Line, false, true, Lines, LineNumber);
+                                                    blocks.Push(new Block(BlockType.CustomEventBlock, TextUtil.Indent(Line), null));
+                                                    break;
+                                                case StatementType.FieldDeclaration:
+                                                    if (StatementTypes.IsUnconvertible(Line))
+                                                    {
+                                                        Line = Comments.CommentOut(Line);
+                                                        done = true;
+                                                        break;
+                                                    }
+                                                    if (TextUtil.IndexOfWord(Line, "fixed", 0, true) > -1 && Line.TrimEnd(';', ' ').EndsWith(']'))
+                                                    {
+                                                        Issues.Add(IssueType.FixedSizeBuffers);
+                                                        done = true;
+                                                        break;
+                                                    }
+                                                    LineConversions.ExtractUnchecked(ref Line, out isUnchecked);
+                                                    if (isConstantField)
+                                                        VariableDeclarations.ConvertConstant(ref Line, true);
+                                                    else
+                                                        VariableDeclarations.ConvertField(ref Line, false);
+                                                    isDeclaration = true;
+                                                    break;
+                                                case StatementType.UsingDirective:
+                                                    bool usingHandled;
+                                                    ConvertUsingDirective(ref Line, block, out usingHandled);
+                                                    if (usingHandled)
+                                                        return;
+                                                    done = true;
+                                                    break;
+                                                case StatementType.NamespaceStatement:
+                                                    bool namespaceHandled;
+                                                    ConvertNamespaceStatement(ref Line, block, out namespaceHandled);
+                                                    if (namespaceHandled)
+                                                        return;
+                                                    done = true;
+                                                    break;
+                                            }
+                                        }
+                                    }
+
+                                    if (!done)
+                                    {
+                                        if (statementType == StatementType.None || statementType == StatementType.FieldDeclaration)
+                                            ConvertDefaultValues(ref Line);
+                                        if (statementType == StatementType.None)
+                                        {
+                                            LineConversions.PrepareStatement(ref Line);
+                                            if (TextUtil.IndexOfWord(Line, "@with {", 0, true) > -1 || TextUtil.IndexOfWord(Line, "@with{", 0, true) > -1)
+                                            {
+                                                Issues.Add(IssueType.WithExpressions);
+                                                Line = Line.Replace("@with", "with");
+                                                Line = Comments.CommentOut(Line);
+                                                done = true;
+                                            }
+                                        }
+                                    }
+
+                                    if (!done)
+                                    {
+                                        bool isConstant = false;
+                                        isLocalDeclaration = statementType == StatementType.None && CodeLines.IsVariableDeclaration(Line, out isConstant);
+                                        if (statementType == StatementType.None || statementType == StatementType.FieldDeclaration || isAutoProperty)
+                                        {
+                                            LineConversions.ConvertDeclarationKeywords(ref Line);
+                                            MultiLineStatements.ConvertDeclaration(ref Line, isLocalDeclaration, this);
+                                            LineConversions.ConvertDeclarationTypes(ref Line);
+                                        }
+
+                                        if (statementType == StatementType.None)
+                                        {
+                                            inMethodBody = true;
+                                            LineConversions.ExtractUnchecked(ref Line, out isUnchecked);
+                                            if (isLocalDeclaration)
+                                            {
+                                                if (isConstant)
+                                                    VariableDeclarations.ConvertConstant(ref Line, false);
+                                                else
+                                                    VariableDeclarations.ConvertLocal(ref Line, this, Lines, ref originalLineNumber);
+                                            }
+                                            else if (ControlFlow.IsIf(Line))
+                                            {
+                                                BlockLines.RemoveOpeningBrace(Lines, LineNumber);
+                                                Line = TextUtil.ReplaceToken(Line, CSharpKeywords.If + " (", VbKeywords.If + " ", false, true);
+                                                Line = TextUtil.ReplaceToken(Line, CSharpKeywords.If + "(", VbKeywords.If + " ", false, true);
+                                                Line = Line.Remove(Line.Length - 1, 1);
+                                                Line = Line + " " + VbKeywords.Then;
+                                                int previousLine = CodeLines.PreviousCodeLine(Lines, LineNumber - 1);
+                                                if (previousLine > -1 && TextUtil.StartsWith(Lines[previousLine], 0, "#Else", true, true))
+                                                    blocks.Push(new Block(BlockType.IfBlock, TextUtil.Indent(Line), null));
+                                                else
+                                                    blocks.Push(new Block(BlockType.IfBlock, TextUtil.Indent(Line), converter));
+                                            }
+                                            else if (ControlFlow.IsElseIf(Line))
+                                            {
+                                                Line = TextUtil.ReplaceToken(Line, CSharpKeywords.ElseIf + " (", VbKeywords.ElseIf + " ", false, true);
+                                                Line = TextUtil.ReplaceToken(Line, CSharpKeywords.ElseIf + "(", VbKeywords.ElseIf + " ", false, true);
+                                                Line = Line.Remove(Line.Length - 1, 1);
+                                                Line = Line + " " + VbKeywords.Then;
+                                                int previousLine = CodeLines.PreviousCodeLine(Lines, LineNumber - 1);
+                                                if (previousLine > -1 && TextUtil.StartsWith(Lines[previousLine], 0, "#If ", true, true))
+                                                    blocks.Push(new Block(BlockType.ElseIfBlock, TextUtil.Indent(Line), null));
+                                                else
+                                                    blocks.Push(new Block(BlockType.ElseIfBlock, TextUtil.Indent(Line), converter));
+                                            }
+                                            else if (ControlFlow.IsElse(Line))
+                                            {
+                                                BlockLines.RemoveOpeningBrace(Lines, LineNumber);
+                                                ConvertElse(ref Line, block, Lines, LineNumber, scopeVariables, iteratorName.Length > 0);
+                                            }
+                                            else
+                                            {
+                                                bool isAwaitForEach;
+                                                if (StatementTypes.IsForEach(Line, out isAwaitForEach))
+                                                {
+                                                    if (isAwaitForEach)
+                                                    {
+                                                        Line = TextUtil.ReplaceWord(Line, "await ", "", false, true);
+                                                        Issues.Add(IssueType.NoEquivalentToAwaitForEach);
+                                                    }
+                                                    BlockLines.RemoveOpeningBrace(Lines, LineNumber);
+                                                    string loopVariable, loopType;
+                                                    Loops.ConvertForEach(ref Line, blocks.Count, scopeVariables, iteratorName.Length > 0, out loopVariable, out loopType);
+                                                    Block forEachBlock = new Block(BlockType.ForEachBlock, TextUtil.Indent(Line), null);
+                                                    forEachBlock.SetLoopInfo(loopType, loopVariable);
+                                                    blocks.Push(forEachBlock);
+                                                    if (isAwaitForEach)
+                                                        Line = TextUtil.Indent(Line) + "await " + Line.TrimStart();
+                                                }
+                                                else
+                                                {
+                                                    bool isWhileLoop, isDoWhileEnd;
+                                                    if (ControlFlow.IsWhile(Line, out isWhileLoop, out isDoWhileEnd))
+                                                    {
+                                                        if (isWhileLoop)
+                                                        {
+                                                            if (endsWithSemicolon)
+                                                            {
+                                                                Lines.Insert(LineNumber + 1, TextUtil.Indent(Line) + Formatting.IndentUnit + ";");
+                                                                endsWithSemicolon = false;
+                                                            }
+                                                            BlockLines.RemoveOpeningBrace(Lines, LineNumber);
+                                                            string whileStart = VbKeywords.While + " ";
+                                                            Line = TextUtil.ReplaceToken(Line, CSharpKeywords.While + " (", whileStart, false, true);
+                                                            Line = TextUtil.ReplaceToken(Line, CSharpKeywords.While + "(", whileStart, false, true);
+                                                            Line = Line.Remove(Line.Length - 1, 1);
+                                                            Block whileBlock = new Block(BlockType.WhileBlock, TextUtil.Indent(Line), null);
+                                                            blocks.Push(whileBlock);
+                                                        }
+                                                        else if (isDoWhileEnd && blocks.Count > 0)
+                                                        {
+                                                            Block currentBlock = blocks.Peek();
+                                                            if (currentBlock.Kind == BlockType.DoWhileBlock)
+                                                            {
+                                                                closedDoWhile = true;
+                                                                Loops.ConvertDoWhileEnd(ref Line, Ordinal.StartsWith(Ordinal.RemoveWhitespace(Line.TrimStart()), "}while"), currentBlock.Indent, block);
+                                                            }
+                                                        }
+                                                    }
+                                                    else if (TextUtil.StartsWith(Line, 0, VbKeywords.Return, true, true))
+                                                    {
+                                                        if (returnConverter != null)
+                                                        {
+                                                            int returnIndex = Ordinal.IndexOf(Line, VbKeywords.Return);
+                                                            if (returnIndex > -1)
+                                                            {
+                                                                string returnValue = Line.Substring(returnIndex + VbKeywords.Return.Length).TrimStart().TrimEnd(';', ' ');
+                                                                if (returnConverter.TryConvert(ref returnValue))
+                                                                    Line = TextUtil.Indent(Line) + VbKeywords.Return + " " + returnValue;
+                                                            }
+                                                        }
+                                                    }
+                                                    else if (TextUtil.StartsWith(Line, 0, CSharpKeywords.Catch, true, true))
+                                                    {
+                                                        ConvertCatch(ref Line, Lines, LineNumber);
+                                                        blocks.Push(new Block(BlockType.CatchBlock, TextUtil.Indent(Line), null));
+                                                    }
+                                                    else if (TextUtil.StartsWith(Line, 0, CSharpKeywords.Throw, true, true))
+                                                    {
+                                                        Line = TextUtil.ReplaceToken(Line, CSharpKeywords.Throw, VbKeywords.Throw, false, true);
+                                                    }
+                                                    else if (TextUtil.StartsWith(Line, 0, CSharpKeywords.Case, true, true))
+                                                    {
+                                                        bool stopAfterCase;
+                                                        ConvertCase(ref Line, Lines, LineNumber, out stopAfterCase);
+                                                        if (stopAfterCase)
+                                                            return;
+                                                    }
+                                                    else if (TextUtil.StartsWith(Line, 0, CSharpKeywords.Switch, true, true))
+                                                    {
+                                                        int openParen = Line.IndexOf('(');
+                                                        if (TextUtil.SplitTopLevel(Parentheses.Contents(Line, openParen), ',', false).Count > 1)
+                                                        {
+                                                            Issues.Add(IssueType.SwitchOnTuplePattern);
+                                                            Line = Comments.CommentOut(LineInfo.CurrentLine);
+                                                            BlockLines.CommentOutFollowingBlock(Lines, LineNumber);
+                                                            done = true;
+                                                        }
+                                                        else
+                                                        {
+                                                            ConvertSwitch(ref Line);
+                                                            blocks.Push(new Block(BlockType.SwitchBlock, TextUtil.Indent(Line), null));
+                                                            LineConversions.CountCases(Lines, LineNumber, ref caseCount);
+                                                        }
+                                                    }
+                                                    else if (Ordinal.RemoveWhitespace(Line) == CSharpKeywords.Default + ":")
+                                                    {
+                                                        PrepareDefaultCase(Lines, LineNumber);
+                                                        if (MoveDefaultCase(Lines, LineNumber))
+                                                        {
+                                                            LineNumber = LineNumber - 1;
+                                                            return;
+                                                        }
+                                                        Line = TextUtil.ReplaceToken(Line, CSharpKeywords.Default, VbKeywords.CaseElse, false, true);
+                                                        Line = Line.TrimEnd(':');
+                                                        Scopes.Instance.CloseScopesAbove(blocks.Count);
+                                                    }
+                                                    else if (TextUtil.StartsWith(Line, 0, "yield", true, true))
+                                                    {
+                                                        Line = TextUtil.ReplaceWord(Line, "yield Return", VbKeywords.Yield, false, true);
+                                                        Line = TextUtil.ReplaceWord(Line, "yield break", VbKeywords.Return, false, true);
+                                                    }
+                                                    else if (TextUtil.StartsWith(Line, 0, "lock", true, true))
+                                                    {
+                                                        BlockLines.RemoveOpeningBrace(Lines, LineNumber);
+                                                        ConvertLock(ref Line);
+                                                        blocks.Push(new Block(BlockType.LockBlock, TextUtil.Indent(Line), null));
+                                                    }
+                                                    else if (TextUtil.StartsWith(Line, 0, CSharpKeywords.Using, true, true))
+                                                    {
+                                                        LineConversions.JoinUsingStatement(ref Line, Lines, LineNumber);
+                                                        bool usingNothing = false;
+                                                        BlockLines.RemoveOpeningBrace(Lines, LineNumber);
+                                                        if (Ordinal.RemoveWhitespace(Line) == "using(Nothing)")
+                                                        {
+                                                            if (BlockLines.IsFollowedByBlock(Line, Lines, LineNumber))
+                                                            {
+                                                                int braceLine = CodeLines.NextCodeLine(Lines, LineNumber + 1, true);
+                                                                int closingBraceLine = BlockLines.FindClosingBrace(Lines, braceLine);
+                                                                if (closingBraceLine > -1)
+                                                                {
+                                                                    Lines[braceLine] = "ignore";
+                                                                    Lines[closingBraceLine] = "ignore";
+                                                                }
+                                                            }
+                                                            usingNothing = true;
+                                                        }
+                                                        else
+                                                        {
+                                                            string usingPrefix;
+                                                            ConvertUsingStatement(ref Line, out usingPrefix);
+                                                            if (usingPrefix.Length > 0)
+                                                                block.Append(usingPrefix);
+                                                            Block usingBlock = new Block(BlockType.UsingBlock, TextUtil.Indent(Line), null);
+                                                            blocks.Push(usingBlock);
+                                                        }
+                                                        if (usingNothing)
+                                                            return;
+                                                        done = true;
+                                                    }
+                                                    else if (BlockLines.IsFollowedByBlock(Line, Lines, LineNumber) && StatementTypes.IsLocalFunction(Line, "", out _, out _, out _))
+                                                    {
+                                                        Issues.Add(IssueType.LocalFunction);
+                                                        BlockLines.CommentOutBlock(ref Line, Lines, LineNumber);
+                                                        isLocalFunction = true;
+                                                        done = true;
+                                                    }
+                                                }
+                                            }
+
+                                            if (!done && StatementTypes.IsComplete(Line))
+                                                done = true;
+
+                                            if (!done)
+                                            {
+                                                ConvertStatementCalls(ref Line, Lines, LineNumber, block, converter);
+                                                Line = TextUtil.ReplaceWord(Line, VbKeywords.End + "(", VbKeywords.Me + "." + VbKeywords.End + "(", true, true);
+                                                Line = TextUtil.ReplaceWord(Line, VbKeywords.Error + "(", VbKeywords.Me + "." + VbKeywords.Error + "(", true, true);
+                                                Line = TextUtil.ReplaceWord(Line, VbKeywords.Erase + "(", VbKeywords.Me + "." + VbKeywords.Erase + "(", true, true);
+                                                Line = TextUtil.ReplaceWord(Line, "Stop(", VbKeywords.MyClass + ".Stop(", true, true);
+                                                if (!keepGetItem)
+                                                    Line = TextUtil.ReplaceToken(Line, "get_Item", "Item", true, true);
+                                                ConvertIndexers(ref Line);
+                                                ConvertIncrements(ref Line);
+                                                int equalsIndex = Line.IndexOf('=');
+                                                if (equalsIndex > -1)
+                                                {
+                                                    string target = Line.Substring(0, equalsIndex).Trim();
+                                                    if (Identifiers.IsIdentifier(target) && Scopes.Instance.NeedsCompoundAssignment(target))
+                                                        Line = Line.Insert(equalsIndex, "+");
+                                                }
+                                                if (EventHandlers.IsStatement(Line, HandlerStatement.AddHandlerStatement, trackHandlers, block))
+                                                {
+                                                    bool handlerDone;
+                                                    EventHandlers.ConvertAddHandler(ref Line, this, block, out handlerDone);
+                                                    if (handlerDone)
+                                                        return;
+                                                }
+                                                else if (EventHandlers.IsStatement(Line, HandlerStatement.RemoveHandlerStatement, false, block))
+                                                {
+                                                    EventHandlers.ConvertRemoveHandler(ref Line);
+                                                }
+                                                RecordDeclaredEvents(Line);
+                                                ConvertStatementKeywords(ref Line);
+                                                ConvertStatementEnding(ref Line, statementType);
+                                            }
+                                        }
+
+                                        if (!done)
+                                        {
+                                            if (statementType == StatementType.MethodLogic ||
+                                                statementType == StatementType.FieldDeclaration ||
+                                                statementType == StatementType.StandardMethodHeader ||
+                                                statementType == StatementType.PropertyMethodHeader ||
+                                                statementType == StatementType.OperatorMethodHeader ||
+                                                statementType == StatementType.ConstructorMethodHeader ||
+                                                statementType == StatementType.DelegateDeclaration)
+                                            {
+                                                AnonymousFunctions.ConvertLambdas(ref Line, isDeclaration || isLocalDeclaration);
+                                            }
+
+                                            if (statementType == StatementType.None || statementType == StatementType.FieldDeclaration || isAutoProperty)
+                                            {
+                                                ConvertPatternMatching(ref Line);
+                                                StatementTypes.CheckUnsupported(Line);
+                                                ConvertNullConditional(ref Line);
+                                                ConvertTernaries(ref Line);
+                                            }
+                                            if (statementType == StatementType.None)
+                                                Tuples.ConvertDeconstruction(ref Line);
+
+                                            ConvertTypeOperators(ref Line);
+                                            if (TextUtil.IndexOfText(Line, "Assembly.GetManifestResourceNames", 0, true) > -1)
+                                                Issues.Add(IssueType.DifferentFormatsForEmbeddedResourceNames);
+                                            if (TextUtil.IndexOfWord(Line, "stackalloc", 0, true) > -1)
+                                                Issues.Add(IssueType.StackAlloc);
+
+                                            if (statementType == StatementType.None)
+                                                Expressions.Instance.ConvertStatementExpressions(ref Line, isDeclaration || isLocalDeclaration, Lines, LineNumber);
+
+                                            if (statementType == StatementType.None || statementType == StatementType.EventDeclaration)
+                                            {
+                                                Scopes.Instance.ConvertEventWiring(ref Line, statementType, Lines, LineNumber);
+                                                if (Line == "ignore")
+                                                {
+                                                    if (blocks.Count > 0 && blocks.Peek().Kind == BlockType.IfBlock)
+                                                        blocks.Pop();
+                                                    return;
+                                                }
+                                            }
+
+                                            if (statementType == StatementType.None || statementType == StatementType.FieldDeclaration)
+                                            {
+                                                ConvertNameOf(ref Line);
+                                                Line = TextUtil.ReplaceWord(Line, "GetType(", "Me.GetType(", true, true);
+                                                ConvertObjectCreation(ref Line, block, Lines, LineNumber, converter);
+                                                ConvertArrays(ref Line);
+                                                string typeName = Types.Instance.CurrentTypeName();
+                                                if (Ordinal.IndexOf(Line, "==") > -1 || Ordinal.IndexOf(Line, "!=") > -1)
+                                                    ConvertEqualityChecks(ref Line, typeName);
+                                                ConvertCastExpressions(ref Line);
+                                                Casts.Convert(ref Line, false);
+                                                if (Line.IndexOf('(') > -1)
+                                                {
+                                                    Expressions.Instance.ConvertInvocations(ref Line, Lines, LineNumber, block, this, converter);
+                                                    if (Line.IndexOf('.') > -1)
+                                                        Expressions.Instance.ConvertMemberInvocations(ref Line, isDeclaration || isLocalDeclaration, typeName, block, Lines, LineNumber, this, converter);
+                                                }
+                                                if (Line.IndexOf('.') > -1)
+                                                    Expressions.Instance.ConvertMemberAccess(ref Line, typeName, isDeclaration || isLocalDeclaration);
+                                                ConvertTypeComparisons(ref Line, typeName);
+                                                Casts.ConvertTypeChecks(ref Line, typeName);
+                                            }
+
+                                            if (statementType == StatementType.None || statementType == StatementType.FieldDeclaration)
+                                            {
+                                                bool initializerDone;
+                                                ConvertInitializers(ref Line, block, Lines, LineNumber, out initializerDone, converter);
+                                                if (initializerDone)
+                                                    return;
+                                            }
+
+                                            if (statementType == StatementType.MethodLogic ||
+                                                statementType == StatementType.FieldDeclaration ||
+                                                statementType == StatementType.StandardMethodHeader ||
+                                                statementType == StatementType.PropertyMethodHeader)
+                                            {
+                                                Scopes.Instance.ConvertHeaderExpressions(ref Line, isDeclaration || isLocalDeclaration, this);
+                                            }
+
+                                            if (statementType == StatementType.None || statementType == StatementType.FieldDeclaration)
+                                            {
+                                                Scopes.Instance.ConvertAssignments(ref Line, isDeclaration || isLocalDeclaration, this);
+                                                Scopes.Instance.ConvertConditionals(ref Line, isDeclaration || isLocalDeclaration, this);
+                                                if (statementType == StatementType.None)
+                                                    Scopes.Instance.ConvertLocalStatement(ref Line, isLocalDeclaration, this);
+                                                Scopes.Instance.ConvertCalls(ref Line, Lines, LineNumber, block, isDeclaration || isLocalDeclaration, this, converter);
+                                                Scopes.Instance.ConvertNewExpressions(ref Line, Lines, LineNumber, block, isDeclaration || isLocalDeclaration, this, converter);
+                                                Scopes.Instance.ConvertIndexing(ref Line, Lines, LineNumber, block, isDeclaration || isLocalDeclaration, this, converter);
+                                                Scopes.Instance.ConvertDelegates(ref Line, Lines, LineNumber, block, isDeclaration || isLocalDeclaration, this, converter);
+                                                Expressions.Instance.ConvertRemaining(ref Line);
+                                                List<string> splitLines = null;
+                                                string unsplitLine = Line;
+                                                SplitDeclarations(ref Line, ref splitLines, isDeclaration);
+                                                if (splitLines != null)
+                                                {
+                                                    WriteSplitDeclarations(ref Line, unsplitLine, splitLines, isLocalDeclaration, Lines, ref originalLineNumber);
+                                                    if (!isLocalDeclaration)
+                                                        return;
+                                                }
+                                            }
+
+                                            if (statementType != StatementType.None)
+                                            {
+                                                if (Types.Instance.InModule || LineInfo.IsSnippet && isExtensionMethod)
+                                                    Line = TextUtil.ReplaceWord(Line, VbKeywords.Shared + " ", "", false, true);
+                                            }
+
+                                            if (!Ordinal.StartsWith(Line, "foo = New "))
+                                            {
+                                                if (statementType != StatementType.StandardMethodHeader &&
+                                                    statementType != StatementType.PropertyMethodHeader &&
+                                                    statementType != StatementType.OperatorMethodHeader &&
+                                                    statementType != StatementType.ConstructorMethodHeader &&
+                                                    statementType != StatementType.DelegateDeclaration)
+                                                {
+                                                    ConvertAssignmentStatements(ref Line, block, Lines, ref originalLineNumber, converter);
+                                                    if (Line == "ignore")
+                                                        return;
+                                                }
+                                                Line = TextUtil.ReplaceToken(Line, "!=", "<>", true, true);
+                                                Line = TextUtil.ReplaceToken(Line, "==", "=", true, true);
+                                            }
+
+                                            LineRewriter.ConvertOperators(ref Line);
+                                            if (statementType != StatementType.StandardMethodHeader &&
+                                                statementType != StatementType.PropertyMethodHeader &&
+                                                statementType != StatementType.OperatorMethodHeader &&
+                                                statementType != StatementType.ConstructorMethodHeader)
+                                            {
+                                                ConvertInlineAssignments(ref Line);
+                                            }
+                                            ConvertStringConcatenation(ref Line);
+                                            if (statementType == StatementType.None || statementType == StatementType.FieldDeclaration)
+                                                ConvertLogicalOperators(ref Line);
+                                            bool isUncheckedContext = isUnchecked || blocks.Count > 0 && blocks.Peek().Kind == BlockType.UncheckedBlock;
+                                            ConvertArithmetic(ref Line, isUncheckedContext);
+                                            if (statementType == StatementType.None || statementType == StatementType.FieldDeclaration)
+                                            {
+                                                ConvertBitwiseOperators(ref Line);
+                                                LineConversions.ConvertLiterals(ref Line);
+                                            }
+
+                                            if (statementType == StatementType.MethodLogic ||
+                                                statementType == StatementType.FieldDeclaration ||
+                                                statementType == StatementType.StandardMethodHeader ||
+                                                statementType == StatementType.PropertyMethodHeader ||
+                                                statementType == StatementType.OperatorMethodHeader ||
+                                                statementType == StatementType.ConstructorMethodHeader ||
+                                                statementType == StatementType.DelegateDeclaration)
+                                            {
+                                                AnonymousFunctions.ConvertAnonymousMethods(ref Line);
+                                            }
+
+                                            if (!ConvertIndividualLine && statementType == StatementType.None)
+                                                Scopes.Instance.EndStatement();
+                                            if (statementType == StatementType.None)
+                                            {
+                                                ConvertStatementBody(ref Line, block, Lines, LineNumber, converter);
+                                                LineConversions.FinishStatement(ref Line);
+                                            }
+
+                                            if (TextUtil.IndexOfWord(Line, underscorePlaceholder, 0, true) > -1)
+                                            {
+                                                LineInfo.CurrentLine = TextUtil.ReplaceWord(LineInfo.CurrentLine, underscorePlaceholder, "_", true, true);
+                                                Line = TextUtil.ReplaceWord(Line, underscorePlaceholder, "underscore", true, true);
+                                                if (Scopes.Instance.IsLocalVariable(underscorePlaceholder) || Scopes.Instance.IsParameter(underscorePlaceholder))
+                                                    Issues.Add(IssueType.UnderscoreIdentifier);
+                                                else if (statementType == StatementType.None)
+                                                    Issues.Add(IssueType.UnderscoreDiscard);
+                                            }
+
+                                            ConvertIdentifiers(ref Line);
+                                            if (Options.Current.ConvertStringMethods)
+                                                ConvertStringMethodCalls(ref Line);
+                                            if (Options.Current.ConvertMathMethods)
+                                                ConvertMathMethodCalls(ref Line);
+                                            if (Options.Current.ConvertConversionMethods)
+                                                ConvertConversionMethodCalls(ref Line);
+                                            if (Options.Current.ConvertCollectionMethods)
+                                                ConvertCollectionMethodCalls(ref Line);
+                                            LineConversions.Restore(ref Line, protectedComments);
+                                            GenericTypes.Convert(ref Line);
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+
+            if (!isClassHeader && !Types.Instance.BodyStarted)
+            {
+                //static classes get a private constructor to prevent instantiation
+                if (Types.Instance.IsStaticClass && !Types.Instance.InModule)
+                {
+                    string memberIndent = Types.Instance.TypeIndent + Formatting.IndentUnit;
+                    block.Append("\r\n\r\n" + memberIndent + VbKeywords.Private + " " + VbKeywords.Sub + " " + VbKeywords.New + "()\r\n" + memberIndent + VbKeywords.EndSub);
+                    if (LineNumber + 1 < Lines.Count && !string.IsNullOrWhiteSpace(Lines[LineNumber + 1]))
+                        block.Append("\r\n");
+                }
+                Types.Instance.StartBody();
+            }
+
+            if (!ConvertIndividualLine)
+                Issues.Flush(block);
+
+            if (hasAttributes)
+            {
+                if (isLocalFunction)
+                    block.Append("\r\n" + Comments.CommentOut(TextUtil.Indent(LineInfo.CurrentLine) + originalAttributes));
+                else
+                {
+                    foreach (string attributeLine in AttributeLines(attributes))
+                    {
+                        if (Options.Current.ImplicitLineContinuation)
+                            block.Append("\r\n" + TextUtil.Indent(Line) + attributeLine);
+                        else
+                            block.Append("\r\n" + TextUtil.Indent(Line) + attributeLine + " _");
+                    }
+                }
+            }
+
+            if (isExtensionMethod)
+                block.Append("\r\n" + TextUtil.Indent(Line) + "<System.Runtime.CompilerServices.Extension> _");
+
+            if (!MultiLineStatements.TryAppend(ref Line, block, this))
+            {
+                if (block.Length == 0)
+                    block.Append(Line);
+                else
+                    block.Append("\r\n" + Line);
+            }
+
+            if (trailingComment.Length > 0)
+                block.Append(" " + Comments.Marker + trailingComment);
+
+            if (apiDeclarationSuffix.Length > 0)
+                block.Append(apiDeclarationSuffix);
+            else if (headerSuffix.Length > 0)
+                block.Append(headerSuffix);
+
+            if (closedDoWhile && blocks.Count > 0)
+            {
+                AnalyzeFollowingLine(Lines, LineNumber, false, out _, out _, out _, out _, out _, out _, out _, out _);
+                Scopes.Instance.CloseScopesAbove(blocks.Count + 1);
+            }
+
+            if (typeHeaderSuffix.Length > 0)
+            {
+                bool memberFollows = false;
+                if (LineNumber + 2 < Lines.Count && TextUtil.StartsWith(Lines[LineNumber + 1], 0, '{', true) && !string.IsNullOrWhiteSpace(Lines[LineNumber + 2]))
+                    memberFollows = true;
+                if (memberFollows)
+                    block.Append(typeHeaderSuffix + "\r\n");
+                else
+                    block.Append(typeHeaderSuffix);
+            }
+
+            if (pendingLines.Count > 0)
+            {
+                foreach (string pendingLine in pendingLines)
+                    block.Append(pendingLine);
+                block.Append("\r\n");
+                pendingLines.Clear();
+            }
+        }
+        catch (Exception ex)
+        {
+            Issues.HandleError(block, ConvertIndividualLine, ex);
+        }
+    }
+}

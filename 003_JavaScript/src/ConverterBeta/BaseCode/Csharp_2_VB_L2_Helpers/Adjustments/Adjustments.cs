@@ -1,0 +1,1818 @@
+using System.Collections.Generic;
+using System.Text;
+
+internal static class Adjustments
+{
+    private const string TempDoubleQuote = "DorbevoTempDoubleQuote";
+    private const string TempBackslash = "DorbevoTempBackslash";
+
+    public static string ConvertArguments(ref string line, string argumentText, MethodSignature signature, IReadOnlyList<ParameterDefinition> parameters, string typeArguments, bool useNamedArguments, string methodName, StringBuilder declarations, List<string> lines, int lineIndex, BlockContext context, List<int> argumentMapping, ConversionSettings settings, out bool declarationAdded, out bool argumentsChanged)
+    {
+        declarationAdded = false;
+        argumentsChanged = false;
+        string result = "";
+        List<string> arguments = CodeText.SplitTopLevel(argumentText, ',', false);
+        for (int i = 0; i < arguments.Count; i++)
+        {
+            if (i > 0)
+                result += ", ";
+            string argument = arguments[i].Trim();
+            ArgumentConverter converter;
+            string dataType, genericArguments, arraySuffix;
+            if (signature.HasParamArray)
+            {
+                bool isArrayArgument = false;
+                string parsedType, parsedGenerics, parsedSuffix;
+                if (i == signature.ParamArrayIndex && i == arguments.Count - 1 && TypeNameParser.TryParse(argument, out parsedType, out parsedGenerics, out parsedSuffix, false, false) && parsedSuffix.Length > 0)
+                    isArrayArgument = true;
+                if (i >= signature.ParamArrayIndex)
+                {
+                    if (!isArrayArgument)
+                    {
+                        ArgumentConverter paramArrayConverter = new ArgumentConverter(parameters[signature.ParamArrayIndex].DataType, parameters[signature.ParamArrayIndex].GenericArguments, "");
+                        paramArrayConverter.Convert(ref argument);
+                    }
+                    result += argument;
+                    continue;
+                }
+            }
+            dataType = parameters[i].DataType;
+            genericArguments = parameters[i].GenericArguments;
+            arraySuffix = parameters[i].ArraySuffix;
+            if (GenericResolution.Resolve(methodName, parameters[i].GenericParameterName, typeArguments, ref dataType, ref genericArguments, ref arraySuffix, false))
+                converter = new ArgumentConverter(dataType, genericArguments, arraySuffix);
+            else
+                converter = parameters[i].Converter;
+
+            if (declarations != null && TextFunctions.StartsWithText(argument, CSharpKeywords.Out + " "))
+            {
+                List<string> parts = CodeText.SplitTopLevel(argument, ' ', false);
+                if (parts.Count == 3)
+                {
+                    argumentsChanged = true;
+                    string declaredType = parts[1].Trim();
+                    string baseType, typeArgs, suffix;
+                    if (declaredType == "var")
+                    {
+                        declaredType = dataType + genericArguments + arraySuffix;
+                        baseType = dataType;
+                        typeArgs = genericArguments;
+                        suffix = arraySuffix;
+                    }
+                    else
+                    {
+                        LineFunctions.SplitTypeName(declaredType, out baseType, out typeArgs, out suffix);
+                    }
+                    string variableName = parts[2].Trim();
+                    argument = CSharpKeywords.Out + " " + variableName;
+                    arguments[i] = argument;
+                    InsertionPoint insertionPoint = LineFunctions.GetInsertionPoint(line);
+                    string declaration = DeclarationConverter.Convert(declaredType + " " + variableName + ";", true, context, false);
+                    bool inserted;
+                    LineFunctions.InsertBefore(ref line, insertionPoint, declarations, declaration, lines, lineIndex, out inserted, context, "", settings);
+                    if (inserted)
+                        declarationAdded = true;
+                    int blockDepth;
+                    if (CodeAnalysis.OpensBlock(line))
+                        blockDepth = context.OpenBlocks.Count - 1;
+                    else
+                        blockDepth = context.OpenBlocks.Count;
+                    SymbolTable.Instance.AddVariable(variableName, false, baseType, blockDepth, false, typeArgs, suffix, true, context.MethodName, context.OuterMethodName.Length > 0);
+                }
+            }
+            if (TextFunctions.StartsWithText(argument, "in "))
+            {
+                argument = argument.Substring("in ".Length);
+                argumentsChanged = true;
+            }
+            if (converter != null && converter.Convert(ref argument))
+                argumentsChanged = true;
+            result += argument;
+        }
+
+        if (useNamedArguments && argumentMapping != null)
+        {
+            List<string> convertedArguments = CodeText.SplitTopLevel(result, ',', false);
+            result = "";
+            for (int position = 0; position < argumentMapping.Count; position++)
+            {
+                int parameterIndex = argumentMapping[position];
+                bool isNamed = parameterIndex != -1;
+                if (position > 0)
+                    result += ", ";
+                if (isNamed)
+                    result = result + parameters[parameterIndex]._name + ":=" + convertedArguments[parameterIndex].Trim();
+                else
+                    result += convertedArguments[position].Trim();
+            }
+        }
+        return result;
+    }
+
+    public static void ConvertDocComment(ref string line)
+    {
+        line = CodeText.ReplaceInCode(line, "///", "'''", false, true);
+        int crefIndex = TextFunctions.IndexOfText(line, "cref=\"");
+        if (crefIndex > -1)
+        {
+            int openQuote = TextFunctions.IndexOfText(line, "\"", crefIndex);
+            int closeQuote = CodeText.ClosingQuoteIndex(line, openQuote);
+            if (closeQuote > -1)
+            {
+                string reference = line.Substring(openQuote + 1, closeQuote - openQuote - 1);
+                line = TextFunctions.ReplaceRange(line, openQuote + 1, reference.Length, reference.Replace("&lt;", "{").Replace("&gt;", "}"));
+            }
+        }
+    }
+
+    public static void ConvertUsingDirective(ref string line, Dictionary<string, string> aliases, Dictionary<string, string> interfaceAliases, out bool removeLine, out string namespaceName, out string replacementNamespace)
+    {
+        removeLine = false;
+        replacementNamespace = "";
+        int equalsIndex = line.IndexOf('=');
+        bool isAlias = equalsIndex > -1;
+        bool isStatic = CodeText.StartsWithAt(line, 0, "using static ", true, true);
+        bool isRecognized, isSystem, hasEquivalent;
+        string equivalent;
+        if (isAlias)
+        {
+            namespaceName = line.Substring(equalsIndex + 1).Trim().TrimEnd(';');
+            if (namespaceName.EndsWith(']') || namespaceName.StartsWith('('))
+            {
+                string aliasTarget = line.Substring(equalsIndex + 1).Trim().TrimEnd(';');
+                string aliasName = line.Substring(0, equalsIndex).Trim().Substring(CSharpKeywords.Using.Length + 1).Trim();
+                aliases.TryAdd(aliasName, aliasTarget);
+                removeLine = true;
+                return;
+            }
+        }
+        else if (isStatic)
+        {
+            namespaceName = line.TrimEnd(';').TrimStart().Substring("using static ".Length).TrimEnd();
+        }
+        else
+        {
+            namespaceName = line.TrimEnd(';').TrimStart().Substring("using ".Length).TrimEnd();
+        }
+
+        NamespaceMappings.Lookup(namespaceName, isAlias, out isRecognized, out isSystem, out hasEquivalent, out equivalent);
+        if (!hasEquivalent && isRecognized)
+        {
+            removeLine = true;
+            return;
+        }
+
+        if (isAlias)
+        {
+            string aliasTarget = line.Substring(equalsIndex + 1).Trim().TrimEnd(';');
+            string aliasName = line.Substring(0, equalsIndex).Trim().Substring(CSharpKeywords.Using.Length + 1).Trim();
+            bool hasTypeArguments;
+            string typeArgumentText;
+            string targetName = GenericNames.Split(aliasTarget, out hasTypeArguments, out typeArgumentText);
+            int arity = GenericResolution.CountTypeArguments(typeArgumentText);
+            if (CodeAnalysis.IsInterface(targetName, arity))
+            {
+                ConversionNotes.Add(ConversionIssue.VBDoesNotAllowAliasingInterfaces);
+                line = Comments.CommentOut(line);
+                interfaceAliases.TryAdd(aliasName, aliasTarget);
+                return;
+            }
+            aliases.TryAdd(aliasName, aliasTarget);
+        }
+
+        if (isStatic)
+        {
+            line = CodeText.ReplaceWholeWord(line, CSharpKeywords.Using + " " + CSharpKeywords.Static, VBKeywords.Imports, false, true);
+            return;
+        }
+        line = CodeText.ReplaceWholeWord(line, CSharpKeywords.Using, VBKeywords.Imports, false, true);
+    }
+
+    public static void ConvertPreprocessorDirective(ref string line)
+    {
+        line = LineFunctions.TrimDirective(line);
+        string trimmed = line.TrimStart();
+        if (CodeText.StartsWithAt(trimmed, 0, "#if", false, true))
+        {
+            line = CodeText.ReplaceInCode(line, "#if", "#If", false, true);
+            line = line.TrimEnd() + " " + VBKeywords.Then;
+            return;
+        }
+        if (CodeText.StartsWithAt(trimmed, 0, "#elif", false, true))
+        {
+            line = CodeText.ReplaceInCode(line, "#elif", "#ElseIf", false, true);
+            line = line.TrimEnd() + " " + VBKeywords.Then;
+            return;
+        }
+        if (CodeText.StartsWithAt(trimmed, 0, "#else", false, true))
+        {
+            line = CodeText.ReplaceInCode(line, "#else", "#Else", false, true);
+            return;
+        }
+        if (CodeText.StartsWithAt(trimmed, 0, "#endif", false, true))
+        {
+            line = CodeText.ReplaceInCode(line, "#endif", "#End If", false, true);
+            return;
+        }
+        if (CodeText.StartsWithAt(trimmed, 0, "#define", false, true))
+        {
+            line = CodeText.ReplaceInCode(line, "#define", "#Const", false, true);
+            line = line.TrimEnd() + " = True";
+            return;
+        }
+        if (CodeText.StartsWithAt(trimmed, 0, "#undef", false, true))
+        {
+            line = CodeText.ReplaceInCode(line, "#undef", "#Const", false, true);
+            line = line.TrimEnd() + " = " + VBKeywords.Nothing;
+            return;
+        }
+        if (CodeText.StartsWithAt(trimmed, 0, "#error", false, true))
+        {
+            ConversionNotes.Add(ConversionIssue.NoEquivalentToPreprocessorError);
+            line = Comments.CommentOut(line);
+            return;
+        }
+        if (CodeText.StartsWithAt(trimmed, 0, "#warning", false, true))
+        {
+            ConversionNotes.Add(ConversionIssue.NoEquivalentToPreprocessorWarning);
+            line = Comments.CommentOut(line);
+            return;
+        }
+        if (CodeText.StartsWithAt(trimmed, 0, "#nullable", false, true))
+        {
+            ConversionNotes.Add(ConversionIssue.NoEquivalentToPreprocessorNullable);
+            line = Comments.CommentOut(line);
+            return;
+        }
+        if (CodeText.StartsWithAt(trimmed, 0, "#line", false, true))
+        {
+            ConversionNotes.Add(ConversionIssue.NoEquivalentToPreprocessorLine);
+            line = Comments.CommentOut(line);
+            return;
+        }
+        if (CodeText.StartsWithAt(trimmed, 0, "#region", false, true))
+        {
+            line = line.TrimEnd(';');
+            if (CodeText.IndexOfInCode(line, "\"", 0, true) == -1)
+            {
+                if (line.Trim() == "#region")
+                {
+                    line = CodeText.ReplaceInCode(line, "#region", "#Region \"\"", false, true);
+                    return;
+                }
+                line = CodeText.ReplaceInCode(line, "#region ", "#Region \"", false, true);
+                line = line + "\"";
+            }
+            return;
+        }
+        if (CodeText.StartsWithAt(trimmed, 0, "#endregion", false, true))
+        {
+            if (line.Trim().Length > "#endregion".Length)
+            {
+                int endRegionIndex = CodeText.IndexOfInCode(line, "#endregion", 0, true);
+                line = line.Insert(endRegionIndex + "#endregion".Length, " '");
+            }
+            line = CodeText.ReplaceInCode(line, "#endregion", "#End Region", false, true);
+            return;
+        }
+        if (CodeText.StartsWithAt(trimmed, 0, "#pragma warning", false, true))
+        {
+            line = CodeText.ReplaceInCode(line, "#pragma warning disable", "#Disable Warning", false, true);
+            line = CodeText.ReplaceInCode(line, "#pragma warning restore", "#Enable Warning", false, true);
+            int codesIndex = TextFunctions.IndexOfText(line, "Warning") + "Warning".Length;
+            if (codesIndex < line.Length)
+            {
+                string codesText = line.Substring(codesIndex).Trim();
+                List<string> codes = CodeText.SplitTopLevel(codesText, ',', false);
+                string convertedCodes = "";
+                for (int codeIndex = 0; codeIndex < codes.Count; codeIndex++)
+                {
+                    if (codeIndex > 0)
+                        convertedCodes += ", ";
+                    string code = codes[codeIndex].Trim();
+                    if (code.Length > 0)
+                        convertedCodes = convertedCodes + "BC" + code;
+                    else
+                        convertedCodes += code;
+                }
+                int replaceIndex = TextFunctions.IndexOfText(line, codesText, codesIndex);
+                line = TextFunctions.ReplaceRange(line, replaceIndex, codesText.Length, convertedCodes);
+            }
+        }
+    }
+
+    public static void RestoreTempEscapes(ref string line)
+    {
+        line = line.Replace(TempBackslash, "\\");
+        line = line.Replace(TempDoubleQuote, "\"\"");
+    }
+
+    public static void ConvertTypeNames(ref string line)
+    {
+        line = TypeNames.Convert(line);
+    }
+
+    public static void ConvertEventUsage(ref string line, string handlerName, string eventName, string qualifier, ref int index, List<string> lines, int lineIndex, out bool converted)
+    {
+        converted = false;
+        string qualifiedName;
+        int startIndex;
+        if (qualifier.Length > 0)
+        {
+            qualifiedName = qualifier + "." + eventName;
+            startIndex = index - (qualifier + ".").Length;
+        }
+        else
+        {
+            qualifiedName = eventName;
+            startIndex = index;
+        }
+
+        if (CodeText.EndsWithAt(line, startIndex - 1, VBKeywords.AddHandler, true, true) || CodeText.EndsWithAt(line, startIndex - 1, VBKeywords.RemoveHandler, true, true) || CodeText.EndsWithAt(line, startIndex - 1, VBKeywords.RaiseEvent, true, true))
+            return;
+
+        if (CodeText.StartsWithAt(line, startIndex, qualifiedName + " +=", true, true))
+        {
+            int operatorIndex = CodeText.IndexOfInCode(line, "+=", index, true);
+            line = line.Substring(0, startIndex) + VBKeywords.AddHandler + " " + qualifiedName + ", " + line.Substring(operatorIndex + 2).Trim();
+            converted = true;
+            return;
+        }
+        if (CodeText.StartsWithAt(line, startIndex, qualifiedName + " -=", true, true))
+        {
+            int operatorIndex = CodeText.IndexOfInCode(line, "-=", index, true);
+            line = line.Substring(0, startIndex) + VBKeywords.RemoveHandler + " " + qualifiedName + ", " + line.Substring(operatorIndex + 2).Trim();
+            converted = true;
+            return;
+        }
+        if (CodeText.StartsWithAt(line, index + eventName.Length, "As", true, true))
+            return;
+
+        if (line.IndexOf('!') > -1 && TextFunctions.IndexOfText(line, "!=") > -1 && TextFunctions.IndexOfText(line, "Nothing") > -1)
+        {
+            line = CodeText.ReplaceWholeWord(line, "Nothing != " + qualifiedName, qualifiedName + " != Nothing", true, true);
+            line = CodeText.ReplaceWholeWord(line, "Nothing!=" + qualifiedName, qualifiedName + " != Nothing", true, true);
+            line = CodeText.ReplaceWholeWord(line, "Nothing!= " + qualifiedName, qualifiedName + " != Nothing", true, true);
+            line = CodeText.ReplaceWholeWord(line, "Nothing !=" + qualifiedName, qualifiedName + " != Nothing", true, true);
+            line = CodeText.ReplaceWholeWord(line, "If(", "If (", true, true);
+            bool isNullCheckOnly = false;
+            bool hasTrailingCheck = false;
+            bool hasLeadingCheck = false;
+            string trimmed = line.TrimStart();
+            if (TextFunctions.StartsWithText(trimmed, "If") || TextFunctions.StartsWithText(trimmed, "If ("))
+            {
+                isNullCheckOnly = trimmed == "If " + qualifiedName + " != Nothing Then" || trimmed == "If (" + qualifiedName + " != Nothing) Then";
+                if (!isNullCheckOnly)
+                {
+                    hasTrailingCheck = line.Contains(" && " + qualifiedName + " != Nothing");
+                    hasLeadingCheck = line.Contains(qualifiedName + " != Nothing && ");
+                }
+            }
+            if (isNullCheckOnly || hasTrailingCheck || hasLeadingCheck)
+            {
+                bool hasBraces = false;
+                int openBraceLine = -1;
+                int closeBraceLine = -1;
+                int bodyLine = LineFunctions.NextCodeLine(lines, lineIndex + 1);
+                if (bodyLine > -1)
+                {
+                    bool followedByElse = false;
+                    if (CodeText.StartsWithAt(lines[bodyLine], 0, '{', true))
+                    {
+                        openBraceLine = bodyLine;
+                        bodyLine = LineFunctions.NextCodeLine(lines, bodyLine + 1);
+                        if (bodyLine > -1)
+                        {
+                            closeBraceLine = LineFunctions.NextCodeLine(lines, bodyLine + 1);
+                            if (closeBraceLine > -1 && CodeText.StartsWithAt(lines[closeBraceLine], 0, '}', true))
+                            {
+                                int afterLine = LineFunctions.NextCodeLine(lines, closeBraceLine + 1);
+                                if (afterLine > -1 && (CodeText.StartsWithAt(lines[afterLine], 0, CSharpKeywords.Else, true, true) || CodeText.StartsWithAt(lines[afterLine], 0, CSharpKeywords.ElseIf, true, true)))
+                                    followedByElse = true;
+                                hasBraces = true;
+                            }
+                            else
+                            {
+                                followedByElse = true;
+                            }
+                        }
+                        else
+                        {
+                            followedByElse = true;
+                        }
+                    }
+                    else
+                    {
+                        int afterLine = LineFunctions.NextCodeLine(lines, bodyLine + 1);
+                        if (afterLine > -1 && (CodeText.StartsWithAt(lines[afterLine], 0, CSharpKeywords.Else, true, true) || CodeText.StartsWithAt(lines[afterLine], 0, CSharpKeywords.ElseIf, true, true)))
+                            followedByElse = true;
+                    }
+
+                    if (!followedByElse)
+                    {
+                        if (CodeText.StartsWithAt(lines[bodyLine], 0, handlerName + "(", true, true) || CodeText.StartsWithAt(lines[bodyLine], 0, handlerName + ".Invoke(", true, true) || CodeText.StartsWithAt(lines[bodyLine], 0, qualifiedName + "(", true, true) || CodeText.StartsWithAt(lines[bodyLine], 0, qualifiedName + ".Invoke(", true, true) || TextFunctions.RemoveWhitespace(lines[bodyLine]).Contains("=" + handlerName + "(") || TextFunctions.RemoveWhitespace(lines[bodyLine]).Contains("=" + qualifiedName + "("))
+                        {
+                            if (isNullCheckOnly)
+                            {
+                                line = "ignore";
+                                if (TextFunctions.StartsWithText(lines[bodyLine], LineMarkers.Pending))
+                                    lines[bodyLine] = lines[bodyLine].Substring(LineMarkers.Pending.Length);
+                                if (hasBraces)
+                                {
+                                    lines[openBraceLine] = "ignore";
+                                    lines[closeBraceLine] = "ignore";
+                                }
+                            }
+                            else if (hasTrailingCheck)
+                            {
+                                line = line.Replace(" && " + qualifiedName + " != Nothing", "");
+                            }
+                            else if (hasLeadingCheck)
+                            {
+                                line = line.Replace(qualifiedName + " != Nothing && ", "");
+                            }
+                            converted = true;
+                            return;
+                        }
+                    }
+                }
+            }
+        }
+
+        string fieldName = eventName + VBKeywords.EventSuffix;
+        line = TextFunctions.ReplaceRange(line, index, eventName.Length, fieldName);
+        if (Brackets.IsEnclosed(line, index, BracketType.Round))
+        {
+            int openIndex = Brackets.EnclosingOpenIndex(line, index, BracketType.Round);
+            if (openIndex == -1)
+                return;
+            int closeIndex = Brackets.CloseIndex(line, openIndex);
+            if (closeIndex == -1)
+                return;
+            if (Brackets.Contents(line, openIndex, closeIndex) == fieldName)
+            {
+                string priorWord = WordFunctions.PriorWord(line, openIndex - 1);
+                if (priorWord.Length > -1)
+                {
+                    int priorIndex = TextFunctions.LastIndexOfText(line, priorWord, openIndex);
+                    if (CodeText.EndsWithAt(line, priorIndex - 1, "New", true, true))
+                    {
+                        int newIndex = TextFunctions.LastIndexOfText(line, "New", priorIndex);
+                        index = newIndex;
+                        line = TextFunctions.ReplaceRange(line, newIndex, 1 + closeIndex - newIndex, fieldName);
+                    }
+                }
+            }
+        }
+    }
+
+    public static bool InsertAddressOf(ref string line, ref int index, string methodName, VariableScope scope, bool matchQualifier, string qualifierType)
+    {
+        char next = CodeText.NextNonSpaceChar(line, index + methodName.Length);
+        if (next == '[' || next == '.' || LineFunctions.IsOperatorChar(next))
+            return false;
+        if (index > 0)
+        {
+            char prior = CodeText.PriorNonSpaceChar(line, index - 1);
+            if (LineFunctions.IsOperatorChar(prior) && prior != '=')
+                return false;
+        }
+        if (next == '(')
+        {
+            int openIndex = line.IndexOf('(', index + methodName.Length);
+            if (!CodeText.StartsWithAt(line, openIndex, "(Of ", false, true))
+                return false;
+            int closeIndex = Brackets.CloseIndex(line, openIndex);
+            if (closeIndex == -1)
+                return false;
+            if (closeIndex + 1 < line.Length)
+            {
+                char afterTypeArguments = CodeText.NextNonSpaceChar(line, closeIndex + 1);
+                if (afterTypeArguments == '(')
+                    return false;
+                if (afterTypeArguments == ')')
+                {
+                    int outerClose = line.IndexOf(')', closeIndex + 1);
+                    int outerOpen = Brackets.OpenIndex(line, outerClose);
+                    if (outerOpen > 0)
+                    {
+                        string beforeOpen = line.Substring(0, outerOpen).TrimEnd();
+                        if (CodeText.EndsWithAt(beforeOpen, beforeOpen.Length - 1, "CType", false, true) || CodeText.EndsWithAt(beforeOpen, beforeOpen.Length - 1, "DirectCast", false, true) || CodeText.EndsWithAt(beforeOpen, beforeOpen.Length - 1, "TryCast", false, true) || CodeText.EndsWithAt(beforeOpen, beforeOpen.Length - 1, "CTypeDynamic", false, true))
+                            return false;
+                    }
+                }
+            }
+        }
+
+        int insertIndex = index;
+        bool isMemberAccess = WordFunctions.IsMemberAccess(line, index);
+        if (scope == VariableScope.Global && !isMemberAccess)
+            return false;
+        if (scope == VariableScope.Local && isMemberAccess)
+            return false;
+
+        if (isMemberAccess)
+        {
+            string qualifier = WordFunctions.PriorWord(line, index - 2);
+            if (qualifier.Length > 0)
+            {
+                if (matchQualifier && (qualifier == qualifierType || TypeNameParser.AreEquivalent(qualifier, qualifierType)))
+                {
+                    insertIndex = index - qualifier.Length - 1;
+                }
+                else if (scope == VariableScope.ClassLevel && qualifier == VBKeywords.Me)
+                {
+                    insertIndex = index - qualifier.Length - 1;
+                }
+                else
+                {
+                    string baseType, genericPart, arraySuffix;
+                    if (TypeNameParser.TryParse(qualifier, out baseType, out genericPart, out arraySuffix, false, false) && (baseType == qualifierType || TypeNameParser.AreEquivalent(baseType, qualifierType)))
+                        insertIndex = index - qualifier.Length - 1;
+                    else
+                        return false;
+                }
+            }
+            else if (line[index - 2] == ')' && !matchQualifier)
+            {
+                int castOpen = Brackets.OpenIndex(line, index - 2);
+                if (castOpen > 0)
+                {
+                    string beforeCast = line.Substring(0, castOpen);
+                    if (CodeText.EndsWithAt(beforeCast, beforeCast.Length - 1, "CType", false, true))
+                        insertIndex = castOpen - "CType".Length;
+                    else if (CodeText.EndsWithAt(beforeCast, beforeCast.Length - 1, "DirectCast", false, true))
+                        insertIndex = castOpen - "DirectCast".Length;
+                    else if (CodeText.EndsWithAt(beforeCast, beforeCast.Length - 1, "TryCast", false, true))
+                        insertIndex = castOpen - "TryCast".Length;
+                    else if (CodeText.EndsWithAt(beforeCast, beforeCast.Length - 1, "CTypeDynamic", false, true))
+                        insertIndex = castOpen - "CTypeDynamic".Length;
+                    else
+                        return false;
+
+                    if (insertIndex > -1)
+                    {
+                        List<string> castArguments = CodeText.SplitTopLevel(Brackets.Contents(line, castOpen), ',', false);
+                        if (castArguments.Count == 2)
+                        {
+                            if (castArguments[1].Trim() != qualifierType && !TypeNameParser.AreEquivalent(castArguments[1].Trim(), qualifierType))
+                                return false;
+                        }
+                        else
+                        {
+                            return false;
+                        }
+                    }
+                }
+                else
+                {
+                    return false;
+                }
+            }
+            else
+            {
+                return false;
+            }
+
+            if (CodeText.StartsWithAt(line, 0, qualifier + "." + methodName, true, true))
+                return false;
+        }
+        else
+        {
+            if (CodeText.StartsWithAt(line, 0, methodName, true, true))
+                return false;
+            if (next != ')' && next != ',' && Keywords.IsCSharpKeyword(methodName))
+                return false;
+            if (SymbolTable.Instance.IsLocalVariable(methodName))
+                return false;
+        }
+
+        if (insertIndex - 1 > 0)
+        {
+            string before = line.Substring(0, insertIndex).TrimEnd();
+            if (!CodeText.EndsWithAt(before, before.Length - 1, VBKeywords.AddressOf, false, true) && !CodeText.EndsWithAt(before, before.Length - 1, "New", false, true) && !TextFunctions.EndsWithText(before, "(Of") && !TextFunctions.EndsWithText(before, " As") && !CodeText.StartsWithAt(line, index + methodName.Length, " As", false, true) && !TextFunctions.EndsWithText(before, "Private") && !TextFunctions.EndsWithText(before, "Public") && !TextFunctions.EndsWithText(before, "Friend") && !TextFunctions.EndsWithText(before, "Protected") && !CodeText.EndsWithAt(before, before.Length - 1, "NameOf(", false, true))
+            {
+                line = line.Insert(insertIndex, VBKeywords.AddressOf + " ");
+                index += VBKeywords.AddressOf.Length + 1;
+                return true;
+            }
+        }
+        return false;
+    }
+
+    public static void ConvertKeywordsToVB(ref string line)
+    {
+        foreach (string keyword in KeywordMap.Keys)
+        {
+            line = CodeText.ReplaceWholeWord(line, keyword, KeywordMap[keyword], true, true);
+        }
+    }
+
+    public static void ConvertKeywordsToCSharp(ref string line)
+    {
+        foreach (KeyValuePair<string, string> pair in KeywordMap)
+        {
+            line = CodeText.ReplaceWholeWord(line, pair.Value, pair.Key, true, true);
+        }
+    }
+
+    public static void ConvertRawStringLiteral(ref string line, List<string> lines, int lineIndex)
+    {
+        int quoteIndex = CodeText.IndexOfInCode(line, "\"\"\"", 0, true);
+        if (quoteIndex == -1)
+            return;
+
+        int dollarCount = 0;
+        if (quoteIndex > 0)
+        {
+            int firstDollar = -1;
+            for (int charIndex = quoteIndex - 1; charIndex > 0; charIndex--)
+            {
+                if (line[charIndex] == '$')
+                {
+                    dollarCount++;
+                    firstDollar = charIndex;
+                }
+                else
+                {
+                    if (dollarCount <= 1)
+                        break;
+                    line = TextFunctions.ReplaceRange(line, firstDollar, dollarCount, "$");
+                    quoteIndex -= dollarCount - 1;
+                    break;
+                }
+            }
+        }
+
+        int quoteCount = 3;
+        int contentStart = quoteIndex + "\"\"\"".Length;
+        string delimiter;
+        if (contentStart == line.Length)
+        {
+            delimiter = "\"\"\"";
+        }
+        else
+        {
+            for (int charIndex = contentStart; charIndex < line.Length; charIndex++)
+            {
+                if (line[charIndex] != '"')
+                    break;
+                quoteCount++;
+                contentStart++;
+            }
+            delimiter = CodeText.Repeat(quoteCount, "\"");
+            if (contentStart != line.Length)
+            {
+                int closeIndex = TextFunctions.IndexOfText(line, delimiter, contentStart);
+                if (closeIndex > -1)
+                {
+                    if (closeIndex + delimiter.Length < line.Length)
+                    {
+                        for (int charIndex = closeIndex + delimiter.Length; charIndex < line.Length; charIndex++)
+                        {
+                            if (line[charIndex] != '"' || !TextFunctions.StartsWithText(line.Substring(closeIndex + 1), delimiter))
+                                break;
+                            closeIndex++;
+                        }
+                    }
+                    string content = line.Substring(contentStart, closeIndex - contentStart);
+                    string rest = line.Substring(closeIndex + delimiter.Length);
+                    lines.Insert(lineIndex + 1, content);
+                    lines.Insert(lineIndex + 2, delimiter + rest);
+                    line = line.Substring(0, contentStart);
+                }
+                else
+                {
+                    return;
+                }
+            }
+        }
+
+        int closeLineIndex = -1;
+        int indentLength = -1;
+        string trailing = "";
+        for (int searchIndex = lineIndex + 1; searchIndex < lines.Count; searchIndex++)
+        {
+            string text = lines[searchIndex].TrimEnd();
+            if (TextFunctions.StartsWithText(text.TrimStart(), delimiter))
+            {
+                closeLineIndex = searchIndex;
+                indentLength = CodeText.LeadingWhitespace(text).Length;
+                trailing = text.TrimStart().Substring(delimiter.Length);
+                break;
+            }
+        }
+        if (closeLineIndex == -1)
+            return;
+
+        line = TextFunctions.ReplaceRange(line, quoteIndex, quoteCount, "\"DorbevoTempVerbatimOpenTag");
+        for (int contentIndex = lineIndex + 1; contentIndex < closeLineIndex; contentIndex++)
+        {
+            string text = lines[contentIndex].TrimEnd();
+            lines[contentIndex] = "ignore";
+            if (dollarCount > 0)
+            {
+                string openDelimiter = CodeText.Repeat(dollarCount, "{");
+                string closeDelimiter = CodeText.Repeat(dollarCount, "}");
+                bool joinedToNext = false;
+                int braceIndex = -1;
+                while ((braceIndex = text.IndexOf('{', braceIndex + 1)) > -1)
+                {
+                    if (CodeText.StartsWithAt(text, braceIndex, openDelimiter, false, true) && (braceIndex + openDelimiter.Length >= text.Length || text[braceIndex + openDelimiter.Length] != '{'))
+                    {
+                        int closeBrace = TextFunctions.IndexOfText(text, closeDelimiter, braceIndex + 1);
+                        if (closeBrace > -1)
+                        {
+                            text = TextFunctions.ReplaceRange(text, closeBrace, closeDelimiter.Length, "tempdelimclose");
+                            text = TextFunctions.ReplaceRange(text, braceIndex, openDelimiter.Length, "tempdelimopen");
+                        }
+                        else if (contentIndex + 1 < closeLineIndex)
+                        {
+                            lines[contentIndex + 1] = text + lines[contentIndex + 1].TrimStart();
+                            joinedToNext = true;
+                        }
+                    }
+                }
+                if (joinedToNext)
+                    continue;
+                text = text.Replace("{", "{{");
+                text = text.Replace("}", "}}");
+                text = text.Replace("tempdelimopen", "{");
+                text = text.Replace("tempdelimclose", "}");
+            }
+            if (CodeText.LeadingWhitespace(text).Length >= indentLength)
+                text = text.Substring(indentLength);
+            else if (text.Length > 0)
+                text = text.TrimStart();
+            text = text.Replace("\"", "DorbevoTempVerbatimDoubleQuote");
+            int backslashIndex = -2;
+            while (backslashIndex + 2 < text.Length && (backslashIndex = text.IndexOf('\\', backslashIndex + 2)) > -1)
+            {
+                text = TextFunctions.ReplaceCharAt(text, backslashIndex, "\\\\");
+            }
+            if (!CodeText.EndsWithAt(line, line.Length - 1, "DorbevoTempVerbatimOpenTag", false, true))
+                line = line + "DorbevoTempVerbatimStringLiteralLineJoin";
+            line = line + text;
+        }
+        line = line + "DorbevoTempVerbatimCloseTag\"";
+        line = line + trailing;
+        line = CodeText.ReplaceInCode(line, "+ DorbevoTempVerbatimDoubleQuoteDorbevoTempVerbatimDoubleQuote +", "+", true, true);
+        lines[closeLineIndex] = "ignore";
+    }
+
+    public static bool IsStatementCall(string expression)
+    {
+        if (expression.EndsWith(')'))
+        {
+            int openIndex = Brackets.OpenIndex(expression, expression.Length - 1);
+            if (openIndex > -1)
+            {
+                string callName = WordFunctions.PriorQualifiedName(expression, openIndex - 1);
+                if (callName.Length == 0)
+                    return false;
+                if (TextFunctions.StartsWithText(callName, "Set") || TextFunctions.StartsWithText(callName, "set"))
+                    return true;
+                string argumentText = Brackets.ArgumentText(expression, openIndex);
+                if (argumentText.Contains("sender") && argumentText.Contains("args"))
+                    return true;
+                switch (callName)
+                {
+                    case "Add":
+                    case "Log":
+                    case "AddRange":
+                    case "RemoveAt":
+                    case "Clear":
+                    case "Reset":
+                    case "Write":
+                    case "CopyTo":
+                    case "Insert":
+                    case "InsertRange":
+                    case "Sort":
+                    case "WriteLine":
+                        return true;
+                }
+            }
+        }
+        return false;
+    }
+
+    private static string GetControlCharacter(char escapeLetter, bool useStringConstants)
+    {
+        if (useStringConstants)
+        {
+            switch (escapeLetter)
+            {
+                case 'r':
+                    return "Microsoft.VisualBasic.Constants.vbCr";
+                case 'n':
+                    return "Microsoft.VisualBasic.Constants.vbLf";
+                case 'b':
+                    return "Microsoft.VisualBasic.Constants.vbBack";
+                case 't':
+                    return "Microsoft.VisualBasic.Constants.vbTab";
+                case 'v':
+                    return "Microsoft.VisualBasic.Constants.vbVerticalTab";
+                case 'f':
+                    return "Microsoft.VisualBasic.Constants.vbFormFeed";
+                case '0':
+                    return "Microsoft.VisualBasic.Constants.vbNullChar";
+                case 'a':
+                    return "ChrW(7)";
+                default:
+                    return "";
+            }
+        }
+        if (ConverterOptions.Instance.UseChrW)
+        {
+            switch (escapeLetter)
+            {
+                case 'r':
+                    return "ChrW(13)";
+                case 'n':
+                    return "ChrW(10)";
+                case 'b':
+                    return "ChrW(8)";
+                case 't':
+                    return "ChrW(9)";
+                case 'v':
+                    return "ChrW(11)";
+                case 'f':
+                    return "ChrW(12)";
+                case '0':
+                    return "ChrW(0)";
+                case 'a':
+                    return "ChrW(7)";
+                default:
+                    return "";
+            }
+        }
+        switch (escapeLetter)
+        {
+            case 'r':
+                return "Microsoft.VisualBasic.ControlChars.Cr";
+            case 'n':
+                return "Microsoft.VisualBasic.ControlChars.Lf";
+            case 'b':
+                return "Microsoft.VisualBasic.ControlChars.Back";
+            case 't':
+                return "Microsoft.VisualBasic.ControlChars.Tab";
+            case 'v':
+                return "Microsoft.VisualBasic.ControlChars.VerticalTab";
+            case 'f':
+                return "Microsoft.VisualBasic.ControlChars.FormFeed";
+            case '0':
+                return "Microsoft.VisualBasic.ControlChars.NullChar";
+            case 'a':
+                return "ChrW(7)";
+            default:
+                return "";
+        }
+    }
+
+    public static void ConvertCharAndStringLiterals(ref string line)
+    {
+        line = CodeText.ReplaceInCode(line, "'\\\"'", "\"\"\"\"c", true, true);
+        line = CodeText.ReplaceInCode(line, "'\"'", "\"\"\"\"c", true, true);
+        ConvertStringEscapes(ref line);
+        ConvertCharLiterals(ref line);
+    }
+
+    private static void ConvertCharLiterals(ref string line)
+    {
+        int quoteIndex = -1;
+        while ((quoteIndex = CodeText.FindInCode(line, "'", quoteIndex + 1, true)) > -1)
+        {
+            if (AppCore.CancelRequested)
+                return;
+            int commentIndex = CodeText.IndexOfInCode(line, Comments.Marker, 0, true);
+            if (commentIndex > -1 && quoteIndex > commentIndex)
+                return;
+            if (quoteIndex == line.Length - 1)
+                return;
+
+            if (line[quoteIndex + 1] == '\\')
+            {
+                if (line.Length > quoteIndex + 3 && line[quoteIndex + 3] == '\'')
+                {
+                    char escaped = line[quoteIndex + 2];
+                    if (escaped == '\\')
+                    {
+                        line = TextFunctions.ReplaceRange(line, quoteIndex, 4, "\"\\\"c");
+                        quoteIndex += 4;
+                    }
+                    else if (escaped == '\'')
+                    {
+                        line = TextFunctions.ReplaceRange(line, quoteIndex, 4, "\"'\"c");
+                        quoteIndex += 4;
+                    }
+                    else if (escaped == '"')
+                    {
+                        line = TextFunctions.ReplaceRange(line, quoteIndex, 4, "\"\"\"\"c");
+                        quoteIndex += 5;
+                    }
+                    else
+                    {
+                        string constant = GetControlCharacter(escaped, false);
+                        if (constant.Length > 0)
+                        {
+                            line = TextFunctions.ReplaceRange(line, quoteIndex, 4, constant);
+                            quoteIndex += constant.Length;
+                        }
+                    }
+                }
+                else if (line.Length > quoteIndex + 4 && (line[quoteIndex + 2] == 'u' || line[quoteIndex + 2] == 'x' || line[quoteIndex + 2] == 'U'))
+                {
+                    bool replaced = false;
+                    string hexDigits = ReadHexDigits(line, quoteIndex + 3);
+                    if (hexDigits.Length == 4)
+                    {
+                        string constant = GetControlCharacter(GetEscapeLetter(line.Substring(quoteIndex + 3, 4)), false);
+                        if (constant.Length > 0)
+                        {
+                            line = TextFunctions.ReplaceRange(line, quoteIndex, 8, constant);
+                            replaced = true;
+                        }
+                    }
+                    if (!replaced)
+                        line = TextFunctions.ReplaceRange(line, quoteIndex, 4 + hexDigits.Length, "ChrW(&H" + hexDigits + ")");
+                }
+            }
+            else if (line.Length > quoteIndex + 2 && line[quoteIndex + 2] == '\'')
+            {
+                if (line[quoteIndex + 1] == '"')
+                {
+                    line = TextFunctions.ReplaceRange(line, quoteIndex, 3, "\"\"\"\"c");
+                    quoteIndex += 5;
+                }
+                else
+                {
+                    line = TextFunctions.ReplaceRange(line, quoteIndex, 1, "\"");
+                    line = TextFunctions.ReplaceRange(line, quoteIndex + 2, 1, "\"c");
+                    quoteIndex += 4;
+                }
+            }
+        }
+    }
+
+    private static void ConvertStringEscapes(ref string line)
+    {
+        int backslashIndex = -1;
+        while (backslashIndex + 1 < line.Length && (backslashIndex = line.IndexOf('\\', backslashIndex + 1)) > 0)
+        {
+            if (AppCore.CancelRequested)
+                return;
+            if (line.Length < backslashIndex + 2)
+                return;
+            if (!CodeText.IsInStringLiteral(line, backslashIndex))
+                continue;
+
+            if (line.Length > backslashIndex + 3 && line.Substring(backslashIndex, 4) == "\\r\\n")
+            {
+                SpliceIntoString(ref line, ref backslashIndex, 4, "vbCrLf");
+            }
+            else if (line[backslashIndex + 1] == 'u' || line[backslashIndex + 1] == 'x' || line[backslashIndex + 1] == 'U')
+            {
+                if (line.Length > backslashIndex + 2)
+                {
+                    bool replaced = false;
+                    string hexDigits = ReadHexDigits(line, backslashIndex + 2);
+                    if (hexDigits.Length == 4)
+                    {
+                        char escapeLetter = GetEscapeLetter(line.Substring(backslashIndex + 2, 4));
+                        if (escapeLetter != 0)
+                        {
+                            line = TextFunctions.ReplaceRange(line, backslashIndex + 1, 5, escapeLetter.ToString());
+                            backslashIndex--;
+                            replaced = true;
+                        }
+                    }
+                    if (!replaced)
+                        SpliceIntoString(ref line, ref backslashIndex, 2 + hexDigits.Length, "ChrW(&H" + hexDigits + ").ToString()");
+                }
+            }
+            else
+            {
+                char escaped = line[backslashIndex + 1];
+                if (escaped == '\\')
+                {
+                    line = TextFunctions.ReplaceRange(line, backslashIndex, 2, TempBackslash);
+                }
+                else if (escaped == '\'')
+                {
+                    line = TextFunctions.ReplaceRange(line, backslashIndex, 2, "'");
+                }
+                else if (escaped == '"')
+                {
+                    line = TextFunctions.ReplaceRange(line, backslashIndex, 2, TempDoubleQuote);
+                }
+                else
+                {
+                    string constant = GetControlCharacter(escaped, true);
+                    if (constant.Length > 0)
+                        SpliceIntoString(ref line, ref backslashIndex, 2, constant);
+                }
+            }
+        }
+    }
+
+    private static void SpliceIntoString(ref string line, ref int index, int length, string expression)
+    {
+        string prefix = "";
+        if (index > 0)
+        {
+            if (line[index - 1] == '"' && (index < 2 || line[index - 2] != '"'))
+            {
+                line = line.Remove(index - 1, 1);
+                index = index - 1;
+            }
+            else
+            {
+                prefix = "\" + ";
+            }
+        }
+        string suffix = "";
+        if (line.Length > index + length)
+        {
+            if (line[index + length] == '"')
+                line = line.Remove(index + length, 1);
+            else
+                suffix = " + \"";
+        }
+        line = TextFunctions.ReplaceRange(line, index, length, prefix + expression + suffix);
+    }
+
+    private static string ReadHexDigits(string text, int startIndex)
+    {
+        char marker = text[startIndex - 1];
+        for (int charIndex = startIndex; charIndex < text.Length; charIndex++)
+        {
+            if ((marker == 'u' || marker == 'x') && charIndex == startIndex + 4)
+                return text.Substring(startIndex, 4);
+            if (marker == 'U' && charIndex == startIndex + 8)
+                return text.Substring(startIndex, 8);
+            if (CharacterSets.HexDigits.IndexOf(text[charIndex]) == -1)
+                return text.Substring(startIndex, charIndex - startIndex);
+        }
+        return text.Substring(startIndex);
+    }
+
+    public static void ConvertCharArithmetic(ref string line, string variableName, ref int startIndex, ref int endIndex)
+    {
+        string compactLine = TextFunctions.RemoveWhitespace(line);
+        if (compactLine == TextFunctions.RemoveWhitespace(variableName) + "+=1")
+        {
+            line = CodeText.LeadingWhitespace(line) + variableName + " = ChrW(AscW(" + variableName + ") + 1)";
+            return;
+        }
+        if (compactLine == TextFunctions.RemoveWhitespace(variableName) + "-=1")
+        {
+            line = CodeText.LeadingWhitespace(line) + variableName + " = ChrW(AscW(" + variableName + ") - 1)";
+            return;
+        }
+
+        bool needsAscW = false;
+        if (startIndex > 0)
+        {
+            bool isComparison = false;
+            if (CodeText.StartsWithAt(line, 0, "For ", true, true) && CodeText.EndsWithAt(line, startIndex - 1, " To", true, true))
+            {
+                needsAscW = true;
+            }
+            else
+            {
+                int operatorIndex;
+                char prior = CodeText.PriorNonSpaceChar(line, startIndex - 1);
+                switch (prior)
+                {
+                    case '=':
+                        {
+                            operatorIndex = line.LastIndexOf(prior, startIndex);
+                            if (operatorIndex <= 0)
+                                break;
+                            if (line[operatorIndex - 1] == '=' || line[operatorIndex - 1] == '!')
+                            {
+                                isComparison = true;
+                                string leftOperand = LineFunctions.LeftOperand(line, operatorIndex - 1, OperandFlags.None);
+                                string baseType, genericPart, arraySuffix;
+                                if (TypeNameParser.IsNumericLiteral(leftOperand))
+                                    needsAscW = true;
+                                else if (TypeNameParser.TryParse(leftOperand, out baseType, out genericPart, out arraySuffix, false, false) && TypeNameParser.IsNumericType(baseType, genericPart))
+                                    needsAscW = true;
+                                break;
+                            }
+                            switch (line[operatorIndex - 1])
+                            {
+                                case '+':
+                                    if (endIndex < line.Length && CodeText.StartsWithAt(line, endIndex, '.', true))
+                                        break;
+                                    operatorIndex = line.LastIndexOf('+', startIndex);
+                                    string assignedText = line.Substring(0, operatorIndex).Trim();
+                                    if (assignedText.Length > 0 && TypeNameParser.GetLiteralKind(assignedText) != LiteralKind.String)
+                                        needsAscW = true;
+                                    break;
+                                case '-':
+                                    if (endIndex < line.Length && CodeText.StartsWithAt(line, endIndex, '.', true))
+                                        break;
+                                    needsAscW = true;
+                                    break;
+                                case '&':
+                                    operatorIndex = line.LastIndexOf('&', startIndex);
+                                    if (operatorIndex > 0 && line[operatorIndex - 1] != '&')
+                                        needsAscW = true;
+                                    break;
+                                case '|':
+                                    operatorIndex = line.LastIndexOf('|', startIndex);
+                                    if (operatorIndex > 0 && line[operatorIndex - 1] != '|')
+                                        needsAscW = true;
+                                    break;
+                                case '<':
+                                case '>':
+                                    isComparison = true;
+                                    break;
+                            }
+                            break;
+                        }
+                    case '+':
+                        {
+                            if (endIndex < line.Length && CodeText.StartsWithAt(line, endIndex, '.', true))
+                                break;
+                            operatorIndex = line.LastIndexOf(prior, startIndex);
+                            string leftOperand = LineFunctions.LeftOperand(line, operatorIndex, OperandFlags.None).Trim();
+                            if (leftOperand.Length > 0 && TypeNameParser.GetLiteralKind(leftOperand) != LiteralKind.String)
+                                needsAscW = true;
+                            break;
+                        }
+                    case '-':
+                        if (endIndex < line.Length && CodeText.StartsWithAt(line, endIndex, '.', true))
+                            break;
+                        needsAscW = true;
+                        break;
+                    case '&':
+                        {
+                            operatorIndex = line.LastIndexOf('&', startIndex);
+                            char following = CodeText.NextNonSpaceChar(line, endIndex);
+                            int followingIndex = line.IndexOf(following, endIndex);
+                            bool followedByComparison = false;
+                            if (followingIndex + 1 < line.Length)
+                            {
+                                if (following == '<' || following == '>')
+                                    followedByComparison = true;
+                                else if (following == '=' || following == '!')
+                                    followedByComparison = CodeText.NextNonSpaceChar(line, followingIndex + 1) == '=';
+                            }
+                            if (!followedByComparison && operatorIndex > 0 && line[operatorIndex - 1] != '&')
+                                needsAscW = true;
+                            break;
+                        }
+                    case '|':
+                        {
+                            operatorIndex = line.LastIndexOf('|', startIndex);
+                            char following = CodeText.NextNonSpaceChar(line, endIndex);
+                            int followingIndex = line.IndexOf(following, endIndex);
+                            bool followedByComparison = false;
+                            if (followingIndex + 1 < line.Length)
+                            {
+                                if (following == '<' || following == '>')
+                                    followedByComparison = true;
+                                else if (following == '=' || following == '!')
+                                    followedByComparison = CodeText.NextNonSpaceChar(line, followingIndex + 1) == '=';
+                            }
+                            if (!followedByComparison && operatorIndex > 0 && line[operatorIndex - 1] != '|')
+                                needsAscW = true;
+                            break;
+                        }
+                    case '^':
+                        needsAscW = true;
+                        break;
+                    case '<':
+                    case '>':
+                        {
+                            operatorIndex = line.LastIndexOf(prior, startIndex);
+                            if (operatorIndex > 0 && line[operatorIndex - 1] == prior)
+                            {
+                                needsAscW = true;
+                                break;
+                            }
+                            string leftOperand = LineFunctions.LeftOperand(line, operatorIndex, OperandFlags.None);
+                            string baseType, genericPart, arraySuffix;
+                            if (TypeNameParser.IsNumericLiteral(leftOperand))
+                                needsAscW = true;
+                            else if (TypeNameParser.TryParse(leftOperand, out baseType, out genericPart, out arraySuffix, false, false) && TypeNameParser.IsNumericType(baseType, genericPart))
+                                needsAscW = true;
+                            else
+                                isComparison = true;
+                            break;
+                        }
+                }
+            }
+
+            if (!needsAscW && endIndex < line.Length)
+            {
+                if (CodeText.StartsWithAt(line, 0, "For ", true, true) && CodeText.StartsWithAt(line, endIndex, "To ", true, true))
+                {
+                    needsAscW = true;
+                }
+                else
+                {
+                    int operatorIndex;
+                    char following = CodeText.NextNonSpaceChar(line, endIndex);
+                    switch (following)
+                    {
+                        case '!':
+                        case '=':
+                            {
+                                operatorIndex = line.IndexOf(following, startIndex);
+                                if (operatorIndex >= line.Length - 1 || line[operatorIndex + 1] != '=')
+                                    break;
+                                char afterOperator = CodeText.NextNonSpaceChar(line, operatorIndex + 2);
+                                if (afterOperator == '&' || char.IsDigit(afterOperator))
+                                {
+                                    needsAscW = true;
+                                    break;
+                                }
+                                string rightOperand = LineFunctions.RightOperand(line, operatorIndex + 1, OperandFlags.None);
+                                if (rightOperand.Length <= 0)
+                                    break;
+                                string baseType, genericPart, arraySuffix;
+                                if (TypeNameParser.IsNumericLiteral(rightOperand))
+                                    needsAscW = true;
+                                else if (TypeNameParser.TryParse(rightOperand, out baseType, out genericPart, out arraySuffix, false, false) && TypeNameParser.IsNumericType(baseType, genericPart))
+                                    needsAscW = true;
+                                break;
+                            }
+                        case '+':
+                            {
+                                operatorIndex = line.IndexOf(following, startIndex);
+                                string rightOperand = LineFunctions.RightOperand(line, operatorIndex, OperandFlags.None).Trim();
+                                if (rightOperand.Length > 0 && TypeNameParser.GetLiteralKind(rightOperand) != LiteralKind.String)
+                                    needsAscW = true;
+                                break;
+                            }
+                        case '-':
+                            needsAscW = true;
+                            break;
+                        case '&':
+                            operatorIndex = line.IndexOf('&', startIndex);
+                            if (!isComparison && operatorIndex < line.Length - 1 && line[operatorIndex + 1] != '&')
+                                needsAscW = true;
+                            break;
+                        case '|':
+                            operatorIndex = line.IndexOf('|', startIndex);
+                            if (!isComparison && operatorIndex < line.Length - 1 && line[operatorIndex + 1] != '|')
+                                needsAscW = true;
+                            break;
+                        case '^':
+                            needsAscW = true;
+                            break;
+                        case '<':
+                        case '>':
+                            {
+                                operatorIndex = line.IndexOf(following, startIndex);
+                                if (operatorIndex < line.Length - 1 && line[operatorIndex + 1] == following)
+                                {
+                                    needsAscW = true;
+                                    break;
+                                }
+                                char afterOperator = CodeText.NextNonSpaceChar(line, operatorIndex + 1);
+                                if (afterOperator == '&' || char.IsDigit(afterOperator))
+                                {
+                                    needsAscW = true;
+                                    break;
+                                }
+                                int operatorLength;
+                                if (afterOperator == '=')
+                                    operatorLength = 2;
+                                else
+                                    operatorLength = 1;
+                                string rightOperand = LineFunctions.RightOperand(line, operatorIndex + (operatorLength - 1), OperandFlags.None);
+                                if (rightOperand.Length <= 0)
+                                    break;
+                                string baseType, genericPart, arraySuffix;
+                                if (TypeNameParser.IsNumericLiteral(rightOperand))
+                                    needsAscW = true;
+                                else if (TypeNameParser.TryParse(rightOperand, out baseType, out genericPart, out arraySuffix, false, false) && TypeNameParser.IsNumericType(baseType, genericPart))
+                                    needsAscW = true;
+                                break;
+                            }
+                    }
+                }
+            }
+
+            if (needsAscW)
+            {
+                if (endIndex == line.Length)
+                    line = line + ")";
+                else
+                    line = line.Insert(endIndex, ")");
+                line = line.Insert(startIndex, "AscW(");
+                startIndex = startIndex + "AscW(".Length;
+                endIndex = startIndex + variableName.Length;
+            }
+        }
+    }
+
+    public static void ConvertEqualityOperator(ref string line, string operand, string csOperator, string vbOperator, string methodName, string typeName, ref int startIndex, ref int endIndex)
+    {
+        int operatorLength = csOperator.Length;
+        string originalLine = line;
+        bool changed = false;
+        int originalStart = startIndex;
+        int originalEnd = endIndex;
+        try
+        {
+            if (endIndex < line.Length && CodeText.StartsWithAt(line, endIndex, csOperator, true, true))
+            {
+                int operatorIndex = TextFunctions.IndexOfText(line, csOperator, endIndex);
+                if (line[operatorIndex - 1] != ' ')
+                {
+                    line = line.Insert(operatorIndex, " ");
+                    operatorIndex++;
+                }
+                if (operatorIndex < line.Length - operatorLength && line[operatorIndex + operatorLength] != ' ')
+                    line = line.Insert(operatorIndex + operatorLength, " ");
+
+                string rightOperand = LineFunctions.RightOperand(line, operatorIndex + operatorLength - 1, OperandFlags.None).Trim();
+                if (rightOperand.Length == 0)
+                    return;
+                string baseType, genericPart, arraySuffix;
+                if (TypeNameParser.TryParse(rightOperand, out baseType, out genericPart, out arraySuffix, false, false) && genericPart.Length == 0 && arraySuffix.Length == 0 && TypeNames.IsValueTypeName(baseType))
+                    return;
+                if (startIndex > 0)
+                {
+                    char prior = CodeText.PriorNonSpaceChar(line, startIndex - 1);
+                    if (PrefixOperatorChars.Contains(prior))
+                        return;
+                }
+                string rightType = LineFunctions.GetCastType(rightOperand);
+                if (rightType.Length > 0 && TypeCatalog.IsValueType(rightType))
+                    return;
+
+                changed = true;
+                if (vbOperator.Length > 0)
+                {
+                    line = TextFunctions.ReplaceRange(line, operatorIndex, operatorLength, vbOperator);
+                }
+                else if (methodName.Length > 0)
+                {
+                    int rightIndex = TextFunctions.IndexOfText(line, rightOperand, operatorIndex);
+                    line = TextFunctions.ReplaceRange(line, rightIndex, rightOperand.Length, rightOperand + ")");
+                    line = TextFunctions.ReplaceRange(line, operatorIndex - 1, 4, "." + methodName + "(");
+                }
+                if (csOperator == "!=" && vbOperator != VBKeywords.IsNot)
+                {
+                    string negated = "Not " + operand;
+                    int shift = "Not".Length + 1;
+                    line = TextFunctions.ReplaceRange(line, startIndex, operand.Length, negated);
+                    startIndex = startIndex + shift;
+                    endIndex = endIndex + shift;
+                }
+            }
+
+            if (CodeText.EndsWithAt(line, startIndex - 1, csOperator, true, true))
+            {
+                int operatorIndex = TextFunctions.LastIndexOfText(line, csOperator, startIndex);
+                if (endIndex < line.Length)
+                {
+                    char following = CodeText.NextNonSpaceChar(line, endIndex);
+                    if (following == '.' || following == '[')
+                        return;
+                }
+                if (operatorIndex > 0 && line[operatorIndex - 1] != ' ')
+                {
+                    line = line.Insert(operatorIndex, " ");
+                    operatorIndex++;
+                    startIndex = startIndex + 1;
+                    endIndex = endIndex + 1;
+                }
+                string leftOperand = LineFunctions.LeftOperand(line, operatorIndex - 1, OperandFlags.None).Trim();
+                string baseType, genericPart, arraySuffix;
+                if (TypeNameParser.TryParse(leftOperand, out baseType, out genericPart, out arraySuffix, false, false) && genericPart.Length == 0 && arraySuffix.Length == 0 && TypeNames.IsValueTypeName(baseType))
+                    return;
+                int castEnd;
+                string castType, castExpression;
+                if (leftOperand.StartsWith('(') && CastParser.TryParse(ref leftOperand, 0, out castEnd, out castType, out castExpression) && TypeNames.IsValueTypeName(TypeNames.ToVB(castType)))
+                    return;
+                if (operand != VBKeywords.Nothing && leftOperand.Length > 0 && leftOperand.IndexOf('.') > -1 && methodName != "Equals" && ValueTypeAnalysis.Instance.IsValueTypeMember(leftOperand, typeName))
+                    return;
+                if (line[operatorIndex + operatorLength] != ' ')
+                {
+                    line = line.Insert(operatorIndex + operatorLength, " ");
+                    startIndex = startIndex + 1;
+                    endIndex = endIndex + 1;
+                }
+
+                changed = true;
+                if (vbOperator.Length > 0)
+                {
+                    line = TextFunctions.ReplaceRange(line, operatorIndex, operatorLength, vbOperator);
+                    int shift;
+                    if (vbOperator.Length > operatorLength)
+                        shift = vbOperator.Length - operatorLength;
+                    else
+                        shift = operatorLength - vbOperator.Length;
+                    startIndex = startIndex + shift;
+                    endIndex = endIndex + shift;
+                }
+                else if (methodName.Length > 0)
+                {
+                    int operandIndex = TextFunctions.IndexOfText(line, operand, operatorIndex);
+                    line = TextFunctions.ReplaceRange(line, operandIndex, operand.Length, operand + ")");
+                    startIndex = startIndex + 1;
+                    endIndex = endIndex + 1;
+                    line = TextFunctions.ReplaceRange(line, operatorIndex - 1, 4, "." + methodName + "(");
+                    int shift = methodName.Length - 2;
+                    startIndex = startIndex + shift;
+                    endIndex = endIndex + shift;
+                }
+                if (csOperator == "!=")
+                {
+                    if (operand != VBKeywords.Nothing)
+                    {
+                        string leftType = LineFunctions.GetCastType(leftOperand);
+                        if (leftType.Length > 0 && TypeCatalog.IsValueType(leftType))
+                            return;
+                    }
+                    if (vbOperator != VBKeywords.IsNot)
+                    {
+                        int leftIndex = CodeText.LastIndexOfInCode(line, leftOperand, operatorIndex, true);
+                        line = TextFunctions.ReplaceRange(line, leftIndex, leftOperand.Length, "Not " + leftOperand);
+                        int shift = "Not".Length + 1;
+                        startIndex = startIndex + shift;
+                        endIndex = endIndex + shift;
+                    }
+                }
+            }
+        }
+        finally
+        {
+            if (!changed)
+            {
+                line = originalLine;
+                startIndex = originalStart;
+                endIndex = originalEnd;
+            }
+        }
+    }
+
+    public static void ConvertNullComparisons(ref string line, string operand, string typeName, ref int startIndex, ref int endIndex)
+    {
+        if (TextFunctions.IndexOfText(line, "==") == -1 && TextFunctions.IndexOfText(line, "!=") == -1)
+            return;
+        ConvertEqualityOperator(ref line, operand, "==", VBKeywords.Is, "", typeName, ref startIndex, ref endIndex);
+        ConvertEqualityOperator(ref line, operand, "!=", VBKeywords.IsNot, "", typeName, ref startIndex, ref endIndex);
+    }
+
+    public static void ConvertHexLiterals(ref string line)
+    {
+        int prefixIndex = -1;
+        while ((prefixIndex = CodeText.FindInCode(line, "0X", prefixIndex + 1, false)) > -1)
+        {
+            if (AppCore.CancelRequested)
+                return;
+            if (prefixIndex == 0)
+                continue;
+            if (prefixIndex + 1 == line.Length - 1)
+                return;
+            if (!WordFunctions.IsLetter(line[prefixIndex - 1]) && !char.IsDigit(line[prefixIndex - 1]) && line[prefixIndex - 1] != '_')
+            {
+                line = TextFunctions.ReplaceRange(line, prefixIndex, 2, "&H");
+                for (int digitIndex = prefixIndex + 2; digitIndex < line.Length; digitIndex++)
+                {
+                    if (line[digitIndex] != '0')
+                        break;
+                    if (digitIndex + 1 < line.Length && (WordFunctions.IsLetter(line[digitIndex + 1]) || char.IsDigit(line[digitIndex + 1])))
+                    {
+                        char suffix = char.ToUpper(line[digitIndex + 1]);
+                        if (suffix == 'I' || suffix == 'L' || suffix == 'S' || suffix == 'U')
+                            continue;
+                        line = line.Remove(digitIndex, 1);
+                        digitIndex--;
+                    }
+                }
+                if (prefixIndex > 0 && line[prefixIndex - 1] == '&')
+                    line = line.Insert(prefixIndex, " ");
+            }
+        }
+    }
+
+    public static void ConvertBinaryLiterals(ref string line)
+    {
+        int prefixIndex = -1;
+        while ((prefixIndex = CodeText.FindInCode(line, "0b", prefixIndex + 1, false)) > -1)
+        {
+            if (AppCore.CancelRequested)
+                return;
+            if (prefixIndex == 0)
+                continue;
+            if (prefixIndex + 1 == line.Length - 1)
+                return;
+            if (!WordFunctions.IsLetter(line[prefixIndex - 1]) && !char.IsDigit(line[prefixIndex - 1]) && line[prefixIndex - 1] != '_')
+            {
+                line = TextFunctions.ReplaceRange(line, prefixIndex, 2, "&B");
+                if (prefixIndex > 0 && line[prefixIndex - 1] == '&')
+                    line = line.Insert(prefixIndex, " ");
+            }
+        }
+    }
+
+    public static bool QualifyMemberReference(ref string line, string memberName, string existingQualifier, ref int index, bool isShared, bool isInModule, string typeName, out string addedQualifier)
+    {
+        addedQualifier = "";
+        if (existingQualifier.Length > 0)
+            return false;
+        if (SymbolTable.Instance.IsField(memberName) || SymbolTable.Instance.IsProperty(memberName))
+        {
+            if (isShared || isInModule)
+                addedQualifier = typeName;
+            else
+                addedQualifier = VBKeywords.Me;
+            line = line.Insert(index, addedQualifier + ".");
+            index = index + (addedQualifier.Length + 1);
+            return true;
+        }
+        return false;
+    }
+
+    private static char GetEscapeLetter(string hexDigits)
+    {
+        switch (hexDigits.ToUpper())
+        {
+            case "000D":
+                return 'r';
+            case "000A":
+                return 'n';
+            case "000C":
+                return 'f';
+            case "000B":
+                return 'v';
+            case "0009":
+                return 't';
+            case "0008":
+                return 'b';
+            default:
+                return '\0';
+        }
+    }
+
+    public static void ConvertLogicalOperators(ref string line)
+    {
+        int caretIndex = -1;
+        while ((caretIndex = CodeText.IndexOfInCode(line, '^', caretIndex + 1)) > -1)
+        {
+            if (AppCore.CancelRequested)
+                return;
+            if (caretIndex > 0)
+            {
+                char prior = CodeText.PriorNonSpaceChar(line, caretIndex - 1);
+                if (prior == '.' || prior == '[')
+                    continue;
+            }
+            if (caretIndex + 1 < line.Length && line[caretIndex + 1] == '=')
+            {
+                string target = LineFunctions.LeftOperand(line, caretIndex, OperandFlags.None).Trim();
+                line = TextFunctions.ReplaceRange(line, caretIndex, "^=".Length, " = " + target + " Xor ");
+                CodeText.NormalizeSpaces(ref line);
+            }
+            else
+            {
+                if (CodeText.LastIndexOfWord(line, "Operator", caretIndex, true) == -1)
+                {
+                    string leftOperand = LineFunctions.LeftOperand(line, caretIndex, OperandFlags.None).Trim();
+                    if (leftOperand.Length > 0)
+                    {
+                        int leftIndex = TextFunctions.LastIndexOfText(line, leftOperand, caretIndex);
+                        if (leftIndex > 0)
+                        {
+                            string before = line.Substring(0, leftIndex).TrimEnd();
+                            bool needsParentheses = TextFunctions.EndsWithText(before, "&&") || TextFunctions.EndsWithText(before, "||") || before.EndsWith('|');
+                            string rightOperand = LineFunctions.RightOperand(line, caretIndex, OperandFlags.None).Trim();
+                            int rightEnd = TextFunctions.IndexOfText(line, rightOperand, caretIndex) + rightOperand.Length;
+                            if (!needsParentheses && rightEnd < line.Length)
+                            {
+                                string after = line.Substring(rightEnd).TrimStart();
+                                needsParentheses = TextFunctions.StartsWithText(after, "&&") || TextFunctions.StartsWithText(after, "||") || after.StartsWith('|');
+                            }
+                            if (needsParentheses)
+                            {
+                                line = line.Insert(rightEnd, ")");
+                                line = line.Insert(leftIndex, "(");
+                                caretIndex++;
+                            }
+                        }
+                    }
+                }
+                line = TextFunctions.ReplaceCharAt(line, caretIndex, " Xor ");
+            }
+        }
+
+        line = CodeText.ReplaceInCode(line, "&&", " AndAlso ", true, true);
+        line = CodeText.ReplaceInCode(line, "||", " OrElse ", true, true);
+
+        int ampersandIndex = -1;
+        while ((ampersandIndex = CodeText.IndexOfInCode(line, '&', ampersandIndex + 1)) > -1)
+        {
+            if (AppCore.CancelRequested)
+                return;
+            if (ampersandIndex > 0)
+            {
+                char prior = CodeText.PriorNonSpaceChar(line, ampersandIndex - 1);
+                if (!WordFunctions.IsLetter(prior) && !char.IsDigit(prior) && prior != '_' && prior != ')' && prior != ']' && prior != '"')
+                    continue;
+            }
+            if (ampersandIndex + 1 >= line.Length || line[ampersandIndex + 1] != 'H')
+            {
+                if (ampersandIndex + 1 < line.Length && line[ampersandIndex + 1] == '=')
+                {
+                    string target = LineFunctions.LeftOperand(line, ampersandIndex, OperandFlags.None);
+                    if (CodeText.LastIndexOfInCode(line, target, ampersandIndex, true) > -1)
+                    {
+                        string spacer;
+                        if (line[ampersandIndex + 2] != ' ')
+                            spacer = " ";
+                        else
+                            spacer = "";
+                        line = TextFunctions.ReplaceRange(line, ampersandIndex, 2, "= " + target + " And" + spacer);
+                    }
+                }
+                else
+                {
+                    line = TextFunctions.ReplaceCharAt(line, ampersandIndex, " And ");
+                }
+            }
+        }
+        line = line.Replace("ConverterTempAmpersand", "&");
+
+        int pipeIndex = -1;
+        while ((pipeIndex = CodeText.IndexOfInCode(line, '|', pipeIndex + 1)) > -1)
+        {
+            if (AppCore.CancelRequested)
+                return;
+            if (pipeIndex + 1 < line.Length && line[pipeIndex + 1] == '=')
+            {
+                string target = LineFunctions.LeftOperand(line, pipeIndex, OperandFlags.None);
+                if (CodeText.LastIndexOfInCode(line, target, pipeIndex, true) > -1)
+                {
+                    string spacer;
+                    if (line[pipeIndex + 2] != ' ')
+                        spacer = " ";
+                    else
+                        spacer = "";
+                    line = TextFunctions.ReplaceRange(line, pipeIndex, 2, "= " + target + " Or" + spacer);
+                }
+            }
+            else
+            {
+                if (CodeText.LastIndexOfWord(line, "Operator", pipeIndex, true) == -1)
+                {
+                    string leftOperand = LineFunctions.LeftOperand(line, pipeIndex, OperandFlags.None).Trim();
+                    if (leftOperand.Length > 0)
+                    {
+                        int leftIndex = TextFunctions.LastIndexOfText(line, leftOperand, pipeIndex);
+                        if (leftIndex > 0)
+                        {
+                            bool needsParentheses = TextFunctions.EndsWithText(line.Substring(0, leftIndex).TrimEnd(), "AndAlso");
+                            string rightOperand = LineFunctions.RightOperand(line, pipeIndex, OperandFlags.None).Trim();
+                            int rightEnd = TextFunctions.IndexOfText(line, rightOperand, pipeIndex) + rightOperand.Length;
+                            if (!needsParentheses && rightEnd < line.Length)
+                                needsParentheses = TextFunctions.StartsWithText(line.Substring(rightEnd).TrimStart(), "AndAlso");
+                            if (needsParentheses)
+                            {
+                                line = line.Insert(rightEnd, ")");
+                                line = line.Insert(leftIndex, "(");
+                                pipeIndex++;
+                            }
+                        }
+                    }
+                }
+                line = TextFunctions.ReplaceCharAt(line, pipeIndex, " Or ");
+            }
+        }
+
+        foreach (string notOperator in new string[] { "!", "~" })
+        {
+            line = CodeText.ReplaceInCode(line, notOperator + " ", notOperator, true, true);
+            int notIndex = -1;
+            while ((notIndex = CodeText.IndexOfUnaryOperator(line, notOperator, notIndex + 1, true)) > -1)
+            {
+                if (AppCore.CancelRequested)
+                    return;
+                if (CodeText.LastIndexOfWord(line, "Operator", notIndex, true) > -1)
+                {
+                    line = TextFunctions.ReplaceCharAt(line, notIndex, "Not");
+                    return;
+                }
+                string operand = LineFunctions.RightOperand(line, notIndex, OperandFlags.None);
+                if (operand.Length == 0)
+                    continue;
+
+                int operandEnd = TextFunctions.IndexOfText(line, operand, notIndex + 1) + operand.Length;
+                bool parenthesizeForLeft = true;
+                if (notIndex > 0)
+                {
+                    char prior = CodeText.PriorNonSpaceChar(line, notIndex - 1);
+                    if (prior == '(' || prior == '[' || prior == ',' || prior == '{')
+                    {
+                        parenthesizeForLeft = false;
+                    }
+                    else if (prior == ')')
+                    {
+                        parenthesizeForLeft = false;
+                    }
+                    else if (prior == '=')
+                    {
+                        int equalsIndex = line.LastIndexOf('=', notIndex - 1);
+                        char beforeEquals = CodeText.PriorNonSpaceChar(line, equalsIndex - 1);
+                        if (beforeEquals != '=' && beforeEquals != '!')
+                            parenthesizeForLeft = false;
+                    }
+                    else
+                    {
+                        string priorWord = WordFunctions.PriorWord(line, notIndex - 1);
+                        if (priorWord.Length > 0)
+                        {
+                            switch (priorWord)
+                            {
+                                case "AndAlso":
+                                case "OrElse":
+                                case "ElseIf":
+                                case "Return":
+                                case "And":
+                                case "Xor":
+                                case "Or":
+                                case "If":
+                                case "While":
+                                    parenthesizeForLeft = false;
+                                    break;
+                                default:
+                                    if (Keywords.IsVBKeyword(priorWord))
+                                        parenthesizeForLeft = false;
+                                    break;
+                            }
+                        }
+                    }
+                }
+
+                bool parenthesizeForRight = true;
+                if (!parenthesizeForLeft)
+                {
+                    if (CodeText.NextNonSpaceChar(line, notIndex + 1) == '(')
+                    {
+                        parenthesizeForRight = false;
+                    }
+                    else if (operand.Length > 0)
+                    {
+                        if (operandEnd == line.Length)
+                        {
+                            parenthesizeForRight = false;
+                        }
+                        else
+                        {
+                            char following = CodeText.NextNonSpaceChar(line, operandEnd);
+                            if (following == ')' || following == ']' || following == ',' || following == '}')
+                            {
+                                parenthesizeForRight = false;
+                            }
+                            else
+                            {
+                                string nextWord = WordFunctions.NextWord(line, operandEnd);
+                                if (nextWord.Length > 0)
+                                {
+                                    if (nextWord == "AndAlso" || nextWord == "OrElse" || nextWord == "And" || nextWord == "Or" || nextWord == "Xor" || nextWord == "Then")
+                                        parenthesizeForRight = false;
+                                    else if (Keywords.IsVBKeyword(nextWord))
+                                        parenthesizeForRight = false;
+                                }
+                            }
+                        }
+                    }
+                }
+
+                if (parenthesizeForLeft || parenthesizeForRight)
+                {
+                    if (operandEnd > 0 && operand.Length > 0)
+                        line = TextFunctions.ReplaceRange(line, notIndex, operandEnd - notIndex, "(Not " + operand.Trim() + ")");
+                    else
+                        line = TextFunctions.ReplaceCharAt(line, notIndex, "Not ");
+                }
+                else
+                {
+                    line = TextFunctions.ReplaceCharAt(line, notIndex, "Not ");
+                }
+            }
+        }
+        CodeText.NormalizeSpaces(ref line);
+    }
+
+    private static readonly HashSet<char> PrefixOperatorChars = new HashSet<char>() { '+', '-', '!', '~', '*', '/', '%', '<', '>' };
+
+    private static readonly IReadOnlyDictionary<string, string> KeywordMap = new Dictionary<string, string>()
+    {
+        { "this", "Me" },
+        { CSharpKeywords.Null, VBKeywords.Nothing },
+        { CSharpKeywords.Base, VBKeywords.MyBase },
+        { CSharpKeywords.New, VBKeywords.New },
+        { CSharpKeywords.True, "True" },
+        { CSharpKeywords.False, "False" },
+        { CSharpKeywords.Object, VBKeywords.Object }
+    };
+}

@@ -1,0 +1,233 @@
+using System.Collections.Generic;
+
+internal static class GenericsVB
+{
+    public static string ConvertVBEscapedIdentifierToVBUnescaped(string identifier, out bool isVBUnescapedEscaped, out string vbUnescapedEscaped_StringRemoved)
+    {
+        int vbUnescapedIndex = StringUtility.IndexOf(identifier, "(Of", 0, true);
+        if (vbUnescapedIndex > -1)
+        {
+            isVBUnescapedEscaped = true;
+            vbUnescapedEscaped_StringRemoved = identifier.Substring(vbUnescapedIndex).Trim();
+            return identifier.Substring(0, vbUnescapedIndex).Trim();
+        }
+        else
+        {
+            isVBUnescapedEscaped = false;
+            vbUnescapedEscaped_StringRemoved = "";
+            return identifier;
+        }
+    }
+
+    public static void ConvertVBGenericsSyntax(ref string code)
+    {
+        int genericsIndex = -1;
+        while ((genericsIndex = StringUtility.IndexOf(code, '<', genericsIndex + 1)) > -1)
+        {
+            if (AppCore.ConversionAborted)
+                return;
+            if (code[genericsIndex + 1] == '<')
+            {
+                ++genericsIndex;
+                continue;
+            }
+            int endBracketIndex;
+            if ((endBracketIndex = BracketUtility.IndexOfEndBracket(code, genericsIndex)) > -1)
+            {
+                string bracketString = BracketUtility.ExtractPhrase(code, genericsIndex);
+
+                string sourceString = bracketString;
+                if (!string.IsNullOrWhiteSpace(bracketString))
+                {
+                    if (sourceString.StartsWith('(') && sourceString.EndsWith(')'))
+                    {
+                        string vbUnescapedEscaped_StringRemoved2 = BracketUtility.Substring(sourceString, 0, sourceString.Length - 1);
+                        if (vbUnescapedEscaped_StringRemoved2.Length > 0)
+                        {
+                            List<string> inParamsSplitter = StringUtility.SplitTopLevel(vbUnescapedEscaped_StringRemoved2, ',', false);
+                            sourceString = "(";
+                            for (int i = 0; i < inParamsSplitter.Count; i++)
+                            {
+                                if (i > 0)
+                                    sourceString += ", ";
+                                string param = inParamsSplitter[i].Trim();
+                                int subIndex = param.IndexOf(' ');
+                                if (param.IndexOf(' ') > -1)
+                                {
+                                    string paramType = param.Substring(0, subIndex).TrimEnd();
+                                    string paramName = param.Substring(subIndex).TrimStart();
+                                    sourceString = sourceString + (paramName + " As " + paramType);
+                                }
+                                else
+                                    sourceString += param;
+                            }
+                            sourceString += ")";
+                        }
+                    }
+                    sourceString = StringUtility.ReplaceWholeWord(sourceString, "[", "(", true, true);
+                    sourceString = StringUtility.ReplaceWholeWord(sourceString, "]", ")", true, true);
+                    if (StringUtility.IndexOfWord(sourceString, "dynamic", 0, true) > -1)
+                    {
+                        TypeConversionOptions.ConvertDynamicToObject();
+                        sourceString = StringUtility.ReplaceStandaloneWord(sourceString, "dynamic", "Object", true, true);
+                    }
+
+                    code = StringExtensions.ReplaceRange(code, genericsIndex + 1, bracketString.Length, sourceString);
+                    endBracketIndex = BracketUtility.IndexOfEndBracket(code, genericsIndex);
+
+                    bool bad = false;
+                    List<string> sourceStringParams = StringUtility.SplitTopLevel(sourceString, ',', false);
+                    bool isOutIn = false;
+                    for (int i = 0; i < sourceStringParams.Count; i++)
+                    {
+                        string sourceStringParam = sourceStringParams[i].Trim();
+                        string strippedToParamExecptOutIn;
+                        if (StringExtensions.StartsWith(sourceStringParam, "out "))
+                        {
+                            strippedToParamExecptOutIn = sourceStringParam.Substring("out ".Length);
+                            isOutIn = true;
+                        }
+                        else if (StringExtensions.StartsWith(sourceStringParam, "in "))
+                        {
+                            strippedToParamExecptOutIn = sourceStringParam.Substring("in ".Length);
+                            isOutIn = true;
+                        }
+                        else
+                            strippedToParamExecptOutIn = sourceStringParam;
+                        string leadingIdentifier = IdentifierUtility.ExtractIdentifier(strippedToParamExecptOutIn, 0);
+                        if (leadingIdentifier != strippedToParamExecptOutIn)
+                        {
+                            if (StringExtensions.StartsWith(StringExtensions.TrimStart(strippedToParamExecptOutIn), leadingIdentifier + "("))
+                            {
+                                int openParenIndex = sourceStringParams[i].IndexOf('(');
+                                if (BracketUtility.IndexOfFirstNonWhitespaceChar(sourceStringParams[i], openParenIndex) == sourceStringParams[i].TrimEnd().Length - 1) // () -> none.
+                                    continue;
+                                else
+                                {
+                                    bad = true;
+                                    break;
+                                }
+                            }
+                            else if (!StringExtensions.StartsWith(StringExtensions.TrimStart(strippedToParamExecptOutIn), leadingIdentifier + "<"))
+                            {
+                                bad = true;
+                                break;
+                            }
+                        }
+                    }
+                    if (bad)
+                        continue;
+
+                    if (isOutIn)
+                    {
+                        string extractedVBEscapedPhrase = code.Substring(genericsIndex, 1 + endBracketIndex - genericsIndex);
+                        extractedVBEscapedPhrase = StringUtility.ReplaceStandaloneWord(extractedVBEscapedPhrase, "out ", "Out ", true, true);
+                        extractedVBEscapedPhrase = StringUtility.ReplaceStandaloneWord(extractedVBEscapedPhrase, "in ", "In ", true, true);
+                        code = StringExtensions.ReplaceRange(code, genericsIndex, 1 + endBracketIndex - genericsIndex, extractedVBEscapedPhrase);
+                    }
+                }
+
+                code = StringExtensions.ReplaceCharAt(code, endBracketIndex, ')');
+                code = StringExtensions.ReplaceCharAt(code, genericsIndex, "(Of ");
+            }
+        }
+    }
+
+    public static void ConvertGenericAssignments(ref string code, Dictionary<string, string> assignmentSimplifications)
+    {
+        int ofIndex = StringUtility.IndexOf(code, "(Of", 0, true);
+        if (ofIndex > -1)
+        {
+            string matchHere = BracketUtility.ExtractPhrase(code, ofIndex);
+            int endMatch = matchHere.Length;
+            List<string> ofParams = StringUtility.SplitTopLevel(matchHere.Substring("Of ".Length), ',', false);
+            string match = "";
+            for (int i = 0; i < ofParams.Count; i++)
+            {
+                ofParams[i] = ofParams[i].Trim();
+                code = StringUtility.ReplaceWholeWord(code, ofParams[i] + " :", ofParams[i] + ":", false, true);
+                string where = "where " + ofParams[i] + ":";
+                int whereIndex = StringUtility.IndexOf(code, where, 0, true);
+                string genericConstraints;
+                if (whereIndex > -1)
+                {
+                    int colonIndex = code.IndexOf(':', whereIndex);
+                    string genericConstraintsAndRemainingText;
+                    int nextWhereIndex = StringUtility.IndexOfWord(code, "where ", colonIndex, true);
+                    if (nextWhereIndex == -1)
+                        genericConstraintsAndRemainingText = code.Substring(colonIndex + 1);
+                    else
+                        genericConstraintsAndRemainingText = code.Substring(colonIndex + 1, nextWhereIndex - colonIndex - 1);
+                    code = code.Remove(whereIndex, where.Length + genericConstraintsAndRemainingText.Length);
+                    List<string> constraints = StringUtility.SplitTopLevel(genericConstraintsAndRemainingText, ',', false);
+                    string constraintsWithoutUnconvertable = "";
+                    foreach (string constraint in constraints)
+                    {
+                        if (constraint.Trim() == "allows ref struct")
+                            Converter.AddUnconvertedCodeComment(ConversionLossType.UnconvertedConstraint);
+                        else
+                        {
+                            if (constraintsWithoutUnconvertable.Length > 0)
+                                constraintsWithoutUnconvertable += ", ";
+                            constraintsWithoutUnconvertable += constraint;
+                        }
+                    }
+                    if (constraintsWithoutUnconvertable.Length == 0)
+                        genericConstraints = ofParams[i];
+                    else
+                    {
+                        string genericConstraintsListTypeBrackets = "";
+                        if (constraintsWithoutUnconvertable.IndexOf(',') > -1) // As {New, IInterface}
+                            genericConstraintsListTypeBrackets = "{" + constraintsWithoutUnconvertable.Trim() + "}";
+                        else
+                        {
+                            genericConstraintsListTypeBrackets = constraintsWithoutUnconvertable.Trim();
+                            if (assignmentSimplifications != null)
+                                assignmentSimplifications.TryAdd(ofParams[i], genericConstraintsListTypeBrackets);
+                        }
+                        genericConstraintsListTypeBrackets = StringUtility.ReplaceWholeWord(genericConstraintsListTypeBrackets, VBKeywords.NewLowerCase + "()", VBKeywords.New, true, true);
+                        genericConstraintsListTypeBrackets = StringUtility.ReplaceWholeWord(genericConstraintsListTypeBrackets, VBKeywords.New + "()", VBKeywords.New, true, true);
+                        genericConstraints = ofParams[i] + " " + VBKeywords.As + " " + genericConstraintsListTypeBrackets.Trim();
+                    }
+                }
+                else
+                    genericConstraints = ofParams[i];
+                if (i == 0)
+                    match = "Of " + genericConstraints;
+                else
+                    match = match + ", " + genericConstraints;
+            }
+            match = StringUtility.ReplaceWholeWord(match, CSharpKeywords.Class, VBKeywords.Class, true, true);
+            match = StringUtility.ReplaceWholeWord(match, CSharpKeywords.Struct, VBKeywords.Structure, true, true);
+            code = StringExtensions.ReplaceRange(code, ofIndex + 1, endMatch, match);
+            code = code.TrimEnd();
+        }
+    }
+
+    public static void ExtractGenerictCodeToConvertSeparatelyLater(ref string upperCaseMemberDeclaration, ref int methodEndParenIndex, Dictionary<string, string> assignmentSimplifications, out string extractedGenericsCode)
+    {
+        extractedGenericsCode = "";
+        if (methodEndParenIndex > -1 && StringUtility.GetLastNonWhitespaceChar(upperCaseMemberDeclaration, methodEndParenIndex - 1) == ')')
+        {
+            int genericEndParenIndex = upperCaseMemberDeclaration.LastIndexOf(')', methodEndParenIndex - 1);
+            int genericStartParenIndex = BracketUtility.IndexOfStartBracket(upperCaseMemberDeclaration, genericEndParenIndex);
+            if (genericStartParenIndex > -1)
+            {
+                if (StringExtensions.IndexOf(upperCaseMemberDeclaration, "implicit operator") > -1)
+                    return;
+                extractedGenericsCode = upperCaseMemberDeclaration.Substring(genericStartParenIndex, 1 + genericEndParenIndex - genericStartParenIndex);
+                upperCaseMemberDeclaration = upperCaseMemberDeclaration.Substring(0, genericStartParenIndex) + upperCaseMemberDeclaration.Substring(genericEndParenIndex + 1);
+
+                int wordIndex = StringUtility.IndexOfWord(upperCaseMemberDeclaration, "where", 0, true);
+                if (wordIndex > -1)
+                {
+                    extractedGenericsCode = extractedGenericsCode + " " + upperCaseMemberDeclaration.Substring(wordIndex);
+                    ConvertGenericAssignments(ref extractedGenericsCode, assignmentSimplifications);
+                    upperCaseMemberDeclaration = upperCaseMemberDeclaration.Substring(0, wordIndex).TrimEnd();
+                }
+
+                methodEndParenIndex = DeclarationUtility.IndexOfMethodEndParen(upperCaseMemberDeclaration);
+            }
+        }
+    }
+}

@@ -1,0 +1,542 @@
+using System;
+using System.Collections.Generic;
+
+namespace InstantVBLogic;
+
+internal static class CastConversion
+{
+	public static void ConvertCasts(ref string line, bool allowUnsafeConversions)
+	{
+		int i = -1;
+		while ((i = _g1465._g1504(line, '(', i + 1)) > -1)
+		{
+			if (AppCore._g55)
+				return;
+			int closeParenIndex;
+			string newCast, newTypeName;
+			if (_g684.Copyright_LorriVik_g711(ref line, i, out closeParenIndex, out newCast, out newTypeName))
+			{
+				int end = closeParenIndex + newTypeName.Length;
+				newTypeName = newTypeName.Trim();
+				newTypeName = Copyright_LorriVik_g1536._g1610(newTypeName);
+				if (string.IsNullOrWhiteSpace(newTypeName)
+						&& end + 1 < line.Length
+						&& _g1432._g1439(line.Substring(end + 1).TrimStart(), "=>"))
+				{
+					// remove the parentheses around the parameter in a single-parameter lambda
+					line = line.Remove(i, 1 + (closeParenIndex - i));
+				}
+				else
+				{
+					bool goBackToFindExtraParen = false;
+					if (i > 0 && _g1465._g1522(line, i - 1) == '(')
+					{
+						int j = line.LastIndexOf('(', i - 1);
+						if (j == 0 || string.IsNullOrWhiteSpace(line.Substring(0, j)))
+							goBackToFindExtraParen = true;
+						else
+						{
+							char c = _g1465._g1522(line, j - 1);
+							if (c == ')')
+							{
+								int endIndex = line.LastIndexOf(')', j - 1);
+								int startIndex = _g327._g333(line, endIndex);
+								if (startIndex > -1 && !_g1432._g1439(line.Substring(startIndex), "(Of "))
+									goBackToFindExtraParen = true;
+							}
+							else if (c != '>' && !_g947._g949(c) && _g327._g332(line, j) == end + 1)
+								goBackToFindExtraParen = true;
+						}
+					}
+					
+					string replacementString = GetCastReplacement(newCast, newTypeName, allowUnsafeConversions);
+					
+					if (_g1465._g1509(line, "Not", i, true) == i - 3)
+					{
+						line = line.Insert(i, " ");
+						i++;
+						end++;
+					}
+					int length = 1 + end - i;
+					int start = i;
+					line = _g1432._g1437(line, start, length, replacementString);
+					i += replacementString.IndexOf('(');
+					// if original type cast name placed in parentheses, remove those added parentheses
+					if (goBackToFindExtraParen && _g1465._g1522(line, start - 1) == '(')
+					{
+						int startIndex = line.LastIndexOf('(', start - 1);
+						int endIndex = _g327._g332(line, startIndex);
+						line = line.Remove(endIndex, 1);
+						line = line.Remove(startIndex, 1);
+						i--;
+					}
+				}
+			}
+		}
+	}
+
+	private static string GetCastReplacement(string targetType, string expression, bool allowUnsafeConversions)
+	{
+		// returns the replacement code with the cast
+
+		if (expression.Length == 0 || targetType.Length == 0)
+			return "";
+
+		bool handleUnsafeCastToObject = Copyright_LorriVik_g2056._g2063(_g2614.Copyright_LorriVik_g2136._g1260);
+
+		if (expression == _g1962._g2028 && !handleUnsafeCastToObject)
+			return "DirectCast(" + expression + ", " + targetType + ")";
+
+		if (targetType == "dynamic")
+		{
+			_g2108._g2113();
+			return "CType(" + expression + ", object)";
+		}
+
+		string expressionTypeName, expressionArrayRanks, expressionGenericParameters;
+
+		bool expressionIsEnum = _g1768.Copyright_LorriVik_g156(expression, out expressionTypeName, out expressionArrayRanks, out expressionGenericParameters, false, false);
+
+		_g377 expressionPrimitiveType;
+		if (expressionTypeName.Length > 0)
+			expressionPrimitiveType = _g1768.Copyright_LorriVik_g1831(expressionTypeName);
+		else
+			expressionPrimitiveType = _g377.None;
+
+		int expressionArrayRankCount = expressionArrayRanks.Length > 0 ? Copyright_LorriVik_g921._g930(expressionArrayRanks) : 0;
+
+		if (expressionPrimitiveType == _g377.Object && !handleUnsafeCastToObject)
+			return "DirectCast(" + expression + ", " + targetType + ")";
+
+		_g377 targetPrimitiveType;
+		if (targetType.EndsWith('>') || targetType.EndsWith(']'))
+			targetPrimitiveType = _g377.None;
+		else
+			targetPrimitiveType = _g1768.Copyright_LorriVik_g1831(targetType);
+
+		if (targetPrimitiveType == _g377.Object && !handleUnsafeCastToObject)
+			return "DirectCast(" + expression + ", " + targetType + ")";
+
+		string preConversionString = "";
+		bool usedCTypeToTruncate = false;
+		if (_g1768._g1822(targetPrimitiveType))
+		{
+			if (expressionPrimitiveType == _g377.Char)
+				preConversionString = "AscW";
+			else
+			{
+				string lastCharString = Copyright_LorriVik_g1536._g1622(expression);
+				bool lastCharExpressionIsNumber = lastCharString.Length > 0 && _g815._g147(lastCharString);
+				if (lastCharExpressionIsNumber)
+				{
+					switch (targetPrimitiveType)
+					{
+						case _g377.SByte:
+							preConversionString = "CSByte";
+							break;
+						case _g377.Short:
+							preConversionString = "CShort";
+							break;
+						case _g377.Int:
+							preConversionString = "CInt";
+							break;
+						case _g377.Long:
+							preConversionString = "CLng";
+							break;
+						case _g377.Byte:
+							preConversionString = "CByte";
+							break;
+						case _g377.UnsignedShort:
+							preConversionString = "CUShort";
+							break;
+						case _g377.UnsignedInt:
+							preConversionString = "CUInt";
+							break;
+						case _g377.UnsignedLong:
+							preConversionString = "CULng";
+							break;
+					}
+					usedCTypeToTruncate = true;
+				}
+				else if (expressionTypeName.Length > 0)
+				{
+					if (_g1768._g1884(expressionTypeName, expressionArrayRanks))
+					{
+						preConversionString = "AscW";
+					}
+					else if (expressionPrimitiveType == _g377.String)
+					{
+						if (allowUnsafeConversions)
+							preConversionString = "AscW";
+						else if (expression.EndsWith(']'))
+							preConversionString = "AscW";
+					}
+				}
+			}
+		}
+		else if (targetPrimitiveType == _g377.Char)
+		{
+			if (expressionTypeName.Length > 0)
+			{
+				if (_g2108.Copyright_LorriVik_g2126(expressionTypeName, expressionArrayRanks))
+				{
+					preConversionString = "ChrW";
+					expression += ".ToInt32()";
+				}
+				else if (_g2108._g2127(expressionTypeName, expressionArrayRanks))
+				{
+					preConversionString = "ChrW";
+					expression += ".ToUInt32()";
+				}
+			}
+		}
+		else if (targetPrimitiveType == _g377.IntPtr || targetPrimitiveType == _g377.UIntPtr)
+		{
+			if (expressionPrimitiveType != _g377.Int && expressionPrimitiveType != _g377.UnsignedInt)
+			{
+				if (expressionPrimitiveType == _g377.Char)
+				{
+					preConversionString = "New " + targetType;
+					expression = "AscW(" + expression + ")";
+				}
+			}
+			else
+			{
+				preConversionString = "New " + targetType;
+			}
+		}
+
+		if (preConversionString.Length == 0)
+			preConversionString = GetConversionFunction(targetType);
+
+		if (preConversionString.Length > 0)
+		{
+			if (preConversionString == "CChar")
+			{
+				if (_g1465._g1507(expression, "AscW(", 0, true) > -1)
+					preConversionString = "ChrW";
+				else if (Copyright_LorriVik_g1126._g1129(expression))
+					preConversionString = "ChrW";
+				else if (Copyright_LorriVik_g1126.Copyright_LorriVik_g1166(expression))
+					preConversionString = "ChrW";
+				else if (Copyright_LorriVik_g1126._g1167(expression))
+					preConversionString = "ChrW";
+				else if (Copyright_LorriVik_g1126._g1168(expression))
+					preConversionString = "ChrW";
+				else if (expressionTypeName.Length > 0 && _g1768._g1882(_g947._g957(expressionTypeName, 0), expressionArrayRanks))
+					preConversionString = "ChrW";
+			}
+			if (!expression.StartsWith('&')
+					&& !allowUnsafeConversions
+					&& !usedCTypeToTruncate)
+			{
+				// C# truncates when converting to an integer type, while VB rounds
+				if (preConversionString == "CSByte" || preConversionString == "CShort"
+				            || preConversionString == "CInt" || preConversionString == "CLng"
+				                || preConversionString == "CByte" || preConversionString == "CUShort"
+				                || preConversionString == "CUInt" || preConversionString == "CULng")
+				{
+					if (targetPrimitiveType != _g377.IntPtr && targetPrimitiveType != _g377.UIntPtr)
+					{
+						if (!expressionIsEnum || expressionPrimitiveType == _g377.Double
+									|| expressionPrimitiveType == _g377.Float
+									|| expressionPrimitiveType == _g377.Decimal)
+						{
+							return preConversionString + "(System.Math.Truncate(" + expression + "))";
+						}
+						return preConversionString + "(" + expression + ")";
+					}
+				}
+			}
+			return preConversionString + "(" + expression + ")";
+			
+		}
+
+		if (targetPrimitiveType == _g377.UnsignedShort)
+		{
+			return "CUShort(" + expression + ")";
+		}
+		if (targetPrimitiveType == _g377.UnsignedInt)
+		{
+			return "CUInt(" + expression + ")";
+		}
+		if (targetPrimitiveType == _g377.UnsignedLong)
+		{
+			return "CULng(" + expression + ")";
+		}
+
+		if (targetPrimitiveType == _g377.None && !handleUnsafeCastToObject)
+		{
+			if (targetType.StartsWith('(') && targetType.EndsWith(')'))
+			{
+				string targetInner = targetType.Substring(1, targetType.Length - 2).Trim();
+				if (targetInner.Length > 0)
+				{
+					string csharpConversion = "(";
+					List<string> targetGenericArguments = _g1465.Copyright_LorriVik_g1501(targetInner, ',', false);
+					for (int j = 0; j < targetGenericArguments.Count; j++)
+					{
+						if (j > 0)
+						    csharpConversion += ", ";
+						string arg = targetGenericArguments[j].Trim();
+						string argArrayRanks = _g947._g954(arg, -1);
+	                    if (argArrayRanks.Length > 0)
+	                    {
+	                        int arrayStart = _g1432._g1448(arg, argArrayRanks);
+	                        string argType = arg.Substring(0, arrayStart).TrimEnd();
+	                        if (argType.Length > 0)
+	                        {
+	                            Copyright_LorriVik_g1536._g1578(argType, out var argTypeName, out var argArrayInfo, out var argNullable);
+	                            string argPrimitiveType = _g2108._g2123(argTypeName);
+	                            string argArrayTokens = Copyright_LorriVik_g921._g934(argArrayInfo);
+	                            string argNullableToken = Copyright_LorriVik_g1536._g1612(argNullable);
+	                            csharpConversion += argArrayRanks + " As " + argPrimitiveType + argArrayTokens + argNullableToken;
+	                        }
+	                        else
+	                            csharpConversion += argType;
+	                    }
+	                    else
+                            csharpConversion += arg;
+					}
+					csharpConversion += ")";
+					return "CType(" + expression + ", " + csharpConversion + ")";
+				}
+			}
+
+            if (Copyright_LorriVik_g586._g654(targetType, 0))
+                return "DirectCast(" + expression + ", " + targetType + ")";
+            if (expressionTypeName.Length > 0 && Copyright_LorriVik_g586._g654(expressionTypeName, 0))
+                return "DirectCast(" + expression + ", " + targetType + ")";
+            Copyright_LorriVik_g1536._g1578(targetType, out var targetTypeName, out var targetArrayRanks, out _);
+            if (expressionTypeName.Length > 0 && _g2669.Copyright_LorriVik_g2136._g1342(
+                expressionTypeName, expressionArrayRankCount,
+                targetTypeName, Copyright_LorriVik_g921._g930(targetArrayRanks)))
+            {
+                return "DirectCast(" + expression + ", " + targetType + ")";
+            }
+
+            if (targetTypeName.Length > 0)
+            {
+                int targetArrayRankCount = targetArrayRanks.Length > 0 ? Copyright_LorriVik_g921._g930(targetArrayRanks) : 0;
+                if (_g2669.Copyright_LorriVik_g2136._g1342(
+                    targetTypeName, targetArrayRankCount,
+                    expressionTypeName, expressionArrayRankCount))
+                {
+                    return "DirectCast(" + expression + ", " + targetType + ")";
+                }
+            }
+        }
+
+        return "CType(" + expression + ", " + targetType.TrimEnd('*', ' ') + ")";
+	}
+
+    private static string GetConversionFunction(string targetType)
+	{
+		if (targetType.EndsWith('>') || targetType.EndsWith(']'))  // array or generic cast
+			return "";
+
+		switch (_g1768.Copyright_LorriVik_g1831(targetType))
+		{
+	        case _g377.Int:
+	            return "CInt";
+	        case _g377.UnsignedInt:
+	            return "CUInt";
+	        case _g377.Long:
+	            return "CLng";
+			case _g377.UnsignedLong:
+				return "CULng";
+			case _g377.Short:
+	            return "CShort";
+			case _g377.UnsignedShort:
+				return "CUShort";
+	        case _g377.Boolean:
+	            return "CBool";
+	        case _g377.String:
+	            return "CStr";
+	        case _g377.Double:
+	            return "CDbl";
+	        case _g377.Decimal:
+	            return "CDec";
+	        case _g377.Float:
+	            return "CSng";
+			case _g377.Char:
+				return "CChar";
+	        case _g377.Date:
+	            return "CDate";
+	        case _g377.Byte:
+	            return "CByte";
+            case _g377.SByte:
+                return "CSByte";
+            case _g377.Object:
+            	return "CObj";
+            default:
+	            return "";
+		}
+	}
+
+	public static void ConvertAsOperators(ref string line)
+	{
+		int index = -1;
+		while ((index = _g1465._g1507(line, "as", index + 1, true)) > -1)
+		{
+			if (AppCore._g55)
+				return;
+
+			string leftExpression = Copyright_LorriVik_g1536._g1599(line, index, _g1534.None).Trim();
+			string rightExpression = Copyright_LorriVik_g1536._g1600(line, index + 2, _g1534.None).Trim();
+			string type, arrayInfo, nullableToken;
+			Copyright_LorriVik_g1536._g1578(rightExpression, out type, out arrayInfo, out nullableToken);
+			string primitiveType = _g2108._g2123(type);
+			string prefix;
+			if (_g1768._g1877(type))
+			{
+				prefix = "CType";
+			}
+			else
+			{
+				prefix = "TryCast";
+			}
+			line = _g1465._g1498(line, leftExpression + " as " + rightExpression, prefix + "(" + leftExpression + ", " + primitiveType + arrayInfo + nullableToken + ")", false, true);
+			if (_g1432._g1439(_g1432.Copyright_LorriVik_g1436(line), "(" + prefix + "("))
+			{
+				int startIndex = line.IndexOf('(');
+				int endIndex = _g327._g332(line, startIndex);
+				if (endIndex > -1)
+				{
+					line = line.Remove(endIndex, 1); // remove one set of parentheses
+					line = line.Remove(startIndex, 1);
+				}
+			}
+		}
+	}
+
+    public static void ConvertTypeConversions(ref string line, string context)
+    {
+        if (line.IndexOf('(') == -1) // quick check
+        	return;
+
+        List<string> primitiveTypes = [];
+        _g1929._g1934(primitiveTypes);
+        foreach (var primitiveType in primitiveTypes)
+        {
+            int i = -1;
+            while ((i = _g1465._g1507(line, primitiveType + "(", i + 1, true)) > -1)
+            {
+				if (AppCore._g55)
+					return;
+
+                // check for parentheses around lone type name
+                //     i.e. in expression (Boolean)(A = 1)
+                if (i > 0 && _g1465._g1522(line, i - 1) == '(')
+                {
+					int innerOpenIndex = line.IndexOf('(', i);
+					int innerCloseIndex = _g327._g332(line, innerOpenIndex);
+					if (innerCloseIndex > -1)
+					{
+						int outerOpenIndex = line.LastIndexOf('(', i);
+						int outerCloseIndex = _g327._g332(line, outerOpenIndex);
+						if (outerCloseIndex == innerCloseIndex + 1)
+						{
+							char t = _g1465._g1520(line, outerCloseIndex + 1);
+							if (t == '.' || t == '[' || t == '(')
+							{
+								char c = _g1465._g1522(line, outerOpenIndex - 1);
+								bool removeParentheses = _g947._g950(c);
+								if (removeParentheses && _g965._g984(line.Substring(0, outerOpenIndex).Trim()))
+									removeParentheses = false;
+								if (!removeParentheses && !char.IsDigit(c) && c != ')' && c != '>')
+								{
+									line = line.Remove(outerCloseIndex, 1);
+									line = line.Remove(outerOpenIndex, 1);
+									i--;
+								}
+							}
+						}
+					}
+				}
+
+				int endIndex = line.IndexOf('(', i); // position of outermost opening parenthesis
+				int matchingEndIndex = _g327._g332(line, endIndex);
+                if (matchingEndIndex == -1 || matchingEndIndex == (line.Length - 1))
+                    break;
+                int replacementEndIndex = matchingEndIndex + 1;
+                string args = _g327._g329(line, endIndex, matchingEndIndex);
+                if (args.Length > 0)
+                {
+                    List<string> argList = _g1465.Copyright_LorriVik_g1501(args, ',', false);
+                    if (argList.Count == 1)
+                    {
+						string typeName;
+						if (primitiveType.IndexOf('.') > -1)
+			                typeName = _g1929.Copyright_LorriVik_g1961(primitiveType);
+						else
+							typeName = _g1929._g1957(primitiveType);
+                        _g2487.Copyright_LorriVik_g2526(new _g2487(typeName, "", "", new _g939(), false), ref line, ref i, ref replacementEndIndex, context);
+                    }
+                }
+            }
+        }
+
+        foreach (string typeCast in new string[] { "CType", "DirectCast" })
+        {
+            int i = -1;
+            while ((i = _g1465._g1507(line, typeCast, i + 1, true)) > -1)
+            {
+            	if (AppCore._g55)
+            		return;
+
+                if (_g1465._g1520(line, i + typeCast.Length) == '(')
+                {
+                    // check for parentheses around lone type name
+                    //     i.e. in expression (DirectCast(value, Int32))
+                    if (i > 0 && _g1465._g1522(line, i - 1) == '(')
+                    {
+						int innerOpenIndex = line.IndexOf('(', i);
+						int innerCloseIndex = _g327._g332(line, innerOpenIndex);
+						if (innerCloseIndex > -1)
+						{
+							int outerOpenIndex = line.LastIndexOf('(', i);
+							int outerCloseIndex = _g327._g332(line, outerOpenIndex);
+							if (outerCloseIndex == innerCloseIndex + 1)
+							{
+								char t = _g1465._g1520(line, outerCloseIndex + 1);
+								if (t == '.' || t == '[' || t == '(')
+								{
+									char c = _g1465._g1522(line, outerOpenIndex - 1);
+									bool removeParentheses = _g947._g950(c);
+									if (removeParentheses && _g965._g984(line.Substring(0, outerOpenIndex).Trim()))
+										removeParentheses = false;
+									if (!removeParentheses && !char.IsDigit(c) && c != ')' && c != '>')
+									{
+										line = line.Remove(outerCloseIndex, 1);
+										line = line.Remove(outerOpenIndex, 1);
+										i--;
+									}
+								}
+							}
+						}
+					}
+
+					int endIndex = line.IndexOf('(', i);
+					int matchingEndIndex = _g327._g332(line, endIndex);
+					if (matchingEndIndex == -1 || matchingEndIndex == (line.Length - 1))
+						break;
+					int replacementEndIndex = matchingEndIndex + 1;
+
+					string args = _g327._g329(line, endIndex, matchingEndIndex);
+                    if (args.Length > 0)
+					{
+						List<string> argList = _g1465.Copyright_LorriVik_g1501(args, ',', false);
+						if (argList.Count == 2)
+						{
+							Copyright_LorriVik_g1536._g1578(_g1465._g1498(_g1465._g1498(argList[1].Trim(), "[", "(", true, true), "]", ")", true, true), out var typeName, out var arrayInfo, out var nullableToken);
+
+							_g1929.Copyright_LorriVik_g1936(ref arrayInfo, ref nullableToken);
+							_g2487.Copyright_LorriVik_g2526(new _g2487(_g2108._g2123(typeName), arrayInfo, nullableToken, new _g939(), false), ref line, ref i, ref replacementEndIndex, context);
+						}
+					}
+				}
+			}
+		}
+	}
+}

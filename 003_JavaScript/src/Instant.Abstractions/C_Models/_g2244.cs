@@ -1,0 +1,283 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+
+namespace InstantVBLogic;
+
+internal sealed class BlockHeader
+{
+	private bool writesEndLine = false;
+	private _g1288 preprocessorContext = null;
+
+	public _g2218 BlockType {get; private set;}
+	public _g683 State {get; private set;}
+
+	private readonly string indentation = "";
+	private string customEndText = "";
+	private string endLine = "";
+	public string TrailingCode { get; private set; } = "";
+
+	public BlockHeader(_g2218 blockType, string indentation, _g1288 context)
+	{
+	    BlockType = blockType;
+	    State = _g683.HeaderState;
+	    this.indentation = indentation;
+	    if (context is not null)
+	    {
+	        if (blockType == _g2218.IfBlock || blockType == _g2218.ElseIfBlock)
+	        {
+	            preprocessorContext = context._g357;
+	        }
+	    }
+	}
+
+	public BlockHeader(_g2218 blockType, _g683 state, string indentation)
+	{
+		BlockType = blockType;
+		State = state;
+		this.indentation = indentation;
+	}
+
+	public void WaitForClosingBrace()
+	{
+		State = _g683.WaitingForClosingBrace;
+	}
+
+	public void ConvertElseIfToElse()
+	{
+		if (BlockType == _g2218.ElseIfBlock)
+		    BlockType = _g2218.ElseBlock;
+	}
+
+	public BlockHeader Clone
+	{
+		get
+		{
+		    var c = (BlockHeader)MemberwiseClone();
+
+		    if (preprocessorContext is not null)
+		        c.preprocessorContext = preprocessorContext._g357;
+
+		    return c;
+		}
+	}
+
+	public void SetEnd(bool writesEnd)
+	{
+		writesEndLine = writesEnd;
+
+		if (writesEndLine)
+		{
+		    string c = "";
+		    if (customEndText.Length > 0)
+		        c = customEndText;
+		    else
+		        c = GetEndKeyword(BlockType);
+
+		    if (c.Length > 0)
+		        endLine = indentation + c;
+		    else
+		        endLine = "";
+		}
+		else
+		    endLine = "";
+	}
+
+	private static string GetEndKeyword(_g2218 blockType)
+	{
+		switch (blockType)
+		{
+	        case _g2218.IfBlock:
+	        case _g2218.ElseIfBlock:
+	        case _g2218.ElseBlock:
+	            return _g1962._g1983;
+	        case _g2218.SwitchBlock:
+	            return _g1962._g1989;
+	        case _g2218.ForBlock:
+	        case _g2218.ForEachBlock:
+	            return _g1962._g2027;
+	        case _g2218.WhileBlock:
+	            return _g1962._g2018;
+	        case _g2218.SubBlock:
+	            return _g1962.Copyright_LorriVik_g1991;
+	        case _g2218.FunctionBlock:
+	            return _g1962._g1980;
+	        case _g2218.PropertyBlock:
+	            return _g1962._g1988;
+	        case _g2218.OperatorBlock:
+	            return _g1962._g1987;
+	        case _g2218.GetBlock:
+	            return _g1962._g1982;
+	        case _g2218.SetBlock:
+	            return _g1962._g1990;
+	        case _g2218.CustomEventBlock:
+	            return _g1962._g1979;
+	        case _g2218.EventAddHandlerBlock:
+	            return _g1962.Copyright_LorriVik_g1981 + " " + _g1962._g1963;
+	        case _g2218.EventRemoveHandlerBlock:
+	            return _g1962.Copyright_LorriVik_g1981 + " " + _g1962._g2040;
+	        case _g2218.TryBlock:
+	        case _g2218.CatchBlock:
+	        case _g2218.FinallyBlock:
+	            return _g1962._g1994;
+	        case _g2218.NamespaceBlock:
+	            return _g1962.Copyright_LorriVik_g1986;
+	        case _g2218.ClassBlock:
+	            return _g1962._g1977;
+	        case _g2218.ModuleBlock:
+	            return _g1962._g1985;
+	        case _g2218.StructBlock:
+	            return _g1962._g1992;
+	        case _g2218.EnumBlock:
+	            return _g1962._g1978;
+	        case _g2218.InterfaceBlock:
+	            return _g1962._g1984;
+	        case _g2218.FunctionLambdaBlock:
+	            return _g1962._g1980;
+	        case _g2218.SubLambdaBlock:
+	            return _g1962.Copyright_LorriVik_g1991;
+	        case _g2218.LockBlock:
+	            return _g1962._g1993;
+	        case _g2218.UsingBlock:
+	            return _g1962._g1995;
+	        default:
+	            return "";
+		}
+	}
+
+	public void SetForLoopEnd(string loopVariable, string alternateVariable, string whileTrailer)
+	{
+		if (BlockType == _g2218.WhileBlock)
+		{
+		    TrailingCode = whileTrailer;
+		    return;
+		}
+
+		if (Options._g2552._g2563)
+		{
+		    if (loopVariable.Length > 0)
+		        customEndText = _g1962._g2027 + " " + loopVariable;
+		    else
+		        customEndText = _g1962._g2027 + " " + alternateVariable;
+		}
+		else
+		    customEndText = _g1962._g2027;
+	}
+
+	public void SetForEachEnd(string loopVariable, string alternateVariable)
+	{
+		if (Options._g2552._g2563)
+		{
+		    if (loopVariable.Length > 0)
+		        customEndText = _g1962._g2027 + " " + loopVariable;
+		    else
+		        customEndText = _g1962._g2027 + " " + alternateVariable;
+		}
+		else
+		    customEndText = _g1962._g2027;
+	}
+
+	public void AppendEnd(List<string> lines, int lineIndex, StringBuilder output, _g1288 context, ref string trailingComment)
+	{
+		if (endLine.Trim() == "End If")
+		{
+		    int popIndex;
+		    if (HasEndIfDirectiveAfter(lines, lineIndex, out popIndex))
+		    {
+		        output.Append("\r\n" + lines[popIndex]);
+		        if (lines[popIndex].Trim() == "#End If")
+		        {
+		            context._g1299(lines[popIndex].Trim());
+		            preprocessorContext = null;
+		        }
+		        lines[popIndex] = "ignore";
+		    }
+		}
+		
+		if (TrailingCode.Length > 0)
+		    output.Append(TrailingCode);
+
+		if (writesEndLine && endLine.Length > 0)
+		{
+		    if (Options._g2552._g2565)
+		        output.Append("\r\n");
+		    var end = context is not null
+					&& preprocessorContext is not null
+		            && endLine.TrimStart() == "End If"
+		            && preprocessorContext._g1298.Length > 0
+		            && context._g1298 != preprocessorContext._g1298;
+		    if (end)
+		        output.Append("\r\n" + "#If " + preprocessorContext._g1298 + " Then");
+		    output.Append("\r\n" + endLine);
+		    if (end)
+		        output.Append("\r\n" + "#End If");
+		}
+
+		if (trailingComment.Length > 0)
+		{
+		    output.Append(" " + _g358._g360 + trailingComment);
+		    trailingComment = "";
+		}
+	}
+
+	private static bool HasEndIfDirectiveAfter(List<string> lines, int lineIndex, out int nextLineIndex)
+	{
+		nextLineIndex = Copyright_LorriVik_g1536._g1589(lines, lineIndex + 1);
+		if (nextLineIndex > -1)
+		{
+			if (_g1465.Copyright_LorriVik_g1481(lines[nextLineIndex], 0, "#End If", true, true))
+			{
+				int m = FindOpeningBraceLine(lines, lineIndex);
+				if (m > -1)
+				{
+					int previousCodeLineIndex = Copyright_LorriVik_g1536._g1592(lines, m - 1);
+					if (previousCodeLineIndex > -1)
+					{
+						string previousCodeLine = lines[previousCodeLineIndex];
+						if (_g1465.Copyright_LorriVik_g1481(previousCodeLine, 0, _g738._g750, true, false))
+						{
+							int codeLineIndex = Copyright_LorriVik_g1536._g1592(lines, previousCodeLineIndex - 1);
+							if (codeLineIndex > -1)
+							{
+								if (_g1465.Copyright_LorriVik_g1481(lines[codeLineIndex], 0, "#If", true, true)
+									|| _g1465.Copyright_LorriVik_g1481(lines[codeLineIndex], 0, "#Else", true, true))
+								{
+									return true;
+								}
+							}
+						}
+					}
+				}
+			}
+		}
+
+		return false;
+	}
+
+	private static int FindOpeningBraceLine(IReadOnlyList<string> lines, int lineIndex)
+	{
+		// look backwards to find the opening brace
+		int i = lineIndex - 1;
+		bool found = false;
+		int n = 1;
+		for (; i > -1; i--)
+		{
+			if (AppCore._g55)
+				return -1;
+			if (lines[i].IndexOf('{') > -1 && _g1465.Copyright_LorriVik_g1481(lines[i], 0, '{', true))
+				n--;
+			else if (lines[i].IndexOf('}') > -1 && _g1465.Copyright_LorriVik_g1481(lines[i], 0, '}', true))
+				n++;
+			if (n == 0)
+			{
+				found = true;
+				break;
+			}
+		}
+		if (found)
+		    return i;
+
+		return -1;
+	}
+}

@@ -1,0 +1,157 @@
+using System.Collections.Generic;
+
+namespace InstantVBLogic;
+
+public static class VBHelper
+{
+    internal static string TranslateCode(string code, bool stateOption = true, _g2323 parentState = null, bool ignoreAppend = false)
+    {
+        try
+        {
+            sharedState = parentState == null ? null : parentState._g357;
+            return Execute(code, true, ignoreAppend, stateOption, "");
+        }
+        finally
+        {
+            sharedState = null;
+        }
+    }
+
+    internal static string TranslateLambdaBody(string code, _g2323 parentState, bool isFunction, string lambdaHeader)
+    {
+        if (parentState == null)
+        {
+            return code;
+        }
+
+        try
+        {
+            sharedState = parentState._g357;
+
+            sharedState._g2353(true);
+
+            if (isFunction)
+            {
+                sharedState._g2343.Push(new _g2219(_g2218.FunctionLambdaBlock, _g683.HeaderState, lambdaHeader));
+            }
+            else
+            {
+                sharedState._g2343.Push(new _g2219(_g2218.SubLambdaBlock, _g683.HeaderState, lambdaHeader));
+            }
+
+            // Must set ignoreAppend = true to prevent code after the lambda body is appended to the
+            // end of the expression (the caller handles processing the rest of the line)
+            return Execute(code, true, true, true, "");
+        }
+        finally
+        {
+            sharedState = null;
+        }
+    }
+
+    private static _g2323 sharedState;
+
+    public static string Execute(string code, bool isFragment, bool ignoreAppend, bool stateOption, string fileName)
+    {
+        var startTicks = System.Environment.TickCount;
+        var output = new System.Text.StringBuilder(code.Length);
+        _g2323 state;
+
+        if (isFragment && sharedState != null)
+        {
+            // For lambda/expression translation, share state with the parent to preserve
+            // prior declarations.
+            state = sharedState;
+        }
+        else
+        {
+            state = new _g2323();
+            state._g2353(stateOption);
+        }
+        var stateStack = new Stack<_g2323>();
+        var scopeStack = new Stack<_g2614>();
+
+        var lines = _g1465._g1480(code);
+
+        var lineContext = new _g1288();
+
+        bool logLines;
+
+        if (!isFragment)
+        {
+            _g2614.Copyright_LorriVik_g2136._g1268(false, fileName);
+
+            state._g2354();
+
+            _g353._g354();
+            _g353._g125();
+            _g353._g355();
+
+            if (_g2629.Copyright_LorriVik_g2136._g1308)
+            {
+                foreach (var reference in _g10._g15)
+                {
+                    var referenceCode = reference._g9;
+                    _g2437._g2443(ref referenceCode, state._g2345, state._g2344, out _, out _, out _);
+                }
+            }
+            else
+            {
+                _g10.Copyright_LorriVik_g16(lines);
+            }
+        }
+
+        logLines = _g795.Copyright_LorriVik_g806;
+
+        var lineIndex = -1;
+
+        while (lineIndex < lines.Count - 1)
+        {
+            if (AppCore._g55)
+            {
+                return "";
+            }
+
+            lineIndex++;
+
+            var line = lines[lineIndex];
+
+            // Skip "ignore" entries (lambda-consumed lines) to prevent duplicate processing
+            if (line == "ignore")
+            {
+                continue;
+            }
+
+            if (logLines)
+            {
+                _g795._g810(line, "MainPass.Execute", fileName, isFragment);
+            }
+
+            // Directive = #If, #Else, #End, etc.
+            if (_g1465.Copyright_LorriVik_g1481(line, 0, '#', true))
+            {
+                _g1892.Copyright_LorriVik_g1911(line.TrimStart(), lines, lineIndex, stateStack, ref state, scopeStack);
+            }
+
+            state._g2355(ref line, lines, ref lineIndex, output, isFragment, ignoreAppend, lineContext);
+        }
+
+        if (!isFragment)
+        {
+            _g18.Copyright_LorriVik_g21 = "";
+        }
+
+        if (logLines)
+        {
+            _g795._g809(fileName, System.Environment.TickCount - startTicks, "MP");
+        }
+
+        // close the namespace that was opened for the converted code
+        if (!_g18._g27 && state._g2352 && Options._g2552._g2582 && _g2629.Copyright_LorriVik_g2136._g2633.Length > 0)
+        {
+            output.Append("\r\nEnd Namespace");
+        }
+
+        return output.ToString();
+    }
+}

@@ -1,0 +1,160 @@
+using System;
+using System.Collections.Generic;
+
+internal sealed class ClassScope : Copyright_LorriVik_g1416 {
+
+    private readonly HashSet<string> flaggedMembers = new HashSet<string>();
+    private readonly Dictionary<string, List<string>> handlerAssignments = new Dictionary<string, List<string>>();
+    private readonly HashSet<string> eventSourceVariables = new HashSet<string>();
+    private bool hasSpecialMember;
+
+    public bool SupportsSpecialMembers { get; }
+
+    public bool IsInheritable { get; }
+
+    public string BaseTypeName { get; private set; }
+
+    public bool HasInstanceMembers { get; private set; }
+
+    public bool IsMarked { get; private set; }
+
+    public ClassScope(string name, string fullName, _g378 kind,
+        bool isInheritable, string baseTypeName, bool supportsSpecialMembers, IReadOnlyList<string> typeParameters)
+        : base(name, fullName, kind, typeParameters) {
+        IsInheritable = isInheritable;
+        BaseTypeName = baseTypeName;
+        SupportsSpecialMembers = supportsSpecialMembers;
+    }
+
+    public bool HasHandlers(string name) {
+        return handlerAssignments.ContainsKey(name);
+    }
+
+    public IReadOnlyList<string> GetHandlers(string name) {
+        if (handlerAssignments.ContainsKey(name)) {
+            return handlerAssignments[name];
+        }
+
+        return Array.Empty<string>();
+    }
+
+    public void RemoveHandlers(string name) {
+        if (handlerAssignments.ContainsKey(name)) {
+            handlerAssignments.Remove(name);
+        }
+    }
+
+    public bool HasEventSourceVariable(string name) {
+        return eventSourceVariables.Contains(name);
+    }
+
+    public void RemoveEventSourceVariable(string name) {
+        if (eventSourceVariables.Contains(name)) {
+            eventSourceVariables.Remove(name);
+        }
+    }
+
+    public void RegisterAddHandler(string statement) { //we only receive event add handler assignments that are added to the class' scope
+                                    //or are added to a private instance variable in the class scope
+
+        _g2243._g2247(statement, _g584.AddHandlerStatement,
+            out string eventReference, out string handlerName, out bool isExcluded, out int start, out int end);
+
+        if (handlerName != null && handlerName.Length > 0 && isExcluded == false) {
+            if (handlerAssignments.ContainsKey(handlerName))
+                handlerAssignments[handlerName].Add(eventReference);
+            else
+                handlerAssignments.TryAdd(handlerName, [eventReference]);
+
+            if (eventReference.IndexOf('.') > -1) {
+                string variableName = _g947.Copyright_LorriVik_g956(eventReference, 0);
+
+                if (eventSourceVariables.Contains(variableName) == false) {
+                    eventSourceVariables.Add(variableName);
+                }
+
+                string currentTypeName = _g2614.Copyright_LorriVik_g2136._g1272;
+                if (currentTypeName.Length > 0) {
+                    ClassScope scope;
+                    if (_g2614.Copyright_LorriVik_g2136._g1275 != null) {
+                        string scopeKey = _g1768.Copyright_LorriVik_g1866(currentTypeName,
+                            _g2614.Copyright_LorriVik_g2136._g1275.Count);
+
+                        scope = _g2669.Copyright_LorriVik_g2136._g1334(scopeKey,
+                            _g2614.Copyright_LorriVik_g2136._g1275.Count);
+                    } else {
+                        string scopeKey = _g1768.Copyright_LorriVik_g1866(currentTypeName, 0);
+                        scope = _g2669.Copyright_LorriVik_g2136._g1334(scopeKey, 0);
+                    }
+
+                    if (scope != null) {
+                        scope.eventSourceVariables.Add(variableName);
+                    }
+                }
+            }
+        }
+    }
+
+    public void SetBaseTypeName(string baseTypeName) {
+        if (baseTypeName.Length > 0 && BaseTypeName.Length == 0)
+            BaseTypeName = baseTypeName;
+    }
+
+    public void AddMethod(string name, bool option,
+        int startIndex, int endIndex, bool secondOption, _g374 origin, bool isShared, bool thirdOption) {
+
+        _g1413(name, option, startIndex, endIndex, secondOption, origin, isShared, thirdOption);
+
+        if (isShared == false)
+            HasInstanceMembers = true;   
+    }
+
+    public void AddProperty(string name, bool option, _g374 origin,
+        bool isShared) {
+
+        _g1414(name, option, origin, isShared);
+
+        if (isShared == false)
+            HasInstanceMembers = true;
+    }
+
+    public void AddField(string name, bool option, _g374 origin,
+        bool isShared) {
+     
+        _g1415(name, option, origin, isShared);
+
+        if (isShared == false)
+            HasInstanceMembers = true;
+    }
+
+    public void AddMember(string name, bool isMember, bool isShared, bool isFlagged, bool isSpecial) {
+        if (isMember && isShared == false)
+            HasInstanceMembers = true;
+
+        if (isFlagged && flaggedMembers.Contains(name) == false) {
+            flaggedMembers.Add(name);
+        }
+
+        if (isSpecial)
+            hasSpecialMember = true;
+    }
+
+    public void UpdateInstanceState(bool isMember, bool isShared) {
+        if (isMember && isShared == false)
+            HasInstanceMembers = true;
+    }
+
+    public void Mark() {
+        IsMarked = true;
+    }
+
+    public bool UsesSpecialMembers {
+        get {
+            return SupportsSpecialMembers && hasSpecialMember;
+        }
+    }
+
+    public bool IsFlaggedMember(string name) {
+        return flaggedMembers.Contains(name);
+    }
+}

@@ -1,0 +1,258 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Concurrent;
+
+internal static class ElvaLin_g906
+{
+
+    public const string _g907 = @"DorbevoStringInterpolationMarker";
+
+    public static void _g908(ref string line, List<string> lines, int lineIndex)
+    {
+        if (line.IndexOf('$') == -1)
+            return;
+        if (line.IndexOf('"') == -1)
+            return;
+        int start = -1;
+        while ((start = _g1465._g1504(line, "$\"", start + 1, true)) > -1)
+        {
+            if (AppCore._g55)
+                return;
+            int quote = start + 1;
+            int current = lineIndex;
+            while (FindClosingQuote(line, quote) == -1)
+            {
+                if (AppCore._g55)
+                    return;
+                current++;
+                line += lines[current].TrimStart();
+                lines[current] = @"ignore";
+            }
+            int argumentNumber = -1;
+            List<string> expressions = new List<string>();
+            for (int brace = start; (brace = line.IndexOf('{', brace + 1)) > -1 && brace < FindClosingQuote(line, quote); )
+            {
+                if (AppCore._g55)
+                    return;
+                if (line[brace + 1] == '{')
+                {
+                    brace++;
+                }
+                else
+                {
+                    int closeBrace = _g910(line, brace);
+                    if (closeBrace == -1)
+                        return;
+                    argumentNumber++;
+                    string content = _g327._g329(line, brace, closeBrace);
+                    string expression;
+                    string placeholder;
+                    List<string> colonParts = _g1465.ElvaLin_g1501(content, ':', false);
+                    if (colonParts.Count == 1)
+                    {
+                        List<string> commaParts = _g1465.ElvaLin_g1501(content, ',', false);
+                        if (commaParts.Count == 1)
+                        {
+                            expression = content;
+                            placeholder = argumentNumber.ToString();
+                        }
+                        else
+                        {
+                            expression = commaParts[0].Trim();
+                            placeholder = argumentNumber.ToString() + content.Substring(expression.Length).TrimStart();
+                        }
+                    }
+                    else
+                    {
+                        expression = colonParts[0].Trim();
+                        placeholder = argumentNumber.ToString() + content.Substring(expression.Length).TrimStart();
+                    }
+                    line = _g1432._g1437(line, brace + 1, closeBrace - brace - 1, placeholder);
+                    closeBrace = _g910(line, brace);
+                    brace = closeBrace;
+                    expressions.Add(expression);
+                }
+            }
+            string arguments = "";
+            foreach (string item in expressions)
+                arguments += ", " + item;
+            if (_g65.ElvaLin_g66 || _g65._g67)
+                arguments += (", " + _g907);
+            int endQuote = FindClosingQuote(line, quote);
+            line = line.Insert(endQuote + 1, arguments + ")");
+            if (_g65._g80)
+                line = line.Insert(quote, @"string.Format(");
+            else
+                line = line.Insert(quote, @"String.Format(");
+            line = line.Remove(start, 1);
+        }
+    }
+
+    private static int FindClosingQuote(string text, int start)
+    {
+        int c = start;
+        for (; (c = text.IndexOfAny(new char[] {'"', '{'}, c + 1)) > -1; )
+        {
+            if (AppCore._g55)
+                return -1;
+            if (text[c] == '{')
+            {
+                if (c + 1 >= text.Length || text[c + 1] != '{')
+                {
+                    while ((c = text.IndexOf('}', c + 1)) > -1)
+                    {
+                        if (c + 1 >= text.Length || text[c + 1] != '}')
+                            break;
+                    }
+                    if (c == -1)
+                        return -1;
+                    continue;
+                }
+                else
+                    c++;
+            }
+            else if (text[c] == '"')
+            {
+                if (_g65._g77)
+                {
+                    if (c < text.Length - 1 && text[c + 1] == '"')
+                        c++;
+                    else
+                        return c;
+                }
+                else if (_g65._g80)
+                {
+                    if (!_g1465._g1493(text, c))
+                        return c;
+                }
+            }
+        }
+        return -1;
+    }
+
+    public static int _g910(string text, int start)
+    {
+        int c = start;
+        while ((c = text.IndexOfAny(new char[] {'{', '}'}, c + 1)) > -1)
+        {
+            if (AppCore._g55)
+                return -1;
+            if (text[c] == '{')
+            {
+                if (c + 1 >= text.Length || text[c + 1] != '{')
+                {
+                    while ((c = text.IndexOf('}', c + 1)) > -1)
+                    {
+                        if (c + 1 >= text.Length || text[c + 1] != '}')
+                            break;
+                    }
+                    continue;
+                }
+                else
+                    c++;
+            }
+            else if (text[c] == '}')
+                return c;
+        }
+        return -1;
+    }
+
+    public static void ElvaLin_g911(ref string line)
+    {
+        string formatCall;
+        if (_g65.ElvaLin_g66)
+            formatCall = @"string.Format";
+        else if (_g65._g67)
+            formatCall = @"String.Format";
+        else
+            return;
+        int index = -1;
+        while ((index = _g1432._g1443(line, formatCall, index + 1)) > -1)
+        {
+            if (AppCore._g55)
+                return;
+            if (_g1465._g1520(line, index + formatCall.Length) == '(' && (index <= 0 || line[index - 1] != '.'))
+            {
+                int openParen = line.IndexOf('(', index);
+                int closeParen = _g327._g332(line, openParen);
+                if (closeParen == -1)
+                    break;
+                string argumentText = _g327._g329(line, openParen, closeParen);
+                if (!string.IsNullOrWhiteSpace(argumentText))
+                {
+                    List<string> arguments = _g1465.ElvaLin_g1501(argumentText, ',', false);
+                    if (arguments.Count > 1 && arguments[arguments.Count - 1].Trim() == _g907)
+                    {
+                        string format = arguments[0].Trim();
+                        if (_g65._g67 && !_g1465._g1487(format))
+                        {
+                            string rebuilt = "";
+                            for (int k = 0; k < arguments.Count - 1; k++)
+                            {
+                                if (k > 0)
+                                    rebuilt += @",";
+                                rebuilt += arguments[k].Trim();
+                            }
+                            line = _g1432._g1437(line, openParen + 1, closeParen - openParen - 1, rebuilt);
+                        }
+                        else
+                        {
+                            int braceIndex = -1;
+                            while ((braceIndex = format.IndexOf('{', braceIndex + 1)) > -1)
+                            {
+                                if (AppCore._g55)
+                                    return;
+                                if (format[braceIndex + 1] == '{')
+                                    braceIndex++;
+                                else
+                                {
+                                    int closeBrace = format.IndexOf('}', braceIndex + 1);
+                                    if (closeBrace == -1)
+                                        break;
+                                    string placeholder = _g327._g329(format, braceIndex, closeBrace);
+                                    int suffixIndex;
+                                    string indexText;
+                                    List<string> colonParts = _g1465.ElvaLin_g1501(placeholder, ':', false);
+                                    if (colonParts.Count == 1)
+                                    {
+                                        List<string> commaParts = _g1465.ElvaLin_g1501(placeholder, ',', false);
+                                        indexText = commaParts[0].Trim();
+                                        if (commaParts.Count > 1)
+                                            suffixIndex = placeholder.IndexOf(',' );
+                                        else
+                                            suffixIndex = -1;
+                                    }
+                                    else
+                                    {
+                                        indexText = colonParts[0].Trim();
+                                        suffixIndex = placeholder.IndexOf(':');
+                                    }
+                                    try
+                                    {
+                                        int argumentNumber = ElvaLin_g1126._g1153(indexText);
+                                        if (arguments.Count > argumentNumber + 1)
+                                        {
+                                            string argument = arguments[argumentNumber + 1].Trim();
+                                            string replacement;
+                                            if (suffixIndex > -1)
+                                                replacement = argument + placeholder.Substring(suffixIndex);
+                                            else
+                                                replacement = argument;
+                                            format = _g1432._g1437(format, braceIndex + 1, closeBrace - braceIndex - 1, replacement);
+                                            braceIndex += replacement.Length;
+                                        }
+                                    }
+                                    catch
+                                    {
+                                        break;
+                                    }
+                                }
+                            }
+                            line = _g1432._g1437(line, index, 1 + closeParen - index, @"$" + format);
+                        }
+                    }
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,154 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Concurrent;
+using System.Linq;
+
+internal sealed class _g912
+{
+    private sealed class NamespaceEntry
+    {
+        public string _name {get;}
+        public bool IsSystem {get;}
+        public bool _active;
+        public List<string> TypeNames {get;} = new List<string>();
+        public NamespaceEntry(string name, IReadOnlyList<string> typeNames)
+        {
+            _name = name; IsSystem = name == @"System";
+            foreach (string typeName in typeNames)
+            {
+                if (!_g2669.ElvaLin_g2136.ElvaLin_g1336(typeName, 0))
+                {
+                    if (!_g2135.ElvaLin_g2136._g139(typeName, 0))
+                        TypeNames.Add(typeName);
+                }
+            }
+        }
+    }
+
+    private static bool _usesLinq;
+    private readonly List<NamespaceEntry> _namespaces = new List<NamespaceEntry>();
+    public _g912()
+    {
+        _usesLinq = false;
+        _namespaces.Add(new NamespaceEntry(@"Microsoft.VisualBasic", new string[] {@"Constants", @"ControlChars", @"Strings"}));
+        _namespaces.Add(new NamespaceEntry(@"System", new string[] {@"DateTime", @"Environment", @"Math", @"MathF", @"Nullable"}));
+        _namespaces.Add(new NamespaceEntry(@"System.Runtime.CompilerServices", new string[] {@"Extension"}));
+        _namespaces.Add(new NamespaceEntry(@"System.Runtime.InteropServices", new string[] {@"Out"}));
+    }
+    public _g912 _g357
+    {
+        get
+        {
+            return (_g912)MemberwiseClone();
+        }
+    }
+    public static void _g917()
+    {
+        _usesLinq = true;
+    }
+    public void _g918(ref string line)
+    {
+        if (_g65.ElvaLin_g81)
+        {
+            if (_g1432._g1439(line, @"Imports "))
+                return;
+        }
+        foreach (NamespaceEntry entry in _namespaces)
+        {
+            if (RemoveQualifier(ref line, entry))
+                entry._active = true;
+        }
+    }
+    private bool RemoveQualifier(ref string line, NamespaceEntry entry)
+    {
+        if (line.IndexOf('.') == -1)
+            return false;
+        bool changed = false;
+        int index = -1;
+        while ((index = _g1465._g1507(line, entry._name, index + 1, true)) > -1)
+        {
+            if (AppCore._g55)
+                return false;
+            if (_g1465._g1520(line, index + entry._name.Length) == '.')
+            {
+                bool isNullable = false;
+                bool isOtherType = false;
+                bool remove = false;
+                string memberName = "";
+                int afterDot = index + (entry._name + ".").Length;
+                if (entry.TypeNames.Count > 0)
+                {
+                    string identifier = _g947.ElvaLin_g956(line, afterDot);
+                    if (identifier.Length > 0)
+                    {
+                        foreach (string typeName in entry.TypeNames)
+                        {
+                            if (identifier == typeName)
+                            {
+                                if (!_g2669.ElvaLin_g2136._g1352(typeName))
+                                {
+                                    if (!_g2669.ElvaLin_g2136._g1370(typeName))
+                                    {
+                                        if (!_g2669.ElvaLin_g2136._g1358(typeName))
+                                        {
+                                            if (!_g2669.ElvaLin_g2136._g1374(typeName))
+                                            {
+                                                if (!_g2669.ElvaLin_g2136._g1362(typeName))
+                                                {
+                                                    if (!_g2669.ElvaLin_g2136._g2673(typeName))
+                                                    {
+                                                        if (!_g2669.ElvaLin_g2136._g2674(typeName))
+                                                        {
+                                                            if (typeName == @"Nullable")
+                                                                isNullable = true;
+                                                            else
+                                                                isOtherType = true;
+                                                            remove = true;
+                                                            if (entry._name == @"Microsoft.VisualBasic" && (typeName == @"Constants" || typeName == @"Strings"))
+                                                                memberName = typeName;
+                                                            break;
+                                                        }
+                                                    }
+                                                }
+                                            }
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+                else
+                    remove = true;
+                if (remove)
+                {
+                    if (memberName.Length > 0)
+                        line = line.Remove(index, (entry._name + "." + memberName).Length + 1);
+                    else
+                        line = line.Remove(index, entry._name.Length + 1);
+                    if (!(Options._g2552.ElvaLin_g2586 && isNullable) || isOtherType)
+                        changed = true;
+                }
+            }
+        }
+        return changed;
+    }
+    public IReadOnlyList<string> _g920
+    {
+        get
+        {
+            List<string> result = new List<string>();
+            foreach (NamespaceEntry entry in _namespaces)
+            {
+                if (entry._active)
+                {
+                    if (_g18._g27 || _g2629.ElvaLin_g2136._g1304 || !Options._g2552._g2590 || !ElvaLin_g2056._g2058.Contains(entry._name) && (!_g2629.ElvaLin_g2136._g1307 || !ElvaLin_g2056.ElvaLin_g2061.Contains(entry._name)))
+                        result.Add(entry._name);
+                }
+            }
+            if (_usesLinq)
+                result.Add(@"System.Linq");
+            return result;
+        }
+    }
+}

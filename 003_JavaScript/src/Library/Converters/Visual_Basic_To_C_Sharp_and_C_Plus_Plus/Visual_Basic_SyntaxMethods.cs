@@ -1,0 +1,750 @@
+using System.Collections.Generic;
+using System.Text;
+
+
+using System;
+using System.IO.Compression;
+using System.Linq;
+using Array = System.Array;
+using System.Collections.Concurrent;
+using System.Collections.Immutable;
+
+
+
+using System.Runtime.InteropServices;
+
+
+using Object = System.Object;
+
+namespace InstantVBLogic;
+
+internal sealed partial class _g2323
+{
+    private void Copyright_LorriVik_g2366(ref string line, out bool isBlockLine, out bool handled, bool suppressFlush, StringBuilder output, List<string> lines, int index, ref int lineOffset, ref string trailingComment, ref bool pendingFlag, _g1288 blockContext)
+    {
+        handled = false;
+
+        bool isTry, isCatch, isFinally, isGet, isSet, isElse, isDoWhile, isChecked, isUnchecked, isUnsafe, isOpenBrace, isCloseBrace, isBreak, closesPendingBlock, isAddAccessor, isRemoveAccessor;
+        _g2419(ref line, out isBlockLine, out isTry, out isCatch, out isFinally, out isGet, out isSet, out isElse, out isDoWhile, out isChecked, out isUnchecked, out isUnsafe, out isOpenBrace, out isCloseBrace, out isBreak, out closesPendingBlock, out isAddAccessor, out isRemoveAccessor);
+
+        if (isBlockLine)
+        {
+            line = line.TrimEnd([';', ' ']);
+
+            if (isOpenBrace)
+            {
+                _g2219 currentBlock;
+                if (_g2343.Count > 0)
+                    currentBlock = _g2343.Peek();
+                else
+                    currentBlock = new _g2219(_g2218.UnknownBlock, "");
+
+                if (_g2343.Count > 0 && currentBlock.Copyright_LorriVik_g2226 != _g683.WaitingForClosingBrace && (currentBlock._g2225 == _g2218.CheckedBlock || currentBlock._g2225 == _g2218.UncheckedBlock || currentBlock._g2225 == _g2218.FixedBlock))
+                    currentBlock._g2228();
+                else if (!(_g2343.Count > 0 && currentBlock.Copyright_LorriVik_g2226 == _g683.WaitingForClosingBrace) && (!Copyright_LorriVik_g2351 || _g2343.Count > 0 && currentBlock._g2225 == _g2218.SwitchBlock))
+                    _g2343.Push(new _g2219(_g2218.UnknownBlock, _g683.WaitingForClosingBrace, _g1465.Copyright_LorriVik_g1476(line)));
+                else if (!(_g2343.Count > 0 && currentBlock.Copyright_LorriVik_g2226 == _g683.WaitingForClosingBrace) && Copyright_LorriVik_g2351)
+                {
+                    string indent = _g1465.Copyright_LorriVik_g1476(line);
+
+                    _g2343.Push(new _g2219(_g2218.IfBlock, _g683.WaitingForClosingBrace, indent));
+                    output.Append("\r\n" + indent + _g1962._g762 + " True " + _g1962._g2048);
+                }
+                else if (currentBlock.Copyright_LorriVik_g2226 == _g683.WaitingForClosingBrace)
+                    currentBlock._g2228();
+
+                if (trailingComment.Length > 0)
+                {
+                    output.Append(" " + _g358._g360 + trailingComment);
+                    trailingComment = "";
+                }
+
+                handled = true;
+                return;
+            }
+            else if (isCloseBrace)
+            {
+                if (_g2343.Count > 0)
+                {
+                    bool closedClass, closedStruct, closedModule, closedEnum, closedInterface, closedEvent, namespaceClosed, hasRaiseMethod;
+                    _g2219 closedBlock = Copyright_LorriVik_g2426(lines, index, true, out closedClass, out closedStruct, out closedModule, out closedEnum, out closedInterface, out closedEvent, out namespaceClosed, out hasRaiseMethod);
+
+                    if (closedEvent)
+                    {
+                        Copyright_LorriVik_g2356();
+
+                        if (hasRaiseMethod)
+                        {
+                            string parameters;
+                            string typeArguments;
+                            int ofIndex = _g1465._g1504(_g2340, "(Of ", 0, true);
+                            if (ofIndex > -1)
+                            {
+                                parameters = _g2148(_g2340.Substring(0, ofIndex), Copyright_LorriVik_g921._g930(_g2340.Substring(ofIndex)));
+                                typeArguments = _g2340.Substring(ofIndex);
+                            }
+                            else
+                            {
+                                parameters = _g2148(_g2340, 0);
+                                typeArguments = "";
+                            }
+                            string bodyIndent = _g1465.Copyright_LorriVik_g1476(line) + _g1892._g1907;
+
+
+                            if (parameters is null)
+                                parameters = "ByVal sender As Object, ByVal e As EventArgs";
+                            else
+                            {
+                                bool replacedType = false;
+                                if (typeArguments.Length > 0 && _g1432.Copyright_LorriVik_g1441(typeArguments, "Args)"))
+                                {
+                                    string argsType = _g947._g954(typeArguments.Substring(0, typeArguments.Length - 1), -1);
+                                    int asIndex = _g1432._g1448(parameters, " As ");
+                                    if (asIndex > -1)
+                                    {
+                                        replacedType = true;
+                                        parameters = parameters.Substring(0, asIndex) + " As " + argsType;
+                                    }
+                                }
+                                if (!replacedType)
+                                    parameters += typeArguments;
+                            }
+
+                            output.Append("\r\n" + bodyIndent + _g1962._g2037 + "(" + parameters + ")");
+
+                            if (Copyright_LorriVik_g2341.Length > 0 || _g2342.Length > 0)
+                            {
+                                List<string> parameterList = _g1465.Copyright_LorriVik_g1501(parameters, ',');
+
+                                string argumentNames = "";
+                                string forwardedArguments = "";
+                                for (int paramIndex = 0; paramIndex < parameterList.Count; paramIndex++)
+                                {
+                                    if (paramIndex > 0)
+                                        argumentNames += ", ";
+                                    if (paramIndex > 1)
+                                        forwardedArguments += ", ";
+
+                                    int asPosition = _g1432._g1443(parameterList[paramIndex], " As ");
+                                    if (asPosition > -1)
+                                    {
+                                        string paramName = _g947._g953(parameterList[paramIndex].Substring(0, asPosition), -1);
+                                        argumentNames += paramName;
+
+                                        if (paramIndex > 0)
+                                            forwardedArguments += paramName;
+                                    }
+                                }
+
+                                if (Copyright_LorriVik_g2341.Length > 0)
+                                {
+                                    if (_g1432._g1439(Copyright_LorriVik_g2341, _g1962._g2025 + "."))
+                                    {
+                                        int dotIndex = Copyright_LorriVik_g2341.IndexOf('.');
+                                        string onMethodName = _g1962._g2025 + ".On" + Copyright_LorriVik_g2341.Substring(dotIndex + 1);
+
+                                        output.Append("\r\n" + bodyIndent + _g1892._g1907 + onMethodName + "(" + forwardedArguments + ")");
+                                    }
+                                    else if (Copyright_LorriVik_g2341.IndexOf('.') == -1 || _g1432._g1439(Copyright_LorriVik_g2341, _g1962.Copyright_LorriVik_g2021 + "."))
+                                    {
+                                        string handlerName = _g947._g953(Copyright_LorriVik_g2341, -1);
+
+                                        output.Append("\r\n" + bodyIndent + _g1892._g1907 + _g1962._g2037 + " " + handlerName + "(" + argumentNames + ")");
+                                    }
+                                }
+                                else if (_g2342.Length > 0)
+                                {
+                                    string memberName = _g947._g953(_g2342, -1);
+                                    _g2668 memberKind;
+                                    _g2669.Copyright_LorriVik_g2136._g2733(true, memberName, true, Copyright_LorriVik_g2346, false, 0, out memberKind);
+                                    string invokeTarget;
+                                    if (memberKind != _g2668.InvalidPosition)
+                                    {
+                                        int lastDot = _g2342.LastIndexOf('.');
+                                        if (lastDot > -1)
+                                            invokeTarget = _g2342.Substring(0, lastDot) + "." + Options._g380.Copyright_LorriVik_g411(memberName, _g379.None);
+                                        else
+                                            invokeTarget = Options._g380.Copyright_LorriVik_g411(memberName, _g379.None);
+                                    }
+                                    else
+                                        invokeTarget = _g2342;
+
+                                    output.Append("\r\n" + bodyIndent + _g1892._g1907 + "If " + invokeTarget + " IsNot Nothing Then");
+                                    output.Append("\r\n" + bodyIndent + _g1892._g1907 + _g1892._g1907 + invokeTarget + ".Invoke(" + argumentNames + ")");
+                                    output.Append("\r\n" + bodyIndent + _g1892._g1907 + "End If");
+                                }
+                            }
+
+                            output.Append("\r\n" + bodyIndent + "End " + _g1962._g2037);
+
+                            _g2340 = "";
+                            Copyright_LorriVik_g2341 = "";
+                            _g2342 = "";
+                        }
+                    }
+
+                    if (closedInterface)
+                        _g2333 = "";
+                    else if (closedEnum)
+                    {
+                        _g2337 = false;
+                        _g2338 = "";
+                    }
+
+                    if (closedClass || closedStruct || closedModule || closedInterface)
+                        _g2614.Copyright_LorriVik_g2136._g1239();
+
+                    if (closedClass || closedStruct || closedModule)
+                        _g353._g125();
+                    else if (namespaceClosed && _g2614.Copyright_LorriVik_g2136._g1240 > 0)
+                    {
+                        string poppedNamespace = _g2614.Copyright_LorriVik_g2136._g1242();
+                        if (!_g18._g27 && _g2614.Copyright_LorriVik_g2136._g1250.Length == 0 && _g2332)
+                        {
+                            _g2332 = false;
+                            if (poppedNamespace == _g2629.Copyright_LorriVik_g2136._g2633 && Options._g2552._g2582)
+                            {
+                                handled = true;
+                                return;
+                            }
+                        }
+                    }
+
+                    if (!suppressFlush)
+                        Copyright_LorriVik_g1041.Copyright_LorriVik_g1056(output);
+
+                    if (closedBlock is not null)
+                        closedBlock._g2234(lines, index, output, blockContext, ref trailingComment);
+
+                    _g2669.Copyright_LorriVik_g2136._g723(_g2343.Count + 1);
+
+                    handled = true;
+                    return;
+                }
+                else
+                {
+                    _g2669.Copyright_LorriVik_g2136._g723(_g2343.Count + 1);
+                    return;
+                }
+            }
+            else if (_g2343.Count > 0)
+            {
+                _ = _g2343.Peek().Copyright_LorriVik_g2226;
+
+                if (closesPendingBlock)
+                {
+                    _g2219 pendingBlock = _g2427();
+
+                    if (pendingBlock is not null && pendingBlock._g2227.Length > 0)
+                        output.Append("\r\n" + _g1465.Copyright_LorriVik_g1476(line) + pendingBlock._g2227.TrimStart());
+                }
+
+                if (isBreak)
+                {
+                    int nextIndex = Copyright_LorriVik_g1536.Copyright_LorriVik_g1591(lines, index + 1);
+                    if (nextIndex > -1)
+                    {
+                        if (_g1465.Copyright_LorriVik_g1481(lines[nextIndex], 0, _g738._g743, true) || _g1465.Copyright_LorriVik_g1481(lines[nextIndex], 0, _g738._g748, true))
+                        {
+                            handled = true;
+                            return;
+                        }
+                        else
+                        {
+                            _g2219[] blocks = _g2343.ToArray();
+                            _g2219 innerBlock = blocks[0];
+                            _g2219 outerBlock;
+                            if (_g2343.Count > 1)
+                                outerBlock = blocks[1];
+                            else
+                                outerBlock = null;
+
+                            if (innerBlock._g2225 == _g2218.SwitchBlock && innerBlock.Copyright_LorriVik_g2226 == _g683.WaitingForClosingBrace && _g1465.Copyright_LorriVik_g1481(lines[nextIndex], 0, '}', true))
+                            {
+                                handled = true;
+                                return;
+                            }
+                            else if (!(outerBlock is null) && outerBlock._g2225 == _g2218.SwitchBlock && outerBlock.Copyright_LorriVik_g2226 == _g683.WaitingForClosingBrace && innerBlock._g2225 == _g2218.UnknownBlock && innerBlock.Copyright_LorriVik_g2226 == _g683.WaitingForClosingBrace && _g1465.Copyright_LorriVik_g1481(lines[nextIndex], 0, '}', true))
+                            {
+                                handled = true;
+                                return;
+                            }
+                            else
+                                line = _g1465._g1500(line, _g738._g742, _g1962.Copyright_LorriVik_g2006);
+                        }
+                    }
+                }
+            }
+
+            if (isElse)
+            {
+                int previousIndex = Copyright_LorriVik_g1536._g1592(lines, index - 1);
+
+                if (previousIndex > -1 && _g1465.Copyright_LorriVik_g1481(lines[previousIndex], 0, "#If ", true))
+                    _g2343.Push(new _g2219(_g2218.ElseBlock, _g1465.Copyright_LorriVik_g1476(line)));
+                else
+                    _g2343.Push(new _g2219(_g2218.ElseBlock, _g1465.Copyright_LorriVik_g1476(line), blockContext));
+            }
+            else if (isTry)
+            {
+                Copyright_LorriVik_g2351 = true;
+
+                _g2343.Push(new _g2219(_g2218.TryBlock, _g1465.Copyright_LorriVik_g1476(line)));
+            }
+            else if (isCatch)
+                _g2343.Push(new _g2219(_g2218.CatchBlock, _g1465.Copyright_LorriVik_g1476(line)));
+            else if (isFinally)
+                _g2343.Push(new _g2219(_g2218.FinallyBlock, _g1465.Copyright_LorriVik_g1476(line)));
+            else if (isGet)
+            {
+                Copyright_LorriVik_g2351 = true;
+
+                _g2343.Push(new _g2219(_g2218.GetBlock, _g1465.Copyright_LorriVik_g1476(line)));
+            }
+            else if (isSet)
+            {
+                Copyright_LorriVik_g2351 = true;
+
+                _g2343.Push(new _g2219(_g2218.SetBlock, _g1465.Copyright_LorriVik_g1476(line)));
+
+                string valueType;
+                string arraySuffix = "";
+                if (_g2348.EndsWith(']'))
+                {
+                    int bracketStart = _g327._g338(_g2348, _g2348.Length - 1);
+                    if (bracketStart > -1)
+                    {
+                        arraySuffix = _g2348.Substring(bracketStart);
+                        valueType = _g2348.Substring(0, bracketStart).TrimEnd();
+                    }
+                    else
+                        valueType = _g2348;
+                }
+                else
+                    valueType = _g2348;
+
+                string baseType;
+                string typeArgs;
+                int ofPosition = _g1432._g1443(valueType, "(Of ");
+                if (ofPosition > -1)
+                {
+                    baseType = valueType.Substring(0, ofPosition).TrimEnd();
+                    typeArgs = "";
+
+                    int closeParen = _g327._g332(valueType, ofPosition);
+                    if (closeParen > -1)
+                        typeArgs = valueType.Substring(ofPosition, 1 + closeParen - ofPosition);
+                }
+                else
+                {
+                    baseType = valueType;
+                    typeArgs = "";
+                }
+
+                _g2669.Copyright_LorriVik_g2136._g2687(_g738._g790, true, baseType, _g2343.Count, false, typeArgs, arraySuffix, false, "", false);
+
+                if (_g2348.Length > 0)
+                {
+                    if (Options._g2552._g2557)
+                        line = line + "(" + _g738._g790 + " " + _g1962._g1965 + " " + _g2348 + ")";
+                    else
+                        line = line + "(" + _g1962.Copyright_LorriVik_g1966 + " " + _g738._g790 + " " + _g1962._g1965 + " " + _g2348 + ")";
+                }
+            }
+            else if (isDoWhile)
+            {
+                Copyright_LorriVik_g2351 = true;
+
+                _g722._g737(lines, index);
+
+                _g2343.Push(new _g2219(_g2218.DoWhileBlock, _g1465.Copyright_LorriVik_g1476(line)));
+            }
+            else if (isChecked)
+            {
+                Copyright_LorriVik_g2351 = true;
+
+                _g2343.Push(new _g2219(_g2218.CheckedBlock, _g1465.Copyright_LorriVik_g1476(line)));
+
+                Copyright_LorriVik_g1041._g1063(_g507.CheckedBlock);
+                line = _g358._g369(line);
+            }
+            else if (isUnchecked)
+            {
+                Copyright_LorriVik_g2351 = true;
+
+                _g2343.Push(new _g2219(_g2218.UncheckedBlock, _g1465.Copyright_LorriVik_g1476(line)));
+
+                Copyright_LorriVik_g1041._g1063(_g507.UncheckedBlock);
+                line = _g358._g369(line);
+            }
+            else if (isUnsafe)
+            {
+                Copyright_LorriVik_g2351 = true;
+
+                Copyright_LorriVik_g1041._g1063(_g507.CSharpUnsafeCode);
+                _g722._g725(ref line, lines, index);
+            }
+            else if (isAddAccessor || isRemoveAccessor)
+            {
+                Copyright_LorriVik_g2351 = true;
+
+                string valueParameter;
+                if (_g2340.Length > 0)
+                {
+                    if (Options._g2552._g2557)
+                        valueParameter = "(" + _g738._g790 + " " + _g1962._g1965 + " " + _g2340 + ")";
+                    else
+                        valueParameter = "(" + _g1962.Copyright_LorriVik_g1966 + " " + _g738._g790 + " " + _g1962._g1965 + " " + _g2340 + ")";
+
+                    _g2669.Copyright_LorriVik_g2136._g2687(_g738._g790, true, _g2340, 0, false, "", "", false, "", false);
+                }
+                else
+                    valueParameter = "";
+
+                if (isAddAccessor)
+                {
+                    line = _g1465._g1498(line, "add", _g1962._g1963 + valueParameter, false);
+
+                    _g2343.Push(new _g2219(_g2218.EventAddHandlerBlock, _g1465.Copyright_LorriVik_g1476(line)));
+                }
+                else if (isRemoveAccessor)
+                {
+                    line = _g1465._g1498(line, "remove", _g1962._g2040 + valueParameter, false);
+
+                    _g2343.Push(new _g2219(_g2218.EventRemoveHandlerBlock, _g1465.Copyright_LorriVik_g1476(line)));
+                }
+            }
+        }
+    }
+
+    private string _g2148(string name, int typeArgCount)
+    {
+        if (_g2669.Copyright_LorriVik_g2136._g2719(name, typeArgCount))
+            return _g2669.Copyright_LorriVik_g2136._g2148(name, typeArgCount);
+
+        if (_g2135.Copyright_LorriVik_g2136._g224(name, typeArgCount))
+            return _g2135.Copyright_LorriVik_g2136._g2148(name, typeArgCount);
+
+        return null;
+    }
+
+    private void _g2367(ref string line, StringBuilder output, out bool skipLine)
+    {
+        skipLine = false;
+
+        _g2339 = true;
+
+        line = _g1465._g1498(line, "namespace", "Namespace", false);
+
+        _g2329 = line.Trim().Substring("namespace".Length).Trim();
+
+        _g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g1241(_g2329);
+        _g2343.Push(new _g2219(_g2218.NamespaceBlock, _g1465.Copyright_LorriVik_g1476(line)));
+
+        if (!_g18._g27 && _g2352 && Options._g2552._g2582 && _g2629.Copyright_LorriVik_g2136._g2633.Length > 0)
+            output.Append("\r\nEnd Namespace\r\n");
+
+        _g2352 = false;
+
+        if (!_g18._g27 && _g2629.Copyright_LorriVik_g2136._g2633.Length > 0)
+        {
+            if (_g2614.Copyright_LorriVik_g2136._g1250 == _g2629.Copyright_LorriVik_g2136._g2633)
+            {
+                _g2332 = true;
+
+                if (Options._g2552._g2582)
+                    skipLine = true;
+            }
+            else if (_g1432._g1439(_g2614.Copyright_LorriVik_g2136._g1250, _g2629.Copyright_LorriVik_g2136._g2633 + ".") && _g2329 == _g2614.Copyright_LorriVik_g2136._g1250)
+            {
+                _g2332 = true;
+
+                if (Options._g2552._g2582)
+                    line = _g1465._g1500(line, _g2629.Copyright_LorriVik_g2136._g2633 + ".", "", false);
+            }
+        }
+    }
+
+    private void _g2368(ref string line, StringBuilder output, out bool skipLine)
+    {
+        skipLine = false;
+
+        int importCount = _g2344.Count;
+
+        _g2437._g2443(ref line, _g2345, _g2344, out bool isIgnored, out string importedName, out string extraLine);
+
+        if (_g2629.Copyright_LorriVik_g2136._g2633.Length > 0 && importedName == _g2629.Copyright_LorriVik_g2136._g2633 + ".Properties")
+        {
+            Copyright_LorriVik_g2331 = true;
+
+            skipLine = true;
+            return;
+        }
+
+        if (isIgnored)
+        {
+            line = "ignore";
+            skipLine = true;
+            return;
+        }
+
+        bool addedAlias = _g2344.Count > importCount;
+
+        if (_g2330.Contains(importedName) && line.IndexOf('=') == -1)
+        {
+            skipLine = true;
+            return;
+        }
+        else if (!_g2330.Contains(importedName))
+            _g2330.Add(importedName);
+
+        if (_g2339)
+        {
+            Copyright_LorriVik_g1041.Copyright_LorriVik_g1056(output);
+
+            if (addedAlias)
+                output.Append("\r\n" + line);
+            else
+            {
+                if (!addedAlias && !_g665._g678(importedName))
+                {
+                    string currentNamespace = _g2614.Copyright_LorriVik_g2136._g1250;
+                    bool found = false;
+                    string prefix = currentNamespace;
+
+                    while (!found)
+                    {
+                        if (AppCore._g55)
+                            return;
+
+                        string qualified = prefix + "." + importedName;
+
+                        if (_g665._g678(qualified))
+                        {
+                            line = _g1465._g1500(line, importedName, qualified, false);
+                            _g665._g680(importedName);
+                            _g665._g672(qualified);
+
+                            found = true;
+                        }
+                        else
+                        {
+                            int dotIndex = prefix.LastIndexOf('.');
+                            if (dotIndex > -1)
+                                prefix = prefix.Substring(0, dotIndex);
+                            else
+                                break;
+                        }
+                    }
+                }
+
+                if (_g1465.Copyright_LorriVik_g1481(output.ToString(), 0, "Imports ", true))
+                    output.Insert(0, line.TrimStart() + "\r\n");
+                else
+                    output.Insert(0, line.TrimStart() + "\r\n\r\n");
+            }
+
+            skipLine = true;
+        }
+        else
+        {
+            if (extraLine.Length > 0)
+                output.Append("\r\n" + extraLine);
+        }
+    }
+
+    private void _g2369(ref string line, ref string trailingLines)
+    {
+        _g2339 = true;
+
+        Copyright_LorriVik_g586._g659(Copyright_LorriVik_g921._g935(line), out List<string> typeParameters, out Dictionary<string, List<string>> constraints);
+
+        _g2333 = Copyright_LorriVik_g586._g628(line);
+
+        _g2760 typeInfo = Copyright_LorriVik_g2371(_g2333, typeParameters);
+
+        string inheritsLine;
+        Copyright_LorriVik_g2796._g2799(ref line, typeInfo, out inheritsLine);
+
+        _g2343.Push(new _g2219(_g2218.InterfaceBlock, _g1465.Copyright_LorriVik_g1476(line)));
+
+        if (inheritsLine.Length > 0)
+            trailingLines = trailingLines + "\r\n" + _g1465.Copyright_LorriVik_g1476(line) + _g1892._g1907 + inheritsLine;
+
+        _g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g2621(_g2333, typeParameters, constraints, _g378.InterfaceType, false, [], false, _g1465.Copyright_LorriVik_g1476(line), false);
+    }
+
+    private void _g2370(ref string line, ref string trailingLines)
+    {
+        _g353._g125();
+
+        _g2339 = true;
+
+        Copyright_LorriVik_g586._g659(line.Replace("(Of ", "<").Replace(')', '>'), out List<string> typeParameters, out Dictionary<string, List<string>> constraints);
+
+        List<string> implementsList = [];
+        List<string> baseTypes = [];
+
+        string structName = Copyright_LorriVik_g586._g627(line);
+        Copyright_LorriVik_g586._g592(line, structName);
+
+        _g2760 typeInfo = Copyright_LorriVik_g2371(structName, typeParameters);
+
+        Copyright_LorriVik_g2796._g2798(ref line, typeInfo, implementsList, baseTypes);
+
+        _g2343.Push(new _g2219(_g2218.StructBlock, _g1465.Copyright_LorriVik_g1476(line)));
+
+        _g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g2621(structName, typeParameters, constraints, _g378.DotNetStructType, false, baseTypes, true, _g1465.Copyright_LorriVik_g1476(line), false);
+        _g2614.Copyright_LorriVik_g2136._g1278(baseTypes);
+
+        if (implementsList.Count > 0)
+        {
+            string joined = "";
+            foreach (string item in implementsList)
+            {
+                if (joined.Length == 0)
+                    joined = item;
+                else
+                    joined = joined + ", " + item;
+            }
+
+            trailingLines = trailingLines + "\r\n" + _g1465.Copyright_LorriVik_g1476(line) + _g1892._g1907 + _g1962._g763 + " " + joined;
+        }
+    }
+
+    private _g2760 Copyright_LorriVik_g2371(string typeName, List<string> typeParameters)
+    {
+        if (typeName.Length > 0)
+        {
+            int paramCount;
+            if (typeParameters is not null)
+                paramCount = typeParameters.Count;
+            else
+                paramCount = 0;
+
+            string fullName = _g2614.Copyright_LorriVik_g2136._g1253;
+
+            if (fullName.Length > 0)
+            {
+                if (fullName == _g2614.Copyright_LorriVik_g2136._g1250)
+                    fullName = fullName + "." + typeName;
+                else if (fullName != typeName && !_g1432.Copyright_LorriVik_g1441(fullName, "." + typeName))
+                    fullName = fullName + "." + typeName;
+            }
+            else
+                fullName = typeName;
+
+            return _g2669.Copyright_LorriVik_g2136._g1334(fullName, paramCount);
+        }
+
+        return null;
+    }
+
+    private void _g2372(ref string line, _g585 headerKind, List<string> lines, int index, ref string comment)
+    {
+        _g2614.Copyright_LorriVik_g2136._g1257(_g1465._g1492(lines, index));
+
+        _g2429._g2430(ref line, lines, index, out _g2218 blockKind, _g2614.Copyright_LorriVik_g2136._g1244(), false, false, headerKind == _g585.PropertyMethodHeader, false, out string trailing, comment, _g2614.Copyright_LorriVik_g2136._g1267, _g2614.Copyright_LorriVik_g2136._g1272, _g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g1276, false, false, null, out _, out _, false, null, out _, out _g499 _);
+        _g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g1221();
+
+        comment = "";
+    }
+
+    private void _g2373(ref string line, List<string> lines, int index, ref string comment, out bool isPartial, out string endLine)
+    {
+        isPartial = false;
+        endLine = "";
+
+        _g2614.Copyright_LorriVik_g2136._g1257(_g1465._g1492(lines, index));
+
+        _g2429._g2430(ref line, lines, index, out _g2218 blockKind, "", false, false, false, false, out string trailing, comment, null, "", 0, false, false, null, out _, out isPartial, false, null, out _, out _g499 _);
+        _g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g1221();
+
+        comment = "";
+
+        line = _g1465._g1500(line, "partial", _g1962.Copyright_LorriVik_g2036 + " " + _g1962._g774);
+
+        switch (blockKind)
+        {
+            case _g2218.SubBlock:
+                endLine = "\r\n" + _g1465.Copyright_LorriVik_g1476(line) + _g1962.Copyright_LorriVik_g1991;
+                break;
+
+            case _g2218.FunctionBlock:
+                endLine = "\r\n" + _g1465.Copyright_LorriVik_g1476(line) + _g1962._g1980;
+                break;
+
+            case _g2218.PropertyBlock:
+                endLine = "\r\n" + _g1465.Copyright_LorriVik_g1476(line) + _g1962._g1988;
+                break;
+        }
+    }
+
+    private void _g2374(ref string line, List<string> lines, int index, out bool fallsIntoDefault)
+    {
+        fallsIntoDefault = false;
+
+        Copyright_LorriVik_g586.Copyright_LorriVik_g596(line, out bool hasPatternVariable, out bool hasPositionalPattern);
+
+        if (hasPatternVariable)
+            Copyright_LorriVik_g1041._g1063(_g507.CasePatternVariable);
+        else if (hasPositionalPattern)
+            Copyright_LorriVik_g1041._g1063(_g507.CasePositionalPattern);
+        else if (_g1465._g1507(line, "@when", 0, true) > -1)
+            Copyright_LorriVik_g1041._g1063(_g507.CaseWhenKeyword);
+
+        _g2669.Copyright_LorriVik_g2136._g723(_g2343.Count);
+
+        line = _g1465._g1498(line, _g738._g743, _g1962._g743, false);
+        line = line.TrimEnd(':');
+
+        for (int next = index + 1; next < lines.Count; next++)
+        {
+            string nextLine = lines[next].Trim();
+
+            if (_g1465.Copyright_LorriVik_g1481(nextLine, 0, _g738._g743, false))
+            {
+                _g358._g367(ref nextLine, out _);
+
+                line = line + ", " + nextLine.Substring(_g738._g743.Length).Trim().TrimEnd(':');
+
+                lines[next] = "ignore";
+            }
+            else
+            {
+                if (_g1432.Copyright_LorriVik_g1436(nextLine) == _g738._g748 + ":")
+                {
+                    fallsIntoDefault = true;
+                    return;
+                }
+                else if (nextLine.Length > 0 && !_g1432._g1439(nextLine, _g358._g360))
+                    break;
+            }
+        }
+    }
+
+    private bool _g2375(string typeName, string memberName, int argCount, out string resultType, out string resultName)
+    {
+        resultType = "";
+        resultName = "";
+
+        _g2655 member = _g2669.Copyright_LorriVik_g2136.Copyright_LorriVik_g2696(typeName, memberName);
+
+        if (member is not null)
+        {
+            resultType = member._g2658;
+            resultName = member.Copyright_LorriVik_g2656;
+            return true;
+        }
+
+        string fallback = _g2135.Copyright_LorriVik_g2136._g2157(typeName, memberName, argCount);
+
+        if (fallback.Length > 0)
+        {
+            resultName = fallback;
+            return true;
+        }
+
+        return false;
+    }
+}

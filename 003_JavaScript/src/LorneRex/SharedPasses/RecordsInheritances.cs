@@ -1,0 +1,898 @@
+using System;
+using System.Collections.Generic;
+
+public static class SourceInfoAcquisition
+{
+    public static void AcquireSourceInfoPass(string code, SourceInfoPassKind pass, bool startInMethodBody, string fileName)
+    {
+        bool timingEnabled = TimingLog.IsEnabled;
+        int startTicks = Environment.TickCount;
+        List<string> lines = StringHelper.SplitLines(code);
+        ConversionScope.Instance.Reset(true, fileName);
+
+        bool inInitializeComponent = false;
+        bool inMethodBody = startInMethodBody;
+        int methodBraceDepth;
+        if (startInMethodBody) methodBraceDepth = 1;else methodBraceDepth = 0;
+
+        Dictionary<string, string> namespaceAliases = new Dictionary<string, string>();
+        Dictionary<string, string> typeAliases = new Dictionary<string, string>();
+        bool inEnum = false;
+        string enumName = "";
+        BraceCounter typeBraces = new BraceCounter();
+        BraceCounter namespaceBraces = new BraceCounter();
+        Stack<ConversionScope> conditionalStack = new Stack<ConversionScope>();
+        bool inInterface = false;
+        string interfaceName = "";
+        string interfaceFullName = "";
+
+        TypeRegistry.Clear();
+
+        try
+        {
+            LinePreparer.Prepare(lines);
+            for (int index = 0; index < lines.Count; index++)
+            {
+                if (AppCore.CancelRequested)
+                    return;
+                string line = lines[index];
+                try
+                {
+                    if (line == "ignore")
+                        continue;
+                    CurrentLine.Original = line;
+                    if (timingEnabled)
+                    {
+                        TimingLog.TraceLine(line, "AcquireSourceInfoPass(" + pass.ToString() + ")", fileName, false);
+                    }
+                    line = line.TrimEnd(';', ' ');
+                    if (String.IsNullOrWhiteSpace(line) || StringHelper.MatchesAt(line, 0, CommentSupport.DocCommentPrefix, true, true))
+                        continue;
+
+                    LineState.Reset();
+                    string comment;
+                    CommentSupport.SplitTrailingComment(ref line, out comment);
+                    CurrentLine.Text = line;
+
+                    string trimmed = line.Trim();
+
+                    if (SourceSettings.IsVisualBasic)
+                    {
+                        if (trimmed.Trim(')').Length == 0)
+                            continue;
+                    }
+                    else
+                    {
+                        if (trimmed.Trim(')', ';').Length == 0)
+                            continue;
+                    }
+
+                    if (trimmed.StartsWith('['))
+                    {
+                        LinePreprocessor.RemoveAttributes(ref line);
+                        trimmed = line.Trim();
+                        if (trimmed.Length == 0)
+                            continue;
+                    }
+                    else if (trimmed.StartsWith('#'))
+                    {
+                        if (SourceSettings.IsVisualBasic && TextHelper.StartsWith(trimmed, "#If") || !SourceSettings.IsVisualBasic && TextHelper.StartsWith(trimmed, "#if"))
+                        {
+                            if (CodeHelper.HasAlternativeBranch(lines, index + 1))
+                                conditionalStack.Push(ConversionScope.Instance.Snapshot);
+                            else
+                                conditionalStack.Push(null);
+                        }
+                        else if (SourceSettings.IsVisualBasic && TextHelper.StartsWith(trimmed, "#Else") || !SourceSettings.IsVisualBasic && (TextHelper.StartsWith(trimmed, "#else") || TextHelper.StartsWith(trimmed, "#elif")))
+                        {
+                            if (conditionalStack.Count > 0 && conditionalStack.Peek() != null)
+                            {
+                                ConversionScope.RestoreFrom(conditionalStack);
+                            }
+                        }
+                        else if (SourceSettings.IsVisualBasic && TextHelper.StartsWith(trimmed, "#End If") || !SourceSettings.IsVisualBasic && TextHelper.StartsWith(trimmed, "#endif"))
+                        {
+                            if (conditionalStack.Count > 0)
+                            {
+                                conditionalStack.Pop();
+                            }
+                        }
+                        continue;
+                    }
+
+                    if (trimmed == "{")
+                    {
+                        typeBraces.Open();
+                        if (inMethodBody)
+                            methodBraceDepth += 1;
+                        namespaceBraces.Open();
+                        continue;
+                    }
+                    else if (trimmed.StartsWith('}'))
+                    {
+                        if (inEnum)
+                        {
+                            inEnum = false;
+                            enumName = "";
+                        }
+
+                        typeBraces.Close();
+                        if (typeBraces.Depth == 0)
+                        {
+                            typeBraces.Reset();
+                            ConversionScope.Instance.ExitType();
+                            if (ConversionScope.Instance.CurrentTypeCategory == TypeCategory.InterfaceType)
+                            {
+                                inInterface = true;
+                                interfaceName = ConversionScope.Instance.GetCurrentTypeName();
+                                interfaceFullName = ConversionScope.Instance.QualifiedTypeName;
+                            }
+                            else
+                            {
+                                inInterface = false;
+                                interfaceName = "";
+                                interfaceFullName = "";
+                            }
+                        }
+                        if (inMethodBody)
+                        {
+                            methodBraceDepth -= 1;
+                            if (methodBraceDepth == 0)
+                            {
+                                inMethodBody = false;
+                                inInitializeComponent = false;
+                            }
+                        }
+
+                        if (ConversionScope.Instance.NamespaceDepth > 0)
+                        {
+                            namespaceBraces.Close();
+                            if (namespaceBraces.Depth == 0)
+                            {
+                                ConversionScope.Instance.ExitNamespace();
+                                namespaceBraces.Reset();
+                            }
+                        }
+                        continue;
+                    }
+
+                    LinePreprocessor.NormalizeLine(ref line);
+                    LinePreprocessor.ApplyAliases(ref line, typeAliases);
+                    if (SourceSettings.IsVisualBasic || SourceSettings.IsJava || SourceSettings.IsCpp)
+                        LinePreprocessor.ApplyAliases(ref line, namespaceAliases);
+                    LinePreprocessor.JoinContinuedLines(ref line, lines, index, ref comment);
+
+                    if (inEnum)
+                    {
+                        if (pass == SourceInfoPassKind.Members && enumName.Length > 0 && !String.IsNullOrWhiteSpace(line) && line.Trim() != "{")
+                        {
+                            bool hadAttributes;
+                            LinePreprocessor.StripEnumAttributes(ref line, out hadAttributes);
+                            List<string> enumMembers = StringHelper.SplitOutside(line.TrimEnd(',', ' '), ',', false);
+                            for (int memberIndex = 0; memberIndex < enumMembers.Count; memberIndex++)
+                            {
+                                string member = enumMembers[memberIndex].Trim();
+                                if (member.Length > 0)
+                                {
+                                    string qualifiedEnumName, enumMemberName;
+                                    if (member.StartsWith('['))
+                                    {
+                                        string attributeName, attributeTarget;
+                                        bool attributeFlag;
+                                        string attributeArguments;
+                                        AttributeParser.Extract(ref member, out attributeName, out attributeTarget, out attributeFlag, out attributeArguments);
+                                    }
+
+                                    if (ConversionScope.Instance.QualifiedTypeName.Length > 0)
+                                        qualifiedEnumName = ConversionScope.Instance.QualifiedTypeName + "." + enumName;else qualifiedEnumName = enumName;
+                                    if (SourceSettings.IsJava)
+                                    {
+                                        string memberValue;
+                                        int equalsIndex = member.IndexOf('=');
+                                        if (equalsIndex > -1)
+                                        {
+                                            enumMemberName = member.Substring(0, equalsIndex).Trim();
+                                            memberValue = member.Substring(equalsIndex + 1).Trim();
+                                            if (memberValue.Length > 0)
+                                            {
+                                                memberValue = CodeHelper.NormalizeExpression(memberValue);
+                                            }
+                                        }
+                                        else
+                                        {
+                                            enumMemberName = member;
+                                            memberValue = null;
+                                        }
+                                    }
+                                    else
+                                    {
+                                        int equalsIndex = member.IndexOf('=');
+                                        if (equalsIndex > -1)
+                                            enumMemberName = member.Substring(0, equalsIndex).Trim();else enumMemberName = member;
+                                        SymbolTable.Instance.AddEnumMember(enumMemberName, enumName, qualifiedEnumName);
+                                    }
+                                }
+                            }
+                        }
+                        continue;
+                    }
+
+                    bool isSingleLine = BlockHelper.IsSingleLine(line, lines, index);
+
+                    LineCategory interfaceCategory = LineCategory.None;
+                    if (inInterface)
+                    {
+                        bool categorizeFlag;
+                        interfaceCategory = DeclarationParser.Categorize(line, isSingleLine, "", true, out categorizeFlag);
+                        if (interfaceCategory == LineCategory.EventDeclaration)
+                        {
+                            if (pass == SourceInfoPassKind.Types)
+                            {
+                                SymbolTable.Instance.AddInterfaceEvent(line, interfaceFullName, ConversionScope.Instance.TypeParameters == null ? 0 : ConversionScope.Instance.TypeParameters.Count);
+                                continue;
+                            }
+                        }
+                        else if (interfaceCategory == LineCategory.StandardMethodHeader || interfaceCategory == LineCategory.PropertyMethodHeader && !DeclarationParser.IsReadonlyMember(line))
+                        {
+                            if (!DeclarationParser.IsBodiless(line))
+                            {
+                                BlockHelper.SkipMemberBody(lines, index);
+                            }
+                        }
+
+                        if (interfaceCategory == LineCategory.None)
+                        {
+                            if (line.EndsWith('}'))
+                                interfaceCategory = LineCategory.PropertyMethodHeader;else interfaceCategory = LineCategory.StandardMethodHeader;
+                        }
+
+                        if (interfaceCategory == LineCategory.PropertyMethodHeader || interfaceCategory == LineCategory.StandardMethodHeader)
+                        {
+                            if (pass == SourceInfoPassKind.Types)
+                            {
+                                if (!DeclarationParser.IsLocalFunction(line) && !DeclarationParser.IsUnsupportedMember(line))
+                                {
+                                    ConversionScope.Instance.BeginMember(line);
+                                    IReadOnlyList<string> memberTypeParameters = ConversionScope.Instance.TypeParameters;
+                                    if (memberTypeParameters == null)
+                                        memberTypeParameters = Array.Empty<string>();
+                                    SymbolTable.Instance.AddInterfaceMember(
+                                                    line, lines, index,
+                                                    interfaceFullName, interfaceCategory == LineCategory.PropertyMethodHeader, memberTypeParameters);
+                                    ConversionScope.Instance.EndMember();
+                                }
+                                continue;
+                            }
+                        }
+                    }
+
+                    bool isReadonlyProperty = false;
+                    LineCategory category;
+                    if (inMethodBody)
+                    {
+                        category = LineCategory.MethodLogic;
+                    }
+                    else if (interfaceCategory == LineCategory.StandardMethodHeader)
+                    {
+                        category = LineCategory.StandardMethodHeader;
+                    }
+                    else if (interfaceCategory == LineCategory.PropertyMethodHeader)
+                    {
+                        category = LineCategory.PropertyMethodHeader;
+                    }
+                    else if (interfaceCategory == LineCategory.EventDeclaration)
+                    {
+                        category = LineCategory.EventDeclaration;
+                    }
+                    else if (isSingleLine && TextHelper.Contains(line, "=>"))
+                    {
+                        if (DeclarationParser.IsEventMember(line))
+                            category = LineCategory.EventDeclaration;
+                        else
+                            category = LineCategory.FieldDeclaration;
+                        inMethodBody = true;
+                        methodBraceDepth = 0;
+                    }
+                    else
+                    {
+                        bool categorizeFlag;
+                        category = DeclarationParser.Categorize(line, isSingleLine, ConversionScope.Instance.GetCurrentTypeName(), false, out categorizeFlag);
+
+                        if (category == LineCategory.PartialConstructorDefinition)
+                            continue;
+
+                        isReadonlyProperty = category == LineCategory.PropertyMethodHeader && !DeclarationParser.IsBodiless(line) && !inInterface && DeclarationParser.IsReadonlyMember(line);
+                        if (isReadonlyProperty)
+                        {
+                            line = StringHelper.ReplaceWord(line, "readonly ", "", false, true);
+                        }
+                    }
+
+                    switch (category)
+                    {
+                        case LineCategory.ExtensionBlock:
+                            BlockHelper.SkipBlock(ref line, lines, index);
+                            break;
+                        case LineCategory.DelegateDeclaration:
+                            {
+                                string delegateName = DeclarationParser.GetDelegateName(line);
+                                if (delegateName.Length > 0)
+                                {
+                                    if (pass == SourceInfoPassKind.Types)
+                                    {
+                                        ConversionScope.Instance.BeginMember(line);
+                                        SymbolTable.Instance.AddDelegate(line, delegateName);
+                                        ConversionScope.Instance.EndMember();
+                                    }
+                                }
+                            }
+                            break;
+                        case LineCategory.ConstructorMethodHeader:
+                            inMethodBody = true;
+                            methodBraceDepth = 0;
+                            if (pass == SourceInfoPassKind.Members)
+                            {
+                                if (StringHelper.IndexOfWord(line, Keywords.Static, 0, true) <= -1)
+                                {
+                                    SymbolTable.Instance.AddConstructor(line);
+                                }
+                            }
+                            break;
+                        case LineCategory.OperatorMethodHeader:
+                            if (DeclarationParser.IsUnsupportedMember(line) || DeclarationParser.IsLocalFunction(line))
+                                BlockHelper.SkipBlock(ref line, lines, index);
+                            else
+                            {
+                                inMethodBody = true;
+                                methodBraceDepth = 0;
+                                if (!DeclarationParser.IsKnownOperator(line))
+                                    DeclarationParser.RecordOperator(line);
+
+                                if (pass == SourceInfoPassKind.Members)
+                                {
+                                    TypeSymbol operatorOwner = SymbolTable.Instance.CurrentType;
+                                    if (operatorOwner != null && StringHelper.IndexOfWord(line, Keywords.Operator + " ==", 0, true) > -1)
+                                    {
+                                        operatorOwner.MarkEqualityOperator();
+                                    }
+                                }
+                            }
+                            break;
+                        case LineCategory.StandardMethodHeader:
+                        case LineCategory.PropertyMethodHeader:
+                        case LineCategory.APIDeclaration:
+                            {
+                                if (category == LineCategory.PropertyMethodHeader && pass == SourceInfoPassKind.Members)
+                                {
+                                    RecordProperty(line, lines, index);
+                                }
+
+                                if (category == LineCategory.StandardMethodHeader)
+                                {
+                                    ConversionScope.Instance.BeginMember(line);
+                                    if (DeclarationParser.ShouldSkipMethod(line, isSingleLine))
+                                        break;
+                                    if (StringHelper.MatchesAt(line, 0, '~', true))
+                                    {
+                                        inMethodBody = true;
+                                        break;
+                                    }
+                                }
+                                else if (category == LineCategory.APIDeclaration)
+                                {
+                                    line = StringHelper.ReplaceWord(line, Keywords.Extern + " ", "", false, true);
+                                }
+
+                                if (DeclarationParser.IsUnsupportedMember(line) || DeclarationParser.IsLocalFunction(line))
+                                {
+                                    if (isSingleLine)
+                                        BlockHelper.SkipBlock(ref line, lines, index);
+                                    else
+                                        line = CommentSupport.StripBlock(line);
+                                }
+                                else
+                                {
+                                    bool isBodiless = DeclarationParser.IsBodiless(line);
+                                    if (!isBodiless && !inInterface && !isReadonlyProperty && category != LineCategory.APIDeclaration)
+                                    {
+                                        inMethodBody = true;
+                                        methodBraceDepth = 0;
+                                    }
+
+                                    if (pass == SourceInfoPassKind.Types)
+                                    {
+                                        string memberName = DeclarationParser.GetMemberName(line);
+                                        if (category == LineCategory.PropertyMethodHeader)
+                                        {
+                                            if (inInterface || !DeclarationParser.IsExplicitImplementation(line))
+                                            {
+                                                if (DeclarationParser.IsIndexer(line))
+                                                {
+                                                    int closingBracket = line.LastIndexOf(']');
+                                                    if (closingBracket > -1 && BracketHelper.FindOpening(line, closingBracket) > -1)
+                                                    {
+                                                        if (SourceSettings.IsJava || SourceSettings.IsCpp)
+                                                        {
+                                                            if (memberName == Keywords.This)
+                                                                memberName = "Item";
+                                                        }
+                                                        int minParameters, maxParameters;
+                                                        DeclarationParser.CountParameters(line, true, out minParameters, out maxParameters);
+                                                        string indexerType = DeclarationParser.GetReturnType(line);
+                                                        SymbolTable.Instance.AddIndexer(minParameters, maxParameters, memberName, indexerType, false);
+                                                    }
+                                                }
+                                            }
+                                        }
+
+                                        if (StringHelper.IndexOfWord(line, Keywords.Static, 0, true) > -1)
+                                        {
+                                            TypeSymbol memberOwner = SymbolTable.Instance.CurrentType;
+                                            if (memberOwner != null)
+                                            {
+                                                int minParameters, maxParameters;
+                                                DeclarationParser.CountParameters(line, false, out minParameters, out maxParameters);
+                                                string returnType = DeclarationParser.GetReturnType(line);
+                                                if (category == LineCategory.PropertyMethodHeader)
+                                                {
+                                                    memberOwner.AddProperty(memberName, returnType.EndsWith(']'), MemberOrigin.UserCode, DeclarationParser.IsExplicitImplementation(line));
+                                                }
+                                                else
+                                                {
+                                                    memberOwner.AddMethod(memberName, returnType.Length > 0, minParameters, maxParameters, returnType.EndsWith(']'), MemberOrigin.UserCode, DeclarationParser.IsExplicitImplementation(line), ConversionScope.Instance.MethodTypeParameters);
+                                                }
+                                            }
+                                        }
+                                    }
+                                    else if (pass == SourceInfoPassKind.Members)
+                                    {
+                                        SymbolTable.Instance.ProcessMember(line, category, lines, index, interfaceName, inInterface, isBodiless, isReadonlyProperty, ConversionScope.Instance.MethodTypeParameters);
+                                        if (!isBodiless && !inInterface && category == LineCategory.StandardMethodHeader && TextHelper.Contains(trimmed, "void InitializeComponent()"))
+                                        {
+                                            inInitializeComponent = true;
+                                        }
+                                    }
+
+                                    if (category == LineCategory.StandardMethodHeader)
+                                    {
+                                        ConversionScope.Instance.EndMember();
+                                    }
+                                }
+                            }
+                            break;
+                        case LineCategory.ClassHeader:
+                            {
+                                string className = DeclarationParser.GetClassName(line);
+                                List<string> typeParameters;
+                                Dictionary<string, List<string>> constraints;
+                                DeclarationParser.GetTypeParameters(line, out typeParameters, out constraints);
+                                string baseName;
+                                List<BaseTypeReference> baseTypes;
+                                string baseTypeArguments;
+                                List<string> baseTypeArgumentList, interfaceNames;
+                                if (pass == SourceInfoPassKind.Types)
+                                {
+                                    TypeSymbol outerType = SymbolTable.Instance.CurrentType;
+                                    if (outerType != null)
+                                        outerType.AddNestedTypeName(className);
+                                }
+                                typeBraces.Begin();
+                                DeclarationParser.ParseInheritance(line, TypeCategory.ClassType, out baseName, out baseTypes, out baseTypeArguments, out baseTypeArgumentList, out interfaceNames);
+                                ConversionScope.Instance.EnterType(className, typeParameters, constraints, TypeCategory.ClassType, interfaceNames);
+                                ConversionScope.Instance.SetBaseType(baseName, baseTypeArguments);
+                                if (className.Length > 0)
+                                {
+                                    if (interfaceNames != null)
+                                        ConversionScope.Instance.AddInterfaces(interfaceNames);
+
+                                    if (baseName.Length > 0)
+                                    {
+                                        int baseArity = GenericsHelper.CountArguments(baseTypeArguments);
+                                        ConversionScope.Instance.SetBaseTypeArity(baseName, baseArity);
+                                        string qualifiedBaseName = CodeHelper.QualifyTypeName(baseName);
+                                        if (pass == SourceInfoPassKind.UserBaseClassMembers)
+                                        {
+                                            try
+                                            {
+                                                BaseTypeLoader.LoadMembers(SymbolTable.Instance.CurrentType);
+                                            }
+                                            catch
+                                            {
+                                            }
+                                        }
+                                        else if (pass == SourceInfoPassKind.Types)
+                                        {
+                                            try
+                                            {
+                                                InheritanceMap.Instance.Add(baseName, qualifiedBaseName, className, baseArity);
+                                            }
+                                            catch
+                                            {
+                                            }
+                                        }
+                                        else if (pass == SourceInfoPassKind.BaseClasses && baseName.Length > 0)
+                                        {
+                                            TypeSymbol derivedType = SymbolTable.Instance.CurrentType;
+                                            if (derivedType != null && derivedType.BaseState == BaseTypeState.Unresolved)
+                                            {
+                                                BaseTypeLoader.LoadBaseClass(baseName, baseTypeArguments, baseArity);
+                                                derivedType.MarkBaseLoaded();
+                                            }
+                                        }
+                                    }
+
+                                    string fullClassName = ConversionScope.Instance.QualifiedTypeName;
+                                    if (pass == SourceInfoPassKind.Types)
+                                    {
+                                        TypeSymbol classType = SymbolTable.Instance.CurrentType;
+                                        bool isPartial = StringHelper.IndexOfWord(line, "partial ", 0, true) > -1;
+                                        bool isStatic = StringHelper.IndexOfWord(line, Keywords.Static + " ", 0, true) > -1;
+                                        string access = DeclarationParser.GetAccessModifier(line);
+                                        bool hasPartner;
+                                        string partnerBase = "";
+                                        string partnerAccess;
+                                        if (PartialTypeMap.Instance.IsLoaded && PartialTypeMap.Instance.TryGetPartner(fullClassName, out partnerAccess, out partnerBase))
+                                        {
+                                            isPartial = true;
+                                            if (access.Length == 0 && partnerAccess.Length > 0)
+                                                access = partnerAccess;
+                                            hasPartner = true;
+                                        }
+                                        else
+                                            hasPartner = false;
+
+                                        if (classType == null)
+                                        {
+                                            classType = new TypeSymbol(className, fullClassName, TypeCategory.ClassType, isPartial, access, isStatic, DeclarationParser.GetTypeModifiers(line));
+                                            SymbolTable.Instance.AddType(className, classType);
+                                        }
+                                        else
+                                            classType.UpdateAccess(access);
+
+                                        if (hasPartner && partnerBase.Length > 0)
+                                        {
+                                            classType.SetBaseType(partnerBase, partnerBase, "");
+                                            string qualifiedPartnerBase = CodeHelper.QualifyTypeName(partnerBase);
+                                            InheritanceMap.Instance.Add(partnerBase, qualifiedPartnerBase, className, 0);
+                                        }
+                                        TypeRegistry.Register(ConversionScope.Instance.SourceFileName, className);
+                                    }
+                                    else if (pass == SourceInfoPassKind.BaseClasses)
+                                    {
+                                        TypeSymbol classType = SymbolTable.Instance.CurrentType;
+                                        if (classType != null)
+                                        {
+                                            if (baseTypes != null)
+                                            {
+                                                foreach (BaseTypeReference baseType in baseTypes)
+                                                    classType.AddInheritedType(baseType);
+                                            }
+                                            if (baseName.Length > 0)
+                                            {
+                                                string baseNameWithArity;
+                                                if (baseTypeArgumentList != null)
+                                                    baseNameWithArity = TypeNames.WithArity(baseName, baseTypeArgumentList.Count);
+                                                else
+                                                    baseNameWithArity = TypeNames.WithArity(baseName, 0);
+                                                classType.SetBaseType(baseName, baseNameWithArity, baseTypeArguments);
+                                            }
+                                        }
+                                    }
+                                    else if (pass == SourceInfoPassKind.Members && !(StringHelper.IndexOfWord(line, Keywords.Static, 0, true) > -1))
+                                    {
+                                        SymbolTable.Instance.AddMember(MemberNames.Me, true, className, className, false, false, "", "", false, false);
+                                        if (baseName.Length > 0)
+                                            SymbolTable.Instance.AddMember(MemberNames.MyBase, true, className, baseName, false, false, "", "", false, false);
+                                    }
+                                }
+                            }
+                            break;
+                        case LineCategory.StructureHeader:
+                            {
+                                string structName = DeclarationParser.GetStructName(line);
+                                if (structName.Length > 0)
+                                {
+                                    List<string> typeParameters;
+                                    Dictionary<string, List<string>> constraints;
+                                    DeclarationParser.GetTypeParameters(line, out typeParameters, out constraints);
+                                    string baseName;
+                                    List<BaseTypeReference> baseTypes;
+                                    string baseTypeArguments;
+                                    List<string> baseTypeArgumentList, interfaceNames;
+                                    if (pass == SourceInfoPassKind.Types)
+                                    {
+                                        string scopeName = ConversionScope.Instance.QualifiedTypeName;
+                                        string fullStructName = (scopeName.Length > 0 ? scopeName + "." : "") + structName;
+                                        int arity;
+                                        if (typeParameters == null)
+                                            arity = 0;
+                                        else
+                                            arity = typeParameters.Count;
+                                        TypeSymbol structType = SymbolTable.Instance.FindType(fullStructName, arity);
+                                        if (structType == null)
+                                        {
+                                            bool isPartial = StringHelper.IndexOfWord(line, "partial ", 0, true) > -1;
+                                            bool isStatic = StringHelper.IndexOfWord(line, Keywords.Static + " ", 0, true) > -1;
+                                            structType = new TypeSymbol(structName, fullStructName, TypeCategory.DotNetStructType, isPartial, DeclarationParser.GetAccessModifier(line), isStatic, DeclarationParser.GetTypeModifiers(line));
+                                            SymbolTable.Instance.AddType(structName, structType);
+                                        }
+                                        else
+                                            structType.UpdateAccess(DeclarationParser.GetAccessModifier(line));
+                                        TypeRegistry.Register(ConversionScope.Instance.SourceFileName, structName);
+                                        if (structType != null)
+                                            structType.AddNestedTypeName(structName);
+                                    }
+                                    typeBraces.Begin();
+                                    DeclarationParser.ParseInheritance(line, TypeCategory.DotNetStructType, out baseName, out baseTypes, out baseTypeArguments, out baseTypeArgumentList, out interfaceNames);
+                                    ConversionScope.Instance.EnterType(structName, typeParameters, constraints, TypeCategory.DotNetStructType, interfaceNames);
+                                    if (interfaceNames != null)
+                                        ConversionScope.Instance.AddInterfaces(interfaceNames);
+                                    if (pass == SourceInfoPassKind.Members)
+                                    {
+                                        SymbolTable.Instance.AddMember(MemberNames.Me, false, structName, structName, false, false, "", "", false, false);
+                                    }
+                                    else if (pass == SourceInfoPassKind.BaseClasses)
+                                    {
+                                        TypeSymbol structType = SymbolTable.Instance.CurrentType;
+                                        if (structType != null && baseTypes != null)
+                                        {
+                                            foreach (BaseTypeReference baseType in baseTypes)
+                                                structType.AddInheritedType(baseType);
+                                        }
+                                    }
+                                }
+                            }
+                            break;
+                        case LineCategory.InterfaceHeader:
+                            {
+                                inInterface = true;
+                                typeBraces.Begin();
+                                interfaceName = DeclarationParser.GetInterfaceName(line);
+                                if (interfaceName.Length > 0)
+                                {
+                                    string scopeName = ConversionScope.Instance.QualifiedTypeName;
+                                    interfaceFullName = (scopeName.Length > 0 ? scopeName + "." : "") + interfaceName;
+                                    List<string> typeParameters;
+                                    Dictionary<string, List<string>> constraints;
+                                    DeclarationParser.GetTypeParameters(line, out typeParameters, out constraints);
+                                    string baseName;
+                                    List<BaseTypeReference> baseInterfaces;
+                                    string baseTypeArguments;
+                                    List<string> baseTypeArgumentList, interfaceNames;
+                                    if (pass == SourceInfoPassKind.Types)
+                                    {
+                                        int arity;
+                                        if (typeParameters == null)
+                                            arity = 0;
+                                        else
+                                            arity = typeParameters.Count;
+                                        SymbolTable.Instance.AddInterface(line, interfaceName, interfaceFullName, arity, typeParameters);
+                                        TypeSymbol interfaceType = SymbolTable.Instance.CurrentType;
+                                        if (interfaceType != null)
+                                            interfaceType.AddNestedTypeName(interfaceName);
+                                    }
+                                    DeclarationParser.ParseInheritance(line, TypeCategory.InterfaceType, out baseName, out baseInterfaces, out baseTypeArguments, out baseTypeArgumentList, out interfaceNames);
+                                    ConversionScope.Instance.EnterType(interfaceName, typeParameters, constraints, TypeCategory.InterfaceType, interfaceNames);
+                                    if (pass == SourceInfoPassKind.UserBaseClassMembers || pass == SourceInfoPassKind.Types || pass == SourceInfoPassKind.BaseClasses)
+                                    {
+                                        if (baseInterfaces != null)
+                                        {
+                                            foreach (BaseTypeReference baseInterface in baseInterfaces)
+                                            {
+                                                if (pass == SourceInfoPassKind.UserBaseClassMembers)
+                                                {
+                                                    try
+                                                    {
+                                                        BaseTypeLoader.LoadInterface(baseInterface.Name, baseInterface.FullName, baseInterface.TypeArguments);
+                                                    }
+                                                    catch
+                                                    {
+                                                    }
+                                                }
+                                                else if (pass == SourceInfoPassKind.Types)
+                                                {
+                                                    try
+                                                    {
+                                                        InheritanceMap.Instance.Add(baseInterface.Name, baseInterface.FullName, interfaceName, baseInterface.Arity);
+                                                    }
+                                                    catch
+                                                    {
+                                                    }
+                                                }
+                                                else if (pass == SourceInfoPassKind.BaseClasses)
+                                                {
+                                                    BaseTypeReference inheritedInterface = new BaseTypeReference(baseInterface.FullName, baseInterface.Name, baseInterface.Arguments, baseInterface.TypeArguments);
+                                                    TypeSymbol interfaceType = SymbolTable.Instance.CurrentType;
+                                                    if (interfaceType != null)
+                                                        interfaceType.AddInheritedType(inheritedInterface);
+                                                }
+                                            }
+                                        }
+                                    }
+                                }
+                            }
+                            break;
+                        case LineCategory.RecordHeader:
+                            if (isSingleLine)
+                                BlockHelper.SkipBlock(ref line, lines, index);
+                            else
+                                line = CommentSupport.StripBlock(line);
+                            break;
+                        case LineCategory.EnumHeader:
+                            {
+                                inEnum = true;
+                                enumName = DeclarationParser.GetEnumName(line);
+                                if (enumName.Length > 0 && pass == SourceInfoPassKind.Types)
+                                {
+                                    string scopeName = ConversionScope.Instance.QualifiedTypeName;
+                                    string fullEnumName;
+                                    if (scopeName.Length > 0)
+                                        fullEnumName = scopeName + "." + enumName;
+                                    else
+                                        fullEnumName = enumName;
+                                    TypeSymbol enumType = new TypeSymbol(enumName, fullEnumName, TypeCategory.EnumType, false, DeclarationParser.GetAccessModifier(line), false, null);
+                                    SymbolTable.Instance.AddType(enumName, enumType);
+                                    enumType.AddNestedTypeName(enumName);
+                                    TypeRegistry.Register(ConversionScope.Instance.SourceFileName, enumName);
+                                }
+                            }
+                            break;
+                        case LineCategory.EventDeclaration:
+                        case LineCategory.CustomEventHeader:
+                            {
+                                if (category == LineCategory.CustomEventHeader)
+                                {
+                                    inMethodBody = true;
+                                    methodBraceDepth = 0;
+                                }
+                                else
+                                {
+                                    if (DeclarationParser.ShouldSkipEvent(line, isSingleLine))
+                                        break;
+                                    LinePreprocessor.JoinEventLines(ref line, lines, index);
+                                }
+
+                                if (pass == SourceInfoPassKind.Members)
+                                {
+                                    string eventHandlerType, eventName;
+                                    DeclarationParser.GetEventTypeAndName(line, out eventHandlerType, out eventName);
+                                    if (eventHandlerType.Length > 0)
+                                    {
+                                        string access = DeclarationParser.GetAccessModifier(line);
+                                        SymbolTable.Instance.AddEvent(line, eventHandlerType, eventName, ConversionScope.Instance.QualifiedTypeName, StringHelper.IndexOfWord(line, Keywords.Static, 0, true) > -1, access == Keywords.Public || access.Length == 0, access == Keywords.Protected);
+                                    }
+                                }
+                            }
+                            break;
+                        case LineCategory.FieldDeclaration:
+                            if (pass == SourceInfoPassKind.Members)
+                            {
+                                FieldNormalizer.Normalize(ref line);
+                                InitializerHelper.Process(ref line, true);
+                            }
+                            break;
+                        case LineCategory.UsingDirective:
+                            {
+                                bool isAlias;
+                                string aliasName, aliasTarget;
+                                UsingDirectiveParser.Parse(ref line, namespaceAliases, typeAliases, out isAlias, out aliasName, out aliasTarget);
+                            }
+                            break;
+                        case LineCategory.NamespaceStatement:
+                            {
+                                string namespaceName = DeclarationParser.GetNamespaceName(line);
+                                ConversionScope.Instance.EnterNamespace(namespaceName);
+                                namespaceBraces.Begin();
+                            }
+                            break;
+                        case LineCategory.MethodLogic:
+                            if (pass == SourceInfoPassKind.Members)
+                            {
+                                if (inInitializeComponent && StatementClassifier.Is(line, StatementType.AddHandlerStatement, true, null))
+                                {
+                                    TypeSymbol handlerOwner = SymbolTable.Instance.CurrentType;
+                                    if (handlerOwner != null)
+                                    {
+                                        handlerOwner.AddHandlerStatement(line);
+                                    }
+                                }
+                            }
+                            break;
+                    }
+                }
+                catch (Exception)
+                {
+                }
+            }
+        }
+        finally
+        {
+            CurrentLine.Original = "";
+            if (timingEnabled)
+            {
+                TimingLog.Record(fileName, Environment.TickCount - startTicks, "ASIP");
+            }
+        }
+    }
+
+    public static bool IsStatementsOnly(string code)
+    {
+        List<string> lines = StringHelper.SplitLines(code);
+        for (int index = 0; index < lines.Count; index++)
+        {
+            string line = lines[index].Trim();
+            if (line.Length > 1)
+            {
+                if (line[0] == '#')
+                {
+                    if (SourceSettings.IsVisualBasic)
+                    {
+                        if (TextHelper.StartsWith(line, "#Const"))
+                            return false;
+                    }
+                    else if (TextHelper.StartsWith(line, "#define"))
+                        return false;
+                }
+                else if (line[0] == '[')
+                {
+                    return false;
+                }
+                else if (!TextHelper.StartsWith(line, CommentSupport.LineCommentPrefix))
+                {
+                    if (DeclarationParser.IsTypeDeclaration(line))
+                        return false;
+                    else if (DeclarationParser.IsLocalDeclaration(line))
+                        return true;
+                    else if (TextHelper.StartsWith(line, "var "))
+                        return true;
+                    else
+                    {
+                        string comment;
+                        CommentSupport.SplitTrailingComment(ref line, out comment);
+                        LineCategory category;
+                        bool categorizeFlag;
+                        category = DeclarationParser.Categorize(line, BlockHelper.IsSingleLine(line, lines, index), "", false, out categorizeFlag);
+                        if (category == LineCategory.FieldDeclaration)
+                        {
+                            if (StringHelper.IndexOfWord(line, Keywords.Static, 0, true) > -1)
+                                return false;
+                            else if (StringHelper.IndexOfWord(line, Keywords.Readonly, 0, true) > -1 && StringHelper.IndexOfWord(line, Keywords.Private + " " + Keywords.Readonly, 0, true) == -1)
+                                return false;
+                            else if (StringHelper.IndexOfWord(line, "volatile", 0, true) > -1)
+                                return false;
+                        }
+                        else if (category != LineCategory.None)
+                            return false;
+                    }
+                }
+            }
+        }
+        return true;
+    }
+
+    private static void RecordProperty(string line, List<string> lines, int index)
+    {
+        int getterIndex;
+        int setterIndex;
+        int endIndex;
+
+        if (DeclarationParser.FindAccessors(lines, index, out getterIndex, out setterIndex, out endIndex))
+        {
+            string propertyName = DeclarationParser.GetPropertyName(line);
+
+            string typeName, typeArguments, arraySuffix;
+            CodeHelper.SplitTypeName(DeclarationParser.GetReturnType(line), out typeName, out typeArguments, out arraySuffix);
+
+            bool isStatic;
+            if (StringHelper.IndexOfWord(line, "static", 0, true) > -1)
+                isStatic = true;
+            else
+                isStatic = false;
+
+            string convertedTypeName = TypeNameConverter.Convert(typeName);
+            string convertedTypeArguments = GenericsHelper.ConvertArguments(typeArguments);
+
+            SymbolTable.Instance.AddMember(propertyName, true, ConversionScope.Instance.GetCurrentTypeName(), convertedTypeName, false, isStatic, convertedTypeArguments, arraySuffix, false, false);
+        }
+    }
+}

@@ -1,0 +1,57 @@
+internal static class AccessModifierHelper
+{
+    public static bool HasVBAccessModifier(string line)
+    {
+        return StringHelper.IndexOfWholeWord(line, "Public", 0, true) > -1 || StringHelper.IndexOfWholeWord(line, "Protected", 0, true) > -1 || StringHelper.IndexOfWholeWord(line, "Friend", 0, true) > -1 || StringHelper.IndexOfWholeWord(line, "Private", 0, true) > -1;
+    }
+
+    public static string ConvertAccessModifier(string csharpModifier)
+    {
+        switch (csharpModifier)
+        {
+            case "private":
+                return "Private";
+            case "public":
+                return "Public";
+            case "internal":
+                return "Friend";
+            case "protected":
+                return "Protected";
+            case "protected internal":
+                return "Protected Friend";
+            case "private protected":
+                return "Private Protected";
+            default:
+                return "";
+        }
+    }
+
+    public static void ConvertModifiers(ref string line, bool isTypeDeclaration, bool addDefaultModifier)
+    {
+        if (!DeclarationParser.HasAccessModifier(line))
+        {
+            if (addDefaultModifier)
+            {
+                if (ConversionOptions.IsEnabled(ProgramSettings.SettingKind.SkipDefaultModifierOnPartial) && StringHelper.IndexOfWholeWord(line, "partial", 0, true) > -1)
+                    return;
+                if (isTypeDeclaration)
+                    line = StringHelper.GetLeadingWhitespace(line) + VBKeywords.Friend + " " + line.Trim();
+                else
+                    line = StringHelper.GetLeadingWhitespace(line) + VBKeywords.Private + " " + line.Trim();
+            }
+        }
+        else
+        {
+            if (StringHelper.IndexOfWholeWord(line, CSharpKeywords.Private + " " + CSharpKeywords.Protected, 0, true) > -1)
+            {
+                line = StringHelper.ReplaceWholeWord(line, CSharpKeywords.Private + " " + CSharpKeywords.Protected, VBKeywords.Private + " " + VBKeywords.Protected, false, true);
+                return;
+            }
+
+            line = StringHelper.ReplaceWholeWord(line, CSharpKeywords.Public, VBKeywords.Public, false, true);
+            line = StringHelper.ReplaceWholeWord(line, CSharpKeywords.Protected, VBKeywords.Protected, false, true);
+            line = StringHelper.ReplaceWholeWord(line, CSharpKeywords.Internal, VBKeywords.Friend, false, true);
+            line = StringHelper.ReplaceWholeWord(line, CSharpKeywords.Private, VBKeywords.Private, false, true);
+        }
+    }
+}

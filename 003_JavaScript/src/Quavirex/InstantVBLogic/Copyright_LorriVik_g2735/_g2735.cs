@@ -1,0 +1,564 @@
+using System;
+using System.Collections.Generic;
+
+internal sealed class EventConversion {
+    private readonly bool skipConversion;
+    private readonly string oldTypePrefix, newTypePrefix;
+    public bool UsesExtraProperty { get; }
+    public bool UsesAccessorProperty { get; }
+    public bool OptionFlag { get; }
+    public bool SecondaryOptionFlag { get; }
+    public bool IsActive { get; }
+
+    public bool IsCustom { get; }
+
+    public string CustomText { get; }
+
+    public string AlternateCustomText { get; }
+
+    public bool IsImplicit { get; }
+
+    public string LeadingText { get; }
+
+    public bool ConvertAsField { get; }
+    public bool ConvertAsModuleMember { get; }
+
+    public Copyright_LorriVik_g486 Member { get; }
+
+    public IReadOnlyList<_g2609> Parameters { get; private set; }
+
+    public bool IsResolved { get; private set; }
+
+    public bool IsPending { get; private set; }
+
+    public _g2487 DelegateSignature { get; private set; }
+
+    public string OwnerName { get; private set; }
+
+    public string OwnerTypeName { get; private set; }
+    public int TypeParameterCount { get; private set; }
+
+    public _g2668 RenameKind { get; private set; }
+
+    public string NewName { get; private set; }
+
+    public IReadOnlyList<string> GenericParameters { get; private set; }
+
+    public List<string> OwnerTypeNames { get; private set; } = new List<string>();
+
+    public EventConversion(string memberName, string ownerName, string ownerTypeName, bool convertAsField, bool convertAsModuleMember,
+        string delegateTypeText, string parametersText, string returnText, bool hasSignature, bool isImplicit, bool hasPropertyExtension, bool usesExtraProperty,
+        bool usesAccessorProperty, bool skipConversion, bool memberOptionB, bool isCustom, string customText, string alternateCustomText, int position, int length,
+        IReadOnlyList<string> genericParameters, IReadOnlyList<_g2609> parameters,
+        bool memberOptionA, bool delegateOption, bool isActive, string oldTypePrefix,
+        string newTypePrefix, string newName, _g2668 renameKind,
+        bool optionFlag, bool secondaryOptionFlag, bool omitLeadingText, 
+        bool memberOptionC) {
+        Parameters = parameters;
+        Member = new Copyright_LorriVik_g486(memberName, hasSignature, false, hasPropertyExtension, position,
+            length, memberOptionA, memberOptionB, memberOptionC);
+        LeadingText = omitLeadingText ? "" : _g18.Copyright_LorriVik_g21.Trim();
+        ConvertAsField = convertAsField;
+        ConvertAsModuleMember = convertAsModuleMember;
+        TypeParameterCount = _g2614.Copyright_LorriVik_g2136._g1235;
+        OwnerName = ownerName;
+        OwnerTypeName = ownerTypeName;
+        this.skipConversion = skipConversion;
+        IsActive = isActive;
+        OptionFlag = optionFlag;
+        SecondaryOptionFlag = secondaryOptionFlag;
+
+        if (hasPropertyExtension) {
+            UsesAccessorProperty = usesAccessorProperty;
+            UsesExtraProperty = usesExtraProperty;
+        }
+
+        IsCustom = isCustom;
+        CustomText = customText;
+        AlternateCustomText = alternateCustomText;
+        SetRename(renameKind, newName);
+        IsImplicit = isImplicit;
+        GenericParameters = genericParameters;
+        this.oldTypePrefix = oldTypePrefix;
+        this.newTypePrefix = newTypePrefix;
+
+        if (delegateTypeText.Length > 0) {
+            string delegateName = _g2108._g2123(delegateTypeText);
+            string delegateParameters = Copyright_LorriVik_g921._g934(parametersText);
+            string delegateReturn = Copyright_LorriVik_g1536._g1612(returnText);
+            DelegateSignature = new _g2487(delegateName, delegateParameters, delegateReturn,
+                new _g939(delegateName, delegateParameters), delegateOption);
+        }
+    }
+
+    public EventConversion Clone {
+        get {
+            EventConversion copy = (EventConversion)MemberwiseClone();
+            copy.Parameters = Copyright_LorriVik_g356._g357(Parameters, (c) => c._g357);
+            copy.OwnerTypeNames = Copyright_LorriVik_g356._g357<string>(OwnerTypeNames, null);
+            copy.GenericParameters = Copyright_LorriVik_g356._g357<string>(GenericParameters, null);
+
+            return copy;
+        }
+    }
+
+    public bool HasDelegateSignature {
+        get {
+            return DelegateSignature != null;
+        }
+    }
+
+    public void MarkResolved() {
+        IsResolved = true;
+        IsPending = false;
+    }
+
+    public void MarkPending() {
+        IsPending = true;
+    }
+
+    public static EventConversion CreateCopy(EventConversion source, string ownerName, int typeParameterCount, string ownerTypeName, string addedOwnerTypeName) {
+        EventConversion copy = source.Clone;
+        copy.OwnerTypeNames.Add(addedOwnerTypeName);
+        copy.OwnerName = ownerName;
+        copy.OwnerTypeName = ownerTypeName;
+        copy.TypeParameterCount = typeParameterCount;
+
+        return copy;
+    }
+
+    public static EventConversion CreateForAttribute(_g2200 source, string ownerName, bool delegateOption) {
+        source.Copyright_LorriVik_g301(out string delegateTypeText, out string parametersText,
+            out string returnText, out bool disablesDelegateOption);
+
+        if (disablesDelegateOption == true)
+            delegateOption = false;
+
+        string newPrefix = _g2669.Copyright_LorriVik_g2136._g2727(source._g284, out string oldPrefix);
+
+        return new EventConversion(
+            source._g284, ownerName, _g2614.Copyright_LorriVik_g2136._g1253, false,
+            source._g289, delegateTypeText, parametersText, returnText, false,
+            false, true, 
+            source._g294, source._g295, false, source._g285, false, "",
+            "", 0, 0, null, null, false, delegateOption,
+            source._g772, oldPrefix, newPrefix, "", _g2668.None,
+            false, false, true, false) {
+                OwnerTypeNames = [source._g287]
+        };
+    }
+
+    public static EventConversion CreateForSharedVariable(_g2200 source, string ownerName, bool delegateOption) {
+        string delegateTypeText, parametersText, returnText;
+        if (source._g292._g487) {
+            source.Copyright_LorriVik_g301(out delegateTypeText, out parametersText,
+                out returnText, out bool disablesDelegateOption);
+
+            if (disablesDelegateOption == true)
+                delegateOption = false;
+        } else {
+            delegateTypeText = "";
+            parametersText = "";
+            returnText = "";
+        }
+
+        List<_g2609> parameters;
+        if (source._g293 == null) {
+            parameters = null;
+        } else {
+            parameters = new List<_g2609>();
+            foreach (_g2609 parameter in source._g293) {
+                _g2609 parameterCopy = parameter._g357;
+                parameters.Add(parameterCopy);
+                parameterCopy._g2612();
+            }
+        }
+
+        return new EventConversion(
+            source._g284, ownerName, _g2614.Copyright_LorriVik_g2136._g1253, false,
+            source._g289, delegateTypeText, parametersText, returnText, source._g292._g487,
+            false, false, false, 
+            false, false, source._g285, false, "", "",
+            source._g292._g492, source._g292._g493, source.Copyright_LorriVik_g2206, parameters, false, delegateOption,
+            source._g772, "", "", "", _g2668.None,
+            false, false, true, source._g292._g495) {
+            OwnerTypeNames = [source._g287]
+        };
+    }
+
+    public void Retarget(string memberName, string ownerName, string typeText) {
+        TypeParameterCount = Copyright_LorriVik_g921._g930(typeText);
+
+        Member._g498(memberName, ownerName);
+    }
+
+    public void SetRename(_g2668 renameKind, string newName) {
+        RenameKind = renameKind;
+        NewName = newName;
+    }
+
+    public bool ConvertEventReference(ref string line, ref int index, List<string> lines, int lineIndex,
+        System.Text.StringBuilder output, bool strictMatch, _g2323 context,
+        _g1288 converterState) {
+        //Member - value represents either an event name, or a method name
+
+        if (Member._g488)
+            return false;
+
+        if (skipConversion == false && OwnerName.Length > 0) {
+            if (Member._g489 && DelegateSignature._g2510)
+                AddEmptyParentheses(ref line, index, Copyright_LorriVik_g376.Global);
+
+            if (_g1009.Copyright_LorriVik_g1021(line,
+                Member._name, index, Copyright_LorriVik_g376.Global,
+                OwnerTypeName, TypeParameterCount, OwnerTypeNames, out string targetType, out int expressionStart, out int expressionEnd, out string argumentText,
+                true, _g2614.Copyright_LorriVik_g2136._g1244(), Member, strictMatch, _g374.UserCode, Parameters, IsResolved,
+                IsPending, false, false)) {
+
+                if (ConvertInvocation(ref line,
+                    Member._name, targetType, argumentText, Copyright_LorriVik_g376.Global,
+                    context, lines, lineIndex, output, _g2614.Copyright_LorriVik_g2136._g1244(),
+                    ref expressionStart, ref index, ref expressionEnd, converterState))
+                    return true;
+            }
+
+            if (Member._g489 == false) {
+                if (!(TypeParameterCount > 0 && Member._name == "Count")) {
+                    if (_g2437._g2448(ref line, ref index, Member._name,
+                        Copyright_LorriVik_g376.Global, Member._g490, OwnerTypeName)) {
+                        //not converted to a property - so this might be a method call
+
+                        if (NewName.Length > 0)
+                            line = _g1432._g1437(line, index, Member._name.Length, NewName);
+
+                        return true;
+                    } 
+                } 
+            } 
+        }
+
+        return false;
+    }
+
+    private void AddEmptyParentheses(ref string line, int index,
+        Copyright_LorriVik_g376 scope) {
+        string qualifier;
+        if (_g947._g955(line, index))
+            qualifier = _g1009._g1019(line, index);
+        else
+            qualifier = "";
+
+        if (qualifier.Length == 0 || _g1009._g1039(scope, OwnerTypeName, TypeParameterCount, OwnerTypeNames, Member._g490,
+            qualifier, _g2614.Copyright_LorriVik_g2136._g1244(), _g374.UserCode, null)) {
+            //this event should be converted from a field to an extra property
+
+            int nameEnd = index + Member._name.Length;
+            if (nameEnd < line.Length && line[nameEnd] == '(') {
+                int openParen = line.IndexOf('(', nameEnd);
+                int closeParen = _g327._g332(line, openParen);
+                if (closeParen > -1) {
+                    if (closeParen == line.Length - 1 || _g1465._g1520(line, closeParen + 1) != '(') {
+                        if (_g1465._g1507(line, "Property", 0,
+                            true) == -1) {
+                            line = line.Insert(nameEnd, "()");
+                        }
+                    }
+                }
+            }
+        }
+    }
+
+    public void ConvertAttributeReferences(ref string line, List<string> lines, int lineIndex, System.Text.StringBuilder output, 
+        bool strictMatch, _g2323 context, _g1288 converterState) {
+        //Member value represents the name of a custom attribute
+
+        if (Member._g488)
+            return;
+
+        if (newTypePrefix.Length > 0) {
+            int prefixIndex = -1;
+            while ((prefixIndex = _g1465._g1507(line, oldTypePrefix + ".", prefixIndex + 1, 
+                true)) > -1) {
+                if (AppCore._g55)
+                    return;
+
+                if (_g2669.Copyright_LorriVik_g2136._g1358(oldTypePrefix) == false) {
+                    line = _g1432._g1437(line, prefixIndex, oldTypePrefix.Length, 
+                        newTypePrefix);
+
+                    prefixIndex = prefixIndex + newTypePrefix.Length - oldTypePrefix.Length;
+                }
+            }  
+        }
+
+        if (_g1465._g1504(line, Member._name, 0, true) > -1)
+            ConvertAllReferences(ref line, lines, lineIndex, output, 
+                Member._name, Copyright_LorriVik_g376.ClassLevel, strictMatch, context, false, 
+                converterState);
+    }
+
+    public void ConvertSharedVariableReferences(ref string line, List<string> lines, int lineIndex, System.Text.StringBuilder output,
+        bool strictMatch, _g2323 context, _g1288 converterState) {
+        //Member value represents the name of a shared variable - at class-level but not a field
+
+        if (Member._g488)
+            return;
+
+        if (Member._g490) {
+            if (_g1465._g1504(line, Member._name, 0, true) > -1)
+                ConvertAllReferences(ref line, lines, lineIndex, output, Member._name, 
+                    Copyright_LorriVik_g376.ClassLevel, strictMatch, context, false, 
+                    converterState);
+     
+        } else if (ConvertAsField || ConvertAsModuleMember) {
+            if (_g1465._g1504(line, Member._name, 0, true) > -1)
+                ConvertAllReferences(ref line, lines, lineIndex, output, Member._name, 
+                    Copyright_LorriVik_g376.Global, strictMatch, context, false, 
+                    converterState);
+        }
+    }
+
+    public bool ConvertInvocation(ref string line, string name, string targetType, string argumentText,
+        Copyright_LorriVik_g376 scope, _g2323 context,
+        List<string> lines, int lineIndex, System.Text.StringBuilder output,
+        string currentContext, ref int expressionStart, ref int nameIndex, ref int expressionEnd,
+        _g1288 converterState) {
+
+        //could be just one link in a chain of arguments to an invoked anonymous delegate 
+        //that receives the event as an argument
+
+        if (DelegateSignature != null) {
+            if (Member._g489 && UsesExtraProperty == false) {
+                //don't use extra properties - just the MustOverride or Protected properties
+            } else {
+                if (Member._g487 && argumentText.Length == 0 && Member._g492 > 0) {
+                    argumentText = Copyright_LorriVik_g921._g924(line, nameIndex,
+                        expressionEnd, Parameters);
+                }
+
+                _g2487 signature = DelegateSignature;
+
+                string delegateName = signature._g479;
+                string delegateParameters = signature._g2514;
+                string delegateReturn = signature._g500;
+
+                if (Copyright_LorriVik_g921._g925(argumentText, signature._g2512, targetType,
+                    ref delegateName, ref delegateParameters, ref delegateReturn, false)) {
+                    signature = new _g2487(delegateName, delegateParameters, delegateReturn, new _g939(), false);
+                }
+
+                int previousStart = expressionStart;
+
+                _g2487.Copyright_LorriVik_g2526(signature, ref line, ref expressionStart,
+                    ref expressionEnd, currentContext);
+
+                nameIndex += (expressionStart - previousStart);
+            }
+        }
+
+        if (Parameters != null) {
+            if (nameIndex < line.Length) {
+                if (_g1465.Copyright_LorriVik_g1481(line, nameIndex,
+                    name, false, true)) {
+
+                    int openParen;
+                    openParen = Copyright_LorriVik_g1536.Copyright_LorriVik_g1576(line, nameIndex,
+                        name, out argumentText);
+
+                    if (openParen == -1) {
+                        if (DelegateSignature._g2510) {
+                            if (_g1465.Copyright_LorriVik_g1481(line, expressionStart, name + ".Invoke(", false, true)) {
+                                openParen = line.IndexOf('(', expressionStart);
+                            } else {
+                                return false;
+                            }
+                        } else {
+                            return false;
+                        }
+                    }
+
+                    string arguments;
+                    arguments = _g327._g329(line, openParen);
+
+                    if (arguments.Length > 0) {
+                        bool argumentsChanged;
+                        List<int> positions;
+                        bool abort;
+                        argumentsChanged = _g557._g578(ref arguments, Member._g492, Parameters,
+                            out positions, out abort);
+
+                        if (abort)
+                            return false;
+
+                        bool moved;
+                        bool replaceArguments;
+
+                        string newArguments = _g2437.Copyright_LorriVik_g2441(ref line, arguments, Member, Parameters, targetType,
+                            argumentsChanged, argumentText, output, lines, lineIndex,
+                            context, positions, converterState,
+                            out moved, out replaceArguments);
+
+                        if (moved) {
+                            nameIndex = _g1465._g1509(line, name,
+                                nameIndex + name.Length, true);
+
+                            if (nameIndex == -1)
+                                return false;
+
+                            string movedArgumentText;
+                            openParen = Copyright_LorriVik_g1536.Copyright_LorriVik_g1576(line, nameIndex,
+                                name, out movedArgumentText);
+
+                            expressionEnd = _g327._g332(line, openParen) + 1;
+                        }
+
+                        if (replaceArguments) {
+                            int closeParen = _g327._g332(line, openParen);
+                            if (closeParen > -1)
+                                line = _g1432._g1437(line, openParen + 1, closeParen - openParen - 1, newArguments);
+                        }
+                    }
+                }
+            }
+        }
+
+        if (targetType.Length == 0) {
+            if (scope == Copyright_LorriVik_g376.ClassLevel ||
+                (OwnerName.Length > 0 && OwnerName == _g2614.Copyright_LorriVik_g2136._g1273)) {
+                //addressof - comparing or assigning to event like 'E = AddressOf X', could be multiple instances
+
+                string resolvedType;
+                if (nameIndex < line.Length &&
+                    _g1465.Copyright_LorriVik_g1481(line, nameIndex,
+                    name, false, true)) {
+                    if (_g2437._g2463(ref line, name, targetType, ref nameIndex,
+                        Member._g490, context._g2347, currentContext, out resolvedType)) {
+                        targetType = resolvedType;
+                    }
+                }
+            }
+        }
+
+        if (NewName.Length > 0) {
+            if (nameIndex < line.Length) {
+                if (_g1465.Copyright_LorriVik_g1481(line, nameIndex,
+                    name, false, true)) {
+                    line = _g1432._g1437(line, nameIndex, name.Length,
+                        NewName);
+                }
+            }
+        }
+
+        return true;
+    }
+
+    public void ConvertAllReferences(ref string line, List<string> lines, int lineIndex,
+        System.Text.StringBuilder output, string name, Copyright_LorriVik_g376 scope, bool strictMatch,
+        _g2323 context, bool ignoreAssignment, _g1288 converterState) {
+        //assumes an event body - or an attribute body
+
+        if (skipConversion)
+            return;
+
+        int index;
+        if (Member._g489 && DelegateSignature._g2510) {
+            index = -1;
+            while ((index = _g1465._g1504(line, name, index + 1,
+                true)) > -1) {
+                if (AppCore._g55)
+                    return;
+
+                AddEmptyParentheses(ref line, index, scope);
+            }
+        }
+
+        index = -1;
+        while ((index = _g1465._g1504(line, name, index + 1,
+            true)) > -1) {
+            if (AppCore._g55)
+                return;
+
+            if (_g1009.Copyright_LorriVik_g1021(line,
+                name, index, scope, OwnerTypeName, TypeParameterCount, OwnerTypeNames, out string targetType, out int expressionStart, out int expressionEnd, out string argumentText,
+                false, _g2614.Copyright_LorriVik_g2136._g1244(), Member, strictMatch, _g374.UserCode, Parameters, IsResolved,
+                IsPending, false, false)) {
+                _ = ConvertInvocation(ref line, 
+                    Member._name, targetType, argumentText, scope,
+                    context, lines, lineIndex, output, _g2614.Copyright_LorriVik_g2136._g1244(),
+                    ref expressionStart, ref index, ref expressionEnd, converterState);
+            }
+        }
+
+        if (Member._g489 == false) {
+            //events that don't have the 'Property' extension...
+
+            if (!ignoreAssignment) {
+                if (!(TypeParameterCount > 0 && name == "Count")) {
+                    //ignoreAssignment = ignore whatever is on other side of an assignment
+
+                    bool assignmentHandled = false;
+
+                    line = _g1465._g1498(line, "=" + name, "= " + name, false, true);
+                    line = _g1465._g1498(line, "=" + _g1962.Copyright_LorriVik_g2021 + "." + name, "= " + _g1962.Copyright_LorriVik_g2021 + "." + name,
+                        false, true);
+
+                    //handle case 'newEvent = AddressOf NewEventNameChangeHandler' - the event property and the shared variable were different names
+                    if (scope == Copyright_LorriVik_g376.ClassLevel) {
+                        if (_g1432.Copyright_LorriVik_g1441(line, "= " + name) || _g1432.Copyright_LorriVik_g1441(line, "= " + _g1962.Copyright_LorriVik_g2021 + "." + name)) {
+                            if (_g2669.Copyright_LorriVik_g2136._g1352(name) == false) {
+                                int equalsIndex = line.LastIndexOf('=');
+                                line = line.Insert(equalsIndex + 2, _g1962._g1964 + " ");
+                            }
+                            assignmentHandled = true;
+                        }
+                    }
+                
+                    if (assignmentHandled == false) {
+                        int nameIndex = -1;
+                        while ((nameIndex = _g1465._g1504(line, name, nameIndex + 1, 
+                            true)) > -1) {
+                            if (AppCore._g55)
+                                break;
+
+                            if (_g1465._g1482(line, nameIndex - 1, "To", true,
+                                true) == false) {
+                                _g2437._g2448(ref line, ref nameIndex, name, scope, Member._g490, OwnerTypeName);
+                                     
+                            }
+                        }
+                    }
+
+                    if (NewName.Length > 0) {
+                        line = _g1465._g1498(line, _g1962._g1964 + " " + name, _g1962._g1964 + " " + NewName,
+                            false, true);
+                    }
+                }
+            }
+        }
+    }
+
+    public void ResetParameters() {
+        if (Parameters == null || Parameters.Count == 0)
+            return;
+
+        for (int i = 0; i < Parameters.Count; i++) {
+            Parameters[i]._g2612();
+        }
+    }
+
+    public void RefreshDelegateSignature() {
+        if (DelegateSignature._g2512._g884 > -1) {
+            string declaration = _g2614.Copyright_LorriVik_g2136._g1277(DelegateSignature._g2512._g884);
+            if (declaration.Length > 0) {
+                Copyright_LorriVik_g1536._g1578(declaration, out string typeText,
+                    out string parametersText, out string returnText);
+
+                string delegateName = _g2108._g2123(typeText);
+
+                _g1929.Copyright_LorriVik_g1936(ref parametersText, ref returnText);
+
+                DelegateSignature = new _g2487(delegateName, parametersText, returnText, new _g939(), false);
+            }
+        }
+    }
+}

@@ -1,0 +1,710 @@
+using System;
+using System.Collections.Generic;
+using System.Collections;
+
+internal sealed partial class _g2323
+{
+
+		#region VBLogicPartsConverter
+
+
+		public _g2323()
+		{
+		}
+
+		#region Stacks
+
+		/// <summary>
+		/// Keeps track of each open block the converter is currently inside of.
+		/// </summary>
+		public System.Collections.Generic.Stack<_g2219> _g2343 { get; private set; } = new System.Collections.Generic.Stack<_g2219>();
+
+		#endregion // Stacks
+
+		#region KeyWord Replacement Dictionaries
+
+		public System.Collections.Generic.Dictionary<string, string> _g2344 { get; private set; } = new System.Collections.Generic.Dictionary<string, string>();
+
+		public System.Collections.Generic.Dictionary<string, string> _g2345 { get; private set; } = new System.Collections.Generic.Dictionary<string, string>();
+
+
+		#endregion // KeyWord Replacement Dictionaries
+
+		#region Cached Variables?
+
+		public string Copyright_LorriVik_g2346 { get; private set; } = "";
+
+		public string _g2348 { get; private set; } = "";
+
+		public System.Collections.Generic.Dictionary<string, string> _g2350 { get; private set; } = new System.Collections.Generic.Dictionary<string, string>();
+
+		#endregion // Cached Variables?
+
+		private string _g2329 = "";
+		private System.Collections.Generic.HashSet<string> _g2330 = new System.Collections.Generic.HashSet<string>();
+		private string _g2333 = "";
+		private System.Collections.Generic.List<string> _g2335 = new System.Collections.Generic.List<string>();
+		private string _g2338 = "";
+		private string _g2340 = "";
+		private string Copyright_LorriVik_g2341 = "";
+		private string _g2342 = "";
+		private static readonly System.Collections.Generic.HashSet<string> Copyright_LorriVik_g2326 = new System.Collections.Generic.HashSet<string>();
+
+		private readonly System.Collections.Generic.IReadOnlyList<string> _g2379 = new b<string>(["Convert.ToString", "System.Convert.ToString"]);
+
+		private readonly System.Collections.Generic.Dictionary<string, string> _g2405 = new System.Collections.Generic.Dictionary<string, string>()
+			{
+				{"Trim", "Microsoft.VisualBasic.Strings.Trim"},
+				{"TrimStart", "Microsoft.VisualBasic.Strings.LTrim"}, 
+				{"TrimEnd", "Microsoft.VisualBasic.Strings.RTrim"}
+			};
+
+		private readonly System.Collections.Generic.Dictionary<string, string> _g2407 = new System.Collections.Generic.Dictionary<string, string>()
+			{
+				{"ToUpper", "Microsoft.VisualBasic.Strings.UCase"}, 
+				{"ToLower", "Microsoft.VisualBasic.Strings.LCase"}
+			};
+
+
+		private void _g2419(ref string line, out bool handled, out bool isDo, out bool isTry, out bool isFinally, out bool isCase, out bool isDefault, out bool isElse, out bool isCatch, out bool isChecked, out bool isUnchecked, out bool isUnsafe, out bool isOpenBrace, out bool isCloseBrace, out bool isSwitchExit, out bool isContinue, out bool isAddAccessor, out bool isRemoveAccessor)
+		{
+				string trimmed = line.TrimEnd(new char[] {';', ' '}).Trim();
+
+				handled = true;
+				isDo = false;
+				isTry = false;
+				isFinally = false;
+				isCase = false;
+				isDefault = false;
+				isElse = false;
+				isCatch = false;
+				isChecked = false;
+				isUnchecked = false;
+				isUnsafe = false;
+				isOpenBrace = false;
+				isCloseBrace = false;
+				isSwitchExit = false;
+				isContinue = false;
+				isAddAccessor = false;
+				isRemoveAccessor = false;
+
+				if (trimmed == "{")
+				{
+					isOpenBrace = true;
+				}
+				else if (trimmed == "}")
+				{
+					isCloseBrace = true;
+				}
+				else
+				{
+					if (_g2337)
+					{
+						handled = false;
+						return;
+					}
+
+					if (trimmed == _g738._g750)
+					{
+						line = _g1465._g1498(line, _g738._g750, _g1962._g750);
+						isElse = true;
+					}
+					else if (trimmed == _g1962._g778)
+					{
+					}
+					else if (trimmed == _g738._g760) // Case
+					{
+						line = _g1465._g1498(line, _g738._g760, _g1962._g760);
+						isCase = true;
+					}
+					else if ((_g1465._g1507(trimmed, _g738._g760) > -1) && (_g1465._g1507(trimmed, _g738._g739) == -1)) // Else If - look for other spacing between the words
+					{
+						string stripped = line;
+						_g2102._g2105(ref stripped, false, false);
+						trimmed = stripped.TrimEnd(new char[]{';',' '}).Trim();
+						bool qualifiedCase = false;
+						if (trimmed == _g1962._g774 + " " + _g738._g760)
+						{
+							qualifiedCase = true;
+						}
+						else if (trimmed == _g1962._g2010 + " " + _g738._g760)
+						{
+							qualifiedCase = true;
+						}
+						else if (trimmed == _g1962._g289 + " " + _g738._g760)
+						{
+							qualifiedCase = true;
+						}
+						else if (trimmed == _g1962._g289 + " " + _g1962._g2010 + " " + _g738._g760)
+						{
+							qualifiedCase = true;
+						}
+
+						if (qualifiedCase)
+						{
+							line = stripped;
+							line = _g1465._g1498(line, _g738._g760, _g1962._g760);
+							isCase = true;
+						}
+						else
+						{
+							handled = false;
+						}
+					}
+					else if (trimmed == _g738._g780) // Default
+					{
+						line = _g1465._g1498(line, _g738._g780, _g1962._g780);
+						isDefault = true;
+					}
+					else if ((_g1465._g1507(trimmed, _g738._g780) > -1) && (_g1465._g1507(trimmed, _g738._g739) == -1)) // Else If - look for other spacing between the words
+					{
+						string stripped = line;
+						_g2102._g2105(ref stripped, false, false);
+						trimmed = stripped.TrimEnd(new char[]{';',' '}).Trim();
+						bool qualifiedCase = false;
+						if (trimmed == _g1962._g774 + " " + _g738._g780)
+						{
+							qualifiedCase = true;
+						}
+						else if (trimmed == _g1962._g2010 + " " + _g738._g780)
+						{
+							qualifiedCase = true;
+						}
+						else if (trimmed == _g1962._g289 + " " + _g738._g780)
+						{
+							qualifiedCase = true;
+						}
+						else if (trimmed == _g1962._g289 + " " + _g1962._g2010 + " " + _g738._g780)
+						{
+							qualifiedCase = true;
+						}
+
+						if (qualifiedCase)
+						{
+							line = stripped;
+							line = _g1465._g1498(line, _g738._g780, _g1962._g780);
+							isDefault = true;
+						}
+						else
+						{
+							handled = false;
+						}
+					}
+					else if (trimmed == _g738._g747) // Continue
+					{
+						isContinue = true;
+						string replacement = "";
+						_g2219 loop = _g2427();
+						if (loop != null)
+						{
+							switch (loop._g2225)
+							{
+								case _g2218.ForBlock:
+								case _g2218.ForEachBlock:
+									replacement = _g1962._g1969;
+									break;
+								case _g2218.WhileBlock:
+								case _g2218.DoWhileBlock:
+									replacement = _g1962._g1968;
+									break;
+							}
+						}
+
+						if (replacement.Length > 0)
+						{
+							line = _g1465._g1498(line, _g738._g747, replacement);
+						}
+					}
+					else if (trimmed == _g738._g788) // Do
+					{
+						line = _g1465._g1498(line, _g738._g788, _g1962._g788);
+						isDo = true;
+					}
+					else if (trimmed == _g738._g744) // Try
+					{
+						line = _g1465._g1498(line, _g738._g744, _g1962._g744);
+						isTry = true;
+					}
+					else if (trimmed == _g738._g757) // Finally
+					{
+						line = _g1465._g1498(line, _g738._g757, _g1962._g757);
+						isFinally = true;
+					}
+					else if (trimmed == _g738._g749)
+					{
+						line = _g1465._g1498(line, _g738._g749, _g1962._g749);
+						isCatch = true;
+					}
+					else if (trimmed == _g738._g785) // Throw
+					{
+						line = _g1465._g1498(line, _g738._g785, _g1962._g785);
+					}
+					else if (trimmed == _g738._g742) // Exit
+					{
+						string replacement = "";
+						_g2219 block = _g2428();
+						if (block != null)
+						{
+							switch (block._g2225)
+							{
+								case _g2218.ForBlock:
+								case _g2218.ForEachBlock:
+									replacement = _g1962._g2002;
+									break;
+								case _g2218.WhileBlock:
+								case _g2218.DoWhileBlock:
+									replacement = _g1962.Copyright_LorriVik_g2001;
+									break;
+								case _g2218.SwitchBlock:
+									isSwitchExit = true;
+									break;
+							}
+						}
+
+						if (replacement.Length > 0)
+						{
+							line = _g1465._g1498(line, _g738._g742, replacement);
+						}
+					}
+					else if (trimmed == "checked") // checked block
+					{
+						isChecked = true;
+					}
+					else if (trimmed == "unchecked") // unchecked block
+					{
+						isUnchecked = true;
+					}
+					else if (trimmed == "unsafe") // unsafe block
+					{
+						isUnsafe = true;
+					}
+					else if (trimmed == "add") // event add accessor
+					{
+						isAddAccessor = true;
+					}
+					else if (trimmed == "remove") // event remove accessor
+					{
+						isRemoveAccessor = true;
+					}
+
+					else
+					{
+						handled = false;
+					}
+				}
+		}
+
+		private void _g2420(ref string line)
+		{
+			int i = -1;
+			while ((i = _g1465._g1507(line, "typeof(", i + 1, true)) > -1) // typeof becomes GetType
+			{
+				line = _g1432._g1437(line, i, "typeof".Length, "GetType");
+
+				int paren1 = line.IndexOf('(', i);
+				int paren2 = _g327._g332(line, paren1);
+				string type = _g327._g329(line, paren1, paren2);
+
+				string copy = type;
+				_g2437.Copyright_LorriVik_g2446(ref type); // replacement types
+				if (type != copy)
+				{
+					line = _g1432._g1437(line, paren1 + 1, paren2 - paren1 - 1, type);
+				}
+			}
+		}
+
+		private void Copyright_LorriVik_g2421(ref string line)
+		{
+			if (line.IndexOf(':') == -1)
+			{
+				return;
+			}
+			int i = -1;
+			while ((i = _g1465._g1504(line, ':', i + 1)) > -1)
+			{
+				if (AppCore._g55)
+				{ // KILL
+					return;
+				}
+
+				if (i == line.Length - 1)
+				{ // colon is last char -- bad (converted file wouldn't compile)
+					return;
+				}
+
+				int brace = _g327.Copyright_LorriVik_g331(line, i, _g325.Round);
+				if (brace == -1)
+				{
+					return;
+				}
+
+				int question = _g1465._g1504(line, '?', brace);
+				if ((question > -1) && (question < i))
+				{ // this is a conditional ternary operator, skip it
+					continue;
+				}
+
+				// convert to an assignment
+				line = line.Insert(i + 1, "=");
+			}
+		}
+
+		private void _g2422(ref string line)
+		{
+			int i = -1;
+			while ((i = _g1465._g1504(line, ">>>", i + 1, true)) > -1)
+			{
+				if (AppCore._g55)
+				{ // KILL
+					return;
+				}
+				if (_g327.Copyright_LorriVik_g351(line, i + 2) > -1)
+				{
+					continue;
+				}
+
+				string leftHandSide = Copyright_LorriVik_g1536._g1599(line, i).Trim();
+				string type = _g1768._g1347(leftHandSide, false);
+
+				int leftHandStart = _g1432._g1448(line, leftHandSide, i);
+
+				string castType;
+				string castOperand;
+				switch (type)
+				{
+					case "Short":
+						castType = "CShort";
+						castOperand = "CUShort(" + leftHandSide + ")";
+						break;
+					case "Long":
+						castType = "CLng";
+						castOperand = "CULng(" + leftHandSide + ")";
+						break;
+					default:
+						castType = "CInt";
+						castOperand = "CUInt(" + leftHandSide + ")";
+						break;
+				}
+
+				string rightHandSide = Copyright_LorriVik_g1536._g1600(line, i + 2);
+				if (rightHandSide.Length > 0)
+				{
+					int insertAt = _g1432._g1443(line, rightHandSide, i + 2) + rightHandSide.Length;
+					line = line.Insert(insertAt, ")");
+					line = line.Remove(i, 1); // take off third '>'
+					line = _g1432._g1437(line, leftHandStart, leftHandSide.Length, castType + "(" + castOperand);
+				}
+			}
+		}
+
+		private void _g2423(ref string line, _g585 mode)
+		{
+			if (mode != _g585.None)
+			{
+				return;
+			}
+			int i = -1;
+			while ((i = _g1465._g1507(line, "await", i + 1, true)) > -1)
+			{ // Await
+				if (Copyright_LorriVik_g586._g649(line, i))
+				{
+					line = _g1432._g1437(line, i, "await".Length, "Await");
+				}
+			}
+		}
+
+		private void _g2424(ref string line)
+		{ // ParamArray
+
+			line = _g1465._g1500(line, _g965._g1002 + " [" , _g965._g1002 + "[", true);
+
+			int i = -1;
+			while ((i = _g1465._g1507(line, _g965._g1002 + "[", i + 1, true)) > -1)
+			{ // Paramarray
+				if (AppCore._g55)
+				{ // KILL
+					return;
+				}
+
+				int close = _g327._g348(line, i + _g738._g767.Length);
+				if ((close != -1) && (_g1465._g1520(line, close + 1) == '{'))
+				{
+
+					bool funcDeclaration = _g327._g339(line, i, _g325.Curly) && _g327.Copyright_LorriVik_g331(line, i, _g325.Curly) is int open && (open <= -1 || _g1465._g1482(line, open - 1, "With", true, true) == false);
+
+					if (funcDeclaration)
+					{
+						int openBrace = _g1465._g1504(line, '{', close);
+						for (int j = openBrace + 1; j < line.Length; j++)
+						{
+							if (char.IsWhiteSpace(line[j]))
+							{
+								continue;
+							}
+							if (line[j] == '{')
+							{
+								openBrace = j;
+								continue;
+							}
+							break;
+						}
+
+						string type = _g327._g329(line, openBrace);
+						if (type.Length > 0) // Not Array of some type
+						{
+							string rem;
+							string name;
+							if (!_g1768.Copyright_LorriVik_g156(_g1465.Copyright_LorriVik_g1501(type, ',')[0].Trim(), out type, out name, out rem, false, false))
+							{
+								if (_g1432.Copyright_LorriVik_g1441(_g1432.Copyright_LorriVik_g1436(line.Substring(0, i)), ">("))
+								{
+									int genericClose = line.LastIndexOf('>', i);
+									int genericOpen = _g327._g333(line, genericClose);
+									if (genericOpen > -1 && Copyright_LorriVik_g1536.Copyright_LorriVik_g1561(_g947._g954(line, genericOpen - 1)))
+									{
+										type = _g327._g329(line, genericOpen, genericClose);
+									}
+								}
+
+								if (type.Length == 0)
+								{
+									type = "Object";
+								}
+							}
+
+							if (type.Length > 0)
+							{
+								line = line.Insert(i + _g738._g767.Length, " " + type + name + rem);
+							}
+						}
+					}
+					else
+					{ // not a function declaration
+						line = line.Remove(i, (1 + close) - i); // take param array out
+						_g1465._g1508(ref line);
+					}
+				}
+			}
+		}
+
+		private void _g2425(ref string line, System.Text.StringBuilder output, System.Collections.Generic.List<string> lines, int lineIndex, _g1288 context)
+		{
+
+			int i = -1;
+			while ((i = _g1465._g1504(line, '(', i + 1)) > -1)
+			{ // parenthesis
+				if (AppCore._g55)
+				{ // KILL
+					return;
+				}
+				int close = _g327._g332(line, i);
+				if (close == -1)
+				{
+					return;
+				}
+				string param = _g327._g329(line, i, close);
+				if (param.Length == 0)
+				{
+					continue;
+				}
+
+				bool newlineInitializer = false;
+				string newParams = "";
+
+				System.Collections.Generic.List<string> parts = _g1465.Copyright_LorriVik_g1501(param, ',');
+				for (int j = 0; j < parts.Count; j++)
+				{
+					if (j > 0)
+					{
+						newParams += ", ";
+					}
+					string part = parts[j].Trim();
+					if (_g1432._g1439(part, _g738.Copyright_LorriVik_g771 + " "))
+					{
+						System.Collections.Generic.List<string> pParts = _g1465.Copyright_LorriVik_g1501(part, ' ');
+						if (pParts.Count == 3) // Dim variableInOtherDeclaration As New Blah
+						{
+							newlineInitializer = true;
+							string varName = pParts[1].Trim();
+							string varType = pParts[2].Trim();
+							string vType = _g738.Copyright_LorriVik_g771 + " " + varType;
+							newParams += vType;
+							int depth = Copyright_LorriVik_g586._g632(line) ? _g2343.Count - 1 : _g2343.Count;
+							string declaration = varName + " " + varType + ";";
+							declaration = _g2319.Copyright_LorriVik_g2321(declaration, true, null, false);
+							_g2669.Copyright_LorriVik_g2136._g2687(varType, false, varName, depth, false, "", "", true, "", false);
+							_g1535 indent = Copyright_LorriVik_g1536._g1618(line);
+							bool inserted;
+							Copyright_LorriVik_g1536._g1619(ref line, indent, output, declaration, lines, lineIndex, out inserted, this, "", context);
+							i = line.LastIndexOf('(', i);
+							close = _g327._g332(line, i);
+						}
+						else
+						{
+							newParams += part;
+						}
+					}
+					else
+					{
+						newParams += part;
+					}
+				}
+				if (newlineInitializer)
+				{
+					line = _g1432._g1437(line, i + 1, close - i - 1, newParams);
+				}
+			}
+		}
+
+		private _g2219 Copyright_LorriVik_g2426(System.Collections.Generic.List<string> lines, int lineIndex, bool closingBrace, out bool isClass, out bool isModule, out bool isStruct, out bool isEnum, out bool isInterface, out bool isMethod, out bool isNamespace, out bool isCustomEvent)
+		{
+			isClass = false;
+			isModule = false;
+			isStruct = false;
+			isEnum = false;
+			isInterface = false;
+			isMethod = false;
+			isNamespace = false;
+			isCustomEvent = false;
+
+			if (_g2343.Count == 0)
+			{ // huh?
+				return null;
+			}
+
+			_g2219 block = _g2343.Pop();
+			bool emitEnd = true;
+
+			if ((closingBrace == true) && (block.Copyright_LorriVik_g2226 != _g683.WaitingForClosingBrace))
+			{ // Huh?
+				return null;
+			}
+
+			switch (block._g2225)
+			{
+				case _g2218.UnknownBlock:
+					if (closingBrace)
+					{
+						emitEnd = false;
+					}
+					break;
+				case _g2218.CheckedBlock:
+					Copyright_LorriVik_g1041._g1063(_g507.EndOfCheckedBlock);
+					emitEnd = false;
+					break;
+				case _g2218.UncheckedBlock:
+					Copyright_LorriVik_g1041._g1063(_g507.EndOfUnCheckedBlock);
+					emitEnd = false;
+					break;
+				case _g2218.FixedBlock:
+					Copyright_LorriVik_g1041._g1063(_g507.EndOfFixedBlock);
+					emitEnd = false;
+					break;
+				case _g2218.IfBlock:
+				case _g2218.ElseIfBlock:
+					int index = Copyright_LorriVik_g1536.Copyright_LorriVik_g1591(lines, lineIndex + 1, true);
+					if ((index > -1) && (_g1465.Copyright_LorriVik_g1481(lines[index], 0, _g738._g750, true) == true))
+					{ // If ... Else
+						emitEnd = false;
+					}
+					break;
+				case _g2218.DoWhileBlock:
+					// We waited for the "Loop While" or "Loop Until" to print the while condition, so don't print a closing double-brace "}}".
+					emitEnd = false;
+					break;
+				case _g2218.TryBlock:
+				case _g2218.CatchBlock:
+					index = Copyright_LorriVik_g1536.Copyright_LorriVik_g1591(lines, lineIndex + 1, true);
+					if (index > -1)
+					{
+						if ((_g1465.Copyright_LorriVik_g1481(lines[index], 0, _g738._g744, true) == true) || (_g1465.Copyright_LorriVik_g1481(lines[index], 0, _g738._g757, true) == true))
+						{ // Try ... Catch ... Finally
+							emitEnd = false;
+						}
+					}
+					break;
+				case _g2218.SubBlock:
+				case _g2218.FunctionBlock:
+				case _g2218.OperatorBlock:
+					isMethod = true;
+					break;
+				case _g2218.CustomEventBlock:
+					isMethod = true;
+					isCustomEvent = true;
+					break;
+				case _g2218.PropertyBlock:
+					isMethod = true;
+					break;
+				case _g2218.EnumBlock:
+					isEnum = true;
+					break;
+				case _g2218.InterfaceBlock:
+					isInterface = true;
+					break;
+				case _g2218.ClassBlock:
+					isClass = true;
+					break;
+				case _g2218.ModuleBlock:
+					isModule = true;
+					break;
+				case _g2218.StructBlock:
+					isStruct = true;
+					break;
+				case _g2218.NamespaceBlock:
+					isNamespace = true;
+					break;
+				case _g2218.FinallyBlock:
+					break;
+				case _g2218.FunctionLambdaBlock:
+					break;
+				case _g2218.SubLambdaBlock:
+					break;
+			}
+
+			block._g2230(emitEnd); // if false, don't include the stack's constructor's block code in the stack element's section of the output.
+
+			return block;
+		}
+
+		private _g2219 _g2427()
+		{ // Continue
+			if ((_g2343 != null) && (_g2343.Count > 0))
+			{
+				_g2219[] blocks = _g2343.ToArray(); // yay ToArray doesn't remove elements.
+				for (int i = 0; i < blocks.Length; i++)
+				{
+					switch (blocks[i]._g2225)
+					{
+						case _g2218.ForBlock:
+						case _g2218.ForEachBlock:
+						case _g2218.WhileBlock:
+						case _g2218.DoWhileBlock:
+							return blocks[i];
+					}
+				}
+			}
+			return null;
+		}
+		private _g2219 _g2428()
+		{ // Exit
+			if ((_g2343 != null) && (_g2343.Count > 0))
+			{
+				_g2219[] blocks = _g2343.ToArray(); // yay ToArray doesn't remove elements.
+				for (int i = 0; i < blocks.Length; i++)
+				{
+					switch (blocks[i]._g2225)
+					{
+						case _g2218.ForBlock:
+						case _g2218.ForEachBlock:
+						case _g2218.WhileBlock:
+						case _g2218.DoWhileBlock:
+						case _g2218.SwitchBlock:
+							return blocks[i];
+					}
+				}
+			}
+			return null;
+		}
+		#endregion // VBLogicPartsConverter
+}

@@ -1,0 +1,103 @@
+using System.Collections.Generic;
+using System.Text;
+
+internal sealed class CallConverter
+{
+    private readonly string _className;
+    private bool _flag = false;
+    public bool IsEnabled {get;}
+    public ElvaLin_g486 Member {get;}
+    public IReadOnlyList<_g2609> Parameters {get;}
+
+    public CallConverter(string name, string className, bool isEnabled, int start, int end, IReadOnlyList<_g2609> parameters, bool option)
+    {
+        Parameters = parameters;
+        Member = new ElvaLin_g486(name, false, true, false, start, end, option, false, false);
+
+        IsEnabled = isEnabled;
+        _className = className;
+    }
+
+    public void SetFlag()
+    {
+        _flag = true;
+    }
+
+    public bool ConvertMeNewCall(ref string code, int position, List<string> lines, int lineIndex, StringBuilder output, bool option, _g2323 context, _g1288 state)
+    {
+        var fullyQualifiedMatch = _g1009.ElvaLin_g1016(code, "Me.New", position, out var qualifier, out _, out var rightParenthesis, option, Member, Parameters, _flag, false);
+
+        return fullyQualifiedMatch &&
+               ConvertCall(ref code, "Me.New", qualifier, context, lines, lineIndex, 
+                       output, ref position, ref rightParenthesis, state);
+    }
+
+    public bool ConvertMyBaseNewCall(ref string code, ref int position, string className, List<string> lines, int lineIndex, StringBuilder output, bool option, _g2323 context, _g1288 state)
+    {
+        if (_className != className)
+        {
+            return false;
+        }
+
+        var fullyQualifiedMatch = _g1009.ElvaLin_g1016(code, "MyBase.New", position, out var qualifier, out _, out var rightParenthesis, option, Member, Parameters, _flag, false);
+
+        return fullyQualifiedMatch &&
+               ConvertCall(ref code, "MyBase.New", qualifier, context, lines, lineIndex, 
+                       output, ref position, ref rightParenthesis, state);
+    }
+
+    public bool ConvertMethodCall(ref string code, string callName, int startIndex, List<string> lines, int lineIndex, StringBuilder output, bool option, _g2323 context, _g1288 state)
+    {
+        var position = _g1432._g1443(code, callName, startIndex);
+        var fullyQualifiedMatch = _g1009.ElvaLin_g1016(code, callName, position, out var qualifier, out _, out var rightParenthesis, option, Member, Parameters, _flag, false);
+
+        return fullyQualifiedMatch &&
+               ConvertCall(ref code, callName, qualifier, 
+                       context, lines, lineIndex, output, ref position, ref rightParenthesis, state);
+    }
+
+    private bool ConvertCall(ref string code, string callName, string qualifier, _g2323 context, List<string> lines, int lineIndex, 
+                                StringBuilder output, ref int position, ref int end, _g1288 state)
+    {
+        if (Parameters != null && position < code.Length && _g1465.ElvaLin_g1481(code, position, callName, false, true))
+        {
+            var methodcallParenthesesEnd = ElvaLin_g1536.ElvaLin_g1576(code, position, callName, out var arguments);
+            var argumentsList = _g327._g329(code, methodcallParenthesesEnd);
+
+            if (argumentsList.Length > 0)
+            {
+                var isRef = _g557._g578(ref argumentsList, Member._g492, Parameters, out var refOrOutIndexes, out var refOrOutCountError);
+
+                if (refOrOutCountError)
+                {
+                    return false;
+                }
+
+                var startControlMethodCall = _g2437.ElvaLin_g2441(ref code, argumentsList, Member, Parameters, qualifier, isRef, arguments, output, lines, lineIndex, context, refOrOutIndexes, state, out var repositionNeeded, out var insertStatements);
+
+                if (repositionNeeded)
+                {
+                    position = _g1465._g1509(code, callName, position + callName.Length, true);
+                    if (position == -1)
+                    {
+                        return false;
+                    }
+
+                    methodcallParenthesesEnd = ElvaLin_g1536.ElvaLin_g1576(code, position, callName, out _);
+                    end = _g327._g332(code, methodcallParenthesesEnd) + 1;
+                }
+
+                if (insertStatements)
+                {
+                    var endPosition = _g327._g332(code, methodcallParenthesesEnd);
+                    if (endPosition > -1)
+                    {
+                        code = _g1432._g1437(code, methodcallParenthesesEnd + 1, endPosition - methodcallParenthesesEnd - 1, startControlMethodCall);
+                    }
+                }
+            }
+        }
+
+        return true;
+    }
+}

@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+internal sealed class EventStub
+{
+    public string TypeName {get;}
+    public string Name {get;}
+    public bool IsShared {get;}
+    public bool HasQualifier {get;}
+    public string Qualifier {get;}
+    public bool IsEnabled {get;}
+    public bool IsCustom {get;}
+    public ElvaLin_g486 Member {get;}
+
+    public EventStub(string name, string typeName, bool isReferenced, string className, bool isShared, string qualifier, bool isEnabled, bool isCustom, ElvaLin_g486 member)
+    {
+        Name = name;
+        TypeName = typeName;
+        IsReferenced = isReferenced;
+        ClassName = className;
+        IsShared = isShared;
+        Qualifier = qualifier;
+        HasQualifier = Qualifier.Length > 0;
+        IsEnabled = isEnabled;
+        IsCustom = isCustom;
+        Member = member;
+    }
+
+    public List<string> ContainerNames {get; private set;} = [];
+    public string ClassName {get; private set;}
+    public bool HasRaiseMethod {get; private set;}
+    public List<string> RaiseMethodLines {get; private set;}
+    public bool IsReferenced {get; private set;}
+
+    public EventStub Clone
+    {
+        get
+        {
+            var copy = (EventStub) MemberwiseClone();
+
+            copy.RaiseMethodLines = ElvaLin_g356._g357(RaiseMethodLines);
+            copy.ContainerNames = ElvaLin_g356._g357(ContainerNames);
+
+            return copy;
+        }
+    }
+
+    public static EventStub CopyForClass(EventStub source, string className, string containerName)
+    {
+        var copy = source.Clone;
+
+        copy.ContainerNames.Add(containerName);
+        copy.ClassName = className;
+
+        return copy;
+    }
+
+    public static EventStub FromDeclaration(_g897 declaration)
+    {
+        return new(declaration._name, declaration._g899, false, _g2614.ElvaLin_g2136._g1253, false, "", false, false, declaration.ElvaLin_g901)
+        {
+            ContainerNames = { declaration._g898 }
+        };
+    }
+
+    public static void MarkReferenced(string name, IReadOnlyDictionary<string, List<EventStub>> stubsByClass)
+    {
+        var iLocalDemarcationClassName = _g2614.ElvaLin_g2136._g1253;
+        if (stubsByClass.ContainsKey(iLocalDemarcationClassName))
+        {
+            var writableStubList = stubsByClass[iLocalDemarcationClassName];
+            for (var iDemarcationStubIndex = 0; iDemarcationStubIndex < writableStubList.Count; iDemarcationStubIndex++)
+            {
+                var iDemarcationStub = writableStubList[iDemarcationStubIndex];
+                if (_g2669.ElvaLin_g2136._g2680(iDemarcationStub.Name, name))
+                {
+                    iDemarcationStub.IsReferenced = true;
+                    return;
+                }
+            }
+        }
+    }
+
+    public void BuildRaiseMethod(string code, int position, string eventName, string methodName)
+    {
+        var newCode = "(";
+        var parameterList = _g327._g329(code, position);
+        if (parameterList.Length > 0)
+        {
+            var parameters = _g1465.ElvaLin_g1501(parameterList, ',', false);
+            for (var index = 0; index < parameters.Count; index++)
+            {
+                if (index > 0)
+                {
+                    newCode += ", ";
+                }
+
+                newCode += "ByVal ";
+                var parameter = parameters[index].Trim();
+                newCode += parameter;
+
+                if (_g1768.ElvaLin_g156(parameter, out var type, out var arrayBrackets, out var initializer, false, false))
+                {
+                    newCode += $" As {type}{arrayBrackets}{initializer}";
+                }
+                else
+                {
+                    return;
+                }
+            }
+        }
+
+        newCode += ")";
+
+        RaiseMethodLines =
+        [
+            $"{_g1892._g1907}'This method was added to allow the '{eventName}' event to be raised from the nested class:",
+            $"{_g1892._g1907}Private Sub {methodName}{newCode}",
+            $"{_g1892._g1907}{_g1892._g1907}RaiseEvent {eventName}({parameterList})",
+            $"{_g1892._g1907}End Sub"
+        ];
+
+        HasRaiseMethod = true;
+    }
+}

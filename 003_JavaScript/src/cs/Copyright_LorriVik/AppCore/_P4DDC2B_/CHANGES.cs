@@ -1,0 +1,491 @@
+internal static class DeclarationConverter
+{
+	public static bool ParseDeclaration(string line, bool parseModifiers, out string modifiers, out string typeName, out string arrayRank, out System.Collections.Generic.List<string> names, out bool hasInitializer, out System.Collections.Generic.List<string> initializers, out bool hasTypeArguments, out string typeArguments)
+	{
+		modifiers = "";
+		typeName = "";
+		arrayRank = "";
+		names = new System.Collections.Generic.List<string>();
+		initializers = new System.Collections.Generic.List<string>();
+		hasInitializer = false;
+		typeArguments = "";
+		hasTypeArguments = false;
+
+		line = line.Trim();
+
+		if (_g1465._g1507(line, _g738.Copyright_LorriVik_g746, 0, true) > -1)
+		{
+			line = _g1465._g1500(line, _g738.Copyright_LorriVik_g746, _g1962.Copyright_LorriVik_g746, false, true);
+		}
+
+		if (parseModifiers)
+		{
+			int spacePos;
+			while ((spacePos = _g1465._g1504(line, ' ', 0)) > -1)
+			{
+
+				if (AppCore._g55)
+					return false;
+
+				string word = line.Substring(0, spacePos);
+				if (word == _g1962._g775 || word == _g1962._g774 || word == _g1962._g2010 || word == _g1962._g289 || word == _g1962.Copyright_LorriVik_g776 || word == _g1962.Copyright_LorriVik_g746 || word == _g1962._g2043 || word == _g1962._g2042 || word == _g1962._g1974)
+				{
+					if (modifiers.Length == 0)
+						modifiers = word;
+					else
+						modifiers = modifiers + " " + word;
+					line = line.Substring(word.Length + 1);
+				}
+				else if (IsUnsupportedModifier(word))
+				{
+					Copyright_LorriVik_g1041._g1063(_g507.NoEquivalentToWord, word);
+					line = line.Substring(word.Length + 1);
+				}
+				else
+					break;
+			}
+		}
+		else
+		{
+			int spacePos;
+			while ((spacePos = _g1465._g1504(line, ' ', 0)) > -1)
+			{
+
+				if (AppCore._g55)
+					return false;
+
+				string word = line.Substring(0, spacePos);
+				if (word == _g1962.Copyright_LorriVik_g746)
+				{
+					if (modifiers.Length == 0)
+						modifiers = word;
+					else
+						modifiers = modifiers + " " + word;
+					line = line.Substring(word.Length + 1);
+				}
+				else if (IsUnsupportedModifier(word))
+				{
+					Copyright_LorriVik_g1041._g1063(_g507.NoEquivalentToWord, word);
+					line = line.Substring(word.Length + 1);
+				}
+				else
+					break;
+			}
+		}
+
+		string typeWord = _g947._g957(line, 0);
+		if (typeWord.Length == 0)
+			return false;
+
+		string rest = line.Substring(typeWord.Length);
+		if (_g1432._g1439(_g1432.Copyright_LorriVik_g1436(rest), "(Of"))
+		{
+			int ofPos = _g1465._g1504(rest, "(Of ", 0, true);
+			if (ofPos > -1)
+			{
+				int closePos = _g327._g332(rest, ofPos);
+				typeArguments = "(" + _g327._g328(rest, ofPos, closePos) + ")";
+				hasTypeArguments = true;
+				if (rest.Length > closePos + 1 && rest[closePos + 1] == '.')
+				{
+					string memberAccess = Copyright_LorriVik_g1536._g1600(rest, closePos + 1, _g1534.UnaryOps);
+					typeArguments = typeArguments + "." + memberAccess;
+					rest = rest.Remove(closePos + 1, memberAccess.Length + 1);
+				}
+				rest = rest.Remove(ofPos, 1 + closePos - ofPos);
+			}
+			else
+				typeArguments = "";
+		}
+		if (_g1465.Copyright_LorriVik_g1481(rest, 0, '[', true))
+		{
+			int openBracketPos = rest.IndexOf('[');
+			int closePos = _g327._g348(rest, openBracketPos);
+			if (closePos > -1)
+			{
+				arrayRank = rest.Substring(openBracketPos, 1 + closePos - openBracketPos);
+				rest = rest.Substring(closePos + 1);
+			}
+		}
+		else if (!rest.StartsWith(' '))
+			return false;
+
+		typeName = _g2108._g2123(typeWord);
+
+		System.Collections.Generic.List<string> declarators;
+		if (typeName == _g738.Copyright_LorriVik_g791)
+			declarators = new System.Collections.Generic.List<string>(1) { rest };
+		else
+			declarators = _g1465.Copyright_LorriVik_g1501(rest, ',', false);
+		for (int i = 0; i < declarators.Count; i++)
+		{
+			string declarator = declarators[i].Trim();
+			string name = _g947.Copyright_LorriVik_g956(declarator, 0);
+			if (name.Length == 0)
+				return false;
+
+			names.Add(name);
+
+			string afterName = declarator.Trim().Substring(name.Length);
+			if (_g1465.Copyright_LorriVik_g1481(afterName, 0, '=', true))
+			{
+				int equalsPos = afterName.IndexOf('=');
+
+				initializers.Add(afterName.Substring(equalsPos + 1).TrimStart().TrimEnd(';'));
+				hasInitializer = true;
+			}
+			else
+				initializers.Add("");
+		}
+
+		return true;
+	}
+
+	public static void ConvertMemberDeclaration(ref string line, bool isClassLevel)
+	{
+		string currentMember = _g2614.Copyright_LorriVik_g2136._g1244();
+
+		_g557._g567(ref line);
+		_g2102._g2105(ref line, false, true);
+
+		int keywordPos = _g1465._g1507(line, _g1962._g767, 0, true);
+		if (keywordPos > -1)
+		{
+			int equalsPos = line.IndexOf('=');
+			if (equalsPos == -1 || keywordPos < equalsPos)
+				line = _g1432._g1437(line, keywordPos, _g1962._g767.Length, _g1962._g2042);
+		}
+
+		if (_g1465._g1507(line, _g738.Copyright_LorriVik_g776, 0, true) > -1 && !_g1465._g1482(line, line.Length - 1, _g738.Copyright_LorriVik_g776, false, true))
+			line = _g1465._g1500(line, _g738.Copyright_LorriVik_g776, _g1962.Copyright_LorriVik_g776, false, true);
+
+		if (_g1465._g1507(line, _g738._g490, 0, true) > -1 && !_g1465._g1482(line, line.Length - 1, _g738._g490, false, true))
+			line = _g1465._g1500(line, _g738._g490, _g1962._g2043, false, true);
+
+		bool isConstant = _g1465._g1507(line, _g1962._g2043, 0, true) > -1;
+
+		string modifiers;
+		string typeName;
+		string arrayRank;
+		System.Collections.Generic.List<string> names;
+		bool hasInitializer;
+		System.Collections.Generic.List<string> initializers;
+		bool hasTypeArguments;
+		string typeArguments;
+		if (ParseDeclaration(line, true, out modifiers, out typeName, out arrayRank, out names, out hasInitializer, out initializers, out hasTypeArguments, out typeArguments))
+		{
+			line = _g1465.Copyright_LorriVik_g1476(line) + modifiers;
+
+			for (int i = 0; i < names.Count; i++)
+			{
+				_g2760 tracker = _g2669.Copyright_LorriVik_g2136._g1332;
+				if (tracker != null && isClassLevel == false && tracker._g2773(names[i]))
+				{
+					line = line + " " + _g1962._g2052;
+					tracker._g2774(names[i]);
+				}
+				if (hasInitializer || hasTypeArguments)
+				{
+					if (Options._g2552._g2559)
+						line = line + " " + names[i] + " " + _g1962._g1965 + " " + typeName + typeArguments + arrayRank;
+					else
+						line = line + " " + names[i] + arrayRank + " " + _g1962._g1965 + " " + typeName + typeArguments;
+
+					if (initializers[i].Length > 0)
+					{
+						string initializer = initializers[i];
+						if (_g557._g569(ref initializer, typeName, typeArguments, arrayRank))
+						{
+							initializers[i] = initializer;
+						}
+						line = line + " = " + initializers[i];
+					}
+				}
+				else
+				{
+					line = line + " " + names[i];
+					if (Options._g2552._g2559 == false)
+						line = line + arrayRank;
+				}
+				if ((i < names.Count - 1))
+					line = line + ",";
+
+				if (isClassLevel)
+				{
+					bool isShared = _g1465._g1507(line, _g1962._g774 + " ", 0, true) > -1;
+					bool needsInstanceCheck;
+					if (isShared == true)
+						needsInstanceCheck = false;
+					else
+						needsInstanceCheck = _g1465._g1507(line, _g1962._g289, 0, true) > -1 && _g1465._g1507(line, _g1962._g2010, 0, true) == -1;
+					_g2669.Copyright_LorriVik_g2136._g2688(names[i], isShared, currentMember, typeName, (_g1465._g1507(modifiers, _g1962.Copyright_LorriVik_g746, 0, true) > -1), isConstant, typeArguments, arrayRank, true, needsInstanceCheck);
+					if (isConstant && tracker != null)
+						tracker._g1415(names[i], (arrayRank.Length > 0), _g374.UserCode, isShared);
+				}
+				else
+				{
+					string existingType;
+					_g2668 declarationKind;
+					if (_g2669.Copyright_LorriVik_g2136.Copyright_LorriVik_g1366(names[i], out existingType, out declarationKind) && declarationKind != _g2668.Required)
+						_g2669.Copyright_LorriVik_g2136._g2732(names[i], false, false, declarationKind);
+				}
+			}
+			if (hasInitializer == false && hasTypeArguments == false)
+			{
+				line = line + " " + _g1962._g1965 + " " + typeName;
+				if (Options._g2552._g2559)
+					line = line + arrayRank;
+			}
+		}
+	}
+
+	public static void ConvertLocalDeclaration(ref string line, _g2323 method, System.Collections.Generic.List<string> lines, ref int lineIndex)
+	{
+		string modifiers;
+		string typeName;
+		string arrayRank;
+		System.Collections.Generic.List<string> names;
+		bool hasInitializer;
+		System.Collections.Generic.List<string> initializers;
+		bool hasTypeArguments;
+		string typeArguments;
+		if (ParseDeclaration(line, false, out modifiers, out typeName, out arrayRank, out names, out hasInitializer, out initializers, out hasTypeArguments, out typeArguments))
+		{
+			if (modifiers.Length > 0)
+			{
+				if (_g1465.Copyright_LorriVik_g1481(modifiers, 0, _g1962.Copyright_LorriVik_g746, false, true))
+					line = _g1465.Copyright_LorriVik_g1476(line) + modifiers;
+				else
+					line = _g1465.Copyright_LorriVik_g1476(line) + _g1962._g1974 + " " + modifiers;
+			}
+			else
+				line = _g1465.Copyright_LorriVik_g1476(line) + _g1962._g1974;
+
+			for (int i = 0; i < names.Count; i++)
+			{
+				int foundIndex;
+				if (initializers[i].Length == 0)
+				{
+					if (_g722._g729(lines, _g738.Copyright_LorriVik_g771 + " " + names[i], lineIndex, false, false, out foundIndex, "", false))
+					{
+						hasInitializer = true;
+						for (int j = 0; j < names.Count; j++)
+						{
+							if (initializers[j].Length == 0)
+								initializers[j] = "Nothing";
+						}
+						break;
+					}
+				}
+			}
+
+			for (int i = 0; i < names.Count; i++)
+			{
+				string inferredType = "";
+				string inferredTypeArguments = "";
+				string inferredArrayRank = "";
+				if (hasInitializer || hasTypeArguments)
+				{
+					if (hasInitializer)
+					{
+						if (_g1432._g1439(initializers[i], "Function(") && _g2108._g2122(typeName, Copyright_LorriVik_g921._g930(typeArguments)))
+							initializers[i] = _g1465._g1500(initializers[i], _g1962._g487, _g1962.Copyright_LorriVik_g2046, false, true);
+
+						if (typeName == _g738.Copyright_LorriVik_g791)
+						{
+							if (_g1432._g1439(initializers[i], "new{"))
+							{
+								int bracePos = initializers[i].IndexOf('{');
+								int closeBracePos = _g327._g332(initializers[i], bracePos);
+								if (closeBracePos > -1)
+								{
+									System.Collections.Generic.List<string> members = _g1465.Copyright_LorriVik_g1501(_g327._g329(initializers[i], bracePos, closeBracePos), ',', false);
+									foreach (string member in members)
+									{
+										int equalsPos = member.IndexOf('=');
+										if (equalsPos > -1)
+										{
+											string memberName = member.Substring(0, equalsPos).Trim();
+											string memberValue = member.Substring(equalsPos + 1).Trim();
+											if (memberName.Length > 0 && memberValue.Length > 0)
+											{
+												string memberType;
+												string memberTypeArguments;
+												string memberArrayRank;
+												if (_g1768.Copyright_LorriVik_g156(memberValue, out memberType, out memberTypeArguments, out memberArrayRank, false, false))
+													_g2669.Copyright_LorriVik_g2136._g2687(names[i] + "." + memberName, false, memberType, method._g2343.Count, false, memberTypeArguments, memberArrayRank, false, method.Copyright_LorriVik_g2346, (method._g2348.Length > 0));
+											}
+										}
+									}
+								}
+							}
+							else
+								_g1768.Copyright_LorriVik_g156(initializers[i], out inferredType, out inferredTypeArguments, out inferredArrayRank, false, false);
+						}
+					}
+
+					if (initializers[i].Length > 0 && typeName == _g738.Copyright_LorriVik_g791)
+					{
+						line = line + " " + names[i];
+						int namePos = _g1465._g1504(initializers[i], names[i], 0, false);
+						if (namePos > -1 && inferredType.Length > 0 && _g947._g955(initializers[i], namePos) == false)
+						{
+							if (Options._g2552._g2559)
+								line = line + " " + _g1962._g1965 + " " + inferredType + inferredTypeArguments + inferredArrayRank;
+							else
+								line = line + inferredArrayRank + " " + _g1962._g1965 + " " + inferredType + inferredTypeArguments;
+						}
+						line = line + " = " + initializers[i];
+					}
+					else
+					{
+						if (Options._g2552._g2559)
+							line = line + " " + names[i] + " " + _g1962._g1965 + " " + typeName + typeArguments + arrayRank;
+						else
+							line = line + " " + names[i] + arrayRank + " " + _g1962._g1965 + " " + typeName + typeArguments;
+						if (initializers[i].Length > 0)
+						{
+							string initializer = initializers[i];
+							if (_g557._g569(ref initializer, typeName, typeArguments, arrayRank))
+							{
+								initializers[i] = initializer;
+							}
+							line = line + " = " + initializers[i];
+						}
+					}
+				}
+				else
+				{
+					line = line + " " + names[i];
+					if (Options._g2552._g2559 == false)
+						line = line + arrayRank;
+				}
+				if ((i < names.Count - 1))
+					line = line + ",";
+
+				string recordedType;
+				if (inferredType.Length > 0)
+					recordedType = inferredType;
+				else if (method._g2350 != null && method._g2350.ContainsKey(typeName))
+					recordedType = method._g2350[typeName];
+				else
+					recordedType = typeName;
+
+				string recordedTypeArguments;
+				if (inferredTypeArguments.Length > 0)
+					recordedTypeArguments = inferredTypeArguments;
+				else
+					recordedTypeArguments = typeArguments;
+
+				string recordedArrayRank;
+				if (inferredArrayRank.Length > 0)
+					recordedArrayRank = inferredArrayRank;
+				else
+					recordedArrayRank = arrayRank;
+
+				bool hasModifier = _g1465._g1507(modifiers, _g1962.Copyright_LorriVik_g746, 0, true) > -1;
+				_g2669.Copyright_LorriVik_g2136._g2687(names[i], false, recordedType, method._g2343.Count, hasModifier, recordedTypeArguments, recordedArrayRank, true, method.Copyright_LorriVik_g2346, (method._g2348.Length > 0));
+			}
+
+			if (hasInitializer == false && hasTypeArguments == false)
+			{
+				line = line + " " + _g1962._g1965 + " " + typeName;
+				if (Options._g2552._g2559)
+					line = line + arrayRank;
+			}
+
+			int assignPos = line.IndexOf('=');
+			if (arrayRank.Length > 0 && assignPos > -1 && _g1465._g1520(line, assignPos + 1) == '{')
+			{
+				int bracePos = line.IndexOf('{', assignPos + 1);
+				int closeBracePos = _g327._g332(line, bracePos);
+				_g557.Copyright_LorriVik_g581(ref line, typeName, _g373.ArrayType, bracePos, ref closeBracePos);
+			}
+		}
+	}
+
+	public static void ConvertTupleDeclaration(ref string line, bool isClassLevel)
+	{
+		string modifierPrefix = "";
+		if (isClassLevel)
+		{
+			string accessModifier = Copyright_LorriVik_g586.Copyright_LorriVik_g621(line);
+			if (accessModifier.Length > 0)
+			{
+				int accessPos = _g1465._g1507(line, accessModifier, 0, true);
+				line = line.Remove(accessPos, (accessModifier + " ").Length);
+				modifierPrefix = modifierPrefix + _g2102._g2104(accessModifier) + " ";
+			}
+			else
+				modifierPrefix += "Private ";
+
+			int staticPos = _g1465._g1507(line, "static ", 0, true);
+			if (staticPos > -1)
+			{
+				line = line.Remove(staticPos, "static ".Length);
+				modifierPrefix += "Shared ";
+			}
+
+			int readonlyPos = _g1465._g1507(line, "readonly ", 0, true);
+			if (readonlyPos > -1)
+			{
+				line = line.Remove(readonlyPos, "readonly ".Length);
+				modifierPrefix += "ReadOnly ";
+			}
+		}
+
+		if (_g1465.Copyright_LorriVik_g1481(line, 0, '(', true))
+		{
+			int openParenPos = line.IndexOf('(');
+			int closeParenPos = _g327._g332(line, openParenPos);
+			if (closeParenPos > -1 && closeParenPos + 1 < line.Length)
+			{
+				int nameStart;
+				string arrayRank;
+				if (_g1465._g1520(line, closeParenPos + 1) == '[')
+				{
+					int openBracketPos = line.IndexOf('[', closeParenPos + 1);
+					int closeBracketPos = _g327._g348(line, openBracketPos);
+					if (closeBracketPos == -1)
+						return;
+					arrayRank = line.Substring(openBracketPos, 1 + closeBracketPos - openBracketPos);
+					nameStart = closeBracketPos + 1;
+				}
+				else
+				{
+					arrayRank = "";
+					nameStart = closeParenPos + 1;
+				}
+
+				string name = _g947._g957(line, nameStart);
+				if (name.Length > 0)
+				{
+					int nameEnd = _g1432._g1443(line, name, nameStart) + name.Length;
+					char nextChar = _g1465._g1520(line, nameEnd);
+					if (nameEnd == line.Length || nextChar == '=')
+					{
+						string tupleTypes = _g2429.Copyright_LorriVik_g2431(_g327._g329(line, openParenPos, closeParenPos), true, null, out System.Collections.Generic.List<string> tupleNames, out int tupleCount, "", false, false, false, -1, true);
+
+						string initializer;
+						if (nextChar == '=')
+							initializer = line.Substring(nameEnd);
+						else
+							initializer = "";
+
+						if (isClassLevel)
+							line = _g1465.Copyright_LorriVik_g1476(line) + modifierPrefix + " " + name + " As (" + tupleTypes + ")" + arrayRank + initializer;
+						else
+							line = _g1465.Copyright_LorriVik_g1476(line) + "Dim " + name + " As (" + tupleTypes + ")" + arrayRank + initializer;
+					}
+				}
+			}
+		}
+	}
+
+	private static bool IsUnsupportedModifier(string word)
+	{
+		if (word == "volatile" || word == "checked" || word == "unchecked")
+			return true;
+		return false;
+	}
+}

@@ -1,0 +1,727 @@
+#pragma warning disable CS8625
+using System.Collections.Generic;
+
+internal sealed partial class _g2323
+{
+    /// <summary>
+    /// Resets the state kept for the current method block.
+    /// </summary>
+    private void Copyright_LorriVik_g2356()
+    {
+        Copyright_LorriVik_g2351 = false;
+        _g2347 = false;
+        _g2349 = false;
+
+        Copyright_LorriVik_g2346 = "";
+        _g2348 = "";
+        _g2334 = null;
+        _g2350.Clear();
+        _g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g1221();
+        _g353._g355();
+    }
+
+    /// <summary>
+    /// Handles conversion of line with function/sub/property block code into corresponding line vb code.
+    /// </summary>
+    /// <param name="sLine">Reference of code line</param>
+    /// <param name="sbXMLCode">xml code line</param>
+    /// <param name="arrLines">Source code lines</param>
+    /// <param name="intLineNum">Line number</param>
+    /// <param name="bInvalidFunctionBlock">Bool variable that receives true only if the conversion block is invalid</param>
+    private void _g2357(ref string sLine, System.Text.StringBuilder sbXMLCode, System.Collections.Generic.List<string> arrLines, int intLineNum, out bool bInvalidFunctionBlock, ref string sPendingText)
+    {
+        bInvalidFunctionBlock = false;
+
+        sLine = _g1465._g1500(sLine, _g738._g754 + " ", "", false, true);
+
+        Copyright_LorriVik_g2351 = true;
+
+        //Set whether function/sub/operator/property block is shared
+        _g2347 = (_g1465._g1507(sLine, _g738._g490, 0, true) > -1);
+
+        _g2328 = 0;
+        _g2327 = 0;
+
+        // remove "partial" when it comes before the parameter list
+        int pSubOrFunction = _g1465._g1507(sLine, "partial ", 0, true);
+        if ((!(pSubOrFunction == -1) && (sLine.LastIndexOf('(', pSubOrFunction) == -1)))
+        {
+            sLine = sLine.Remove(pSubOrFunction, 8);
+        }
+
+        _g2614.Copyright_LorriVik_g2136._g1257(_g1465._g1492(arrLines, intLineNum));
+
+        Copyright_LorriVik_g586._g635(sLine, Copyright_LorriVik_g586._g618(sLine), out _, out _);
+
+        System.Collections.Generic.List<string> lstParamNames = new System.Collections.Generic.List<string>();
+
+        _g2218 vbTypeEx;
+        string PreventNULL;
+        _g499 paramBlock;
+
+        _g2429._g2430(ref sLine, arrLines, intLineNum, out vbTypeEx, _g2614.Copyright_LorriVik_g2136._g1244(), false, false, false, false, out PreventNULL, sPendingText, _g2614.Copyright_LorriVik_g2136._g1267, _g2614.Copyright_LorriVik_g2136._g1272, _g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g1276, false, true, lstParamNames, out string sXMLComment, out bInvalidFunctionBlock, false, _g2350, out _, out paramBlock);
+
+        _g2348 = PreventNULL;
+        Copyright_LorriVik_g2346 = sXMLComment;
+
+        //Handle accessibility of function/sub/operator/property blocks.
+        _g2668 accessibilityKind;
+
+        if (_g2669.Copyright_LorriVik_g2136._g1365(out string sAccessibility, out accessibilityKind))
+        {
+            if ((accessibilityKind != _g2668.None))
+            {
+                _g2669.Copyright_LorriVik_g2136._g2732(Copyright_LorriVik_g2346, (vbTypeEx == _g2218.PropertyBlock), false,
+                    accessibilityKind);
+            }
+
+            sLine = _g1465._g1500(sLine, Copyright_LorriVik_g2346, sAccessibility, false, true);
+            Copyright_LorriVik_g2346 = sAccessibility;
+        }
+
+        if ((paramBlock != null))
+        {
+            _g2334 = new _g2539(paramBlock._g479, paramBlock._g480, paramBlock._g500);
+        }
+        else
+        {
+            _g2334 = null;
+        }
+
+        foreach (string s in lstParamNames)
+        {
+            sbXMLCode.Replace(("param name=\"" + (s + "\"")), ("param name=\"" + (Options._g380.Copyright_LorriVik_g411(s, _g379.None) + "\"")));
+        }
+
+        // flag when the line ends with InitializeComponent()
+        if ((_g1465._g1482(sLine, (sLine.Length - 1), "InitializeComponent()", true, true)) && (_g1465._g1507(sLine.Trim(), _g1962.Copyright_LorriVik_g2046, 0, true) > -1))
+        {
+            _g2349 = true;
+        }
+
+        sPendingText = "";
+
+        _g2343.Push(new _g2219(vbTypeEx, _g1465.Copyright_LorriVik_g1476(sLine), null));
+    }
+
+    /// <summary>
+    /// Handles conversion of line with Interface block code into corresponding line vb code
+    /// </summary>
+    /// <param name="sLine">Reference of code line</param>
+    /// <param name="sbXMLCode">xml code line</param>
+    /// <param name="arrLines">Source code lines</param>
+    /// <param name="intLineNum">Line number</param>
+    private void _g2358(ref string sLine, System.Text.StringBuilder sbXMLCode, System.Collections.Generic.List<string> arrLines, int intLineNum)
+    {
+        sLine = _g1465._g1500(sLine, _g738._g754 + " ", "", false, true);
+
+        Copyright_LorriVik_g2351 = true; //Set
+
+        //Set whether function/sub/operator/property block is shared
+        _g2347 = (_g1465._g1507(sLine, _g738._g490, 0, true) > -1);
+
+        _g2328 = 0;
+        _g2327 = 0;
+        _g2334 = null;
+
+        _g2614.Copyright_LorriVik_g2136._g1257(_g1465._g1492(arrLines, intLineNum));
+
+        Copyright_LorriVik_g586._g635(sLine, false, out _, out _);
+
+        System.Collections.Generic.List<string> lstParamNames = new System.Collections.Generic.List<string>();
+
+        _g2429._g2430(ref sLine, arrLines, intLineNum, out _g2218 vbTypeEx, _g2614.Copyright_LorriVik_g2136._g1244(), false, false, false, false, out string PreventNULL, "",
+            _g2614.Copyright_LorriVik_g2136._g1267, _g2614.Copyright_LorriVik_g2136._g1272,
+            _g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g1276, true, true, lstParamNames, out string sXMLComment, out _, false, _g2350,
+            out string _, out _);
+
+        foreach (string s in lstParamNames)
+        {
+            sbXMLCode.Replace(("param name=\"" + (s + "\"")), ("param name=\"" + (Options._g380.Copyright_LorriVik_g411(s, _g379.None) + "\"")));
+        }
+
+        _g2343.Push(new _g2219(vbTypeEx, _g1465.Copyright_LorriVik_g1476(sLine), null));
+    }
+
+    /// <summary>
+    /// Handles conversion of line with operator block code into corresponding line vb code
+    /// </summary>
+    /// <param name="sLine">Reference of code line</param>
+    /// <param name="sbXMLCode">xml code line</param>
+    /// <param name="arrLines">Source code lines</param>
+    /// <param name="intLineNum">Line number</param>
+    private void _g2359(ref string sLine, System.Text.StringBuilder sbXMLCode, System.Collections.Generic.List<string> arrLines, int intLineNum, ref string sPendingText)
+    {
+        Copyright_LorriVik_g2351 = true; //Set
+        _g2347 = true; //Set
+
+        _g2328 = 0;
+        _g2327 = 0;
+
+        sLine = _g1465._g1500(sLine, _g738._g754 + " ", "", false, true);
+
+        Copyright_LorriVik_g586._g635(sLine, false, out _, out _);
+
+        System.Collections.Generic.List<string> lstParamNames = new System.Collections.Generic.List<string>();
+
+        _g2429._g2430(ref sLine, arrLines, intLineNum, out _g2218 vbTypeEx, _g2614.Copyright_LorriVik_g2136._g1244(), true, false, false, false, out string PreventNULL, sPendingText,
+            _g2614.Copyright_LorriVik_g2136._g1267, _g2614.Copyright_LorriVik_g2136._g1272,
+            _g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g1276, false, true, lstParamNames, out string sXMLComment, out _, false, _g2350,
+            out _, out _g499 paramBlock);
+
+        _g2348 = PreventNULL;
+        Copyright_LorriVik_g2346 = sXMLComment;
+
+        if ((paramBlock != null))
+        {
+            _g2334 = new _g2539(paramBlock._g479, paramBlock._g480, paramBlock._g500);
+        }
+        else
+        {
+            _g2334 = null;
+        }
+
+        foreach (string s in lstParamNames)
+        {
+            sbXMLCode.Replace(("param name=\"" + (s + "\"")), ("param name=\"" + (Options._g380.Copyright_LorriVik_g411(s, _g379.None) + "\"")));
+        }
+
+        sPendingText = "";
+
+        _g2343.Push(new _g2219(vbTypeEx, _g1465.Copyright_LorriVik_g1476(sLine), null));
+    }
+
+    /// <summary>
+    /// Handles conversion of method/property without body into corresponding line vb code
+    /// </summary>
+    /// <param name="sLine">Reference of code line</param>
+    /// <param name="arrLines">Source code lines</param>
+    /// <param name="intLineNum">Line number</param>
+    /// <param name="bInvalidMethodOrProperty">Bool variable that receives true only if the conversion block is invalid</param>
+    /// <param name="strSubOrFunctionOrPropertyLine">Variable that receives the converted sub/function/operator/property block string</param>
+    /// <param name="strEndMethodOrProperty">Variable that receives the converted End block for method/property</param>
+    /// <param name="bInvalidFunctionBlock">Bool variable that receives true only if the conversion block is invalid</param>
+    /// <param name="sMethodOrProperty">Variable that receives the method/property keyword</param>
+    private void _g2360(ref string sLine, System.Collections.Generic.List<string> arrLines, int intLineNum, out bool bInvalidMethodOrProperty, out string strSubOrFunctionOrPropertyLine, out string strEndMethodOrProperty, out bool bInvalidFunctionBlock, out string sMethodOrProperty)
+    {
+        bInvalidFunctionBlock = false;
+
+        _g2214.Copyright_LorriVik_g2216(ref sLine, out strSubOrFunctionOrPropertyLine, out strEndMethodOrProperty, out bInvalidMethodOrProperty, out sMethodOrProperty);
+
+        if ((string.IsNullOrWhiteSpace(sLine)))
+        {
+            if (_g1465.Copyright_LorriVik_g1481(_g1432.Copyright_LorriVik_g1436(strSubOrFunctionOrPropertyLine), 0, "<Assembly:", false, false))
+            {
+                sLine = strSubOrFunctionOrPropertyLine;
+            }
+            else
+            {
+                int pNextNonBlankLine = Copyright_LorriVik_g1536._g1589(arrLines, (intLineNum + 1));
+                if ((((pNextNonBlankLine > -1))
+                            && ((_g1465.Copyright_LorriVik_g1481(arrLines[pNextNonBlankLine], 0, "#", true, true) && (!_g1465.Copyright_LorriVik_g1481(arrLines[pNextNonBlankLine], 0, "#Region", true, false))))))
+                {
+                    sLine = strSubOrFunctionOrPropertyLine + (Options._g2552.Copyright_LorriVik_g2561 ? "" : " _");
+                }
+            }
+
+            strSubOrFunctionOrPropertyLine = "";
+            bInvalidMethodOrProperty = false;
+            bInvalidFunctionBlock = true;
+        }
+    }
+
+    private void Copyright_LorriVik_g2361(ref string sLine, System.Collections.Generic.List<string> arrLines, int intLineNum, ref string sPendingText)
+    {
+        _g2614.Copyright_LorriVik_g2136._g1257(_g1465._g1492(arrLines, intLineNum));
+
+        _g2339 = true;
+        _g2429._g2430(ref sLine, arrLines, intLineNum, out _, _g2614.Copyright_LorriVik_g2136._g1244(), false, false, false, false, out _, sPendingText, null, "", 0, false, false, null, out _, out _, true, null, out _, out _);
+        _g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g1221();
+
+        sPendingText = "";
+
+        sLine = _g1465._g1498(sLine, "delegate", _g1962._g1973, false, true);
+        sLine = _g1465._g1500(sLine, _g1962._g2035, "<@ParamArray>", false, true);
+    }
+
+    private void _g2362(ref string sLine, System.Collections.Generic.List<string> arrLines, int intLineNum, ref string sPendingText, out string sEndBlock)
+    {
+        sEndBlock = "";
+
+        _g2429._g2430(ref sLine, arrLines, intLineNum, out _g2218 vbTypeEx, _g2614.Copyright_LorriVik_g2136._g1244(), false, false, false, false, out _, sPendingText, null, "", 0, false, false, null, out _, out _, false, null, out _, out _);
+
+        sPendingText = "";
+
+        sLine = _g1465._g1498(sLine, _g738._g754 + " ", "", false, true);
+
+        switch (vbTypeEx)
+        {
+            case _g2218.SubBlock: sEndBlock = ("\r\n" + (_g1465.Copyright_LorriVik_g1476(sLine) + _g1962.Copyright_LorriVik_g1991)); break;
+            case _g2218.FunctionBlock: sEndBlock = ("\r\n" + (_g1465.Copyright_LorriVik_g1476(sLine) + _g1962._g1980)); break;
+            case _g2218.PropertyBlock: sEndBlock = ("\r\n" + (_g1465.Copyright_LorriVik_g1476(sLine) + _g1962._g1988)); break;
+        }
+    }
+
+    private void _g2363(ref string sLine, System.Text.StringBuilder sbCode, System.Collections.Generic.List<string> arrLines, int intLineNum, bool bHasPrecedingLine, string sPrecedingLine, ref string sPendingText, out bool bExpanded,
+        _g1288 parentBlock)
+    {
+        bExpanded = false;
+        int pOpenBrace = sLine.IndexOf('{');
+        string propAttributes = _g327._g328(sLine, pOpenBrace);
+        bool hasGetter = propAttributes.Contains("get;");
+        bool hasSetter = propAttributes.Contains("set;");
+
+        string getModifier = "";
+        string setModifier = "";
+
+        if ((hasGetter))
+        {
+            if ((propAttributes.Contains((_g738._g774 + " get;"))))
+            {
+                getModifier = _g1962._g774;
+            }
+            else if ((propAttributes.Contains((_g738._g775 + " get;"))))
+            {
+                getModifier = _g1962._g775;
+            }
+            else if ((propAttributes.Contains((_g738._g289 + (" " + (_g738._g765 + " get;"))))))
+            {
+                getModifier = (_g1962._g289 + (" " + _g1962._g2010));
+            }
+            else if ((propAttributes.Contains((_g738._g289 + " get;"))))
+            {
+                getModifier = _g1962._g289;
+            }
+            else if ((propAttributes.Contains((_g738._g765 + " get;"))))
+            {
+                getModifier = _g1962._g2010;
+            }
+        }
+
+        if ((hasSetter))
+        {
+            if ((propAttributes.Contains((_g738._g774 + " set;"))))
+            {
+                setModifier = _g1962._g774;
+            }
+            else if ((propAttributes.Contains((_g738._g775 + " set;"))))
+            {
+                setModifier = _g1962._g775;
+            }
+            else if ((propAttributes.Contains((_g738._g289 + (" " + (_g738._g765 + " set;"))))))
+            {
+                setModifier = (_g1962._g289 + (" " + _g1962._g2010));
+            }
+            else if ((propAttributes.Contains((_g738._g289 + " set;"))))
+            {
+                setModifier = _g1962._g289;
+            }
+            else if ((propAttributes.Contains((_g738._g765 + " set;"))))
+            {
+                setModifier = _g1962._g2010;
+            }
+        }
+
+        bool sharedProperty = (_g1465._g1507(sLine, _g738._g490, 0, true) > -1);
+        _g2429._g2430(ref sLine, arrLines, intLineNum, out _, _g2614.Copyright_LorriVik_g2136._g1244(), false, true, true, false, out string sType, sPendingText, _g2614.Copyright_LorriVik_g2136._g1267, _g2614.Copyright_LorriVik_g2136._g1272,
+            _g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g1276, false, false, null, out string sPropName, out _, false, null, out string sParamsReset, out _);
+
+        _g2669.Copyright_LorriVik_g2136._g2708(ref sLine, arrLines, intLineNum, sbCode, false, this, parentBlock);
+
+        if ((((getModifier.Length == 0) && (setModifier.Length == 0))))
+        {
+            if ((sParamsReset.Length > 0))
+            {
+                int pMethodReferenceEqualsPos = _g1465._g1510(sLine, _g1962._g763, -1, true);
+                if ((pMethodReferenceEqualsPos > -1))
+                {
+                    sLine = sLine.Insert(pMethodReferenceEqualsPos, (sParamsReset + " "));
+                }
+                else
+                {
+                    sLine = (sLine + sParamsReset);
+                }
+            }
+
+            _g2669.Copyright_LorriVik_g2136._g2704(ref sLine, false, this);
+            return;
+        }
+        else
+        {
+            string sTabs;
+            string backingField;
+
+            bExpanded = true;
+
+            sPendingText = "";
+
+            sTabs = _g1465.Copyright_LorriVik_g1476(sLine);
+
+            // add backing field for property
+            backingField = ("private" + sPropName.TrimStart('@'));
+
+            if ((sharedProperty && (!_g2614.Copyright_LorriVik_g2136._g2624)))
+            {
+                sbCode.Append(("\r\n" + (sTabs + ("Private " + (sharedProperty ? _g1962._g2043 + " " : "") + (backingField + (" As " + (sType + sParamsReset)))))));
+            }
+            else
+            {
+                sbCode.Append(("\r\n" + (sTabs + ("Private " + (backingField + (" As " + (sType + sParamsReset)))))));
+            }
+
+            if ((_g2614.Copyright_LorriVik_g2136._g2624))
+            {
+                sLine = _g1465._g1500(sLine, _g1962._g2043 + " ", "", false, true);
+            }
+
+            if ((bHasPrecedingLine))
+            {
+                if ((Options._g2552.Copyright_LorriVik_g2561))
+                {
+                    sbCode.Append(("\r\n" + (sTabs + sPrecedingLine)));
+                }
+                else
+                {
+                    sbCode.Append(("\r\n" + (sTabs + (sPrecedingLine + " _"))));
+                }
+            }
+
+            sbCode.Append(("\r\n" + sLine));
+
+            // getter
+            if ((hasGetter))
+            {
+                sbCode.Append(("\r\n" + (sTabs + (_g1892._g1907 + ((getModifier.Length > 0 ? getModifier + " " : "") + "Get")))));
+                sbCode.Append(("\r\n" + (sTabs + (_g1892._g1907 + (_g1892._g1907 + ("Return " + backingField))))));
+                sbCode.Append(("\r\n" + (sTabs + (_g1892._g1907 + "End Get"))));
+            }
+
+            // setter
+            if ((hasSetter))
+            {
+                sbCode.Append(("\r\n" + (sTabs + (_g1892._g1907 + ((setModifier.Length > 0 ? setModifier + " " : "") + ("Set(ByVal value As " + (sType + ")")))))));
+                sbCode.Append(("\r\n" + (sTabs + (_g1892._g1907 + (_g1892._g1907 + (backingField + " = value"))))));
+                sbCode.Append(("\r\n" + (sTabs + (_g1892._g1907 + "End Set"))));
+            }
+
+            sbCode.Append(("\r\n" + (sTabs + _g1962._g1988)));
+            return;
+        }
+    }
+
+    /// <summary>
+    /// Handles conversion of line with class block code into corresponding line vb code
+    /// </summary>
+    /// <param name="sLine">Reference of code line</param>
+    /// <param name="sbClassBlock">Variable that receives the initialized members code in visual basic</param>
+    private void _g2364(ref string sLine, ref string sbClassBlock)
+    {
+        _g353._g125();
+        _g2339 = true; //Set
+
+        System.Collections.Generic.List<string> arrClassInterfacesAndBaseClasses;
+        System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> dictInheritedTypes;
+
+        Copyright_LorriVik_g586._g659(Copyright_LorriVik_g921._g935(sLine), out arrClassInterfacesAndBaseClasses, out dictInheritedTypes);
+
+        // List of class inherted interface
+        System.Collections.Generic.List<_g2484> lstInheritedInterfaces = new System.Collections.Generic.List<_g2484>();
+        System.Collections.Generic.List<string> lstImplements = new System.Collections.Generic.List<string>();
+
+        string sAttributesClass; string sModifierClass; bool bImplementsInterfaces;
+
+        string sClassName = Copyright_LorriVik_g586.Copyright_LorriVik_g626(sLine);
+
+        Copyright_LorriVik_g586._g592(sLine, sClassName);
+
+        _g2760 classInfo = Copyright_LorriVik_g2371(sClassName, arrClassInterfacesAndBaseClasses);
+        int pInterfaceCount = classInfo == null ? 0 : classInfo.Copyright_LorriVik_g231;
+
+        Copyright_LorriVik_g2796._g2797(ref sLine, sClassName, pInterfaceCount, lstImplements, lstInheritedInterfaces, classInfo, out sAttributesClass, out sModifierClass, out bImplementsInterfaces);
+
+        bool bImplementsIsNotLastWord = false;
+
+        if (((_g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g1236 == 0) && (pInterfaceCount == 0)))
+        {
+            if (((((Options._g2552._g2608) && ((classInfo != null) && ((classInfo._g2765 && (!classInfo.Copyright_LorriVik_g2766))))))
+                        || ((classInfo != null) && classInfo._g2783)))
+            {
+                sLine = _g1465._g1500(sLine, _g1962._g2029 + " " + _g1962._g745, _g1962._g2022, false, true);
+
+                if (classInfo.Copyright_LorriVik_g2766 && sClassName != "Partial")
+                {
+                    sLine = _g1465._g1500(sLine, "Partial ", "", false, true);
+                }
+
+                bImplementsIsNotLastWord = true;
+                _g2343.Push(new _g2219(_g2218.ModuleBlock, _g1465.Copyright_LorriVik_g1476(sLine), null));
+            }
+            else
+            {
+                _g2343.Push(new _g2219(_g2218.ClassBlock, _g1465.Copyright_LorriVik_g1476(sLine), null));
+            }
+        }
+        else
+        {
+            _g2343.Push(new _g2219(_g2218.ClassBlock, _g1465.Copyright_LorriVik_g1476(sLine), null));
+        }
+
+        List<string> inheritedList = [];
+
+        foreach (_g2484 inInterface in lstInheritedInterfaces)
+        {
+            inheritedList.Add(inInterface._g2485);
+        }
+        _g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g2621(sClassName, arrClassInterfacesAndBaseClasses, dictInheritedTypes, _g378.ClassType, bImplementsInterfaces, inheritedList, false, _g1465.Copyright_LorriVik_g1476(sLine),
+            bImplementsIsNotLastWord);
+
+        _g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g1271(sAttributesClass, sModifierClass);
+
+        _g2614.Copyright_LorriVik_g2136._g1280(sAttributesClass, Copyright_LorriVik_g921._g930(sModifierClass));
+
+        _g2614.Copyright_LorriVik_g2136._g1278(inheritedList);
+
+        if ((sAttributesClass.Length > 0))
+        {
+            if ((_g18._g20.IndexOf(':') > -1))
+            {
+                sbClassBlock = sbClassBlock + "\r\n" + _g1465.Copyright_LorriVik_g1476(sLine) + _g1892._g1907 + _g1962._g2014 + " " + sAttributesClass + sModifierClass;
+            }
+
+            if (((lstInheritedInterfaces.Count > 0) && !Copyright_LorriVik_g2326.Contains(_g2614.Copyright_LorriVik_g2136._g1253)))
+            {
+                Copyright_LorriVik_g2326.Add(_g2614.Copyright_LorriVik_g2136._g1253);
+
+                int iModifierValue = (!string.IsNullOrEmpty(sModifierClass)) ? Copyright_LorriVik_g921._g930(sModifierClass) : 0;
+
+                HashSet<string> eventInLine = [];
+                for (int iInterfCount = 0; iInterfCount < lstInheritedInterfaces.Count; iInterfCount++)
+                {
+                    string strCurInterf = lstInheritedInterfaces[iInterfCount].Copyright_LorriVik_g2486;
+
+                    int iCurFileIndex = lstInheritedInterfaces[iInterfCount].Copyright_LorriVik_g231;
+
+                    HashSet<string> strInterfEventsFromCSharp = _g2669.Copyright_LorriVik_g2136._g2692(strCurInterf, iCurFileIndex);
+                    if ((strInterfEventsFromCSharp != null))
+                    {
+                        foreach (string strCurInterfEvent in strInterfEventsFromCSharp)
+                        {
+                            if ((_g2669.Copyright_LorriVik_g2136._g2697(strCurInterfEvent) == 0 && _g2375(sAttributesClass, strCurInterfEvent, iModifierValue,
+                                out string strImplementedVBEventEntity, out string strModifier)))
+                            {
+                                string SimpleInterfaceName = Copyright_LorriVik_g1536._g1585(strCurInterf);
+                                if ((strImplementedVBEventEntity.Length > 0))
+                                {
+                                    if ((strImplementedVBEventEntity == SimpleInterfaceName) || (strImplementedVBEventEntity == strCurInterf) || _g1768.Copyright_LorriVik_g1871(strImplementedVBEventEntity, strCurInterf)) continue;
+                                }
+                                else if ((_g2669.Copyright_LorriVik_g2136._g152(sAttributesClass, iModifierValue, strCurInterf))) continue;
+
+                                string strParent = (strCurInterf.IndexOf('.') == -1) ? strCurInterf : _g1768.Copyright_LorriVik_g1871(SimpleInterfaceName, strCurInterf) ? SimpleInterfaceName : strCurInterf;
+                                string strQualifiedEvent = strParent + "." + strCurInterfEvent;
+                                string strUniqueThisCall = strQualifiedEvent + strCurInterfEvent;
+                                if ((!eventInLine.Contains(strUniqueThisCall)))
+                                {
+                                    eventInLine.Add(strUniqueThisCall);
+                                    string sTabs = _g1465.Copyright_LorriVik_g1476(sLine);
+
+                                    if (_g2335.Count > 0)
+                                    {
+                                        _g2335.Add(("\r\n"));
+                                    }
+
+                                    _g2335.Add(("\r\n" + (sTabs + (_g1892._g1907 + (_g1962._g774 + (" Event " + (SimpleInterfaceName + ("_" + (strCurInterfEvent.TrimStart('@') + (" " + (_g1962._g1965 + (" " + (strModifier + (" " + (_g1962._g763 + (" " + strQualifiedEvent))))))))))))))));
+                                }
+                            }
+                        }
+                    }
+
+                    IReadOnlyDictionary<string, _g2468> strInterfMethodsAndProps = _g2135.Copyright_LorriVik_g2136.Copyright_LorriVik_g2151(strCurInterf, iCurFileIndex);
+                    if ((strInterfMethodsAndProps == null)) strInterfMethodsAndProps = _g2669.Copyright_LorriVik_g2136.Copyright_LorriVik_g2151(strCurInterf, iCurFileIndex);
+
+                    if ((strInterfMethodsAndProps != null))
+                    {
+                        foreach (_g2468 curInterfMethod in strInterfMethodsAndProps.Values)
+                        {
+                            string strCurInterfMethod = curInterfMethod.Copyright_LorriVik_g2346;
+                            if ((_g2669.Copyright_LorriVik_g2136._g2694(strCurInterfMethod).Count == 0) && (_g2669.Copyright_LorriVik_g2136.Copyright_LorriVik_g2156(sAttributesClass, strCurInterfMethod, out string strImplementedVBMemberEntity) || _g2135.Copyright_LorriVik_g2136.Copyright_LorriVik_g2156(sAttributesClass, strCurInterfMethod, iModifierValue)))
+                            {
+                                string SimpleInterfaceName = Copyright_LorriVik_g1536._g1585(strCurInterf);
+                                if ((strImplementedVBMemberEntity.Length > 0))
+                                {
+                                    if ((strImplementedVBMemberEntity == SimpleInterfaceName) || (strImplementedVBMemberEntity == strCurInterf) || _g1768.Copyright_LorriVik_g1871(strImplementedVBMemberEntity, strCurInterf)) continue;
+                                }
+                                else if ((_g2669.Copyright_LorriVik_g2136._g152(sAttributesClass, iModifierValue, strCurInterf))) continue;
+
+                                string strParent = (strCurInterf.IndexOf('.') == -1) ? strCurInterf : _g1768.Copyright_LorriVik_g1871(SimpleInterfaceName, strCurInterf) ? SimpleInterfaceName : strCurInterf;
+                                string strQualifiedMember = strParent + "." + strCurInterfMethod;
+                                string strUniqueThisCall = strQualifiedMember + curInterfMethod.Copyright_LorriVik_g2476;
+                                if ((!eventInLine.Contains(strUniqueThisCall)))
+                                {
+                                    eventInLine.Add(strUniqueThisCall);
+                                    string sTabs = _g1465.Copyright_LorriVik_g1476(sLine);
+
+                                    if (_g2335.Count > 0)
+                                    {
+                                        _g2335.Add(("\r\n"));
+                                    }
+
+                                    string sModifierType;
+
+                                    if (curInterfMethod._g487)
+                                    {
+                                        sModifierType = _g1962._g487;
+                                    }
+                                    else if (curInterfMethod._g489)
+                                    {
+                                        sModifierType = _g1962._g489;
+                                    }
+                                    else
+                                    {
+                                        sModifierType = _g1962.Copyright_LorriVik_g2046;
+                                    }
+
+                                    if (curInterfMethod._g489)
+                                    {
+                                        // it's a property
+                                        string sPropType = "";
+                                        if (!curInterfMethod._g2472)
+                                        {
+                                            sPropType = _g1962._g2054;
+                                        }
+                                        else if (!curInterfMethod._g2473)
+                                        {
+                                            sPropType = _g1962.Copyright_LorriVik_g776;
+                                        }
+
+                                        if ((curInterfMethod._g2474))
+                                        {
+                                            _g2335.Add(("\r\n" + (sTabs + (_g1892._g1907 + (_g1962._g774 + (" " + (((sPropType.Length > 0 ? sPropType + " " : "")) + (sModifierType + (" " + (SimpleInterfaceName + ("_Item(" + (curInterfMethod.Copyright_LorriVik_g2476 + (") " + (_g1962._g1965 + (" " + (curInterfMethod.Copyright_LorriVik_g2471 + (" " + (_g1962._g763 + (" " + (strParent + ".Item"))))))))))))))))))));
+                                        }
+                                        else
+                                        {
+                                            _g2335.Add(("\r\n" + (sTabs + (_g1892._g1907 + (_g1962._g774 + (" " + (((sPropType.Length > 0 ? sPropType + " " : "")) + (sModifierType + (" " + (SimpleInterfaceName + ("_" + (strCurInterfMethod.TrimStart('@') + ("(" + (curInterfMethod.Copyright_LorriVik_g2476 + (") " + (_g1962._g1965 + (" " + (curInterfMethod.Copyright_LorriVik_g2471 + (" " + (_g1962._g763 + (" " + strQualifiedMember)))))))))))))))))))));
+                                        }
+                                    }
+                                    else if ((curInterfMethod._g487))
+                                    {
+                                        _g2335.Add(("\r\n" + (sTabs + (_g1892._g1907 + (_g1962._g774 + (" " + (sModifierType + (" " + (SimpleInterfaceName + ("_" + (strCurInterfMethod.TrimStart('@') + ("(" + (curInterfMethod.Copyright_LorriVik_g2476 + (") " + (_g1962._g1965 + (" " + (curInterfMethod.Copyright_LorriVik_g2471 + (" " + (_g1962._g763 + (" " + strQualifiedMember))))))))))))))))))));
+                                    }
+                                    else
+                                    {
+                                        _g2335.Add(("\r\n" + (sTabs + (_g1892._g1907 + (_g1962._g774 + (" " + (sModifierType + (" " + (SimpleInterfaceName + ("_" + (strCurInterfMethod.TrimStart('@') + ("(" + (curInterfMethod.Copyright_LorriVik_g2476 + (") " + (_g1962._g763 + (" " + strQualifiedMember))))))))))))))));
+                                    }
+
+                                    if ((curInterfMethod._g487))
+                                    {
+                                        _g2335.Add(("\r\n" + ((sTabs + (_g1892._g1907 + _g1892._g1907)) + (_g1962._g778 + (" " + (_g1962._g2025 + ("." + (strCurInterfMethod + ("(" + (curInterfMethod._g2477 + ")"))))))))));
+                                    }
+                                    else if ((curInterfMethod._g489))
+                                    {
+                                        if ((curInterfMethod._g2472))
+                                        {
+                                            _g2335.Add(("\r\n" + ((sTabs + (_g1892._g1907 + _g1892._g1907)) + _g1962._g760)));
+
+                                            if ((curInterfMethod._g2474))
+                                            {
+                                                _g2335.Add(("\r\n" + ((sTabs + (_g1892._g1907 + (_g1892._g1907 + _g1892._g1907))) + (_g1962._g778 + (" " + (_g1962._g2025 + (".Item(" + (curInterfMethod._g2477 + ")"))))))));
+                                            }
+                                            else
+                                            {
+                                                _g2335.Add(("\r\n" + ((sTabs + (_g1892._g1907 + (_g1892._g1907 + _g1892._g1907))) + (_g1962._g778 + (" " + (_g1962._g2025 + ("." + strCurInterfMethod)))))));
+                                            }
+                                            _g2335.Add(("\r\n" + ((sTabs + (_g1892._g1907 + _g1892._g1907)) + _g1962._g1982)));
+                                        }
+                                        if ((curInterfMethod._g2473))
+                                        {
+                                            _g2335.Add(("\r\n" + ((sTabs + (_g1892._g1907 + _g1892._g1907)) + _g1962._g780)));
+
+                                            if (curInterfMethod._g2474)
+                                            {
+                                                _g2335.Add(("\r\n" + ((sTabs + (_g1892._g1907 + (_g1892._g1907 + _g1892._g1907))) + (_g1962._g2025 + (".Item(" + (curInterfMethod._g2477 + (") = " + (_g738._g790))))))));
+                                            }
+                                            else
+                                            {
+                                                _g2335.Add(("\r\n" + ((sTabs + (_g1892._g1907 + (_g1892._g1907 + _g1892._g1907))) + (_g1962._g2025 + ("." + (strCurInterfMethod + (" = " + _g738._g790)))))));
+                                            }
+
+                                            _g2335.Add(("\r\n" + ((sTabs + (_g1892._g1907 + _g1892._g1907)) + _g1962._g1990)));
+                                        }
+                                    }
+                                    else
+                                    {
+                                        _g2335.Add(("\r\n" + ((sTabs + (_g1892._g1907 + _g1892._g1907)) + (_g1962._g2025 + ("." + (strCurInterfMethod + ("(" + (curInterfMethod._g2477 + ")"))))))));
+                                    }
+                                    _g2335.Add(("\r\n" + (sTabs + (_g1892._g1907 + ("End " + sModifierType)))));
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+        }
+        if ((lstImplements.Count > 0 && _g18._g20.IndexOf(':') > -1))
+        {
+            string strInterfaces = "";
+            foreach (string strCurInterf in lstImplements)
+            {
+                if (strInterfaces.Length == 0) strInterfaces = strCurInterf; else strInterfaces = strInterfaces + ", " + strCurInterf;
+            }
+            sbClassBlock = sbClassBlock + "\r\n" + _g1465.Copyright_LorriVik_g1476(sLine) + _g1892._g1907 + _g1962._g763 + " " + strInterfaces;
+        }
+    }
+
+    /// <summary>
+    /// Handles conversion of line with Do while/until/For/For each/While blocks code into corresponding line vb code
+    /// </summary>
+    /// <param name="sLine">Reference of code line</param>
+    /// <param name="sbXMLCode">xml code line</param>
+    /// <param name="arrLines">Code lines</param>
+    /// <param name="intLineNum">Line number</param>
+    private void _g2365(ref string sLine, System.Text.StringBuilder sbXMLCode, System.Collections.Generic.List<string> arrLines, int intLineNum, string sLinestring, bool bOption)
+    {
+        bool bSingleLineControlStatement = false;
+        bool bBodyIsOnTheSameLine = false;
+
+        //Check for situation when there are no braces
+        int pNextNonBlankLine = Copyright_LorriVik_g1536.Copyright_LorriVik_g1591(arrLines, (intLineNum + 1), true);
+
+        if ((pNextNonBlankLine > -1))
+        {
+            string sTrimmedLine = arrLines[pNextNonBlankLine].Trim();
+            _g358._g367(ref sTrimmedLine, out _);
+
+            if ((sTrimmedLine == "{"))
+            {
+                bBodyIsOnTheSameLine = true;
+            }
+            else if ((sTrimmedLine.EndsWith(';')))
+            {
+                bSingleLineControlStatement = true;
+            }
+        }
+
+        _g2312._g2315(ref sLine, arrLines, intLineNum, _g2343.Count, (bBodyIsOnTheSameLine || bSingleLineControlStatement), sLinestring, bOption, out string sGoToLabel, out bool isWhileLoop, out string sStartingCommentsAfterLoop);
+
+        _g2219 newBlock;
+        string convertedControlStatement;
+
+        // Convert the statement accordingly
+        if ((isWhileLoop))
+        {
+            newBlock = new _g2219(_g2218.WhileBlock, _g1465.Copyright_LorriVik_g1476(sLine), null);
+
+            _g2312._g2314(ref sLine, sbXMLCode, this, out convertedControlStatement);
+        }
+        else
+        {
+            convertedControlStatement = "";
+
+            newBlock = new _g2219(_g2218.ForBlock, _g1465.Copyright_LorriVik_g1476(sLine), null);
+        }
+
+        newBlock._g2232(sStartingCommentsAfterLoop, sGoToLabel, convertedControlStatement);
+        _g2343.Push(newBlock);
+
+        return;
+    }
+}
