@@ -1,0 +1,23 @@
+public enum Sample
+{
+    Arrays,
+    AttributesSample,
+    ConditionalOperator,
+    EventsAndDelegates,
+    ForLoops,
+    GenericClasses,
+    GenericMethods,
+    Inheritance,
+    Interfaces,
+    LambdasSample,
+    Linq,
+    LogicalExpressions,
+    ObjectAndCollectionInitializers,
+    OperatorOverloading,
+    Properties,
+    StringLiterals,
+    Switch,
+    TryCatchFinally,
+    UnmanagedDLLAccess,
+    WhileLoops
+}
