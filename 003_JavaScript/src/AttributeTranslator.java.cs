@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-internal sealed class KnownMethodMember : KnownMember
+internal sealed partial class KnownMethodMember : KnownMember
 {
 	private ResolvedType _returnType;
 	private readonly string _returnTypeName;
@@ -53,7 +53,7 @@ internal sealed class KnownMethodMember : KnownMember
 			{
 				if (!_returnsNothing.HasValue)
 				{
-					_returnsNothing = (!_isFunction || _isFunction && _returnGenericPart.Length == 0 && OwnerType == "System.Threading.Tasks.Task");
+					_returnsNothing = (!_isFunction || _isFunction && _returnGenericPart.Length == 0 && _returnTypeName == "System.Threading.Tasks.Task");
 				}
 				return _returnsNothing.Value;
 			}
@@ -174,7 +174,7 @@ internal sealed class KnownMethodMember : KnownMember
 		return false;
 	}
 
-	public bool TryConvertExtensionArguments(ref string code, int position, string objectType, int argumentsIndex, StringBuilder declarations, List<string> addedLines, int lineIndex, ConversionContext context, ConversionSettings settings)
+	public bool TryConvertExtensionArguments(ref string code, int position, string objectType, int argumentsIndex, StringBuilder declarations, List<string> addedLines, int lineIndex, _g2323 context, ConversionSettings settings)
 	{
 		string arguments = ParenthesisHelper.GetArgumentList(code, argumentsIndex);
 		if (arguments.Length > 0)
@@ -188,7 +188,7 @@ internal sealed class KnownMethodMember : KnownMember
 		return false;
 	}
 
-	public bool TryConvertArguments(ref string code, int position, string indent, bool isStatement, StringBuilder declarations, List<string> addedLines, int lineIndex, bool useShortQualifier, ConversionContext context, ConversionSettings settings)
+	public bool TryConvertArguments(ref string code, int position, string indent, bool isStatement, StringBuilder declarations, List<string> addedLines, int lineIndex, bool useShortQualifier, _g2323 context, ConversionSettings settings)
 	{
 		string target;
 		int callEnd, argumentIndex;
@@ -200,7 +200,7 @@ internal sealed class KnownMethodMember : KnownMember
 		return false;
 	}
 
-	private bool ConvertArguments(ref string code, string target, bool useAlternateName, int position, StringBuilder declarations, List<string> addedLines, int lineIndex, ConversionContext context, ConversionSettings settings)
+	private bool ConvertArguments(ref string code, string target, bool useAlternateName, int position, StringBuilder declarations, List<string> addedLines, int lineIndex, _g2323 context, ConversionSettings settings)
 	{
 		string name;
 		if (useAlternateName)

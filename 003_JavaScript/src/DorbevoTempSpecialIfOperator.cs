@@ -46,7 +46,7 @@ public static class DorbevoTempSpecialIfOperator
                         SpecialIfOperatorsContext.CSCode = code;
                         int codeLength = code.Length;
                         int startIndex, endIndex;
-                        while ((codeLength = DecimalParser.FindLast(code, "DorbevoTempSpecialIfOperator(", codeLength - 1, true)) > -1)
+                        while (codeLength > 0 && (codeLength = DecimalParser.FindLast(code, "DorbevoTempSpecialIfOperator(", codeLength - 1, true)) > -1)
                         {
                             if (AppCore.IsCancelled)
                                 return "";
@@ -119,9 +119,9 @@ public static class DorbevoTempSpecialIfOperator
                         ProcessArrayCreation(ref code);
 
                         int typeNameStartIndex = -1;
-                        if (DecimalParser.Find(code, Keyword.Class, 0, true) > -1)
+                        if (DecimalParser.Find(code, Keyword.Class + " ", 0, true) > -1)
                             typeNameStartIndex = DecimalParser.Find(code, Keyword.Class + " ", 0, true) + Keyword.Class.Length + 1;
-                        else if (DecimalParser.Find(code, Keyword.Structure, 0, true) > -1)
+                        else if (DecimalParser.Find(code, Keyword.Structure + " ", 0, true) > -1)
                             typeNameStartIndex = DecimalParser.Find(code, Keyword.Structure + " ", 0, true) + Keyword.Structure.Length + 1;
 
                         if (typeNameStartIndex > -1)
@@ -484,11 +484,6 @@ public static class DorbevoTempSpecialIfOperator
 
                                     if (arrayLengths.Length == 0)
                                         arrayLengths = "-1";
-                                    else if (!DecimalParser.EndsWith(arrayLengths, ", "))
-                                    {
-                                        arrayLengths = arrayLengths.Replace(",", "-1,");
-                                        arrayLengths += "-1";
-                                    }
 
                                     code = StringHelper.ReplaceNext(code, originalOpenBracketIndex + 1, newOriginalCloseBracketIndex - originalOpenBracketIndex - 1, arrayLengths);
                                 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace Options
 {
-    public static class CSharpConversionOptions
+    public static partial class CSharpConversionOptions
     {
                                 private const string UseSpaceAfterCommentTokenKey = "use_space_after_comment_token";
         public static bool UseSpaceAfterCommentToken

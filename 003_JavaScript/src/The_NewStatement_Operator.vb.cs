@@ -1,8 +1,14 @@
+global using _g2214 = AttributeConverter;
+global using Attributes = AttributeConverter;
+global using AttributeParser = AttributeConverter;
 using System.Collections.Generic;
 
 internal static class AttributeConverter
 {
 	public const string DummyAssignmentPrefix = "foo = New ";
+	public static void Copyright_LorriVik_g2216(ref string declaration, out string attributes, out string returnAttributes, out bool hasAttributes, out string originalAttributes) => ConvertAttributes(ref declaration, out attributes, out returnAttributes, out hasAttributes, out originalAttributes);
+	public static void SeparateAttributeInvocationsByCommas(ref string declaration, out string attributes, out string returnAttributes, out bool hasAttributes, out string originalAttributes) => ConvertAttributes(ref declaration, out attributes, out returnAttributes, out hasAttributes, out originalAttributes);
+	public static void Extract(ref string declaration, out string attributes, out string returnAttributes, out bool hasAttributes, out string originalAttributes) => ConvertAttributes(ref declaration, out attributes, out returnAttributes, out hasAttributes, out originalAttributes);
 	public static void ConvertAttributes(ref string declaration, out string attributes, out string returnAttributes, out bool hasAttributes, out string originalAttributes)
 	{
 		hasAttributes = false;
@@ -59,12 +65,16 @@ internal static class AttributeConverter
 								{
 									return;
 								}
-								if (attribute[resourcesIndex - 1] == '.')
+								if (resourcesIndex > 0 && attribute[resourcesIndex - 1] == '.')
 								{
 									int quoteIndex = StringHelper.LastIndexOfOrdinal(attribute, "\"", resourcesIndex);
 									if (quoteIndex > -1)
 									{
 										attribute = StringHelper.ReplaceRange(attribute, quoteIndex + 1, resourcesIndex - quoteIndex - 1 + "Properties.Resources".Length, "My.Resources.Resources");
+									}
+									else
+									{
+										break;
 									}
 								}
 								else

@@ -174,7 +174,7 @@ internal static class LambdaConverter {
                                         if (_g1432._g1439(restOfBody, "+=")) {
                                             string handlerStatement = body.TrimEnd(')');
                                             string originalHandlerStatement = handlerStatement;
-                                            if (_g2243._g597(handlerStatement, _g584.AddHandlerStatement, context._g2349, null)) {
+                                            if (_g2243._g597(handlerStatement, _g584.AddHandlerStatement, context != null && context._g2349, null)) {
                                                 bool handled;
                                                 _g2243._g2245(ref handlerStatement, context, null, out handled);
                                                 line = _g1465._g1500(line, originalHandlerStatement, handlerStatement, false, true);
@@ -183,7 +183,7 @@ internal static class LambdaConverter {
                                         } else if (_g1432._g1439(restOfBody, "-=")) {
                                             string removeStatement = body.TrimEnd(')');
                                             string originalRemoveStatement = removeStatement;
-                                            if (_g2243._g597(removeStatement, _g584.RemoveHandlerStatement, context._g2349, null)) {
+                                            if (_g2243._g597(removeStatement, _g584.RemoveHandlerStatement, context != null && context._g2349, null)) {
                                                 _g2243._g2244(ref removeStatement);
                                                 line = _g1465._g1500(line, originalRemoveStatement, removeStatement, false, true);
                                             }

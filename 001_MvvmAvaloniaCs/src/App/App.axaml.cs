@@ -6,6 +6,8 @@ namespace Dorbevo;
 
 public partial class App : Application
 {
+    internal Sandbox Sandbox { get; } = new Sandbox();
+
     public override void Initialize()
     {
         AvaloniaXamlLoader.Load(this);

@@ -102,8 +102,8 @@ public partial class MainWindow : Window
         return MessageBox(text, false);
     }
 
-    // A modal message box over the main window; with askYesNo it has Yes/No buttons and returns true for Yes.
-    public static async Task<bool> MessageBox(string text, bool askYesNo)
+    // A modal message box over the main window (or another owner); with askYesNo it has Yes/No buttons and returns true for Yes.
+    public static async Task<bool> MessageBox(string text, bool askYesNo, Window owner = null)
     {
         var answer = false;
         var dialog = new Window
@@ -128,7 +128,7 @@ public partial class MainWindow : Window
         panel.Children.Add(new TextBlock { Text = text, TextWrapping = Avalonia.Media.TextWrapping.Wrap });
         panel.Children.Add(buttons);
         dialog.Content = panel;
-        await dialog.ShowDialog(Instance);
+        await dialog.ShowDialog(owner ?? Instance);
         return answer;
     }
 

@@ -1,3 +1,5 @@
+global using _g2312 = InstantVBLogic.MainVBDotNet;
+global using Loops = InstantVBLogic.MainVBDotNet;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -10,6 +12,27 @@ namespace InstantVBLogic
 {
     internal static class MainVBDotNet
     {
+        public static void _g2314(ref string line, StringBuilder output, _g2323 blockState, out string iteratorStatements) => ConvertForToWhileLoop(ref line, output, blockState, out iteratorStatements);
+        public static void _g2315(ref string line, List<string> lines, int lineIndex, int blockDepth, bool checkLimit, string scopeName, bool scopeFlag, out string loopVariable, out bool keepAsWhile, out string extraStatement) => ConvertForToForNext(ref line, lines, lineIndex, blockDepth, checkLimit, scopeName, scopeFlag, out loopVariable, out keepAsWhile, out extraStatement);
+
+        // "} while (condition);" closing a do-while block becomes "Loop While condition"
+        public static void ConvertDoWhileEnd(ref string line, bool startsWithClosingBrace, string indentation, StringBuilder output)
+        {
+            var condition = line.Trim();
+            if (startsWithClosingBrace)
+            {
+                condition = condition.Substring(1).TrimStart();
+            }
+
+            condition = condition.Substring("while".Length).Trim().TrimEnd(';').TrimEnd();
+            if (condition.StartsWith('(') && _g327._g332(condition, 0) == condition.Length - 1)
+            {
+                condition = condition.Substring(1, condition.Length - 2).Trim();
+            }
+
+            line = indentation + "Loop While " + condition;
+        }
+
         public static void ConvertForToWhileLoop(ref string line, StringBuilder output, _g2323 blockState, out string iteratorStatements)
         {
             _g684._g694(line, out var initializer, out var condition, out var iterator);
@@ -56,11 +79,11 @@ namespace InstantVBLogic
 
                         if (declaredType.Length > 0 && index > 0)
                         {
-                            declarations += "\r\n" + indent + declaredType + " " + declarators[index].Trim();
+                            declarations += "\r\n" + indent + declaredType + " " + declarators[index].Trim() + ";";
                         }
                         else
                         {
-                            declarations += "\r\n" + indent + declarators[index].Trim();
+                            declarations += "\r\n" + indent + declarators[index].Trim() + ";";
                         }
                     }
                 }
@@ -78,7 +101,7 @@ namespace InstantVBLogic
                 {
                     var statement = statements[index].Trim();
 
-                    iteratorStatements += "\r\n" + indent + _g1892._g1907 + VBHelper.TranslateCode(statement);
+                    iteratorStatements += "\r\n" + indent + _g1892._g1907 + VBHelper.TranslateCode(statement + ";");
                 }
             }
 
@@ -492,11 +515,7 @@ namespace InstantVBLogic
                 var knownNames = _g2614.Copyright_LorriVik_g2136._g1250;
                 if (_g1432._g1435(knownNames, loopVariable) || _g1432._g1442(knownNames, "." + loopVariable) || VisualBasicRuntimeFunctions.Contains(loopVariable))
                 {
-                    newDeclaration = loopVariable + " " + _g1962._g1965 + " " + typeName + typeSuffix;
-                    if (appendGeneric)
-                    {
-                        newDeclaration += genericPart;
-                    }
+                    newDeclaration = loopVariable + " " + _g1962._g1965 + " " + _g2108._g2123(typeName) + (appendGeneric ? genericPart : "") + typeSuffix;
                     line = _g1432._g1437(line, declarationStart, declaration.Length, newDeclaration);
                 }
                 else
@@ -506,11 +525,7 @@ namespace InstantVBLogic
             }
             else
             {
-                newDeclaration = loopVariable + " " + _g1962._g1965 + " " + typeName + typeSuffix;
-                if (appendGeneric)
-                {
-                    newDeclaration += genericPart;
-                }
+                newDeclaration = loopVariable + " " + _g1962._g1965 + " " + _g2108._g2123(typeName) + (appendGeneric ? genericPart : "") + typeSuffix;
                 line = _g1432._g1437(line, declarationStart, declaration.Length, newDeclaration);
             }
 
@@ -541,6 +556,7 @@ namespace InstantVBLogic
             var closeParen = _g327._g332(line, openParen);
             line = line.Remove(closeParen, 1);
             line = line.Remove(openParen, 1);
+            line = line.TrimEnd() + " Then";
             if (pendingText.Length > 0)
             {
                 output.Append(pendingText);
@@ -641,6 +657,14 @@ namespace InstantVBLogic
                             _g1465.Copyright_LorriVik_g1481(compactLine, 0, limitName + "-=") ||
                             _g1465.Copyright_LorriVik_g1481(compactLine, 0, limitName + "*=") ||
                             _g1465.Copyright_LorriVik_g1481(compactLine, 0, limitName + "/="))
+                        {
+                            return true;
+                        }
+                    }
+                    else
+                    {
+                        var compactLine = _g1432.Copyright_LorriVik_g1436(current);
+                        if (compactLine.Contains(limitName + "++") || compactLine.Contains(limitName + "--") || compactLine.Contains("++" + limitName) || compactLine.Contains("--" + limitName))
                         {
                             return true;
                         }

@@ -1,11 +1,18 @@
+global using _g2319 = InstantVBLogic.VBHelper;
+global using StatementConverter = InstantVBLogic.VBHelper;
 using System.Collections.Generic;
 
 namespace InstantVBLogic;
 
 public static class VBHelper
 {
+    internal static string Copyright_LorriVik_g2321(string code, bool stateOption = true, _g2323 parentState = null, bool ignoreAppend = false) => TranslateCode(code, stateOption, parentState, ignoreAppend);
+    internal static string Convert(string code, bool stateOption = true, _g2323 parentState = null, bool ignoreAppend = false) => TranslateCode(code, stateOption, parentState, ignoreAppend);
+    internal static string _g2322(string code, _g2323 parentState, bool isFunction, string indentation) => TranslateLambdaBody(code, parentState, isFunction, indentation);
+
     internal static string TranslateCode(string code, bool stateOption = true, _g2323 parentState = null, bool ignoreAppend = false)
     {
+        var previousState = sharedState;
         try
         {
             sharedState = parentState == null ? null : parentState._g357;
@@ -13,7 +20,7 @@ public static class VBHelper
         }
         finally
         {
-            sharedState = null;
+            sharedState = previousState;
         }
     }
 
@@ -24,6 +31,7 @@ public static class VBHelper
             return code;
         }
 
+        var previousState = sharedState;
         try
         {
             sharedState = parentState._g357;
@@ -45,7 +53,7 @@ public static class VBHelper
         }
         finally
         {
-            sharedState = null;
+            sharedState = previousState;
         }
     }
 

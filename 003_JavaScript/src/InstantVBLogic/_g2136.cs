@@ -8,7 +8,7 @@ using InstantVBLogic.Types;
 using System;
 using System.Collections.Generic;
 namespace InstantVBLogic.Symbols;
-internal sealed class SymbolTable : SymbolTableBase
+internal sealed partial class SymbolTable : SymbolTableBase
 {
     private bool _addingFieldToOtherType;
     private readonly Dictionary<string, List<EventSymbol>> _events = [];
@@ -704,7 +704,7 @@ internal sealed class SymbolTable : SymbolTableBase
         EventSymbol.ResolveNameConflicts(name, _events);
         if (HasFieldDifferingInCase(name, out VariableSymbol? conflictingField))
         {
-            conflictingField._g2754_placeholder();
+            conflictingField.SetRename(RenameReason.FieldSameNameAsOtherClassMember, Options.Renaming.Rename(conflictingField._name, RenameStyle.None));
         }
         if (HasMethodDifferingInCase(name, parameterCount))
         {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Collections.Concurrent;
 
-internal sealed class _g902 : _g1759
+internal sealed partial class _g902 : _g1759
 {
     public int ElvaLin_g231 {get;}
     public string _g308 {get;}

@@ -1,6 +1,6 @@
 using System.Collections.Concurrent;
 
-internal sealed class _g905
+internal sealed partial class _g905 : _g1759
 {
     public string _g308 {get;}
     public int ElvaLin_g231 {get;}

@@ -24,6 +24,8 @@ internal static class ElvaLin_g906
             {
                 if (AppCore._g55)
                     return;
+                if (current + 1 >= lines.Count)
+                    return;
                 current++;
                 line += lines[current].TrimStart();
                 lines[current] = @"ignore";

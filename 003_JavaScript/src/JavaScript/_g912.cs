@@ -1,3 +1,4 @@
+global using NamespaceContext = _g912;
 using System;
 using System.Collections.Generic;
 using System.Collections.Concurrent;
@@ -5,6 +6,10 @@ using System.Linq;
 
 internal sealed class _g912
 {
+    // the final pass (DorbevoTempSpecialIfOperator.Convert) uses the readable names
+    public void Process(ref string line) => _g918(ref line);
+    public IReadOnlyList<string> Names => _g920;
+
     private sealed class NamespaceEntry
     {
         public string _name {get;}
@@ -69,6 +74,8 @@ internal sealed class _g912
         {
             if (AppCore._g55)
                 return false;
+            if (index > 0 && (line[index - 1] == '.' || line[index - 1] == ':'))
+                continue;
             if (_g1465._g1520(line, index + entry._name.Length) == '.')
             {
                 bool isNullable = false;

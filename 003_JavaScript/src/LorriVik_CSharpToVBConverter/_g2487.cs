@@ -1,4 +1,6 @@
 #pragma warning disable 0219
+global using _g2487 = MemberTypeInfo;
+global using ResolvedType = MemberTypeInfo;
 
 using System;
 using System.Collections.Generic;
@@ -6,6 +8,16 @@ using System.Linq;
 
 internal sealed class MemberTypeInfo
 {
+    public static void Copyright_LorriVik_g2526(MemberTypeInfo memberType, ref string expression, ref int startIndex, ref int endIndex, string scopeName) => ConvertMemberExpression(memberType, ref expression, ref startIndex, ref endIndex, scopeName);
+    public static void ApplyTo(MemberTypeInfo memberType, ref string expression, ref int startIndex, ref int endIndex, string scopeName) { if (memberType is not null) ConvertMemberExpression(memberType, ref expression, ref startIndex, ref endIndex, scopeName); }
+    public string _g479 => TypeName;
+    public string _g2514 => GenericArguments;
+    public string GenericPart => GenericArguments;
+    public string _g500 => ArraySuffix;
+    public bool _g2510 => IsDelegate;
+    public _g939 _g2512 => Options;
+    public _g939 Context => Options;
+
     public const string TempAmpersand = "ConverterTempAmpersand";
     public const string TempAddition = "InstantVBTempAddition";
     public const string TempAdditionEquals = "InstantVBTempAdditionEquals";
@@ -38,7 +50,7 @@ internal sealed class MemberTypeInfo
 
     public IReadOnlyList<IndexerInfo> Indexers { get; }
 
-    public ConversionOptions Options { get; }
+    public _g939 Options { get; }
 
     public MemberTypeInfo ElementType { get; }
 
@@ -50,7 +62,7 @@ internal sealed class MemberTypeInfo
 
     public string GenericArguments { get; private set; } = "";
 
-    public MemberTypeInfo(string name, string genericArguments, string arraySuffix, ConversionOptions options, bool nameIsTypeName)
+    public MemberTypeInfo(string name, string genericArguments, string arraySuffix, _g939 options, bool nameIsTypeName)
     {
         TypeName = name;
         Options = options;
@@ -527,7 +539,7 @@ internal sealed class MemberTypeInfo
                 HasIndexer = true;
 
                 ExpressionParser.SplitTypeName(name, out var memberName, out var typeName, out var namespaceName);
-                _collectionElementType = new MemberTypeInfo(memberName, typeName, namespaceName, new ConversionOptions(), nameIsTypeName);
+                _collectionElementType = new MemberTypeInfo(memberName, typeName, namespaceName, new _g939(), nameIsTypeName);
             }
         }
         else if (HasIndexer)
@@ -546,7 +558,7 @@ internal sealed class MemberTypeInfo
                         TypeNameNormalizer.Normalize(ref typeName, ref namespaceName);
                         string unconvertedType = TypeConversionRules.ToUnconvertedTypeName(memberName);
 
-                        _indexerReturnType = new MemberTypeInfo(unconvertedType, typeName, namespaceName, new ConversionOptions(), nameIsTypeName);
+                        _indexerReturnType = new MemberTypeInfo(unconvertedType, typeName, namespaceName, new _g939(), nameIsTypeName);
                     }
                     finally
                     {
@@ -915,7 +927,7 @@ internal sealed class MemberTypeInfo
 
         if (endIndex < expression.Length && TextScanner.IsFollowedBy(expression, endIndex, '[', true))
         {
-            int openingBracketIndex = endIndex;
+            int openingBracketIndex = expression.IndexOf('[', endIndex);
             char charAfterOpeningBracket = expression[openingBracketIndex + 1];
 
             bool isInterpolation = charAfterOpeningBracket == '\"';
@@ -1051,7 +1063,7 @@ internal sealed class MemberTypeInfo
             else
                 operation = "Remove";
 
-            expression = TextScanner.GetLeadingWhitespace(expression) + memberName + " = DirectCast(System.Delegate." + operation + "(" + memberName + ", " + 
+            expression = expression.Substring(0, startIndex) + memberName + " = DirectCast(System.Delegate." + operation + "(" + memberName + ", " + 
                 "DirectCast(" + rightSide + ", " + typeName + genericArguments + ")), " + typeName + genericArguments + ")";
         }
         else
@@ -1102,7 +1114,7 @@ internal sealed class MemberTypeInfo
             }
 
             int startIndexOfArguments = expression.IndexOf('(', endIndex);
-            if (BracketMatcher.GetTextInBrackets(expression, startIndexOfArguments).Length > 0 && TextScanner.SplitOutsideBrackets(expression, ',', false).Count == 1)
+            if (BracketMatcher.GetTextInBrackets(expression, startIndexOfArguments).Length > 0 && TextScanner.SplitOutsideBrackets(BracketMatcher.GetTextInBrackets(expression, startIndexOfArguments), ',', false).Count == 1)
             {
                 // The Equals methods with 2 parameters are static members of the Object type, which is not handled by this converter.
                 expression = StringHelper.ReplaceRange(expression, startIndex, memberName.Length, "DirectCast(" + memberName + ", Object)");
@@ -1153,7 +1165,7 @@ internal sealed class MemberTypeInfo
                     expression = expression.Insert(plusIndex + 1, " ");
                 }
 
-                indexOfTextAfterOperator = expression.IndexOf('+');
+                indexOfTextAfterOperator = expression.IndexOf('+', plusIndex);
                 isPlusEquals = false;
             }
 
@@ -1239,7 +1251,7 @@ internal sealed class MemberTypeInfo
                     expression = expression.Insert(plusIndex + 1, " ");
                 }
 
-                indexOfTextAfterOperator = expression.IndexOf('+');
+                indexOfTextAfterOperator = expression.IndexOf('+', plusIndex);
             }
 
             if (PrimitiveTypes.IsStringExpression(ExpressionParser.GetExpressionAfter(expression, indexOfTextAfterOperator, ExpressionBoundary.None).Trim()))

@@ -1,9 +1,8 @@
 using System.Collections.Generic;
 using System.Text;
 
-namespace ClassTranslator
-{
-	internal sealed partial class ClsConversionPhase5
+using ClassTranslator;
+	internal sealed partial class _g2323
 	{
 		private void ConvertIsOperators(ref string line, StringBuilder output, List<string> lines, int lineIndex, ClsConversionPhase1 phase1)
 		{
@@ -65,11 +64,11 @@ namespace ClassTranslator
 							string negationExpr = Methods.GetLValueString(line, ndx, GetLValueFlags.None).Trim();
 							if (negationExpr.Length > 0 && !StringHelper.SubstringEquals(line, 0, Keyword.Else, true, true))
 							{
-								LineCategory lineCat = Methods.IdentifyLineCategory(line);
+								_g1535 lineCat = Methods.IdentifyLineCategory(line);
 								int typeVarIndex2 = TextHelper.IndexOfWholeWord(line, typeVar, patternEndIndex);
 								int typeVarEndIndex = typeVarIndex2 + typeVar.Length;
 
-								if (lineCat == LineCategory.OtherLine && StringHelper.IndexOfWholeWord(line, typeVar, typeVarEndIndex, true) == -1 && !StringHelper.SubstringEquals(line, 0, "Return", true, true))
+								if (lineCat == _g1535.OtherLine && StringHelper.IndexOfWholeWord(line, typeVar, typeVarEndIndex, true) == -1 && !StringHelper.SubstringEquals(line, 0, "Return", true, true))
 								{
 									line = line.Remove(typeVarIndex2, typeVar.Length);
 									string declStatement = pattern + " " + typeVar + " = (" + pattern + ")" + negationExpr + ";";
@@ -88,7 +87,7 @@ namespace ClassTranslator
 									string conditional = ExpressionConverter.ConvertExpressionsBeforeOperatorProcessing(outerCondition, true, this, false);
 									Methods.InsertPrecedingLine(ref line, lineCat, output, conditional, lines, lineIndex, out bool inserted, this, "", phase1);
 									if (inserted)
-										lineCat = LineCategory.IfBlock;
+										lineCat = _g1535.IfBlock;
 
 									string assignStatement;
 									if (isNot)
@@ -518,7 +517,7 @@ namespace ClassTranslator
 				ConversionMethods.UpdateWithVariableRefactoring(ref line, Keyword.OuterThis, variableName, ref ndx, ref beyondInd);
 			}
 
-			ClassInfo currentClass = CodeModel.Instance.CurrentClass;
+			ClassScope currentClass = CodeModel.Instance.CurrentClass;
 			if (currentClass == null || (currentClass.Kind != TypeKind.DotNetStructType && !currentClass.IsModule))
 			{
 				ndx = -1;
@@ -634,7 +633,7 @@ namespace ClassTranslator
 						var curLineCategory = Methods.IdentifyLineCategory(line);
 						if (!rValString.StartsWith('(') || !Methods.RValCoversEntireExpression(rValString))
 						{
-							if (ExtractAssignmentsWithinExpressions && curLineCategory == LineCategory.OtherLine && TextHelper.StartsWithOrdinal(rValString, "throw ") && lValInd > 0 && StringHelper.CharAtOrDefault(line, lValInd - 1) == '=')
+							if (ExtractAssignmentsWithinExpressions && curLineCategory == _g1535.OtherLine && TextHelper.StartsWithOrdinal(rValString, "throw ") && lValInd > 0 && StringHelper.CharAtOrDefault(line, lValInd - 1) == '=')
 							{
 								int equalsInd = line.LastIndexOf('=', lValInd - 1);
 								if (!Methods.IsExprChar(StringHelper.CharAtOrDefault(line, equalsInd - 1)))
@@ -666,7 +665,7 @@ namespace ClassTranslator
 						else
 						{
 							string tempVarName = "";
-							bool isOperatorStatement = curLineCategory != LineCategory.SwitchBlock && curLineCategory != LineCategory.DoWhileBlock && curLineCategory != LineCategory.OtherBlock;
+							bool isOperatorStatement = curLineCategory != _g1535.SwitchBlock && curLineCategory != _g1535.DoWhileBlock && curLineCategory != _g1535.OtherBlock;
 
 							// a call could have side effects, so its value is stored once:
 							if (lValString.EndsWith(')') && ParenMatching.FindMatchingOpeningParen(lValString, lValString.Length - 1) != 0 && output != null && isOperatorStatement)
@@ -718,4 +717,3 @@ namespace ClassTranslator
 			}
 		}
 	}
-}

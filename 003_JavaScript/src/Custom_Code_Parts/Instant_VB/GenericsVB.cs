@@ -1,7 +1,23 @@
+global using _g2263 = GenericsVB;
+global using GenericTypes = GenericsVB;
+global using GenericNames = GenericsVB;
+global using DeclarationCleaner = GenericsVB;
+global using VBSyntax = GenericsVB;
+global using TypeFormatting = GenericsVB;
 using System.Collections.Generic;
 
 internal static class GenericsVB
 {
+    public static string _g2264(string identifier, out bool hasTypeArguments, out string typeArguments) => ConvertVBEscapedIdentifierToVBUnescaped(identifier, out hasTypeArguments, out typeArguments);
+    public static string Split(string identifier, out bool hasTypeArguments, out string typeArguments) => ConvertVBEscapedIdentifierToVBUnescaped(identifier, out hasTypeArguments, out typeArguments);
+    public static void _g2265(ref string code) => ConvertVBGenericsSyntax(ref code);
+    public static void Convert(ref string code) => ConvertVBGenericsSyntax(ref code);
+    public static void ConvertTypeArguments(ref string code) => ConvertVBGenericsSyntax(ref code);
+    public static string ConvertBracketsAndParensAndSpacing(string code) { ConvertVBGenericsSyntax(ref code); return code; }
+    public static void _g2267(ref string declaration, ref int methodEndParenIndex, Dictionary<string, string> assignmentSimplifications, out string extractedGenericsCode) => ExtractGenerictCodeToConvertSeparatelyLater(ref declaration, ref methodEndParenIndex, assignmentSimplifications, out extractedGenericsCode);
+    public static void ExtractConstraints(ref string declaration, ref int methodEndParenIndex, Dictionary<string, string> assignmentSimplifications, out string extractedGenericsCode) => ExtractGenerictCodeToConvertSeparatelyLater(ref declaration, ref methodEndParenIndex, assignmentSimplifications, out extractedGenericsCode);
+    public static void RemoveAttributes(ref string declaration) => ArgumentListHelper.ExtractAttributeSections(ref declaration, out _);
+
     public static string ConvertVBEscapedIdentifierToVBUnescaped(string identifier, out bool isVBUnescapedEscaped, out string vbUnescapedEscaped_StringRemoved)
     {
         int vbUnescapedIndex = StringUtility.IndexOf(identifier, "(Of", 0, true);
@@ -26,7 +42,9 @@ internal static class GenericsVB
         {
             if (AppCore.ConversionAborted)
                 return;
-            if (code[genericsIndex + 1] == '<')
+            if (genericsIndex + 1 == code.Length)
+                break;
+            if (code[genericsIndex + 1] == '<' || code[genericsIndex + 1] == '>' && genericsIndex > 0 && code[genericsIndex - 1] == ' ')
             {
                 ++genericsIndex;
                 continue;

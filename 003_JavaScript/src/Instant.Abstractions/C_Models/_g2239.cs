@@ -1,3 +1,4 @@
+global using Casts = InstantVBLogic.CastConversion;
 using System;
 using System.Collections.Generic;
 
@@ -5,6 +6,9 @@ namespace InstantVBLogic;
 
 internal static class CastConversion
 {
+	public static void Convert(ref string line, bool allowUnsafeConversions) => ConvertCasts(ref line, allowUnsafeConversions);
+	public static void ConvertTypeChecks(ref string line, string context) => ConvertTypeConversions(ref line, context);
+
 	public static void ConvertCasts(ref string line, bool allowUnsafeConversions)
 	{
 		int i = -1;

@@ -5,7 +5,7 @@ using System.Text;
 
 namespace InstantVBLogic;
 
-internal sealed class BlockHeader
+internal sealed partial class BlockHeader
 {
 	private bool writesEndLine = false;
 	private _g1288 preprocessorContext = null;

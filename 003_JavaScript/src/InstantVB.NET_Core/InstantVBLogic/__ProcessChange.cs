@@ -1,8 +1,15 @@
+global using _g2429 = MethodHeaderConverter;
+global using MethodHeaders = MethodHeaderConverter;
 using System;
 using System.Collections.Generic;
 
 internal static class MethodHeaderConverter
 {
+    public static void _g2430(ref string line, List<string> lines, int lineIndex, out _g2218 blockType, string className, bool isOperator, bool isAutoProperty, bool hasInlineAccessors, bool skipModifiers, out string convertedReturnType, string returnTypeAttributes, IReadOnlyList<string> implementedInterfaces, string baseClassName, int baseGenericCount, bool isConstructor, bool renameParameters, List<string> renamedParameters, out string methodName, out bool isExtensionMethod, bool isDelegate, Dictionary<string, string> typeParameterMap, out string initializer, out _g499 returnTypeInfo) => ConvertMethodHeader(ref line, lines, lineIndex, out blockType, className, isOperator, isAutoProperty, hasInlineAccessors, skipModifiers, out convertedReturnType, returnTypeAttributes, implementedInterfaces, baseClassName, baseGenericCount, isConstructor, renameParameters, renamedParameters, out methodName, out isExtensionMethod, isDelegate, typeParameterMap, out initializer, out returnTypeInfo);
+    public static void Convert(ref string line, List<string> lines, int lineIndex, out _g2218 blockType, string className, bool isOperator, bool isAutoProperty, bool hasInlineAccessors, bool skipModifiers, out string convertedReturnType, string returnTypeAttributes, IReadOnlyList<string> implementedInterfaces, string baseClassName, int baseGenericCount, bool isConstructor, bool renameParameters, List<string> renamedParameters, out string methodName, out bool isExtensionMethod, bool isDelegate, Dictionary<string, string> typeParameterMap, out string initializer, out _g499 returnTypeInfo) => ConvertMethodHeader(ref line, lines, lineIndex, out blockType, className, isOperator, isAutoProperty, hasInlineAccessors, skipModifiers, out convertedReturnType, returnTypeAttributes, implementedInterfaces, baseClassName, baseGenericCount, isConstructor, renameParameters, renamedParameters, out methodName, out isExtensionMethod, isDelegate, typeParameterMap, out initializer, out returnTypeInfo);
+    public static string Copyright_LorriVik_g2431(string parameterText, bool renameParameters, List<string> renamedParameters, out List<string> parameterTypes, out int parameterCount, string methodName, bool returnsValue, bool isVisible, bool isLambda, int lambdaIndex, bool isTupleType) => ConvertParameterList(parameterText, renameParameters, renamedParameters, out parameterTypes, out parameterCount, methodName, returnsValue, isVisible, isLambda, lambdaIndex, isTupleType);
+    public static string ElvaLin_g2431(string parameterText, bool renameParameters, List<string> renamedParameters, out List<string> parameterTypes, out int parameterCount, string methodName, bool returnsValue, bool isVisible, bool isLambda, int lambdaIndex, bool isTupleType) => ConvertParameterList(parameterText, renameParameters, renamedParameters, out parameterTypes, out parameterCount, methodName, returnsValue, isVisible, isLambda, lambdaIndex, isTupleType);
+
     public static void ConvertMethodHeader(ref string line, List<string> lines, int lineIndex, out _g2218 blockType, string className, bool isOperator, bool isAutoProperty, bool hasInlineAccessors, bool skipModifiers, out string convertedReturnType, string returnTypeAttributes, IReadOnlyList<string> implementedInterfaces, string baseClassName, int baseGenericCount, bool isConstructor, bool renameParameters, List<string> renamedParameters, out string methodName, out bool isExtensionMethod, bool isDelegate, Dictionary<string, string> typeParameterMap, out string initializer, out _g499 returnTypeInfo)
     {
         methodName = "";
@@ -303,10 +310,10 @@ internal static class MethodHeaderConverter
                 {
                     string tupleParameters;
                     int tupleCount;
-                    tupleParameters = ConvertParameterList(_g327._g329(baseType, 0), false, (List<string>)null, out parameterTypes, out tupleCount, "", false, false, false, -1, true);
+                    tupleParameters = ConvertParameterList(_g327._g329(baseType, 0), false, (List<string>)null, out _, out tupleCount, "", false, false, false, -1, true);
 
                     returnTypeText = '(' + tupleParameters + ')' + arrayRank;
-                    convertedReturnType = returnTypeText + arrayRank;
+                    convertedReturnType = returnTypeText;
                 }
                 else
                 {
@@ -1228,6 +1235,9 @@ internal static class MethodHeaderConverter
                 return true;
 
             if (AppCore._g55)
+                return false;
+
+            if (typeInfo._g312 == null)
                 return false;
 
             return IsControlType(typeInfo._g312._g308, typeInfo._g312.Copyright_LorriVik_g231);

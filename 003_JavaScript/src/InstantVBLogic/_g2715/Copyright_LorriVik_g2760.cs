@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-internal sealed class ClassScope : Copyright_LorriVik_g1416 {
+internal sealed partial class ClassScope : Copyright_LorriVik_g1416 {
 
     private readonly HashSet<string> flaggedMembers = new HashSet<string>();
     private readonly Dictionary<string, List<string>> handlerAssignments = new Dictionary<string, List<string>>();

@@ -5,7 +5,7 @@ using System.Text;
 using System.Runtime.CompilerServices;
 namespace InstantVBLogic;
 
-public sealed class OperationSupport : ObjectSupport
+public sealed partial class OperationSupport : ObjectSupport
 {
     private OperationSupport()
 {
@@ -247,7 +247,7 @@ if (!isStaticAttribute || typePart.Length == 0)
 {
 return false;
 }
-ClassInfo foundClass = TypeLookup.FindClass(methodPart, out bool javaIsGenericType, false);
+ClassInfo foundClass = TypeLookup.FindClass(typePart, out bool javaIsGenericType, false);
 if (foundClass == null)
 {
 return false;
@@ -486,7 +486,7 @@ if (!isStaticAttribute || typePart.Length == 0)
 {
 return false;
 }
-ClassInfo foundClass = TypeLookup.FindClass(methodPart, out bool javaIsGenericType, false);
+ClassInfo foundClass = TypeLookup.FindClass(typePart, out bool javaIsGenericType, false);
 if (foundClass == null)
 {
 return false;

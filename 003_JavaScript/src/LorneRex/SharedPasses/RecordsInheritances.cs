@@ -759,7 +759,7 @@ public static class SourceInfoAcquisition
                                     if (eventHandlerType.Length > 0)
                                     {
                                         string access = DeclarationParser.GetAccessModifier(line);
-                                        SymbolTable.Instance.AddEvent(line, eventHandlerType, eventName, ConversionScope.Instance.QualifiedTypeName, StringHelper.IndexOfWord(line, Keywords.Static, 0, true) > -1, access == Keywords.Public || access.Length == 0, access == Keywords.Protected);
+                                        SymbolTable.Instance.AddEvent(line, eventName, eventHandlerType, access, StringHelper.IndexOfWord(line, Keywords.Static, 0, true) > -1, DeclarationParser.IsExplicitImplementation(line), category == LineCategory.CustomEventHeader);
                                     }
                                 }
                             }
@@ -788,7 +788,7 @@ public static class SourceInfoAcquisition
                         case LineCategory.MethodLogic:
                             if (pass == SourceInfoPassKind.Members)
                             {
-                                if (inInitializeComponent && StatementClassifier.Is(line, StatementType.AddHandlerStatement, true, null))
+                                if (inInitializeComponent && StatementClassifier.Is(line, _g584.AddHandlerStatement, true, null))
                                 {
                                     TypeSymbol handlerOwner = SymbolTable.Instance.CurrentType;
                                     if (handlerOwner != null)

@@ -2,15 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-namespace InstantVBLogic;
+using InstantVBLogic;
 
-internal sealed partial class CSharpToVbConverter
+internal sealed partial class _g2323
 {
     /// <summary>
     /// Converts the given line of C# code and appends the VB result to the output block.
     /// </summary>
     public void ConvertLine(ref string Line, List<string> Lines, ref int LineNumber,
-        StringBuilder block, bool ConvertIndividualLine, bool proc, LanguageConversion converter)
+        StringBuilder block, bool ConvertIndividualLine, bool proc, _g1288 converter)
     {
         int originalLineNumber = LineNumber;
         if (!ConvertIndividualLine)
@@ -88,21 +88,17 @@ internal sealed partial class CSharpToVbConverter
                             LineFlags.Reset();
                             if (Options.Current.KeepOriginalLines)
                                 Options.Current.RecordOriginal(Line, Lines, LineNumber, ref originalLineNumber);
-                            PrepareStringLiterals(ref Line);
-                            LineConversions.Protect(ref Line, protectedStrings);
+                            Adjustments.ConvertCharAndStringLiterals(ref Line);
                             LineConversions.Protect(ref Line, protectedComments);
                             LineConversions.JoinContinuedLines(ref Line, Lines, LineNumber, ref trailingComment);
                             Initializers.Convert(ref Line);
-                            MultiLineStatements.Collect(ref Line, Lines, LineNumber, ref originalLineNumber, this, block);
-
-                            bool bracesSplit;
-                            ControlFlow.SplitBraces(ref Line, out bracesSplit);
+                            LambdaConverter.ConvertLambdaMultiline(ref Line, Lines, LineNumber, ref originalLineNumber, this, block);
 
                             bool attributeLineDone = false;
                             if (Line.IndexOf('[') > -1 && TextUtil.StartsWith(Line, 0, '[', true))
                             {
                                 LineInfo.CurrentLine = Line;
-                                ConvertAttributeLine(ref Line, Lines, LineNumber, out hasAttributes, out attributes, out returnAttributes, out attributeLineDone, out originalAttributes);
+                                _g2360(ref Line, Lines, LineNumber, out hasAttributes, out attributes, out returnAttributes, out attributeLineDone, out originalAttributes);
                             }
 
                             if (!attributeLineDone)
@@ -112,7 +108,7 @@ internal sealed partial class CSharpToVbConverter
                                 LineConversions.PrepareLine(ref Line);
 
                                 bool isBlockLine, stopConversion;
-                                ConvertBlockBoundary(ref Line, out isBlockLine, out stopConversion, ConvertIndividualLine, block, Lines, LineNumber,
+                                Copyright_LorriVik_g2366(ref Line, out isBlockLine, out stopConversion, ConvertIndividualLine, block, Lines, LineNumber,
                                     ref originalLineNumber, ref trailingComment, ref closedDoWhile, converter);
                                 if (stopConversion)
                                     return;
@@ -128,7 +124,7 @@ internal sealed partial class CSharpToVbConverter
                                     if (inEnum)
                                     {
                                         bool enumMemberDone;
-                                        ConvertEnumMember(Line, block, ref trailingComment, hasAttributes, attributes, out enumMemberDone);
+                                        ConvertEnumMemberLine(Line, block, ref trailingComment, hasAttributes, attributes, out enumMemberDone);
                                         if (enumMemberDone)
                                             return;
                                     }
@@ -166,7 +162,7 @@ internal sealed partial class CSharpToVbConverter
                                             }
                                             else if (preliminaryType == StatementType.EventDeclaration)
                                             {
-                                                ConvertEventDeclaration(ref Line, true, false, Lines, LineNumber);
+                                                _g2404(ref Line, true, false, Lines, LineNumber);
                                                 LineConversions.Restore(ref Line, protectedComments);
                                                 GenericTypes.Convert(ref Line);
                                                 done = true;
@@ -218,7 +214,7 @@ internal sealed partial class CSharpToVbConverter
                                     if (!done)
                                     {
                                         if (inMethodBody)
-                                            statementType = StatementType.MethodLogic;
+                                            statementType = StatementType.None;
                                         else if (preliminaryType == StatementType.StandardMethodHeader)
                                             statementType = StatementType.StandardMethodHeader;
                                         else if (preliminaryType == StatementType.PropertyMethodHeader)
@@ -227,7 +223,7 @@ internal sealed partial class CSharpToVbConverter
                                         {
                                             bool isFollowedByBlock = BlockLines.IsFollowedByBlock(Line, Lines, LineNumber);
                                             bool isConstantField;
-                                            statementType = StatementTypes.GetMatchingStatementType(Line, isFollowedByBlock, Types.Instance.CurrentTypeName(), false, out isConstantField);
+                                            statementType = StatementTypes.GetMatchingStatementType(Line, isFollowedByBlock, Types.Instance.GetCurrentTypeName(), false, out isConstantField);
                                             switch (statementType)
                                             {
                                                 case StatementType.ExtensionBlock:
@@ -245,7 +241,7 @@ internal sealed partial class CSharpToVbConverter
                                                         done = true;
                                                         break;
                                                     }
-                                                    ConvertApiDeclaration(ref Line, Lines, LineNumber, ref returnAttributes, out apiDeclarationSuffix);
+                                                    _g2362(ref Line, Lines, LineNumber, ref returnAttributes, out apiDeclarationSuffix);
                                                     break;
                                                 case StatementType.DelegateDeclaration:
                                                     if (StatementTypes.IsUnconvertible(Line))
@@ -254,8 +250,8 @@ internal sealed partial class CSharpToVbConverter
                                                         done = true;
                                                         break;
                                                     }
-                                                    PrepareTypeHeader(ref Line, block);
-                                                    ConvertDelegateDeclaration(ref Line, Lines, LineNumber, ref returnAttributes);
+                                                    Copyright_LorriVik_g2376(ref Line, block);
+                                                    Copyright_LorriVik_g2361(ref Line, Lines, LineNumber, ref returnAttributes);
                                                     break;
                                                 case StatementType.PartialConstructorDefinition:
                                                     Issues.Add(IssueType.PartialConstructors);
@@ -275,7 +271,7 @@ internal sealed partial class CSharpToVbConverter
                                                         done = true;
                                                         break;
                                                     }
-                                                    ConvertConstructorHeader(ref Line, block, Lines, LineNumber);
+                                                    _g2358(ref Line, block, Lines, LineNumber);
                                                     break;
                                                 case StatementType.OperatorMethodHeader:
                                                     if (StatementTypes.IsCompoundAssignmentOperator(Line))
@@ -305,7 +301,7 @@ internal sealed partial class CSharpToVbConverter
                                                         done = true;
                                                         break;
                                                     }
-                                                    ConvertOperatorHeader(ref Line, block, Lines, LineNumber, ref returnAttributes);
+                                                    _g2359(ref Line, block, Lines, LineNumber, ref returnAttributes);
                                                     break;
                                                 case StatementType.StandardMethodHeader:
                                                 case StatementType.PropertyMethodHeader:
@@ -326,7 +322,7 @@ internal sealed partial class CSharpToVbConverter
                                                     if (isAutoProperty)
                                                     {
                                                         bool autoPropertyDone;
-                                                        ConvertAutoProperty(ref Line, block, Lines, LineNumber, hasAttributes, attributes, ref returnAttributes, out autoPropertyDone, converter);
+                                                        _g2363(ref Line, block, Lines, LineNumber, hasAttributes, attributes, ref returnAttributes, out autoPropertyDone, converter);
                                                         if (!autoPropertyDone)
                                                             break;
                                                         Issues.Flush(block);
@@ -348,7 +344,7 @@ internal sealed partial class CSharpToVbConverter
                                                             done = true;
                                                             break;
                                                         }
-                                                        ConvertPartialMethodHeader(ref Line, Lines, LineNumber, ref returnAttributes, out isExtensionMethod, out headerSuffix);
+                                                        _g2373(ref Line, Lines, LineNumber, ref returnAttributes, out isExtensionMethod, out headerSuffix);
                                                     }
                                                     else if (StatementTypes.IsBodyless(Line))
                                                     {
@@ -359,7 +355,7 @@ internal sealed partial class CSharpToVbConverter
                                                             done = true;
                                                             break;
                                                         }
-                                                        ConvertBodylessHeader(ref Line, statementType, Lines, LineNumber, ref returnAttributes);
+                                                        _g2372(ref Line, statementType, Lines, LineNumber, ref returnAttributes);
                                                     }
                                                     else
                                                     {
@@ -370,7 +366,7 @@ internal sealed partial class CSharpToVbConverter
                                                             done = true;
                                                             break;
                                                         }
-                                                        ConvertMethodHeader(ref Line, block, Lines, LineNumber, out isExtensionMethod, ref returnAttributes);
+                                                        _g2357(ref Line, block, Lines, LineNumber, out isExtensionMethod, ref returnAttributes);
                                                     }
                                                     break;
                                                 case StatementType.ClassHeader:
@@ -380,9 +376,9 @@ internal sealed partial class CSharpToVbConverter
                                                         done = true;
                                                         break;
                                                     }
-                                                    PrepareTypeHeader(ref Line, block);
+                                                    Copyright_LorriVik_g2376(ref Line, block);
                                                     isClassHeader = true;
-                                                    ConvertClassHeader(ref Line, ref typeHeaderSuffix);
+                                                    _g2364(ref Line, ref typeHeaderSuffix);
                                                     break;
                                                 case StatementType.StructureHeader:
                                                     if (StatementTypes.IsUnconvertible(Line))
@@ -391,8 +387,8 @@ internal sealed partial class CSharpToVbConverter
                                                         done = true;
                                                         break;
                                                     }
-                                                    PrepareTypeHeader(ref Line, block);
-                                                    ConvertStructureHeader(ref Line, ref typeHeaderSuffix);
+                                                    Copyright_LorriVik_g2376(ref Line, block);
+                                                    _g2370(ref Line, ref typeHeaderSuffix);
                                                     break;
                                                 case StatementType.InterfaceHeader:
                                                     if (StatementTypes.IsUnconvertible(Line))
@@ -401,8 +397,8 @@ internal sealed partial class CSharpToVbConverter
                                                         done = true;
                                                         break;
                                                     }
-                                                    PrepareTypeHeader(ref Line, block);
-                                                    ConvertInterfaceHeader(ref Line, ref typeHeaderSuffix);
+                                                    Copyright_LorriVik_g2376(ref Line, block);
+                                                    _g2369(ref Line, ref typeHeaderSuffix);
                                                     break;
                                                 case StatementType.RecordHeader:
                                                     Issues.Add(IssueType.RecordsNotConverted);
@@ -413,10 +409,10 @@ internal sealed partial class CSharpToVbConverter
                                                     done = true;
                                                     break;
                                                 case StatementType.EnumHeader:
-                                                    PrepareTypeHeader(ref Line, block);
+                                                    Copyright_LorriVik_g2376(ref Line, block);
                                                     firstEnumMember = true;
                                                     inEnum = true;
-                                                    enumUnderlyingType = StatementTypes.EnumUnderlyingType(Line);
+                                                    _g2338 = DeclarationParser.GetEnumName(Line);
                                                     Enums.ConvertHeader(ref Line);
                                                     blocks.Push(new Block(BlockType.EnumBlock, TextUtil.Indent(Line), null));
                                                     break;
@@ -437,8 +433,8 @@ internal sealed partial class CSharpToVbConverter
                                                     LineConversions.JoinDeclaration(ref Line, Lines, LineNumber);
                                                     if (Line.EndsWith(';'))
                                                         Line = Line.TrimEnd(';');
-                                                    ConvertEventDeclaration(ref Line, false, false, Lines, LineNumber);
-                                                    RecordDeclaredEvents(Line);
+                                                    _g2404(ref Line, false, false, Lines, LineNumber);
+                                                    _g2377(Line);
                                                     isDeclaration = true;
                                                     if (hasAttributes && attributes.Contains("NonSerialized"))
                                                     {
@@ -464,7 +460,7 @@ internal sealed partial class CSharpToVbConverter
                                                     inMethodBody = true;
                                                     accessorCount = 0;
                                                     caseCount = 0;
-                                                    ConvertEventDeclaration(ref Line, false, true, Lines, LineNumber);
+                                                    _g2404(ref Line, false, true, Lines, LineNumber);
                                                     blocks.Push(new Block(BlockType.CustomEventBlock, TextUtil.Indent(Line), null));
                                                     break;
                                                 case StatementType.FieldDeclaration:
@@ -489,14 +485,14 @@ internal sealed partial class CSharpToVbConverter
                                                     break;
                                                 case StatementType.UsingDirective:
                                                     bool usingHandled;
-                                                    ConvertUsingDirective(ref Line, block, out usingHandled);
+                                                    _g2368(ref Line, block, out usingHandled);
                                                     if (usingHandled)
                                                         return;
                                                     done = true;
                                                     break;
                                                 case StatementType.NamespaceStatement:
                                                     bool namespaceHandled;
-                                                    ConvertNamespaceStatement(ref Line, block, out namespaceHandled);
+                                                    _g2367(ref Line, block, out namespaceHandled);
                                                     if (namespaceHandled)
                                                         return;
                                                     done = true;
@@ -529,7 +525,7 @@ internal sealed partial class CSharpToVbConverter
                                         if (statementType == StatementType.None || statementType == StatementType.FieldDeclaration || isAutoProperty)
                                         {
                                             LineConversions.ConvertDeclarationKeywords(ref Line);
-                                            MultiLineStatements.ConvertDeclaration(ref Line, isLocalDeclaration, this);
+                                            LambdaConverter.ConvertLambda(ref Line, isLocalDeclaration, this);
                                             LineConversions.ConvertDeclarationTypes(ref Line);
                                         }
 
@@ -569,10 +565,10 @@ internal sealed partial class CSharpToVbConverter
                                                 else
                                                     blocks.Push(new Block(BlockType.ElseIfBlock, TextUtil.Indent(Line), converter));
                                             }
-                                            else if (ControlFlow.IsElse(Line))
+                                            else if (ControlFlow.IsFor(Line))
                                             {
                                                 BlockLines.RemoveOpeningBrace(Lines, LineNumber);
-                                                ConvertElse(ref Line, block, Lines, LineNumber, scopeVariables, iteratorName.Length > 0);
+                                                _g2365(ref Line, block, Lines, LineNumber, scopeVariables, iteratorName.Length > 0);
                                             }
                                             else
                                             {
@@ -588,7 +584,7 @@ internal sealed partial class CSharpToVbConverter
                                                     string loopVariable, loopType;
                                                     Loops.ConvertForEach(ref Line, blocks.Count, scopeVariables, iteratorName.Length > 0, out loopVariable, out loopType);
                                                     Block forEachBlock = new Block(BlockType.ForEachBlock, TextUtil.Indent(Line), null);
-                                                    forEachBlock.SetLoopInfo(loopType, loopVariable);
+                                                    forEachBlock.SetForEachEnd(loopType, loopVariable);
                                                     blocks.Push(forEachBlock);
                                                     if (isAwaitForEach)
                                                         Line = TextUtil.Indent(Line) + "await " + Line.TrimStart();
@@ -616,7 +612,7 @@ internal sealed partial class CSharpToVbConverter
                                                         else if (isDoWhileEnd && blocks.Count > 0)
                                                         {
                                                             Block currentBlock = blocks.Peek();
-                                                            if (currentBlock.Kind == BlockType.DoWhileBlock)
+                                                            if (currentBlock.BlockType == BlockType.DoWhileBlock)
                                                             {
                                                                 closedDoWhile = true;
                                                                 Loops.ConvertDoWhileEnd(ref Line, Ordinal.StartsWith(Ordinal.RemoveWhitespace(Line.TrimStart()), "}while"), currentBlock.Indent, block);
@@ -631,14 +627,14 @@ internal sealed partial class CSharpToVbConverter
                                                             if (returnIndex > -1)
                                                             {
                                                                 string returnValue = Line.Substring(returnIndex + VbKeywords.Return.Length).TrimStart().TrimEnd(';', ' ');
-                                                                if (returnConverter.TryConvert(ref returnValue))
+                                                                if (returnConverter.TryConvertValue(ref returnValue))
                                                                     Line = TextUtil.Indent(Line) + VbKeywords.Return + " " + returnValue;
                                                             }
                                                         }
                                                     }
                                                     else if (TextUtil.StartsWith(Line, 0, CSharpKeywords.Catch, true, true))
                                                     {
-                                                        ConvertCatch(ref Line, Lines, LineNumber);
+                                                        Copyright_LorriVik_g2411(ref Line, Lines, LineNumber);
                                                         blocks.Push(new Block(BlockType.CatchBlock, TextUtil.Indent(Line), null));
                                                     }
                                                     else if (TextUtil.StartsWith(Line, 0, CSharpKeywords.Throw, true, true))
@@ -648,7 +644,7 @@ internal sealed partial class CSharpToVbConverter
                                                     else if (TextUtil.StartsWith(Line, 0, CSharpKeywords.Case, true, true))
                                                     {
                                                         bool stopAfterCase;
-                                                        ConvertCase(ref Line, Lines, LineNumber, out stopAfterCase);
+                                                        _g2374(ref Line, Lines, LineNumber, out stopAfterCase);
                                                         if (stopAfterCase)
                                                             return;
                                                     }
@@ -664,22 +660,22 @@ internal sealed partial class CSharpToVbConverter
                                                         }
                                                         else
                                                         {
-                                                            ConvertSwitch(ref Line);
+                                                            _g2389(ref Line);
                                                             blocks.Push(new Block(BlockType.SwitchBlock, TextUtil.Indent(Line), null));
                                                             LineConversions.CountCases(Lines, LineNumber, ref caseCount);
                                                         }
                                                     }
                                                     else if (Ordinal.RemoveWhitespace(Line) == CSharpKeywords.Default + ":")
                                                     {
-                                                        PrepareDefaultCase(Lines, LineNumber);
-                                                        if (MoveDefaultCase(Lines, LineNumber))
+                                                        Copyright_LorriVik_g2391(Lines, LineNumber);
+                                                        if (_g2390(Lines, LineNumber))
                                                         {
                                                             LineNumber = LineNumber - 1;
                                                             return;
                                                         }
                                                         Line = TextUtil.ReplaceToken(Line, CSharpKeywords.Default, VbKeywords.CaseElse, false, true);
                                                         Line = Line.TrimEnd(':');
-                                                        Scopes.Instance.CloseScopesAbove(blocks.Count);
+                                                        _g2669.Copyright_LorriVik_g2136._g723(blocks.Count);
                                                     }
                                                     else if (TextUtil.StartsWith(Line, 0, "yield", true, true))
                                                     {
@@ -689,7 +685,7 @@ internal sealed partial class CSharpToVbConverter
                                                     else if (TextUtil.StartsWith(Line, 0, "lock", true, true))
                                                     {
                                                         BlockLines.RemoveOpeningBrace(Lines, LineNumber);
-                                                        ConvertLock(ref Line);
+                                                        ConvertLockStatement(ref Line);
                                                         blocks.Push(new Block(BlockType.LockBlock, TextUtil.Indent(Line), null));
                                                     }
                                                     else if (TextUtil.StartsWith(Line, 0, CSharpKeywords.Using, true, true))
@@ -714,7 +710,7 @@ internal sealed partial class CSharpToVbConverter
                                                         else
                                                         {
                                                             string usingPrefix;
-                                                            ConvertUsingStatement(ref Line, out usingPrefix);
+                                                            _g2387(ref Line, out usingPrefix);
                                                             if (usingPrefix.Length > 0)
                                                                 block.Append(usingPrefix);
                                                             Block usingBlock = new Block(BlockType.UsingBlock, TextUtil.Indent(Line), null);
@@ -739,22 +735,15 @@ internal sealed partial class CSharpToVbConverter
 
                                             if (!done)
                                             {
-                                                ConvertStatementCalls(ref Line, Lines, LineNumber, block, converter);
-                                                Line = TextUtil.ReplaceWord(Line, VbKeywords.End + "(", VbKeywords.Me + "." + VbKeywords.End + "(", true, true);
-                                                Line = TextUtil.ReplaceWord(Line, VbKeywords.Error + "(", VbKeywords.Me + "." + VbKeywords.Error + "(", true, true);
-                                                Line = TextUtil.ReplaceWord(Line, VbKeywords.Erase + "(", VbKeywords.Me + "." + VbKeywords.Erase + "(", true, true);
-                                                Line = TextUtil.ReplaceWord(Line, "Stop(", VbKeywords.MyClass + ".Stop(", true, true);
+                                                ConvertIncrementAndDecrement(ref Line, Lines, LineNumber, block, converter);
+                                                QualifyUnqualifiedCalls(ref Line, VbKeywords.End + "(", VbKeywords.Me);
+                                                QualifyUnqualifiedCalls(ref Line, VbKeywords.Error + "(", VbKeywords.Me);
+                                                QualifyUnqualifiedCalls(ref Line, VbKeywords.Erase + "(", VbKeywords.Me);
+                                                QualifyUnqualifiedCalls(ref Line, "Stop(", VbKeywords.MyClass);
                                                 if (!keepGetItem)
                                                     Line = TextUtil.ReplaceToken(Line, "get_Item", "Item", true, true);
                                                 ConvertIndexers(ref Line);
-                                                ConvertIncrements(ref Line);
-                                                int equalsIndex = Line.IndexOf('=');
-                                                if (equalsIndex > -1)
-                                                {
-                                                    string target = Line.Substring(0, equalsIndex).Trim();
-                                                    if (Identifiers.IsIdentifier(target) && Scopes.Instance.NeedsCompoundAssignment(target))
-                                                        Line = Line.Insert(equalsIndex, "+");
-                                                }
+                                                _g2388(ref Line);
                                                 if (EventHandlers.IsStatement(Line, HandlerStatement.AddHandlerStatement, trackHandlers, block))
                                                 {
                                                     bool handlerDone;
@@ -766,9 +755,9 @@ internal sealed partial class CSharpToVbConverter
                                                 {
                                                     EventHandlers.ConvertRemoveHandler(ref Line);
                                                 }
-                                                RecordDeclaredEvents(Line);
-                                                ConvertStatementKeywords(ref Line);
-                                                ConvertStatementEnding(ref Line, statementType);
+                                                _g2377(Line);
+                                                _g2418(ref Line);
+                                                _g2423(ref Line, statementType);
                                             }
                                         }
 
@@ -795,7 +784,7 @@ internal sealed partial class CSharpToVbConverter
                                             if (statementType == StatementType.None)
                                                 Tuples.ConvertDeconstruction(ref Line);
 
-                                            ConvertTypeOperators(ref Line);
+                                            _g2420(ref Line);
                                             if (TextUtil.IndexOfText(Line, "Assembly.GetManifestResourceNames", 0, true) > -1)
                                                 Issues.Add(IssueType.DifferentFormatsForEmbeddedResourceNames);
                                             if (TextUtil.IndexOfWord(Line, "stackalloc", 0, true) > -1)
@@ -809,7 +798,7 @@ internal sealed partial class CSharpToVbConverter
                                                 Scopes.Instance.ConvertEventWiring(ref Line, statementType, Lines, LineNumber);
                                                 if (Line == "ignore")
                                                 {
-                                                    if (blocks.Count > 0 && blocks.Peek().Kind == BlockType.IfBlock)
+                                                    if (blocks.Count > 0 && blocks.Peek().BlockType == BlockType.IfBlock)
                                                         blocks.Pop();
                                                     return;
                                                 }
@@ -818,19 +807,17 @@ internal sealed partial class CSharpToVbConverter
                                             if (statementType == StatementType.None || statementType == StatementType.FieldDeclaration)
                                             {
                                                 ConvertNameOf(ref Line);
-                                                Line = TextUtil.ReplaceWord(Line, "GetType(", "Me.GetType(", true, true);
-                                                ConvertObjectCreation(ref Line, block, Lines, LineNumber, converter);
-                                                ConvertArrays(ref Line);
-                                                string typeName = Types.Instance.CurrentTypeName();
+                                                QualifyUnqualifiedCalls(ref Line, "GetType()", VbKeywords.Me);
+                                                _g2425(ref Line, block, Lines, LineNumber, converter);
+                                                _g2424(ref Line);
+                                                string typeName = Types.Instance.GetCurrentTypeName();
                                                 if (Ordinal.IndexOf(Line, "==") > -1 || Ordinal.IndexOf(Line, "!=") > -1)
                                                     ConvertEqualityChecks(ref Line, typeName);
-                                                ConvertCastExpressions(ref Line);
+                                                CastConversion.ConvertAsOperators(ref Line);
                                                 Casts.Convert(ref Line, false);
                                                 if (Line.IndexOf('(') > -1)
                                                 {
                                                     Expressions.Instance.ConvertInvocations(ref Line, Lines, LineNumber, block, this, converter);
-                                                    if (Line.IndexOf('.') > -1)
-                                                        Expressions.Instance.ConvertMemberInvocations(ref Line, isDeclaration || isLocalDeclaration, typeName, block, Lines, LineNumber, this, converter);
                                                 }
                                                 if (Line.IndexOf('.') > -1)
                                                     Expressions.Instance.ConvertMemberAccess(ref Line, typeName, isDeclaration || isLocalDeclaration);
@@ -841,36 +828,23 @@ internal sealed partial class CSharpToVbConverter
                                             if (statementType == StatementType.None || statementType == StatementType.FieldDeclaration)
                                             {
                                                 bool initializerDone;
-                                                ConvertInitializers(ref Line, block, Lines, LineNumber, out initializerDone, converter);
+                                                ConvertNullCoalescing(ref Line, block, Lines, LineNumber, out initializerDone, converter);
                                                 if (initializerDone)
                                                     return;
-                                            }
-
-                                            if (statementType == StatementType.MethodLogic ||
-                                                statementType == StatementType.FieldDeclaration ||
-                                                statementType == StatementType.StandardMethodHeader ||
-                                                statementType == StatementType.PropertyMethodHeader)
-                                            {
-                                                Scopes.Instance.ConvertHeaderExpressions(ref Line, isDeclaration || isLocalDeclaration, this);
                                             }
 
                                             if (statementType == StatementType.None || statementType == StatementType.FieldDeclaration)
                                             {
                                                 Scopes.Instance.ConvertAssignments(ref Line, isDeclaration || isLocalDeclaration, this);
-                                                Scopes.Instance.ConvertConditionals(ref Line, isDeclaration || isLocalDeclaration, this);
-                                                if (statementType == StatementType.None)
-                                                    Scopes.Instance.ConvertLocalStatement(ref Line, isLocalDeclaration, this);
-                                                Scopes.Instance.ConvertCalls(ref Line, Lines, LineNumber, block, isDeclaration || isLocalDeclaration, this, converter);
                                                 Scopes.Instance.ConvertNewExpressions(ref Line, Lines, LineNumber, block, isDeclaration || isLocalDeclaration, this, converter);
                                                 Scopes.Instance.ConvertIndexing(ref Line, Lines, LineNumber, block, isDeclaration || isLocalDeclaration, this, converter);
-                                                Scopes.Instance.ConvertDelegates(ref Line, Lines, LineNumber, block, isDeclaration || isLocalDeclaration, this, converter);
-                                                Expressions.Instance.ConvertRemaining(ref Line);
+                                                ConvertRemainingExpressions(ref Line);
                                                 List<string> splitLines = null;
                                                 string unsplitLine = Line;
-                                                SplitDeclarations(ref Line, ref splitLines, isDeclaration);
+                                                _g2383(ref Line, ref splitLines, isDeclaration);
                                                 if (splitLines != null)
                                                 {
-                                                    WriteSplitDeclarations(ref Line, unsplitLine, splitLines, isLocalDeclaration, Lines, ref originalLineNumber);
+                                                    _g2382(ref Line, unsplitLine, splitLines, isLocalDeclaration, Lines, ref originalLineNumber);
                                                     if (!isLocalDeclaration)
                                                         return;
                                                 }
@@ -890,7 +864,7 @@ internal sealed partial class CSharpToVbConverter
                                                     statementType != StatementType.ConstructorMethodHeader &&
                                                     statementType != StatementType.DelegateDeclaration)
                                                 {
-                                                    ConvertAssignmentStatements(ref Line, block, Lines, ref originalLineNumber, converter);
+                                                    _g2392(ref Line, block, Lines, ref originalLineNumber, converter);
                                                     if (Line == "ignore")
                                                         return;
                                                 }
@@ -904,16 +878,16 @@ internal sealed partial class CSharpToVbConverter
                                                 statementType != StatementType.OperatorMethodHeader &&
                                                 statementType != StatementType.ConstructorMethodHeader)
                                             {
-                                                ConvertInlineAssignments(ref Line);
+                                                Copyright_LorriVik_g2421(ref Line);
                                             }
                                             ConvertStringConcatenation(ref Line);
                                             if (statementType == StatementType.None || statementType == StatementType.FieldDeclaration)
-                                                ConvertLogicalOperators(ref Line);
-                                            bool isUncheckedContext = isUnchecked || blocks.Count > 0 && blocks.Peek().Kind == BlockType.UncheckedBlock;
+                                                Adjustments.ConvertLogicalOperators(ref Line);
+                                            bool isUncheckedContext = isUnchecked || blocks.Count > 0 && blocks.Peek().BlockType == BlockType.UncheckedBlock;
                                             ConvertArithmetic(ref Line, isUncheckedContext);
                                             if (statementType == StatementType.None || statementType == StatementType.FieldDeclaration)
                                             {
-                                                ConvertBitwiseOperators(ref Line);
+                                                _g2422(ref Line);
                                                 LineConversions.ConvertLiterals(ref Line);
                                             }
 
@@ -928,11 +902,9 @@ internal sealed partial class CSharpToVbConverter
                                                 AnonymousFunctions.ConvertAnonymousMethods(ref Line);
                                             }
 
-                                            if (!ConvertIndividualLine && statementType == StatementType.None)
-                                                Scopes.Instance.EndStatement();
                                             if (statementType == StatementType.None)
                                             {
-                                                ConvertStatementBody(ref Line, block, Lines, LineNumber, converter);
+                                                ConvertIsOperators(ref Line, block, Lines, LineNumber, converter);
                                                 LineConversions.FinishStatement(ref Line);
                                             }
 
@@ -946,15 +918,15 @@ internal sealed partial class CSharpToVbConverter
                                                     Issues.Add(IssueType.UnderscoreDiscard);
                                             }
 
-                                            ConvertIdentifiers(ref Line);
-                                            if (Options.Current.ConvertStringMethods)
-                                                ConvertStringMethodCalls(ref Line);
-                                            if (Options.Current.ConvertMathMethods)
-                                                ConvertMathMethodCalls(ref Line);
-                                            if (Options.Current.ConvertConversionMethods)
-                                                ConvertConversionMethodCalls(ref Line);
-                                            if (Options.Current.ConvertCollectionMethods)
-                                                ConvertCollectionMethodCalls(ref Line);
+                                            _g965.Process(ref Line);
+                                            if (Options.CSharpConversionOptions.ConvertTrimMethodsToVBFunctions)
+                                                Copyright_LorriVik_g2406(ref Line);
+                                            if (Options.CSharpConversionOptions.ConvertToUpperAndToLowerMethodsToVBFunctions)
+                                                _g2408(ref Line);
+                                            if (Options.CSharpConversionOptions.ConvertToStringMethodToVBCStrCast)
+                                                _g2409(ref Line);
+                                            if (Options.CSharpConversionOptions.ConvertStringLengthToVBLen)
+                                                _g2410(ref Line);
                                             LineConversions.Restore(ref Line, protectedComments);
                                             GenericTypes.Convert(ref Line);
                                         }
@@ -988,20 +960,20 @@ internal sealed partial class CSharpToVbConverter
                     block.Append("\r\n" + Comments.CommentOut(TextUtil.Indent(LineInfo.CurrentLine) + originalAttributes));
                 else
                 {
-                    foreach (string attributeLine in AttributeLines(attributes))
+                    foreach (string attributeLine in Copyright_LorriVik_g2381(attributes))
                     {
                         if (Options.Current.ImplicitLineContinuation)
-                            block.Append("\r\n" + TextUtil.Indent(Line) + attributeLine);
+                            block.Append((block.Length == 0 ? "" : "\r\n") + TextUtil.Indent(Line) + attributeLine);
                         else
-                            block.Append("\r\n" + TextUtil.Indent(Line) + attributeLine + " _");
+                            block.Append((block.Length == 0 ? "" : "\r\n") + TextUtil.Indent(Line) + attributeLine + " _");
                     }
                 }
             }
 
             if (isExtensionMethod)
-                block.Append("\r\n" + TextUtil.Indent(Line) + "<System.Runtime.CompilerServices.Extension> _");
+                block.Append((block.Length == 0 ? "" : "\r\n") + TextUtil.Indent(Line) + "<System.Runtime.CompilerServices.Extension> _");
 
-            if (!MultiLineStatements.TryAppend(ref Line, block, this))
+            if (!LambdaConverter.OutputLambdaMultiline(ref Line, block, this))
             {
                 if (block.Length == 0)
                     block.Append(Line);
@@ -1010,7 +982,7 @@ internal sealed partial class CSharpToVbConverter
             }
 
             if (trailingComment.Length > 0)
-                block.Append(" " + Comments.Marker + trailingComment);
+                block.Append(" " + _g358._g360 + trailingComment);
 
             if (apiDeclarationSuffix.Length > 0)
                 block.Append(apiDeclarationSuffix);
@@ -1019,8 +991,8 @@ internal sealed partial class CSharpToVbConverter
 
             if (closedDoWhile && blocks.Count > 0)
             {
-                AnalyzeFollowingLine(Lines, LineNumber, false, out _, out _, out _, out _, out _, out _, out _, out _);
-                Scopes.Instance.CloseScopesAbove(blocks.Count + 1);
+                Copyright_LorriVik_g2426(Lines, LineNumber, false, out _, out _, out _, out _, out _, out _, out _, out _);
+                _g2669.Copyright_LorriVik_g2136._g723(blocks.Count + 1);
             }
 
             if (typeHeaderSuffix.Length > 0)

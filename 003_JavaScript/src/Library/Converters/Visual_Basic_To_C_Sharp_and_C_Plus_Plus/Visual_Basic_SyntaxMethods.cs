@@ -16,7 +16,7 @@ using System.Runtime.InteropServices;
 
 using Object = System.Object;
 
-namespace InstantVBLogic;
+using InstantVBLogic;
 
 internal sealed partial class _g2323
 {
@@ -39,11 +39,11 @@ internal sealed partial class _g2323
                 else
                     currentBlock = new _g2219(_g2218.UnknownBlock, "");
 
-                if (_g2343.Count > 0 && currentBlock.Copyright_LorriVik_g2226 != _g683.WaitingForClosingBrace && (currentBlock._g2225 == _g2218.CheckedBlock || currentBlock._g2225 == _g2218.UncheckedBlock || currentBlock._g2225 == _g2218.FixedBlock))
+                if (_g2343.Count > 0 && currentBlock.Copyright_LorriVik_g2226 != _g683.WaitingForClosingBrace)
                     currentBlock._g2228();
-                else if (!(_g2343.Count > 0 && currentBlock.Copyright_LorriVik_g2226 == _g683.WaitingForClosingBrace) && (!Copyright_LorriVik_g2351 || _g2343.Count > 0 && currentBlock._g2225 == _g2218.SwitchBlock))
+                else if ((!Copyright_LorriVik_g2351 || _g2343.Count > 0 && currentBlock._g2225 == _g2218.SwitchBlock))
                     _g2343.Push(new _g2219(_g2218.UnknownBlock, _g683.WaitingForClosingBrace, _g1465.Copyright_LorriVik_g1476(line)));
-                else if (!(_g2343.Count > 0 && currentBlock.Copyright_LorriVik_g2226 == _g683.WaitingForClosingBrace) && Copyright_LorriVik_g2351)
+                else if (Copyright_LorriVik_g2351)
                 {
                     string indent = _g1465.Copyright_LorriVik_g1476(line);
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-internal sealed class EventConversion {
+internal sealed partial class EventConversion {
     private readonly bool skipConversion;
     private readonly string oldTypePrefix, newTypePrefix;
     public bool UsesExtraProperty { get; }
@@ -366,7 +366,7 @@ internal sealed class EventConversion {
                         name, out argumentText);
 
                     if (openParen == -1) {
-                        if (DelegateSignature._g2510) {
+                        if (HasDelegateSignature && DelegateSignature._g2510) {
                             if (_g1465.Copyright_LorriVik_g1481(line, expressionStart, name + ".Invoke(", false, true)) {
                                 openParen = line.IndexOf('(', expressionStart);
                             } else {

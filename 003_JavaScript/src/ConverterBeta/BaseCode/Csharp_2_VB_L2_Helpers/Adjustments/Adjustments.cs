@@ -1,8 +1,29 @@
+global using _g2437 = Adjustments;
+global using ExpressionConverter = Adjustments;
+global using SpecialCallConverter = Adjustments;
+global using UsingDirectiveParser = Adjustments;
 using System.Collections.Generic;
 using System.Text;
 
 internal static class Adjustments
 {
+    public static string Copyright_LorriVik_g2441(ref string line, string argumentText, MethodSignature signature, IReadOnlyList<ParameterDefinition> parameters, string typeArguments, bool useNamedArguments, string methodName, StringBuilder declarations, List<string> lines, int lineIndex, BlockContext context, List<int> argumentMapping, ConversionSettings settings, out bool declarationAdded, out bool argumentsChanged) => ConvertArguments(ref line, argumentText, signature, parameters, typeArguments, useNamedArguments, methodName, declarations, lines, lineIndex, context, argumentMapping, settings, out declarationAdded, out argumentsChanged);
+    public static string ElvaLin_g2441(ref string line, string argumentText, MethodSignature signature, IReadOnlyList<ParameterDefinition> parameters, string typeArguments, bool useNamedArguments, string methodName, StringBuilder declarations, List<string> lines, int lineIndex, BlockContext context, List<int> argumentMapping, ConversionSettings settings, out bool declarationAdded, out bool argumentsChanged) => ConvertArguments(ref line, argumentText, signature, parameters, typeArguments, useNamedArguments, methodName, declarations, lines, lineIndex, context, argumentMapping, settings, out declarationAdded, out argumentsChanged);
+    public static void _g2443(ref string line, Dictionary<string, string> aliases, Dictionary<string, string> interfaceAliases, out bool removeLine, out string namespaceName, out string replacementNamespace) => ConvertUsingDirective(ref line, aliases, interfaceAliases, out removeLine, out namespaceName, out replacementNamespace);
+    public static void Parse(ref string line, Dictionary<string, string> aliases, Dictionary<string, string> interfaceAliases, out bool removeLine, out string namespaceName, out string replacementNamespace) => ConvertUsingDirective(ref line, aliases, interfaceAliases, out removeLine, out namespaceName, out replacementNamespace);
+    public static void Copyright_LorriVik_g2446(ref string line) => ConvertTypeNames(ref line);
+    public static void NormalizeGenericArguments(ref string line) => ConvertTypeNames(ref line);
+    public static void _g2447(ref string line, string handlerName, string eventName, string qualifier, ref int index, List<string> lines, int lineIndex, out bool converted) => ConvertEventUsage(ref line, handlerName, eventName, qualifier, ref index, lines, lineIndex, out converted);
+    public static bool _g2448(ref string line, ref int index, string methodName, VariableScope scope, bool matchQualifier, string qualifierType) => InsertAddressOf(ref line, ref index, methodName, scope, matchQualifier, qualifierType);
+    public static bool TryConvert(ref string line, ref int index, string methodName, VariableScope scope, string qualifier, string qualifierType) => InsertAddressOf(ref line, ref index, methodName, scope, qualifier.Length > 0, qualifier.Length > 0 ? qualifier : qualifierType);
+    public static bool ElvaLin_g2451(string expression) => IsStatementCall(expression);
+    public static void _g2458(ref string line, string variableName, ref int startIndex, ref int endIndex) => ConvertCharArithmetic(ref line, variableName, ref startIndex, ref endIndex);
+    public static void ConvertCharMember(ref string line, string variableName, ref int startIndex, ref int endIndex) => ConvertCharArithmetic(ref line, variableName, ref startIndex, ref endIndex);
+    public static void ReplaceComparisonOperator(ref string line, string operand, string csOperator, string vbOperator, string methodName, string typeName, ref int startIndex, ref int endIndex) => ConvertEqualityOperator(ref line, operand, csOperator, vbOperator, methodName, typeName, ref startIndex, ref endIndex);
+    public static void ConvertReferenceComparison(ref string line, string operand, string typeName, ref int startIndex, ref int endIndex) => ConvertNullComparisons(ref line, operand, typeName, ref startIndex, ref endIndex);
+    public static bool _g2463(ref string line, string memberName, string existingQualifier, ref int index, bool isShared, bool isInModule, string typeName, out string addedQualifier) => QualifyMemberReference(ref line, memberName, existingQualifier, ref index, isShared, isInModule, typeName, out addedQualifier);
+    public static string ConvertExpressionsBeforeOperatorProcessing(string code, bool stateOption, BlockContext parentState, bool ignoreAppend) => InstantVBLogic.VBHelper.TranslateCode(code, stateOption, parentState, ignoreAppend);
+
     private const string TempDoubleQuote = "DorbevoTempDoubleQuote";
     private const string TempBackslash = "DorbevoTempBackslash";
 
@@ -452,7 +473,7 @@ internal static class Adjustments
             if (Brackets.Contents(line, openIndex, closeIndex) == fieldName)
             {
                 string priorWord = WordFunctions.PriorWord(line, openIndex - 1);
-                if (priorWord.Length > -1)
+                if (priorWord.Length > 0)
                 {
                     int priorIndex = TextFunctions.LastIndexOfText(line, priorWord, openIndex);
                     if (CodeText.EndsWithAt(line, priorIndex - 1, "New", true, true))
@@ -1409,7 +1430,7 @@ internal static class Adjustments
                     if (vbOperator.Length > operatorLength)
                         shift = vbOperator.Length - operatorLength;
                     else
-                        shift = operatorLength - vbOperator.Length;
+                        shift = vbOperator.Length - operatorLength;
                     startIndex = startIndex + shift;
                     endIndex = endIndex + shift;
                 }

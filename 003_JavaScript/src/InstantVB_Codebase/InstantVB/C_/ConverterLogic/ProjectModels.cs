@@ -11,7 +11,7 @@ public class Project
     }
 }
 
-public class ClassInfo
+public partial class ClassInfo
 {
     public string ClassName { get; }
     public List<string> DeclaredProperties { get; } = new List<string>();

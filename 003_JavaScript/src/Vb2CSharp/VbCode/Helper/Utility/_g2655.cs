@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-internal sealed class EventStub
+internal sealed partial class EventStub
 {
     public string TypeName {get;}
     public string Name {get;}

@@ -1,5 +1,14 @@
+global using _g2802 = DeclarationConverter;
+global using VariableDeclarations = DeclarationConverter;
+
 internal static class DeclarationConverter
 {
+	public static bool _g2803(string line, bool parseModifiers, out string modifiers, out string typeName, out string arrayRank, out System.Collections.Generic.List<string> names, out bool hasInitializer, out System.Collections.Generic.List<string> initializers, out bool hasTypeArguments, out string typeArguments) => ParseDeclaration(line, parseModifiers, out modifiers, out typeName, out arrayRank, out names, out hasInitializer, out initializers, out hasTypeArguments, out typeArguments);
+	public static void ConvertField(ref string line, bool isClassLevel) => ConvertMemberDeclaration(ref line, isClassLevel);
+	public static void ConvertConstant(ref string line, bool isClassLevel) => ConvertMemberDeclaration(ref line, isClassLevel);
+	public static void ConvertLocal(ref string line, _g2323 method, System.Collections.Generic.List<string> lines, ref int lineIndex) => ConvertLocalDeclaration(ref line, method, lines, ref lineIndex);
+	public static string Convert(string code, bool stateOption, _g2323 parentState, bool ignoreAppend) => InstantVBLogic.VBHelper.TranslateCode(code, stateOption, parentState, ignoreAppend);
+
 	public static bool ParseDeclaration(string line, bool parseModifiers, out string modifiers, out string typeName, out string arrayRank, out System.Collections.Generic.List<string> names, out bool hasInitializer, out System.Collections.Generic.List<string> initializers, out bool hasTypeArguments, out string typeArguments)
 	{
 		modifiers = "";
@@ -335,6 +344,8 @@ internal static class DeclarationConverter
 							else
 								line = line + inferredArrayRank + " " + _g1962._g1965 + " " + inferredType + inferredTypeArguments;
 						}
+						else
+							OptionProcessor.ProcessIntegerSlashIntegerIssue = true;
 						line = line + " = " + initializers[i];
 					}
 					else
@@ -473,7 +484,7 @@ internal static class DeclarationConverter
 							initializer = "";
 
 						if (isClassLevel)
-							line = _g1465.Copyright_LorriVik_g1476(line) + modifierPrefix + " " + name + " As (" + tupleTypes + ")" + arrayRank + initializer;
+							line = _g1465.Copyright_LorriVik_g1476(line) + modifierPrefix + name + " As (" + tupleTypes + ")" + arrayRank + initializer;
 						else
 							line = _g1465.Copyright_LorriVik_g1476(line) + "Dim " + name + " As (" + tupleTypes + ")" + arrayRank + initializer;
 					}

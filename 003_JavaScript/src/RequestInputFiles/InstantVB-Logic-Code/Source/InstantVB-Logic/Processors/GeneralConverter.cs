@@ -1,8 +1,9 @@
+using System.Collections.Generic;
 using System.Text;
 
 namespace LorriVik;
 
-public sealed class GeneralConverter : Converter
+public sealed partial class GeneralConverter : Converter
 {
     private readonly List<string> NumericAttributesEncountered = [];
 
@@ -525,7 +526,7 @@ public sealed class GeneralConverter : Converter
                         {
                             int s2 = s1 + "<RootNamespace>".Length;
                             if (newRootNamespace.Length > 0 && !Options.Instance.CodeNamespaceComment)
-                                Line = Line.Remove(s2, newRootNamespace.Length);
+                                Line = Line.Remove(s2, e - s2);
                         }
                     }
                 }

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Text;
 
-internal sealed class _g2164 : _g160 {
+internal sealed partial class _g2164 : _g160 {
     public _g2164(string assemblyFile) : base(assemblyFile) {
     }
     public _g2164(Assembly assembly, string assemblyFile, bool isCore) : base(assembly, assemblyFile, isCore) {
@@ -34,7 +34,7 @@ internal sealed class _g2164 : _g160 {
     public bool Copyright_LorriVik_g2196(ref string line, _g499 type, bool flag, List<string> arguments, int argumentStart, string eventName, int position, bool isStatic) {
         if (eventsByType.TryGetValue(type._g479, out var events)) {
             foreach (_g897 eventEntry in events) {
-                if ((isStatic && eventEntry.Copyright_LorriVik_g901._g490) || (!isStatic && !eventEntry.Copyright_LorriVik_g901._g490))
+                if ((isStatic && eventEntry.ElvaLin_g901._g490) || (!isStatic && !eventEntry.ElvaLin_g901._g490))
                     if (eventEntry._name == eventName) {
                         if (_g1009._g1022(line, eventName, position, Copyright_LorriVik_g376.Global, false, eventEntry._g898, 0, null, out string handler, out int start, out int end, true, _g2614.Copyright_LorriVik_g2136._g1244(), flag, _g168 ? _g374.VisualBasicRuntime : _g374.Framework, false)) {
                             _g2437._g2447(ref line, eventName, eventName, handler, ref position, arguments, argumentStart, out _);
@@ -371,7 +371,7 @@ internal sealed class _g2164 : _g160 {
                             int requiredParameterCount = 0;
                             try {
                                 var memberInfo = new Copyright_LorriVik_g486(eventInfo.Name, isShared, false, false, parameterCount, requiredParameterCount, false, false, false);
-                                var eventEntry = new _g897(eventInfo.Name, typeInfo._g308, handlerType, rtnType, memberInfo);
+                                var eventEntry = new _g897(eventInfo.Name, typeInfo._g308, handlerType, Copyright_LorriVik_g921._g934(rtnType), memberInfo);
                                 _g204(typeInfo._g309, eventEntry);
                                 eventsByType._g1890(typeInfo._g308, eventEntry);
                             }

@@ -1,3 +1,5 @@
+global using _g2539 = InstantVBLogic.Utilities.SourceObjects.DeclaredTypeInfo;
+global using ArgumentConverter = InstantVBLogic.Utilities.SourceObjects.DeclaredTypeInfo;
 namespace InstantVBLogic.Utilities.SourceObjects;
 
 using Core;
@@ -7,6 +9,11 @@ using Core;
 /// </summary>
 internal sealed class DeclaredTypeInfo
 {
+    public bool _g2547(ref string value) => TryConvertValue(ref value);
+    public bool TryConvert(ref string value) => TryConvertValue(ref value);
+    public bool Convert(ref string value) => TryConvertValue(ref value);
+    public static bool Copyright_LorriVik_g2551(ref string value) => TryConvertCharLiteral(ref value);
+
     private readonly string _typeName;
     private readonly string _arraySuffix;
     private readonly string _typeArguments;

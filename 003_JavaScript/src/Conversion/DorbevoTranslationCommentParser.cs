@@ -1,0 +1,25 @@
+using System.Collections.Generic;
+
+// Final pass: lines that produce no VB code, the user's custom string replacements, and expression helpers.
+internal static class DorbevoTranslationCommentParser
+{
+    // True if the line is fully handled and produces no output: a C# empty statement (";") has no VB counterpart.
+    public static bool ProcessLine(string code, List<string> lines, ref int lineIndex, string lineComment)
+    {
+        return code.Trim() == ";" && lineComment.Length == 0;
+    }
+
+    // Applies the user's custom string replacements (text to find, replacement) to the converted line.
+    public static void ProcessPatternRuleMatch(ref string code)
+    {
+        foreach (_g482 replacement in _g1632.Copyright_LorriVik_g1451)
+        {
+            if (replacement._find.Length > 0)
+                code = code.Replace(replacement._find, replacement._replacement);
+        }
+    }
+
+    public static string ParseExpression(string code, int index, _g1534 boundary) => Copyright_LorriVik_g1536._g1600(code, index, boundary);
+
+    public static int FindNextCodeLine(List<string> lines, int startIndex) => Copyright_LorriVik_g1536.Copyright_LorriVik_g1591(lines, startIndex);
+}

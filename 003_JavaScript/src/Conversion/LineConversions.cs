@@ -1,0 +1,333 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+/// <summary>
+/// Line-level steps of the line converter: inline comments, joined lines, declaration keywords, literals.
+/// </summary>
+internal static class LineConversions
+{
+    /// <summary>
+    /// Takes the inline comments (`/* ... */`) out of the line; Restore writes them back as a trailing VB comment.
+    /// </summary>
+    public static void Protect(ref string line, List<string> store)
+    {
+        int start;
+        while ((start = _g1465._g1504(line, "/*", 0, true)) > -1)
+        {
+            int end = line.IndexOf("*/", start + 2, StringComparison.Ordinal);
+            if (end == -1)
+                return;
+            store.Add(line.Substring(start + 2, end - start - 2).Trim());
+            line = line.Substring(0, start).TrimEnd() + (end + 2 < line.Length ? " " + line.Substring(end + 2).TrimStart() : "");
+        }
+    }
+
+    /// <summary>
+    /// Appends the comments taken out by Protect and restores the placeholders of string escapes and of `&amp;`.
+    /// </summary>
+    public static void Restore(ref string line, List<string> store)
+    {
+        foreach (string comment in store)
+        {
+            if (comment.Length > 0)
+                line += " " + _g358._g360 + " " + comment;
+        }
+        store.Clear();
+        Adjustments.RestoreTempEscapes(ref line);
+        line = line.Replace(MemberTypeInfo.TempAmpersand, "&");
+    }
+
+    /// <summary>
+    /// A statement whose parentheses or brackets are still open continues on the next lines: they are joined
+    /// (and become "ignore"); their trailing comments are kept. Lines that open a brace block (lambdas,
+    /// initializers) are left to the lambda and initializer handling.
+    /// </summary>
+    public static void JoinContinuedLines(ref string line, List<string> lines, int lineIndex, ref string trailingComment)
+    {
+        JoinAttributeLines(ref line, lines, lineIndex);
+        int depth = OpenBracketCount(line);
+        int next = lineIndex + 1;
+        while (depth > 0 && next < lines.Count && line.IndexOf('{') == -1)
+        {
+            string continuation = lines[next];
+            if (continuation == "ignore" || continuation.TrimStart().StartsWith('#') || continuation.IndexOf('{') > -1)
+                return;
+            string comment;
+            _g358._g367(ref continuation, out comment);
+            if (comment.Length > 0)
+                trailingComment = trailingComment.Length > 0 ? trailingComment + " " + comment.TrimStart() : comment;
+            line = line.TrimEnd() + " " + continuation.Trim();
+            lines[next] = "ignore";
+            depth = OpenBracketCount(line);
+            next++;
+        }
+    }
+
+    /// <summary>
+    /// An attribute line (`[Obsolete]`, `[return: X]`) belongs to the declaration on the next code line: they are
+    /// joined, so the attributes are converted with the declaration they apply to.
+    /// </summary>
+    private static void JoinAttributeLines(ref string line, List<string> lines, int lineIndex)
+    {
+        int next = lineIndex + 1;
+        while (IsAttributeOnly(line) && next < lines.Count)
+        {
+            string nextLine = lines[next].Trim();
+            if (nextLine.Length == 0)
+            {
+                next++;
+                continue;
+            }
+            if (nextLine == "ignore" || nextLine.StartsWith('#') || nextLine.StartsWith("//", StringComparison.Ordinal))
+                return;
+            line = line.TrimEnd() + " " + nextLine;
+            lines[next] = "ignore";
+            next++;
+        }
+    }
+
+    private static bool IsAttributeOnly(string line)
+    {
+        string trimmed = line.Trim();
+        int index = 0;
+        while (index < trimmed.Length && trimmed[index] == '[')
+        {
+            int close = _g327._g332(trimmed, index);
+            if (close == -1)
+                return false;
+            index = close + 1;
+            while (index < trimmed.Length && char.IsWhiteSpace(trimmed[index]))
+                index++;
+        }
+        return index > 0 && index == trimmed.Length;
+    }
+
+    /// <summary>
+    /// A declaration that is not finished on its line (it ends with `=`, `,` or an operator, or has open
+    /// brackets: an event with its initializer on the next lines) is joined with the following lines.
+    /// </summary>
+    public static void JoinDeclaration(ref string line, List<string> lines, int lineIndex)
+    {
+        for (int next = lineIndex + 1; IsUnfinished(line) && next < lines.Count && lines[next] != "ignore"; next++)
+        {
+            line = line.TrimEnd() + " " + lines[next].Trim();
+            lines[next] = "ignore";
+        }
+    }
+
+    /// <summary>
+    /// A `using (...)` statement whose resource list continues on the next lines is joined into one line.
+    /// </summary>
+    public static void JoinUsingStatement(ref string line, List<string> lines, int lineIndex)
+    {
+        string unused = "";
+        JoinContinuedLines(ref line, lines, lineIndex, ref unused);
+    }
+
+    /// <summary>
+    /// Line preparation: trailing blanks go, and `};` (end of an initializer or type) becomes `}`.
+    /// </summary>
+    public static void PrepareLine(ref string line)
+    {
+        line = line.TrimEnd();
+        if (line.TrimStart() == "};")
+            line = line.Substring(0, line.Length - 1);
+    }
+
+    /// <summary>
+    /// Statement preparation: a `with` expression (record copy) is marked for the WithExpressions note.
+    /// </summary>
+    public static void PrepareStatement(ref string line)
+    {
+        if (_g1465._g1504(line, " @with", 0, true) == -1)
+        {
+            line = _g1465._g1498(line, " with {", " @with {", true, true);
+            line = _g1465._g1498(line, " with{", " @with{", true, true);
+        }
+    }
+
+    /// <summary>
+    /// Declaration modifiers without a VB counterpart are dropped (volatile, required, scoped).
+    /// </summary>
+    public static void ConvertDeclarationKeywords(ref string line)
+    {
+        foreach (string modifier in new[] { "volatile ", "required ", "scoped " })
+        {
+            if (_g1465._g1507(line, modifier.Trim(), 0, true) > -1)
+                line = _g1465._g1500(line, modifier, "", false, true);
+        }
+    }
+
+    /// <summary>
+    /// C# type names in a declaration become VB type names.
+    /// </summary>
+    public static void ConvertDeclarationTypes(ref string line)
+    {
+        Adjustments.ConvertTypeNames(ref line);
+    }
+
+    /// <summary>
+    /// Binary literals and numeric literal suffixes: f to F, m to D (Decimal), d to R (Double); L, U, UL stay.
+    /// </summary>
+    public static void ConvertLiterals(ref string line)
+    {
+        Adjustments.ConvertBinaryLiterals(ref line);
+        var result = new StringBuilder(line.Length);
+        for (int index = 0; index < line.Length; index++)
+        {
+            int literalEnd = _g327.LiteralEnd(line, index);
+            if (literalEnd > index)
+            {
+                result.Append(line, index, literalEnd + 1 - index);
+                index = literalEnd;
+                continue;
+            }
+            char c = line[index];
+            bool numberStart = char.IsDigit(c) && (index == 0 || !_g947._g949(line[index - 1]) && line[index - 1] != '.' && line[index - 1] != '&');
+            if (!numberStart)
+            {
+                result.Append(c);
+                continue;
+            }
+            int end = index;
+            while (end < line.Length && (char.IsDigit(line[end]) || line[end] == '.' || line[end] == '_'))
+                end++;
+            result.Append(line, index, end - index);
+            if (end < line.Length && !(end + 1 < line.Length && _g947._g949(line[end + 1])))
+            {
+                switch (line[end])
+                {
+                    case 'f':
+                    case 'F':
+                        result.Append('F');
+                        end++;
+                        break;
+                    case 'm':
+                    case 'M':
+                        result.Append('D');
+                        end++;
+                        break;
+                    case 'd':
+                    case 'D':
+                        result.Append('R');
+                        end++;
+                        break;
+                }
+            }
+            index = end - 1;
+        }
+        line = result.ToString();
+    }
+
+    /// <summary>
+    /// Final clean-up of a statement: a leftover empty statement `;` and trailing blanks go.
+    /// </summary>
+    public static void FinishStatement(ref string line)
+    {
+        line = line.TrimEnd();
+        if (line.EndsWith(';') && _g1465._g1504(line, ";", 0, true) == line.Length - 1)
+            line = line.Substring(0, line.Length - 1).TrimEnd();
+    }
+
+    /// <summary>
+    /// Interface members: the access and inheritance modifiers VB doesn't allow there are dropped;
+    /// a member with an implementation (static, sealed) can't be declared and is skipped.
+    /// </summary>
+    public static void CheckInterfaceMember(ref string line, out bool skip)
+    {
+        skip = _g1465._g1507(line, "sealed", 0, true) > -1;
+        foreach (string modifier in new[] { "public ", "internal ", "abstract ", "virtual " })
+            line = _g1465._g1500(line, modifier, "", false, true);
+    }
+
+    /// <summary>
+    /// A property's `init` accessor (C# 9) becomes a `set` accessor, VB's nearest counterpart.
+    /// </summary>
+    public static void CheckPropertyHeader(string line, List<string> lines, int lineIndex, StringBuilder output)
+    {
+        int depth = 0;
+        for (int next = lineIndex + 1; next < lines.Count; next++)
+        {
+            string trimmed = lines[next].Trim();
+            if (trimmed == "{")
+                depth++;
+            else if (trimmed == "}" && --depth <= 0)
+                return;
+            else if (depth == 1 && (trimmed == "init" || trimmed == "init;" || trimmed.StartsWith("init ", StringComparison.Ordinal) || trimmed.EndsWith(" init;", StringComparison.Ordinal)))
+                lines[next] = _g1465._g1500(lines[next], "init", "set", false, true);
+            else if (depth == 0 && trimmed.Length > 0)
+                return;
+        }
+    }
+
+    /// <summary>
+    /// `unchecked(expr)` and `checked(expr)` keep only the expression; isUnchecked tells an unchecked one was found.
+    /// </summary>
+    public static void ExtractUnchecked(ref string line, out bool isUnchecked)
+    {
+        isUnchecked = false;
+        foreach (string keyword in new[] { "unchecked", "checked" })
+        {
+            int index;
+            while ((index = _g1465._g1507(line, keyword, 0, true)) > -1)
+            {
+                int open = index + keyword.Length;
+                if (_g1465._g1520(line, open) != '(')
+                    break;
+                open = line.IndexOf('(', open);
+                int close = _g327._g332(line, open);
+                if (close == -1)
+                    break;
+                line = line.Substring(0, index) + "(" + line.Substring(open + 1, close - open - 1) + ")" + line.Substring(close + 1);
+                isUnchecked |= keyword == "unchecked";
+            }
+        }
+    }
+
+    /// <summary>
+    /// The number of `case` labels directly in the body of the switch that starts at lineIndex.
+    /// </summary>
+    public static void CountCases(List<string> lines, int lineIndex, ref int caseCount)
+    {
+        caseCount = 0;
+        int depth = 0;
+        for (int next = lineIndex + 1; next < lines.Count; next++)
+        {
+            string trimmed = lines[next].Trim();
+            if (trimmed == "{")
+                depth++;
+            else if (trimmed == "}" && --depth == 0)
+                return;
+            else if (depth == 1 && trimmed.StartsWith(_g738.Case + " ", StringComparison.Ordinal))
+                caseCount++;
+        }
+    }
+
+    private static bool IsUnfinished(string line)
+    {
+        string trimmed = line.TrimEnd();
+        return trimmed.Length > 0 && !trimmed.EndsWith(';') && ("=,+-*/.(<".IndexOf(trimmed[trimmed.Length - 1]) > -1 || OpenBracketCount(trimmed) > 0);
+    }
+
+    private static int OpenBracketCount(string line)
+    {
+        int depth = 0;
+        for (int index = 0; index < line.Length; index++)
+        {
+            int literalEnd = _g327.LiteralEnd(line, index);
+            if (literalEnd > index)
+            {
+                index = literalEnd;
+                continue;
+            }
+            if (line[index] == '/' && index + 1 < line.Length && line[index + 1] == '/')
+                break;
+            if (line[index] == '(' || line[index] == '[')
+                depth++;
+            else if (line[index] == ')' || line[index] == ']')
+                depth--;
+        }
+        return depth;
+    }
+}

@@ -1,0 +1,24 @@
+// Final pass: finds the "Loop While ..." line that closes a "Do" line.
+internal static class LoopCloseStatement
+{
+    // Index of the line closing the Do at doLineIndex (nested Do/Loop pairs are skipped),
+    // or -1 if there is none or it is not a "Loop While" line.
+    public static int FindEnd(System.Collections.Generic.List<string> lines, int doLineIndex)
+    {
+        int depth = 0;
+        for (int index = doLineIndex; index < lines.Count; index++)
+        {
+            string line = lines[index].Trim();
+            if (line == "Do" || _g1432._g1439(line, "Do "))
+                depth++;
+            else if (line == "Loop" || _g1432._g1439(line, "Loop "))
+            {
+                depth--;
+                if (depth == 0)
+                    return _g1432._g1439(line, "Loop While ") ? index : -1;
+            }
+        }
+
+        return -1;
+    }
+}

@@ -1,0 +1,132 @@
+using System.Collections.Generic;
+using System.Text;
+
+/// <summary>
+/// Rewrites that depend on what is declared in the current scope (locals, events), for one statement line.
+/// </summary>
+internal sealed class Scopes
+{
+    public static Scopes Instance { get; } = new Scopes();
+
+    private Scopes()
+    {
+    }
+
+    /// <summary>
+    /// Forgets the locals declared in blocks deeper than blockLevel.
+    /// </summary>
+    public void CloseScopesAbove(int blockLevel) => _g2669.Copyright_LorriVik_g2136._g723(blockLevel);
+
+    public bool IsLocalVariable(string name) => SymbolTable.Instance.IsLocalVariable(name);
+
+    public bool IsParameter(string name) => SymbolTable.Instance.IsParameter(name);
+
+    /// <summary>
+    /// Raising an event of the current type (`E(args)`, `E?.Invoke(args)`, `E.Invoke(args)`) becomes RaiseEvent;
+    /// other references to the event (wiring, the null check guarding a raise) go to Adjustments.ConvertEventUsage.
+    /// The line becomes "ignore" when it was only a guard around a raise.
+    /// </summary>
+    public void ConvertEventWiring(ref string line, _g585 statementType, List<string> lines, int lineIndex)
+    {
+        string indent = _g1465.Copyright_LorriVik_g1476(line);
+        string statement = line.Trim();
+        if (statement.StartsWith(_g1962.Me + ".", System.StringComparison.Ordinal))
+            statement = statement.Substring(_g1962.Me.Length + 1);
+        string name = _g947.Copyright_LorriVik_g956(statement, 0);
+        if (name.Length > 0 && SymbolTable.Instance._g2674(name))
+        {
+            string rest = statement.Substring(name.Length);
+            foreach (string invoke in new[] { "?.Invoke(", ".Invoke(", "(" })
+            {
+                if (rest.StartsWith(invoke, System.StringComparison.Ordinal) && rest.EndsWith(')'))
+                {
+                    line = indent + _g1962.RaiseEvent + " " + name + rest.Substring(invoke.Length - 1);
+                    return;
+                }
+            }
+        }
+
+        int index = -1;
+        while ((index = FindIdentifier(line, index + 1, out string candidate)) > -1)
+        {
+            string qualifier = index > 3 && line.Substring(0, index).EndsWith(_g1962.Me + ".", System.StringComparison.Ordinal) ? _g1962.Me : "";
+            if (qualifier.Length == 0 && index > 0 && line[index - 1] == '.' || !SymbolTable.Instance._g2674(candidate))
+            {
+                index += candidate.Length - 1;
+                continue;
+            }
+            bool converted;
+            Adjustments.ConvertEventUsage(ref line, candidate, candidate, qualifier, ref index, lines, lineIndex, out converted);
+            if (line == "ignore" || converted)
+                return;
+            index += candidate.Length - 1;
+        }
+    }
+
+    /// <summary>
+    /// Compound assignments VB lacks: `x %= y` and `x ??= y`.
+    /// </summary>
+    public void ConvertAssignments(ref string line, bool isDeclaration, _g2323 converter)
+    {
+        if (isDeclaration)
+            return;
+        foreach (string op in new[] { "%=", "??=" })
+        {
+            int index = _g1465._g1504(line, op, 0, true);
+            if (index == -1)
+                continue;
+            string target = line.Substring(0, index).Trim();
+            string value = line.Substring(index + op.Length).Trim();
+            string indent = _g1465.Copyright_LorriVik_g1476(line);
+            line = op == "%="
+                ? indent + target + " = " + target + " Mod " + value
+                : indent + target + " = If(" + target + ", " + value + ")";
+            return;
+        }
+    }
+
+    /// <summary>
+    /// `new` (object and array creation) becomes New.
+    /// </summary>
+    public void ConvertNewExpressions(ref string line, List<string> lines, int lineIndex, StringBuilder output, bool isDeclaration, _g2323 converter, _g1288 context)
+    {
+        line = _g1465._g1500(line, _g738.New, _g1962.New, true, true);
+    }
+
+    /// <summary>
+    /// Element access `a[i]` becomes `a(i)` (attribute brackets at the start of a line are left alone).
+    /// </summary>
+    public void ConvertIndexing(ref string line, List<string> lines, int lineIndex, StringBuilder output, bool isDeclaration, _g2323 converter, _g1288 context)
+    {
+        int index = -1;
+        while ((index = _g1465._g1504(line, '[', index + 1)) > -1)
+        {
+            if (line.Substring(0, index).Trim().Length == 0)
+                continue;
+            int close = _g327._g332(line, index);
+            if (close == -1)
+                return;
+            line = line.Substring(0, index) + "(" + line.Substring(index + 1, close - index - 1) + ")" + line.Substring(close + 1);
+        }
+    }
+
+    private static int FindIdentifier(string line, int start, out string name)
+    {
+        for (int index = start; index < line.Length; index++)
+        {
+            int literalEnd = _g327.LiteralEnd(line, index);
+            if (literalEnd > index)
+            {
+                index = literalEnd;
+                continue;
+            }
+            if (_g947._g950(line[index]) && (index == 0 || !_g947._g949(line[index - 1])))
+            {
+                name = _g947.Copyright_LorriVik_g956(line, index);
+                return index;
+            }
+        }
+        name = "";
+        return -1;
+    }
+}

@@ -1,0 +1,38 @@
+using System.Collections.Generic;
+
+internal static partial class _g1892
+{
+    /// <summary>
+    /// Conditional compilation in the main pass: at #if the converter state and the scope are saved; every
+    /// #elif/#else branch starts again from the saved state (each branch is converted as if it were the only one);
+    /// #endif drops the saved state, so conversion goes on with the state the last branch left.
+    /// </summary>
+    public static void Copyright_LorriVik_g1911(string line, List<string> lines, int lineIndex, Stack<_g2323> stateStack, ref _g2323 state, Stack<_g2614> scopeStack)
+    {
+        string keyword = _g947._g957(line, 1).ToLowerInvariant();
+        switch (keyword)
+        {
+            case "if":
+                stateStack.Push(state._g357);
+                scopeStack.Push(_g2614.Copyright_LorriVik_g2136._g357);
+                break;
+            case "elif":
+            case "elseif":
+            case "else":
+                if (stateStack.Count > 0)
+                {
+                    state = stateStack.Peek()._g357;
+                    _g2614.RestoreFrom(scopeStack);
+                }
+                break;
+            case "endif":
+            case "end":
+                if (stateStack.Count > 0 && (keyword == "endif" || line.TrimEnd().EndsWith("If", System.StringComparison.OrdinalIgnoreCase)))
+                {
+                    stateStack.Pop();
+                    scopeStack.Pop();
+                }
+                break;
+        }
+    }
+}

@@ -1,0 +1,113 @@
+global using EventHandlers = _g2243;
+global using StatementClassifier = _g2243;
+
+using System.Text;
+
+// Event subscriptions: "source.Event += handler;" becomes "AddHandler source.Event, AddressOf handler"
+// ("-=": RemoveHandler). In InitializeComponent the wireups of the class's own methods become 'Handles'
+// clauses of those methods instead (the pre-pass registers them with ClassScope.RegisterAddHandler).
+internal static class _g2243
+{
+    // Is the statement an event subscription (+=) or unsubscription (-=) of a handler?
+    public static bool _g597(string statement, _g584 kind, bool inInitializeComponent, StringBuilder output)
+    {
+        _g2247(statement, kind, out string eventReference, out string handlerName, out bool isExcluded, out int start, out _);
+        if (start == -1 || !_g947._g952(eventReference))
+            return false;
+
+        string handler = statement.Substring(start).Trim().TrimEnd(';').TrimEnd();
+        if (_g1432._g1439(handler, "new ") || _g1432._g1439(handler, "New ") || _g1432._g1439(handler, "AddressOf ") || _g1432._g1439(handler, "delegate") || _g1465._g1504(handler, "=>", 0) > -1)
+            return true;
+
+        // a method group: accepted in designer code, for the class's own methods and for known events
+        return handlerName.Length > 0 && (inInitializeComponent || _g2669.Copyright_LorriVik_g2136._g1370(handlerName) || _g2669.Copyright_LorriVik_g2136._g2674(_g947._g953(eventReference, -1)));
+    }
+
+    public static bool IsStatement(string statement, _g584 kind, bool inInitializeComponent, StringBuilder output) => _g597(statement, kind, inInitializeComponent, output);
+    public static bool Is(string statement, _g584 kind, bool inInitializeComponent, StringBuilder output) => _g597(statement, kind, inInitializeComponent, output);
+
+    // "x.E -= h;" -> "RemoveHandler x.E, AddressOf h"
+    public static void _g2244(ref string statement) => ConvertHandlerStatement(ref statement, _g584.RemoveHandlerStatement);
+
+    public static void ConvertRemoveHandler(ref string statement) => _g2244(ref statement);
+
+    // "x.E += h;" -> "AddHandler x.E, AddressOf h"; in InitializeComponent a wireup that became a 'Handles'
+    // clause is dropped (handled) and a note with the original line is written to output instead.
+    public static void _g2245(ref string statement, _g2323 context, StringBuilder output, out bool handled)
+    {
+        _g2247(statement, _g584.AddHandlerStatement, out _, out string handlerName, out bool isExcluded, out _, out _);
+        handled = context != null && context._g2349 && Options._g2552._g2575 && handlerName.Length > 0 && !isExcluded;
+        if (handled)
+        {
+            _g1041._g1063(WarningKind.InitializeComponentEventWireupsConvertedToHandles);
+            if (output != null)
+                _g1041.Copyright_LorriVik_g1056(output);
+            return;
+        }
+
+        ConvertHandlerStatement(ref statement, _g584.AddHandlerStatement);
+    }
+
+    public static void ConvertAddHandler(ref string statement, _g2323 context, StringBuilder output, out bool handled) => _g2245(ref statement, context, output, out handled);
+
+    // Splits "source.Event += handler;": eventReference = "source.Event" (without this./Me.), handlerName = the
+    // method of this class that handles it ("" for a lambda); isExcluded if the handler is not such a method
+    // (another object's method). start..end = the handler expression (start -1 if not a subscription).
+    public static void _g2247(string statement, _g584 kind, out string eventReference, out string handlerName, out bool isExcluded, out int start, out int end)
+    {
+        eventReference = "";
+        handlerName = "";
+        isExcluded = true;
+        end = statement.TrimEnd().TrimEnd(';').TrimEnd().Length;
+        int operatorIndex = _g1465._g1504(statement, kind == _g584.AddHandlerStatement ? "+=" : "-=", 0);
+        start = operatorIndex == -1 ? -1 : operatorIndex + 2;
+        if (start == -1)
+            return;
+
+        eventReference = WithoutSelf(statement.Substring(0, operatorIndex).Trim());
+        string handler = statement.Substring(start, System.Math.Max(end - start, 0)).Trim();
+        if (_g1432._g1439(handler, "new ") || _g1432._g1439(handler, "New "))
+        {
+            int openIndex = handler.IndexOf('(');
+            handler = openIndex == -1 ? "" : _g327._g329(handler, openIndex);
+        }
+        else if (_g1432._g1439(handler, "AddressOf "))
+            handler = handler.Substring("AddressOf ".Length).Trim();
+
+        handler = WithoutSelf(handler);
+        if (_g947.IsValid(handler))
+        {
+            handlerName = handler;
+            isExcluded = false;
+        }
+    }
+
+    private static void ConvertHandlerStatement(ref string statement, _g584 kind)
+    {
+        int operatorIndex = _g1465._g1504(statement, kind == _g584.AddHandlerStatement ? "+=" : "-=", 0);
+        if (operatorIndex == -1)
+            return;
+
+        string eventReference = statement.Substring(0, operatorIndex).Trim();
+        string handler = statement.Substring(operatorIndex + 2).Trim().TrimEnd(';').TrimEnd();
+        if (_g1432._g1439(handler, "new ") || _g1432._g1439(handler, "New "))
+        {
+            int openIndex = handler.IndexOf('(');
+            if (openIndex > -1 && _g327._g332(handler, openIndex) == handler.Length - 1)
+                handler = _g327._g329(handler, openIndex);
+        }
+
+        if (!_g1432._g1439(handler, "AddressOf ") && _g1465._g1504(handler, "=>", 0) == -1 && !_g1432._g1439(handler, "delegate") && _g947._g952(handler))
+            handler = "AddressOf " + handler;
+
+        string keyword = kind == _g584.AddHandlerStatement ? "AddHandler " : "RemoveHandler ";
+        statement = _g1465.Copyright_LorriVik_g1476(statement) + keyword + eventReference + ", " + handler;
+    }
+
+    private static string WithoutSelf(string name)
+    {
+        if (_g1432._g1439(name, "this."))
+            return name.Substring("this.".Length);
+        return _g1432._g1439(name, "Me.") ? name.Substring("Me.".Length) : name;
+    }
+}

@@ -1,0 +1,255 @@
+global using CSharpToVbConverter = _g2323;
+global using BlockContext = _g2323;
+global using StaticOperatorsData = _g2323;
+
+using System.Collections.Generic;
+using System.Text;
+using InstantVBLogic;
+
+/// <summary>
+/// The per-line C#-to-VB converter (CSharpToVbConverter): state names used by ConvertLine and by the other passes,
+/// and the line rewrites that have no numbered counterpart.
+/// </summary>
+internal sealed partial class _g2323
+{
+    // inline comments of the line being converted (fresh per line: clones made for nested conversions must not share it)
+    private List<string> protectedComments = new List<string>();
+
+    // set while the lines of a file-scoped namespace are converted that the source already indents
+    private bool closingFileScopedNamespace;
+
+    private bool firstEnumMember;
+
+    public void _g2355(ref string line, List<string> lines, ref int lineIndex, StringBuilder output, bool isFragment, bool ignoreAppend, _g1288 lineContext)
+    {
+        protectedComments = new List<string>();
+        ConvertLine(ref line, lines, ref lineIndex, output, isFragment, ignoreAppend, lineContext);
+    }
+
+    private Stack<_g2219> blocks => _g2343;
+    private List<string> pendingLines => _g2335;
+    private string scopeVariables => Copyright_LorriVik_g2346;
+    private string iteratorName => _g2348;
+    private _g2539 returnConverter => _g2334;
+    private string underscorePlaceholder => _g2325;
+    private bool trackHandlers => _g2349;
+    private bool keepGetItem => Copyright_LorriVik_g2336;
+    private ref int accessorCount => ref _g2328;
+    private ref int caseCount => ref _g2327;
+
+    private bool inMethodBody
+    {
+        get => Copyright_LorriVik_g2351;
+        set => Copyright_LorriVik_g2351 = value;
+    }
+
+    private bool inEnum
+    {
+        get => _g2337;
+        set => _g2337 = value;
+    }
+
+    // the members of a file-scoped namespace get one indent level more (VB has only block namespaces)
+    private bool inFileScopedNamespace => _g2614.Copyright_LorriVik_g2136._g1250 == _g2614.Copyright_LorriVik_g2136.FileScopedNamespace;
+
+    // names other passes use for the same state (Adjustments: BlockContext; AttributeTranslator; Phase5 members)
+    public Stack<_g2219> OpenBlocks => _g2343;
+    public string MethodName => Copyright_LorriVik_g2346;
+    public string OuterMethodName => _g2348;
+    public Stack<_g2219> BlockStack => _g2343;
+    public string PropertyName => _g2348;
+    private Stack<_g2219> _localDeclarations => _g2343;
+    private string _currentScope => Copyright_LorriVik_g2346;
+    private string _currentMemberName => _g2348;
+
+    // statements can be extracted out of an expression only where statements are allowed
+    private bool ExtractAssignmentsWithinExpressions => Copyright_LorriVik_g2351;
+
+    /// <summary>
+    /// `default(T)` and the `default` literal become Nothing (a `default:` label is left to the switch handling).
+    /// </summary>
+    private void ConvertDefaultValues(ref string line)
+    {
+        int index = -1;
+        while ((index = _g1465._g1507(line, "default", index + 1, true)) > -1)
+        {
+            int next = index + "default".Length;
+            char following = _g1465._g1520(line, next);
+            if (following == ':')
+                continue;
+            int end = next;
+            if (following == '(')
+            {
+                int open = line.IndexOf('(', next);
+                int close = _g327._g332(line, open);
+                if (close == -1)
+                    return;
+                end = close + 1;
+            }
+            line = line.Substring(0, index) + _g1962.Nothing + line.Substring(end);
+        }
+    }
+
+    /// <summary>
+    /// Indexer arguments: `.ToString()[i]` gets `.Chars`, char literals used as indexes become numbers.
+    /// </summary>
+    private void ConvertIndexers(ref string line)
+    {
+        _g2414(ref line);
+        Copyright_LorriVik_g2386(ref line);
+    }
+
+    /// <summary>
+    /// `is null` / `is not null` patterns become Is Nothing / IsNot Nothing.
+    /// </summary>
+    private void ConvertPatternMatching(ref string line)
+    {
+        foreach (string notKeyword in new[] { "not", "@not" })
+        {
+            line = _g1465._g1498(line, " is " + notKeyword + " " + _g1962.Nothing, " IsNot " + _g1962.Nothing, true, true);
+            line = _g1465._g1498(line, " is " + notKeyword + " null", " IsNot " + _g1962.Nothing, true, true);
+        }
+        line = _g1465._g1498(line, " is " + _g1962.Nothing, " Is " + _g1962.Nothing, true, true);
+        line = _g1465._g1498(line, " is null", " Is " + _g1962.Nothing, true, true);
+    }
+
+    /// <summary>
+    /// `a?.b` becomes DorbevoTempSpecialIfOperator(a Is Nothing, Nothing, a.b), which the final pass
+    /// (DorbevoTempSpecialIfOperator.Convert) turns back into VB's `a?.b`; it keeps the `?` away from the ternary handling.
+    /// </summary>
+    private void ConvertNullConditional(ref string line)
+    {
+        int index = line.Length;
+        while (index > 0 && (index = line.LastIndexOf("?.", index - 1, System.StringComparison.Ordinal)) > 0)
+        {
+            if (_g1465._g1504(line, "?.", index, true) != index)
+                continue;
+            string target = _g947._g954(line, index - 1);
+            if (target.Length == 0)
+                continue;
+            int targetStart = index - target.Length;
+            int memberEnd = index + 2;
+            while (memberEnd < line.Length && _g947._g949(line[memberEnd]))
+                memberEnd++;
+            if (memberEnd < line.Length && line[memberEnd] == '(')
+            {
+                int close = _g327._g332(line, memberEnd);
+                if (close == -1)
+                    return;
+                memberEnd = close + 1;
+            }
+            string access = target + "." + line.Substring(index + 2, memberEnd - index - 2);
+            line = line.Substring(0, targetStart) + "DorbevoTempSpecialIfOperator(" + target + " Is " + _g1962.Nothing + ", " +
+                   _g1962.Nothing + ", " + access + ")" + line.Substring(memberEnd);
+            index = targetStart;
+        }
+    }
+
+    /// <summary>
+    /// `c ? a : b` becomes If(c, a, b), nested ones included.
+    /// </summary>
+    private void ConvertTernaries(ref string line)
+    {
+        List<string> unused = null;
+        _g2383(ref line, ref unused, true);
+    }
+
+    private void ConvertNameOf(ref string line)
+    {
+        line = _g1465._g1500(line, "nameof", "NameOf", true, true);
+    }
+
+    /// <summary>
+    /// `x.GetType() == GetType(T)` compares types: VB writes Is / IsNot.
+    /// </summary>
+    private void ConvertTypeComparisons(ref string line, string typeName)
+    {
+        if (_g1465._g1504(line, "GetType(", 0, true) == -1)
+            return;
+        line = _g1465._g1498(line, ") == GetType(", ") Is GetType(", true, true);
+        line = _g1465._g1498(line, ") != GetType(", ") IsNot GetType(", true, true);
+    }
+
+    /// <summary>
+    /// Comparisons with null become Is Nothing / IsNot Nothing.
+    /// </summary>
+    private void ConvertEqualityChecks(ref string line, string typeName)
+    {
+        string nothing = _g1962.Nothing;
+        line = _g1465._g1498(line, " != " + nothing, " IsNot " + nothing, true, true);
+        line = _g1465._g1498(line, " == " + nothing, " Is " + nothing, true, true);
+        line = _g1465._g1498(line, nothing + " != ", nothing + " IsNot ", true, true);
+        line = _g1465._g1498(line, nothing + " == ", nothing + " Is ", true, true);
+    }
+
+    /// <summary>
+    /// `+` next to a string literal concatenates: VB uses `&amp;` (and `&amp;=`). It is written as the placeholder that
+    /// the logical-operator conversion (`&amp;` to And) leaves alone; LineConversions.Restore turns it into `&amp;`.
+    /// </summary>
+    private void ConvertStringConcatenation(ref string line)
+    {
+        int index = -1;
+        while ((index = _g1465._g1504(line, "+", index + 1, true)) > -1)
+        {
+            bool isCompound = index + 1 < line.Length && line[index + 1] == '=';
+            if (index + 1 < line.Length && line[index + 1] == '+' || index > 0 && line[index - 1] == '+')
+                continue;
+            string before = line.Substring(0, index).TrimEnd();
+            string after = line.Substring(index + (isCompound ? 2 : 1)).TrimStart();
+            bool stringBefore = before.EndsWith('"') && !isCompound;
+            bool stringAfter = after.StartsWith('"') || after.StartsWith("$\"", System.StringComparison.Ordinal);
+            if (!stringBefore && !stringAfter)
+                continue;
+            if (isCompound)
+                line = line.Substring(0, index) + MemberTypeInfo.TempAmpersand + "=" + line.Substring(index + 2);
+            else
+                line = line.Substring(0, index) + MemberTypeInfo.TempAmpersand + line.Substring(index + 1);
+        }
+    }
+
+    /// <summary>
+    /// Integral division becomes `\`; hex constants that don't fit an Integer get their type suffix
+    /// (not inside an unchecked cast).
+    /// </summary>
+    private void ConvertArithmetic(ref string line, bool isUnchecked)
+    {
+        _g2384(ref line);
+        Adjustments.ConvertHexLiterals(ref line);
+        ConvertHexConstants(ref line, isUnchecked);
+    }
+
+    /// <summary>
+    /// The remaining expression rewrites of a statement or field line: sizeof, char-array Convert.ToString,
+    /// resource and settings access (My.Resources / My.Settings), DialogResult in forms, delegate creation
+    /// (AddressOf), object and collection initializers (With / From), members of created objects, and
+    /// the spacing around escaped quotes.
+    /// </summary>
+    private void ConvertRemainingExpressions(ref string line)
+    {
+        _g2415(ref line);
+        _g2380(ref line);
+        Copyright_LorriVik_g2416(ref line);
+        _g2417(ref line);
+        _g2378(ref line);
+        _g2413(ref line);
+        _g2403(ref line);
+        _g2412(ref line, Copyright_LorriVik_g2346);
+        _g2385(ref line);
+    }
+
+    /// <summary>
+    /// Calls of the object's own methods whose names are VB keywords or operators (`GetType()`, `End(`, `Error(`,
+    /// `Erase(`, `Stop(`) need a qualifier (Me / MyClass); calls on another object (`x.Error(`) are left alone.
+    /// </summary>
+    private void QualifyUnqualifiedCalls(ref string line, string call, string qualifier)
+    {
+        int index = -1;
+        while ((index = _g1465._g1507(line, call, index + 1, true)) > -1)
+        {
+            if (_g1465._g1522(line, index - 1) == '.')
+                continue;
+            line = line.Insert(index, qualifier + ".");
+            index += qualifier.Length + 1;
+        }
+    }
+}

@@ -1,0 +1,158 @@
+using System.Collections.Generic;
+using System.Text;
+
+// Formats C# statements written on one line (e.g. a lambda body) as one statement or block brace per line:
+//     if (a) { if (b) return true; } return false;
+// becomes
+//     if (a)
+//     {
+//         if (b)
+//             return true;
+//     }
+//     return false;
+// Braces of initializers and everything inside parentheses stay on their line.
+internal static class _g514
+{
+    private static readonly string[] ControlKeywords = { "if", "else if", "for", "foreach", "while", "using", "lock", "fixed", "catch", "switch" };
+    private static readonly string[] BlockKeywords = { "else", "do", "try", "finally", "checked", "unchecked", "unsafe" };
+
+    // splitEmbeddedStatements: a control statement's body without braces goes on its own (indented) line;
+    // keepBracesOnHeaderLine: "{" stays at the end of its header line; indentation: put before every line;
+    // indentBlocks: block contents are indented by one unit per level. lineCount: the number of lines.
+    public static string _g533(string code, out int lineCount, bool splitEmbeddedStatements, bool keepBracesOnHeaderLine, string indentation, bool indentBlocks)
+    {
+        List<string> lines = new List<string>();
+        StringBuilder current = new StringBuilder();
+        Stack<bool> braces = new Stack<bool>();
+        int parens = 0;
+        int depth = 0;
+        int embedded = 0;
+
+        void Emit(string text)
+        {
+            if (text.Trim().Length > 0)
+                lines.Add(indentation + _g1465.Copyright_LorriVik_g1526(indentBlocks ? depth + embedded : 0, _g1892._g1907) + text.Trim());
+        }
+
+        void EmitCurrent()
+        {
+            Emit(current.ToString());
+            current.Clear();
+        }
+
+        for (int index = 0; index < code.Length; index++)
+        {
+            int literalEnd = _g327.LiteralEnd(code, index);
+            if (literalEnd > index)
+            {
+                current.Append(code, index, literalEnd + 1 - index);
+                index = literalEnd;
+                continue;
+            }
+
+            char c = code[index];
+            if (c == '/' && index + 1 < code.Length && code[index + 1] == '/')
+            {
+                current.Append(code.Substring(index));
+                break;
+            }
+
+            char next = _g1465._g1520(code, index + 1);
+            if (c == '(' || c == ')')
+            {
+                parens += c == '(' ? 1 : -1;
+                current.Append(c);
+                if (c == ')' && parens == 0 && !braces.Contains(false) && splitEmbeddedStatements && IsControlHeader(current.ToString().Trim()) && next != '{' && next != ';' && next != '\0')
+                {
+                    EmitCurrent();
+                    embedded++;
+                }
+                continue;
+            }
+
+            if (parens > 0 || braces.Contains(false))
+            {
+                if (c == '{')
+                    braces.Push(false);
+                else if (c == '}' && braces.Count > 0)
+                    braces.Pop();
+                current.Append(c);
+                continue;
+            }
+
+            string pending = current.ToString().Trim();
+            switch (c)
+            {
+                case '{':
+                    if (IsBlockHeader(pending))
+                    {
+                        if (keepBracesOnHeaderLine && pending.Length > 0)
+                            current.Append(" {");
+                        EmitCurrent();
+                        if (!keepBracesOnHeaderLine || pending.Length == 0)
+                            Emit("{");
+                        braces.Push(true);
+                        depth++;
+                        embedded = 0;
+                    }
+                    else
+                    {
+                        braces.Push(false);
+                        current.Append(c);
+                    }
+                    break;
+                case '}':
+                    EmitCurrent();
+                    if (braces.Count > 0)
+                        braces.Pop();
+                    depth = System.Math.Max(depth - 1, 0);
+                    embedded = 0;
+                    string closing = "}";
+                    while (index + 1 < code.Length && ");,".IndexOf(code[index + 1]) > -1)
+                        closing += code[++index];
+                    Emit(closing);
+                    break;
+                case ';':
+                    current.Append(c);
+                    EmitCurrent();
+                    embedded = 0;
+                    break;
+                case ' ':
+                    current.Append(c);
+                    if (splitEmbeddedStatements && System.Array.IndexOf(BlockKeywords, pending) > -1 && next != '{' && !_g1465.Copyright_LorriVik_g1481(code, index + 1, "if", true, true))
+                    {
+                        EmitCurrent();
+                        embedded++;
+                    }
+                    break;
+                default:
+                    current.Append(c);
+                    break;
+            }
+        }
+
+        EmitCurrent();
+        lineCount = lines.Count;
+        return string.Join("\r\n", lines);
+    }
+
+    private static bool IsControlHeader(string text)
+    {
+        if (!text.EndsWith(')'))
+            return false;
+
+        foreach (string keyword in ControlKeywords)
+        {
+            if (_g1432._g1439(text, keyword) && text.Length > keyword.Length && (text[keyword.Length] == ' ' || text[keyword.Length] == '('))
+                return true;
+        }
+
+        return false;
+    }
+
+    // A "{" after this text opens a block (not an initializer): statement start, control header, block keyword, lambda arrow.
+    private static bool IsBlockHeader(string text)
+    {
+        return text.Length == 0 || IsControlHeader(text) || System.Array.IndexOf(BlockKeywords, text) > -1 || text.EndsWith("=>") || _g1432._g1439(text, "catch");
+    }
+}

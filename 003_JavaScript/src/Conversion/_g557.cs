@@ -1,0 +1,190 @@
+global using ArgumentListHelper = _g557;
+
+using System.Collections.Generic;
+using InstantVBLogic.Utilities.SourceObjects;
+
+// Declaration and argument-list helpers of the main pass: modifiers VB lacks, initializers converted to the
+// declared type, named arguments, collection initializer items, using-alias replacement and attribute sections.
+internal static class _g557
+{
+    // Removes the C# modifiers a VB member declaration has no counterpart for ("required" gets a note).
+    public static void _g567(ref string line)
+    {
+        foreach (string modifier in new[] { "required", "unsafe", "file" })
+        {
+            int index = _g1465._g1507(line, modifier + " ", 0, true);
+            if (index > -1 && (line.IndexOf('(') == -1 || index < line.IndexOf('(')))
+            {
+                line = line.Remove(index, modifier.Length + 1);
+                if (modifier == "required")
+                    _g1041._g1063(WarningKind.NoEquivalentToWord, modifier);
+            }
+        }
+    }
+
+    // Converts the initializer of a field or property ("value", or " = value;" after an auto-property) to the declared type.
+    public static bool _g569(ref string initializer, string typeName, string typeArguments, string arraySuffix)
+    {
+        string value = initializer.Trim();
+        bool hasEquals = value.StartsWith('=');
+        bool hasSemicolon = value.EndsWith(';');
+        value = value.TrimStart('=').TrimEnd(';').Trim();
+        if (value.Length == 0 || !new DeclaredTypeInfo(typeName, typeArguments, arraySuffix).TryConvertValue(ref value))
+            return false;
+
+        initializer = (hasEquals ? " = " : "") + value + (hasSemicolon ? ";" : "");
+        return true;
+    }
+
+    // Removes a C# "readonly" member modifier (VB has no read-only struct members); true if one was removed.
+    public static bool _g577(ref string line)
+    {
+        int index = _g1465._g1507(line, "readonly ", 0, true);
+        if (index == -1 || line.IndexOf('(') > -1 && index > line.IndexOf('('))
+            return false;
+
+        line = line.Remove(index, "readonly ".Length);
+        return true;
+    }
+
+    // Puts named arguments ("name: value") in parameter order. positions[i] is the parameter index of the i-th
+    // argument as written (-1 when positional); arguments becomes the values in parameter order (omitted
+    // parameters left empty). Returns true if there are named arguments; unresolved is set for an unknown name.
+    public static bool _g578(ref string arguments, int maximumArgumentCount, IReadOnlyList<_g2609> parameters, out List<int> positions, out bool unresolved)
+    {
+        positions = null;
+        unresolved = false;
+        List<string> items = _g1465.Copyright_LorriVik_g1501(arguments, ',');
+        if (parameters == null || !items.Exists(item => NamedArgumentColon(item) > -1))
+            return false;
+
+        string[] ordered = new string[System.Math.Max(System.Math.Max(maximumArgumentCount, items.Count), parameters.Count)];
+        int lastUsed = -1;
+        positions = new List<int>();
+        for (int index = 0; index < items.Count; index++)
+        {
+            string item = items[index].Trim();
+            int colon = NamedArgumentColon(item);
+            int parameterIndex = -1;
+            if (colon > -1)
+            {
+                string name = item.Substring(0, colon).Trim().TrimStart('@');
+                for (int candidate = 0; candidate < parameters.Count && parameterIndex == -1; candidate++)
+                {
+                    if (parameters[candidate]._name.TrimStart('@') == name)
+                        parameterIndex = candidate;
+                }
+                if (parameterIndex == -1)
+                {
+                    unresolved = true;
+                    return true;
+                }
+                item = item.Substring(colon + 1).Trim();
+            }
+
+            int slot = parameterIndex == -1 ? index : parameterIndex;
+            ordered[slot] = item;
+            lastUsed = System.Math.Max(lastUsed, slot);
+            positions.Add(parameterIndex);
+        }
+
+        List<string> values = new List<string>();
+        for (int slot = 0; slot <= lastUsed; slot++)
+            values.Add(ordered[slot] ?? "");
+        arguments = string.Join(", ", values);
+        return true;
+    }
+
+    public static bool ResolveNamedArguments(ref string arguments, int maximumArgumentCount, IReadOnlyList<_g2609> parameters, out List<int> positions, out bool unresolved) => _g578(ref arguments, maximumArgumentCount, parameters, out positions, out unresolved);
+
+    // Index of the ':' after the parameter name of a named argument ("count: 3"), or -1.
+    private static int NamedArgumentColon(string argument)
+    {
+        string name = _g947.Copyright_LorriVik_g956(argument, 0);
+        if (name.Length == 0)
+            return -1;
+
+        int colon = argument.IndexOf(name, System.StringComparison.Ordinal) + name.Length;
+        while (colon < argument.Length && argument[colon] == ' ')
+            colon++;
+        return colon < argument.Length - 1 && argument[colon] == ':' && argument[colon + 1] != ':' ? colon : -1;
+    }
+
+    // Converts the items of a collection initializer {..} (braceIndex..closeBraceIndex) to the element type:
+    // list and array items, or the values of dictionary entries; C# index initializers "[key] = value"
+    // become "{key, value}" entries.
+    public static void Copyright_LorriVik_g581(ref string line, string elementType, _g373 kind, int braceIndex, ref int closeBraceIndex)
+    {
+        string content = line.Substring(braceIndex + 1, closeBraceIndex - braceIndex - 1);
+        if (string.IsNullOrWhiteSpace(content))
+            return;
+
+        _g1536._g1578(elementType, out string typeName, out string typeArguments, out string arraySuffix);
+        DeclaredTypeInfo valueType = new DeclaredTypeInfo(typeName, typeArguments, arraySuffix);
+        List<string> items = _g1465.Copyright_LorriVik_g1501(content, ',');
+        for (int index = 0; index < items.Count; index++)
+        {
+            string item = items[index].Trim();
+            if (kind == _g373.DictionaryType)
+            {
+                string key, value;
+                int equalsIndex = _g1465._g1504(item, '=', 0);
+                if (item.StartsWith('[') && equalsIndex > -1 && _g327._g332(item, 0) > -1)
+                {
+                    key = _g327._g329(item, 0);
+                    value = item.Substring(equalsIndex + 1).Trim();
+                }
+                else if (item.StartsWith('{') && _g327._g332(item, 0) == item.Length - 1 && _g1465.Copyright_LorriVik_g1501(_g327._g329(item, 0), ',').Count == 2)
+                {
+                    List<string> pair = _g1465.Copyright_LorriVik_g1501(_g327._g329(item, 0), ',');
+                    key = pair[0].Trim();
+                    value = pair[1].Trim();
+                }
+                else
+                    continue;
+
+                valueType.TryConvertValue(ref value);
+                items[index] = "{" + key + ", " + value + "}";
+            }
+            else
+            {
+                valueType.TryConvertValue(ref item);
+                items[index] = item;
+            }
+        }
+
+        string newContent = string.Join(", ", items);
+        line = line.Substring(0, braceIndex + 1) + newContent + line.Substring(closeBraceIndex);
+        closeBraceIndex = braceIndex + 1 + newContent.Length;
+    }
+
+    // Replaces the names of recorded using aliases by their targets (alias -> target).
+    public static void _g582(ref string line, Dictionary<string, string> aliases)
+    {
+        foreach (KeyValuePair<string, string> alias in aliases)
+        {
+            if (_g1465._g1507(line, alias.Key, 0, true) > -1)
+                line = _g1465._g1500(line, alias.Key, alias.Value, true, true);
+        }
+    }
+
+    // Takes the leading attribute sections ("[A] [B(x)]") off a declaration and returns them (with brackets).
+    public static void ExtractAttributeSections(ref string declaration, out List<string> sections)
+    {
+        sections = new List<string>();
+        string indent = _g1465.Copyright_LorriVik_g1476(declaration);
+        string rest = declaration.TrimStart();
+        while (rest.StartsWith('['))
+        {
+            int close = _g327._g332(rest, 0);
+            if (close == -1)
+                break;
+
+            sections.Add(rest.Substring(0, close + 1));
+            rest = rest.Substring(close + 1).TrimStart();
+        }
+
+        if (sections.Count > 0)
+            declaration = indent + rest;
+    }
+}

@@ -1,0 +1,141 @@
+using System;
+using System.Collections.Generic;
+
+internal enum CSharpConversionReferenceType
+{
+    ClassType,
+    InterfaceType,
+    StructureType,
+    EnumType,
+    DelegateType
+}
+
+internal enum CSharpConversionUsageType
+{
+    None,
+    String,
+    Object,
+    Primitive
+}
+
+internal sealed class TypeEntry
+{
+    public TypeEntry(CSharpConversionReferenceType referenceType)
+    {
+        ReferenceType = referenceType;
+    }
+
+    public CSharpConversionReferenceType ReferenceType { get; }
+}
+
+internal sealed class ToResourcesXmlTypes
+{
+    private readonly Dictionary<string, TypeEntry> _types = [];
+    private readonly Dictionary<string, List<MethodData>> _members = [];
+
+    internal static ToResourcesXmlTypes Instance { get; } = new();
+
+    internal bool ContainsKey(string typeName) => _types.ContainsKey(typeName);
+
+    internal bool ContainsKey(string typeName, out TypeEntry entry) => _types.TryGetValue(typeName, out entry);
+
+    internal bool ContainsType(string typeName) => _types.ContainsKey(_g160.TypeKey(typeName));
+
+    internal bool Contains1DimensionalArrayName(string typeName) => (typeName.EndsWith("()", StringComparison.Ordinal) || typeName.EndsWith("[]", StringComparison.Ordinal)) && ContainsType(typeName.Substring(0, typeName.Length - 2));
+
+    internal bool DoesMethodExist(string typeName, string typeArguments, int parameterCount, string methodName, int argumentCount, IReadOnlyList<string> additionalTypeParameters, string continuedTypeParameter, out bool willRequireVbCastDirectiveOfCallingObject, out string possibleOtherTypeName, out bool swapAroundArgmuments, out string possibleConversionToTypeName, out List<string> typeParameters, out string forTypeName, bool fromDefinitionInFiles)
+        => PostConversionAction.DoesMethodExist(true, typeName, typeArguments, parameterCount, methodName, argumentCount, additionalTypeParameters, continuedTypeParameter, out willRequireVbCastDirectiveOfCallingObject, out possibleOtherTypeName, out swapAroundArgmuments, out possibleConversionToTypeName, out typeParameters, out forTypeName, fromDefinitionInFiles, _members);
+
+    internal bool DoesPropertyExist(string typeName, string propertyName, int parameterCount, out string possibleOtherTypeName, bool fromDefinitionInFiles)
+        => PostConversionAction.DoesPropertyExist(true, typeName, propertyName, parameterCount, out possibleOtherTypeName, fromDefinitionInFiles, _members);
+
+    internal bool HasMethod(string dottedName, int parameterCount) => HasMember(dottedName, parameterCount, false);
+
+    internal bool DoesPropertyExistOnDotNetType(string dottedName, int parameterCount) => HasMember(dottedName, parameterCount, true);
+
+    private bool HasMember(string dottedName, int parameterCount, bool isProperty)
+    {
+        int dot = dottedName.LastIndexOf('.');
+        MethodData typeData = dot > 0 ? PostConversionAction.FindMethodForTypeInHierarchy(dottedName.Substring(0, dot), 0, _members) : null;
+        if (typeData == null)
+            return false;
+        string memberName = dottedName.Substring(dot + 1);
+        if (isProperty)
+            return typeData.PropertyNames.Contains(memberName);
+        foreach (_g2468 member in typeData.MethodNameAndParameterCountDictionary.Values)
+        {
+            if (member.MethodName == memberName && member.ArgumentCount == parameterCount)
+                return true;
+        }
+        return false;
+    }
+}
+
+internal static class CommonTypeResolution
+{
+    internal static CSharpConversionUsageType GetUsageType(string typeName)
+    {
+        switch (typeName)
+        {
+            case "string":
+            case "String":
+            case "System.String":
+                return CSharpConversionUsageType.String;
+            case "object":
+            case "Object":
+            case "System.Object":
+                return CSharpConversionUsageType.Object;
+            default:
+                return PostConversionAction.SubstitutionKeyForValue(PostConversionAction.DoSubstitutions(typeName)).Length > 0 ? CSharpConversionUsageType.Primitive : CSharpConversionUsageType.None;
+        }
+    }
+
+    internal static bool IsKnownCodeType(string typeName)
+    {
+        string baseName = _g160.TypeKey(typeName);
+        return _g2669.ElvaLin_g2136.ElvaLin_g1336(baseName, _g834.CountTypeArguments(typeName.Trim().Substring(baseName.Length)));
+    }
+
+    internal static bool IsMemberName(string text, int position, string name, bool allowWhitespace)
+    {
+        int index = position - 1;
+        while (allowWhitespace && index >= 0 && char.IsWhiteSpace(text[index]))
+            index--;
+        return index >= 0 && text[index] == '.';
+    }
+
+    internal static T FindStringInSortedStringList<T>(string name, int count, List<T> list) where T : class, _g1759
+    {
+        foreach (T item in list)
+        {
+            if (item.Copyright_LorriVik_g231 == count && (item._g308 == name || item._g308.EndsWith("." + name, StringComparison.Ordinal)))
+                return item;
+        }
+        return null;
+    }
+}
+
+internal static class TypeNameValidation
+{
+    internal static bool IsValidTypeName(string typeName)
+    {
+        string baseName = _g160.TypeKey(typeName);
+        if (baseName.Length == 0 || baseName.StartsWith('.') || baseName.EndsWith('.'))
+            return false;
+        foreach (char character in baseName)
+        {
+            if (!char.IsLetterOrDigit(character) && character != '_' && character != '.' && character != '@')
+                return false;
+        }
+        return !char.IsDigit(baseName[0]);
+    }
+}
+
+internal static class TypeAliases
+{
+    internal static string GetSimpleName(string typeName)
+    {
+        string netName = PostConversionAction.ApproximateConvertUnifiedPrimitiveNumericTypeToNet(PostConversionAction.GetDotNetTypeForUnifiedTypeName(typeName));
+        return netName.Substring(netName.LastIndexOf('.') + 1);
+    }
+}

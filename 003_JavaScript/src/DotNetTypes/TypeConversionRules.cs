@@ -1,0 +1,57 @@
+using InstantVBLogic;
+
+internal static class TypeConversionRules
+{
+    internal static bool IsDelegateType(string typeName, int genericParameterCount) => _g2108._g224(typeName, genericParameterCount);
+
+    internal static bool UsesAdditionOperator(string typeName)
+    {
+        _g303 typeInfo = OperationSupport.Instance.FindTypeByName(typeName, -1);
+        return typeInfo != null && typeInfo._g310.GetMember("op_Addition").Length > 0;
+    }
+
+    internal static bool RequiresEqualsComparison(string typeName)
+    {
+        _g303 typeInfo = OperationSupport.Instance.FindTypeByName(typeName, -1);
+        return typeInfo != null && typeInfo._g307 == _g378.DotNetStructType && typeInfo._g310.GetMember("op_Equality").Length == 0;
+    }
+
+    internal static bool RequiresToStringForConcatenation(string typeName)
+    {
+        _g303 typeInfo = OperationSupport.Instance.FindTypeByName(typeName, -1);
+        return typeInfo != null && (typeInfo._g307 == _g378.ClassType || typeInfo._g307 == _g378.InterfaceType) && typeInfo._g308 != "System.String" && typeInfo._g308 != "System.Object";
+    }
+
+    internal static string ToUnconvertedTypeName(string typeName)
+    {
+        switch (typeName)
+        {
+            case "Integer":
+                return "System.Int32";
+            case "Long":
+                return "System.Int64";
+            case "Short":
+                return "System.Int16";
+            case "UInteger":
+                return "System.UInt32";
+            case "ULong":
+                return "System.UInt64";
+            case "UShort":
+                return "System.UInt16";
+            case "Date":
+                return "System.DateTime";
+            case "Boolean":
+            case "Byte":
+            case "SByte":
+            case "Char":
+            case "Decimal":
+            case "Double":
+            case "Single":
+            case "String":
+            case "Object":
+                return "System." + typeName;
+            default:
+                return typeName;
+        }
+    }
+}

@@ -1,0 +1,33 @@
+global using eLicensing = Licensing;
+global using fLicensing = Licensing;
+
+// The edition. There is no registration in this code base: it always runs as the Free Edition,
+// whose limit (AppCore.FreeEditionLineLimit) is in force for every conversion.
+internal static class Licensing
+{
+    internal const bool IsFreeEdition = true;
+
+    // the Free Edition limits conversions; it never blocks them
+    internal const bool IsConversionBlocked = false;
+
+    // the Free Edition notice is still to be shown once after a conversion
+    internal static bool ShowFreeEditionNag = true;
+
+    internal static string FreeEditionMessage = "";
+
+    internal static string FreeEditionNagText => "You are using the Free Edition of " + AppCore.CurrentProductName + ". The Free Edition converts up to " +
+        AppCore.FreeEditionLineLimit + " lines of code per conversion; longer code is converted up to that limit.";
+
+    // the message for a conversion that stopped at the Free Edition limit ("" when it did not)
+    internal static void UpdateFreeEditionMessage()
+    {
+        FreeEditionMessage = AppCore.ConversionIncomplete ? "The Free Edition of " + AppCore.CurrentProductName + " converts up to " +
+            AppCore.FreeEditionLineLimit + " lines of code per conversion: only the first " + AppCore.FreeEditionLineLimit + " lines were converted." : "";
+    }
+
+    // a sample that only the licensed editions convert was tried: the notice is shown again
+    internal static void RegisterLicensedOnlySample()
+    {
+        ShowFreeEditionNag = true;
+    }
+}

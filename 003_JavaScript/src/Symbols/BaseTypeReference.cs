@@ -1,0 +1,27 @@
+global using _g2484 = BaseTypeReference;
+using System.Collections.Generic;
+
+/// <summary>One entry of a type's base list: `Name`, its qualified name and its type arguments.</summary>
+internal sealed class BaseTypeReference : _g1759
+{
+    public string FullName { get; }
+    public string Name { get; }
+    /// <summary>Type arguments as written, e.g. "&lt;int, string&gt;" (or "").</summary>
+    public string Arguments { get; }
+    public List<string> TypeArguments { get; }
+    public int Arity => TypeArguments == null ? 0 : TypeArguments.Count;
+    public int GenericParameterCount => Arity;
+
+    public string _g308 => Name;
+    public string _g2485 => Name;
+    public string Copyright_LorriVik_g2486 => FullName;
+    public int Copyright_LorriVik_g231 => Arity;
+
+    public BaseTypeReference(string fullName, string name, string arguments, List<string> typeArguments)
+    {
+        FullName = fullName;
+        Name = name;
+        Arguments = arguments;
+        TypeArguments = typeArguments;
+    }
+}

@@ -1,0 +1,76 @@
+global using _g2760 = ClassScope;
+global using TypeSymbol = ClassScope;
+global using SourceTypeInfo = ClassScope;
+using System.Collections.Generic;
+
+/// <summary>The pre-pass side of a type scope: nested types, base types, equality operator, lazy base loading.</summary>
+internal sealed partial class ClassScope
+{
+    private readonly List<string> _nestedTypeNames = [];
+    private readonly List<BaseTypeReference> _inheritedTypes = [];
+
+    /// <summary>Base class as written in the source (set in the BaseClasses pass), or null.</summary>
+    public BaseTypeReference BaseType { get; private set; }
+    public BaseTypeState BaseState { get; private set; }
+    public IReadOnlyList<BaseTypeReference> InheritedTypes => _inheritedTypes;
+    public IReadOnlyList<string> NestedTypeNames => _nestedTypeNames;
+
+    public bool _g2765 => SupportsSpecialMembers;
+    public bool Copyright_LorriVik_g2766 => IsInheritable;
+    public bool _g2770(string name) => HasHandlers(name);
+    public IReadOnlyList<string> Copyright_LorriVik_g2771(string name) => GetHandlers(name);
+    public void _g2772(string name) => RemoveHandlers(name);
+    public bool _g2773(string name) => HasEventSourceVariable(name);
+    public void _g2774(string name) => RemoveEventSourceVariable(name);
+    public bool _g2783 => UsesSpecialMembers;
+    public bool _g2784(string name) => IsFlaggedMember(name);
+
+    /// <summary>The (static) class is converted to a VB Module.</summary>
+    public bool IsModule => SupportsSpecialMembers && (Options._g2552._g2608 && !IsInheritable || UsesSpecialMembers);
+
+    /// <summary>The type declares operator ==.</summary>
+    public bool HasEqualityOperator => IsMarked;
+    public void MarkEqualityOperator() => Mark();
+
+    /// <summary>Access modifier from another part of the type (kept in the slot the constructor fills).</summary>
+    public void UpdateAccess(string access) => SetBaseTypeName(access);
+
+    public void RegisterField(bool isConstant, bool isWithEvents) => UpdateInstanceState(!isConstant, false);
+
+    public void RegisterMethod(string name, bool isStatic, bool hasQualifiedName, bool isExpressionBodied, bool isExtensionMethod)
+    {
+        AddMember(name, true, isStatic, hasQualifiedName, isExtensionMethod);
+    }
+
+    public void AddHandlerStatement(string statement) => RegisterAddHandler(statement);
+
+    /// <summary>Static method found in the Types pass (isExplicitImplementation only for the record).</summary>
+    public void AddMethod(string name, bool hasReturnValue, int minParameters, int maxParameters, bool returnsArray, _g374 origin, bool isExplicitImplementation, IReadOnlyList<string> typeParameters)
+    {
+        AddMethod(name, hasReturnValue, minParameters, maxParameters, returnsArray, origin, true, typeParameters != null && typeParameters.Count > 0);
+    }
+
+    public void AddNestedTypeName(string name)
+    {
+        if (!_nestedTypeNames.Contains(name))
+        {
+            _nestedTypeNames.Add(name);
+        }
+    }
+
+    public void SetBaseType(string name, string nameWithArity, string typeArguments)
+    {
+        List<string> arguments = typeArguments.Length > 0 ? [.. _g921._g929(typeArguments)] : [];
+        BaseType = new BaseTypeReference(CodeHelper.QualifyTypeName(name), name, typeArguments, arguments);
+    }
+
+    public void AddInheritedType(BaseTypeReference baseType)
+    {
+        if (!_inheritedTypes.Exists(existing => existing.FullName == baseType.FullName && existing.Arity == baseType.Arity))
+        {
+            _inheritedTypes.Add(baseType);
+        }
+    }
+
+    public void MarkBaseLoaded() => BaseState = BaseTypeState.Loaded;
+}

@@ -1,0 +1,757 @@
+global using SymbolTable = InstantVBLogic.Symbols.SymbolTable;
+global using _g2669 = InstantVBLogic.Symbols.SymbolTable;
+global using CodeModel = InstantVBLogic.Symbols.SymbolTable;
+global using LocalVariableTable = InstantVBLogic.Symbols.SymbolTable;
+global using SourceTypeCatalog = InstantVBLogic.Symbols.SymbolTable;
+global using MethodSymbol = EventConversion;
+global using EventSymbol = EventStub;
+global using DelegateSymbol = _g2466;
+global using ParameterSymbol = _g2609;
+global using InterfaceSymbol = _g2481;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace InstantVBLogic.Symbols;
+
+/// <summary>
+/// Registration (filled by the source-info passes) and the queries the converter asks about user code.
+/// Keys of the per-type dictionaries are the qualified type names (ConversionScope.CurrentTypeName).
+/// </summary>
+internal sealed partial class SymbolTable
+{
+    public static SymbolTable Instance { get; } = new SymbolTable();
+    public static SymbolTable Copyright_LorriVik_g2136 => Instance;
+    public static SymbolTable ElvaLin_g2136 => Instance;
+
+    private static string CurrentTypeName => ConversionContext.Instance.CurrentTypeName;
+
+    private List<MethodSymbol> MethodsOf(string typeName) => _methods.GetValueOrDefault(typeName) ?? [];
+
+    private List<VariableSymbol> FieldsOf(string typeName) => _fields.GetValueOrDefault(typeName) ?? [];
+
+    // registration (source-info passes)
+
+    /// <summary>Register a local or parameter (AddLocal) and remember parameters.</summary>
+    public VariableSymbol _g2687(string name, bool isParameter, string typeText, int blockLevel, bool isConstant, string typeArguments, string arraySuffix, bool checkConflicts, string enclosingMethodName, bool checkEnclosingMethod)
+    {
+        VariableSymbol local = AddLocal(name, isParameter, typeText, blockLevel, isConstant, typeArguments, arraySuffix, checkConflicts, enclosingMethodName, checkEnclosingMethod);
+        if (local != null && isParameter)
+        {
+            _parameters.Add(local);
+        }
+        return local;
+    }
+
+    public VariableSymbol AddVariable(string name, bool isParameter, string typeText, int blockLevel, bool isConstant, string typeArguments, string arraySuffix, bool checkConflicts, string enclosingMethodName, bool checkEnclosingMethod) => _g2687(name, isParameter, typeText, blockLevel, isConstant, typeArguments, arraySuffix, checkConflicts, enclosingMethodName, checkEnclosingMethod);
+
+    public VariableSymbol Add(string name, bool isParameter, string typeText, int blockLevel, bool isConstant, string typeArguments, string arraySuffix, bool checkConflicts, string enclosingMethodName, bool checkEnclosingMethod) => _g2687(name, isParameter, typeText, blockLevel, isConstant, typeArguments, arraySuffix, checkConflicts, enclosingMethodName, checkEnclosingMethod);
+
+    public void _g723(int blockLevel) => CloseBlock(blockLevel);
+
+    public VariableSymbol AddMember(string name, bool isWithEvents, string declaringTypeName, string typeText, bool isStatic, bool isConstant, string typeArguments, string arraySuffix, bool checkConflicts, bool isPropertyBacking) => AddField(name, isWithEvents, declaringTypeName, typeText, isStatic, isConstant, typeArguments, arraySuffix, checkConflicts, isPropertyBacking);
+
+    public VariableSymbol _g2688(string name, bool isWithEvents, string declaringTypeName, string typeText, bool isStatic, bool isConstant, string typeArguments, string arraySuffix, bool checkConflicts, bool isPropertyBacking) => AddField(name, isWithEvents, declaringTypeName, typeText, isStatic, isConstant, typeArguments, arraySuffix, checkConflicts, isPropertyBacking);
+
+    /// <summary>Register a method, property, indexer or API declaration found in the Members pass.</summary>
+    public void ProcessMember(string line, StatementType category, List<string> lines, int lineIndex, string interfaceName, bool inInterface, bool isBodiless, bool isReadonlyProperty, IReadOnlyList<string> methodTypeParameters)
+    {
+        StatementType kind = category == StatementType.PropertyMethodHeader ? category : StatementType.StandardMethodHeader;
+        string header = _g1465._g1500(line, "(" + CSharpKeywords.This + " ", "(" + VBKeywords.Me + " ", false, true);
+        if (DeclarationParser.IsExpressionBodied(header, out int arrowIndex) && (kind == StatementType.StandardMethodHeader || header.IndexOf('{') == -1))
+        {
+            header = header.Substring(0, arrowIndex).TrimEnd() + (kind == StatementType.PropertyMethodHeader ? " { get; }" : "");
+        }
+        bool hasInlineAccessors = kind == StatementType.PropertyMethodHeader && header.TrimEnd().EndsWith('}');
+        AddMethod(header, kind, lines, lineIndex, interfaceName, inInterface, hasInlineAccessors, false, false);
+    }
+
+    public void AddConstructor(string line)
+    {
+        AddMethod(line, StatementType.ConstructorMethodHeader, null, 0, "", false, false, false, false);
+    }
+
+    public void AddDelegate(string line, string name)
+    {
+        string header = line.Trim().TrimEnd(';');
+        ParseParameters(header, false, out int parameterCount, out int requiredParameterCount, out _, out List<string> parameterTypes, null, out List<ParameterSymbol> parameters);
+        string returnType = DeclarationParser.GetReturnType(header);
+        IReadOnlyList<string> typeParameters = _g2614.Instance.MethodTypeParameters;
+        List<string> vbParameters = [];
+        foreach (ParameterSymbol parameter in parameters ?? [])
+        {
+            string passing = parameter.IsParamArray ? "ParamArray " : parameter.IsByReference || parameter.IsOut ? "ByRef " : "ByVal ";
+            string genericPart = parameter.GenericPart;
+            string arraySuffix = parameter.ArraySuffix;
+            _g1929.Copyright_LorriVik_g1936(ref genericPart, ref arraySuffix);
+            vbParameters.Add(passing + parameter._name + " As " + _g2108._g2123(parameter.TypeName) + genericPart + arraySuffix);
+        }
+        DelegateSymbol delegateSymbol = new(name, returnType != CSharpKeywords.Void, string.Join(", ", vbParameters), typeParameters.Count, parameterCount, requiredParameterCount, parameters, parameterTypes);
+        string key = _g1768.Copyright_LorriVik_g1866(name, typeParameters.Count);
+        _delegates.TryAdd(key, []);
+        _delegates[key].Add(delegateSymbol);
+    }
+
+    public void AddIndexer(int minParameters, int maxParameters, string name, string returnType, bool isStatic)
+    {
+        _indexers.TryAdd(CurrentTypeName, []);
+        _indexers[CurrentTypeName].Add(new IndexerInfo(name, returnType, minParameters, maxParameters));
+    }
+
+    public void AddInterface(string line, string name, string fullName, int arity, List<string> typeParameters)
+    {
+        List<_g2478> typeArguments = [];
+        foreach (string typeParameter in typeParameters ?? [])
+        {
+            typeArguments.Add(new _g2478(typeParameter, "", 0));
+        }
+        _interfaces.TryAdd(name, []);
+        _interfaces[name].Add(new InterfaceSymbol(fullName, typeArguments, arity));
+        _interfaceEvents.TryAdd(_g1768.Copyright_LorriVik_g1866(fullName, arity), []);
+    }
+
+    private InterfaceSymbol FindInterface(string fullName, int arity)
+    {
+        foreach (List<InterfaceSymbol> interfaces in _interfaces.Values)
+        {
+            foreach (InterfaceSymbol candidate in interfaces)
+            {
+                if (candidate.Copyright_LorriVik_g231 == arity && (candidate._g308 == fullName || _g1768.Copyright_LorriVik_g1871(fullName, candidate._g308)))
+                {
+                    return candidate;
+                }
+            }
+        }
+        return null;
+    }
+
+    public void AddInterfaceEvent(string line, string interfaceFullName, int arity)
+    {
+        DeclarationParser.GetEventTypeAndName(line, out _, out string eventName);
+        InterfaceSymbol interfaceSymbol = FindInterface(interfaceFullName, arity);
+        if (eventName.Length > 0 && interfaceSymbol != null)
+        {
+            interfaceSymbol._g2482(eventName);
+            _interfaceEvents[_g1768.Copyright_LorriVik_g1866(interfaceSymbol._g308, arity)].Add(eventName);
+        }
+    }
+
+    public void AddInterfaceMember(string line, List<string> lines, int lineIndex, string interfaceFullName, bool isProperty, IReadOnlyList<string> typeParameters)
+    {
+        InterfaceSymbol interfaceSymbol = FindInterface(interfaceFullName, _g2614.Instance._g1235);
+        string name = DeclarationParser.GetMemberName(line);
+        if (interfaceSymbol == null || name.Length == 0)
+        {
+            return;
+        }
+        string returnType = DeclarationParser.GetReturnType(line);
+        bool canRead = true;
+        bool canWrite = true;
+        int parameterCount = 0;
+        List<string> parameterTypes = null;
+        List<ParameterSymbol> parameters = null;
+        bool isIndexer = isProperty && IsIndexerDeclaration(line);
+        if (isProperty)
+        {
+            int openBraceIndex = line.IndexOf('{');
+            if (openBraceIndex > -1)
+            {
+                DeclarationParser.ParseAccessors(line.Substring(openBraceIndex), out canRead, out canWrite);
+            }
+            else
+            {
+                DeclarationParser.FindAccessors(lines, lineIndex, out canRead, out canWrite, out _, out _);
+            }
+        }
+        if (!isProperty || isIndexer)
+        {
+            ParseParameters(line, isIndexer, out parameterCount, out _, out _, out parameterTypes, null, out parameters);
+        }
+        interfaceSymbol._g2483(isIndexer ? "Item" : name, parameterCount, parameterTypes, returnType, parameters, isProperty, canRead, canWrite, "");
+    }
+
+    /// <summary>Record the value captured for an argument (member code, argument number, name).</summary>
+    public void _g1408(int code, int position, string name, string value, bool isConstant)
+    {
+        _parameterDefaults[code + "." + position + "." + name] = value;
+    }
+
+    // renames
+
+    private static bool IsReservedLocal(string name)
+    {
+        return name == "_" || name == CSharpKeywords.This || name == CSharpKeywords.Base;
+    }
+
+    /// <summary>Reason a new local/parameter (or field) must get another name in VB, else RenameReason.None.</summary>
+    public void _g2733(bool checkConflicts, string name, bool isField, string enclosingMethodName, bool checkEnclosingMethod, int blockLevel, out RenameReason renameReason)
+    {
+        renameReason = RenameReason.None;
+        if (!checkConflicts)
+        {
+            return;
+        }
+        if (isField)
+        {
+            if (HasMethodDifferingInCase(name) || HasPropertyDifferingInCase(name) || HasEventDifferingInCase(name))
+            {
+                renameReason = RenameReason.FieldSameNameAsOtherClassMember;
+            }
+            else if (ContainsIgnoringCase(_g2614.Instance._g1275, name))
+            {
+                renameReason = RenameReason.SameNameFieldAsClassGenericTypeParameter;
+            }
+        }
+        else if (checkEnclosingMethod && string.Equals(name, enclosingMethodName, StringComparison.OrdinalIgnoreCase))
+        {
+            renameReason = RenameReason.SameNameAsEnclosingMethod;
+        }
+        else if (HasLocalDifferingInCase(name))
+        {
+            renameReason = RenameReason.SameNameOtherLocal;
+        }
+        else if (ContainsIgnoringCase(_g2614.Instance.MethodTypeParameters, name))
+        {
+            renameReason = RenameReason.SameNameLocalAsMethodGenericTypeParameter;
+        }
+    }
+
+    private void DetermineRenameReason(bool checkConflicts, string name, bool isField, string enclosingMethodName, bool checkEnclosingMethod, int blockLevel, out RenameReason renameReason) => _g2733(checkConflicts, name, isField, enclosingMethodName, checkEnclosingMethod, blockLevel, out renameReason);
+
+    private static bool ContainsIgnoringCase(IReadOnlyList<string> names, string name)
+    {
+        return names != null && ((IEnumerable<string>)names).Contains(name, StringComparer.OrdinalIgnoreCase);
+    }
+
+    /// <summary>Add the conversion note for a rename.</summary>
+    public void _g2732(string name, bool isField, bool isParameter, RenameReason renameReason)
+    {
+        WarningKind kind;
+        switch (renameReason)
+        {
+            case RenameReason.FieldSameNameAsOtherClassMember:
+                kind = WarningKind.RenamedFieldDueToSameNameAsOtherClassMember;
+                break;
+            case RenameReason.SameNameAsEnclosingMethod:
+                kind = WarningKind.RenamedDueToSameNameAsEnclosingMethod;
+                break;
+            case RenameReason.SameNameOtherLocal:
+                kind = WarningKind.RenamedDueToSameNameOtherLocal;
+                break;
+            case RenameReason.SameNameLocalAsMethodGenericTypeParameter:
+                kind = WarningKind.RenamedDueToSameNameLocalAsMethodGenericTypeParameter;
+                break;
+            case RenameReason.SameNameFieldAsClassGenericTypeParameter:
+                kind = WarningKind.RenamedDueToSameNameFieldAsClassGenericTypeParameter;
+                break;
+            case RenameReason.SameSignatureMethods:
+                kind = WarningKind.RenamedDueToSameSignatureMethods;
+                break;
+            case RenameReason.SameNameProperty:
+                kind = WarningKind.RenamedDueToSameNameProperty;
+                break;
+            case RenameReason.SameNameAsType:
+                kind = WarningKind.RenamedDueToSameNameAsType;
+                break;
+            default:
+                return;
+        }
+        Copyright_LorriVik_g1041._g1063(kind, name);
+    }
+
+    private void AddRenameNote(string name, bool isField, bool isParameter, RenameReason renameReason) => _g2732(name, isField, isParameter, renameReason);
+
+    /// <summary>Full name of a user type whose name equals the given one ignoring case, and that type's short name.</summary>
+    private string FindTypeForCapitalizedName(string name, out string upperName)
+    {
+        foreach (ClassScope type in _types.Values)
+        {
+            if (string.Equals(type.Name, name, StringComparison.OrdinalIgnoreCase))
+            {
+                upperName = type.Name;
+                return type.FullName;
+            }
+        }
+        upperName = "";
+        return "";
+    }
+
+    /// <summary>Rename computed in the pre-pass for the member being converted.</summary>
+    public bool _g1365(out string newName, out RenameReason renameReason)
+    {
+        string memberName = _g2614.Instance._g1260;
+        foreach (MethodSymbol method in MethodsOf(CurrentTypeName))
+        {
+            if (method.Signature._name == memberName && method.NewName.Length > 0)
+            {
+                newName = method.NewName;
+                renameReason = method.RenameKind;
+                return true;
+            }
+        }
+        newName = "";
+        renameReason = RenameReason.None;
+        return false;
+    }
+
+    /// <summary>An open local of this name that was renamed: its type and the reason.</summary>
+    public bool Copyright_LorriVik_g1366(string name, out string typeText, out RenameReason renameReason)
+    {
+        for (int index = _locals.Count - 1; index >= 0; index--)
+        {
+            VariableSymbol local = _locals[index];
+            if (local._name == name && local.BlockLevel != -1 && local.RenameReason != RenameReason.None)
+            {
+                typeText = local.TypeText;
+                renameReason = local.RenameReason;
+                return true;
+            }
+        }
+        typeText = "";
+        renameReason = RenameReason.None;
+        return false;
+    }
+
+    /// <summary>New name of the type-prefixed member (enum or shared member) when the prefix must change, else "".</summary>
+    public string _g2727(string name, out string oldPrefix)
+    {
+        oldPrefix = "";
+        foreach (VariableSymbol field in FieldsOf(CurrentTypeName))
+        {
+            if (field._name == name && field.MatchingTypeName.Length > 0)
+            {
+                oldPrefix = field.UpperName;
+                return field.NewName.Length > 0 ? field.NewName : "";
+            }
+        }
+        return "";
+    }
+
+    // parsing helpers
+
+    private static bool IsIndexerDeclaration(string header)
+    {
+        return _g1465._g1507(header, CSharpKeywords.This + "[", 0, true) > -1 || _g1465._g1507(header, VBKeywords.Me + "[", 0, true) > -1;
+    }
+
+    /// <summary>Parameters of a C# member header (the [...] list of an indexer).</summary>
+    private static void ParseParameters(string header, bool isIndexer, out int parameterCount, out int requiredParameterCount, out bool hasParamArray, out List<string> parameterTypes, object reserved, out List<ParameterSymbol> parameters)
+    {
+        parameterCount = 0;
+        requiredParameterCount = 0;
+        hasParamArray = false;
+        parameterTypes = null;
+        parameters = null;
+        int openIndex = isIndexer ? header.IndexOf('[') : DeclarationParser.IndexOfParameterList(header);
+        int closeIndex = openIndex > -1 ? _g327._g332(header, openIndex) : -1;
+        if (closeIndex <= openIndex + 1)
+        {
+            return;
+        }
+        parameters = [];
+        parameterTypes = [];
+        foreach (string item in _g1465.Copyright_LorriVik_g1501(header.Substring(openIndex + 1, closeIndex - openIndex - 1), ',', false))
+        {
+            ParameterSymbol parameter = DeclarationParser.ParseParameter(item);
+            if (parameter == null)
+            {
+                continue;
+            }
+            parameters.Add(parameter);
+            parameterTypes.Add(DeclarationParser.Copyright_LorriVik_g646(parameter.TypeName, parameter.GenericPart, parameter.ArraySuffix, false, -1, -1));
+            parameterCount++;
+            if (parameter.IsParamArray)
+            {
+                hasParamArray = true;
+            }
+            else if (parameter.DefaultValue.Length == 0)
+            {
+                requiredParameterCount++;
+            }
+        }
+    }
+
+    private DelegateSymbol GetDelegate(string name, int arity)
+    {
+        if (_delegates.TryGetValue(_g1768.Copyright_LorriVik_g1866(_g1768.RemoveArity(name), arity), out List<DelegateSymbol> delegates))
+        {
+            return delegates[0];
+        }
+        foreach (List<DelegateSymbol> candidates in _delegates.Values)
+        {
+            if (candidates[0].Copyright_LorriVik_g231 == arity && _g1768.Copyright_LorriVik_g1871(candidates[0]._g308, name))
+            {
+                return candidates[0];
+            }
+        }
+        return null;
+    }
+
+    // queries about the current type
+
+    /// <summary>The open local, else the field or property of the current type, with this name.</summary>
+    public VariableSymbol FindVariable(string name)
+    {
+        return _locals.FindLast(local => local._name == name && local.BlockLevel != -1) ?? FieldsOf(CurrentTypeName).Find(field => field._name == name);
+    }
+
+    public bool _g1352(string name)
+    {
+        return _locals.Exists(local => local._name == name && local.BlockLevel != -1);
+    }
+
+    public bool IsLocalVariable(string name) => _g1352(name);
+
+    public bool IsParameter(string name) => _parameters.Exists(parameter => parameter._name == name && parameter.BlockLevel != -1);
+
+    /// <summary>New name of a renamed field or member of a user type, else "".</summary>
+    public string GetRenamedMember(string typeName, string memberName)
+    {
+        ClassScope type = FindTypeByName(typeName);
+        string key = type == null ? typeName : type.FullName;
+        VariableSymbol field = FieldsOf(key).Find(candidate => candidate._name == memberName && candidate.NewName.Length > 0);
+        MethodSymbol method = MethodsOf(key).Find(candidate => candidate.Signature._name == memberName && candidate.NewName.Length > 0);
+        return field != null ? field.NewName : method != null ? method.NewName : "";
+    }
+
+    /// <summary>Give the property being converted the name the pre-pass chose for it (with its note).</summary>
+    public void _g2708(ref string line, List<string> lines, int lineIndex, System.Text.StringBuilder output, bool isInterface, _g2323 converter, _g1288 parentBlock)
+    {
+        string propertyName = _g2614.Instance._g1260;
+        MethodSymbol property = FindMethod(CurrentTypeName, propertyName, true);
+        if (property != null && property.NewName.Length > 0 && property.NewName != propertyName)
+        {
+            line = _g1465._g1500(line, propertyName, property.NewName, false, true);
+            _g2732(propertyName, false, false, property.RenameKind == RenameReason.None ? RenameReason.SameNameProperty : property.RenameKind);
+        }
+    }
+
+    /// <summary>An auto-property with only a getter (or only a setter) is ReadOnly (WriteOnly) in VB.</summary>
+    public void _g2704(ref string line, bool isInterface, _g2323 converter)
+    {
+        MethodSymbol property = FindMethod(CurrentTypeName, _g2614.Instance._g1260, true);
+        if (property == null || _g1465._g1507(line, VBKeywords.ReadOnly, 0, true) > -1 || _g1465._g1507(line, VBKeywords.WriteOnly, 0, true) > -1)
+        {
+            return;
+        }
+        if (property.UsesExtraProperty != property.UsesAccessorProperty)
+        {
+            line = _g1465._g1500(line, VBKeywords.Property, (property.UsesExtraProperty ? VBKeywords.ReadOnly : VBKeywords.WriteOnly) + " " + VBKeywords.Property, false, true);
+        }
+    }
+
+    private MethodSymbol FindMethod(string typeName, string name, bool isProperty)
+    {
+        return MethodsOf(typeName).Find(method => method.Signature._name == name && method.Signature.IsProperty == isProperty);
+    }
+
+    /// <summary>A field (not a property) of the current type.</summary>
+    public bool _g1358(string name)
+    {
+        return FieldsOf(CurrentTypeName).Exists(field => field._name == name) && FindMethod(CurrentTypeName, name, true) == null;
+    }
+
+    public bool IsField(string name) => _g1358(name);
+
+    public bool _g1362(string name) => FindMethod(CurrentTypeName, name, true) != null;
+
+    public bool IsProperty(string name) => _g1362(name);
+
+    /// <summary>A method of the current type.</summary>
+    public bool _g1370(string name) => FindMethod(CurrentTypeName, name, false) != null;
+
+    /// <summary>A type nested in the current type.</summary>
+    public bool _g1374(string name)
+    {
+        ClassScope type = CurrentType;
+        return type != null && ((IEnumerable<string>)type.NestedTypeNames).Contains(name);
+    }
+
+    /// <summary>The methods of the current type with this name.</summary>
+    public List<MethodSymbol> _g2694(string name)
+    {
+        return MethodsOf(CurrentTypeName).FindAll(method => method.Signature._name == name);
+    }
+
+    /// <summary>Another overload with the same parameter count (VB can't tell overloads apart by ByRef only).</summary>
+    public bool _g2695(string name, int parameterCount)
+    {
+        return _g2694(name).FindAll(method => method.Signature.ParameterCount == parameterCount).Count > 1;
+    }
+
+    /// <summary>Number of events with this name in the current type.</summary>
+    public int _g2697(string name)
+    {
+        return _events.GetValueOrDefault(CurrentTypeName)?.FindAll(symbol => symbol._name == name).Count ?? 0;
+    }
+
+    public EventSymbol Copyright_LorriVik_g2696(string typeName, string name)
+    {
+        ClassScope type = FindTypeByName(typeName);
+        string key = type == null ? typeName : type.FullName;
+        return _events.GetValueOrDefault(key)?.Find(symbol => symbol._name == name);
+    }
+
+    /// <summary>A field of the current type whose type is a delegate.</summary>
+    public bool _g2717(string name)
+    {
+        VariableSymbol field = FieldsOf(CurrentTypeName).Find(candidate => candidate._name == name);
+        if (field == null)
+        {
+            return false;
+        }
+        int arity = field.TypeArguments.Length > 0 ? _g921._g930(field.TypeArguments) : 0;
+        return GetDelegate(field.TypeText, arity) != null || FrameworkTypes.Instance.FindDelegate(field.TypeText, arity) != null;
+    }
+
+    /// <summary>Another property of the current type whose name differs only in case.</summary>
+    public bool _g2734(string name, int parameterCount)
+    {
+        return MethodsOf(CurrentTypeName).Exists(method => method.Signature.IsProperty && method.Signature.ParameterCount == parameterCount && DiffersOnlyInCase(method.Signature._name, name));
+    }
+
+    public bool _g2673(string name) => IsEventInCurrentType(name);
+
+    public bool _g2674(string name) => IsEventInTypeHierarchy(name);
+
+    public bool _g2675 => HasDefaultIndexer;
+
+    public bool _g2677(string name, string interfaceName, string returnType, int parameterCount, List<string> genericParameters) => HasExplicitInterfaceMethod(name, interfaceName, returnType, parameterCount, genericParameters);
+
+    public bool _g2678(string name, string interfaceName) => HasExplicitInterfaceEvent(name, interfaceName);
+
+    public bool _g2680(string first, string second) => DiffersOnlyInCase(first, second);
+
+    // delegates
+
+    public bool _g2719(string name, int arity) => GetDelegate(name, arity) != null;
+
+    /// <summary>VB parameter list of a user delegate.</summary>
+    public string _g2148(string name, int arity) => GetDelegate(name, arity)?._g2467;
+
+    /// <summary>The user delegate returns a value.</summary>
+    public bool _g2729(string name, int arity)
+    {
+        DelegateSymbol delegateSymbol = GetDelegate(name, arity);
+        return delegateSymbol != null && delegateSymbol.IsFunction;
+    }
+
+    /// <summary>The user method's parameter at this position is a delegate without return value (the lambda is a Sub).</summary>
+    public bool _g2147(string methodName, int argumentIndex)
+    {
+        string name = methodName.Substring(methodName.LastIndexOf('.') + 1);
+        foreach (List<MethodSymbol> methods in _methods.Values)
+        {
+            foreach (MethodSymbol method in methods)
+            {
+                if (method.Signature._name == name && method.Parameters != null && argumentIndex < method.Parameters.Count)
+                {
+                    ParameterSymbol parameter = method.Parameters[argumentIndex];
+                    int arity = parameter.GenericPart.Length > 0 ? _g921._g930(parameter.GenericPart) : 0;
+                    DelegateSymbol delegateSymbol = GetDelegate(parameter.TypeName, arity);
+                    if (parameter.TypeName == "Action" || (delegateSymbol != null && !delegateSymbol.IsFunction))
+                    {
+                        return true;
+                    }
+                }
+            }
+        }
+        return false;
+    }
+
+    private bool IsSubMethod(string name)
+    {
+        foreach (List<MethodSymbol> methods in _methods.Values)
+        {
+            if (methods.Exists(method => method.Signature._name == name && !method.Signature.IsProperty && string.Equals(method.ReturnTypeText, CSharpKeywords.Void, StringComparison.OrdinalIgnoreCase)))
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    /// <summary>A user method with this name returns nothing.</summary>
+    public bool _g1394(string name) => IsSubMethod(name);
+
+    /// <summary>The expression is a call of a user method that returns nothing.</summary>
+    public bool _g2158(string expression)
+    {
+        string call = expression.Trim();
+        int parenIndex = call.IndexOf('(');
+        if (parenIndex > -1)
+        {
+            call = call.Substring(0, parenIndex);
+        }
+        return IsSubMethod(call.Substring(call.LastIndexOf('.') + 1).Trim());
+    }
+
+    // base types and interfaces
+
+    private IEnumerable<ClassScope> SelfAndBaseTypes(ClassScope type)
+    {
+        List<ClassScope> visited = [];
+        while (type != null && !visited.Contains(type))
+        {
+            visited.Add(type);
+            yield return type;
+            type = type.BaseType != null ? FindTypeByName(type.BaseType.Name + type.BaseType.Arguments) : null;
+        }
+    }
+
+    /// <summary>A user type with this name exists (P15: a user "DialogResult").</summary>
+    public bool _g147(string name) => FindTypeByName(name) != null;
+
+    /// <summary>The user base class (or one of its bases) implements the interface.</summary>
+    public bool _g152(string baseTypeName, int arity, string interfaceName)
+    {
+        foreach (ClassScope type in SelfAndBaseTypes(_g1334(baseTypeName, arity)))
+        {
+            foreach (BaseTypeReference inherited in type.InheritedTypes)
+            {
+                if (inherited.Name == interfaceName || inherited.FullName == interfaceName || _g1768.Copyright_LorriVik_g1871(inherited.Name, interfaceName))
+                {
+                    return true;
+                }
+            }
+        }
+        return false;
+    }
+
+    /// <summary>The user base class (or its bases) has this member; the interface it implements explicitly, else "".</summary>
+    public bool Copyright_LorriVik_g2156(string baseTypeName, string memberName, out string implementedInterface)
+    {
+        implementedInterface = "";
+        foreach (ClassScope type in SelfAndBaseTypes(FindTypeByName(baseTypeName)))
+        {
+            MethodSymbol method = MethodsOf(type.FullName).Find(candidate => candidate.Signature._name == memberName);
+            if (method != null)
+            {
+                implementedInterface = method.IsExplicitImplementation ? method.ImplementedInterface : "";
+                return true;
+            }
+        }
+        return false;
+    }
+
+    /// <summary>The user base class declares a method with this name (the new member needs Overloads/Shadows).</summary>
+    public bool _g2693(string baseTypeName, string methodName)
+    {
+        foreach (ClassScope type in SelfAndBaseTypes(FindTypeByName(baseTypeName)))
+        {
+            if (MethodsOf(type.FullName).Exists(method => method.Signature._name == methodName && !method.Signature.IsProperty))
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    /// <summary>The current type's user base class has a writable property with this name.</summary>
+    public bool Copyright_LorriVik_g2721(string propertyName)
+    {
+        ClassScope type = CurrentType;
+        foreach (ClassScope baseType in SelfAndBaseTypes(type?.BaseType == null ? null : FindTypeByName(type.BaseType.Name + type.BaseType.Arguments)))
+        {
+            MethodSymbol property = FindMethod(baseType.FullName, propertyName, true);
+            if (property != null)
+            {
+                return property.UsesAccessorProperty;
+            }
+        }
+        return false;
+    }
+
+    /// <summary>Type of a field or property of a user type.</summary>
+    public bool _g220(string memberName, string typeName, out string memberType)
+    {
+        ClassScope type = FindTypeByName(typeName);
+        VariableSymbol member = type == null ? null : FieldsOf(type.FullName).Find(field => field._name == memberName);
+        MethodSymbol property = type == null || member != null ? null : FindMethod(type.FullName, memberName, true);
+        memberType = member != null ? member.TypeText + member.TypeArguments + member.ArraySuffix : property != null ? property.ReturnTypeText : "";
+        return memberType.Length > 0;
+    }
+
+    public bool _g654(string name, int arity) => DeclarationParser._g594(name, arity, _interfaces);
+
+    public IReadOnlyDictionary<string, _g2468> Copyright_LorriVik_g2151(string name, int arity) => _g2108.Copyright_LorriVik_g2131(name, arity, _interfaces)?._g179;
+
+    public HashSet<string> _g2692(string name, int arity)
+    {
+        InterfaceSymbol interfaceSymbol = _g2108.Copyright_LorriVik_g2131(name, arity, _interfaces);
+        return interfaceSymbol == null ? null : _interfaceEvents.GetValueOrDefault(_g1768.Copyright_LorriVik_g1866(interfaceSymbol._g308, arity));
+    }
+
+    public bool _g2132(string interfaceName, string typeArguments, int arity, string memberName, int parameterCount, List<string> parameterTypes, string returnTypeKey, out bool isGenericInterface, out string matchedInterface, out bool hasTypeParameters, out string matchedTypeParameterList, out List<string> optionalDefaults, out string matchedTypeParameters, bool fromDefinitionInFiles)
+    {
+        return _g2108._g2132(false, interfaceName, typeArguments, arity, memberName, parameterCount, parameterTypes, returnTypeKey, out isGenericInterface, out matchedInterface, out hasTypeParameters, out matchedTypeParameterList, out optionalDefaults, out matchedTypeParameters, fromDefinitionInFiles, _interfaces);
+    }
+
+    public bool _g2133(string interfaceName, string memberName, int arity, out string declaringInterface, bool fromDefinitionInFiles)
+    {
+        return _g2108._g2133(false, interfaceName, memberName, arity, out declaringInterface, fromDefinitionInFiles, _interfaces);
+    }
+
+    // cast and enum helpers
+
+    /// <summary>The expression type (with array rank) derives from or is implemented by the target type: a DirectCast suffices.</summary>
+    public bool _g1342(string expressionTypeName, int expressionRank, string targetTypeName, int targetRank)
+    {
+        if (expressionRank != targetRank)
+        {
+            return false;
+        }
+        foreach (ClassScope type in SelfAndBaseTypes(FindTypeByName(expressionTypeName)))
+        {
+            if (type.Name == targetTypeName || type.FullName == targetTypeName || type.InheritedTypes.Any(inherited => inherited.Name == targetTypeName || inherited.FullName == targetTypeName))
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    /// <summary>Qualify an enum member reference with its enum's qualified name when the member belongs to a user enum.</summary>
+    public void QualifyIfEnum(ref string value, string qualifiedName)
+    {
+        ClassScope type = FindTypeExact(qualifiedName, 0);
+        if (type != null && type.Kind == _g378.EnumType && type.HasMember(value))
+        {
+            value = qualifiedName + "." + value;
+        }
+    }
+
+    // type catalog (MemberTypeInfo)
+
+    public IReadOnlyList<IndexerInfo> GetIndexers(string fullName, int arity)
+    {
+        return _indexers.GetValueOrDefault(fullName);
+    }
+
+    public void CollectBaseTypes(string fullName, int arity, HashSet<TypeReference> baseTypes)
+    {
+        foreach (ClassScope type in SelfAndBaseTypes(FindTypeExact(fullName, arity)))
+        {
+            foreach (BaseTypeReference inherited in type.InheritedTypes)
+            {
+                baseTypes.Add(inherited);
+            }
+        }
+    }
+
+    public void CollectBaseTypesByName(string typeName, int arity, HashSet<TypeReference> baseTypes) => CollectBaseTypes(_g1334(typeName, arity)?.FullName ?? "", arity, baseTypes);
+
+    public bool ImplementsInterface(string fullName, int arity, string interfaceName)
+    {
+        HashSet<TypeReference> baseTypes = [];
+        CollectBaseTypesByName(fullName, arity, baseTypes);
+        foreach (TypeReference baseType in baseTypes)
+        {
+            if (baseType.Name == interfaceName || baseType.Name.EndsWith("." + interfaceName, StringComparison.Ordinal))
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+}

@@ -1,0 +1,64 @@
+using System.Collections.Generic;
+
+/// <summary>A member registered on a type scope.</summary>
+internal sealed class MemberSymbol
+{
+    public string _name { get; }
+    public _g375 Kind { get; }
+    public bool IsShared { get; }
+    public _g374 Origin { get; }
+
+    public MemberSymbol(string name, _g375 kind, bool isShared, _g374 origin)
+    {
+        _name = name;
+        Kind = kind;
+        IsShared = isShared;
+        Origin = origin;
+    }
+}
+
+/// <summary>Base of a type scope: the type's names, kind, type parameters and its registered members.</summary>
+internal class Copyright_LorriVik_g1416
+{
+    private readonly List<MemberSymbol> _members = [];
+
+    public string Name { get; }
+    public string FullName { get; }
+    public _g378 Kind { get; }
+    public IReadOnlyList<string> TypeParameters { get; }
+
+    /// <summary>Number of type parameters.</summary>
+    public int Copyright_LorriVik_g231 => TypeParameters == null ? 0 : TypeParameters.Count;
+    public int GenericParameterCount => Copyright_LorriVik_g231;
+
+    public IEnumerable<MemberSymbol> Members => _members;
+
+    protected Copyright_LorriVik_g1416(string name, string fullName, _g378 kind, IReadOnlyList<string> typeParameters)
+    {
+        Name = name;
+        FullName = fullName;
+        Kind = kind;
+        TypeParameters = typeParameters;
+    }
+
+    public bool HasMember(string name)
+    {
+        return _members.Exists(member => member._name == name);
+    }
+
+    /// <summary>Register a method (hasReturnValue, parameter range, returnsArray, origin, shared, generic).</summary>
+    public void _g1413(string name, bool hasReturnValue, int minParameters, int maxParameters, bool returnsArray, _g374 origin, bool isShared, bool isGeneric)
+    {
+        _members.Add(new MemberSymbol(name, _g375.Methods, isShared, origin));
+    }
+
+    public void _g1414(string name, bool isArray, _g374 origin, bool isShared)
+    {
+        _members.Add(new MemberSymbol(name, _g375.Properties, isShared, origin));
+    }
+
+    public void _g1415(string name, bool isArray, _g374 origin, bool isShared)
+    {
+        _members.Add(new MemberSymbol(name, _g375.Fields, isShared, origin));
+    }
+}

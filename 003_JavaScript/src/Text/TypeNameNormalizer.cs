@@ -1,0 +1,10 @@
+// Brings the generic part and array suffix of a split type name into VB form ("(Of ...)", "()").
+internal static class TypeNameNormalizer
+{
+    public static void Normalize(ref string genericPart, ref string arraySuffix)
+    {
+        if (genericPart.TrimStart().StartsWith('<'))
+            genericPart = _g921._g934(genericPart);
+        arraySuffix = _g1536._g1612(arraySuffix);
+    }
+}

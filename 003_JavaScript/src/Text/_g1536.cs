@@ -1,0 +1,769 @@
+global using Copyright_LorriVik_g1536 = _g1536;
+global using ElvaLin_g1536 = _g1536;
+global using LineFunctions = _g1536;
+global using CodeLines = _g1536;
+global using ExpressionParser = _g1536;
+global using TypeNameHelper = _g1536;
+global using Methods = _g1536;
+global using CodeParser = _g1536;
+global using TypeNameParsing = _g1536;
+using System;
+using System.Collections.Generic;
+
+// Expression and line helpers: operands before/after an index, ternary parts, literals, type-name splitting,
+// next/previous code line. (Statement insertion, _g1618-_g1620, is added by the line converter in its own file.)
+internal static partial class _g1536
+{
+    private const string operatorChars = "+-*/%&|^<>!=?~:";
+    private static readonly string[] binaryOperators =
+    {
+        "<<=", ">>=", "??", "==", "!=", "<=", ">=", "&&", "||", "<<", ">>", "+", "-", "*", "/", "%", "&", "|", "^", "<", ">"
+    };
+    private static readonly HashSet<string> prefixWords = new HashSet<string>(StringComparer.Ordinal)
+    {
+        "New", "new", "Not", "AddressOf", "TypeOf"
+    };
+    private static readonly HashSet<string> statementWords = new HashSet<string>(StringComparer.Ordinal)
+    {
+        "Return", "return", "Throw", "throw", "yield", "Yield", "Case", "case", "await", "Await", "If", "While", "ElseIf"
+    };
+    private static readonly HashSet<string> genericCollectionTypes = new HashSet<string>(StringComparer.Ordinal)
+    {
+        "List", "IList", "ICollection", "IEnumerable", "IReadOnlyList", "IReadOnlyCollection", "HashSet", "ISet",
+        "SortedSet", "Queue", "Stack", "LinkedList", "Collection", "ObservableCollection", "ReadOnlyCollection",
+        "BlockingCollection", "ConcurrentBag", "ConcurrentQueue", "ConcurrentStack"
+    };
+
+    public static bool IsOperatorChar(char c) => operatorChars.IndexOf(c) > -1;
+    public static bool IsExprChar(char c) => IsOperatorChar(c);
+
+    // The name (last part before "<...>(") belongs to a generic collection whose type argument is the element type.
+    public static bool Copyright_LorriVik_g1561(string name) => genericCollectionTypes.Contains(GetSimpleName(BaseNameOf(name)));
+    public static bool IsGenericCollectionType(string name) => Copyright_LorriVik_g1561(name);
+
+    private static string BaseNameOf(string typeName)
+    {
+        _g1578(typeName, out string baseName, out _, out _);
+        return baseName;
+    }
+
+    // A literal (numeric, string, char, True/False/Nothing/null), so nothing can assign to it.
+    public static bool _g1565(string text)
+    {
+        text = text.Trim();
+        if (text.Length == 0)
+            return false;
+        if (text == "True" || text == "False" || text == "Nothing" || text == "true" || text == "false" || text == "null")
+            return true;
+        if (_g327.LiteralEnd(text, 0) is int end && end > 0)
+            return end >= text.Length - 2 && (end == text.Length - 1 || char.ToLowerInvariant(text[text.Length - 1]) == 'c');
+        return _g815._g147(text);
+    }
+
+    public static bool IsNumericConstant(string text) => _g815._g147(text.Trim());
+
+    // A literal or nothing at all: not something that can be assigned.
+    public static bool Copyright_LorriVik_g1611(string text) => text.Trim().Length == 0 || _g1565(text);
+
+    // Start of the condition of the ternary whose "?" is at questionIndex (first non-blank character when skipBlanks).
+    public static void _g1567(string line, int questionIndex, bool skipBlanks, out int conditionStart)
+    {
+        bool[] mask = _g327.LiteralMask(line);
+        int depth = 0;
+        int start = 0;
+        for (int i = questionIndex - 1; i >= 0; i--)
+        {
+            if (mask[i])
+                continue;
+            char c = line[i];
+            if (c == ')' || c == ']' || c == '}')
+                depth++;
+            else if (c == '(' || c == '[' || c == '{')
+            {
+                if (depth-- == 0)
+                {
+                    start = i + 1;
+                    break;
+                }
+            }
+            else if (depth == 0 && (c == ',' || c == ';' || c == ':' || c == '?' && (i == 0 || line[i - 1] != '?') && (i + 1 >= line.Length || line[i + 1] != '?')))
+            {
+                start = i + 1;
+                break;
+            }
+            else if (depth == 0 && c == '=' && IsAssignmentAt(line, i))
+            {
+                start = i + 1;
+                break;
+            }
+            else if (depth == 0 && c == ' ' && statementWords.Contains(_g947._g953(line, i - 1)) && !_g947._g955(line, i - _g947._g953(line, i - 1).Length))
+            {
+                start = i + 1;
+                break;
+            }
+        }
+        while (skipBlanks && start < questionIndex && char.IsWhiteSpace(line[start]))
+            start++;
+        conditionStart = start;
+    }
+
+    // An "=" that assigns (also "+=", "=>"), not one of "==", "!=", "<=", ">=".
+    private static bool IsAssignmentAt(string line, int index)
+    {
+        char before = index > 0 ? line[index - 1] : ' ';
+        char after = index + 1 < line.Length ? line[index + 1] : ' ';
+        if (after == '=' || before == '=' || before == '!')
+            return false;
+        if ((before == '<' || before == '>') && !(index > 1 && line[index - 2] == before))
+            return false;
+        return true;
+    }
+
+    // The ":" that matches the ternary "?" at questionIndex; -1 if none.
+    public static int _g1568(string line, int questionIndex)
+    {
+        int depth = 0;
+        int pending = 1;
+        for (int i = questionIndex + 1; i < line.Length; i++)
+        {
+            int end = _g327.LiteralEnd(line, i);
+            if (end > i)
+            {
+                i = end;
+                continue;
+            }
+            char c = line[i];
+            if (c == '(' || c == '[' || c == '{')
+                depth++;
+            else if (c == ')' || c == ']' || c == '}')
+            {
+                if (depth-- == 0)
+                    return -1;
+            }
+            else if (depth == 0 && (c == ',' || c == ';'))
+                return -1;
+            else if (depth == 0 && c == '?')
+            {
+                if (i + 1 < line.Length && (line[i + 1] == '?' || line[i + 1] == '.' || line[i + 1] == '['))
+                    i++;
+                else
+                    pending++;
+            }
+            else if (depth == 0 && c == ':' && !(i + 1 < line.Length && line[i + 1] == ':') && --pending == 0)
+                return i;
+        }
+        return -1;
+    }
+
+    // Last character of the "else" operand that follows the ternary ":" at colonIndex.
+    public static void _g1569(string line, int colonIndex, out int operandEnd)
+    {
+        int depth = 0;
+        int nested = 0;
+        int stop = line.Length;
+        for (int i = colonIndex + 1; i < line.Length; i++)
+        {
+            int end = _g327.LiteralEnd(line, i);
+            if (end > i)
+            {
+                i = end;
+                continue;
+            }
+            char c = line[i];
+            if (c == '(' || c == '[' || c == '{')
+                depth++;
+            else if (c == ')' || c == ']' || c == '}')
+            {
+                if (depth-- == 0)
+                {
+                    stop = i;
+                    break;
+                }
+            }
+            else if (depth == 0 && (c == ',' || c == ';' || (c == ':' && nested-- == 0)))
+            {
+                stop = i;
+                break;
+            }
+            else if (depth == 0 && c == '?')
+            {
+                if (i + 1 < line.Length && (line[i + 1] == '?' || line[i + 1] == '.' || line[i + 1] == '['))
+                    i++;
+                else
+                    nested++;
+            }
+        }
+        operandEnd = stop - 1;
+        while (operandEnd > colonIndex && char.IsWhiteSpace(line[operandEnd]))
+            operandEnd--;
+    }
+
+    // The text holds a (not yet converted) ternary "? :".
+    public static bool Copyright_LorriVik_g1586(string text)
+    {
+        for (int i = 0; i < text.Length; i++)
+        {
+            int end = _g327.LiteralEnd(text, i);
+            if (end > i)
+            {
+                i = end;
+                continue;
+            }
+            if (text[i] == '?' && !IsNullOperatorAt(text, i) && _g1568(text, i) > -1)
+                return true;
+        }
+        return false;
+    }
+
+    // The "?" at index belongs to "??", "?." or "?[".
+    private static bool IsNullOperatorAt(string text, int index)
+    {
+        return index + 1 < text.Length && (text[index + 1] == '?' || text[index + 1] == '.' || text[index + 1] == '[') || index > 0 && text[index - 1] == '?';
+    }
+
+    public static bool TryParseTernary(string text, out int whenTruePosition, out string whenTrue, out int whenFalsePosition, out string whenFalse)
+    {
+        whenTruePosition = whenFalsePosition = -1;
+        whenTrue = whenFalse = "";
+        for (int i = 0; i < text.Length; i++)
+        {
+            int end = _g327.LiteralEnd(text, i);
+            if (end > i)
+            {
+                i = end;
+                continue;
+            }
+            if (text[i] != '?' || IsNullOperatorAt(text, i) || _g327._g343(text, i) != 0)
+                continue;
+            int colon = _g1568(text, i);
+            if (colon == -1)
+                continue;
+            whenTrue = text.Substring(i + 1, colon - i - 1).Trim();
+            whenTruePosition = whenTrue.Length > 0 ? text.IndexOf(whenTrue, i + 1, StringComparison.Ordinal) : i + 1;
+            whenFalse = text.Substring(colon + 1).Trim();
+            whenFalsePosition = whenFalse.Length > 0 ? text.IndexOf(whenFalse, colon + 1, StringComparison.Ordinal) : colon + 1;
+            return true;
+        }
+        return false;
+    }
+
+    // Ternary branches that are left alone: empty, null/Nothing/default, throw expressions and nested ternaries.
+    public static bool IsExcludedOperand(string operand)
+    {
+        operand = operand.Trim();
+        return operand.Length == 0 || operand == "null" || operand == "Nothing" || operand == "default" ||
+            operand.StartsWith("throw ", StringComparison.Ordinal) || Copyright_LorriVik_g1586(operand);
+    }
+
+    // The binary operator that follows index (blanks skipped); "" if none.
+    public static string OperatorAfter(string text, int index, out int operatorIndex)
+    {
+        operatorIndex = index;
+        while (operatorIndex < text.Length && char.IsWhiteSpace(text[operatorIndex]))
+            operatorIndex++;
+        foreach (string op in binaryOperators)
+        {
+            if (string.CompareOrdinal(text, operatorIndex, op, 0, op.Length) == 0)
+                return op;
+        }
+        operatorIndex = -1;
+        return "";
+    }
+
+    // The binary operator that ends just before index (blanks skipped); "" if none.
+    public static string OperatorBefore(string text, int index)
+    {
+        int end = Math.Min(index, text.Length);
+        while (end > 0 && char.IsWhiteSpace(text[end - 1]))
+            end--;
+        foreach (string op in binaryOperators)
+        {
+            if (end >= op.Length && string.CompareOrdinal(text, end - op.Length, op, 0, op.Length) == 0)
+                return op;
+        }
+        return "";
+    }
+
+    // Index of the "{" of the object/collection initializer that follows the "New" at newIndex; -1 if none.
+    public static int Copyright_LorriVik_g1571(string line, int newIndex)
+    {
+        for (int i = newIndex + 3; i < line.Length; i++)
+        {
+            char c = line[i];
+            if (c == '{')
+                return i;
+            if (c == '(' || c == '[')
+            {
+                i = _g327._g332(line, i);
+                if (i == -1)
+                    return -1;
+            }
+            else if (c == ')' || c == ']' || c == '}' || c == ',' || c == ';' || c == '=' || c == '"')
+                return -1;
+        }
+        return -1;
+    }
+
+    // Index of the "(" of the argument list after the name at nameIndex; explicit type arguments
+    // ("(Of ...)" or "<...>") between the name and the list are returned in typeArguments.
+    public static int Copyright_LorriVik_g1576(string line, int nameIndex, string name, out string typeArguments)
+    {
+        typeArguments = "";
+        int index = nameIndex + name.Length;
+        while (index < line.Length && line[index] == ' ')
+            index++;
+        if (index >= line.Length)
+            return -1;
+        bool ofList = line[index] == '(' && string.CompareOrdinal(line, index, "(Of ", 0, 4) == 0;
+        if (ofList || line[index] == '<')
+        {
+            int close = _g327._g332(line, index);
+            if (close == -1)
+                return -1;
+            typeArguments = line.Substring(index, close + 1 - index);
+            index = close + 1;
+            while (index < line.Length && line[index] == ' ')
+                index++;
+        }
+        return index < line.Length && line[index] == '(' ? index : -1;
+    }
+
+    public static int ElvaLin_g1576(string line, int nameIndex, string name, out string typeArguments) => Copyright_LorriVik_g1576(line, nameIndex, name, out typeArguments);
+    public static int FindArgumentListStart(string line, int nameIndex, string name, out string typeArguments) => Copyright_LorriVik_g1576(line, nameIndex, name, out typeArguments);
+    public static int FindArgumentListStart(string line, int nameIndex, string name) => Copyright_LorriVik_g1576(line, nameIndex, name, out _);
+
+    // Splits a type ("System.List<int>[]", "List(Of Integer)()", "int?") into its name, its generic part
+    // (with any nested-type suffix such as ".KeyCollection") and its array/nullable suffix.
+    public static void _g1578(string typeName, out string baseName, out string genericPart, out string arraySuffix)
+    {
+        string text = typeName.Trim();
+        int nameEnd = 0;
+        while (nameEnd < text.Length && (_g947._g949(text[nameEnd]) || text[nameEnd] == '.' || text[nameEnd] == '@' || text[nameEnd] == ':'))
+            nameEnd++;
+        int genericEnd = nameEnd;
+        bool isGeneric = nameEnd < text.Length && (text[nameEnd] == '<' ||
+            string.CompareOrdinal(text, nameEnd, "(Of ", 0, 4) == 0);
+        if (isGeneric)
+        {
+            int close = _g327._g332(text, nameEnd);
+            genericEnd = close == -1 ? text.Length : close + 1;
+            while (genericEnd < text.Length && text[genericEnd] == '.')
+            {
+                genericEnd++;
+                while (genericEnd < text.Length && _g947._g949(text[genericEnd]))
+                    genericEnd++;
+            }
+        }
+        baseName = text.Substring(0, nameEnd).Trim();
+        genericPart = text.Substring(nameEnd, genericEnd - nameEnd);
+        arraySuffix = text.Substring(genericEnd).Trim();
+    }
+
+    public static void SplitTypeName(string typeName, out string baseName, out string genericPart, out string arraySuffix) => _g1578(typeName, out baseName, out genericPart, out arraySuffix);
+    public static void DecomposeType(string typeName, out string baseName, out string genericPart, out string arraySuffix) => _g1578(typeName, out baseName, out genericPart, out arraySuffix);
+    public static void SplitType(string typeName, out string baseName, out string genericPart, out string arraySuffix) => _g1578(typeName, out baseName, out genericPart, out arraySuffix);
+    public static void SplitGenericName(string typeName, out string baseName, out string genericPart, out string arraySuffix) => _g1578(typeName, out baseName, out genericPart, out arraySuffix);
+    public static string GetBaseName(string typeName) => BaseNameOf(typeName);
+
+    // The type name without its namespace/qualifier ("System.Collections.IEnumerable" -> "IEnumerable").
+    public static string _g1585(string typeName)
+    {
+        int depth = 0;
+        for (int i = typeName.Length - 1; i >= 0; i--)
+        {
+            char c = typeName[i];
+            if (c == ')' || c == '>')
+                depth++;
+            else if (c == '(' || c == '<')
+                depth--;
+            else if (c == '.' && depth == 0)
+                return typeName.Substring(i + 1);
+        }
+        return typeName;
+    }
+
+    public static string GetSimpleName(string name) => _g1585(name);
+
+    private static bool IsCommentOrBlank(string line, bool skipDirectives)
+    {
+        string trimmed = line.Trim();
+        return trimmed.Length == 0 || trimmed == "ignore" || trimmed.StartsWith("//", StringComparison.Ordinal) ||
+            trimmed.StartsWith("/*", StringComparison.Ordinal) || trimmed[0] == '\'' || (skipDirectives && trimmed[0] == '#');
+    }
+
+    // Next line at or after start that is not blank; -1 if none.
+    public static int _g1589(IReadOnlyList<string> lines, int start)
+    {
+        for (int i = Math.Max(start, 0); i < lines.Count; i++)
+        {
+            string trimmed = lines[i].Trim();
+            if (trimmed.Length > 0 && trimmed != "ignore")
+                return i;
+        }
+        return -1;
+    }
+
+    // Next code line (not blank, not a comment; not a # directive either when skipDirectives) at or after start; -1 if none.
+    public static int Copyright_LorriVik_g1591(IReadOnlyList<string> lines, int start, bool skipDirectives = false)
+    {
+        for (int i = Math.Max(start, 0); i < lines.Count; i++)
+        {
+            if (!IsCommentOrBlank(lines[i], skipDirectives))
+                return i;
+        }
+        return -1;
+    }
+
+    public static int NextCodeLine(IReadOnlyList<string> lines, int start, bool skipDirectives = false) => Copyright_LorriVik_g1591(lines, start, skipDirectives);
+
+    // Previous code line at or before start; -1 if none.
+    public static int _g1592(IReadOnlyList<string> lines, int start)
+    {
+        for (int i = Math.Min(start, lines.Count - 1); i >= 0; i--)
+        {
+            if (!IsCommentOrBlank(lines[i], false))
+                return i;
+        }
+        return -1;
+    }
+
+    public static int PreviousCodeLine(IReadOnlyList<string> lines, int start) => _g1592(lines, start);
+
+    // Finds the argument range of the call whose "(" is at argsParen (blanks before the "(" are removed);
+    // false when the call has no closing parenthesis or no arguments.
+    public static bool _g1594(ref string line, ref int position, ref int argsParen, out int argsStart, out int argsEnd)
+    {
+        argsStart = argsEnd = -1;
+        while (argsParen > position && argsParen > 0 && line[argsParen - 1] == ' ' && argsParen - 1 > 0 && _g947._g949(line[argsParen - 2]))
+        {
+            line = line.Remove(argsParen - 1, 1);
+            argsParen--;
+        }
+        int close = _g327._g332(line, argsParen);
+        if (close == -1 || line.Substring(argsParen + 1, close - argsParen - 1).Trim().Length == 0)
+            return false;
+        argsStart = argsParen + 1;
+        argsEnd = close - 1;
+        return true;
+    }
+
+    // The operand that ends just before index (a name, literal or bracket group with its member accesses,
+    // calls and indexers; "New" included). With UnaryOps, prefix operators are included as well.
+    public static string _g1599(string text, int index, _g1534 mode = _g1534.None)
+    {
+        int end = Math.Min(index, text.Length);
+        while (end > 0 && char.IsWhiteSpace(text[end - 1]))
+            end--;
+        bool[] mask = _g327.LiteralMask(text);
+        int i = end - 1;
+        int start = end;
+        while (i >= 0)
+        {
+            char c = text[i];
+            int elementStart;
+            if (mask[i])
+            {
+                elementStart = i;
+                while (elementStart > 0 && mask[elementStart - 1])
+                    elementStart--;
+            }
+            else if (c == ')' || c == ']' || c == '}' || (c == '>' && _g327.Copyright_LorriVik_g351(text, i) > -1))
+                elementStart = _g327._g333(text, i);
+            else if (_g947._g949(c) || c == '@')
+            {
+                elementStart = i;
+                while (elementStart > 0 && (_g947._g949(text[elementStart - 1]) || text[elementStart - 1] == '@'))
+                    elementStart--;
+            }
+            else
+                break;
+            if (elementStart < 0)
+                break;
+            start = elementStart;
+            i = elementStart - 1;
+            bool isGroup = c == ')' || c == ']' || c == '}' || c == '>';
+            if (i >= 0 && text[i] == '.')
+            {
+                i--;
+                if (i >= 0 && text[i] == '?')
+                    i--;
+                continue;
+            }
+            if (!isGroup && i >= 0 && mask[i] && (text[start] == 'c' || text[start] == 'C') && (start + 1 == text.Length || !_g947._g949(text[start + 1])))
+                continue;
+            if (isGroup && i >= 0 && (_g947._g949(text[i]) || text[i] == ')' || text[i] == ']' || text[i] == '>'))
+                continue;
+            break;
+        }
+        if (start < end)
+        {
+            int before = start;
+            while (before > 0 && text[before - 1] == ' ')
+                before--;
+            string word = before > 0 ? _g947._g953(text, before - 1) : "";
+            if (before < start && prefixWords.Contains(word) && (before - word.Length == 0 || !_g947._g949(text[before - word.Length - 1])))
+                start = before - word.Length;
+            else if (mode == _g1534.UnaryOps)
+            {
+                while (start > 0 && (text[start - 1] == '-' || text[start - 1] == '!' || text[start - 1] == '~' || text[start - 1] == '+'))
+                    start--;
+            }
+        }
+        return text.Substring(start, end - start);
+    }
+
+    // The operand that starts after index (leading blanks kept), with prefix operators and "New",
+    // member accesses, calls, indexers and an initializer that follows "New ..." (prefix operators are
+    // always part of a following operand, so both modes read the same).
+    public static string _g1600(string text, int index, _g1534 mode = _g1534.None)
+    {
+        int start = Math.Max(index + 1, 0);
+        if (start >= text.Length)
+            return "";
+        int i = start;
+        bool isNew = false;
+        while (true)
+        {
+            while (i < text.Length && char.IsWhiteSpace(text[i]))
+                i++;
+            if (i < text.Length && (text[i] == '-' || text[i] == '+' || text[i] == '!' || text[i] == '~'))
+            {
+                i++;
+                continue;
+            }
+            string word = _g947.Copyright_LorriVik_g956(text, i);
+            if (prefixWords.Contains(word) && i + word.Length < text.Length && text[i + word.Length] == ' ')
+            {
+                isNew |= word == "New" || word == "new";
+                i += word.Length;
+                continue;
+            }
+            break;
+        }
+        if (i >= text.Length)
+            return text.Substring(start);
+        int operandStart = i;
+        bool expectElement = true;
+        while (i < text.Length)
+        {
+            char c = text[i];
+            int literalEnd = _g327.LiteralEnd(text, i);
+            if (literalEnd > i && expectElement)
+                i = literalEnd + 1;
+            else if (c == '(' || c == '[' || (c == '{' && i == operandStart))
+            {
+                if (!expectElement && i > operandStart && text[i - 1] == ' ')
+                    break;
+                int close = _g327._g332(text, i);
+                if (close == -1)
+                    return text.Substring(start);
+                i = close + 1;
+            }
+            else if (c == '<' && !expectElement && _g327._g332(text, i) is int close && close > -1 && _g327.Copyright_LorriVik_g351(text, close) == i)
+                i = close + 1;
+            else if ((_g947._g949(c) || c == '@') && (expectElement || (i > 0 && text[i - 1] == '"')))
+            {
+                while (i < text.Length && (_g947._g949(text[i]) || text[i] == '@' || (char.IsDigit(text[operandStart]) && text[i] == '.' && i + 1 < text.Length && char.IsDigit(text[i + 1]))))
+                    i++;
+            }
+            else if (c == '.' && !expectElement)
+            {
+                i++;
+                expectElement = true;
+                continue;
+            }
+            else if (c == '?' && !expectElement && i + 1 < text.Length && text[i + 1] == '.')
+            {
+                i += 2;
+                expectElement = true;
+                continue;
+            }
+            else if ((c == '+' || c == '-') && !expectElement && i + 1 < text.Length && text[i + 1] == c)
+                i += 2;
+            else
+                break;
+            expectElement = false;
+        }
+        if (isNew)
+        {
+            int next = i;
+            while (next < text.Length && text[next] == ' ')
+                next++;
+            foreach (string keyword in new[] { "With ", "From " })
+            {
+                if (string.CompareOrdinal(text, next, keyword, 0, keyword.Length) == 0)
+                    next += keyword.Length;
+            }
+            while (next < text.Length && text[next] == ' ')
+                next++;
+            if (next < text.Length && text[next] == '{' && _g327._g332(text, next) is int braceClose && braceClose > -1)
+                i = braceClose + 1;
+        }
+        return text.Substring(start, i - start);
+    }
+
+    public static string LeftOperand(string text, int index, _g1534 mode) => _g1599(text, index, mode);
+    public static string GetExpressionBefore(string text, int index, _g1534 mode) => _g1599(text, index, mode);
+    public static string GetLValueString(string text, int index, _g1534 mode) => _g1599(text, index, mode);
+    public static string OperandBefore(string text, int index, _g1534 mode) => _g1599(text, index, mode);
+    public static string RightOperand(string text, int index, _g1534 mode) => _g1600(text, index, mode);
+    public static string GetExpressionAfter(string text, int index, _g1534 mode) => _g1600(text, index, mode);
+    public static string GetRValueString(string text, int index, _g1534 mode) => _g1600(text, index, mode);
+    public static string OperandAfter(string text, int index, _g1534 mode) => _g1600(text, index, mode);
+
+    // The qualifier expression before the "." that precedes the member at memberIndex.
+    public static string GetQualifier(string text, int memberIndex) => _g1599(text, memberIndex - 1).Trim();
+
+    // The last operand of an expression.
+    public static string _g1622(string expression) => _g1599(expression, expression.Length).Trim();
+
+    // Strips parentheses that enclose the whole expression.
+    public static string _g1610(string expression)
+    {
+        string result = expression.Trim();
+        while (result.Length > 1 && result[0] == '(' && _g327._g332(result, 0) == result.Length - 1)
+            result = result.Substring(1, result.Length - 2).Trim();
+        return result;
+    }
+
+    // The text is one parenthesized group ("(...)" with the closing one last).
+    public static bool RValCoversEntireExpression(string text)
+    {
+        string trimmed = text.Trim();
+        return trimmed.StartsWith('(') && _g327._g332(trimmed, 0) == trimmed.Length - 1;
+    }
+
+    // The range [start, end) is enclosed by a matching pair of parentheses.
+    public static bool IsWithinParentheses(string expression, int start, int end)
+    {
+        return start > 0 && end < expression.Length && expression[start - 1] == '(' && _g327._g332(expression, start - 1) == end;
+    }
+
+    // Array rank suffix to VB form: "[]" -> "()", "[,][]" -> "(,)()"; blanks are dropped, "?" kept.
+    public static string _g1612(string suffix)
+    {
+        var result = new System.Text.StringBuilder();
+        foreach (char c in suffix)
+        {
+            if (c == '[')
+                result.Append('(');
+            else if (c == ']')
+                result.Append(')');
+            else if (!char.IsWhiteSpace(c))
+                result.Append(c);
+        }
+        return result.ToString();
+    }
+
+    public static string ConvertArrayRank(string suffix) => _g1612(suffix);
+
+    // The type a cast operand is cast to: "(T)x", "CType(x, T)", "DirectCast(x, T)", "TryCast(x, T)"; "" otherwise.
+    public static string GetCastType(string operand)
+    {
+        string text = operand.Trim();
+        if (text.StartsWith('('))
+        {
+            int close = _g327._g332(text, 0);
+            if (close > 0 && close < text.Length - 1)
+            {
+                string type = text.Substring(1, close - 1).Trim();
+                if (_g947._g952(BaseNameOf(type)))
+                    return type;
+            }
+            return "";
+        }
+        foreach (string function in new[] { "CType(", "DirectCast(", "TryCast(" })
+        {
+            if (text.StartsWith(function, StringComparison.Ordinal) && _g327._g332(text, function.Length - 1) == text.Length - 1)
+            {
+                string arguments = _g327._g329(text, function.Length - 1);
+                int comma = arguments.LastIndexOf(',');
+                return comma > -1 && _g327._g343(arguments, comma) == 0 ? arguments.Substring(comma + 1).Trim() : "";
+            }
+        }
+        return "";
+    }
+
+    // "# if x" -> "#if x" (indentation kept, trailing blanks dropped).
+    public static string TrimDirective(string line)
+    {
+        string result = line.TrimEnd();
+        int hash = result.IndexOf('#');
+        if (hash == -1 || result.Substring(0, hash).Trim().Length > 0)
+            return result;
+        int word = hash + 1;
+        while (word < result.Length && char.IsWhiteSpace(result[word]))
+            word++;
+        return result.Substring(0, hash + 1) + result.Substring(word);
+    }
+
+    // A C# local declaration ("Type name = ...;", "var a, b;", "const int x = 1;").
+    public static bool IsVariableDeclaration(string line, out bool isConstant)
+    {
+        string text = line.Trim();
+        isConstant = text.StartsWith("const ", StringComparison.Ordinal);
+        if (isConstant)
+            text = text.Substring("const ".Length).TrimStart();
+        int typeEnd = 0;
+        while (typeEnd < text.Length)
+        {
+            char c = text[typeEnd];
+            if (_g947._g949(c) || c == '.' || c == '?' || c == '@')
+                typeEnd++;
+            else if (c == '<' || c == '[' || (c == '(' && typeEnd == 0))
+            {
+                int close = _g327._g332(text, typeEnd);
+                if (close == -1)
+                    return false;
+                typeEnd = close + 1;
+            }
+            else
+                break;
+        }
+        string type = text.Substring(0, typeEnd);
+        if (type.Length == 0 || typeEnd >= text.Length || text[typeEnd] != ' ')
+            return false;
+        string firstWord = _g947.Copyright_LorriVik_g956(type, 0);
+        if (_g965._g994(firstWord) && !IsBuiltInTypeKeyword(firstWord))
+            return false;
+        if (statementWords.Contains(firstWord) || prefixWords.Contains(firstWord))
+            return false;
+        string name = _g947.Copyright_LorriVik_g956(text, typeEnd);
+        if (name.Length == 0 || !_g947.IsValid(name))
+            return false;
+        int after = text.IndexOf(name, typeEnd, StringComparison.Ordinal) + name.Length;
+        while (after < text.Length && text[after] == ' ')
+            after++;
+        return after == text.Length || text[after] == '=' && (after + 1 == text.Length || text[after + 1] != '=') || text[after] == ';' || text[after] == ',';
+    }
+
+    private static bool IsBuiltInTypeKeyword(string word)
+    {
+        switch (word)
+        {
+            case "bool": case "byte": case "sbyte": case "char": case "decimal": case "double": case "float":
+            case "int": case "uint": case "long": case "ulong": case "short": case "ushort": case "object": case "string":
+                return true;
+            default:
+                return false;
+        }
+    }
+}
+
+// The type-text part of TypeNames (SymbolTable's name for these helpers).
+internal static partial class TypeNames
+{
+    public static void SplitType(string typeName, out string baseName, out string genericPart, out string arraySuffix) => _g1536._g1578(typeName, out baseName, out genericPart, out arraySuffix);
+    public static void SplitGenericArguments(string typeName, out string baseName, out string genericPart) => _g1536._g1578(typeName, out baseName, out genericPart, out _);
+    public static string NormalizeArraySuffix(string suffix) => _g1536._g1612(suffix);
+}
+
+namespace InstantVBLogic
+{
+    // The operand and generic helpers as OperationSupport (namespace InstantVBLogic) names them.
+    internal static class StringFunctions
+    {
+        public static string LTrimSubExpression(string text, int index, _g1534 mode) => _g1536._g1599(text, index, mode);
+        public static string RemoveGenericArguments(string name) => _g921.RemoveGenericArguments(name);
+    }
+}

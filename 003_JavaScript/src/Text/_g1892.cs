@@ -1,0 +1,29 @@
+global using CodeFormatting = _g1892;
+global using Formatting = _g1892;
+
+// Formatting of generated code: the indent unit and temporary variable names.
+internal static partial class _g1892
+{
+    // One indentation level of the generated code.
+    internal const string _g1907 = "\t";
+
+    private static int tempNameCount;
+
+    // A new temporary variable name per get: tempVar, tempVar2, tempVar3...
+    internal static string _g1920
+    {
+        get
+        {
+            tempNameCount++;
+            return tempNameCount == 1 ? "tempVar" : "tempVar" + tempNameCount;
+        }
+    }
+
+    // Temporary variable names start again (per method).
+    internal static void ResetTempNames() => tempNameCount = 0;
+
+    // Readable names of the members above.
+    internal const string IndentUnit = _g1907;
+    internal const string Tab = _g1907;
+    internal static string NextTempName => _g1920;
+}

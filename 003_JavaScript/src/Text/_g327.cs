@@ -1,0 +1,330 @@
+global using Brackets = _g327;
+global using Parentheses = _g327;
+global using ScopeParser = _g327;
+global using BracketMatcher = _g327;
+global using ParenMatching = _g327;
+global using ParenthesisHelper = _g327;
+global using BracketFunctions = _g327;
+global using BracketUtility = _g327;
+global using BracketMatching = _g327;
+global using BracketHelper = _g327;
+global using BracketKind = _g325;
+global using BracketType = _g325;
+
+internal enum _g325
+{
+    Round,
+    Curly,
+    Square,
+    Angle
+}
+
+// Bracket matching over code text; string and char literals are skipped.
+internal static class _g327
+{
+    private const string openers = "([{<";
+    private const string closers = ")]}>";
+
+    // If a string or char literal starts at index, the index of its last character; otherwise index.
+    // Handles C# regular/verbatim/interpolated strings, VB strings ("" escapes) and C# char literals.
+    public static int LiteralEnd(string text, int index)
+    {
+        char c = text[index];
+        int quote = index;
+        bool verbatim = false;
+        while (quote < text.Length && (text[quote] == '@' || text[quote] == '$') && quote - index < 2)
+        {
+            verbatim |= text[quote] == '@';
+            quote++;
+        }
+        if (quote < text.Length && text[quote] == '"' && (quote == index || c == '@' || c == '$'))
+        {
+            for (int i = quote + 1; i < text.Length; i++)
+            {
+                if (text[i] == '\\' && !verbatim && !EndsVBString(text, i + 1))
+                    i++;
+                else if (text[i] == '"')
+                {
+                    if (i + 1 < text.Length && text[i + 1] == '"')
+                        i++;
+                    else
+                        return i;
+                }
+            }
+            return text.Length - 1;
+        }
+        if (c == '\'' && index + 2 < text.Length)
+        {
+            if (text[index + 1] != '\\' && text[index + 2] == '\'')
+                return index + 2;
+            if (text[index + 1] == '\\')
+            {
+                int close = text.IndexOf('\'', index + 3);
+                if (close > -1 && close - index <= 11)
+                    return close;
+            }
+        }
+        return index;
+    }
+
+    // A backslash before a quote that is followed by "&" or the end of the text closes a VB string ("C:\" & x).
+    private static bool EndsVBString(string text, int quote)
+    {
+        if (quote >= text.Length || text[quote] != '"')
+            return false;
+        int next = quote + 1;
+        while (next < text.Length && text[next] == ' ')
+            next++;
+        return next == text.Length || text[next] == '&';
+    }
+
+    // For each character, whether it lies inside a string or char literal.
+    public static bool[] LiteralMask(string text)
+    {
+        var mask = new bool[text.Length];
+        for (int index = 0; index < text.Length; index++)
+        {
+            int end = LiteralEnd(text, index);
+            for (int i = index; i <= end && end > index; i++)
+                mask[i] = true;
+            index = end;
+        }
+        return mask;
+    }
+
+    private static char OpenerOf(_g325 kind) => openers[(int)kind];
+
+    // Raw text between the bracket at open and its match (or the given close).
+    public static string _g328(string text, int open) => _g328(text, open, _g332(text, open));
+
+    public static string _g328(string text, int open, int close)
+    {
+        if (open < 0 || close <= open || close > text.Length)
+            return "";
+        return text.Substring(open + 1, close - open - 1);
+    }
+
+    // Trimmed text between the bracket at open and its match (or the given close).
+    public static string _g329(string text, int open) => _g328(text, open).Trim();
+    public static string _g329(string text, int open, int close) => _g328(text, open, close).Trim();
+
+    // The unclosed opening bracket of the given kind that encloses index; -1 if none.
+    public static int Copyright_LorriVik_g331(string text, int index, _g325 kind)
+    {
+        char opener = OpenerOf(kind);
+        char closer = closers[(int)kind];
+        bool[] mask = LiteralMask(text);
+        int depth = 0;
+        for (int i = System.Math.Min(index, text.Length) - 1; i >= 0; i--)
+        {
+            if (mask[i])
+                continue;
+            if (text[i] == closer)
+                depth++;
+            else if (text[i] == opener)
+            {
+                if (depth == 0)
+                    return i;
+                depth--;
+            }
+        }
+        return -1;
+    }
+
+    public static int ElvaLin_g331(string text, int index, _g325 kind) => Copyright_LorriVik_g331(text, index, kind);
+
+    // The bracket that closes the one at open; -1 if there is none.
+    public static int _g332(string text, int open)
+    {
+        if (open < 0 || open >= text.Length || openers.IndexOf(text[open]) < 0)
+            return -1;
+        char opener = text[open];
+        char closer = closers[openers.IndexOf(opener)];
+        int depth = 0;
+        for (int i = open; i < text.Length; i++)
+        {
+            int end = LiteralEnd(text, i);
+            if (end > i)
+            {
+                i = end;
+                continue;
+            }
+            if (text[i] == opener)
+                depth++;
+            else if (text[i] == closer && --depth == 0)
+                return i;
+        }
+        return -1;
+    }
+
+    // The bracket that opens the one closing at close; -1 if there is none.
+    public static int _g333(string text, int close)
+    {
+        if (close < 0 || close >= text.Length || closers.IndexOf(text[close]) < 0)
+            return -1;
+        char closer = text[close];
+        char opener = openers[closers.IndexOf(closer)];
+        bool[] mask = LiteralMask(text);
+        int depth = 0;
+        for (int i = close; i >= 0; i--)
+        {
+            if (mask[i])
+                continue;
+            if (text[i] == closer)
+                depth++;
+            else if (text[i] == opener && --depth == 0)
+                return i;
+        }
+        return -1;
+    }
+
+    // Start of the trailing array-rank groups ("[]", "[,][]") that end at lastIndex; -1 if unmatched.
+    public static int _g338(string text, int lastIndex)
+    {
+        int start = -1;
+        int close = lastIndex;
+        while (close >= 0 && close < text.Length && text[close] == ']')
+        {
+            int open = _g333(text, close);
+            if (open == -1)
+                break;
+            start = open;
+            close = open - 1;
+            while (close >= 0 && text[close] == ' ')
+                close--;
+        }
+        return start;
+    }
+
+    // Whether index lies inside a bracket pair of the given kind.
+    public static bool _g339(string text, int index, _g325 kind) => Copyright_LorriVik_g331(text, index, kind) > -1;
+
+    // Bracket nesting depth at index (all bracket kinds except angle brackets).
+    public static int _g343(string text, int index)
+    {
+        int depth = 0;
+        for (int i = 0; i < index && i < text.Length; i++)
+        {
+            int end = LiteralEnd(text, i);
+            if (end > i)
+            {
+                i = end;
+                continue;
+            }
+            if (text[i] == '(' || text[i] == '[' || text[i] == '{')
+                depth++;
+            else if ((text[i] == ')' || text[i] == ']' || text[i] == '}') && depth > 0)
+                depth--;
+        }
+        return depth;
+    }
+
+    // Whether the two positions are in the same bracket group (same level, no bracket closed in between).
+    public static bool _g345(string text, int first, int second)
+    {
+        int from = System.Math.Min(first, second);
+        int to = System.Math.Min(System.Math.Max(first, second), text.Length);
+        int depth = 0;
+        for (int i = System.Math.Max(from, 0); i < to; i++)
+        {
+            int end = LiteralEnd(text, i);
+            if (end > i)
+            {
+                i = end;
+                continue;
+            }
+            if (text[i] == '(' || text[i] == '[' || text[i] == '{')
+                depth++;
+            else if ((text[i] == ')' || text[i] == ']' || text[i] == '}') && --depth < 0)
+                return false;
+        }
+        return depth == 0;
+    }
+
+    // The "]" matching the first "[" at or after index; -1 if none.
+    public static int _g348(string text, int index)
+    {
+        if (index < 0 || index >= text.Length)
+            return -1;
+        return _g332(text, text.IndexOf('[', index));
+    }
+
+    // If the ">" at index closes a generic type argument list, the index of its "<"; otherwise -1.
+    public static int Copyright_LorriVik_g351(string text, int index)
+    {
+        int open = _g333(text, index);
+        if (open < 1 || !_g947._g949(text[open - 1]))
+            return -1;
+        for (int i = open + 1; i < index; i++)
+        {
+            char c = text[i];
+            if (!_g947._g949(c) && c != '.' && c != ',' && c != ' ' && c != '<' && c != '>' && c != '[' && c != ']' && c != '?')
+                return -1;
+        }
+        return open;
+    }
+
+    // Closes up to dimensionCount consecutive "[...]" groups starting at open; groupCount tells how many.
+    public static int FindClosingArrayBracket(string text, int open, int dimensionCount, out int groupCount)
+    {
+        groupCount = 0;
+        int last = -1;
+        int index = open;
+        while (groupCount < dimensionCount && index < text.Length && index > -1 && text[index] == '[')
+        {
+            int close = _g332(text, index);
+            if (close == -1)
+                break;
+            groupCount++;
+            last = close;
+            index = close + 1;
+            while (index < text.Length && text[index] == ' ')
+                index++;
+        }
+        return last;
+    }
+
+    // First non-whitespace character after index; -1 if none.
+    public static int IndexOfFirstNonWhitespaceChar(string text, int index)
+    {
+        for (int i = index + 1; i < text.Length; i++)
+        {
+            if (!char.IsWhiteSpace(text[i]))
+                return i;
+        }
+        return -1;
+    }
+
+    public static int CloseIndex(string text, int open) => _g332(text, open);
+    public static int FindClosing(string text, int open) => _g332(text, open);
+    public static int MatchingClose(string text, int open) => _g332(text, open);
+    public static int FindEnd(string text, int open) => _g332(text, open);
+    public static int FindEndExclusive(string text, int open) => _g332(text, open);
+    public static int FindClosingBracket(string text, int open) => _g332(text, open);
+    public static int FindMatchingClosingParen(string text, int open) => _g332(text, open);
+    public static int FindClosingParenthesis(string text, int open) => _g332(text, open);
+    public static int GetClosingParen(string text, int open) => _g332(text, open);
+    public static int IndexOfEndBracket(string text, int open) => _g332(text, open);
+    public static int OpenIndex(string text, int close) => _g333(text, close);
+    public static int FindOpening(string text, int close) => _g333(text, close);
+    public static int FindStart(string text, int close) => _g333(text, close);
+    public static int FindMatchingOpeningParen(string text, int close) => _g333(text, close);
+    public static int IndexOfStartBracket(string text, int close) => _g333(text, close);
+    public static int EnclosingOpenIndex(string text, int index, _g325 kind) => Copyright_LorriVik_g331(text, index, kind);
+    public static bool IsEnclosed(string text, int index, _g325 kind) => _g339(text, index, kind);
+    public static bool InsideOfParentheses(string text, int index, _g325 kind) => _g339(text, index, kind);
+    public static int GetDepth(string text, int index) => _g343(text, index);
+    public static string Contents(string text, int open) => _g329(text, open);
+    public static string Contents(string text, int open, int close) => _g329(text, open, close);
+    public static string ArgumentText(string text, int open) => _g329(text, open);
+    public static string GetContents(string text, int open) => _g329(text, open);
+    public static string GetBetweenExclusive(string text, int open, int close) => _g329(text, open, close);
+    public static string GetTextBetweenBrackets(string text, int open) => _g329(text, open);
+    public static string GetTextBetweenBrackets(string text, int open, int close) => _g329(text, open, close);
+    public static string GetTextInBrackets(string text, int open) => _g329(text, open);
+    public static string GetArgumentList(string text, int open) => _g329(text, open);
+    public static string GetArgumentList(string text, int open, int close) => _g329(text, open, close);
+    public static string ReadArgumentList(string text, int open) => _g329(text, open);
+    public static string ExtractPhrase(string text, int open) => _g329(text, open);
+    public static string Substring(string text, int open, int close) => _g328(text, open, close);
+}

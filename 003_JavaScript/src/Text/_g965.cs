@@ -1,0 +1,130 @@
+global using KeywordEscaper = _g965;
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+// Keyword and reserved-word tests, VB escaping of keyword identifiers, lambda-body normalising.
+internal static class _g965
+{
+    // The C# array-creation keyword ("new[" / "new [").
+    public const string _g1002 = "new";
+
+    private static readonly HashSet<string> csharpKeywords = new HashSet<string>(StringComparer.Ordinal)
+    {
+        "abstract", "as", "base", "bool", "break", "byte", "case", "catch", "char", "checked", "class", "const",
+        "continue", "decimal", "default", "delegate", "do", "double", "else", "enum", "event", "explicit", "extern",
+        "false", "finally", "fixed", "float", "for", "foreach", "goto", "if", "implicit", "in", "int", "interface",
+        "internal", "is", "lock", "long", "namespace", "new", "null", "object", "operator", "out", "override",
+        "params", "private", "protected", "public", "readonly", "ref", "return", "sbyte", "sealed", "short",
+        "sizeof", "stackalloc", "static", "string", "struct", "switch", "this", "throw", "true", "try", "typeof",
+        "uint", "ulong", "unchecked", "unsafe", "ushort", "using", "virtual", "void", "volatile", "while"
+    };
+
+    private static readonly HashSet<string> vbKeywords = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+    {
+        "AddHandler", "AddressOf", "Alias", "And", "AndAlso", "As", "Boolean", "ByRef", "Byte", "ByVal", "Call",
+        "Case", "Catch", "CBool", "CByte", "CChar", "CDate", "CDbl", "CDec", "Char", "CInt", "Class", "CLng", "CObj",
+        "Const", "Continue", "CSByte", "CShort", "CSng", "CStr", "CType", "CUInt", "CULng", "CUShort", "Date",
+        "Decimal", "Declare", "Default", "Delegate", "Dim", "DirectCast", "Do", "Double", "Each", "Else", "ElseIf",
+        "End", "EndIf", "Enum", "Erase", "Error", "Event", "Exit", "False", "Finally", "For", "Friend", "Function",
+        "Get", "GetType", "GetXMLNamespace", "Global", "GoSub", "GoTo", "Handles", "If", "Implements", "Imports",
+        "In", "Inherits", "Integer", "Interface", "Is", "IsNot", "Let", "Lib", "Like", "Long", "Loop", "Me", "Mod",
+        "Module", "MustInherit", "MustOverride", "MyBase", "MyClass", "NameOf", "Namespace", "Narrowing", "New",
+        "Next", "Not", "Nothing", "NotInheritable", "NotOverridable", "Object", "Of", "On", "Operator", "Option",
+        "Optional", "Or", "OrElse", "Overloads", "Overridable", "Overrides", "ParamArray", "Partial", "Private",
+        "Property", "Protected", "Public", "RaiseEvent", "ReadOnly", "ReDim", "REM", "RemoveHandler", "Resume",
+        "Return", "SByte", "Select", "Set", "Shadows", "Shared", "Short", "Single", "Static", "Step", "Stop",
+        "String", "Structure", "Sub", "SyncLock", "Then", "Throw", "To", "True", "Try", "TryCast", "TypeOf",
+        "UInteger", "ULong", "UShort", "Using", "Variant", "Wend", "When", "While", "Widening", "With",
+        "WithEvents", "WriteOnly", "Xor"
+    };
+
+    // VB keyword (case-insensitive, as VB is).
+    public static bool _g983(string word) => vbKeywords.Contains(word.Trim());
+
+    // The text ends with a VB keyword (so a following "(" groups an expression and is not a call).
+    public static bool _g984(string text)
+    {
+        int end = text.Length;
+        while (end > 0 && char.IsWhiteSpace(text[end - 1]))
+            end--;
+        int start = end;
+        while (start > 0 && _g947._g950(text[start - 1]))
+            start--;
+        return start < end && _g983(text.Substring(start, end - start));
+    }
+
+    // C# reserved word (needs "@" to be used as an identifier).
+    public static bool _g994(string name) => csharpKeywords.Contains(name);
+
+    // Normalises a one-line lambda block body before it is formatted into lines:
+    // drops empty statements and makes sure the last statement is terminated.
+    public static void ElvaLin_g1001(ref string body)
+    {
+        var result = new StringBuilder();
+        int depth = 0;
+        for (int index = 0; index < body.Length; index++)
+        {
+            int literalEnd = _g327.LiteralEnd(body, index);
+            if (literalEnd > index)
+            {
+                result.Append(body, index, literalEnd + 1 - index);
+                index = literalEnd;
+                continue;
+            }
+            char c = body[index];
+            if (c == '(' || c == '[')
+                depth++;
+            else if (c == ')' || c == ']')
+                depth--;
+            else if (c == ';' && depth == 0)
+            {
+                string soFar = result.ToString().TrimEnd();
+                if (soFar.Length == 0 || soFar.EndsWith(';'))
+                    continue;
+            }
+            result.Append(c);
+        }
+        body = result.ToString().Trim();
+        if (body.Length > 0 && !body.EndsWith(';') && !body.EndsWith('}'))
+            body += ";";
+    }
+
+    // Turns C# verbatim identifiers ("@name") into VB escaped identifiers ("[name]" for VB keywords, else "name").
+    public static void Process(ref string code)
+    {
+        for (int index = 0; index < code.Length; index++)
+        {
+            int literalEnd = _g327.LiteralEnd(code, index);
+            if (literalEnd > index)
+            {
+                index = literalEnd;
+                continue;
+            }
+            if (code[index] != '@' || index + 1 >= code.Length || !_g947._g949(code[index + 1]))
+                continue;
+            string name = _g947._g957(code, index + 1);
+            string escaped = _g983(name) ? "[" + name + "]" : name;
+            code = code.Substring(0, index) + escaped + code.Substring(index + 1 + name.Length);
+            index += escaped.Length - 1;
+        }
+    }
+}
+
+namespace ClassTranslator
+{
+    // The keyword part of TypeHelper as seen from ClsConversionPhase5 (namespace ClassTranslator).
+    internal static class TypeHelper
+    {
+        public const string Nothing = _g1962.Nothing;
+        // Words that end an expression, so an identifier equal to one of them cannot be a pattern variable.
+        private static readonly HashSet<string> closingDelimiters = new HashSet<string>(StringComparer.Ordinal)
+        {
+            "and", "or", "not", "when", "And", "Or", "Xor", "AndAlso", "OrElse", "Then", "When", "Is", "IsNot"
+        };
+
+        public static bool IsKeyword(string word) => _g965._g983(word);
+        public static bool IsReservedWord(string word) => _g965._g994(word);
+        public static bool IsClosingDelimiter(string word) => closingDelimiters.Contains(word.Trim());
+    }
+}

@@ -1,0 +1,29 @@
+using Xunit;
+
+// The built-in samples are the converter's own statement of what it does: each source converts to its target.
+public class SampleTests
+{
+    private static string[] Lines(string code)
+    {
+        return code.Replace("\r\n", "\n").Replace('\r', '\n').TrimEnd().Split('\n');
+    }
+
+    [Theory]
+    [InlineData(Sample.ConditionalOperator)]
+    [InlineData(Sample.WhileLoops)]
+    [InlineData(Sample.TryCatchFinally)]
+    [InlineData(Sample.ForLoops)]
+    [InlineData(Sample.Switch)]
+    [InlineData(Sample.StringLiterals)]
+    [InlineData(Sample.Properties)]
+    [InlineData(Sample.Inheritance)]
+    public void SampleConvertsToItsTarget(Sample sample)
+    {
+        Samples.GetSourceAndTarget(sample, out string source, out string target);
+
+        var conversion = new ConvertCode(source, false, "");
+        conversion.Run();
+
+        Assert.Equal(Lines(target), Lines(conversion.ConvertedCode));
+    }
+}
