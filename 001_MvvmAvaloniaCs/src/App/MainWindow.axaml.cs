@@ -1,6 +1,7 @@
 using Avalonia.Controls;
 using Avalonia.Interactivity;
 using Avalonia.Layout;
+using Avalonia.Platform.Storage;
 using System.Threading.Tasks;
 
 namespace Dorbevo;
@@ -15,7 +16,9 @@ public partial class MainWindow : Window
         Instance = this;
         foreach (var sample in System.Enum.GetValues<Sample>())
         {
-            mnuSamples.Items.Add(new MenuItem { Header = Samples.DisplayedName(sample), Tag = sample });
+            var item = new MenuItem { Header = Samples.DisplayedName(sample) };
+            item.Click += async (_, _) => await fSnippetConversion.ConvertSample(sample);
+            mnuSamples.Items.Add(item);
         }
     }
 
@@ -130,6 +133,27 @@ public partial class MainWindow : Window
         dialog.Content = panel;
         await dialog.ShowDialog(owner ?? Instance);
         return answer;
+    }
+
+    private async void cmdConvertSnippet_Click(object sender, RoutedEventArgs e)
+    {
+        await fSnippetConversion.ConvertSnippet(SourceCode, "");
+    }
+
+    private async void cmdSaveSnippet_Click(object sender, RoutedEventArgs e)
+    {
+        var file = await StorageProvider.SaveFilePickerAsync(new FilePickerSaveOptions
+        {
+            Title = "Save Converted Code",
+            SuggestedFileName = "Converted.vb",
+            DefaultExtension = "vb",
+            SuggestedStartLocation = await StorageProvider.TryGetFolderFromPathAsync(dOpenAndSave.LastDirectory)
+        });
+        string path = file?.TryGetLocalPath();
+        if (path != null)
+        {
+            fSnippetConversion.SaveConvertedSnippet(path, OutputCode);
+        }
     }
 
     private void mnuExit_Click(object sender, RoutedEventArgs e)

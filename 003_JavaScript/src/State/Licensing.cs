@@ -1,6 +1,3 @@
-global using eLicensing = Licensing;
-global using fLicensing = Licensing;
-
 // The edition. There is no registration in this code base: it always runs as the Free Edition,
 // whose limit (AppCore.FreeEditionLineLimit) is in force for every conversion.
 internal static class Licensing

@@ -13,3 +13,5 @@ global using FileSystemIO = _g2880;
 global using fText = _g2880;
 global using fFiles = _g2880;
 global using ConversionReport = _g2920;
+global using eLicensing = Licensing;
+global using fLicensing = Licensing;

@@ -35,6 +35,47 @@ internal static class Comments
         return brace > -1 ? line.Substring(0, brace).TrimEnd() : line;
     }
 
+    // a "/* */" comment is still open at the end of the last line StripComment saw
+    private static bool inBlockComment;
+
+    internal const string LineCommentMarker = Copyright_LorriVik_g361;
+
+    internal static void Reset() => inBlockComment = false;
+
+    // Removes the comments of a C# line ("/* */" comments, also spanning lines, and a trailing "//" comment):
+    // line keeps the code, comment gets the text of the comments removed.
+    internal static void StripComment(ref string line, ref string comment)
+    {
+        var code = new System.Text.StringBuilder();
+        var removed = new System.Text.StringBuilder();
+        int i = 0;
+        while (i < line.Length)
+        {
+            if (inBlockComment)
+            {
+                int close = line.IndexOf("*/", i, System.StringComparison.Ordinal);
+                removed.Append(close < 0 ? line.Substring(i) : line.Substring(i, close - i));
+                inBlockComment = close < 0;
+                i = close < 0 ? line.Length : close + 2;
+                continue;
+            }
+            int open = _g1465._g1504(line, "/*", i, true);
+            string rest = open < 0 ? line.Substring(i) : line.Substring(i, open - i);
+            string trailing;
+            _g367(ref rest, out trailing);
+            code.Append(rest);
+            if (trailing.Length > 0 || open < 0)
+            {
+                removed.Append(trailing);
+                break;
+            }
+            inBlockComment = true;
+            i = open + 2;
+        }
+        line = code.ToString().Trim();
+        comment = removed.ToString().Trim();
+    }
+
     // Readable names of the members above (Marker: the comment token of converted lines and output).
     internal const string Marker = _g360;
     internal const string ElvaLin_g361 = Copyright_LorriVik_g361;

@@ -371,11 +371,11 @@ public static class SourceInfoAcquisition
                                 {
                                     ConversionScope.Instance.BeginMember(line);
                                     if (DeclarationParser.ShouldSkipMethod(line, isSingleLine))
-                                        break;
+                                        { ConversionScope.Instance.EndMember(); break; }
                                     if (StringHelper.MatchesAt(line, 0, '~', true))
                                     {
                                         inMethodBody = true;
-                                        break;
+                                        ConversionScope.Instance.EndMember(); break;
                                     }
                                 }
                                 else if (category == LineCategory.APIDeclaration)
@@ -620,7 +620,7 @@ public static class SourceInfoAcquisition
                                             structType.UpdateAccess(DeclarationParser.GetAccessModifier(line));
                                         TypeRegistry.Register(ConversionScope.Instance.SourceFileName, structName);
                                         if (structType != null)
-                                            structType.AddNestedTypeName(structName);
+                                            SymbolTable.Instance.CurrentType?.AddNestedTypeName(structName);
                                     }
                                     typeBraces.Begin();
                                     DeclarationParser.ParseInheritance(line, TypeCategory.DotNetStructType, out baseName, out baseTypes, out baseTypeArguments, out baseTypeArgumentList, out interfaceNames);
@@ -732,7 +732,7 @@ public static class SourceInfoAcquisition
                                         fullEnumName = enumName;
                                     TypeSymbol enumType = new TypeSymbol(enumName, fullEnumName, TypeCategory.EnumType, false, DeclarationParser.GetAccessModifier(line), false, null);
                                     SymbolTable.Instance.AddType(enumName, enumType);
-                                    enumType.AddNestedTypeName(enumName);
+                                    SymbolTable.Instance.CurrentType?.AddNestedTypeName(enumName);
                                     TypeRegistry.Register(ConversionScope.Instance.SourceFileName, enumName);
                                 }
                             }
