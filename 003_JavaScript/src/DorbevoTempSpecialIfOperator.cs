@@ -108,6 +108,7 @@ public static class DorbevoTempSpecialIfOperator
 
                         namespaceContext.Process(ref code);
                         AliasProcessor.ProcessAlias(ref code);
+                        QueryExpression.SplitQueryIntoLines(ref code, lines, lineIndex);
                         ObjectInitializerParser.ProcessMembers(ref code, lines, lineIndex);
                         if (DorbevoTranslationCommentParser.ProcessLine(code, lines, ref originalLineIndex, lineComment))
                         {

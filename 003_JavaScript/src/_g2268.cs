@@ -291,6 +291,10 @@ internal static class LambdaConverter {
                     int ignored;
                     body = _g514._g533(body, out ignored, true, false, "", true);
                     System.Collections.Generic.List<string> bodyLines = _g1465._g1480(body);
+                    string head = line.Substring(0, bodyStart);
+                    if (ConvertLambdaContinued(ref head, bodyLines.Exists(bodyLine => _g1432._g1439(bodyLine.TrimStart(), _g1962._g778 + " ")), context)) {
+                        line = head + line.Substring(bodyStart);
+                    }
                     System.Collections.Generic.List<string> blockLines = new System.Collections.Generic.List<string>();
                     string indent = _g1465.ElvaLin_g1476(line);
                     blockLines.Add(indent + "{");
@@ -380,8 +384,8 @@ internal static class LambdaConverter {
                                 lambdaLines.Add(nextLine);
                             }
                             if (!isSub && !returnsValue) {
-                                if (_g1465.ElvaLin_g1481(nextLine, 0, _g1962._g778, true, true)) {
-                                    if (nextLine.Trim().TrimEnd(';') == _g1962._g778) {
+                                if (_g1465.ElvaLin_g1481(nextLine, 0, _g738._g778, true, true)) {
+                                    if (nextLine.Trim().TrimEnd(';') == _g738._g778) {
                                         isSub = true;
                                     } else {
                                         returnsValue = true;
@@ -464,6 +468,7 @@ internal static class LambdaConverter {
         return false;
     }
     private static void CleanUpAndAddBackLines(System.Collections.Generic.List<string> lines, _g2323 context, bool isFunction, string indent) {
+        _g514.Reindent(lines, indent);
         string text = "";
         for (int index = 0; index < lines.Count; index++) {
             string lambdaLine = lines[index];

@@ -17,6 +17,17 @@ public class SampleTests
     [InlineData(Sample.StringLiterals)]
     [InlineData(Sample.Properties)]
     [InlineData(Sample.Inheritance)]
+    [InlineData(Sample.LambdasSample)]
+    [InlineData(Sample.ObjectAndCollectionInitializers)]
+    [InlineData(Sample.Linq)]
+    [InlineData(Sample.GenericClasses)]
+    [InlineData(Sample.GenericMethods)]
+    [InlineData(Sample.OperatorOverloading)]
+    [InlineData(Sample.EventsAndDelegates)]
+    [InlineData(Sample.UnmanagedDLLAccess)]
+    [InlineData(Sample.LogicalExpressions)]
+    [InlineData(Sample.AttributesSample)]
+    [InlineData(Sample.Interfaces)]
     public void SampleConvertsToItsTarget(Sample sample)
     {
         Samples.GetSourceAndTarget(sample, out string source, out string target);

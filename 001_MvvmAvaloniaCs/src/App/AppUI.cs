@@ -14,4 +14,16 @@ internal static class AppUI
     {
         return Dorbevo.MainWindow.MessageBox(question, true);
     }
+
+    // the .NET system assemblies could not all be read
+    public static Task _g2813() => ShowMessage("Some of the .NET system assemblies could not be read, so the conversion does not know their types.");
+
+    // the assemblies of the project's references could not all be read
+    public static Task _g2814() => ShowMessage("Some of the assemblies referenced by the project could not be read, so the conversion does not know their types.");
+
+    public static Dorbevo.MainWindow Copyright_LorriVik_g2816 => MainWindow;
+
+    public static Task _g2818(string text) => ShowMessage(text);
+
+    public static Task<bool> Copyright_LorriVik_g2821(string question) => Confirm(question);
 }

@@ -10,7 +10,7 @@ internal static class InstantVBConvertProject
 	public static string CreateTargetPath(string filePathSource, string targetRootDir, string targetDir, bool createDir)
 	{
 		string fileName = StringFunctions.ReplaceString(filePathSource, InstantVBGlobals.SourceFileExt, InstantVBGlobals.TargetFileExt, true, false);
-		if (ProjectConversionContext.Current.ConvWebSiteProject)
+		if (ProjectConversionContext.Current.IsWpfProject)
 		{
 			if (InstantVBGlobals.vbToCSharp)
 			{
@@ -44,7 +44,7 @@ internal static class InstantVBConvertProject
 		InstantVBGlobals.targetStartDir = targetDir;
 		InstantVBGlobals.sourceStartDir = sourceDir;
 		ConversionReport.Reset();
-		SymbolTable.Reset();
+		SymbolTable.Instance.Reset();
 		ProjectConversionContext.Current.ResetProjectState();
 
 		FileInfo projectFile = new FileInfo(sourceProjectPath);
@@ -66,7 +66,7 @@ internal static class InstantVBConvertProject
 		FileSystemIO.ReadAllText(sourceProjectPath, out projectContent, out encoding);
 
 		string projectSettings;
-		ProjConversion.GetProjectInfo(sourceDir, projectContent, out projectSettings, sourceFiles, sourceFileDirs, filesToCopy, filesToCopyDir, linkedFiles, linkedFileDirs, out result.ConversionMappingErrors);
+		ProjConversion.ResolveProjectFile(sourceDir, projectContent, out projectSettings, sourceFiles, sourceFileDirs, filesToCopy, filesToCopyDir, linkedFiles, linkedFileDirs, out result.ConversionMappingErrors);
 		if (result.ConversionMappingErrors)
 		{
 			return result;
@@ -87,11 +87,11 @@ internal static class InstantVBConvertProject
 		}
 
 		string userFilePath = sourceProjectPath + ".user";
-		if (!await ProjConversion.ConfirmProjectConversion(sourceDir, projectSettings, userFilePath, silent, sourceProjectPath))
+		if (!await ProjConversion.ResolveProjectAssembliesAsync(sourceDir, projectSettings, userFilePath, silent, sourceProjectPath))
 		{
 			return result;
 		}
-		if (!await ProjConversion.CheckTargetFiles(targetDir, sourceFiles, sourceDir, sourceFileDirs))
+		if (!await ProjConversion.CheckLinkedFileTargetAsync(targetDir, sourceFiles, sourceDir, sourceFileDirs))
 		{
 			return result;
 		}
@@ -334,7 +334,7 @@ internal static class InstantVBConvertProject
 					ProjConversion.ConversionResult convResult = await ConvertProject(projectFile.DirectoryName, sourceProjectPath, targetProjectDir, targetProjectPath, true, silent, projectFileNames, externalProjects);
 					if (convResult.ConversionMappingErrors)
 					{
-						await AppUI.ShowMessage(ProjConversion.MappingErrorsMessage);
+						await AppUI.ShowMessage(ProjConversion.LegacyProjectMessage);
 						return false;
 					}
 					convertedCount += convResult.ConvertedCount;
@@ -532,7 +532,7 @@ internal static class InstantVBConvertProject
 			}
 			else if (StringExtensions.EndsWithIgnoreCase(fileName, ".XAML"))
 			{
-				if (ProjectConversionContext.Current.ConvWebSiteProject)
+				if (ProjectConversionContext.Current.IsWpfProject)
 				{
 					ProjectConversionContext.Current.ConvertXamlFile(ref fileContents, ref fileName, ref targetPath);
 				}
@@ -675,8 +675,8 @@ internal static class InstantVBConvertProject
 						{
 							projectDir = newProjectPath.Substring(0, separatorPos);
 						}
-						projectPaths.Add(projectPath);
-						projectDirs.Add(projectDir);
+						projectPaths.Add(projectPath.Replace('\\', Path.DirectorySeparatorChar));
+						projectDirs.Add(projectDir.Replace('\\', Path.DirectorySeparatorChar));
 						ProjectTypeGuids.ConvertSolutionLine(ref line);
 					}
 				}

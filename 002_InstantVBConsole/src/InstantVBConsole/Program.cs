@@ -41,6 +41,8 @@ internal static class Program
 {
     internal const string Usage = "Usage: InstantVBConsole <C# file or folder> [<target folder>]";
 
+    // Converts a C# file, or the C# files of a folder or of a .csproj's folder, to VB files under the target folder
+    // (default: the source folder), each in its folder relative to the source folder.
     internal static int Main(string[] args)
     {
         if (args.Length == 0)
@@ -50,29 +52,59 @@ internal static class Program
         }
 
         string source = Path.GetFullPath(args[0]);
-        string target = args.Length > 1 ? Path.GetFullPath(args[1]) : Path.GetDirectoryName(source);
-        var entries = new List<SourceFileEntry>();
-        if (File.Exists(source))
-        {
-            entries.Add(new SourceFileEntry(source, true));
-        }
-        else if (Directory.Exists(source))
-        {
-            foreach (string file in Directory.GetFiles(source, "*.cs", SearchOption.AllDirectories))
-            {
-                entries.Add(new SourceFileEntry(file, true));
-            }
-        }
-        else
+        if (!File.Exists(source) && !Directory.Exists(source))
         {
             Console.WriteLine("The source " + source + " was not found.");
             return 2;
         }
+        string folder = Directory.Exists(source) ? source : Path.GetDirectoryName(source);
+        string target = args.Length > 1 ? Path.GetFullPath(args[1]) : folder;
 
-        foreach (SourceFileEntry entry in entries)
+        Convert(SourceFiles(source, folder), folder, target);
+        if (Options.Misc.KeepConsoleOpenForCommandLineConversions && !Console.IsInputRedirected)
         {
-            Console.WriteLine(entry.FullPath + " -> " + Path.Combine(target, entry.BaseName + ".vb"));
+            Console.WriteLine("Press any key to close.");
+            Console.ReadKey(true);
         }
         return 0;
+    }
+
+    // converts the files together (each knows the others' types) and prints what it wrote
+    private static void Convert(List<SourceFileEntry> entries, string folder, string target)
+    {
+        List<string> files = entries.ConvertAll(entry => entry.FullPath);
+        List<string> fileDirs = entries.ConvertAll(entry => Path.GetRelativePath(folder, Path.GetDirectoryName(entry.FullPath)));
+        int startTicks = Environment.TickCount;
+        var converter = new ProjectCodeConverter(files, folder, target, fileDirs, false);
+        converter.ConvertAsync().Wait();
+
+        foreach (KeyValuePair<string, string> file in converter.FileMapping)
+        {
+            Console.WriteLine(file.Key + " -> " + file.Value);
+        }
+        Console.WriteLine(_g2874.CompletedMessage(startTicks, converter.ConvertedCount));
+        if (AppCore.ConversionIncomplete)
+        {
+            Console.WriteLine(_g2874.IncompleteMessage);
+        }
+    }
+
+    // the source file itself, or the .cs files under the folder of a folder or .csproj source (build output folders excepted)
+    private static List<SourceFileEntry> SourceFiles(string source, string folder)
+    {
+        var entries = new List<SourceFileEntry>();
+        if (File.Exists(source) && !source.EndsWith(InstantVBGlobals.SourceProjectFileExt, StringComparison.OrdinalIgnoreCase))
+        {
+            entries.Add(new SourceFileEntry(source, true));
+            return entries;
+        }
+        foreach (string file in Directory.GetFiles(folder, "*" + InstantVBGlobals.SourceFileExt, SearchOption.AllDirectories))
+        {
+            if (!_g2880.IsExcludedFile(Path.GetRelativePath(folder, file)))
+            {
+                entries.Add(new SourceFileEntry(file, true));
+            }
+        }
+        return entries;
     }
 }

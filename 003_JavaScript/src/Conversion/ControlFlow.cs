@@ -29,6 +29,18 @@ internal static class ControlFlow
         return isWhileLoop || isDoWhileEnd;
     }
 
+    /// <summary>
+    /// A block brace at the end of a statement line ("x => {", "if (a) {") goes on a line of its own.
+    /// </summary>
+    public static void SplitBraces(ref string line, System.Collections.Generic.List<string> lines, int lineIndex)
+    {
+        string text = line.TrimEnd();
+        if (!text.EndsWith('{') || text.Trim().Length == 1 || !_g514.IsBlockHeader(text.Substring(0, text.Length - 1).Trim()))
+            return;
+        line = text.Substring(0, text.Length - 1).TrimEnd();
+        lines.Insert(lineIndex + 1, _g1465.Copyright_LorriVik_g1476(line) + "{");
+    }
+
     private static bool StartsWithKeyword(string text, string keyword)
     {
         if (!text.StartsWith(keyword, StringComparison.Ordinal))

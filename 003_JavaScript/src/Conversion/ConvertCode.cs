@@ -1,17 +1,19 @@
 using System.Collections.Generic;
 
-// Converts a C# snippet (or the text of one file) to VB:
+// Converts a C# snippet (Run), or one file of a project (ProjectCodeConverter: Start, AcquireSourceInfo over all files, Convert per file), to VB:
 //   1. interpolated strings are written as String.Format calls (ElvaLin_g906._g908),
-//   2. the source-info passes record the snippet's types and members (SourceInfoAcquisition),
+//   2. the source-info passes record the code's types and members (SourceInfoAcquisition),
 //   3. the main pass converts line by line (VBHelper.Execute),
 //   4. String.Format calls made from interpolated strings become $"..." again where VB allows (ElvaLin_g906.ElvaLin_g911),
 //   5. the final pass tidies the VB text and adds the Imports it needs (DorbevoTempSpecialIfOperator.Convert).
-// The result has the line breaks of the source.
+// The result has "\r\n" line breaks.
 public sealed class ConvertCode
 {
     private readonly string _sourceCode;
     private readonly bool _isSubconversion;
     private readonly string _fileName;
+    private string _code = "";
+    private bool _statementsOnly;
 
     // isSubconversion: part of a larger conversion (the Free Edition line limit is not counted);
     // fileName: name of the converted file ("" for a snippet).
@@ -24,16 +26,40 @@ public sealed class ConvertCode
 
     public string ConvertedCode { get; private set; } = "";
 
+    // Converts the code as a snippet.
     public void Run()
     {
         bool wasSnippet = _g18._g27;
         _g18._g27 = true;
+        _g18.IsConverting = true;
+        _g18.IsConvertAttempted = true;
         try
         {
-            _g353._g12();
-            _g2669.Copyright_LorriVik_g2136.Reset();
+            Start();
+            AcquireSourceInfo([this]);
+            Convert();
+        }
+        finally
+        {
+            _g18._g27 = wasSnippet;
+            _g18.IsConverting = false;
+        }
+    }
 
-            List<string> lines = _g1465._g1480(_sourceCode);
+    // Start of a conversion run: cancel and incomplete flags, converter state and symbol table start afresh.
+    internal static void Start()
+    {
+        _g353._g12();
+        _g2669.Copyright_LorriVik_g2136.Reset();
+    }
+
+    // Steps 1 and 2 for all the conversions of a run: each source-info pass goes over all of them
+    // before the next pass, so the types and members of one are known in the others.
+    internal static void AcquireSourceInfo(List<ConvertCode> conversions)
+    {
+        foreach (ConvertCode conversion in conversions)
+        {
+            List<string> lines = _g1465._g1480(conversion._sourceCode);
             for (int index = 0; index < lines.Count; index++)
             {
                 string line = lines[index];
@@ -42,39 +68,31 @@ public sealed class ConvertCode
                 ElvaLin_g906._g908(ref line, lines, index);
                 lines[index] = line;
             }
-            string code = string.Join("\r\n", lines);
-
-            bool statementsOnly = SourceInfoAcquisition.IsStatementsOnly(code);
-            foreach (SourceInfoPassKind pass in new[] { SourceInfoPassKind.Types, SourceInfoPassKind.BaseClasses, SourceInfoPassKind.UserBaseClassMembers, SourceInfoPassKind.Members })
-                SourceInfoAcquisition.AcquireSourceInfoPass(code, pass, statementsOnly, _fileName);
-
-            List<string> vbLines = _g1465._g1480(InstantVBLogic.VBHelper.Execute(code, false, false, statementsOnly, _fileName));
-            for (int index = 0; index < vbLines.Count; index++)
-            {
-                string line = vbLines[index];
-                ElvaLin_g906.ElvaLin_g911(ref line);
-                vbLines[index] = line;
-            }
-
-            if (AppCore._g55)
-                return;
-
-            string converted = DorbevoTempSpecialIfOperator.Convert(string.Join("\r\n", vbLines), _fileName, _isSubconversion);
-            ConvertedCode = WithLineBreaksOf(_sourceCode, converted);
+            conversion._code = string.Join("\r\n", lines);
+            conversion._statementsOnly = SourceInfoAcquisition.IsStatementsOnly(conversion._code);
         }
-        finally
+
+        foreach (SourceInfoPassKind pass in new[] { SourceInfoPassKind.Types, SourceInfoPassKind.BaseClasses, SourceInfoPassKind.UserBaseClassMembers, SourceInfoPassKind.Members })
         {
-            _g18._g27 = wasSnippet;
+            foreach (ConvertCode conversion in conversions)
+                SourceInfoAcquisition.AcquireSourceInfoPass(conversion._code, pass, conversion._statementsOnly, conversion._fileName);
         }
     }
 
-    // The converted text uses "\r\n"; a source with "\r" or "\n" line breaks gets those back.
-    private static string WithLineBreaksOf(string source, string converted)
+    // Steps 3 to 5 (after AcquireSourceInfo).
+    internal void Convert()
     {
-        if (source.Contains("\r\n"))
-            return converted;
-        if (source.Contains('\r'))
-            return converted.Replace("\r\n", "\r");
-        return source.Contains('\n') ? converted.Replace("\r\n", "\n") : converted;
+        List<string> vbLines = _g1465._g1480(InstantVBLogic.VBHelper.Execute(_code, false, false, _statementsOnly, _fileName));
+        for (int index = 0; index < vbLines.Count; index++)
+        {
+            string line = vbLines[index];
+            ElvaLin_g906.ElvaLin_g911(ref line);
+            vbLines[index] = line;
+        }
+
+        if (AppCore._g55)
+            return;
+
+        ConvertedCode = DorbevoTempSpecialIfOperator.Convert(string.Join("\r\n", vbLines), _fileName, _isSubconversion);
     }
 }

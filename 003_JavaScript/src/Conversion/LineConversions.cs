@@ -62,6 +62,51 @@ internal static class LineConversions
             depth = OpenBracketCount(line);
             next++;
         }
+        if (IsContinuedStatement(line))
+            JoinUpToStatementEnd(ref line, lines, next, ref trailingComment);
+    }
+
+    /// <summary>
+    /// A statement that goes on after its line although its brackets are closed: a LINQ query, an object or
+    /// collection initializer whose brace opens at the line end, or a line that ends with `=`.
+    /// </summary>
+    private static bool IsContinuedStatement(string line)
+    {
+        string trimmed = line.Trim();
+        if (trimmed.Length == 0 || trimmed.EndsWith(';'))
+            return false;
+        if (trimmed.EndsWith('='))
+            return true;
+        if (trimmed.EndsWith('{'))
+        {
+            string before = trimmed.Substring(0, trimmed.Length - 1).TrimEnd();
+            return !_g514.IsBlockHeader(before) && (before.EndsWith('=') || _g1465._g1507(before, "new", 0, true) > -1);
+        }
+        int from = _g1465._g1507(trimmed, "from", 0, true);
+        if (from == -1 || _g1465._g1507(trimmed, "in", from, true) == -1)
+            return false;
+        string beforeQuery = trimmed.Substring(0, from).TrimEnd();
+        return beforeQuery.Length == 0 || beforeQuery.EndsWith('=') || beforeQuery == _g1962._g778;
+    }
+
+    /// <summary>
+    /// The following lines are joined to the statement up to the one that ends it with `;` (they become "ignore";
+    /// their trailing comments are kept).
+    /// </summary>
+    private static void JoinUpToStatementEnd(ref string line, List<string> lines, int next, ref string trailingComment)
+    {
+        for (; next < lines.Count && !line.TrimEnd().EndsWith(';'); next++)
+        {
+            string continuation = lines[next];
+            if (continuation == "ignore" || continuation.TrimStart().StartsWith('#'))
+                return;
+            string comment;
+            _g358._g367(ref continuation, out comment);
+            if (comment.Length > 0)
+                trailingComment = trailingComment.Length > 0 ? trailingComment + " " + comment.TrimStart() : comment;
+            line = line.TrimEnd() + " " + continuation.Trim();
+            lines[next] = "ignore";
+        }
     }
 
     /// <summary>

@@ -94,14 +94,17 @@ internal sealed class Scopes
     }
 
     /// <summary>
-    /// Element access `a[i]` becomes `a(i)` (attribute brackets at the start of a line are left alone).
+    /// Element access `a[i]` becomes `a(i)` (attribute brackets at the start of a line are left alone, and so are
+    /// array type suffixes `x[]`/`[,]` and array creation `New T[n]`, which the final pass turns into VB bounds).
     /// </summary>
     public void ConvertIndexing(ref string line, List<string> lines, int lineIndex, StringBuilder output, bool isDeclaration, _g2323 converter, _g1288 context)
     {
         int index = -1;
         while ((index = _g1465._g1504(line, '[', index + 1)) > -1)
         {
-            if (line.Substring(0, index).Trim().Length == 0)
+            string before = line.Substring(0, index).TrimEnd();
+            if (before.Length == 0 || _g327._g329(line, index).Trim(',', ' ').Length == 0 ||
+                _g1465._g1482(before, before.Length - _g947._g954(before, -1).Length - 1, _g1962.New, true, true))
                 continue;
             int close = _g327._g332(line, index);
             if (close == -1)

@@ -213,7 +213,8 @@ internal sealed partial class _g2323
     /// </summary>
     private void ConvertArithmetic(ref string line, bool isUnchecked)
     {
-        _g2384(ref line);
+        if (_g1465._g1507(line, "Operator", 0, true) == -1) // "Operator /(" names an overloaded operator, no division
+            _g2384(ref line);
         Adjustments.ConvertHexLiterals(ref line);
         ConvertHexConstants(ref line, isUnchecked);
     }
@@ -221,8 +222,8 @@ internal sealed partial class _g2323
     /// <summary>
     /// The remaining expression rewrites of a statement or field line: sizeof, char-array Convert.ToString,
     /// resource and settings access (My.Resources / My.Settings), DialogResult in forms, delegate creation
-    /// (AddressOf), object and collection initializers (With / From), members of created objects, and
-    /// the spacing around escaped quotes.
+    /// (AddressOf), object and collection initializers (With / From), members of created objects,
+    /// the spacing around escaped quotes, and LINQ query expressions (while `==` is still C#).
     /// </summary>
     private void ConvertRemainingExpressions(ref string line)
     {
@@ -235,6 +236,29 @@ internal sealed partial class _g2323
         _g2403(ref line);
         _g2412(ref line, Copyright_LorriVik_g2346);
         _g2385(ref line);
+        QueryExpression.ConvertQueryExpression(ref line);
+    }
+
+    /// <summary>
+    /// Locals and parameters the symbol table renamed for VB (its notes say so) are written under their new names;
+    /// a name after '.' is a member, not the local.
+    /// </summary>
+    private void ConvertIdentifiers(ref string line)
+    {
+        for (int index = 0; index < line.Length; index++)
+        {
+            int literalEnd = _g327.LiteralEnd(line, index);
+            if (literalEnd > index)
+                index = literalEnd;
+            else if (_g947._g950(line[index]) && (index == 0 || !_g947._g949(line[index - 1]) && line[index - 1] != '.'))
+            {
+                string name = _g947.ParseIdentifier(line, index);
+                VariableSymbol local = _g2669.Copyright_LorriVik_g2136.FindVariable(name);
+                string newName = local != null && !local.IsField && local.NewName.Length > 0 ? local.NewName : name;
+                line = line.Substring(0, index) + newName + line.Substring(index + name.Length);
+                index += newName.Length - 1;
+            }
+        }
     }
 
     /// <summary>

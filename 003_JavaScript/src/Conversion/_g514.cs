@@ -136,6 +136,23 @@ internal static class _g514
         return string.Join("\r\n", lines);
     }
 
+    // The lines between the braces of a lambda body go one unit deeper than the line holding the lambda (indentation),
+    // keeping their indentation relative to each other.
+    internal static void Reindent(List<string> lines, string indentation)
+    {
+        int least = int.MaxValue;
+        for (int index = 1; index < lines.Count - 1; index++)
+        {
+            if (lines[index].Trim().Length > 0)
+                least = System.Math.Min(least, lines[index].Length - lines[index].TrimStart().Length);
+        }
+        for (int index = 1; index < lines.Count - 1; index++)
+        {
+            if (lines[index].Trim().Length > 0)
+                lines[index] = indentation + _g1892._g1907 + lines[index].Substring(least);
+        }
+    }
+
     private static bool IsControlHeader(string text)
     {
         if (!text.EndsWith(')'))
@@ -151,7 +168,7 @@ internal static class _g514
     }
 
     // A "{" after this text opens a block (not an initializer): statement start, control header, block keyword, lambda arrow.
-    private static bool IsBlockHeader(string text)
+    internal static bool IsBlockHeader(string text)
     {
         return text.Length == 0 || IsControlHeader(text) || System.Array.IndexOf(BlockKeywords, text) > -1 || text.EndsWith("=>") || _g1432._g1439(text, "catch");
     }

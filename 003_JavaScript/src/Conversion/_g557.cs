@@ -111,8 +111,8 @@ internal static class _g557
     }
 
     // Converts the items of a collection initializer {..} (braceIndex..closeBraceIndex) to the element type:
-    // list and array items, or the values of dictionary entries; C# index initializers "[key] = value"
-    // become "{key, value}" entries.
+    // list and array items (the rows of a multi-dimensional array in turn), or the values of dictionary entries; C# index initializers "[key] = value"
+    // become "{key, value}" entries. The items are separated by ", "; blanks inside the braces stay.
     public static void Copyright_LorriVik_g581(ref string line, string elementType, _g373 kind, int braceIndex, ref int closeBraceIndex)
     {
         string content = line.Substring(braceIndex + 1, closeBraceIndex - braceIndex - 1);
@@ -148,12 +148,16 @@ internal static class _g557
             }
             else
             {
-                valueType.TryConvertValue(ref item);
+                int rowClose = item.Length - 1;
+                if (kind == _g373.ArrayType && item.StartsWith('{') && _g327._g332(item, 0) == rowClose)
+                    Copyright_LorriVik_g581(ref item, elementType, kind, 0, ref rowClose);
+                else
+                    valueType.TryConvertValue(ref item);
                 items[index] = item;
             }
         }
 
-        string newContent = string.Join(", ", items);
+        string newContent = content.Substring(0, content.Length - content.TrimStart().Length) + string.Join(", ", items) + content.Substring(content.TrimEnd().Length);
         line = line.Substring(0, braceIndex + 1) + newContent + line.Substring(closeBraceIndex);
         closeBraceIndex = braceIndex + 1 + newContent.Length;
     }

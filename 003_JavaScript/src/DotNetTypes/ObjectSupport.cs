@@ -178,6 +178,26 @@ internal sealed class AssemblyTypeStore
 
     internal bool Copyright_LorriVik_g256 { get; private set; }
 
+    // forgets the assemblies read so far: the next use reads them again (after the selection changed)
+    internal void Reload()
+    {
+        lock (_instancesLock)
+        {
+            _instances = null;
+        }
+    }
+
+    // adds an assembly read elsewhere (a project's package or project reference) unless one of its name is there
+    internal void Add(_g2164 instance)
+    {
+        lock (_instancesLock)
+        {
+            _instances ??= _isCore ? FrameworkAssemblies() : [];
+            if (!_instances.Exists(known => string.Equals(known.AssemblyName, instance.AssemblyName, StringComparison.OrdinalIgnoreCase)))
+                _instances.Add(instance);
+        }
+    }
+
     internal bool _g255(string assemblyName)
     {
         foreach (_g2164 instance in Instances)
@@ -200,7 +220,10 @@ internal sealed class AssemblyTypeStore
     private static List<_g2164> FrameworkAssemblies()
     {
         var instances = new List<_g2164>();
-        foreach (string file in Directory.GetFiles(Path.GetDirectoryName(typeof(object).Assembly.Location), "*.dll"))
+        // the assemblies selected for snippet and folder conversions (_g1628), else all those of the running .NET
+        List<string> selected = _g1628.Saved.Copyright_LorriVik_g1631.FindAll(File.Exists);
+        IEnumerable<string> files = selected.Count > 0 ? selected : Directory.GetFiles(Path.GetDirectoryName(typeof(object).Assembly.Location), "*.dll");
+        foreach (string file in files)
         {
             try
             {

@@ -20,11 +20,17 @@ internal static class GeneralConstants
 
     private const string VBProjectGuid = "{F184B08F-C81C-45F6-A57F-5ABD9991F28F}";
 
-    // <ProjectTypeGuids>: the C# language GUID becomes the VB one (the other GUIDs name the project kind and stay).
+    private const string CSharpSdkProjectGuid = "{9A19103F-16F7-4668-BE54-9A1E7A4F7556}";
+
+    private const string VBSdkProjectGuid = "{778DAE3C-4631-46EA-AA77-85C1314464D9}";
+
+    // <ProjectTypeGuids> and .sln project lines: the C# language GUID becomes the VB one (the other GUIDs name the project kind and stay).
     internal static void ConvertProjectType(ref string line)
     {
-        line = line.Replace(CSharpProjectGuid, VBProjectGuid, StringComparison.OrdinalIgnoreCase);
+        line = line.Replace(CSharpProjectGuid, VBProjectGuid, StringComparison.OrdinalIgnoreCase).Replace(CSharpSdkProjectGuid, VBSdkProjectGuid, StringComparison.OrdinalIgnoreCase);
     }
+
+    internal static void ConvertSolutionLine(ref string line) => ConvertProjectType(ref line);
 
     // Applies user API/type conversion definitions ("Old=New") to a project line, except those whose old text is excluded.
     internal static void ConvertMultipleLines(string input, ref string line, List<string> apiDefinitions, IEnumerable<string> typeDefinitions, List<string> exclusions)

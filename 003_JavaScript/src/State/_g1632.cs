@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 
@@ -6,15 +7,16 @@ using System.IO;
 // a line, the text to find and its replacement separated by a tab).
 internal static partial class _g1632
 {
+    private static string ReplacementsFile => Path.Combine(OptionsHelper.SettingsFolder, "StringReplacements.txt");
+
     internal static IEnumerable<_g482> Copyright_LorriVik_g1451
     {
         get
         {
             List<_g482> replacements = [];
-            string path = Path.Combine(OptionsHelper.SettingsFolder, "StringReplacements.txt");
-            if (File.Exists(path))
+            if (File.Exists(ReplacementsFile))
             {
-                foreach (string line in File.ReadAllLines(path))
+                foreach (string line in File.ReadAllLines(ReplacementsFile))
                 {
                     int tabIndex = line.IndexOf('\t');
                     if (tabIndex > 0)
@@ -23,6 +25,19 @@ internal static partial class _g1632
             }
             return replacements;
         }
+    }
+
+    // saves the list of the replacements dialog (a replacement without text to find is dropped)
+    internal static void SaveReplacements(IEnumerable<_g482> replacements)
+    {
+        List<string> lines = [];
+        foreach (_g482 replacement in replacements)
+        {
+            if (!string.IsNullOrEmpty(replacement._find))
+                lines.Add(replacement._find + "\t" + replacement._replacement);
+        }
+        Directory.CreateDirectory(OptionsHelper.SettingsFolder);
+        File.WriteAllLines(ReplacementsFile, lines);
     }
 }
 
@@ -33,9 +48,29 @@ public sealed class _g482
     public string _replacement { get; set; } = "";
 }
 
-// Options of a snippet or folder conversion targeting .NET (Core): the .NET version and the reference assemblies the user selected.
+// Options of a snippet or folder conversion targeting .NET (Core): the .NET version and the reference assemblies the user selected
+// (saved by the selected-assemblies dialog; no selection means all assemblies of the running .NET).
 public sealed class _g1628
 {
+    private const string SelectedAssembliesKey = "snippet_and_folder_selected_assemblies";
+
     public string _g1629 { get; set; } = "";
     public List<string> Copyright_LorriVik_g1631 { get; } = [];
+
+    internal static _g1628 Saved
+    {
+        get
+        {
+            _g1628 options = new();
+            options.Copyright_LorriVik_g1631.AddRange(OptionsHelper.GetValue(SelectedAssembliesKey, "").Split('\n', StringSplitOptions.RemoveEmptyEntries));
+            return options;
+        }
+    }
+
+    // the next conversion knows the .NET types of the selected assemblies
+    internal void Save()
+    {
+        OptionsHelper.SetValue(SelectedAssembliesKey, string.Join('\n', Copyright_LorriVik_g1631));
+        InstantVBLogic.OperationSupport.Instance._g128.Reload();
+    }
 }

@@ -21,6 +21,8 @@ internal static class _g2880
             message = "Specify a target folder.";
         else if (string.Equals(Path.GetFullPath(targetFolder).TrimEnd(Path.DirectorySeparatorChar), Path.GetFullPath(sourceFolder).TrimEnd(Path.DirectorySeparatorChar), StringComparison.OrdinalIgnoreCase))
             message = "The target folder must be different from the source folder.";
+        else if (Path.GetFullPath(targetFolder).StartsWith(Path.GetFullPath(sourceFolder).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
+            message = "The target folder cannot be inside the source folder.";
         else
         {
             try
@@ -101,7 +103,7 @@ internal static class _g2880
         File.Copy(sourcePath, targetPath, true);
     }
 
-    // build output and editor folders are not copied to the target
+    // build output and editor folders, and the source project and solution files, are not copied to the target
     internal static bool IsExcludedFile(string path)
     {
         foreach (string folder in ToLocalSeparators(path).Split(Path.DirectorySeparatorChar))
@@ -109,7 +111,12 @@ internal static class _g2880
             if (folder.Equals("bin", StringComparison.OrdinalIgnoreCase) || folder.Equals("obj", StringComparison.OrdinalIgnoreCase) || folder.Equals(".vs", StringComparison.OrdinalIgnoreCase))
                 return true;
         }
-        return path.EndsWith(".suo", StringComparison.OrdinalIgnoreCase) || path.EndsWith(".user", StringComparison.OrdinalIgnoreCase);
+        foreach (string extension in new[] { ".suo", ".user", ".sln", ".csproj", ".vbproj" })
+        {
+            if (path.EndsWith(extension, StringComparison.OrdinalIgnoreCase))
+                return true;
+        }
+        return false;
     }
 
     private static string ToLocalSeparators(string path) => path.Replace('\\', Path.DirectorySeparatorChar).Replace('/', Path.DirectorySeparatorChar);

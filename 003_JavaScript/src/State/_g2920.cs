@@ -46,7 +46,11 @@ internal static class _g2920
     internal static void SolutionConverted(string sourcePath, string targetPath, int lineCount, int reusableLineCount, int linesLeft) => _g2990(sourcePath, targetPath, lineCount, reusableLineCount, linesLeft);
 
     // assembly path the user located for a reference of the project ("" if none); stored with _g1672 under this key
-    internal static string Copyright_LorriVik_g2971(string projectFolder, string projectName) => _g1668("resolved_assembly:" + Path.Combine(projectFolder, projectName), "");
+    internal static string Copyright_LorriVik_g2971(string projectFolder, string projectName) => _g1668(ResolvedAssemblyKey(projectFolder, projectName), "");
+
+    internal static void SetResolvedAssembly(string projectFolder, string projectName, string assemblyPath) => _g1672(ResolvedAssemblyKey(projectFolder, projectName), assemblyPath);
+
+    private static string ResolvedAssemblyKey(string projectFolder, string projectName) => "resolved_assembly:" + Path.Combine(projectFolder, projectName);
 
     internal static string _g1668(string key, string defaultValue) => OptionsHelper.GetValue(key, defaultValue);
 

@@ -178,6 +178,10 @@ internal static class DeclarationParser
         {
             return null;
         }
+        if (text.Substring(0, typeLength).EndsWith("()") && LeadingWord(text.Substring(typeLength).TrimStart()).Length == 0)
+        {
+            typeLength -= 2; // `Name()` of a parameterless constructor, not an array type
+        }
         declaration.Type = text.Substring(0, typeLength);
         string rest = text.Substring(typeLength);
         if (declaration.Type is "implicit" or "explicit")
@@ -484,7 +488,9 @@ internal static class DeclarationParser
 
     public static string _g625(string line)
     {
-        GetEventTypeAndName(line, out _, out string eventName);
+        // the converter asks after turning the modifiers into VB ("Private event x y"): the event clause decides
+        int eventIndex = _g1465._g1507(line, "event", 0, true);
+        GetEventTypeAndName(eventIndex > -1 ? line.Substring(eventIndex) : line, out _, out string eventName);
         return eventName;
     }
 
@@ -664,6 +670,10 @@ internal static class DeclarationParser
     /// <summary>Index of the '(' that opens the parameter list (not a tuple type, attribute or `(Of`), or -1.</summary>
     public static int _g633(string header)
     {
+        // an operator's parameter list is the first '(' after the operator token ("operator <(", "operator !(")
+        int operatorIndex = _g1465._g1507(header, "operator", 0, true);
+        if (operatorIndex > -1 && (operatorIndex == 0 || header[operatorIndex - 1] != '@'))
+            return header.IndexOf('(', operatorIndex);
         int depth = 0;
         for (int index = 0; index < header.Length; index++)
         {
@@ -713,7 +723,7 @@ internal static class DeclarationParser
         return items;
     }
 
-    /// <summary>Parts of one parameter: modifiers (ref/out/in/params/this), type, name, default value.</summary>
+    /// <summary>Parts of one parameter: modifiers (leading attribute sections, then ref/out/in/params/this), type, name, default value.</summary>
     public static void Copyright_LorriVik_g591(string parameter, bool isLambda, out string name, out string typeArguments, out string typeName, out string arraySuffix, out string modifiers, out bool isVoidPointer, out string defaultValue, out bool isArglist, out bool isNullable)
     {
         string text = StripAttributes(parameter);
@@ -725,7 +735,9 @@ internal static class DeclarationParser
             text = text.Substring(0, equalsIndex).Trim();
         }
         isArglist = text == "__arglist";
-        List<string> modifierList = [];
+        string attributes = parameter.Trim();
+        attributes = attributes.Substring(0, attributes.Length - StripAttributes(parameter).Length).TrimEnd();
+        List<string> modifierList = attributes.Length > 0 ? [attributes] : [];
         string word = LeadingWord(text);
         while (word is "ref" or "out" or "in" or "params" or "this" or "scoped" or "readonly" or "Me" && text.Length > word.Length)
         {

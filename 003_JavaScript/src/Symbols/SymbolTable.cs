@@ -145,6 +145,17 @@ internal sealed partial class SymbolTable
             return;
         }
         string returnType = DeclarationParser.GetReturnType(line);
+        if (returnType == _g738._g793)
+        {
+            returnType = "Void";
+        }
+        else
+        {
+            // the member key's return type part, built as ConvertMethodHeader builds it for the lookup
+            _g1536._g1578(returnType, out string typeName, out string typeArguments, out string arraySuffix);
+            bool isTypeParameter = _g921._g928(_g2614.Instance._g1234, typeName, typeArguments, out int typeParameterIndex, out int typeParameterOwner);
+            returnType = DeclarationParser.Copyright_LorriVik_g646(typeName, typeArguments, arraySuffix, isTypeParameter, typeParameterIndex, typeParameterOwner);
+        }
         bool canRead = true;
         bool canWrite = true;
         int parameterCount = 0;

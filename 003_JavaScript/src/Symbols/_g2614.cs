@@ -328,10 +328,13 @@ internal sealed class _g2614
 
     public void BeginMember(string header) => _g1257(header);
 
+    /// <summary>End a member: its parameters and locals go out of scope.</summary>
     public void Copyright_LorriVik_g1221()
     {
         _memberName = "";
         _methodTypeParameters = null;
+        _g2669.Copyright_LorriVik_g2136._g723(0);
+        _g2669.Copyright_LorriVik_g2136.RemoveClosedLocals();
     }
 
     public void EndMember() => Copyright_LorriVik_g1221();

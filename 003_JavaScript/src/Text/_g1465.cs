@@ -198,6 +198,8 @@ internal static class _g1465
             else if (depth == 0 && char.IsWhiteSpace(header[index]))
                 break;
         }
+        if (depth != 0) // an operator token ("operator <", "operator >>") is no type-argument list
+            index = header.LastIndexOf(' ');
         return header.Substring(index + 1);
     }
 
@@ -534,7 +536,7 @@ internal static class _g1465
     {
         int limit = (start < 0 || start >= text.Length ? text.Length - 1 : start) - value.Length + 1;
         int found = -1;
-        for (int i = 0; i <= limit; i++)
+        for (int i = 0; i <= limit && i < text.Length; i++)
         {
             if (MatchAt(text, i, value, caseSensitive, wholeWord))
                 found = i;

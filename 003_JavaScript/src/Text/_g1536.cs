@@ -448,7 +448,7 @@ internal static partial class _g1536
     }
 
     // The operand that ends just before index (a name, literal or bracket group with its member accesses,
-    // calls and indexers; "New" included). With UnaryOps, prefix operators are included as well.
+    // calls and indexers; "New" and the prefix operators ! and ~ included). With UnaryOps, prefix - and + are included as well.
     public static string _g1599(string text, int index, _g1534 mode = _g1534.None)
     {
         int end = Math.Min(index, text.Length);
@@ -503,10 +503,14 @@ internal static partial class _g1536
             string word = before > 0 ? _g947._g953(text, before - 1) : "";
             if (before < start && prefixWords.Contains(word) && (before - word.Length == 0 || !_g947._g949(text[before - word.Length - 1])))
                 start = before - word.Length;
-            else if (mode == _g1534.UnaryOps)
+            else
             {
-                while (start > 0 && (text[start - 1] == '-' || text[start - 1] == '!' || text[start - 1] == '~' || text[start - 1] == '+'))
-                    start--;
+                while (before > 0 && (text[before - 1] == '!' || text[before - 1] == '~' || (mode == _g1534.UnaryOps && (text[before - 1] == '-' || text[before - 1] == '+'))))
+                {
+                    start = --before;
+                    while (before > 0 && text[before - 1] == ' ')
+                        before--;
+                }
             }
         }
         return text.Substring(start, end - start);

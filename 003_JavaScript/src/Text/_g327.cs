@@ -22,8 +22,8 @@ internal enum _g325
 // Bracket matching over code text; string and char literals are skipped.
 internal static class _g327
 {
-    private const string openers = "([{<";
-    private const string closers = ")]}>";
+    private const string openers = "({[<";
+    private const string closers = ")}]>";
 
     // If a string or char literal starts at index, the index of its last character; otherwise index.
     // Handles C# regular/verbatim/interpolated strings, VB strings ("" escapes) and C# char literals.
@@ -241,12 +241,15 @@ internal static class _g327
         return depth == 0;
     }
 
-    // The "]" matching the first "[" at or after index; -1 if none.
+    // The "]" that ends the adjacent bracket groups ("[2]", "[2][]", "[,][]") starting at the first "[" at or after index; -1 if none.
     public static int _g348(string text, int index)
     {
         if (index < 0 || index >= text.Length)
             return -1;
-        return _g332(text, text.IndexOf('[', index));
+        int close = _g332(text, text.IndexOf('[', index));
+        while (close > -1 && close + 1 < text.Length && text[close + 1] == '[' && _g332(text, close + 1) is int next && next > -1)
+            close = next;
+        return close;
     }
 
     // If the ">" at index closes a generic type argument list, the index of its "<"; otherwise -1.
@@ -298,7 +301,7 @@ internal static class _g327
     public static int CloseIndex(string text, int open) => _g332(text, open);
     public static int FindClosing(string text, int open) => _g332(text, open);
     public static int MatchingClose(string text, int open) => _g332(text, open);
-    public static int FindEnd(string text, int open) => _g332(text, open);
+    public static int FindEnd(string text, int open) => _g348(text, open);
     public static int FindEndExclusive(string text, int open) => _g332(text, open);
     public static int FindClosingBracket(string text, int open) => _g332(text, open);
     public static int FindMatchingClosingParen(string text, int open) => _g332(text, open);
@@ -325,6 +328,6 @@ internal static class _g327
     public static string GetArgumentList(string text, int open) => _g329(text, open);
     public static string GetArgumentList(string text, int open, int close) => _g329(text, open, close);
     public static string ReadArgumentList(string text, int open) => _g329(text, open);
-    public static string ExtractPhrase(string text, int open) => _g329(text, open);
+    public static string ExtractPhrase(string text, int open) => _g328(text, open);
     public static string Substring(string text, int open, int close) => _g328(text, open, close);
 }

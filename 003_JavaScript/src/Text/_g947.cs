@@ -151,7 +151,7 @@ internal static class _g947
     public static string ParseName(string text, int index) => NameAt(text, index, false);
     public static string ReadIdentifier(string text, int index) => NameAt(text, index, false);
     public static string GetIdentifierAt(string text, int index) => NameAt(text, index, false);
-    public static string ExtractIdentifier(string text, int index) => NameAt(text, index, false);
+    public static string ExtractIdentifier(string text, int index) => _g957(text, index);
     public static string ParseIdentifier(string text, int index) => NameAt(text, index, false);
     public static string GetFirstIdentifier(string text, int index) => NameAt(text, index, false);
     public static string NextWord(string text, int index) => NameAt(text, index, false);

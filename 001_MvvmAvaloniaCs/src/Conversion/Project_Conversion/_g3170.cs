@@ -65,7 +65,7 @@ internal static class ProjectConversion
 			int startTickCount = Environment.TickCount;
 			Copyright_LorriVik_g1041._g1054();
 
-			ConversionResultInfo conversionResultInfo = await _g3237._g3239(projectFolder, projectSourcePath, targetFolder, projectFilePath, false, partOfProjectGroup);
+			ConversionResult conversionResultInfo = await InstantVBConvertProject.ConvertProject(projectFolder, projectSourcePath, targetFolder, projectFilePath, false, partOfProjectGroup);
 
 			if (conversionResultInfo.IsLegacyProject)
 			{
@@ -296,7 +296,7 @@ internal static class ProjectConversion
 		get
 		{
 			if (_nugetPackagesFolder == null)
-				_nugetPackagesFolder = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile) + @"\.nuget\packages";
+				_nugetPackagesFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".nuget", "packages");
 
 			return _nugetPackagesFolder;
 		}
@@ -423,7 +423,7 @@ internal static class ProjectConversion
 
 											if (pathValue.StartsWith('"') && pathValue.EndsWith('"'))
 											{
-												string packagesPath = pathValue.Substring(1, pathValue.Length - 2).Replace("/", @"\"); // e.g. documentformat.openxml/3.1.0
+												string packagesPath = pathValue.Substring(1, pathValue.Length - 2).Replace('/', Path.DirectorySeparatorChar); // e.g. documentformat.openxml/3.1.0
 
 												int files = _g1432._g1443(assetsJson, "\"files\":", start1);
 
@@ -449,7 +449,7 @@ internal static class ProjectConversion
 																{
 																	string filename = depFilesText.Substring(quote1 + 1, (quote2 - quote1) - 1);
 																	string path2 = NuGetPackagesFolder + Path.DirectorySeparatorChar + packagesPath + Path.DirectorySeparatorChar + filename;
-																	path2 = path2.Replace("/", @"\");
+																	path2 = path2.Replace('/', Path.DirectorySeparatorChar);
 
 																	if (File.Exists(path2) && _g3205._g3232(path2))
 																	{
@@ -1600,12 +1600,14 @@ internal static class ProjectConversion
 		}
 	}
 
-	internal class ConversionResultInfo
+	internal class ConversionResult
 	{
 		public bool Completed;
-		public int ConvertedFileCount;
-		public bool IsLegacyProject;
-		public string Message = "";
+		public int ConvertedCount;
+		public bool ConversionMappingErrors;
+		public string WebUrlPath = "";
+		public int ConvertedFileCount => ConvertedCount;
+		public bool IsLegacyProject => ConversionMappingErrors;
 	}
 }
 #pragma warning restore IDE0022

@@ -44,7 +44,8 @@ internal static class GenericsVB
                 return;
             if (genericsIndex + 1 == code.Length)
                 break;
-            if (code[genericsIndex + 1] == '<' || code[genericsIndex + 1] == '>' && genericsIndex > 0 && code[genericsIndex - 1] == ' ')
+            string priorWord = IdentifierUtility.PriorWord(code.Substring(0, genericsIndex), -1);
+            if (code[genericsIndex + 1] == '<' || code[genericsIndex + 1] == '>' && genericsIndex > 0 && code[genericsIndex - 1] == ' ' || genericsIndex > 0 && (priorWord.Length == 0 || priorWord == Keyword.As))
             {
                 ++genericsIndex;
                 continue;
@@ -89,6 +90,7 @@ internal static class GenericsVB
                         TypeConversionOptions.ConvertDynamicToObject();
                         sourceString = StringUtility.ReplaceStandaloneWord(sourceString, "dynamic", "Object", true, true);
                     }
+                    Adjustments.ConvertTypeNames(ref sourceString);
 
                     code = StringExtensions.ReplaceRange(code, genericsIndex + 1, bracketString.Length, sourceString);
                     endBracketIndex = BracketUtility.IndexOfEndBracket(code, genericsIndex);

@@ -92,6 +92,7 @@ internal sealed partial class _g2323
                             LineConversions.Protect(ref Line, protectedComments);
                             LineConversions.JoinContinuedLines(ref Line, Lines, LineNumber, ref trailingComment);
                             Initializers.Convert(ref Line);
+                            ControlFlow.SplitBraces(ref Line, Lines, LineNumber);
                             LambdaConverter.ConvertLambdaMultiline(ref Line, Lines, LineNumber, ref originalLineNumber, this, block);
 
                             bool attributeLineDone = false;
@@ -881,7 +882,7 @@ internal sealed partial class _g2323
                                                 Copyright_LorriVik_g2421(ref Line);
                                             }
                                             ConvertStringConcatenation(ref Line);
-                                            if (statementType == StatementType.None || statementType == StatementType.FieldDeclaration)
+                                            if (statementType == StatementType.None || statementType == StatementType.FieldDeclaration || statementType == StatementType.OperatorMethodHeader)
                                                 Adjustments.ConvertLogicalOperators(ref Line);
                                             bool isUncheckedContext = isUnchecked || blocks.Count > 0 && blocks.Peek().BlockType == BlockType.UncheckedBlock;
                                             ConvertArithmetic(ref Line, isUncheckedContext);
@@ -918,7 +919,7 @@ internal sealed partial class _g2323
                                                     Issues.Add(IssueType.UnderscoreDiscard);
                                             }
 
-                                            _g965.Process(ref Line);
+                                            ConvertIdentifiers(ref Line);
                                             if (Options.CSharpConversionOptions.ConvertTrimMethodsToVBFunctions)
                                                 Copyright_LorriVik_g2406(ref Line);
                                             if (Options.CSharpConversionOptions.ConvertToUpperAndToLowerMethodsToVBFunctions)

@@ -21,6 +21,7 @@ internal static class DeclarationConverter
 		hasTypeArguments = false;
 
 		line = line.Trim();
+		_g2263._g2265(ref line);
 
 		if (_g1465._g1507(line, _g738.Copyright_LorriVik_g746, 0, true) > -1)
 		{

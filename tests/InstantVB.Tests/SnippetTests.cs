@@ -1,0 +1,113 @@
+using Avalonia.Controls;
+using Avalonia.Headless.XUnit;
+using Avalonia.Interactivity;
+using Avalonia.Threading;
+using Avalonia.VisualTree;
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Xunit;
+
+// The Snippet tab as a user drives it: Functions2.cs's flow joined to the main window.
+public class SnippetTests
+{
+    private static Dorbevo.MainWindow OpenMainWindow()
+    {
+        var window = new Dorbevo.MainWindow();
+        window.Show();
+        return window;
+    }
+
+    private static void RunUntil(Func<bool> condition)
+    {
+        var until = DateTime.Now.AddSeconds(30);
+        while (!condition() && DateTime.Now < until)
+        {
+            Dispatcher.UIThread.RunJobs();
+            Thread.Sleep(10);
+        }
+        Assert.True(condition());
+    }
+
+    private static void CloseDialogs(Window owner)
+    {
+        foreach (var dialog in owner.OwnedWindows.ToList())
+        {
+            dialog.Close();
+        }
+        Dispatcher.UIThread.RunJobs();
+    }
+
+    private static void Click(Window window, string buttonName)
+    {
+        window.FindControl<Button>(buttonName).RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
+    }
+
+    private static string[] Lines(string code)
+    {
+        return code.Replace("\r\n", "\n").Replace('\r', '\n').TrimEnd().Split('\n');
+    }
+
+    [AvaloniaFact]
+    public void ConvertPutsTheVBOfTypedCSharpInTheOutputBox()
+    {
+        var window = OpenMainWindow();
+        window.SourceCode = "void Count()\n{\n\tint total = 0;\n\ttotal++;\n}";
+
+        Click(window, "cmdConvertSnippet");
+        RunUntil(() => window.OutputCode.Length > 0);
+
+        Assert.Equal(new[] { "Private Sub Count()", "\tDim total As Integer = 0", "\ttotal += 1", "End Sub" }, Lines(window.OutputCode));
+        CloseDialogs(window);
+    }
+
+    [AvaloniaFact]
+    public void ConvertWithAnEmptySourceShowsTheMessageAndConvertsNothing()
+    {
+        var window = OpenMainWindow();
+        window.SourceCode = "  ";
+        window.OutputCode = "earlier output";
+
+        Click(window, "cmdConvertSnippet");
+        RunUntil(() => window.OwnedWindows.Count == 1);
+
+        var message = window.OwnedWindows[0].GetVisualDescendants().OfType<TextBlock>().Select(text => text.Text);
+        Assert.Contains("Enter some C# code to convert.", message);
+        Assert.Equal("earlier output", window.OutputCode);
+        CloseDialogs(window);
+    }
+
+    [AvaloniaFact]
+    public void ASampleFromTheMenuFillsBothBoxes()
+    {
+        var window = OpenMainWindow();
+        var samplesMenu = window.FindControl<MenuItem>("mnuSamples");
+        var whileLoops = samplesMenu.Items.Cast<MenuItem>().Single(item => (string)item.Header == "While Loops");
+
+        whileLoops.RaiseEvent(new RoutedEventArgs(MenuItem.ClickEvent));
+        RunUntil(() => window.OutputCode.Length > 0);
+
+        Samples.GetSourceAndTarget(Sample.WhileLoops, out string source, out string target);
+        Assert.Equal(source, window.SourceCode);
+        Assert.Equal(Lines(target), Lines(window.OutputCode));
+        CloseDialogs(window);
+    }
+
+    [AvaloniaFact]
+    public void SaveWritesTheOutputWithCrlfLineBreaks()
+    {
+        var window = OpenMainWindow();
+        window.SourceCode = "int x = 1;\nint y = 2;";
+        Click(window, "cmdConvertSnippet");
+        RunUntil(() => window.OutputCode.Length > 0);
+        string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".vb");
+
+        fSnippetConversion.SaveConvertedSnippet(path, window.OutputCode);
+
+        string saved = File.ReadAllText(path);
+        File.Delete(path);
+        Assert.Equal("Dim x As Integer = 1\r\nDim y As Integer = 2", saved);
+        CloseDialogs(window);
+    }
+}
