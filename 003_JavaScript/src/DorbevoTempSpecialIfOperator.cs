@@ -15,6 +15,7 @@ public static class DorbevoTempSpecialIfOperator
         string codeComment = "";
         int patternRuleMatchCount = 0;
         bool convertVariableDebug = GlobalContext.ConvertVariableDebug;
+        _g1288 regionTokens = new _g1288();
 
         int lineIndex = -1;
         while (lineIndex < lines.Count - 1)
@@ -26,6 +27,8 @@ public static class DorbevoTempSpecialIfOperator
             int originalLineIndex = lineIndex;
             string code = lines[lineIndex];
             if (code == "ignore")
+                continue;
+            if (regionTokens.LeavesOutOrCopies(ref code, codeBuilder))
                 continue;
 
             if (convertVariableDebug)

@@ -1,7 +1,8 @@
 using Xunit;
 
 // Ordinary C# outside the samples: parameterless constructors, generic and escaped names in headers,
-// comparisons that look like type argument lists, and locals renamed for VB.
+// comparisons that look like type argument lists, locals and fields renamed for VB, array creation items,
+// the type written for var locals, and blocks written on their header's line.
 public class ConverterTests
 {
     private static string[] Convert(string source)
@@ -38,5 +39,45 @@ public class ConverterTests
         Assert.Equal("\t\tDim count As Integer = 2", lines[6]);
         Assert.Equal("\t\tDim total_Renamed As Integer = count", lines[8]);
         Assert.Equal("\t\tReturn total_Renamed", lines[9]);
+    }
+
+    [Fact]
+    public void ArrayCreationItemsGetTheElementTypeAndBareFieldInitializersStay()
+    {
+        string[] lines = Convert("class A\n{\n\tulong[] big = new ulong[] {18446744073709551615,1};\n\tshort[] bare = {1,2};\n\tvoid M()\n\t{\n\t\tshort[] local = new short[2] {1,2};\n\t}\n}");
+
+        Assert.Equal("\tPrivate big() As ULong = {18446744073709551615UL, 1}", lines[1]);
+        Assert.Equal("\tPrivate bare() As Short = {1,2}", lines[2]);
+        Assert.Equal("\t\tDim local() As Short = {1, 2}", lines[4]);
+    }
+
+    [Fact]
+    public void VarLocalGetsItsCreatedTypeOnlyWhenItsNameIsAWordOfTheInitializer()
+    {
+        string[] lines = Convert("class A\n{\n\tvoid M()\n\t{\n\t\tvar list = new List<int>();\n\t\tvar e = new List<int>();\n\t}\n}");
+
+        Assert.Contains("\t\tDim list As New List(Of Integer)()", lines);
+        Assert.Contains("\t\tDim e = New List(Of Integer)()", lines);
+    }
+
+    [Fact]
+    public void BlocksWrittenOnTheirHeaderLineAreSplitIntoStatements()
+    {
+        string[] lines = Convert("class A\n{\n\tint x;\n\tint Read() { return x; }\n\tint P { get { return x; } set { x = value; } }\n\tvoid M() { if (x > 1) { x = 2; } else { x = 3; } }\n}");
+
+        Assert.Equal(["\tPrivate Function Read() As Integer", "\t\tReturn x", "\tEnd Function"], lines[2..5]);
+        Assert.Equal(["\tPrivate Property P As Integer", "\t\tGet", "\t\t\tReturn x", "\t\tEnd Get", "\t\tSet(ByVal value As Integer)", "\t\t\tx = value", "\t\tEnd Set", "\tEnd Property"], lines[5..13]);
+        Assert.Equal(["\tPrivate Sub M()", "\t\tIf x > 1 Then", "\t\t\tx = 2", "\t\tElse", "\t\t\tx = 3", "\t\tEnd If", "\tEnd Sub"], lines[13..20]);
+    }
+
+    [Fact]
+    public void FieldNamedLikeAPropertyIsRenamedWithANoteWhereverItIsUsed()
+    {
+        string[] lines = Convert("public class Person\n{\n\tprivate string name;\n\tpublic Person(string name)\n\t{\n\t\tthis.name = name;\n\t}\n\tpublic string Name { get { return name; } }\n}");
+
+        Assert.StartsWith("' INSTANT VB NOTE: 'name' was renamed since Visual Basic does not allow fields", lines[1]);
+        Assert.Equal("\tPrivate name_Renamed As String", lines[2]);
+        Assert.Equal("\t\tMe.name_Renamed = name", lines[4]);
+        Assert.Equal("\t\t\tReturn name_Renamed", lines[8]);
     }
 }

@@ -194,6 +194,21 @@ public class OptionsTests : IDisposable
     }
 
     [AvaloniaFact]
+    public void RegionsOfTheOmitAndCopyTokensAreLeftOutOrCopiedUnconverted()
+    {
+        WithDialog<Dorbevo.winAdditionsAndOmissions>("mnuAdditionsAndOmissions", additions =>
+        {
+            additions.FindControl<TextBox>("txtOmitFromConversionTokens").Text = "TRACE; OMIT";
+            additions.FindControl<TextBox>("txtCopyUnconvertedTokens").Text = "COPY";
+            Click(additions, "cmdOK");
+        });
+
+        var file = new ConvertCode("class A\n{\n#if OMIT\n\tint a;\n#endif\n#if COPY\n\tint b = $\"{a}\";\n#else\n\tint c;\n#endif\n\tint d;\n}", false, "");
+        file.Run();
+        Assert.Equal("Friend Class A\r\n#If COPY Then\r\n\tint b = $\"{a}\";\r\n#End If\r\n\tPrivate d As Integer\r\nEnd Class", file.ConvertedCode.TrimEnd());
+    }
+
+    [AvaloniaFact]
     public void AnUnselectedAssemblyLeavesItsTypesUnknownToTheNextConversion()
     {
         string source = "System.Timers.ElapsedEventHandler h = new System.Timers.ElapsedEventHandler(OnElapsed);";

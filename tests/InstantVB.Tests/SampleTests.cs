@@ -28,6 +28,7 @@ public class SampleTests
     [InlineData(Sample.LogicalExpressions)]
     [InlineData(Sample.AttributesSample)]
     [InlineData(Sample.Interfaces)]
+    [InlineData(Sample.Arrays)]
     public void SampleConvertsToItsTarget(Sample sample)
     {
         Samples.GetSourceAndTarget(sample, out string source, out string target);

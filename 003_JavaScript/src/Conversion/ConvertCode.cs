@@ -1,7 +1,8 @@
 using System.Collections.Generic;
 
 // Converts a C# snippet (Run), or one file of a project (ProjectCodeConverter: Start, AcquireSourceInfo over all files, Convert per file), to VB:
-//   1. interpolated strings are written as String.Format calls (ElvaLin_g906._g908),
+//   1. lines that the Additions and Omissions tokens leave out become "ignore", and interpolated strings outside sections
+//      copied unconverted are written as String.Format calls (_g1288.LeavesOutOrCopies, ElvaLin_g906._g908),
 //   2. the source-info passes record the code's types and members (SourceInfoAcquisition),
 //   3. the main pass converts line by line (VBHelper.Execute),
 //   4. String.Format calls made from interpolated strings become $"..." again where VB allows (ElvaLin_g906.ElvaLin_g911),
@@ -60,12 +61,14 @@ public sealed class ConvertCode
         foreach (ConvertCode conversion in conversions)
         {
             List<string> lines = _g1465._g1480(conversion._sourceCode);
+            _g1288 regionTokens = new _g1288();
             for (int index = 0; index < lines.Count; index++)
             {
                 string line = lines[index];
                 if (line == "ignore")
                     continue;
-                ElvaLin_g906._g908(ref line, lines, index);
+                if (!regionTokens.LeavesOutOrCopies(ref line, null))
+                    ElvaLin_g906._g908(ref line, lines, index);
                 lines[index] = line;
             }
             conversion._code = string.Join("\r\n", lines);

@@ -240,8 +240,8 @@ internal sealed partial class _g2323
     }
 
     /// <summary>
-    /// Locals and parameters the symbol table renamed for VB (its notes say so) are written under their new names;
-    /// a name after '.' is a member, not the local.
+    /// Locals, parameters and fields of the current type the symbol table renamed for VB (its notes say so) are written
+    /// under their new names; a name after '.' is a member, not the local (after "Me." a renamed member of the current type).
     /// </summary>
     private void ConvertIdentifiers(ref string line)
     {
@@ -254,8 +254,11 @@ internal sealed partial class _g2323
             {
                 string name = _g947.ParseIdentifier(line, index);
                 VariableSymbol local = _g2669.Copyright_LorriVik_g2136.FindVariable(name);
-                string newName = local != null && !local.IsField && local.NewName.Length > 0 ? local.NewName : name;
+                string newName = local != null && local.NewName.Length > 0 ? local.NewName : name;
                 line = line.Substring(0, index) + newName + line.Substring(index + name.Length);
+                int end = index + name.Length;
+                if (name == _g1962.Me)
+                    new MemberNameAdjuster(_g2614.Copyright_LorriVik_g2136.CurrentTypeName, "", "").Adjust(ref line, ref index, ref end);
                 index += newName.Length - 1;
             }
         }

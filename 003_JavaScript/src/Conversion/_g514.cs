@@ -15,6 +15,7 @@ internal static class _g514
 {
     private static readonly string[] ControlKeywords = { "if", "else if", "for", "foreach", "while", "using", "lock", "fixed", "catch", "switch" };
     private static readonly string[] BlockKeywords = { "else", "do", "try", "finally", "checked", "unchecked", "unsafe" };
+    private static readonly string[] AccessorKeywords = { "get", "set", "init", "add", "remove" };
 
     // splitEmbeddedStatements: a control statement's body without braces goes on its own (indented) line;
     // keepBracesOnHeaderLine: "{" stays at the end of its header line; indentation: put before every line;
@@ -167,9 +168,11 @@ internal static class _g514
         return false;
     }
 
-    // A "{" after this text opens a block (not an initializer): statement start, control header, block keyword, lambda arrow.
+    // A "{" after this text opens a block (not an initializer): statement start, control header, block keyword, lambda arrow,
+    // accessor ("get", "private set").
     internal static bool IsBlockHeader(string text)
     {
-        return text.Length == 0 || IsControlHeader(text) || System.Array.IndexOf(BlockKeywords, text) > -1 || text.EndsWith("=>") || _g1432._g1439(text, "catch");
+        return text.Length == 0 || IsControlHeader(text) || System.Array.IndexOf(BlockKeywords, text) > -1 || text.EndsWith("=>") || _g1432._g1439(text, "catch")
+            || System.Array.IndexOf(AccessorKeywords, text.Substring(text.LastIndexOf(' ') + 1)) > -1;
     }
 }

@@ -29,7 +29,12 @@ internal static class _g557
         bool hasEquals = value.StartsWith('=');
         bool hasSemicolon = value.EndsWith(';');
         value = value.TrimStart('=').TrimEnd(';').Trim();
-        if (value.Length == 0 || !new DeclaredTypeInfo(typeName, typeArguments, arraySuffix).TryConvertValue(ref value))
+        // An array creation "new T[n] {...}": its items are converted to the element type.
+        int braceIndex = arraySuffix.Length > 0 && value.StartsWith("new ", System.StringComparison.Ordinal) ? _g1536.Copyright_LorriVik_g1571(value, 0) : -1;
+        int closeBraceIndex = braceIndex > -1 ? _g327._g332(value, braceIndex) : -1;
+        if (closeBraceIndex > -1)
+            Copyright_LorriVik_g581(ref value, typeName + typeArguments, _g373.ArrayType, braceIndex, ref closeBraceIndex);
+        else if (value.Length == 0 || !new DeclaredTypeInfo(typeName, typeArguments, arraySuffix).TryConvertValue(ref value))
             return false;
 
         initializer = (hasEquals ? " = " : "") + value + (hasSemicolon ? ";" : "");

@@ -135,6 +135,11 @@ public static class VBHelper
                 _g795._g810(line, "MainPass.Execute", fileName, isFragment);
             }
 
+            if (lineContext.LeavesOutOrCopies(ref line, output))
+            {
+                continue;
+            }
+
             // Directive = #If, #Else, #End, etc.
             if (_g1465.Copyright_LorriVik_g1481(line, 0, '#', true))
             {

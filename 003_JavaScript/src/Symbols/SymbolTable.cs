@@ -305,22 +305,14 @@ internal sealed partial class SymbolTable
         return false;
     }
 
-    /// <summary>An open local of this name that was renamed: its type and the reason.</summary>
+    /// <summary>The open local, else the field of the current type, of this name (the declaration being converted)
+    /// if it was renamed: its type and the reason.</summary>
     public bool Copyright_LorriVik_g1366(string name, out string typeText, out RenameReason renameReason)
     {
-        for (int index = _locals.Count - 1; index >= 0; index--)
-        {
-            VariableSymbol local = _locals[index];
-            if (local._name == name && local.BlockLevel != -1 && local.RenameReason != RenameReason.None)
-            {
-                typeText = local.TypeText;
-                renameReason = local.RenameReason;
-                return true;
-            }
-        }
-        typeText = "";
-        renameReason = RenameReason.None;
-        return false;
+        VariableSymbol variable = FindVariable(name);
+        typeText = variable?.TypeText ?? "";
+        renameReason = variable?.RenameReason ?? RenameReason.None;
+        return renameReason != RenameReason.None;
     }
 
     /// <summary>New name of the type-prefixed member (enum or shared member) when the prefix must change, else "".</summary>

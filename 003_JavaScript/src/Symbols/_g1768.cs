@@ -297,9 +297,9 @@ internal static class _g1768
         }
         string rest = text.Substring(4).TrimStart();
         int endIndex = 0;
-        while (endIndex < rest.Length && rest[endIndex] != '(' && rest[endIndex] != '{' && rest[endIndex] != ' ')
+        while (endIndex < rest.Length && (rest[endIndex] != '(' || string.CompareOrdinal(rest, endIndex, "(Of ", 0, 4) == 0) && rest[endIndex] != '{' && rest[endIndex] != ' ')
         {
-            if (rest[endIndex] == '<' || rest[endIndex] == '[')
+            if (rest[endIndex] == '<' || rest[endIndex] == '[' || rest[endIndex] == '(')
             {
                 int closeIndex = _g327._g332(rest, endIndex);
                 if (closeIndex == -1)

@@ -8,7 +8,11 @@ internal static class InstantVBOper
     private static string MappingFile => Path.Combine(OptionsHelper.SettingsFolder, "ConversionMapping.txt");
 
     // a new conversion run starts an empty mapping
-    internal static void ResetMappingFile() => File.Delete(MappingFile);
+    internal static void ResetMappingFile()
+    {
+        if (File.Exists(MappingFile))
+            File.Delete(MappingFile);
+    }
 
     // adds the files a project's conversion wrote
     internal static void ExportMappingFile(ProjectCodeConverter conversion)

@@ -337,7 +337,7 @@ internal static class DeclarationConverter
 					if (initializers[i].Length > 0 && typeName == _g738.Copyright_LorriVik_g791)
 					{
 						line = line + " " + names[i];
-						int namePos = _g1465._g1504(initializers[i], names[i], 0, false);
+						int namePos = _g1465._g1507(initializers[i], names[i], 0, false);
 						if (namePos > -1 && inferredType.Length > 0 && _g947._g955(initializers[i], namePos) == false)
 						{
 							if (Options._g2552._g2559)
