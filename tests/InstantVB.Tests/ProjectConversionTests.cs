@@ -135,6 +135,24 @@ public class ProjectConversionTests
     }
 
     [AvaloniaFact]
+    public void AProjectGroupConvertsEachOfItsProjectsIntoItsTargetFolder()
+    {
+        string source = NewFolder();
+        string target = NewFolder();
+        Directory.CreateDirectory(Path.Combine(source, "Demo"));
+        WriteProject(Path.Combine(source, "Demo"));
+        File.WriteAllText(Path.Combine(source, "Group.txt"), "Demo/Demo.csproj\t" + target + "\r\n");
+        var window = new Dorbevo.MainWindow();
+        window.Show();
+
+        var messages = Convert(window, Path.Combine(source, "Group.txt"), "", "The conversion of the project group");
+
+        Assert.Equal("The conversion of the project group " + Path.Combine(source, "Group.txt") + " is complete.", messages.Last());
+        Assert.True(File.Exists(Path.Combine(target, "Demo.vbproj")));
+        Assert.True(File.Exists(Path.Combine(target, "Greeter.vb")));
+    }
+
+    [AvaloniaFact]
     public void AnUnresolvedPackageReferenceOpensTheResolutionWindowWhoseStopConvertsNoFile()
     {
         string source = NewFolder();

@@ -4,7 +4,7 @@ using System;
 
 namespace Dorbevo;
 
-// The Project tab (a project or a solution to convert, and the target folder) and the View menu's
+// The Project tab (a project, a solution or a project group to convert, and the target folder) and the View menu's
 // conversion messages and history.
 public partial class MainWindow
 {
@@ -13,6 +13,8 @@ public partial class MainWindow
         InstantVBOper.ResetMappingFile();
         if (SpecifiedProjectSource.EndsWith(".sln", StringComparison.OrdinalIgnoreCase))
             await InstantVBConvertProject.ConvertSolution(SpecifiedProjectSource, SpecifiedTarget, false);
+        else if (SpecifiedProjectSource.EndsWith(".txt", StringComparison.OrdinalIgnoreCase))
+            await ProjectConversion.ConvertProjectGroupAsync(SpecifiedProjectSource);
         else
             await ProjectConversion.ConvertProjectAsync(SpecifiedProjectSource, SpecifiedTarget, false);
     }

@@ -12,11 +12,6 @@ internal sealed class Scopes
     {
     }
 
-    /// <summary>
-    /// Forgets the locals declared in blocks deeper than blockLevel.
-    /// </summary>
-    public void CloseScopesAbove(int blockLevel) => _g2669.Copyright_LorriVik_g2136._g723(blockLevel);
-
     public bool IsLocalVariable(string name) => SymbolTable.Instance.IsLocalVariable(name);
 
     public bool IsParameter(string name) => SymbolTable.Instance.IsParameter(name);

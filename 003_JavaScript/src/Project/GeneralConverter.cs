@@ -29,8 +29,6 @@ public sealed partial class GeneralConverter
     // SDK-style projects regenerate designer files when the resx or settings file is saved
     internal bool DesignerRegeneratedOnSave => _g1304;
 
-    internal bool ConvWebSiteProject => IsWebProject;
-
     internal List<string> ReferencedAssemblies => _g1302;
 
     internal void MarkAsWebSiteProject() => IsWebProject = true;

@@ -30,20 +30,6 @@ namespace Options
             set { OptionsHelper.SetValue(IndentFileScopedNamespaceKey, value); }
         }
 
-        private const string ConvertMathMethodsKey = "convert_math_methods_to_vb_functions";
-        public static bool ConvertMathMethodsToVBFunctions
-        {
-            get { return OptionsHelper.GetValue(ConvertMathMethodsKey, false); }
-            set { OptionsHelper.SetValue(ConvertMathMethodsKey, value); }
-        }
-
-        private const string ConvertCollectionMethodsKey = "convert_collection_methods_to_vb_functions";
-        public static bool ConvertCollectionMethodsToVBFunctions
-        {
-            get { return OptionsHelper.GetValue(ConvertCollectionMethodsKey, false); }
-            set { OptionsHelper.SetValue(ConvertCollectionMethodsKey, value); }
-        }
-
         private const string UseProjectSettingsKey = "use_project_settings";
         public static bool UseProjectSettings
         {
@@ -125,10 +111,6 @@ namespace Options
         internal static bool IndentFileScopedNamespace => CSharpConversionOptions.IndentFileScopedNamespace;
         internal static bool KeepOriginalLines => CSharpConversionOptions.KeepOriginalLines;
         internal static bool ImplicitLineContinuation => CSharpConversionOptions.ImplicitLineContinuations;
-        internal static bool ConvertStringMethods => CSharpConversionOptions.ConvertTrimMethodsToVBFunctions || CSharpConversionOptions.ConvertToUpperAndToLowerMethodsToVBFunctions || CSharpConversionOptions.ConvertStringLengthToVBLen;
-        internal static bool ConvertMathMethods => CSharpConversionOptions.ConvertMathMethodsToVBFunctions;
-        internal static bool ConvertConversionMethods => CSharpConversionOptions.ConvertToStringMethodToVBCStrCast || CSharpConversionOptions.ConvertSystemConvertMethods || CSharpConversionOptions.ConvertParseMethods;
-        internal static bool ConvertCollectionMethods => CSharpConversionOptions.ConvertCollectionMethodsToVBFunctions;
         internal static bool UseProjectSettings => CSharpConversionOptions.UseProjectSettings;
         internal static bool ConvertExternalProjects => CSharpConversionOptions.IncludeProjectsOutsideOfSolutionFolder;
         internal static void RecordOriginal(string line, List<string> lines, int lineNumber, ref int originalLineNumber) => CSharpConversionOptions.RecordOriginal(line, lines, lineNumber, ref originalLineNumber);

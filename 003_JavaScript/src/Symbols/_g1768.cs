@@ -46,8 +46,6 @@ internal static class _g1768
     /// <summary>Key of a type name with its arity ("List`1"); the name itself when not generic.</summary>
     public static string Copyright_LorriVik_g1866(string name, int arity) => arity > 0 ? name + "`" + arity : name;
 
-    public static string WithArity(string name, int arity) => Copyright_LorriVik_g1866(name, arity);
-
     public static string RemoveArity(string name)
     {
         int tickIndex = name.IndexOf('`');

@@ -136,7 +136,6 @@ internal static class _g947
     public static bool IsIdentifierStart(char c) => _g948(c);
     public static bool IsIdentifierStartCharacter(char c) => _g948(c);
     public static bool IsIdentifierCharacter(char c) => _g949(c);
-    public static bool IsIdentifier(string text) => IsValid(text);
     public static bool IsValidVariableName(string text) => IsValid(text);
     public static bool IsClean(string text) => IsValid(text);
     public static bool HasQualifier(string text, int index) => _g955(text, index);
