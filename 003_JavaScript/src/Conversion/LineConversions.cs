@@ -50,15 +50,8 @@ internal static class LineConversions
         int next = lineIndex + 1;
         while (depth > 0 && next < lines.Count && line.IndexOf('{') == -1)
         {
-            string continuation = lines[next];
-            if (continuation == "ignore" || continuation.TrimStart().StartsWith('#') || continuation.IndexOf('{') > -1)
+            if (lines[next].IndexOf('{') > -1 || !JoinLine(ref line, lines, next, ref trailingComment))
                 return;
-            string comment;
-            _g358._g367(ref continuation, out comment);
-            if (comment.Length > 0)
-                trailingComment = trailingComment.Length > 0 ? trailingComment + " " + comment.TrimStart() : comment;
-            line = line.TrimEnd() + " " + continuation.Trim();
-            lines[next] = "ignore";
             depth = OpenBracketCount(line);
             next++;
         }
@@ -97,16 +90,27 @@ internal static class LineConversions
     {
         for (; next < lines.Count && !line.TrimEnd().EndsWith(';'); next++)
         {
-            string continuation = lines[next];
-            if (continuation == "ignore" || continuation.TrimStart().StartsWith('#'))
+            if (!JoinLine(ref line, lines, next, ref trailingComment))
                 return;
-            string comment;
-            _g358._g367(ref continuation, out comment);
-            if (comment.Length > 0)
-                trailingComment = trailingComment.Length > 0 ? trailingComment + " " + comment.TrimStart() : comment;
-            line = line.TrimEnd() + " " + continuation.Trim();
-            lines[next] = "ignore";
         }
+    }
+
+    /// <summary>
+    /// Appends lines[next] to the statement (it becomes "ignore"; its trailing comment is kept); false, and nothing
+    /// joined, for a line that can't go on a statement (already consumed, or a directive).
+    /// </summary>
+    private static bool JoinLine(ref string line, List<string> lines, int next, ref string trailingComment)
+    {
+        string continuation = lines[next];
+        if (continuation == "ignore" || continuation.TrimStart().StartsWith('#'))
+            return false;
+        string comment;
+        _g358._g367(ref continuation, out comment);
+        if (comment.Length > 0)
+            trailingComment = trailingComment.Length > 0 ? trailingComment + " " + comment.TrimStart() : comment;
+        line = line.TrimEnd() + " " + continuation.Trim();
+        lines[next] = "ignore";
+        return true;
     }
 
     /// <summary>
