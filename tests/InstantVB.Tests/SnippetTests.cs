@@ -79,6 +79,24 @@ public class SnippetTests
     }
 
     [AvaloniaFact]
+    public void CodeLongerThanTheFreeEditionLimitIsAnnouncedAndConvertedUpToTheLimit()
+    {
+        var window = OpenMainWindow();
+        window.SourceCode = string.Join("\n", Enumerable.Range(1, 120).Select(number => "int x" + number + " = " + number + ";"));
+
+        Click(window, "cmdConvertSnippet");
+        RunUntil(() => window.OwnedWindows.Count == 1 && window.OwnedWindows[0] is not Dorbevo.winWait);
+        var message = window.OwnedWindows[0].GetVisualDescendants().OfType<TextBlock>().Select(text => text.Text);
+        Assert.Contains(message, text => text.StartsWith("The Free Edition of Instant VB converts up to 100 lines", StringComparison.Ordinal));
+        CloseDialogs(window);
+        RunUntil(() => window.OutputCode.Length > 0);
+
+        Assert.Contains("Dim x100 As Integer = 100", window.OutputCode);
+        Assert.DoesNotContain("x120", window.OutputCode);
+        CloseDialogs(window);
+    }
+
+    [AvaloniaFact]
     public void ASampleFromTheMenuFillsBothBoxes()
     {
         var window = OpenMainWindow();

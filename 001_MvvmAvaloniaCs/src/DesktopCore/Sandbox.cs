@@ -1,4 +1,5 @@
 using Avalonia;
+using System.Linq;
 
 // The application object as the first-commit code reaches it.
 internal static class AppHost
@@ -6,16 +7,18 @@ internal static class AppHost
     public static Application Current => Application.Current;
 }
 
-// The Free Edition's per-conversion state: whether the last conversion stopped at the Free Edition limit.
+// The Free Edition's limit as the snippet tab sees it: whether the code to convert is longer than the Free Edition
+// converts, and the flags a conversion sets.
 internal sealed class Sandbox
 {
     // clears the flags a conversion sets, before the next one starts
     public void ClearFlags()
     {
         AppCore.IsConversionCancelled = false;
+        AppCore.ConversionIncomplete = false;
     }
 
-    public bool IsLimitReached => AppCore.ConversionIncomplete;
+    public bool IsLimitReached => fLines.SplitLines(MainWindow.Instance.SourceCode).Count(line => line.Trim().Length > 0) > AppCore.FreeEditionLineLimit;
 }
 
 internal static class fSandbox

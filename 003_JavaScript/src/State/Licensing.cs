@@ -15,11 +15,11 @@ internal static class Licensing
     internal static string FreeEditionNagText => "You are using the Free Edition of " + AppCore.CurrentProductName + ". The Free Edition converts up to " +
         AppCore.FreeEditionLineLimit + " lines of code per conversion; longer code is converted up to that limit.";
 
-    // the message for a conversion that stopped at the Free Edition limit ("" when it did not)
+    // the message for code longer than the Free Edition converts
     internal static void UpdateFreeEditionMessage()
     {
-        FreeEditionMessage = AppCore.ConversionIncomplete ? "The Free Edition of " + AppCore.CurrentProductName + " converts up to " +
-            AppCore.FreeEditionLineLimit + " lines of code per conversion: only the first " + AppCore.FreeEditionLineLimit + " lines were converted." : "";
+        FreeEditionMessage = "The Free Edition of " + AppCore.CurrentProductName + " converts up to " + AppCore.FreeEditionLineLimit +
+            " lines of code per conversion: only the first " + AppCore.FreeEditionLineLimit + " lines are converted.";
     }
 
     // a sample that only the licensed editions convert was tried: the notice is shown again
