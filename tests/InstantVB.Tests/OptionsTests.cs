@@ -1,13 +1,12 @@
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
 using Avalonia.Interactivity;
-using Avalonia.Threading;
 using Avalonia.VisualTree;
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Xunit;
+using static UiDriver;
 
 // The Options and Help menus' dialogs as a user drives them, and their effect on the next conversion.
 // Each test runs on an empty settings folder of its own (ApplicationData is XDG_CONFIG_HOME here), so it neither
@@ -37,17 +36,6 @@ public class OptionsTests : IDisposable
         }
     }
 
-    private static void RunUntil(Func<bool> condition)
-    {
-        var until = DateTime.Now.AddSeconds(30);
-        while (!condition() && DateTime.Now < until)
-        {
-            Dispatcher.UIThread.RunJobs();
-            Thread.Sleep(10);
-        }
-        Assert.True(condition());
-    }
-
     // Opens a dialog from its menu item for the test to drive; whatever is still open afterwards is closed
     // (a headless test that ends with such a dialog open does not finish).
     private void WithDialog<T>(string menuItemName, Action<T> drive) where T : Window
@@ -64,21 +52,6 @@ public class OptionsTests : IDisposable
         {
             CloseOwnedWindows(_window);
         }
-    }
-
-    private static void CloseOwnedWindows(Window owner)
-    {
-        foreach (var window in owner.OwnedWindows.ToList())
-        {
-            CloseOwnedWindows(window);
-            window.Close();
-        }
-    }
-
-    private static void Click(Window window, string buttonName)
-    {
-        window.FindControl<Button>(buttonName).RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
-        Dispatcher.UIThread.RunJobs();
     }
 
     private static CheckBox CheckBoxOf(Window window, string text)

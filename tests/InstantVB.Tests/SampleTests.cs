@@ -1,13 +1,9 @@
 using Xunit;
+using static UiDriver;
 
 // The built-in samples are the converter's own statement of what it does: each source converts to its target.
 public class SampleTests
 {
-    private static string[] Lines(string code)
-    {
-        return code.Replace("\r\n", "\n").Replace('\r', '\n').TrimEnd().Split('\n');
-    }
-
     [Theory]
     [InlineData(Sample.ConditionalOperator)]
     [InlineData(Sample.WhileLoops)]

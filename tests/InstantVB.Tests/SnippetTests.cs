@@ -1,13 +1,12 @@
 using Avalonia.Controls;
 using Avalonia.Headless.XUnit;
 using Avalonia.Interactivity;
-using Avalonia.Threading;
 using Avalonia.VisualTree;
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Xunit;
+using static UiDriver;
 
 // The Snippet tab as a user drives it: Functions2.cs's flow joined to the main window.
 public class SnippetTests
@@ -17,36 +16,6 @@ public class SnippetTests
         var window = new Dorbevo.MainWindow();
         window.Show();
         return window;
-    }
-
-    private static void RunUntil(Func<bool> condition)
-    {
-        var until = DateTime.Now.AddSeconds(30);
-        while (!condition() && DateTime.Now < until)
-        {
-            Dispatcher.UIThread.RunJobs();
-            Thread.Sleep(10);
-        }
-        Assert.True(condition());
-    }
-
-    private static void CloseDialogs(Window owner)
-    {
-        foreach (var dialog in owner.OwnedWindows.ToList())
-        {
-            dialog.Close();
-        }
-        Dispatcher.UIThread.RunJobs();
-    }
-
-    private static void Click(Window window, string buttonName)
-    {
-        window.FindControl<Button>(buttonName).RaiseEvent(new RoutedEventArgs(Button.ClickEvent));
-    }
-
-    private static string[] Lines(string code)
-    {
-        return code.Replace("\r\n", "\n").Replace('\r', '\n').TrimEnd().Split('\n');
     }
 
     [AvaloniaFact]
@@ -59,7 +28,7 @@ public class SnippetTests
         RunUntil(() => window.OutputCode.Length > 0);
 
         Assert.Equal(new[] { "Private Sub Count()", "\tDim total As Integer = 0", "\ttotal += 1", "End Sub" }, Lines(window.OutputCode));
-        CloseDialogs(window);
+        CloseOwnedWindows(window);
     }
 
     [AvaloniaFact]
@@ -75,7 +44,7 @@ public class SnippetTests
         var message = window.OwnedWindows[0].GetVisualDescendants().OfType<TextBlock>().Select(text => text.Text);
         Assert.Contains("Enter some C# code to convert.", message);
         Assert.Equal("earlier output", window.OutputCode);
-        CloseDialogs(window);
+        CloseOwnedWindows(window);
     }
 
     [AvaloniaFact]
@@ -88,12 +57,12 @@ public class SnippetTests
         RunUntil(() => window.OwnedWindows.Count == 1 && window.OwnedWindows[0] is not Dorbevo.winWait);
         var message = window.OwnedWindows[0].GetVisualDescendants().OfType<TextBlock>().Select(text => text.Text);
         Assert.Contains(message, text => text.StartsWith("The Free Edition of Instant VB converts up to 100 lines", StringComparison.Ordinal));
-        CloseDialogs(window);
+        CloseOwnedWindows(window);
         RunUntil(() => window.OutputCode.Length > 0);
 
         Assert.Contains("Dim x100 As Integer = 100", window.OutputCode);
         Assert.DoesNotContain("x120", window.OutputCode);
-        CloseDialogs(window);
+        CloseOwnedWindows(window);
     }
 
     [AvaloniaFact]
@@ -109,7 +78,7 @@ public class SnippetTests
         Samples.GetSourceAndTarget(Sample.WhileLoops, out string source, out string target);
         Assert.Equal(source, window.SourceCode);
         Assert.Equal(Lines(target), Lines(window.OutputCode));
-        CloseDialogs(window);
+        CloseOwnedWindows(window);
     }
 
     [AvaloniaFact]
@@ -126,6 +95,6 @@ public class SnippetTests
         string saved = File.ReadAllText(path);
         File.Delete(path);
         Assert.Equal("Dim x As Integer = 1\r\nDim y As Integer = 2", saved);
-        CloseDialogs(window);
+        CloseOwnedWindows(window);
     }
 }
