@@ -115,23 +115,32 @@ public class ProjectConversionTests
     }
 
     [AvaloniaFact]
-    public void ConvertOfASolutionWritesTheVBSolutionAndItsProject()
+    public void ConvertOfASolutionWritesTheVBSolutionAndItsProjectsAndItsHistoryRowCountsThem()
     {
         string source = NewFolder();
         string target = NewFolder();
         Directory.CreateDirectory(Path.Combine(source, "Demo"));
         WriteProject(Path.Combine(source, "Demo"));
+        Directory.CreateDirectory(Path.Combine(source, "Other"));
+        WriteProject(Path.Combine(source, "Other"));
         File.WriteAllText(Path.Combine(source, "Demo.sln"), "Microsoft Visual Studio Solution File, Format Version 12.00\r\n" +
-            "Project(\"{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}\") = \"Demo\", \"Demo\\Demo.csproj\", \"{11111111-2222-3333-4444-555555555555}\"\r\nEndProject\r\n");
+            "Project(\"{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}\") = \"Demo\", \"Demo\\Demo.csproj\", \"{11111111-2222-3333-4444-555555555555}\"\r\nEndProject\r\n" +
+            "Project(\"{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}\") = \"Other\", \"Other\\Demo.csproj\", \"{22222222-2222-3333-4444-555555555555}\"\r\nEndProject\r\n");
         var window = new Dorbevo.MainWindow();
         window.Show();
 
         var messages = Convert(window, Path.Combine(source, "Demo.sln"), target, "The conversion is complete");
 
-        Assert.Contains(messages, message => message.StartsWith("The conversion is complete: 3 files converted", StringComparison.Ordinal));
-        Assert.Equal(new[] { "Microsoft Visual Studio Solution File, Format Version 12.00", "Project(\"{F184B08F-C81C-45F6-A57F-5ABD9991F28F}\") = \"Demo\", \"Demo\\Demo.vbproj\", \"{11111111-2222-3333-4444-555555555555}\"", "EndProject" }, Lines(Path.Combine(target, "Demo.sln")));
-        Assert.True(File.Exists(Path.Combine(target, "Demo", "Demo.vbproj")));
+        Assert.Contains(messages, message => message.StartsWith("The conversion is complete: 6 files converted", StringComparison.Ordinal));
+        Assert.Equal(new[] { "Microsoft Visual Studio Solution File, Format Version 12.00", "Project(\"{F184B08F-C81C-45F6-A57F-5ABD9991F28F}\") = \"Demo\", \"Demo\\Demo.vbproj\", \"{11111111-2222-3333-4444-555555555555}\"", "EndProject",
+            "Project(\"{F184B08F-C81C-45F6-A57F-5ABD9991F28F}\") = \"Other\", \"Other\\Demo.vbproj\", \"{22222222-2222-3333-4444-555555555555}\"", "EndProject" }, Lines(Path.Combine(target, "Demo.sln")));
         Assert.True(File.Exists(Path.Combine(target, "Demo", "Greeter.vb")));
+        Assert.True(File.Exists(Path.Combine(target, "Other", "Greeter.vb")));
+
+        Click(window.FindControl<MenuItem>("mnuHistory"));
+        var historyWindow = Assert.IsType<Dorbevo.winHistory>(Assert.Single(window.OwnedWindows));
+        Assert.EndsWith("(2 projects)", ((AvaloniaMVVM.ViewModels.MainWindowHistoryViewModel)historyWindow.DataContext)._historyItemList.First()._originalMessages);
+        historyWindow.Close();
     }
 
     [AvaloniaFact]

@@ -11,7 +11,7 @@ internal static class AppCore
     internal const string CurrentProductName = "Instant VB";
     internal static readonly ProductKind _currentProductEnum = ProductKind.InstantVB;
 
-    // The Free Edition converts at most this many code lines per conversion (the largest built-in sample has 84).
+    // The Free Edition converts at most this many code lines per converted file (the largest built-in sample has 84).
     internal const int FreeEditionLineLimit = 100;
 
     // set by the user interface to stop a running conversion; every loop of the engine tests it

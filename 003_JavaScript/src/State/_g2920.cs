@@ -8,6 +8,9 @@ internal static class _g2920
 {
     private static readonly List<string> convertedProjects = [];
 
+    // a history row ends a run: the projects of a solution are counted together until its row is written
+    private static bool runReported;
+
     private static string HistoryFile => Path.Combine(OptionsHelper.SettingsFolder, "History.txt");
 
     // history rows, latest first: source location, target location, date converted, messages
@@ -29,7 +32,13 @@ internal static class _g2920
         }
     }
 
-    internal static void Reset() => convertedProjects.Clear();
+    // a project conversion starts (for each project of a solution too)
+    internal static void Reset()
+    {
+        if (runReported)
+            convertedProjects.Clear();
+        runReported = false;
+    }
 
     internal static void ProjectConverted(string targetProjectPath) => convertedProjects.Add(targetProjectPath);
 
@@ -41,6 +50,7 @@ internal static class _g2920
             messages += " (" + convertedProjects.Count + (convertedProjects.Count == 1 ? " project)" : " projects)");
         Directory.CreateDirectory(OptionsHelper.SettingsFolder);
         File.AppendAllText(HistoryFile, string.Join('\t', sourcePath, targetPath, DateTime.Now.ToString("g"), messages) + Environment.NewLine);
+        runReported = true;
     }
 
     internal static void SolutionConverted(string sourcePath, string targetPath, int lineCount, int reusableLineCount, int linesLeft) => _g2990(sourcePath, targetPath, lineCount, reusableLineCount, linesLeft);
