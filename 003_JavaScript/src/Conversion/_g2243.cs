@@ -16,7 +16,7 @@ internal static class _g2243
             return false;
 
         string handler = statement.Substring(start).Trim().TrimEnd(';').TrimEnd();
-        if (_g1432._g1439(handler, "new ") || _g1432._g1439(handler, "New ") || _g1432._g1439(handler, "AddressOf ") || _g1432._g1439(handler, "delegate") || _g1465._g1504(handler, "=>", 0) > -1)
+        if (_g1432._g1439(handler, "new ") || _g1432._g1439(handler, "New ") || _g1432._g1439(handler, "AddressOf ") || _g1432._g1439(handler, "delegate") || _g1465._g1504(handler, "=>", 0) > -1 || _g1432._g1439(handler, _g1962.Sub + "(") || _g1432._g1439(handler, _g1962.Function + "("))
             return true;
 
         // a method group: accepted in designer code, for the class's own methods and for known events
