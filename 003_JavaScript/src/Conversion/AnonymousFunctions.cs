@@ -21,15 +21,34 @@ internal static class AnonymousFunctions
 
                 line = line.Substring(0, index) + line.Substring(openIndex, closeIndex + 1 - openIndex) + " =>" + line.Substring(closeIndex + 1);
                 found = true;
+                InlineSingleStatementBody(ref line, _g1465._g1504(line, "=>", index) + 2);
             }
             else if (next == '{')
             {
                 line = line.Substring(0, index) + "() =>" + line.Substring(afterKeyword);
                 found = true;
+                InlineSingleStatementBody(ref line, _g1465._g1504(line, "=>", index) + 2);
             }
         }
 
         if (found)
             LambdaConverter.ConvertLambda(ref line, false, null);
+    }
+
+    // A body of one statement written on the line ("=> { return x; }", "=> { f(); }") becomes an expression body ("=> x", "=> f()").
+    private static void InlineSingleStatementBody(ref string line, int bodyStart)
+    {
+        if (_g1465._g1520(line, bodyStart) != '{')
+            return;
+        int openIndex = line.IndexOf('{', bodyStart);
+        int closeIndex = _g327._g332(line, openIndex);
+        if (closeIndex == -1)
+            return;
+        string body = line.Substring(openIndex + 1, closeIndex - openIndex - 1).Trim().TrimEnd(';').TrimEnd();
+        if (body.Length == 0 || _g1465._g1504(body, ';', 0) > -1)
+            return;
+        if (_g1465._g1507(body, _g738.Return, 0, false) == 0)
+            body = body.Substring(_g738.Return.Length).Trim();
+        line = line.Substring(0, openIndex) + body + line.Substring(closeIndex + 1);
     }
 }

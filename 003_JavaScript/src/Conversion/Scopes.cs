@@ -108,6 +108,22 @@ internal sealed class Scopes
         }
     }
 
+    /// <summary>
+    /// Delegates: an anonymous method `delegate (...) { ... }` becomes a lambda, and a method group of the current type
+    /// (`BinaryOp f = Plus`, `Run(Plus)`) gets AddressOf.
+    /// </summary>
+    public void ConvertDelegates(ref string line, List<string> lines, int lineIndex, StringBuilder output, bool isDeclaration, _g2323 converter, _g1288 context)
+    {
+        AnonymousFunctions.ConvertAnonymousMethods(ref line);
+        int index = -1;
+        while ((index = FindIdentifier(line, index + 1, out string candidate)) > -1)
+        {
+            if (SymbolTable.Instance._g1370(candidate))
+                Adjustments.InsertAddressOf(ref line, ref index, candidate, VariableScope.ClassLevel, true, Types.Instance.GetCurrentTypeName());
+            index += candidate.Length - 1;
+        }
+    }
+
     private static int FindIdentifier(string line, int start, out string name)
     {
         for (int index = start; index < line.Length; index++)

@@ -839,6 +839,7 @@ internal sealed partial class _g2323
                                                 Scopes.Instance.ConvertAssignments(ref Line, isDeclaration || isLocalDeclaration, this);
                                                 Scopes.Instance.ConvertNewExpressions(ref Line, Lines, LineNumber, block, isDeclaration || isLocalDeclaration, this, converter);
                                                 Scopes.Instance.ConvertIndexing(ref Line, Lines, LineNumber, block, isDeclaration || isLocalDeclaration, this, converter);
+                                                Scopes.Instance.ConvertDelegates(ref Line, Lines, LineNumber, block, isDeclaration || isLocalDeclaration, this, converter);
                                                 ConvertRemainingExpressions(ref Line);
                                                 List<string> splitLines = null;
                                                 string unsplitLine = Line;
