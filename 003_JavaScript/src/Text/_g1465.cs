@@ -91,8 +91,8 @@ internal static class _g1465
         return end > quoteIndex && text[end] == '"' ? end : -1;
     }
 
-    // Replace (first or all) occurrences outside literals and comments.
-    internal static string _g1498(string text, string find, string replacement, bool replaceAll = false, bool caseSensitive = true) => ReplaceMatches(text, find, replacement, replaceAll, caseSensitive, false);
+    // Replace (first or all) occurrences outside literals and comments (a name only where it stands alone).
+    internal static string _g1498(string text, string find, string replacement, bool replaceAll = false, bool caseSensitive = true) => ReplaceMatches(text, find, replacement, replaceAll, caseSensitive, true);
 
     // Plain replace (also inside literals).
     internal static string _g1499(string text, string find, string replacement, bool replaceAll, bool caseSensitive) => ReplaceMatches(text, find, replacement, replaceAll, caseSensitive, false, false);
