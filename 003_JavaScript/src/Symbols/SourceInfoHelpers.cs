@@ -133,7 +133,7 @@ internal static class LinePreprocessor
     }
 }
 
-/// <summary>Puts braces that open or close a block on their own lines before the pre-pass reads them.</summary>
+/// <summary>Puts braces that open or close a block (of a type, namespace, constructor or method) on their own lines before the pre-pass reads them.</summary>
 internal static class LinePreparer
 {
     public static void Prepare(List<string> lines)
@@ -150,7 +150,7 @@ internal static class LinePreparer
                 lines[index] = indent + code.Substring(0, code.Length - 1).TrimEnd() + comment;
                 lines.Insert(index + 1, indent + "{");
             }
-            else if (code.Length > 1 && code.Contains('{') && DeclarationParser.Categorize(code, false, "", false, out _) is StatementType.ClassHeader or StatementType.StructureHeader or StatementType.InterfaceHeader or StatementType.EnumHeader or StatementType.NamespaceStatement)
+            else if (code.Length > 1 && code.Contains('{') && DeclarationParser.Categorize(code, false, "", false, out _) is StatementType.ClassHeader or StatementType.StructureHeader or StatementType.InterfaceHeader or StatementType.EnumHeader or StatementType.NamespaceStatement or StatementType.ConstructorMethodHeader or StatementType.StandardMethodHeader)
             {
                 int braceIndex = _g1465._g1504(code, "{", 0);
                 int closeIndex = _g327._g332(code, braceIndex);

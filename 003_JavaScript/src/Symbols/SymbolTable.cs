@@ -225,6 +225,10 @@ internal sealed partial class SymbolTable
         {
             renameReason = RenameReason.SameNameLocalAsMethodGenericTypeParameter;
         }
+        else if ((HasFieldDifferingInCase(name) || HasPropertyDifferingInCase(name)) && !IsField(name))
+        {
+            renameReason = RenameReason.Required;
+        }
     }
 
     private void DetermineRenameReason(bool checkConflicts, string name, bool isField, string enclosingMethodName, bool checkEnclosingMethod, int blockLevel, out RenameReason renameReason) => _g2733(checkConflicts, name, isField, enclosingMethodName, checkEnclosingMethod, blockLevel, out renameReason);
