@@ -225,6 +225,12 @@ internal sealed partial class SymbolTable
         {
             renameReason = RenameReason.SameNameLocalAsMethodGenericTypeParameter;
         }
+        // a member named like the local but for case would be read as the local in VB (not a field renamed anyway,
+        // nor when a field has the local's own name: the local would get that field's new name)
+        else if ((HasFieldDifferingInCase(name, out VariableSymbol field) && field.NewName.Length == 0 || HasPropertyDifferingInCase(name)) && !IsField(name))
+        {
+            renameReason = RenameReason.Required;
+        }
     }
 
     private void DetermineRenameReason(bool checkConflicts, string name, bool isField, string enclosingMethodName, bool checkEnclosingMethod, int blockLevel, out RenameReason renameReason) => _g2733(checkConflicts, name, isField, enclosingMethodName, checkEnclosingMethod, blockLevel, out renameReason);
