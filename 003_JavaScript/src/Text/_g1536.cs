@@ -448,7 +448,8 @@ internal static partial class _g1536
     }
 
     // The operand that ends just before index (a name, literal or bracket group with its member accesses,
-    // calls and indexers; "New" and the prefix operators ! and ~ included). With UnaryOps, prefix - and + are included as well.
+    // calls and indexers; "New" and the prefix operators ! and ~ included), with the blanks between it and index
+    // (callers trim it; "" when there is no operand). With UnaryOps, prefix - and + are included as well.
     public static string _g1599(string text, int index, _g1534 mode = _g1534.None)
     {
         int end = Math.Min(index, text.Length);
@@ -513,7 +514,7 @@ internal static partial class _g1536
                 }
             }
         }
-        return text.Substring(start, end - start);
+        return start < end ? text.Substring(start, Math.Min(index, text.Length) - start) : "";
     }
 
     // The operand that starts after index (leading blanks kept), with prefix operators and "New",
