@@ -169,18 +169,18 @@ internal static class _g1768
     public static LiteralKind GetLiteralKind(string expression)
     {
         string text = expression.Trim();
-        if (text.StartsWith('"') || text.StartsWith("@\"", StringComparison.Ordinal) || text.StartsWith("$\"", StringComparison.Ordinal) || text.StartsWith("$@\"", StringComparison.Ordinal))
-        {
-            return LiteralKind.String;
-        }
         if (IsCharLiteral(text))
         {
             return LiteralKind.Char;
         }
+        if (text.StartsWith('"') || text.StartsWith("@\"", StringComparison.Ordinal) || text.StartsWith("$\"", StringComparison.Ordinal) || text.StartsWith("$@\"", StringComparison.Ordinal))
+        {
+            return LiteralKind.String;
+        }
         return IsNumericLiteral(text) ? LiteralKind.Numeric : LiteralKind.None;
     }
 
-    public static bool IsCharLiteral(string text) => text.Length >= 3 && text[0] == '\'' && text[^1] == '\'';
+    public static bool IsCharLiteral(string text) => _g1465.IsCharLiteral(text);
 
     public static bool IsNumericLiteral(string text)
     {
@@ -257,6 +257,36 @@ internal static class _g1768
         {
             _g1536._g1578(createdType, out typeName, out typeArguments, out arraySuffix);
             return typeName.Length > 0;
+        }
+        // a prefix operator keeps the type of its operand; arithmetic on operands of one type has that type
+        if ((text[0] == '-' || text[0] == '+' || text[0] == '~') && text.Length > 1 && text[1] != text[0])
+        {
+            return Copyright_LorriVik_g156(text.Substring(1), out typeName, out typeArguments, out arraySuffix, allowMethodCalls, isStrict);
+        }
+        if (_g1536._g1600(text, -1).Length < text.Length)
+        {
+            int position = -1;
+            while (position < text.Length)
+            {
+                string operand = _g1536._g1600(text, position);
+                if (operand.Trim().Length == 0 || !Copyright_LorriVik_g156(operand, out string operandType, out _, out string operandSuffix, allowMethodCalls, isStrict) ||
+                    operandSuffix.Length > 0 || typeName.Length > 0 && operandType != typeName)
+                {
+                    typeName = "";
+                    return false;
+                }
+                typeName = operandType;
+                position += 1 + operand.Length;
+                if (position >= text.Length)
+                    break;
+                if (_g1536.OperatorAfter(text, position, out int operatorIndex) is not ("+" or "-" or "*" or "/" or "%"))
+                {
+                    typeName = "";
+                    return false;
+                }
+                position = operatorIndex;
+            }
+            return true;
         }
         if (text.EndsWith(']'))
         {
