@@ -132,7 +132,8 @@ internal static class _g1126
         return value <= long.MaxValue ? _g377.Long : _g377.UnsignedLong;
     }
 
-    // C# numeric type suffixes in VB form: 10u -> 10UI, 10ul -> 10UL, 10l -> 10L, 1.5m -> 1.5D, 1.5d -> 1.5R, 1.5f -> 1.5F.
+    // C# numeric type suffixes in VB form: 10u -> 10UI, 10ul -> 10UL, 10l -> 10L, 1.5m -> 1.5D, 1.5d -> 1.5R, 1.5f -> 1.5F;
+    // on hex and binary constants (&HFFu -> &HFFUI) only u and l are suffixes.
     public static void ProcessLiterals(ref string code)
     {
         var result = new StringBuilder();
@@ -140,13 +141,14 @@ internal static class _g1126
         {
             int literalEnd = _g327.LiteralEnd(code, index);
             bool startsNumber = char.IsDigit(code[index]) && (index == 0 || !_g947._g949(code[index - 1]) && code[index - 1] != '.' && code[index - 1] != '&');
-            if (literalEnd > index || !startsNumber)
+            bool startsHex = code[index] == '&' && index + 2 < code.Length && (code[index + 1] == 'H' || code[index + 1] == 'B') && System.Uri.IsHexDigit(code[index + 2]) && (index == 0 || !_g947._g949(code[index - 1]));
+            if (literalEnd > index || !startsNumber && !startsHex)
             {
                 result.Append(code, index, literalEnd + 1 - index);
                 index = literalEnd;
                 continue;
             }
-            int end = index;
+            int end = startsHex ? index + 2 : index;
             while (end < code.Length && (char.IsLetterOrDigit(code[end]) || code[end] == '_' || (code[end] == '.' && end + 1 < code.Length && char.IsDigit(code[end + 1]))))
                 end++;
             string token = code.Substring(index, end - index);
@@ -159,7 +161,7 @@ internal static class _g1126
     private static string WithVBSuffix(string token)
     {
         int digitsEnd = token.Length;
-        while (digitsEnd > 0 && char.IsLetter(token[digitsEnd - 1]))
+        while (digitsEnd > 0 && char.IsLetter(token[digitsEnd - 1]) && (!token.StartsWith('&') || "uUlL".IndexOf(token[digitsEnd - 1]) > -1))
             digitsEnd--;
         string number = token.Substring(0, digitsEnd);
         switch (token.Substring(digitsEnd))
