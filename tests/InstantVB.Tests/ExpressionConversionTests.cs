@@ -8,6 +8,17 @@ public class ExpressionConversionTests
     // type tests: TypeOf goes before the operand, not into it
     [InlineData("bool M(object obj)\r{\r\treturn obj is string;\r}",
         "Private Function M(ByVal obj As Object) As Boolean\n\tReturn TypeOf obj Is String\nEnd Function")]
+    // integer division: also of a parenthesized sum and of a negated operand
+    [InlineData("int M(int x, int y)\r{\r\treturn (x + 1) / y + (-x) / y;\r}",
+        "Private Function M(ByVal x As Integer, ByVal y As Integer) As Integer\n\tReturn (x + 1) \\ y + (-x) \\ y\nEnd Function")]
+    // string concatenation: each + that adds to a string concatenates
+    [InlineData("string M(int n)\r{\r\treturn \"n=\" + n + 1;\r}",
+        "Private Function M(ByVal n As Integer) As String\n\tReturn \"n=\" & n & 1\nEnd Function")]
+    // literals: a char literal cast to int, a hex constant with a type suffix
+    [InlineData("int M()\r{\r\treturn (int)'A';\r}",
+        "Private Function M() As Integer\n\tReturn AscW(\"A\"c)\nEnd Function")]
+    [InlineData("uint M()\r{\r\treturn 0xFFu;\r}",
+        "Private Function M() As UInteger\n\tReturn &HFFUI\nEnd Function")]
     public void ExpressionConvertsToVB(string source, string expected)
     {
         var conversion = new ConvertCode(source, false, "");

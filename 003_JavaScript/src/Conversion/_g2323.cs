@@ -183,7 +183,8 @@ internal sealed partial class _g2323
     }
 
     /// <summary>
-    /// `+` next to a string literal concatenates: VB uses `&amp;` (and `&amp;=`). It is written as the placeholder that
+    /// `+` next to a string literal concatenates: VB uses `&amp;` (and `&amp;=`), and so does each `+` that adds to a
+    /// concatenation (C# adds from the left: `"n=" + n + 1` is `"n=" &amp; n &amp; 1`). It is written as the placeholder that
     /// the logical-operator conversion (`&amp;` to And) leaves alone; LineConversions.Restore turns it into `&amp;`.
     /// </summary>
     private void ConvertStringConcatenation(ref string line)
@@ -196,7 +197,8 @@ internal sealed partial class _g2323
                 continue;
             string before = line.Substring(0, index).TrimEnd();
             string after = line.Substring(index + (isCompound ? 2 : 1)).TrimStart();
-            bool stringBefore = before.EndsWith('"') && !isCompound;
+            string leftOperand = _g1536._g1599(line, index);
+            bool stringBefore = (before.EndsWith('"') || line.Substring(0, index - leftOperand.Length).TrimEnd().EndsWith(MemberTypeInfo.TempAmpersand)) && !isCompound;
             bool stringAfter = after.StartsWith('"') || after.StartsWith("$\"", System.StringComparison.Ordinal);
             if (!stringBefore && !stringAfter)
                 continue;
