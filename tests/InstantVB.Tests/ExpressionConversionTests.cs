@@ -19,6 +19,9 @@ public class ExpressionConversionTests
         "Private Function M() As Integer\n\tReturn AscW(\"A\"c)\nEnd Function")]
     [InlineData("uint M()\r{\r\treturn 0xFFu;\r}",
         "Private Function M() As UInteger\n\tReturn &HFFUI\nEnd Function")]
+    // verbatim strings keep their backslashes; their doubled quotes stay doubled
+    [InlineData("string M()\r{\r\treturn @\"C:\\temp\\new.txt\" + @\"say \"\"hi\"\"\";\r}",
+        "Private Function M() As String\n\tReturn \"C:\\temp\\new.txt\" & \"say \"\"hi\"\"\"\nEnd Function")]
     public void ExpressionConvertsToVB(string source, string expected)
     {
         var conversion = new ConvertCode(source, false, "");

@@ -154,6 +154,27 @@ internal sealed partial class _g2323
         _g2383(ref line, ref unused, true);
     }
 
+    /// <summary>
+    /// Verbatim strings (`@"..."`, `$@"..."`) are written as regular C# strings (backslashes and doubled quotes escaped),
+    /// so the escape conversion that follows reads their text as it is.
+    /// </summary>
+    private void PrepareStringLiterals(ref string line)
+    {
+        for (int index = 0; index < line.Length; index++)
+        {
+            int end = _g327.LiteralEnd(line, index);
+            int quote = end > index ? line.IndexOf('"', index) : -1;
+            if (quote > index && end > quote && line[end] == '"' && line.Substring(index, quote - index).IndexOf('@') > -1)
+            {
+                string literal = line.Substring(index, quote - index).Replace("@", "") + "\"" +
+                    line.Substring(quote + 1, end - quote - 1).Replace("\\", "\\\\").Replace("\"\"", "\\\"") + "\"";
+                line = line.Substring(0, index) + literal + line.Substring(end + 1);
+                end = index + literal.Length - 1;
+            }
+            index = end;
+        }
+    }
+
     private void ConvertNameOf(ref string line)
     {
         line = _g1465._g1500(line, "nameof", "NameOf", true, true);

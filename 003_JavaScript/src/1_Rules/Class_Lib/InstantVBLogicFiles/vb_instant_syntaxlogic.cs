@@ -88,6 +88,7 @@ internal sealed partial class _g2323
                             LineFlags.Reset();
                             if (Options.Current.KeepOriginalLines)
                                 Options.Current.RecordOriginal(Line, Lines, LineNumber, ref originalLineNumber);
+                            PrepareStringLiterals(ref Line);
                             Adjustments.ConvertCharAndStringLiterals(ref Line);
                             LineConversions.Protect(ref Line, protectedComments);
                             LineConversions.JoinContinuedLines(ref Line, Lines, LineNumber, ref trailingComment);
