@@ -14,6 +14,14 @@ public class ExpressionConversionTests
     // string concatenation: each + that adds to a string concatenates
     [InlineData("string M(int n)\r{\r\treturn \"n=\" + n + 1;\r}",
         "Private Function M(ByVal n As Integer) As String\n\tReturn \"n=\" & n & 1\nEnd Function")]
+    // the rules of an operand's type: a string-returning method of the file concatenates, an enum is concatenated
+    // by its name, a char in arithmetic is its code
+    [InlineData("string Sign()\r{\r\treturn \"a\";\r}\rvoid M()\r{\r\tConsole.Write(Sign() + 1);\r}",
+        "Private Function Sign() As String\n\tReturn \"a\"\nEnd Function\nPrivate Sub M()\n\tConsole.Write(Sign() & 1)\nEnd Sub")]
+    [InlineData("enum Color\r{\r\tRed = 0\r}\rstring M(Color c)\r{\r\treturn c + \" \";\r}",
+        "Enum Color\n\tRed = 0\nEnd Enum\nPrivate Function M(ByVal c As Color) As String\n\tReturn c.ToString() & \" \"\nEnd Function")]
+    [InlineData("char M(char ch)\r{\r\treturn (char)(ch + 1);\r}",
+        "Private Function M(ByVal ch As Char) As Char\n\tReturn ChrW(AscW(ch) + 1)\nEnd Function")]
     // literals: a char literal cast to int, a hex constant with a type suffix
     [InlineData("int M()\r{\r\treturn (int)'A';\r}",
         "Private Function M() As Integer\n\tReturn AscW(\"A\"c)\nEnd Function")]

@@ -81,6 +81,44 @@ internal sealed class Scopes
     }
 
     /// <summary>
+    /// Each use of a local (or parameter) of the statement gets the rules of its type (MemberTypeInfo): a char in
+    /// arithmetic gets AscW, an enum concatenated to a string gets ToString(), a string's `+` becomes `&amp;`.
+    /// </summary>
+    public void ConvertLocalStatement(ref string line, bool isLocalDeclaration, _g2323 converter)
+    {
+        int index = -1;
+        while ((index = FindIdentifier(line, index + 1, out string name)) > -1)
+        {
+            int end = index + name.Length;
+            VariableSymbol local = (index == 0 || line[index - 1] != '.') && IsLocalVariable(name) ? SymbolTable.Instance.FindVariable(name) : null;
+            if (local != null)
+            {
+                _g1536._g1578(local.TypeText, out string typeName, out string typeArguments, out string arraySuffix);
+                MemberTypeInfo.ConvertMemberExpression(new MemberTypeInfo(typeName, local.TypeArguments.Length > 0 ? local.TypeArguments : typeArguments,
+                    local.ArraySuffix.Length > 0 ? local.ArraySuffix : arraySuffix, new _g939(), false), ref line, ref index, ref end, _g2614.Instance._g1244());
+            }
+            index = end - 1;
+        }
+    }
+
+    /// <summary>
+    /// A call of a method of the current type gets the rules of the type it returns (MemberTypeInfo): a string
+    /// result's `+` becomes `&amp;`.
+    /// </summary>
+    public void ConvertCalls(ref string line, List<string> lines, int lineIndex, StringBuilder output, bool isDeclaration, _g2323 converter, _g1288 context)
+    {
+        int index = -1;
+        while ((index = FindIdentifier(line, index + 1, out string name)) > -1)
+        {
+            int open = index + name.Length;
+            MethodSymbol method = (index == 0 || line[index - 1] != '.') && open < line.Length && line[open] == '(' ? SymbolTable.Instance._g2694(name).Find(candidate => candidate.HasDelegateSignature) : null;
+            int end = method != null ? _g327._g332(line, open) + 1 : 0;
+            if (end > 0)
+                MemberTypeInfo.ConvertMemberExpression(method.DelegateSignature, ref line, ref index, ref end, _g2614.Instance._g1244());
+        }
+    }
+
+    /// <summary>
     /// `new` (object and array creation) becomes New.
     /// </summary>
     public void ConvertNewExpressions(ref string line, List<string> lines, int lineIndex, StringBuilder output, bool isDeclaration, _g2323 converter, _g1288 context)

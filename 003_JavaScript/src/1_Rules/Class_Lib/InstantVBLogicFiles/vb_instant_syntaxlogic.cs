@@ -838,6 +838,9 @@ internal sealed partial class _g2323
                                             if (statementType == StatementType.None || statementType == StatementType.FieldDeclaration)
                                             {
                                                 Scopes.Instance.ConvertAssignments(ref Line, isDeclaration || isLocalDeclaration, this);
+                                                if (statementType == StatementType.None)
+                                                    Scopes.Instance.ConvertLocalStatement(ref Line, isLocalDeclaration, this);
+                                                Scopes.Instance.ConvertCalls(ref Line, Lines, LineNumber, block, isDeclaration || isLocalDeclaration, this, converter);
                                                 Scopes.Instance.ConvertNewExpressions(ref Line, Lines, LineNumber, block, isDeclaration || isLocalDeclaration, this, converter);
                                                 Scopes.Instance.ConvertIndexing(ref Line, Lines, LineNumber, block, isDeclaration || isLocalDeclaration, this, converter);
                                                 ConvertRemainingExpressions(ref Line);
