@@ -22,6 +22,11 @@ public class ExpressionConversionTests
         "Enum Color\n\tRed = 0\nEnd Enum\nPrivate Function M(ByVal c As Color) As String\n\tReturn c.ToString() & \" \"\nEnd Function")]
     [InlineData("char M(char ch)\r{\r\treturn (char)(ch + 1);\r}",
         "Private Function M(ByVal ch As Char) As Char\n\tReturn ChrW(AscW(ch) + 1)\nEnd Function")]
+    [InlineData("void M(char ch)\r{\r\tch++;\r}",
+        "Private Sub M(ByVal ch As Char)\n\tch = ChrW(AscW(ch) + 1)\nEnd Sub")]
+    // an indexed list is concatenated by its element, not by the list
+    [InlineData("void M(List<int> xs)\r{\r\tConsole.Write(\" \" + xs[0]);\r}",
+        "Private Sub M(ByVal xs As List(Of Integer))\n\tConsole.Write(\" \" & xs(0))\nEnd Sub")]
     // literals: a char literal cast to int, a hex constant with a type suffix
     [InlineData("int M()\r{\r\treturn (int)'A';\r}",
         "Private Function M() As Integer\n\tReturn AscW(\"A\"c)\nEnd Function")]

@@ -94,8 +94,10 @@ internal sealed class Scopes
             if (local != null)
             {
                 _g1536._g1578(local.TypeText, out string typeName, out string typeArguments, out string arraySuffix);
+                int tail = line.Length - end;
                 MemberTypeInfo.ConvertMemberExpression(new MemberTypeInfo(typeName, local.TypeArguments.Length > 0 ? local.TypeArguments : typeArguments,
                     local.ArraySuffix.Length > 0 ? local.ArraySuffix : arraySuffix, new _g939(), false), ref line, ref index, ref end, _g2614.Instance._g1244());
+                end = System.Math.Max(end, line.Length - tail); // past what the rules wrote (a whole-line rewrite keeps no index)
             }
             index = end - 1;
         }
@@ -156,7 +158,7 @@ internal sealed class Scopes
                 index = literalEnd;
                 continue;
             }
-            if (_g947._g950(line[index]) && (index == 0 || !_g947._g949(line[index - 1])))
+            if (_g947._g950(line[index]) && (index == 0 || !_g947._g949(line[index - 1]) && line[index - 1] != '"')) // not the c of "x"c
             {
                 name = _g947.Copyright_LorriVik_g956(line, index);
                 return index;

@@ -691,6 +691,11 @@ internal sealed class MemberTypeInfo
                     break;
                 }
 
+                if ((memberType._isGenericCollection || memberType._indexerReturnType is not null) && endIndex < expression.Length && TextScanner.NextNonWhitespaceChar(expression, endIndex) == '[')
+                {
+                    continue;
+                }
+
                 if (memberType._isInterface)
                 {
                     ConvertInterfaceObjectMethodCall(ref expression, memberName, ref startIndex, ref endIndex);
