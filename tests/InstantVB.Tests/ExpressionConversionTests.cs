@@ -5,6 +5,36 @@ using static UiDriver;
 public class ExpressionConversionTests
 {
     [Theory]
+    // type tests: TypeOf goes before the operand, not into it
+    [InlineData("bool M(object obj)\r{\r\treturn obj is string;\r}",
+        "Private Function M(ByVal obj As Object) As Boolean\n\tReturn TypeOf obj Is String\nEnd Function")]
+    // integer division: also of a parenthesized sum and of a negated operand
+    [InlineData("int M(int x, int y)\r{\r\treturn (x + 1) / y + (-x) / y;\r}",
+        "Private Function M(ByVal x As Integer, ByVal y As Integer) As Integer\n\tReturn (x + 1) \\ y + (-x) \\ y\nEnd Function")]
+    // string concatenation: each + that adds to a string concatenates
+    [InlineData("string M(int n)\r{\r\treturn \"n=\" + n + 1;\r}",
+        "Private Function M(ByVal n As Integer) As String\n\tReturn \"n=\" & n & 1\nEnd Function")]
+    // the rules of an operand's type: a string-returning method of the file concatenates, an enum is concatenated
+    // by its name, a char in arithmetic is its code
+    [InlineData("string Sign()\r{\r\treturn \"a\";\r}\rvoid M()\r{\r\tConsole.Write(Sign() + 1);\r}",
+        "Private Function Sign() As String\n\tReturn \"a\"\nEnd Function\nPrivate Sub M()\n\tConsole.Write(Sign() & 1)\nEnd Sub")]
+    [InlineData("enum Color\r{\r\tRed = 0\r}\rstring M(Color c)\r{\r\treturn c + \" \";\r}",
+        "Enum Color\n\tRed = 0\nEnd Enum\nPrivate Function M(ByVal c As Color) As String\n\tReturn c.ToString() & \" \"\nEnd Function")]
+    [InlineData("char M(char ch)\r{\r\treturn (char)(ch + 1);\r}",
+        "Private Function M(ByVal ch As Char) As Char\n\tReturn ChrW(AscW(ch) + 1)\nEnd Function")]
+    [InlineData("void M(char ch)\r{\r\tch++;\r}",
+        "Private Sub M(ByVal ch As Char)\n\tch = ChrW(AscW(ch) + 1)\nEnd Sub")]
+    // an indexed list is concatenated by its element, not by the list
+    [InlineData("void M(List<int> xs)\r{\r\tConsole.Write(\" \" + xs[0]);\r}",
+        "Private Sub M(ByVal xs As List(Of Integer))\n\tConsole.Write(\" \" & xs(0))\nEnd Sub")]
+    // literals: a char literal cast to int, a hex constant with a type suffix
+    [InlineData("int M()\r{\r\treturn (int)'A';\r}",
+        "Private Function M() As Integer\n\tReturn AscW(\"A\"c)\nEnd Function")]
+    [InlineData("uint M()\r{\r\treturn 0xFFu;\r}",
+        "Private Function M() As UInteger\n\tReturn &HFFUI\nEnd Function")]
+    // verbatim strings keep their backslashes; their doubled quotes stay doubled
+    [InlineData("string M()\r{\r\treturn @\"C:\\temp\\new.txt\" + @\"say \"\"hi\"\"\";\r}",
+        "Private Function M() As String\n\tReturn \"C:\\temp\\new.txt\" & \"say \"\"hi\"\"\"\nEnd Function")]
     // delegates: a method group gets AddressOf; an anonymous method of one statement becomes a one-line lambda
     [InlineData(
         "class Program\r\n{\r\n    static int Plus(int a, int b)\r\n    {\r\n        return a + b;\r\n    }\r\n    static void Main()\r\n    {\r\n        BinaryOp f = Plus;\r\n    }\r\n}",

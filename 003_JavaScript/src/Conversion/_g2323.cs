@@ -154,6 +154,27 @@ internal sealed partial class _g2323
         _g2383(ref line, ref unused, true);
     }
 
+    /// <summary>
+    /// Verbatim strings (`@"..."`, `$@"..."`) are written as regular C# strings (backslashes and doubled quotes escaped),
+    /// so the escape conversion that follows reads their text as it is.
+    /// </summary>
+    private void PrepareStringLiterals(ref string line)
+    {
+        for (int index = 0; index < line.Length; index++)
+        {
+            int end = _g327.LiteralEnd(line, index);
+            int quote = end > index ? line.IndexOf('"', index) : -1;
+            if (quote > index && end > quote && line[end] == '"' && line.Substring(index, quote - index).IndexOf('@') > -1)
+            {
+                string literal = line.Substring(index, quote - index).Replace("@", "") + "\"" +
+                    line.Substring(quote + 1, end - quote - 1).Replace("\\", "\\\\").Replace("\"\"", "\\\"") + "\"";
+                line = line.Substring(0, index) + literal + line.Substring(end + 1);
+                end = index + literal.Length - 1;
+            }
+            index = end;
+        }
+    }
+
     private void ConvertNameOf(ref string line)
     {
         line = _g1465._g1500(line, "nameof", "NameOf", true, true);
@@ -183,7 +204,8 @@ internal sealed partial class _g2323
     }
 
     /// <summary>
-    /// `+` next to a string literal concatenates: VB uses `&amp;` (and `&amp;=`). It is written as the placeholder that
+    /// `+` next to a string literal concatenates: VB uses `&amp;` (and `&amp;=`), and so does each `+` that adds to a
+    /// concatenation (C# adds from the left: `"n=" + n + 1` is `"n=" &amp; n &amp; 1`). It is written as the placeholder that
     /// the logical-operator conversion (`&amp;` to And) leaves alone; LineConversions.Restore turns it into `&amp;`.
     /// </summary>
     private void ConvertStringConcatenation(ref string line)
@@ -196,7 +218,8 @@ internal sealed partial class _g2323
                 continue;
             string before = line.Substring(0, index).TrimEnd();
             string after = line.Substring(index + (isCompound ? 2 : 1)).TrimStart();
-            bool stringBefore = before.EndsWith('"') && !isCompound;
+            string leftOperand = _g1536._g1599(line, index);
+            bool stringBefore = (before.EndsWith('"') || line.Substring(0, index - leftOperand.Length).TrimEnd().EndsWith(MemberTypeInfo.TempAmpersand)) && !isCompound;
             bool stringAfter = after.StartsWith('"') || after.StartsWith("$\"", System.StringComparison.Ordinal);
             if (!stringBefore && !stringAfter)
                 continue;
