@@ -30,37 +30,21 @@ internal static class ControlFlow
     }
 
     /// <summary>
-    /// A block brace at the end of a statement line ("x => {", "if (a) {") goes on a line of its own; so do the braces
-    /// and statements of a block written on its header's line ("int Get() { return x; }", "if (a) { b(); } else { c(); }").
+    /// The braces of a block and the statements written on one line get lines of their own ("class A {", "} else {",
+    /// "if (a) return b;", "a(); b();", "case 1: a(); break;", "int Get() { return x; }", "enum E { A, B }"): line becomes
+    /// the laid-out lines and split is set. Initializer braces and the accessors of an auto-property stay on their line;
+    /// a block brace at the line end goes on a line of its own also inside brackets ("Foo(x => {").
     /// </summary>
-    public static void SplitBraces(ref string line, System.Collections.Generic.List<string> lines, int lineIndex)
+    public static void SplitBraces(ref string line, out bool split)
     {
         string text = line.TrimEnd();
-        if (text.EndsWith('{') && text.Trim().Length > 1 && _g514.IsBlockHeader(text.Substring(0, text.Length - 1).Trim()))
-        {
-            line = text.Substring(0, text.Length - 1).TrimEnd();
-            lines.Insert(lineIndex + 1, _g1465.Copyright_LorriVik_g1476(line) + "{");
-            return;
-        }
-
-        int open = -1;
-        while ((open = _g1465._g1504(text, '{', open + 1)) > -1 && _g327._g339(text, open, _g325.Round))
-        {
-        }
-        string header = open > 0 ? text.Substring(0, open).Trim() : "";
-        if (header.Length == 0 || !text.EndsWith('}') || !_g514.IsBlockHeader(header) && !IsMemberHeader(header, text.IndexOf('{', open + 1) > -1))
-            return;
-        line = text.Substring(0, open).TrimEnd();
-        lines.InsertRange(lineIndex + 1, _g1465._g1480(_g514._g533(text.Substring(open), out _, false, false, _g1465.Copyright_LorriVik_g1476(line), true)));
-    }
-
-    // The header of a method, constructor or operator ("int Get()") or of a property whose accessors have bodies
-    // (hasInnerBlock); not a call, object creation or auto-property.
-    private static bool IsMemberHeader(string header, bool hasInnerBlock)
-    {
-        StatementType kind = DeclarationParser.Categorize(header, true, Types.Instance.GetCurrentTypeName(), false, out _);
-        return kind is StatementType.StandardMethodHeader or StatementType.ConstructorMethodHeader or StatementType.OperatorMethodHeader
-            || kind == StatementType.PropertyMethodHeader && hasInnerBlock;
+        string indent = _g1465.Copyright_LorriVik_g1476(line);
+        string laidOut = text.EndsWith('{') && text.Trim().Length > 1 && _g514.IsBlockHeader(text.Substring(0, text.Length - 1).Trim())
+            ? text.Substring(0, text.Length - 1).TrimEnd() + "\r\n" + indent + "{"
+            : _g514._g533(line, out _, true, false, indent, true);
+        split = laidOut.IndexOf('\n') > -1;
+        if (split)
+            line = laidOut;
     }
 
     private static bool StartsWithKeyword(string text, string keyword)

@@ -55,15 +55,15 @@ internal static class LineConversions
             depth = OpenBracketCount(line);
             next++;
         }
-        if (IsContinuedStatement(line))
+        if (IsContinuedStatement(line, next < lines.Count ? lines[next] : ""))
             JoinUpToStatementEnd(ref line, lines, next, ref trailingComment);
     }
 
     /// <summary>
     /// A statement that goes on after its line although its brackets are closed: a LINQ query, an object or
-    /// collection initializer whose brace opens at the line end, or a line that ends with `=`.
+    /// collection initializer whose brace opens at the line end or on the next line, or a line that ends with `=`.
     /// </summary>
-    private static bool IsContinuedStatement(string line)
+    private static bool IsContinuedStatement(string line, string nextLine)
     {
         string trimmed = line.Trim();
         if (trimmed.Length == 0 || trimmed.EndsWith(';'))
@@ -75,6 +75,9 @@ internal static class LineConversions
             string before = trimmed.Substring(0, trimmed.Length - 1).TrimEnd();
             return !_g514.IsBlockHeader(before) && (before.EndsWith('=') || _g1465._g1507(before, "new", 0, true) > -1);
         }
+        if (nextLine.TrimStart().StartsWith('{')) // after a statement or a variable declaration, not after a header
+            return _g1465._g1507(trimmed, "new", 0, true) > -1 && !_g514.IsBlockHeader(trimmed)
+                && DeclarationParser.Categorize(trimmed, true, Types.Instance.GetCurrentTypeName(), false, out _) is StatementType.None or StatementType.FieldDeclaration;
         int from = _g1465._g1507(trimmed, "from", 0, true);
         if (from == -1 || _g1465._g1507(trimmed, "in", from, true) == -1)
             return false;

@@ -85,7 +85,7 @@ internal static class _g514
             switch (c)
             {
                 case '{':
-                    if (IsBlockHeader(pending))
+                    if (IsBlockHeader(pending, _g327._g328(code, index)))
                     {
                         if (keepBracesOnHeaderLine && pending.Length > 0)
                             current.Append(" {");
@@ -111,7 +111,15 @@ internal static class _g514
                     string closing = "}";
                     while (index + 1 < code.Length && ");,".IndexOf(code[index + 1]) > -1)
                         closing += code[++index];
-                    Emit(closing);
+                    if (_g1465.Copyright_LorriVik_g1481(code, index + 1, _g738.While, true, true)) // "} while (c);" ends a do loop
+                        current.Append(closing + " ");
+                    else
+                        Emit(closing);
+                    break;
+                case ':':
+                    current.Append(c);
+                    if ((_g1432._g1439(pending, _g738.Case + " ") || pending == _g738.Default) && next != ':' && code[index - 1] != ':')
+                        EmitCurrent();
                     break;
                 case ';':
                     current.Append(c);
@@ -169,10 +177,15 @@ internal static class _g514
     }
 
     // A "{" after this text opens a block (not an initializer): statement start, control header, block keyword, lambda arrow,
-    // accessor ("get", "private set").
-    internal static bool IsBlockHeader(string text)
+    // accessor ("get", "private set"), type, namespace, method, constructor or operator header, or the header of a property
+    // or event whose accessors have bodies (braces: the text between the "{" and its "}").
+    internal static bool IsBlockHeader(string text, string braces = "")
     {
         return text.Length == 0 || IsControlHeader(text) || System.Array.IndexOf(BlockKeywords, text) > -1 || text.EndsWith("=>") || _g1432._g1439(text, "catch")
-            || System.Array.IndexOf(AccessorKeywords, text.Substring(text.LastIndexOf(' ') + 1)) > -1;
+            || System.Array.IndexOf(AccessorKeywords, text.Substring(text.LastIndexOf(' ') + 1)) > -1
+            || DeclarationParser.Categorize(text, true, Types.Instance.GetCurrentTypeName(), false, out _) is StatementType kind
+                && (kind is StatementType.ClassHeader or StatementType.StructureHeader or StatementType.InterfaceHeader or StatementType.EnumHeader or StatementType.NamespaceStatement
+                    or StatementType.StandardMethodHeader or StatementType.ConstructorMethodHeader or StatementType.OperatorMethodHeader
+                    || kind is StatementType.PropertyMethodHeader or StatementType.CustomEventHeader && braces.IndexOf('{') > -1);
     }
 }

@@ -92,8 +92,18 @@ internal sealed partial class _g2323
                             LineConversions.Protect(ref Line, protectedComments);
                             LineConversions.JoinContinuedLines(ref Line, Lines, LineNumber, ref trailingComment);
                             Initializers.Convert(ref Line);
-                            ControlFlow.SplitBraces(ref Line, Lines, LineNumber);
                             LambdaConverter.ConvertLambdaMultiline(ref Line, Lines, LineNumber, ref originalLineNumber, this, block);
+
+                            bool bracesSplit;
+                            ControlFlow.SplitBraces(ref Line, out bracesSplit);
+                            if (bracesSplit)
+                            {
+                                //the laid-out lines take the place of the line and are converted one by one
+                                Lines.RemoveAt(LineNumber);
+                                Lines.InsertRange(LineNumber, TextUtil.SplitLines(trailingComment.Length > 0 ? Line + " " + Comments.LineCommentMarker + trailingComment : Line));
+                                LineNumber = LineNumber - 1;
+                                return;
+                            }
 
                             bool attributeLineDone = false;
                             if (Line.IndexOf('[') > -1 && TextUtil.StartsWith(Line, 0, '[', true))
