@@ -278,6 +278,7 @@ internal sealed partial class _g2323
 
             if (isElse)
             {
+                BlockLines.RemoveOpeningBrace(lines, index);
                 int previousIndex = Copyright_LorriVik_g1536._g1592(lines, index - 1);
 
                 if (previousIndex > -1 && _g1465.Copyright_LorriVik_g1481(lines[previousIndex], 0, "#If ", true))
