@@ -81,11 +81,25 @@ internal sealed class Scopes
     }
 
     /// <summary>
-    /// `new` (object and array creation) becomes New.
+    /// `new` (object and array creation) becomes New, and the type arguments of the created type take their VB form
+    /// (`New List(Of Integer)`), as a declaration's do, so that its initializer is converted too.
     /// </summary>
     public void ConvertNewExpressions(ref string line, List<string> lines, int lineIndex, StringBuilder output, bool isDeclaration, _g2323 converter, _g1288 context)
     {
         line = _g1465._g1500(line, _g738.New, _g1962.New, true, true);
+        int index = -1;
+        while ((index = _g1465._g1507(line, _g1962.New, index + 1, true)) > -1)
+        {
+            int open = index + _g1962.New.Length;
+            while (open < line.Length && (_g947._g949(line[open]) || line[open] == '.' || line[open] == ' '))
+                open++;
+            int close = open < line.Length && line[open] == '<' ? _g327._g332(line, open) : -1;
+            if (close == -1)
+                continue;
+            string created = line.Substring(index, close + 1 - index);
+            GenericTypes.Convert(ref created);
+            line = line.Substring(0, index) + created + line.Substring(close + 1);
+        }
     }
 
     /// <summary>
