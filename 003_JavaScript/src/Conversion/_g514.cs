@@ -28,11 +28,12 @@ internal static class _g514
         int parens = 0;
         int depth = 0;
         int embedded = 0;
+        int section = int.MaxValue; // the statements of a case section (from this depth on) go one unit deeper than its label
 
         void Emit(string text)
         {
             if (text.Trim().Length > 0)
-                lines.Add(indentation + _g1465.Copyright_LorriVik_g1526(indentBlocks ? depth + embedded : 0, _g1892._g1907) + text.Trim());
+                lines.Add(indentation + _g1465.Copyright_LorriVik_g1526(indentBlocks ? depth + embedded + (depth >= section ? 1 : 0) : 0, _g1892._g1907) + text.Trim());
         }
 
         void EmitCurrent()
@@ -108,6 +109,8 @@ internal static class _g514
                         braces.Pop();
                     depth = System.Math.Max(depth - 1, 0);
                     embedded = 0;
+                    if (depth < section)
+                        section = int.MaxValue;
                     string closing = "}";
                     while (index + 1 < code.Length && ");,".IndexOf(code[index + 1]) > -1)
                         closing += code[++index];
@@ -119,7 +122,11 @@ internal static class _g514
                 case ':':
                     current.Append(c);
                     if ((_g1432._g1439(pending, _g738.Case + " ") || pending == _g738.Default) && next != ':' && code[index - 1] != ':')
+                    {
+                        section = int.MaxValue;
                         EmitCurrent();
+                        section = depth;
+                    }
                     break;
                 case ';':
                     current.Append(c);
