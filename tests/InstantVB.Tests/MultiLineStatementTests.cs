@@ -46,4 +46,45 @@ public class MultiLineStatementTests
         Assert.Equal("\t\tUse(y)", lines[^3]);
         Assert.Equal("\tNext y", lines[^2]);
     }
+
+    // Ordinary layouts are laid out one statement or brace a line before they are converted.
+    [Theory]
+    // one-line bodies of control statements
+    [InlineData("string Sign(int n)\r{\r\tif (n < 0) return \"neg\";\r\treturn \"pos\";\r}",
+        "Private Function Sign(ByVal n As Integer) As String\r\tIf n < 0 Then\r\t\tReturn \"neg\"\r\tEnd If\r\tReturn \"pos\"\rEnd Function")]
+    [InlineData("void M(int[] a)\r{\r\tfor (int i = 0; i < a.Length; i++) a[i] = i;\r\tforeach (int v in a) Use(v);\r\twhile (k < 3) k++;\r}",
+        "Private Sub M(ByVal a() As Integer)\r\tFor i As Integer = 0 To a.Length - 1\r\t\ta(i) = i\r\tNext i\r\tFor Each v As Integer In a\r\t\tUse(v)\r\tNext v\r\tDo While k < 3\r\t\tk += 1\r\tLoop\rEnd Sub")]
+    [InlineData("void M(bool a)\r{\r\tif (a) B(); else C();\r}",
+        "Private Sub M(ByVal a As Boolean)\r\tIf a Then\r\t\tB()\r\tElse\r\t\tC()\r\tEnd If\rEnd Sub")]
+    // braced bodies on their header's line
+    [InlineData("string Sign(int n)\r{\r\tif (n == 0) { Console.Write(\"z\"); return \"zero\"; }\r\twhile (k < 3) { k++; }\r\treturn \"pos\";\r}",
+        "Private Function Sign(ByVal n As Integer) As String\r\tIf n = 0 Then\r\t\tConsole.Write(\"z\")\r\t\tReturn \"zero\"\r\tEnd If\r\tDo While k < 3\r\t\tk += 1\r\tLoop\r\tReturn \"pos\"\rEnd Function")]
+    [InlineData("void M()\r{\r\tdo { i++; } while (i < 3);\r}",
+        "Private Sub M()\r\tDo\r\t\ti += 1\r\tLoop While i < 3\rEnd Sub")]
+    [InlineData("public class A\r{\r\tpublic void Log(string text) { Console.WriteLine(text); }\r}",
+        "Public Class A\r\tPublic Sub Log(ByVal text As String)\r\t\tConsole.WriteLine(text)\r\tEnd Sub\rEnd Class")]
+    [InlineData("public enum Color { Red = 1, Green = 5 }\rpublic class P\r{\r}",
+        "Public Enum Color\r\tRed = 1\r\tGreen = 5\rEnd Enum\rPublic Class P\rEnd Class")]
+    [InlineData("public interface IAccount { void Bump(); }",
+        "Public Interface IAccount\r\tSub Bump()\rEnd Interface")]
+    // braces at the end of header lines
+    [InlineData("public class Calc {\r\tpublic int Max(int a, int b) {\r\t\tif (a > b) {\r\t\t\treturn a;\r\t\t} else if (a == b) {\r\t\t\treturn 0;\r\t\t} else {\r\t\t\treturn b;\r\t\t}\r\t}\r}",
+        "Public Class Calc\r\tPublic Function Max(ByVal a As Integer, ByVal b As Integer) As Integer\r\t\tIf a > b Then\r\t\t\tReturn a\r\t\tElseIf a = b Then\r\t\t\tReturn 0\r\t\tElse\r\t\t\tReturn b\r\t\tEnd If\r\tEnd Function\rEnd Class")]
+    // several statements a line, case sections on their label's line
+    [InlineData("void M(List<string> list)\r{\r\tlist.Add(\"a\"); list.Add(\"b\");\r\tz += 5; z -= 3;\r}",
+        "Private Sub M(ByVal list As List(Of String))\r\tlist.Add(\"a\")\r\tlist.Add(\"b\")\r\tz += 5\r\tz -= 3\rEnd Sub")]
+    [InlineData("void M(int n)\r{\r\tswitch (n)\r\t{\r\t\tcase 1: Console.WriteLine(\"one\"); break;\r\t\tdefault: Console.WriteLine(\"other\"); break;\r\t}\r}",
+        "Private Sub M(ByVal n As Integer)\r\tSelect Case n\r\t\tCase 1\r\t\t\tConsole.WriteLine(\"one\")\r\t\tCase Else\r\t\t\tConsole.WriteLine(\"other\")\r\tEnd Select\rEnd Sub")]
+    // initializers: brace on the next line, inside an argument
+    [InlineData("void M()\r{\r\tvar names = new List<string>\r\t{\r\t\t\"a\",\r\t\t\"b\"\r\t};\r}",
+        "Option Infer On\r\rPrivate Sub M()\r\tDim names = New List(Of String) From {\"a\", \"b\"}\rEnd Sub")]
+    [InlineData("void M()\r{\r\tCount(new List<int> { 5, 6 });\r}",
+        "Private Sub M()\r\tCount(New List(Of Integer) From {5, 6})\rEnd Sub")]
+    public void LayoutConvertsToVB(string source, string expected)
+    {
+        var conversion = new ConvertCode(source, false, "");
+        conversion.Run();
+
+        Assert.Equal(UiDriver.Lines(expected), UiDriver.Lines(conversion.ConvertedCode));
+    }
 }
