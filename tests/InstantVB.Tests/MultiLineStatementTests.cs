@@ -54,6 +54,8 @@ public class MultiLineStatementTests
         "Private Function Sign(ByVal n As Integer) As String\r\tIf n < 0 Then\r\t\tReturn \"neg\"\r\tEnd If\r\tReturn \"pos\"\rEnd Function")]
     [InlineData("void M(int[] a)\r{\r\tfor (int i = 0; i < a.Length; i++) a[i] = i;\r\tforeach (int v in a) Use(v);\r\twhile (k < 3) k++;\r}",
         "Private Sub M(ByVal a() As Integer)\r\tFor i As Integer = 0 To a.Length - 1\r\t\ta(i) = i\r\tNext i\r\tFor Each v As Integer In a\r\t\tUse(v)\r\tNext v\r\tDo While k < 3\r\t\tk += 1\r\tLoop\rEnd Sub")]
+    [InlineData("void M(bool a)\r{\r\tif (a) /* note */ B(); // tail\r}",
+        "Private Sub M(ByVal a As Boolean)\r\t' note tail\r\tIf a Then\r\t\tB()\r\tEnd If\rEnd Sub")]
     [InlineData("void M(bool a)\r{\r\tif (a) B(); else C();\r}",
         "Private Sub M(ByVal a As Boolean)\r\tIf a Then\r\t\tB()\r\tElse\r\t\tC()\r\tEnd If\rEnd Sub")]
     // braced bodies on their header's line

@@ -98,9 +98,12 @@ internal sealed partial class _g2323
                             ControlFlow.SplitBraces(ref Line, out bracesSplit);
                             if (bracesSplit)
                             {
-                                //the laid-out lines take the place of the line and are converted one by one
+                                //the laid-out lines take the place of the line and are converted one by one; its comments go on a line before them
                                 Lines.RemoveAt(LineNumber);
-                                Lines.InsertRange(LineNumber, TextUtil.SplitLines(trailingComment.Length > 0 ? Line + " " + Comments.LineCommentMarker + trailingComment : Line));
+                                Lines.InsertRange(LineNumber, TextUtil.SplitLines(Line));
+                                string comments = (string.Join(" ", protectedComments) + trailingComment).Trim();
+                                if (comments.Length > 0)
+                                    Lines.Insert(LineNumber, TextUtil.Indent(Line) + Comments.LineCommentMarker + " " + comments);
                                 LineNumber = LineNumber - 1;
                                 return;
                             }
