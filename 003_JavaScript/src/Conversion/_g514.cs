@@ -13,7 +13,7 @@ using System.Text;
 // Braces of initializers and everything inside parentheses stay on their line.
 internal static class _g514
 {
-    private static readonly string[] ControlKeywords = { "if", "else if", "for", "foreach", "while", "using", "lock", "fixed", "catch", "switch" };
+    private static readonly string[] ControlKeywords = { "if", "else if", "for", "foreach", "while", "using", "lock", "fixed", "catch", "@when", "switch" };
     private static readonly string[] BlockKeywords = { "else", "do", "try", "finally", "checked", "unchecked", "unsafe" };
     private static readonly string[] AccessorKeywords = { "get", "set", "init", "add", "remove" };
 
