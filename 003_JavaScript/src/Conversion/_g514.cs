@@ -13,7 +13,7 @@ using System.Text;
 // Braces of initializers and everything inside parentheses stay on their line.
 internal static class _g514
 {
-    private static readonly string[] ControlKeywords = { "if", "else if", "for", "foreach", "while", "using", "lock", "fixed", "catch", "switch" };
+    private static readonly string[] ControlKeywords = { "if", "else if", "for", "foreach", "while", "using", "lock", "fixed", "catch", "@when", "switch" };
     private static readonly string[] BlockKeywords = { "else", "do", "try", "finally", "checked", "unchecked", "unsafe" };
     private static readonly string[] AccessorKeywords = { "get", "set", "init", "add", "remove" };
 
@@ -28,11 +28,12 @@ internal static class _g514
         int parens = 0;
         int depth = 0;
         int embedded = 0;
+        int section = int.MaxValue; // the statements of a case section (from this depth on) go one unit deeper than its label
 
         void Emit(string text)
         {
             if (text.Trim().Length > 0)
-                lines.Add(indentation + _g1465.Copyright_LorriVik_g1526(indentBlocks ? depth + embedded : 0, _g1892._g1907) + text.Trim());
+                lines.Add(indentation + _g1465.Copyright_LorriVik_g1526(indentBlocks ? depth + embedded + (depth >= section ? 1 : 0) : 0, _g1892._g1907) + text.Trim());
         }
 
         void EmitCurrent()
@@ -85,7 +86,7 @@ internal static class _g514
             switch (c)
             {
                 case '{':
-                    if (IsBlockHeader(pending))
+                    if (IsBlockHeader(pending, _g327._g328(code, index)))
                     {
                         if (keepBracesOnHeaderLine && pending.Length > 0)
                             current.Append(" {");
@@ -108,10 +109,24 @@ internal static class _g514
                         braces.Pop();
                     depth = System.Math.Max(depth - 1, 0);
                     embedded = 0;
+                    if (depth < section)
+                        section = int.MaxValue;
                     string closing = "}";
                     while (index + 1 < code.Length && ");,".IndexOf(code[index + 1]) > -1)
                         closing += code[++index];
-                    Emit(closing);
+                    if (_g1465.Copyright_LorriVik_g1481(code, index + 1, _g738.While, true, true)) // "} while (c);" ends a do loop
+                        current.Append(closing + " ");
+                    else
+                        Emit(closing);
+                    break;
+                case ':':
+                    current.Append(c);
+                    if ((_g1432._g1439(pending, _g738.Case + " ") || pending == _g738.Default) && next != ':' && code[index - 1] != ':')
+                    {
+                        section = int.MaxValue;
+                        EmitCurrent();
+                        section = depth;
+                    }
                     break;
                 case ';':
                     current.Append(c);
@@ -169,10 +184,15 @@ internal static class _g514
     }
 
     // A "{" after this text opens a block (not an initializer): statement start, control header, block keyword, lambda arrow,
-    // accessor ("get", "private set").
-    internal static bool IsBlockHeader(string text)
+    // accessor ("get", "private set"), type, namespace, method, constructor or operator header, or the header of a property
+    // or event whose accessors have bodies (braces: the text between the "{" and its "}").
+    internal static bool IsBlockHeader(string text, string braces = "")
     {
         return text.Length == 0 || IsControlHeader(text) || System.Array.IndexOf(BlockKeywords, text) > -1 || text.EndsWith("=>") || _g1432._g1439(text, "catch")
-            || System.Array.IndexOf(AccessorKeywords, text.Substring(text.LastIndexOf(' ') + 1)) > -1;
+            || System.Array.IndexOf(AccessorKeywords, text.Substring(text.LastIndexOf(' ') + 1)) > -1
+            || DeclarationParser.Categorize(text, true, Types.Instance.GetCurrentTypeName(), false, out _) is StatementType kind
+                && (kind is StatementType.ClassHeader or StatementType.StructureHeader or StatementType.InterfaceHeader or StatementType.EnumHeader or StatementType.NamespaceStatement
+                    or StatementType.StandardMethodHeader or StatementType.ConstructorMethodHeader or StatementType.OperatorMethodHeader
+                    || kind is StatementType.PropertyMethodHeader or StatementType.CustomEventHeader && braces.IndexOf('{') > -1);
     }
 }

@@ -93,8 +93,21 @@ internal sealed partial class _g2323
                             LineConversions.Protect(ref Line, protectedComments);
                             LineConversions.JoinContinuedLines(ref Line, Lines, LineNumber, ref trailingComment);
                             Initializers.Convert(ref Line);
-                            ControlFlow.SplitBraces(ref Line, Lines, LineNumber);
                             LambdaConverter.ConvertLambdaMultiline(ref Line, Lines, LineNumber, ref originalLineNumber, this, block);
+
+                            bool bracesSplit;
+                            ControlFlow.SplitBraces(ref Line, out bracesSplit);
+                            if (bracesSplit)
+                            {
+                                //the laid-out lines take the place of the line and are converted one by one; its comments go on a line before them
+                                Lines.RemoveAt(LineNumber);
+                                Lines.InsertRange(LineNumber, TextUtil.SplitLines(Line));
+                                string comments = (string.Join(" ", protectedComments) + trailingComment).Trim();
+                                if (comments.Length > 0)
+                                    Lines.Insert(LineNumber, TextUtil.Indent(Line) + Comments.LineCommentMarker + " " + comments);
+                                LineNumber = LineNumber - 1;
+                                return;
+                            }
 
                             bool attributeLineDone = false;
                             if (Line.IndexOf('[') > -1 && TextUtil.StartsWith(Line, 0, '[', true))
