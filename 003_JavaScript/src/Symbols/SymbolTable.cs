@@ -476,10 +476,11 @@ internal sealed partial class SymbolTable
         return MethodsOf(CurrentTypeName).FindAll(method => method.Signature._name == name);
     }
 
-    /// <summary>Another overload with the same parameter count (VB can't tell overloads apart by ByRef only).</summary>
+    /// <summary>Two overloads with the same parameter types, so differing only in ByRef (VB can't tell them apart).</summary>
     public bool _g2695(string name, int parameterCount)
     {
-        return _g2694(name).FindAll(method => method.Signature.ParameterCount == parameterCount).Count > 1;
+        List<MethodSymbol> overloads = _g2694(name).FindAll(method => method.Signature.ParameterCount == parameterCount);
+        return overloads.Exists(method => overloads.Exists(other => other != method && (other.GenericParameters ?? []).SequenceEqual(method.GenericParameters ?? [])));
     }
 
     /// <summary>Number of events with this name in the current type.</summary>

@@ -100,7 +100,7 @@ internal static class _g1465
     // Replace (first or all) whole-word occurrences outside literals and comments.
     internal static string _g1500(string text, string word, string replacement, bool replaceAll = false, bool caseSensitive = true) => ReplaceMatches(text, word, replacement, replaceAll, caseSensitive, true);
 
-    // Split on separator outside brackets, literals and comments (optionally treating <> as brackets).
+    // Split on separator outside brackets, type argument lists, literals and comments (optionally treating any <> as brackets).
     internal static List<string> Copyright_LorriVik_g1501(string text, char separator, bool angleBrackets = false)
     {
         List<string> parts = new List<string>();
@@ -120,6 +120,8 @@ internal static class _g1465
                 depth++;
             else if (")]}".IndexOf(text[i]) > -1 || (angleBrackets && text[i] == '>'))
                 depth--;
+            else if (text[i] == '<' && _g327.Copyright_LorriVik_g351(text, _g327._g332(text, i)) == i)
+                i = _g327._g332(text, i);
         }
         parts.Add(text.Substring(partStart));
         return parts;

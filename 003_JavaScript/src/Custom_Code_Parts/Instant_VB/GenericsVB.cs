@@ -14,8 +14,18 @@ internal static class GenericsVB
     public static void Convert(ref string code) => ConvertVBGenericsSyntax(ref code);
     public static void ConvertTypeArguments(ref string code) => ConvertVBGenericsSyntax(ref code);
     public static string ConvertBracketsAndParensAndSpacing(string code) { ConvertVBGenericsSyntax(ref code); return code; }
-    public static void _g2267(ref string declaration, ref int methodEndParenIndex, Dictionary<string, string> assignmentSimplifications, out string extractedGenericsCode) => ExtractGenerictCodeToConvertSeparatelyLater(ref declaration, ref methodEndParenIndex, assignmentSimplifications, out extractedGenericsCode);
-    public static void ExtractConstraints(ref string declaration, ref int methodEndParenIndex, Dictionary<string, string> assignmentSimplifications, out string extractedGenericsCode) => ExtractGenerictCodeToConvertSeparatelyLater(ref declaration, ref methodEndParenIndex, assignmentSimplifications, out extractedGenericsCode);
+    public static void _g2267(ref string declaration, ref int methodEndParenIndex, Dictionary<string, string> assignmentSimplifications, out string extractedGenericsCode) => ExtractConstraints(ref declaration, ref methodEndParenIndex, assignmentSimplifications, out extractedGenericsCode);
+    // The C# header's type parameter list ("Name<T>(") is cut in its VB form ("Name(Of T)(").
+    public static void ExtractConstraints(ref string declaration, ref int methodEndParenIndex, Dictionary<string, string> assignmentSimplifications, out string extractedGenericsCode)
+    {
+        int typeParametersStart = methodEndParenIndex > 0 && declaration[methodEndParenIndex - 1] == '>' ? BracketUtility.Copyright_LorriVik_g351(declaration, methodEndParenIndex - 1) : -1;
+        if (typeParametersStart > -1)
+        {
+            declaration = declaration.Substring(0, typeParametersStart) + "(Of " + declaration.Substring(typeParametersStart + 1, methodEndParenIndex - typeParametersStart - 2) + ")" + declaration.Substring(methodEndParenIndex);
+            methodEndParenIndex += "(Of )".Length - "<>".Length;
+        }
+        ExtractGenerictCodeToConvertSeparatelyLater(ref declaration, ref methodEndParenIndex, assignmentSimplifications, out extractedGenericsCode);
+    }
     public static void RemoveAttributes(ref string declaration) => ArgumentListHelper.ExtractAttributeSections(ref declaration, out _);
 
     public static string ConvertVBEscapedIdentifierToVBUnescaped(string identifier, out bool isVBUnescapedEscaped, out string vbUnescapedEscaped_StringRemoved)
