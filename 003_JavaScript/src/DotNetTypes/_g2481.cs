@@ -54,7 +54,7 @@ internal sealed class _g2481 : _g1759
     {
         if (isProperty)
             PropertyNames.Add(name);
-        string key = PostConversionAction.GetJoinedMethodName(name, parameterCount, parameterTypes, returnTypeName);
+        string key = PostConversionAction.GetJoinedMethodName(name, parameterCount, parameterTypes, PostConversionAction.GetDotNetTypeForUnifiedTypeName(returnTypeName));
         _members.TryAdd(key, new _g2468(name, parameterCount, returnTypeName, parameters, isProperty, canRead, canWrite, forTypeName));
     }
 }

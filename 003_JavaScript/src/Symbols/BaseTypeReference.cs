@@ -13,7 +13,8 @@ internal sealed class BaseTypeReference : _g1759
     public int GenericParameterCount => Arity;
 
     public string _g308 => Name;
-    public string _g2485 => Name;
+    /// <summary>The entry as a VB type, e.g. "IComparable(Of Money)" (the type's base list the members' Implements are looked up in).</summary>
+    public string _g2485 => _g2263.ConvertBracketsAndParensAndSpacing(Name + Arguments);
     public string Copyright_LorriVik_g2486 => FullName;
     public int Copyright_LorriVik_g231 => Arity;
 
