@@ -715,13 +715,15 @@ internal sealed partial class SymbolTable
         return false;
     }
 
-    /// <summary>Qualify an enum member reference with its enum's qualified name when the member belongs to a user enum.</summary>
+    /// <summary>In an enum member line ("B = A"), qualify a value that is a member of the user enum with the enum's qualified name.</summary>
     public void QualifyIfEnum(ref string value, string qualifiedName)
     {
         ClassScope type = FindTypeExact(qualifiedName, 0);
-        if (type != null && type.Kind == _g378.EnumType && type.HasMember(value))
+        int equalsIndex = _g1465._g1504(value, '=', 0);
+        string memberValue = equalsIndex == -1 ? "" : value.Substring(equalsIndex + 1).Trim();
+        if (type != null && type.Kind == _g378.EnumType && type.HasMember(memberValue))
         {
-            value = qualifiedName + "." + value;
+            value = value.Substring(0, equalsIndex + 1) + " " + qualifiedName + "." + memberValue;
         }
     }
 
