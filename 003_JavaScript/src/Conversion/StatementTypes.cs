@@ -34,6 +34,9 @@ internal static class StatementTypes
     /// </summary>
     public static bool IsBodyless(string line)
     {
+        // a class or structure auto-property has accessors (unless abstract or extern)
+        if (IsAutoProperty(line) && Types.Instance.CurrentKind != TypeKind.InterfaceType)
+            return _g1465._g1507(line, "abstract", 0, true) > -1 || _g1465._g1507(line, "extern", 0, true) > -1;
         if (DeclarationParser.IsBodiless(line))
             return true;
         string original = LineInfo.OriginalLine ?? "";

@@ -667,7 +667,7 @@ internal static class DeclarationParser
 
     // parameters
 
-    /// <summary>Index of the '(' that opens the parameter list (not a tuple type, attribute or `(Of`), or -1.</summary>
+    /// <summary>Index of the '(' that opens the parameter list (not a tuple type, attribute, `(Of` or after an accessor block), or -1.</summary>
     public static int _g633(string header)
     {
         // an operator's parameter list is the first '(' after the operator token ("operator <(", "operator !(")
@@ -678,6 +678,10 @@ internal static class DeclarationParser
         for (int index = 0; index < header.Length; index++)
         {
             char current = header[index];
+            if (current == '{' && depth <= 0)
+            {
+                return -1;
+            }
             if (current == '[' || current == '<')
             {
                 depth++;
