@@ -1,9 +1,39 @@
 using Xunit;
 
 // Declarations the samples don't show: generic locals (ParseDeclaration sees the type arguments in VB form)
-// and event fields whose modifiers are converted before the event name is read.
+// and event fields whose modifiers are converted before the event name is read; enum members, generic parameters,
+// method constraints, overloads, auto-properties and members of generic interfaces.
 public class DeclarationConversionTests
 {
+    [Theory]
+    // enum members keep their own names; a value naming another member is qualified
+    [InlineData("namespace M\r{\r\tpublic enum Color\r\t{\r\t\tRed,\r\t\tGreen = 5,\r\t\tOther = Red\r\t}\r}",
+        "Namespace M\r\tPublic Enum Color\r\t\tRed\r\t\tGreen = 5\r\t\tOther = M.Color.Red\r\tEnd Enum\rEnd Namespace")]
+    // method headers: generic parameter types, type parameter constraints, overloads that differ in parameter type
+    [InlineData("public class C\r{\r\tint Total(Dictionary<string, int> map, List<int> extra)\r\t{\r\t\treturn 0;\r\t}\r}",
+        "Public Class C\r\tPrivate Function Total(ByVal map As Dictionary(Of String, Integer), ByVal extra As List(Of Integer)) As Integer\r\t\tReturn 0\r\tEnd Function\rEnd Class")]
+    [InlineData("public class C\r{\r\tT Make<T>() where T : IComparable<T>, new()\r\t{\r\t\treturn new T();\r\t}\r}",
+        "Public Class C\r\tPrivate Function Make(Of T As {IComparable(Of T), New})() As T\r\t\tReturn New T()\r\tEnd Function\rEnd Class")]
+    [InlineData("public class C\r{\r\tpublic void Foo(int a)\r\t{\r\t}\r\tpublic void Foo(string a)\r\t{\r\t}\r}",
+        "Public Class C\r\tPublic Sub Foo(ByVal a As Integer)\r\tEnd Sub\r\tPublic Sub Foo(ByVal a As String)\r\tEnd Sub\rEnd Class")]
+    // auto-properties: initializers, an accessor modifier, a class with an iterator
+    [InlineData("public class C\r{\r\tpublic string City { get; set; } = \"Oslo\";\r\tpublic int Id { get; } = Math.Max(1, 2);\r}",
+        "Public Class C\r\tPublic Property City As String = \"Oslo\"\r\tPublic ReadOnly Property Id As Integer = Math.Max(1, 2)\rEnd Class")]
+    [InlineData("public class C\r{\r\tpublic string Name { get; private set; }\r}",
+        "Public Class C\r\tPrivate privateName As String\r\tPublic Property Name As String\r\t\tGet\r\t\t\tReturn privateName\r\t\tEnd Get\r\t\tPrivate Set(ByVal value As String)\r\t\t\tprivateName = value\r\t\tEnd Set\r\tEnd Property\rEnd Class")]
+    [InlineData("public class C\r{\r\tpublic int Start { get; set; }\r\tpublic IEnumerable<int> Up()\r\t{\r\t\tyield return Start;\r\t}\r}",
+        "Public Class C\r\tPublic Property Start As Integer\r\tPublic Iterator Function Up() As IEnumerable(Of Integer)\r\t\tYield Start\r\tEnd Function\rEnd Class")]
+    // a member of a generic .NET interface
+    [InlineData("public class Money : IComparable<Money>\r{\r\tpublic int CompareTo(Money other)\r\t{\r\t\treturn 0;\r\t}\r}",
+        "Public Class Money\r\tImplements IComparable(Of Money)\r\r\tPublic Function CompareTo(ByVal other As Money) As Integer Implements IComparable(Of Money).CompareTo\r\t\tReturn 0\r\tEnd Function\rEnd Class")]
+    public void DeclarationConvertsToVB(string source, string expected)
+    {
+        var conversion = new ConvertCode(source, false, "");
+        conversion.Run();
+
+        Assert.Equal(UiDriver.Lines(expected), UiDriver.Lines(conversion.ConvertedCode));
+    }
+
     private static string[] Convert(string source)
     {
         var conversion = new ConvertCode(source, false, "");
