@@ -482,10 +482,11 @@ internal sealed partial class SymbolTable
         return MethodsOf(CurrentTypeName).FindAll(method => method.Signature._name == name);
     }
 
-    /// <summary>Another overload with the same parameter count (VB can't tell overloads apart by ByRef only).</summary>
+    /// <summary>Two overloads with the same parameter types, so differing only in ByRef (VB can't tell them apart).</summary>
     public bool _g2695(string name, int parameterCount)
     {
-        return _g2694(name).FindAll(method => method.Signature.ParameterCount == parameterCount).Count > 1;
+        List<MethodSymbol> overloads = _g2694(name).FindAll(method => method.Signature.ParameterCount == parameterCount);
+        return overloads.Exists(method => overloads.Exists(other => other != method && (other.GenericParameters ?? []).SequenceEqual(method.GenericParameters ?? [])));
     }
 
     /// <summary>Number of events with this name in the current type.</summary>
@@ -720,13 +721,15 @@ internal sealed partial class SymbolTable
         return false;
     }
 
-    /// <summary>Qualify an enum member reference with its enum's qualified name when the member belongs to a user enum.</summary>
+    /// <summary>In an enum member line ("B = A"), qualify a value that is a member of the user enum with the enum's qualified name.</summary>
     public void QualifyIfEnum(ref string value, string qualifiedName)
     {
         ClassScope type = FindTypeExact(qualifiedName, 0);
-        if (type != null && type.Kind == _g378.EnumType && type.HasMember(value))
+        int equalsIndex = _g1465._g1504(value, '=', 0);
+        string memberValue = equalsIndex == -1 ? "" : value.Substring(equalsIndex + 1).Trim();
+        if (type != null && type.Kind == _g378.EnumType && type.HasMember(memberValue))
         {
-            value = qualifiedName + "." + value;
+            value = value.Substring(0, equalsIndex + 1) + " " + qualifiedName + "." + memberValue;
         }
     }
 
