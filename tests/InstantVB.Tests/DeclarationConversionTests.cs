@@ -24,6 +24,9 @@ public class DeclarationConversionTests
         "Public Class C\r\tPrivate privateName As String\r\tPublic Property Name As String\r\t\tGet\r\t\t\tReturn privateName\r\t\tEnd Get\r\t\tPrivate Set(ByVal value As String)\r\t\t\tprivateName = value\r\t\tEnd Set\r\tEnd Property\rEnd Class")]
     [InlineData("public class C\r{\r\tpublic int Start { get; set; }\r\tpublic IEnumerable<int> Up()\r\t{\r\t\tyield return Start;\r\t}\r}",
         "Public Class C\r\tPublic Property Start As Integer\r\tPublic Iterator Function Up() As IEnumerable(Of Integer)\r\t\tYield Start\r\tEnd Function\rEnd Class")]
+    // a nullable value type of a local, also as a type argument
+    [InlineData("void M()\r{\r\tint? maybe = null;\r\tList<int?> all = new List<int?>();\r}",
+        "Private Sub M()\r\tDim maybe? As Integer = Nothing\r\tDim all As New List(Of Integer?)()\rEnd Sub")]
     // a member of a generic .NET interface
     [InlineData("public class Money : IComparable<Money>\r{\r\tpublic int CompareTo(Money other)\r\t{\r\t\treturn 0;\r\t}\r}",
         "Public Class Money\r\tImplements IComparable(Of Money)\r\r\tPublic Function CompareTo(ByVal other As Money) As Integer Implements IComparable(Of Money).CompareTo\r\t\tReturn 0\r\tEnd Function\rEnd Class")]

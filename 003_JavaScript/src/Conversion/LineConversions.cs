@@ -212,10 +212,23 @@ internal static class LineConversions
     }
 
     /// <summary>
-    /// C# type names in a declaration become VB type names.
+    /// C# type names in a declaration become VB type names; a nullable value type (`int? x`, `List&lt;int?&gt;`) is written
+    /// Nullable&lt;int&gt;, which the final pass (ProcessNullable) writes in VB's short form.
     /// </summary>
     public static void ConvertDeclarationTypes(ref string line)
     {
+        int index = 0;
+        while ((index = _g1465._g1504(line, '?', index + 1)) > 0)
+        {
+            int start = index;
+            while (start > 0 && (_g947._g949(line[start - 1]) || line[start - 1] == '.'))
+                start--;
+            string after = line.Substring(index + 1);
+            string declarator = _g947._g957(after.TrimStart(), 0);
+            char next = _g1465._g1520(after.TrimStart(), declarator.Length);
+            if (start < index && (after.StartsWith('>') || after.StartsWith(',') || after.StartsWith(' ') && declarator.Length > 0 && next is '=' or ';' or ',' or ')' or '\0'))
+                line = line.Substring(0, start) + "Nullable<" + line.Substring(start, index - start) + ">" + after;
+        }
         Adjustments.ConvertTypeNames(ref line);
     }
 
