@@ -329,7 +329,7 @@ internal static class OverloadTracker
         }
     }
 
-    private static bool SameParameters(MethodSymbol first, MethodSymbol second)
+    public static bool SameParameters(MethodSymbol first, MethodSymbol second)
     {
         IReadOnlyList<string> firstTypes = first.GenericParameters ?? [];
         IReadOnlyList<string> secondTypes = second.GenericParameters ?? [];

@@ -486,7 +486,7 @@ internal sealed partial class SymbolTable
     public bool _g2695(string name, int parameterCount)
     {
         List<MethodSymbol> overloads = _g2694(name).FindAll(method => method.Signature.ParameterCount == parameterCount);
-        return overloads.Exists(method => overloads.Exists(other => other != method && (other.GenericParameters ?? []).SequenceEqual(method.GenericParameters ?? [])));
+        return overloads.Exists(method => overloads.Exists(other => other != method && OverloadTracker.SameParameters(other, method)));
     }
 
     /// <summary>Number of events with this name in the current type.</summary>

@@ -91,8 +91,8 @@ internal static class _g1465
         return end > quoteIndex && text[end] == '"' ? end : -1;
     }
 
-    // Replace (first or all) occurrences outside literals and comments (a name only where it stands alone).
-    internal static string _g1498(string text, string find, string replacement, bool replaceAll = false, bool caseSensitive = true) => ReplaceMatches(text, find, replacement, replaceAll, caseSensitive, true);
+    // Replace (first or all) occurrences outside literals and comments (a name only where it stands alone, as _g1500).
+    internal static string _g1498(string text, string find, string replacement, bool replaceAll = false, bool caseSensitive = true) => _g1500(text, find, replacement, replaceAll, caseSensitive);
 
     // Plain replace (also inside literals).
     internal static string _g1499(string text, string find, string replacement, bool replaceAll, bool caseSensitive) => ReplaceMatches(text, find, replacement, replaceAll, caseSensitive, false, false);
