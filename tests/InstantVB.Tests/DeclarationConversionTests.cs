@@ -1,4 +1,5 @@
 using Xunit;
+using static UiDriver;
 
 // Declarations the samples don't show: generic locals (ParseDeclaration sees the type arguments in VB form)
 // and event fields whose modifiers are converted before the event name is read; enum members, generic parameters,
@@ -44,23 +45,14 @@ public class DeclarationConversionTests
         "Private Sub M()\n\tDim [next] As Integer = 1\n\tConsole.WriteLine([next])\nEnd Sub")]
     public void DeclarationConvertsToVB(string source, string expected)
     {
-        var conversion = new ConvertCode(source, false, "");
-        conversion.Run();
-
-        Assert.Equal(UiDriver.Lines(expected), UiDriver.Lines(conversion.ConvertedCode));
+        Assert.Equal(Lines(expected), Converted(source));
     }
 
-    private static string[] Convert(string source)
-    {
-        var conversion = new ConvertCode(source, false, "");
-        conversion.Run();
-        return conversion.ConvertedCode.Replace("\r\n", "\n").TrimEnd().Split('\n');
-    }
 
     [Fact]
     public void GenericLocalsBecomeDimAsWithOf()
     {
-        string[] lines = Convert("void M()\r{\r\tList<int> x = new List<int>();\r\tDictionary<string, int> y;\r}");
+        string[] lines = Converted("void M()\r{\r\tList<int> x = new List<int>();\r\tDictionary<string, int> y;\r}");
 
         Assert.Equal("\tDim x As New List(Of Integer)()", lines[1]);
         Assert.Equal("\tDim y As Dictionary(Of String, Integer)", lines[2]);
@@ -69,7 +61,7 @@ public class DeclarationConversionTests
     [Fact]
     public void EventFieldsKeepTheirNameWithSharedAndNullInitializer()
     {
-        string[] lines = Convert("public class Foo\r{\r\tpublic static event EventHandler Changed;\r\tprotected event EventHandler<MyArgs> Moved = null;\r}");
+        string[] lines = Converted("public class Foo\r{\r\tpublic static event EventHandler Changed;\r\tprotected event EventHandler<MyArgs> Moved = null;\r}");
 
         Assert.Equal("\tPublic Shared Event Changed As EventHandler", lines[1]);
         Assert.Equal("\tProtected Event Moved As EventHandler(Of MyArgs)", lines[2]);

@@ -51,9 +51,6 @@ public class ExpressionConversionTests
         "Friend Class Savings\r\n    Public Sub New()\r\n    End Sub\r\nEnd Class\r\nFriend Class Program\r\n    Private Shared Sub OnLog(ByVal sender As Object, ByVal msg As String)\r\n    End Sub\r\n    Shared Sub Main()\r\n        AddHandler a.Logged, AddressOf OnLog\r\n    End Sub\r\nEnd Class")]
     public void ExpressionConvertsToVB(string source, string expected)
     {
-        var conversion = new ConvertCode(source, false, "");
-        conversion.Run();
-
-        Assert.Equal(Lines(expected), Lines(conversion.ConvertedCode));
+        Assert.Equal(Lines(expected), Converted(source));
     }
 }

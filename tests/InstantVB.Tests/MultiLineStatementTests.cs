@@ -1,20 +1,14 @@
 using Xunit;
+using static UiDriver;
 
 // Statements written over several lines: block braces at a line end, lambda bodies on their own lines,
 // LINQ queries and declarations continued on the next lines.
 public class MultiLineStatementTests
 {
-    private static string[] Convert(string source)
-    {
-        var conversion = new ConvertCode(source, false, "");
-        conversion.Run();
-        return conversion.ConvertedCode.Replace("\r\n", "\n").TrimEnd().Split('\n');
-    }
-
     [Fact]
     public void BraceAtTheEndOfAControlHeaderOpensItsBlock()
     {
-        string[] lines = Convert("void M()\r{\r\tif (a) {\r\t\tb();\r\t}\r}");
+        string[] lines = Converted("void M()\r{\r\tif (a) {\r\t\tb();\r\t}\r}");
 
         Assert.Equal(new[] { "Private Sub M()", "\tIf a Then", "\t\tb()", "\tEnd If", "End Sub" }, lines);
     }
@@ -22,7 +16,7 @@ public class MultiLineStatementTests
     [Fact]
     public void LambdaBodyThatReturnsAValueIsAFunctionIndentedUnderItsLine()
     {
-        string[] lines = Convert("void M()\r{\r\tf = Foo(x =>\r\t{\r\t\t\t\treturn x + 1;\r\t});\r}");
+        string[] lines = Converted("void M()\r{\r\tf = Foo(x =>\r\t{\r\t\t\t\treturn x + 1;\r\t});\r}");
 
         Assert.Equal(new[] { "Private Sub M()", "\tf = Foo(Function(x)", "\t\tReturn x + 1", "\tEnd Function)", "End Sub" }, lines);
     }
@@ -30,7 +24,7 @@ public class MultiLineStatementTests
     [Fact]
     public void QueryIsJoinedAndBrokenOnItsKeywords()
     {
-        string[] lines = Convert("void M()\r{\r\tvar r = from x in items\r\t\torderby x.Name descending\r\t\tselect x;\r\tint total =\r\t\ta + b;\r}");
+        string[] lines = Converted("void M()\r{\r\tvar r = from x in items\r\t\torderby x.Name descending\r\t\tselect x;\r\tint total =\r\t\ta + b;\r}");
 
         Assert.Equal("\tDim r = From x In items", lines[3]);
         Assert.Equal("\t\tOrder By x.Name Descending", lines[4]);
@@ -41,7 +35,7 @@ public class MultiLineStatementTests
     [Fact]
     public void QueryInAForEachHeaderLeavesTheLoopBodyAlone()
     {
-        string[] lines = Convert("void M()\r{\r\tforeach (var y in from z in list select z)\r\t{\r\t\tUse(y);\r\t}\r}");
+        string[] lines = Converted("void M()\r{\r\tforeach (var y in from z in list select z)\r\t{\r\t\tUse(y);\r\t}\r}");
 
         Assert.Equal("\t\tUse(y)", lines[^3]);
         Assert.Equal("\tNext y", lines[^2]);
@@ -86,9 +80,6 @@ public class MultiLineStatementTests
         "Private Sub M()\r\tCount(New List(Of Integer) From {5, 6})\rEnd Sub")]
     public void LayoutConvertsToVB(string source, string expected)
     {
-        var conversion = new ConvertCode(source, false, "");
-        conversion.Run();
-
-        Assert.Equal(UiDriver.Lines(expected), UiDriver.Lines(conversion.ConvertedCode));
+        Assert.Equal(Lines(expected), Converted(source));
     }
 }

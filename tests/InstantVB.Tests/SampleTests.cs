@@ -29,9 +29,6 @@ public class SampleTests
     {
         Samples.GetSourceAndTarget(sample, out string source, out string target);
 
-        var conversion = new ConvertCode(source, false, "");
-        conversion.Run();
-
-        Assert.Equal(Lines(target), Lines(conversion.ConvertedCode));
+        Assert.Equal(Lines(target), Converted(source));
     }
 }

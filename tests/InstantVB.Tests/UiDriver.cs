@@ -37,6 +37,14 @@ internal static class UiDriver
         Dispatcher.UIThread.RunJobs();
     }
 
+    // The VB that the converter writes for C# code converted as a snippet, as lines.
+    internal static string[] Converted(string source)
+    {
+        var conversion = new ConvertCode(source, false, "");
+        conversion.Run();
+        return Lines(conversion.ConvertedCode);
+    }
+
     // Code as lines, whatever its line breaks.
     internal static string[] Lines(string code)
     {
