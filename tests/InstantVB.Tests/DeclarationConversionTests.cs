@@ -28,6 +28,9 @@ public class DeclarationConversionTests
     // a nullable value type of a local, also as a type argument
     [InlineData("void M()\r{\r\tint? maybe = null;\r\tList<int?> all = new List<int?>();\r}",
         "Private Sub M()\r\tDim maybe? As Integer = Nothing\r\tDim all As New List(Of Integer?)()\rEnd Sub")]
+    // nullable value types of a field and a return type
+    [InlineData("public class R\r{\r\tprivate int? count;\r\tpublic double? Scale()\r\t{\r\t\treturn null;\r\t}\r}",
+        "Public Class R\r\tPrivate count? As Integer\r\tPublic Function Scale() As Double?\r\t\tReturn Nothing\r\tEnd Function\rEnd Class")]
     // a member of a generic .NET interface
     [InlineData("public class Money : IComparable<Money>\r{\r\tpublic int CompareTo(Money other)\r\t{\r\t\treturn 0;\r\t}\r}",
         "Public Class Money\r\tImplements IComparable(Of Money)\r\r\tPublic Function CompareTo(ByVal other As Money) As Integer Implements IComparable(Of Money).CompareTo\r\t\tReturn 0\r\tEnd Function\rEnd Class")]
@@ -43,6 +46,8 @@ public class DeclarationConversionTests
     // identifiers that are VB keywords are escaped
     [InlineData("void M()\n{\n\tint next = 1;\n\tConsole.WriteLine(next);\n}",
         "Private Sub M()\n\tDim [next] As Integer = 1\n\tConsole.WriteLine([next])\nEnd Sub")]
+    [InlineData("public class R\n{\n\tpublic void Set(int v)\n\t{\n\t}\n}",
+        "Public Class R\n\tPublic Sub [Set](ByVal v As Integer)\n\tEnd Sub\nEnd Class")]
     public void DeclarationConvertsToVB(string source, string expected)
     {
         Assert.Equal(Lines(expected), Converted(source));

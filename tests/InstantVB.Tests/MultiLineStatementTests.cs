@@ -68,6 +68,8 @@ public class MultiLineStatementTests
     // braces at the end of header lines
     [InlineData("public class Calc {\r\tpublic int Max(int a, int b) {\r\t\tif (a > b) {\r\t\t\treturn a;\r\t\t} else if (a == b) {\r\t\t\treturn 0;\r\t\t} else {\r\t\t\treturn b;\r\t\t}\r\t}\r}",
         "Public Class Calc\r\tPublic Function Max(ByVal a As Integer, ByVal b As Integer) As Integer\r\t\tIf a > b Then\r\t\t\tReturn a\r\t\tElseIf a = b Then\r\t\t\tReturn 0\r\t\tElse\r\t\t\tReturn b\r\t\tEnd If\r\tEnd Function\rEnd Class")]
+    [InlineData("public class Box {\r\tint n;\r\tpublic int Size {\r\t\tget { return n; }\r\t\tset {\r\t\t\tn = value;\r\t\t}\r\t}\r}",
+        "Public Class Box\r\tPrivate n As Integer\r\tPublic Property Size As Integer\r\t\tGet\r\t\t\tReturn n\r\t\tEnd Get\r\t\tSet(ByVal value As Integer)\r\t\t\tn = value\r\t\tEnd Set\r\tEnd Property\rEnd Class")]
     // several statements a line, case sections on their label's line
     [InlineData("void M(List<string> list)\r{\r\tlist.Add(\"a\"); list.Add(\"b\");\r\tz += 5; z -= 3;\r}",
         "Private Sub M(ByVal list As List(Of String))\r\tlist.Add(\"a\")\r\tlist.Add(\"b\")\r\tz += 5\r\tz -= 3\rEnd Sub")]

@@ -17,7 +17,7 @@ internal static partial class PostConversionAction
 
     public static bool IsDelegateType(string delegateName, IReadOnlyList<string> typeArguments) => _g2122(delegateName, typeArguments == null ? 0 : typeArguments.Count);
 
-    public static string _g2123(string typeName) => GetDotNetTypeForUnifiedTypeName(typeName);
+    public static string _g2123(string typeName) => typeName.EndsWith('?') ? GetDotNetTypeForUnifiedTypeName(typeName.TrimEnd('?')) + "?" : GetDotNetTypeForUnifiedTypeName(typeName);
 
     public static string Convert(string typeName) => GetDotNetTypeForUnifiedTypeName(typeName);
 

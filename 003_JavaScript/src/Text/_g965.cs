@@ -92,8 +92,8 @@ internal static class _g965
 
     // Turns C# verbatim identifiers ("@name") into VB escaped identifiers ("[name]" for VB keywords, else "name"),
     // and escapes the other C# identifiers that are VB keywords: those not written as the keyword is (the converter
-    // writes VB keywords in their own case) and no C# keyword either (not a C# keyword left for VB); after "." a
-    // keyword is a member name and stays.
+    // writes VB keywords in their own case, but a method's name after Sub or Function is the user's) and no C# keyword
+    // either (not a C# keyword left for VB); after "." a keyword is a member name and stays.
     public static void Process(ref string code)
     {
         for (int index = 0; index < code.Length; index++)
@@ -107,7 +107,8 @@ internal static class _g965
             if (_g947._g950(code[index]) && (index == 0 || !_g947._g949(code[index - 1]) && code[index - 1] != '.' && code[index - 1] != '['))
             {
                 string word = _g947.Copyright_LorriVik_g956(code, index);
-                if (vbKeywords.TryGetValue(word, out string keyword) && keyword != word && !_g994(word))
+                bool declaredName = index > 0 && word != "New" && _g947._g953(code, index - 1) is "Sub" or "Function";
+                if (vbKeywords.TryGetValue(word, out string keyword) && (keyword != word || declaredName) && !_g994(word))
                 {
                     code = code.Substring(0, index) + "[" + word + "]" + code.Substring(index + word.Length);
                     index += 2;

@@ -4,7 +4,11 @@ global using VariableDeclarations = DeclarationConverter;
 internal static class DeclarationConverter
 {
 	public static bool _g2803(string line, bool parseModifiers, out string modifiers, out string typeName, out string arrayRank, out System.Collections.Generic.List<string> names, out bool hasInitializer, out System.Collections.Generic.List<string> initializers, out bool hasTypeArguments, out string typeArguments) => ParseDeclaration(line, parseModifiers, out modifiers, out typeName, out arrayRank, out names, out hasInitializer, out initializers, out hasTypeArguments, out typeArguments);
-	public static void ConvertField(ref string line, bool isClassLevel) => ConvertMemberDeclaration(ref line, isClassLevel);
+	public static void ConvertField(ref string line, bool isClassLevel)
+	{
+		LineConversions.ConvertDeclarationTypes(ref line); // a nullable type (int? x) is read as Nullable<int>
+		ConvertMemberDeclaration(ref line, isClassLevel);
+	}
 	public static void ConvertConstant(ref string line, bool isClassLevel) => ConvertMemberDeclaration(ref line, isClassLevel);
 	public static void ConvertLocal(ref string line, _g2323 method, System.Collections.Generic.List<string> lines, ref int lineIndex) => ConvertLocalDeclaration(ref line, method, lines, ref lineIndex);
 	public static string Convert(string code, bool stateOption, _g2323 parentState, bool ignoreAppend) => InstantVBLogic.VBHelper.TranslateCode(code, stateOption, parentState, ignoreAppend);
