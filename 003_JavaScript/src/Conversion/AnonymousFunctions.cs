@@ -3,8 +3,9 @@ internal static class AnonymousFunctions
 {
     public static void ConvertLambdas(ref string line, bool checkLineStart) => LambdaConverter.ConvertLambda(ref line, checkLineStart, null);
 
-    // "delegate (int x) { ... }" and "delegate { ... }" are written as lambdas ("(int x) => { ... }") and converted as such.
-    public static void ConvertAnonymousMethods(ref string line)
+    // "delegate (int x) { ... }" and "delegate { ... }" are written as lambdas ("(int x) => { ... }") and converted as such
+    // (convertLambdas: by the later steps).
+    public static void ConvertAnonymousMethods(ref string line, bool convertLambdas = true)
     {
         bool found = false;
         int index = -1;
@@ -31,7 +32,7 @@ internal static class AnonymousFunctions
             }
         }
 
-        if (found)
+        if (found && convertLambdas)
             LambdaConverter.ConvertLambda(ref line, false, null);
     }
 
