@@ -271,7 +271,7 @@ internal static class LambdaConverter {
     #region LambdaMultiline
 
     public static void ConvertLambdaMultiline(ref string line, System.Collections.Generic.List<string> lines, int lineIndex, ref int lineOffset, _g2323 context, System.Text.StringBuilder output) {
-        AnonymousFunctions.ConvertAnonymousMethods(ref line, false); // "delegate (int x)" is the lambda "(int x) =>"
+        AnonymousFunctions.ConvertAnonymousMethods(ref line); // "delegate (int x)" is the lambda "(int x) =>"
         string arrow = "=>";
         int arrowPos = -1;
         while ((arrowPos = _g1465._g1504(line, arrow, arrowPos + 1, true)) > -1) {

@@ -3,11 +3,10 @@ internal static class AnonymousFunctions
 {
     public static void ConvertLambdas(ref string line, bool checkLineStart) => LambdaConverter.ConvertLambda(ref line, checkLineStart, null);
 
-    // "delegate (int x) { ... }" and "delegate { ... }" are written as lambdas ("(int x) => { ... }") and converted as such
-    // (convertLambdas: by the later steps).
-    public static void ConvertAnonymousMethods(ref string line, bool convertLambdas = true)
+    // "delegate (int x) { ... }" and "delegate { ... }" are written as lambdas ("(int x) => { ... }"), which the later steps
+    // convert as such (the multi-line lambda step, then LambdaConverter.ConvertLambda).
+    public static void ConvertAnonymousMethods(ref string line)
     {
-        bool found = false;
         int index = -1;
         while ((index = _g1465._g1507(line, "delegate", index + 1, true)) > -1)
         {
@@ -21,19 +20,14 @@ internal static class AnonymousFunctions
                     break;
 
                 line = line.Substring(0, index) + line.Substring(openIndex, closeIndex + 1 - openIndex) + " =>" + line.Substring(closeIndex + 1);
-                found = true;
                 InlineSingleStatementBody(ref line, _g1465._g1504(line, "=>", index) + 2);
             }
             else if (next == '{')
             {
                 line = line.Substring(0, index) + "() =>" + line.Substring(afterKeyword);
-                found = true;
                 InlineSingleStatementBody(ref line, _g1465._g1504(line, "=>", index) + 2);
             }
         }
-
-        if (found && convertLambdas)
-            LambdaConverter.ConvertLambda(ref line, false, null);
     }
 
     // A body of one statement written on the line ("=> { return x; }", "=> { f(); }") becomes an expression body ("=> x", "=> f()").

@@ -163,12 +163,11 @@ internal sealed class Scopes
     }
 
     /// <summary>
-    /// Delegates: an anonymous method `delegate (...) { ... }` becomes a lambda, and a method group of the current type
-    /// (`BinaryOp f = Plus`, `Run(Plus)`) gets AddressOf.
+    /// Delegates: a method group of the current type (`BinaryOp f = Plus`, `Run(Plus)`) gets AddressOf (anonymous methods
+    /// are lambdas by now: LambdaConverter.ConvertLambdaMultiline).
     /// </summary>
     public void ConvertDelegates(ref string line, List<string> lines, int lineIndex, StringBuilder output, bool isDeclaration, _g2323 converter, _g1288 context)
     {
-        AnonymousFunctions.ConvertAnonymousMethods(ref line);
         int index = -1;
         while ((index = FindIdentifier(line, index + 1, out string candidate)) > -1)
         {

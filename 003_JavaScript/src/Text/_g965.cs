@@ -107,8 +107,8 @@ internal static class _g965
             if (_g947._g950(code[index]) && (index == 0 || !_g947._g949(code[index - 1]) && code[index - 1] != '.' && code[index - 1] != '['))
             {
                 string word = _g947.Copyright_LorriVik_g956(code, index);
-                bool declaredName = index > 0 && word != "New" && _g947._g953(code, index - 1) is "Sub" or "Function";
-                if (vbKeywords.TryGetValue(word, out string keyword) && (keyword != word || declaredName) && !_g994(word))
+                if (vbKeywords.TryGetValue(word, out string keyword) && !_g994(word)
+                    && (keyword != word || index > 0 && word != "New" && _g947._g953(code, index - 1) is "Sub" or "Function"))
                 {
                     code = code.Substring(0, index) + "[" + word + "]" + code.Substring(index + word.Length);
                     index += 2;
