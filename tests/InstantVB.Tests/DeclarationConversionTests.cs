@@ -43,11 +43,11 @@ public class DeclarationConversionTests
         "Public Class Item\n\tPublic Property Name As String\n\tPublic Sub New(ByVal name_Renamed As String)\n\t\tName = name_Renamed\n\tEnd Sub\nEnd Class")]
     [InlineData("public class A\n{\n\tpublic A() { }\n}\npublic struct Pt\n{\n\tpublic int X;\n\tpublic Pt(int x)\n\t{\n\t\tX = x;\n\t}\n}",
         "Public Class A\n\tPublic Sub New()\n\tEnd Sub\nEnd Class\nPublic Structure Pt\n\tPublic X As Integer\n\tPublic Sub New(ByVal x_Renamed As Integer)\n\t\tX = x_Renamed\n\tEnd Sub\nEnd Structure")]
-    // identifiers that are VB keywords are escaped
+    // identifiers that are VB keywords are escaped: a local, a method where it is declared and called (not a setter)
     [InlineData("void M()\n{\n\tint next = 1;\n\tConsole.WriteLine(next);\n}",
         "Private Sub M()\n\tDim [next] As Integer = 1\n\tConsole.WriteLine([next])\nEnd Sub")]
-    [InlineData("public class R\n{\n\tpublic void Set(int v)\n\t{\n\t}\n}",
-        "Public Class R\n\tPublic Sub [Set](ByVal v As Integer)\n\tEnd Sub\nEnd Class")]
+    [InlineData("public class R\n{\n\tint n;\n\tpublic int Size { get { return n; } set { Set(value); } }\n\tpublic void Set(int v)\n\t{\n\t\tn = v;\n\t}\n}",
+        "Public Class R\n\tPrivate n As Integer\n\tPublic Property Size As Integer\n\t\tGet\n\t\t\tReturn n\n\t\tEnd Get\n\t\tSet(ByVal value As Integer)\n\t\t\t[Set](value)\n\t\tEnd Set\n\tEnd Property\n\tPublic Sub [Set](ByVal v As Integer)\n\t\tn = v\n\tEnd Sub\nEnd Class")]
     public void DeclarationConvertsToVB(string source, string expected)
     {
         Assert.Equal(Lines(expected), Converted(source));

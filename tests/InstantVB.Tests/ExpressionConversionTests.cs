@@ -27,6 +27,12 @@ public class ExpressionConversionTests
     // an indexed list is concatenated by its element, not by the list
     [InlineData("void M(List<int> xs)\r{\r\tConsole.Write(\" \" + xs[0]);\r}",
         "Private Sub M(ByVal xs As List(Of Integer))\n\tConsole.Write(\" \" & xs(0))\nEnd Sub")]
+    // an indexed dictionary is concatenated by its value
+    [InlineData("void M(Dictionary<string, int> ages)\r{\r\tConsole.Write(\"ann: \" + ages[\"ann\"]);\r}",
+        "Private Sub M(ByVal ages As Dictionary(Of String, Integer))\n\tConsole.Write(\"ann: \" & ages(\"ann\"))\nEnd Sub")]
+    // a lambda whose body is a conditional
+    [InlineData("void M()\r{\r\tFunc<int, int> abs = x => x >= 0 ? x : -x;\r}",
+        "Private Sub M()\n\tDim abs As Func(Of Integer, Integer) = Function(x) If(x >= 0, x, -x)\nEnd Sub")]
     // literals: a char literal cast to int, a hex constant with a type suffix
     [InlineData("int M()\r{\r\treturn (int)'A';\r}",
         "Private Function M() As Integer\n\tReturn AscW(\"A\"c)\nEnd Function")]

@@ -52,6 +52,9 @@ public class MultiLineStatementTests
         "Private Sub M(ByVal a As Boolean)\r\t' note tail\r\tIf a Then\r\t\tB()\r\tEnd If\rEnd Sub")]
     [InlineData("void M(bool a)\r{\r\tif (a) B(); else C();\r}",
         "Private Sub M(ByVal a As Boolean)\r\tIf a Then\r\t\tB()\r\tElse\r\t\tC()\r\tEnd If\rEnd Sub")]
+    // an assignment in a loop condition runs before the loop and at the end of each pass
+    [InlineData("void M(StringReader r)\r{\r\tstring line;\r\twhile ((line = r.ReadLine()) != null)\r\t\tUse(line);\r}",
+        "Private Sub M(ByVal r As StringReader)\r\tDim line As String\r\tline = r.ReadLine()\r' INSTANT VB WARNING: An assignment within expression was extracted from the following statement:\r' ORIGINAL LINE: while ((line = r.ReadLine()) != null)\r\tDo While line IsNot Nothing\r\t\tUse(line)\r\t\tline = r.ReadLine()\r\tLoop\rEnd Sub")]
     // braced bodies on their header's line
     [InlineData("string Sign(int n)\r{\r\tif (n == 0) { Console.Write(\"z\"); return \"zero\"; }\r\twhile (k < 3) { k++; }\r\treturn \"pos\";\r}",
         "Private Function Sign(ByVal n As Integer) As String\r\tIf n = 0 Then\r\t\tConsole.Write(\"z\")\r\t\tReturn \"zero\"\r\tEnd If\r\tDo While k < 3\r\t\tk += 1\r\tLoop\r\tReturn \"pos\"\rEnd Function")]

@@ -36,7 +36,7 @@ internal static partial class _g1536
     {
         inserted = false;
         string trimmed = line.TrimStart();
-        bool isWhileLoop = StartsWithWord(trimmed, "While") || StartsWithWord(trimmed, "while");
+        bool isWhileLoop = StartsWithWord(trimmed, "While") || StartsWithWord(trimmed, "while") || trimmed.StartsWith("Do While ", StringComparison.Ordinal);
         if (output == null || statement.Trim().Length == 0 || StartsWithWord(trimmed, "ElseIf") || StartsWithWord(trimmed, "else") ||
             category == _g1535.DoWhileBlock && !isWhileLoop)
             return;

@@ -1267,7 +1267,7 @@ internal sealed class MemberTypeInfo
 
         if (startIndex > 0 && TextScanner.PreviousNonWhitespaceChar(expression, startIndex - 1) == '+')
         {
-            if (endIndex == expression.Length || TextScanner.NextNonWhitespaceChar(expression, endIndex) != '.')
+            if (endIndex == expression.Length || TextScanner.NextNonWhitespaceChar(expression, endIndex) is not ('.' or '['))
             {
                 int plusIndex = expression.LastIndexOf('+', startIndex);
 

@@ -581,6 +581,9 @@ internal sealed partial class SymbolTable
         return false;
     }
 
+    /// <summary>A user type declares a method (not a property) with this name.</summary>
+    public bool IsUserMethod(string name) => _methods.Values.Any(methods => methods.Exists(method => method.Signature._name == name && !method.Signature.IsProperty));
+
     /// <summary>A user method with this name returns nothing.</summary>
     public bool _g1394(string name) => IsSubMethod(name);
 

@@ -71,18 +71,27 @@ internal static partial class _g1536
         bool[] mask = _g327.LiteralMask(line);
         int depth = 0;
         int start = 0;
+        int closeIndex = -1;
         for (int i = questionIndex - 1; i >= 0; i--)
         {
             if (mask[i])
                 continue;
             char c = line[i];
             if (c == ')' || c == ']' || c == '}')
-                depth++;
+            {
+                if (depth++ == 0)
+                    closeIndex = i;
+            }
             else if (c == '(' || c == '[' || c == '{')
             {
                 if (depth-- == 0)
                 {
                     start = i + 1;
+                    break;
+                }
+                if (depth == 0 && i > 0 && _g947._g953(line, i - 1) is "Function" or "Sub") // a lambda's header: the body is the condition
+                {
+                    start = closeIndex + 1;
                     break;
                 }
             }
