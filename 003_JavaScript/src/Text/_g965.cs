@@ -110,7 +110,7 @@ internal static class _g965
                 string word = _g947.Copyright_LorriVik_g956(code, index);
                 if (vbKeywords.TryGetValue(word, out string keyword) && !_g994(word)
                     && (keyword != word || index > 0 && word != "New" && _g947._g953(code, index - 1) is "Sub" or "Function"
-                        || code.Length > index + word.Length && code[index + word.Length] == '(' && SymbolTable.Instance.IsUserMethod(word) && !_g1465.Copyright_LorriVik_g1481(code, index + word.Length + 1, "ByVal ")))
+                        || _g1465.Copyright_LorriVik_g1481(code, index + word.Length, "(") && !_g1465.Copyright_LorriVik_g1481(code, index + word.Length, "(ByVal ") && SymbolTable.Instance.IsUserMethod(word)))
                 {
                     code = code.Substring(0, index) + "[" + word + "]" + code.Substring(index + word.Length);
                     index += 2;
