@@ -11,15 +11,23 @@ public class ExpressionConversionTests
     // integer division: also of a parenthesized sum and of a negated operand
     [InlineData("int M(int x, int y)\r{\r\treturn (x + 1) / y + (-x) / y;\r}",
         "Private Function M(ByVal x As Integer, ByVal y As Integer) As Integer\n\tReturn (x + 1) \\ y + (-x) \\ y\nEnd Function")]
+    // C# multiplies and divides from left to right: a double product before the / keeps it a division
+    [InlineData("double M(double c, int n)\r{\r\treturn c * 9 / 5 + n * 2 / 4;\r}",
+        "Private Function M(ByVal c As Double, ByVal n As Integer) As Double\n' INSTANT VB WARNING: Instant VB cannot determine whether both operands of this division are integer types - if they are then you should use the VB integer division operator:\n\tReturn c * 9 / 5 + n * 2 \\ 4\nEnd Function")]
+    // a chain of ?. is the left operand of ??
+    [InlineData("string M(Person p)\r{\r\treturn p?.Manager?.Name ?? \"none\";\r}",
+        "Private Function M(ByVal p As Person) As String\n\tReturn If(p?.Manager?.Name, \"none\")\nEnd Function")]
     // string concatenation: each + that adds to a string concatenates
     [InlineData("string M(int n)\r{\r\treturn \"n=\" + n + 1;\r}",
         "Private Function M(ByVal n As Integer) As String\n\tReturn \"n=\" & n & 1\nEnd Function")]
-    // the rules of an operand's type: a string-returning method of the file concatenates, an enum is concatenated
-    // by its name, a char in arithmetic is its code
+    // the rules of an operand's type: a string-returning method of the file concatenates, an enum or a class or
+    // interface of the file is concatenated by its ToString(), a char in arithmetic is its code
     [InlineData("string Sign()\r{\r\treturn \"a\";\r}\rvoid M()\r{\r\tConsole.Write(Sign() + 1);\r}",
         "Private Function Sign() As String\n\tReturn \"a\"\nEnd Function\nPrivate Sub M()\n\tConsole.Write(Sign() & 1)\nEnd Sub")]
     [InlineData("enum Color\r{\r\tRed = 0\r}\rstring M(Color c)\r{\r\treturn c + \" \";\r}",
         "Enum Color\n\tRed = 0\nEnd Enum\nPrivate Function M(ByVal c As Color) As String\n\tReturn c.ToString() & \" \"\nEnd Function")]
+    [InlineData("interface IJob\r{\r}\rclass Job : IJob\r{\r}\rstring M(Job a, IJob b)\r{\r\treturn a + \" \" + b;\r}",
+        "Friend Interface IJob\nEnd Interface\nFriend Class Job\n\tImplements IJob\n\nEnd Class\nPrivate Function M(ByVal a As Job, ByVal b As IJob) As String\n\tReturn a.ToString() & \" \" & b.ToString()\nEnd Function")]
     [InlineData("char M(char ch)\r{\r\treturn (char)(ch + 1);\r}",
         "Private Function M(ByVal ch As Char) As Char\n\tReturn ChrW(AscW(ch) + 1)\nEnd Function")]
     [InlineData("void M(char ch)\r{\r\tch++;\r}",

@@ -52,6 +52,9 @@ public class MultiLineStatementTests
         "Private Sub M(ByVal a As Boolean)\r\t' note tail\r\tIf a Then\r\t\tB()\r\tEnd If\rEnd Sub")]
     [InlineData("void M(bool a)\r{\r\tif (a) B(); else C();\r}",
         "Private Sub M(ByVal a As Boolean)\r\tIf a Then\r\t\tB()\r\tElse\r\t\tC()\r\tEnd If\rEnd Sub")]
+    // an else-if branch without braces closes like a braced one; an if/else as its body keeps its own else
+    [InlineData("void M(int n)\r{\r\tif (n < 10)\r\t\ts = 1;\r\telse if (n < 100)\r\t\ts = 2;\r\telse if (n < 900)\r\t\tif (k) s = 3;\r\t\telse s = 4;\r\telse\r\t\ts = 5;\r}",
+        "Private Sub M(ByVal n As Integer)\r\tIf n < 10 Then\r\t\ts = 1\r\tElseIf n < 100 Then\r\t\ts = 2\r\tElseIf n < 900 Then\r\t\tIf k Then\r\t\t\ts = 3\r\t\tElse\r\t\t\ts = 4\r\t\tEnd If\r\tElse\r\t\ts = 5\r\tEnd If\rEnd Sub")]
     // an assignment in a loop condition runs before the loop and at the end of each pass
     [InlineData("void M(StringReader r)\r{\r\tstring line;\r\twhile ((line = r.ReadLine()) != null)\r\t\tUse(line);\r}",
         "Private Sub M(ByVal r As StringReader)\r\tDim line As String\r\tline = r.ReadLine()\r' INSTANT VB WARNING: An assignment within expression was extracted from the following statement:\r' ORIGINAL LINE: while ((line = r.ReadLine()) != null)\r\tDo While line IsNot Nothing\r\t\tUse(line)\r\t\tline = r.ReadLine()\r\tLoop\rEnd Sub")]
@@ -78,6 +81,9 @@ public class MultiLineStatementTests
         "Private Sub M(ByVal list As List(Of String))\r\tlist.Add(\"a\")\r\tlist.Add(\"b\")\r\tz += 5\r\tz -= 3\rEnd Sub")]
     [InlineData("void M(int n)\r{\r\tswitch (n)\r\t{\r\t\tcase 1: Console.WriteLine(\"one\"); break;\r\t\tdefault: Console.WriteLine(\"other\"); break;\r\t}\r}",
         "Private Sub M(ByVal n As Integer)\r\tSelect Case n\r\t\tCase 1\r\t\t\tConsole.WriteLine(\"one\")\r\t\tCase Else\r\t\t\tConsole.WriteLine(\"other\")\r\tEnd Select\rEnd Sub")]
+    // case labels on lines of their own are joined, their char literals converted
+    [InlineData("void M(char c)\r{\r\tswitch (c)\r\t{\r\t\tcase 'a':\r\t\tcase '\\t':\r\t\t\tn++;\r\t\t\tbreak;\r\t}\r}",
+        "Imports Microsoft.VisualBasic\r\rPrivate Sub M(ByVal c As Char)\r\tSelect Case c\r\t\tCase \"a\"c, ControlChars.Tab\r\t\t\tn += 1\r\tEnd Select\rEnd Sub")]
     // initializers: brace on the next line, inside an argument
     [InlineData("void M()\r{\r\tvar names = new List<string>\r\t{\r\t\t\"a\",\r\t\t\"b\"\r\t};\r}",
         "Option Infer On\r\rPrivate Sub M()\r\tDim names = New List(Of String) From {\"a\", \"b\"}\rEnd Sub")]

@@ -119,12 +119,11 @@ internal sealed partial class _g2323
     /// </summary>
     private void ConvertNullConditional(ref string line)
     {
-        int index = line.Length;
-        while (index > 0 && (index = line.LastIndexOf("?.", index - 1, System.StringComparison.Ordinal)) > 0)
+        int index = 0;
+        while ((index = _g1465._g1504(line, "?.", index + 1, true)) > 0)
         {
-            if (_g1465._g1504(line, "?.", index, true) != index)
-                continue;
-            string target = _g947._g954(line, index - 1);
+            // the target is the whole operand before, an earlier ?. of the chain (already converted) included
+            string target = _g1536._g1599(line, index).Trim().TrimStart('!', '~');
             if (target.Length == 0)
                 continue;
             int targetStart = index - target.Length;

@@ -19,7 +19,13 @@ internal static class TypeConversionRules
     internal static bool RequiresToStringForConcatenation(string typeName)
     {
         _g303 typeInfo = OperationSupport.Instance.FindTypeByName(typeName, -1);
-        return typeInfo != null && (typeInfo._g307 == _g378.ClassType || typeInfo._g307 == _g378.InterfaceType) && typeInfo._g308 != "System.String" && typeInfo._g308 != "System.Object";
+        if (typeInfo == null)
+        {
+            // a class or interface of the converted code
+            ClassScope userType = SymbolTable.Instance.FindTypeByName(typeName);
+            return userType != null ? userType.Kind == _g378.ClassType : SymbolTable.Instance._g654(typeName, 0);
+        }
+        return (typeInfo._g307 == _g378.ClassType || typeInfo._g307 == _g378.InterfaceType) && typeInfo._g308 != "System.String" && typeInfo._g308 != "System.Object";
     }
 
     internal static string ToUnconvertedTypeName(string typeName)

@@ -248,10 +248,10 @@ internal static class _g722
         return WithElse(lines, endLine, text);
     }
 
-    /// <summary>An `if` statement continues with its `else` part.</summary>
+    /// <summary>An `if` statement (or an `else if` part) continues with its `else` part.</summary>
     private static int WithElse(List<string> lines, int endLine, string statement)
     {
-        if (LeadingKeyword(statement) is not ("if" or "else"))
+        if (LeadingKeyword(LeadingKeyword(statement) == "else" ? statement.Substring(4).Trim() : statement) != "if")
         {
             return endLine;
         }

@@ -570,6 +570,7 @@ internal sealed partial class _g2323
                                             }
                                             else if (ControlFlow.IsElseIf(Line))
                                             {
+                                                BlockLines.RemoveOpeningBrace(Lines, LineNumber);
                                                 Line = TextUtil.ReplaceToken(Line, CSharpKeywords.ElseIf + " (", VbKeywords.ElseIf + " ", false, true);
                                                 Line = TextUtil.ReplaceToken(Line, CSharpKeywords.ElseIf + "(", VbKeywords.ElseIf + " ", false, true);
                                                 Line = Line.Remove(Line.Length - 1, 1);

@@ -706,6 +706,7 @@ internal sealed partial class _g2323
             if (_g1465.Copyright_LorriVik_g1481(nextLine, 0, _g738._g743, false))
             {
                 _g358._g367(ref nextLine, out _);
+                Adjustments.ConvertCharAndStringLiterals(ref nextLine);
 
                 line = line + ", " + nextLine.Substring(_g738._g743.Length).Trim().TrimEnd(':');
 
