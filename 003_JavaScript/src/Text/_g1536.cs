@@ -523,11 +523,13 @@ internal static partial class _g1536
                 }
             }
             // C# multiplies and divides from left to right: the left operand of * / % takes in the ones before it
-            int operatorBefore = start;
-            while (operatorBefore > 0 && text[operatorBefore - 1] == ' ')
-                operatorBefore--;
-            if (index < text.Length && "*/%".Contains(text[index]) && operatorBefore > 0 && "*/%".Contains(text[operatorBefore - 1]) && _g1599(text, operatorBefore - 1, mode) is string earlier && earlier.Trim().Length > 0)
-                start = operatorBefore - 1 - earlier.Length;
+            if (index < text.Length && "*/%".Contains(text[index]) && OperatorBefore(text, start) is "*" or "/" or "%")
+            {
+                int operatorIndex = text.LastIndexOfAny(['*', '/', '%'], start - 1);
+                string earlier = _g1599(text, operatorIndex, mode);
+                if (earlier.Trim().Length > 0)
+                    start = operatorIndex - earlier.Length;
+            }
         }
         return start < end ? text.Substring(start, Math.Min(index, text.Length) - start) : "";
     }
