@@ -48,6 +48,12 @@ public class DeclarationConversionTests
         "Private Sub M()\n\tDim [next] As Integer = 1\n\tConsole.WriteLine([next])\nEnd Sub")]
     [InlineData("public class R\n{\n\tint n;\n\tpublic int Size { get { return n; } set { Set(value); } }\n\tpublic void Set(int v)\n\t{\n\t\tn = v;\n\t}\n}",
         "Public Class R\n\tPrivate n As Integer\n\tPublic Property Size As Integer\n\t\tGet\n\t\t\tReturn n\n\t\tEnd Get\n\t\tSet(ByVal value As Integer)\n\t\t\t[Set](value)\n\t\tEnd Set\n\tEnd Property\n\tPublic Sub [Set](ByVal v As Integer)\n\t\tn = v\n\tEnd Sub\nEnd Class")]
+    // a namespace, a field, a property and a qualifier named like VB keywords
+    [InlineData("namespace Lib\n{\npublic class Node\n{\n\tpublic Node Next;\n\tpublic int End { get; set; }\n\tpublic Array All()\n\t{\n\t\treturn Enum.GetValues(typeof(Color));\n\t}\n}\n}",
+        "Namespace [Lib]\nPublic Class Node\n\tPublic [Next] As Node\n\tPublic Property [End] As Integer\n\tPublic Function All() As Array\n\t\tReturn [Enum].GetValues(GetType(Color))\n\tEnd Function\nEnd Class\nEnd Namespace")]
+    // a local constant
+    [InlineData("void M()\n{\n\tconst string unit = \"kg\";\n\tint k = 4;\n\tConsole.Write(k + unit);\n}",
+        "Private Sub M()\n\tConst unit As String = \"kg\"\n\tDim k As Integer = 4\n\tConsole.Write(k & unit)\nEnd Sub")]
     public void DeclarationConvertsToVB(string source, string expected)
     {
         Assert.Equal(Lines(expected), Converted(source));

@@ -41,6 +41,9 @@ public class ExpressionConversionTests
     // a lambda whose body is a conditional
     [InlineData("void M()\r{\r\tFunc<int, int> abs = x => x >= 0 ? x : -x;\r}",
         "Private Sub M()\n\tDim abs As Func(Of Integer, Integer) = Function(x) If(x >= 0, x, -x)\nEnd Sub")]
+    // a string field in a concatenation
+    [InlineData("public class Counter\n{\n\tprivate string label = \"n\";\n\tprivate int count;\n\tpublic string Show()\n\t{\n\t\treturn label + count;\n\t}\n}",
+        "Public Class Counter\n\tPrivate label As String = \"n\"\n\tPrivate count As Integer\n\tPublic Function Show() As String\n\t\tReturn label & count\n\tEnd Function\nEnd Class")]
     // literals: a char literal cast to int, a hex constant with a type suffix
     [InlineData("int M()\r{\r\treturn (int)'A';\r}",
         "Private Function M() As Integer\n\tReturn AscW(\"A\"c)\nEnd Function")]
@@ -49,6 +52,9 @@ public class ExpressionConversionTests
     // verbatim strings keep their backslashes; their doubled quotes stay doubled
     [InlineData("string M()\r{\r\treturn @\"C:\\temp\\new.txt\" + @\"say \"\"hi\"\"\";\r}",
         "Private Function M() As String\n\tReturn \"C:\\temp\\new.txt\" & \"say \"\"hi\"\"\"\nEnd Function")]
+    // a backslash char or string before the end of a call
+    [InlineData("int M(string path)\r{\r\tint slash = path.LastIndexOf('\\\\');\r\tConsole.Write(string.Join(\"\\\\\", new string[] { \"a\" }));\r\treturn slash;\r}",
+        "Private Function M(ByVal path As String) As Integer\n\tDim slash As Integer = path.LastIndexOf(\"\\\"c)\n\tConsole.Write(String.Join(\"\\\", New String() { \"a\" }))\n\tReturn slash\nEnd Function")]
     // delegates: a method group gets AddressOf; an anonymous method of one statement becomes a one-line lambda
     [InlineData(
         "class Program\r\n{\r\n    static int Plus(int a, int b)\r\n    {\r\n        return a + b;\r\n    }\r\n    static void Main()\r\n    {\r\n        BinaryOp f = Plus;\r\n    }\r\n}",

@@ -84,6 +84,9 @@ public class MultiLineStatementTests
     // case labels on lines of their own are joined, their char literals converted
     [InlineData("void M(char c)\r{\r\tswitch (c)\r\t{\r\t\tcase 'a':\r\t\tcase '\\t':\r\t\t\tn++;\r\t\t\tbreak;\r\t}\r}",
         "Imports Microsoft.VisualBasic\r\rPrivate Sub M(ByVal c As Char)\r\tSelect Case c\r\t\tCase \"a\"c, ControlChars.Tab\r\t\t\tn += 1\r\tEnd Select\rEnd Sub")]
+    // a statement continued on lines that start with . or an operator
+    [InlineData("void M(List<int> numbers)\r{\r\tList<int> big = numbers\r\t\t.Where(n => n > 2)\r\t\t.ToList();\r\tstring message = \"found \"\r\t\t+ big.Count;\r}",
+        "Private Sub M(ByVal numbers As List(Of Integer))\r\tDim big As List(Of Integer) = numbers.Where(Function(n) n > 2).ToList()\r\tDim message As String = \"found \" & big.Count\rEnd Sub")]
     // initializers: brace on the next line, inside an argument
     [InlineData("void M()\r{\r\tvar names = new List<string>\r\t{\r\t\t\"a\",\r\t\t\"b\"\r\t};\r}",
         "Option Infer On\r\rPrivate Sub M()\r\tDim names = New List(Of String) From {\"a\", \"b\"}\rEnd Sub")]

@@ -61,7 +61,8 @@ internal static class LineConversions
 
     /// <summary>
     /// A statement that goes on after its line although its brackets are closed: a LINQ query, an object or
-    /// collection initializer whose brace opens at the line end or on the next line, or a line that ends with `=`.
+    /// collection initializer whose brace opens at the line end or on the next line, a line that ends with `=`,
+    /// or one that the next line continues.
     /// </summary>
     private static bool IsContinuedStatement(string line, string nextLine)
     {
@@ -78,6 +79,9 @@ internal static class LineConversions
         if (nextLine.TrimStart().StartsWith('{')) // after a statement or a variable declaration, not after a header
             return _g1465._g1507(trimmed, "new", 0, true) > -1 && !_g514.IsBlockHeader(trimmed)
                 && DeclarationParser.Categorize(trimmed, true, Types.Instance.GetCurrentTypeName(), false, out _) is StatementType.None or StatementType.FieldDeclaration;
+        string following = nextLine.TrimStart(); // the next line goes on with `.Member` or a binary operator (not a comment, ++ or --)
+        if (following.StartsWith('.') || _g1536.OperatorAfter(following, 0, out _).Length > 0 && !(following.StartsWith("//") || following.StartsWith("/*") || following.StartsWith("++") || following.StartsWith("--")))
+            return true;
         int from = _g1465._g1507(trimmed, "from", 0, true);
         if (from == -1 || _g1465._g1507(trimmed, "in", from, true) == -1)
             return false;
@@ -111,7 +115,7 @@ internal static class LineConversions
         _g358._g367(ref continuation, out comment);
         if (comment.Length > 0)
             trailingComment = trailingComment.Length > 0 ? trailingComment + " " + comment.TrimStart() : comment;
-        line = line.TrimEnd() + " " + continuation.Trim();
+        line = line.TrimEnd() + (continuation.TrimStart().StartsWith('.') ? "" : " ") + continuation.Trim();
         lines[next] = "ignore";
         return true;
     }

@@ -218,8 +218,8 @@ internal sealed partial class _g2323
             string before = line.Substring(0, index).TrimEnd();
             string after = line.Substring(index + (isCompound ? 2 : 1)).TrimStart();
             string leftOperand = _g1536._g1599(line, index);
-            bool stringBefore = (before.EndsWith('"') || line.Substring(0, index - leftOperand.Length).TrimEnd().EndsWith(MemberTypeInfo.TempAmpersand)) && !isCompound;
-            bool stringAfter = after.StartsWith('"') || after.StartsWith("$\"", System.StringComparison.Ordinal);
+            bool stringBefore = (before.EndsWith('"') || line.Substring(0, index - leftOperand.Length).TrimEnd().EndsWith(MemberTypeInfo.TempAmpersand) || _g1768._g1813(leftOperand.Trim())) && !isCompound;
+            bool stringAfter = after.StartsWith('"') || after.StartsWith("$\"", System.StringComparison.Ordinal) || _g1768._g1813(_g1536._g1600(line, index + 1).Trim());
             if (!stringBefore && !stringAfter)
                 continue;
             if (isCompound)

@@ -447,7 +447,7 @@ internal static class _g1465
     {
         for (int i = quote + 1; i < text.Length; i++)
         {
-            if (text[i] == '\\' && backslashEscapes)
+            if (text[i] == '\\' && backslashEscapes && !_g327.EndsVBString(text, i + 1))
                 i++;
             else if (text[i] == '"' && i + 1 < text.Length && text[i + 1] == '"')
                 i++;

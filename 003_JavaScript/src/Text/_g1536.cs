@@ -723,8 +723,8 @@ internal static partial class _g1536
     public static bool IsVariableDeclaration(string line, out bool isConstant)
     {
         string text = line.Trim();
-        isConstant = text.StartsWith("const ", StringComparison.Ordinal);
-        if (isConstant)
+        isConstant = false; // a local const is a local: ConvertLocalDeclaration writes `Const` and records it as a constant
+        if (text.StartsWith("const ", StringComparison.Ordinal))
             text = text.Substring("const ".Length).TrimStart();
         int typeEnd = 0;
         while (typeEnd < text.Length)

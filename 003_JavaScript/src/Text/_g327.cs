@@ -67,15 +67,20 @@ internal static class _g327
         return index;
     }
 
-    // A backslash before a quote that is followed by "&" or the end of the text closes a VB string ("C:\" & x).
-    private static bool EndsVBString(string text, int quote)
+    // A backslash before a quote that is followed by "&" or by an even number of other quotes closes a VB string
+    // ("C:\" & x, F("\", G("a")), "\"c): C# text would need one more quote to close the string.
+    internal static bool EndsVBString(string text, int quote)
     {
         if (quote >= text.Length || text[quote] != '"')
             return false;
         int next = quote + 1;
         while (next < text.Length && text[next] == ' ')
             next++;
-        return next == text.Length || text[next] == '&';
+        int quotes = 0;
+        for (int i = quote + 1; i < text.Length; i++)
+            if (text[i] == '"' && text[i - 1] != '\\')
+                quotes++;
+        return quotes % 2 == 0 || text[next] == '&';
     }
 
     // For each character, whether it lies inside a string or char literal.

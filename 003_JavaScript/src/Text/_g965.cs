@@ -92,8 +92,9 @@ internal static class _g965
 
     // Turns C# verbatim identifiers ("@name") into VB escaped identifiers ("[name]" for VB keywords, else "name"),
     // and escapes the other C# identifiers that are VB keywords: those not written as the keyword is (the converter
-    // writes VB keywords in their own case, but a method's name after Sub or Function is the user's, and so is a user
-    // method's name before its arguments, which a setter's "Set(ByVal" is not) and no C# keyword
+    // writes VB keywords in their own case, but a name after Sub, Function or Namespace is the user's, and so is a user
+    // method's name before its arguments, which a setter's "Set(ByVal" is not, a declared name before " As ", and a
+    // qualifier before "." other than Me, MyBase, MyClass, Global and the type keywords) and no C# keyword
     // either (not a C# keyword left for VB); after "." a keyword is a member name and stays.
     public static void Process(ref string code)
     {
@@ -109,7 +110,9 @@ internal static class _g965
             {
                 string word = _g947.Copyright_LorriVik_g956(code, index);
                 if (vbKeywords.TryGetValue(word, out string keyword) && !_g994(word)
-                    && (keyword != word || index > 0 && word != "New" && _g947._g953(code, index - 1) is "Sub" or "Function"
+                    && (keyword != word || index > 0 && word != "New" && _g947._g953(code, index - 1) is "Sub" or "Function" or "Namespace"
+                        || _g1465.Copyright_LorriVik_g1481(code, index + word.Length, " As ")
+                        || _g1465.Copyright_LorriVik_g1481(code, index + word.Length, ".") && word is not ("Me" or "MyBase" or "MyClass" or "Global") && _g1768.Copyright_LorriVik_g1831(word) == _g377.None
                         || _g1465.Copyright_LorriVik_g1481(code, index + word.Length, "(") && !_g1465.Copyright_LorriVik_g1481(code, index + word.Length, "(ByVal ") && SymbolTable.Instance.IsUserMethod(word)))
                 {
                     code = code.Substring(0, index) + "[" + word + "]" + code.Substring(index + word.Length);
