@@ -30,8 +30,8 @@ public class ConverterTests
 
         Assert.Equal("\tPublic Function Count(ByVal count_Renamed As Integer) As Integer", lines[2]);
         Assert.Equal("\t\tReturn count_Renamed", lines[3]);
-        Assert.Equal("\t\tDim count As Integer = 2", lines[6]);
-        Assert.Equal("\t\tDim total_Renamed As Integer = count", lines[8]);
+        Assert.Equal("\t\tDim count_Renamed As Integer = 2", lines[6]);
+        Assert.Equal("\t\tDim total_Renamed As Integer = count_Renamed", lines[8]);
         Assert.Equal("\t\tReturn total_Renamed", lines[9]);
     }
 

@@ -34,6 +34,10 @@ public class DeclarationConversionTests
     // a member of a generic .NET interface
     [InlineData("public class Money : IComparable<Money>\r{\r\tpublic int CompareTo(Money other)\r\t{\r\t\treturn 0;\r\t}\r}",
         "Public Class Money\r\tImplements IComparable(Of Money)\r\r\tPublic Function CompareTo(ByVal other As Money) As Integer Implements IComparable(Of Money).CompareTo\r\t\tReturn 0\r\tEnd Function\rEnd Class")]
+    // members of a generic interface that take its type parameter, implemented for a type parameter and for int,
+    // and one that returns a generic type
+    [InlineData("interface IBag<T>\n{\n\tvoid Add(T item);\n\tT[] Copy(T[] extra);\n\tList<string> Names();\n}\nclass Pairs<K, V> : IBag<V>\n{\n\tpublic void Add(V item) { }\n\tpublic V[] Copy(V[] extra) { return extra; }\n\tpublic List<string> Names() { return null; }\n}\nclass Ints : IBag<int>\n{\n\tpublic void Add(int item) { }\n\tpublic int[] Copy(int[] extra) { return extra; }\n\tpublic List<string> Names() { return null; }\n}",
+        "Friend Interface IBag(Of T)\n\tSub Add(ByVal item As T)\n\tFunction Copy(ByVal extra() As T) As T()\n\tFunction Names() As List(Of String)\nEnd Interface\nFriend Class Pairs(Of K, V)\n\tImplements IBag(Of V)\n\n\tPublic Sub Add(ByVal item As V) Implements IBag(Of V).Add\n\tEnd Sub\n\tPublic Function Copy(ByVal extra() As V) As V() Implements IBag(Of V).Copy\n\t\tReturn extra\n\tEnd Function\n\tPublic Function Names() As List(Of String) Implements IBag(Of V).Names\n\t\tReturn Nothing\n\tEnd Function\nEnd Class\nFriend Class Ints\n\tImplements IBag(Of Integer)\n\n\tPublic Sub Add(ByVal item As Integer) Implements IBag(Of Integer).Add\n\tEnd Sub\n\tPublic Function Copy(ByVal extra() As Integer) As Integer() Implements IBag(Of Integer).Copy\n\t\tReturn extra\n\tEnd Function\n\tPublic Function Names() As List(Of String) Implements IBag(Of Integer).Names\n\t\tReturn Nothing\n\tEnd Function\nEnd Class")]
     // constructors: the class name is replaced where it stands alone
     [InlineData("public class P\n{\n\tpublic P()\n\t{\n\t}\n}",
         "Public Class P\n\tPublic Sub New()\n\tEnd Sub\nEnd Class")]
@@ -43,6 +47,9 @@ public class DeclarationConversionTests
         "Public Class Item\n\tPublic Property Name As String\n\tPublic Sub New(ByVal name_Renamed As String)\n\t\tName = name_Renamed\n\tEnd Sub\nEnd Class")]
     [InlineData("public class A\n{\n\tpublic A() { }\n}\npublic struct Pt\n{\n\tpublic int X;\n\tpublic Pt(int x)\n\t{\n\t\tX = x;\n\t}\n}",
         "Public Class A\n\tPublic Sub New()\n\tEnd Sub\nEnd Class\nPublic Structure Pt\n\tPublic X As Integer\n\tPublic Sub New(ByVal x_Renamed As Integer)\n\t\tX = x_Renamed\n\tEnd Sub\nEnd Structure")]
+    // so are locals named like a method
+    [InlineData("public class S\n{\n\tint Max()\n\t{\n\t\treturn 1;\n\t}\n\tint Twice()\n\t{\n\t\tint max = Max();\n\t\treturn max * 2;\n\t}\n}",
+        "Public Class S\n\tPrivate Function Max() As Integer\n\t\tReturn 1\n\tEnd Function\n\tPrivate Function Twice() As Integer\n\t\tDim max_Renamed As Integer = Max()\n\t\tReturn max_Renamed * 2\n\tEnd Function\nEnd Class")]
     // identifiers that are VB keywords are escaped: a local, a method where it is declared and called (not a setter)
     [InlineData("void M()\n{\n\tint next = 1;\n\tConsole.WriteLine(next);\n}",
         "Private Sub M()\n\tDim [next] As Integer = 1\n\tConsole.WriteLine([next])\nEnd Sub")]

@@ -87,6 +87,9 @@ public class MultiLineStatementTests
     // a statement continued on lines that start with . or an operator
     [InlineData("void M(List<int> numbers)\r{\r\tList<int> big = numbers\r\t\t.Where(n => n > 2)\r\t\t.ToList();\r\tstring message = \"found \"\r\t\t+ big.Count;\r}",
         "Private Sub M(ByVal numbers As List(Of Integer))\r\tDim big As List(Of Integer) = numbers.Where(Function(n) n > 2).ToList()\r\tDim message As String = \"found \" & big.Count\rEnd Sub")]
+    // constructor initializers on the line after the header are left out as on the header line
+    [InlineData("public class B : A\r{\r\tpublic B()\r\t\t: this(7)\r\t{\r\t}\r\tpublic B(int n)\r\t\t: base(\"p\")\r\t{\r\t\tCount = n;\r\t}\r}",
+        "Public Class B\r\tInherits A\r\r\tPublic Sub New()\r\tEnd Sub\r\tPublic Sub New(ByVal n As Integer)\r\t\tCount = n\r\tEnd Sub\rEnd Class")]
     // initializers: brace on the next line, inside an argument
     [InlineData("void M()\r{\r\tvar names = new List<string>\r\t{\r\t\t\"a\",\r\t\t\"b\"\r\t};\r}",
         "Option Infer On\r\rPrivate Sub M()\r\tDim names = New List(Of String) From {\"a\", \"b\"}\rEnd Sub")]

@@ -227,7 +227,7 @@ internal sealed partial class SymbolTable
         }
         // a member named like the local but for case would be read as the local in VB (not a field renamed anyway,
         // nor when a field has the local's own name: the local would get that field's new name)
-        else if ((HasFieldDifferingInCase(name, out VariableSymbol field) && field.NewName.Length == 0 || HasPropertyDifferingInCase(name)) && !IsField(name))
+        else if ((HasFieldDifferingInCase(name, out VariableSymbol field) && field.NewName.Length == 0 || HasMethodDifferingInCase(name) || HasPropertyDifferingInCase(name)) && !IsField(name))
         {
             renameReason = RenameReason.Required;
         }
@@ -367,7 +367,8 @@ internal sealed partial class SymbolTable
                 continue;
             }
             parameters.Add(parameter);
-            parameterTypes.Add(DeclarationParser.Copyright_LorriVik_g646(parameter.TypeName, parameter.GenericPart, parameter.ArraySuffix, false, -1, -1));
+            bool isTypeParameter = _g921._g928(_g2614.Instance._g1234, parameter.TypeName, parameter.GenericPart, out int typeParameterIndex, out int typeParameterOwner);
+            parameterTypes.Add(DeclarationParser.Copyright_LorriVik_g646(parameter.TypeName, parameter.GenericPart, parameter.ArraySuffix, isTypeParameter, typeParameterIndex, typeParameterOwner));
             parameterCount++;
             if (parameter.IsParamArray)
             {

@@ -145,11 +145,12 @@ internal static class _g921
         return result.ToString();
     }
 
-    // Whether typeName is a type parameter of the current method (owner 0) or type (owner 1); scopes lists
-    // the method's and the type's type parameters.
-    public static bool _g928(IReadOnlyList<IReadOnlyList<string>> scopes, string typeName, string typeArguments, out int index, out int owner)
+    // Whether typeName is a type parameter of the current method or type; scopes lists the method's and the
+    // type's type parameters. Gives its position among the method's or the type's (the other -1), as the member
+    // keys (Copyright_LorriVik_g646) take them.
+    public static bool _g928(IReadOnlyList<IReadOnlyList<string>> scopes, string typeName, string typeArguments, out int methodIndex, out int typeIndex)
     {
-        index = owner = -1;
+        methodIndex = typeIndex = -1;
         if (typeArguments.Length > 0 || scopes == null)
             return false;
         for (int scope = 0; scope < scopes.Count; scope++)
@@ -158,8 +159,10 @@ internal static class _g921
             {
                 if (scopes[scope][i] == typeName)
                 {
-                    index = i;
-                    owner = scope;
+                    if (scope == 0)
+                        methodIndex = i;
+                    else
+                        typeIndex = i;
                     return true;
                 }
             }

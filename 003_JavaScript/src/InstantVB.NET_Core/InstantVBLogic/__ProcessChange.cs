@@ -660,7 +660,7 @@ internal static class MethodHeaderConverter
                         else
                             isTypeParameter = false;
 
-                        returnTypeKey = Copyright_LorriVik_g586.Copyright_LorriVik_g646(typeName, typeArguments, typeRank, isTypeParameter, typeParameterIndex, typeParameterOwner);
+                        returnTypeKey = Copyright_LorriVik_g586.Copyright_LorriVik_g646(typeName, typeNameArguments, typeRank, isTypeParameter, typeParameterIndex, typeParameterOwner);
                     }
 
                     optionalDefaults = null;
@@ -738,7 +738,7 @@ internal static class MethodHeaderConverter
                             else
                                 isTypeParameter = false;
 
-                            returnTypeKey = Copyright_LorriVik_g586.Copyright_LorriVik_g646(typeName, typeArguments, typeRank, isTypeParameter, typeParameterIndex, typeParameterOwner);
+                            returnTypeKey = Copyright_LorriVik_g586.Copyright_LorriVik_g646(typeName, typeNameArguments, typeRank, isTypeParameter, typeParameterIndex, typeParameterOwner);
                         }
 
                         implementedInterface = "";
