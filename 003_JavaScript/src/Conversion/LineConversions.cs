@@ -39,8 +39,8 @@ internal static class LineConversions
     }
 
     /// <summary>
-    /// A statement whose parentheses or brackets are still open, or whose next line starts with `:` (a constructor
-    /// initializer, a base list, a conditional's else part), continues on the next lines: they are joined
+    /// A statement whose parentheses or brackets are still open, or (other than a type's header) whose next line
+    /// starts with `:` (a constructor initializer, a conditional's else part), continues on the next lines: they are joined
     /// (and become "ignore"); their trailing comments are kept. Lines that open a brace block (lambdas,
     /// initializers) are left to the lambda and initializer handling.
     /// </summary>
@@ -49,7 +49,7 @@ internal static class LineConversions
         JoinAttributeLines(ref line, lines, lineIndex);
         int depth = OpenBracketCount(line);
         int next = lineIndex + 1;
-        while (next < lines.Count && (depth > 0 || lines[next].TrimStart().StartsWith(':')) && line.IndexOf('{') == -1)
+        while (next < lines.Count && (depth > 0 || lines[next].TrimStart().StartsWith(':') && !DeclarationParser.IsTypeDeclaration(line)) && line.IndexOf('{') == -1)
         {
             if (lines[next].IndexOf('{') > -1 || !JoinLine(ref line, lines, next, ref trailingComment))
                 return;
