@@ -807,8 +807,9 @@ internal static class DeclarationParser
     /// <summary>Key of a parameter or return type for signature comparisons ("T0"/"M0" for type parameters).</summary>
     public static string Copyright_LorriVik_g646(string typeName, string firstPart, string secondPart, bool isGenericParameter, int methodIndex, int typeIndex)
     {
-        bool firstIsGeneric = firstPart.Contains('<') || firstPart.Contains("Of ", StringComparison.Ordinal); // callers give (generic, array) or (array, generic)
-        string genericPart = firstIsGeneric ? firstPart : secondPart.Contains('<') || secondPart.Contains("Of ", StringComparison.Ordinal) ? secondPart : "";
+        static bool IsGenericPart(string part) => part.Contains('<') || part.Contains("Of ", StringComparison.Ordinal);
+        bool firstIsGeneric = IsGenericPart(firstPart); // callers give (generic, array) or (array, generic)
+        string genericPart = firstIsGeneric ? firstPart : IsGenericPart(secondPart) ? secondPart : "";
         string arrayPart = firstIsGeneric ? secondPart : genericPart.Length > 0 ? firstPart : firstPart + secondPart;
         string arrayKey = _g1536._g1612(arrayPart);
         if (isGenericParameter)

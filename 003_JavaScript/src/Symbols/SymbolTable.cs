@@ -153,8 +153,8 @@ internal sealed partial class SymbolTable
         {
             // the member key's return type part, built as ConvertMethodHeader builds it for the lookup
             _g1536._g1578(returnType, out string typeName, out string typeArguments, out string arraySuffix);
-            bool isTypeParameter = _g921._g928(_g2614.Instance._g1234, typeName, typeArguments, out int typeParameterIndex, out int typeParameterOwner);
-            returnType = DeclarationParser.Copyright_LorriVik_g646(typeName, typeArguments, arraySuffix, isTypeParameter, typeParameterIndex, typeParameterOwner);
+            bool isTypeParameter = _g921._g928(_g2614.Instance._g1234, typeName, typeArguments, out int methodIndex, out int typeIndex);
+            returnType = DeclarationParser.Copyright_LorriVik_g646(typeName, typeArguments, arraySuffix, isTypeParameter, methodIndex, typeIndex);
         }
         bool canRead = true;
         bool canWrite = true;
@@ -367,8 +367,8 @@ internal sealed partial class SymbolTable
                 continue;
             }
             parameters.Add(parameter);
-            bool isTypeParameter = _g921._g928(_g2614.Instance._g1234, parameter.TypeName, parameter.GenericPart, out int typeParameterIndex, out int typeParameterOwner);
-            parameterTypes.Add(DeclarationParser.Copyright_LorriVik_g646(parameter.TypeName, parameter.GenericPart, parameter.ArraySuffix, isTypeParameter, typeParameterIndex, typeParameterOwner));
+            bool isTypeParameter = _g921._g928(_g2614.Instance._g1234, parameter.TypeName, parameter.GenericPart, out int methodIndex, out int typeIndex);
+            parameterTypes.Add(DeclarationParser.Copyright_LorriVik_g646(parameter.TypeName, parameter.GenericPart, parameter.ArraySuffix, isTypeParameter, methodIndex, typeIndex));
             parameterCount++;
             if (parameter.IsParamArray)
             {
