@@ -71,7 +71,7 @@ public class ConverterTests
 
         Assert.StartsWith("' INSTANT VB NOTE: 'name' was renamed since Visual Basic does not allow fields", lines[1]);
         Assert.Equal("\tPrivate name_Renamed As String", lines[2]);
-        Assert.Equal("\t\tMe.name_Renamed = name", lines[4]);
+        Assert.Equal("\t\tMe.name_Renamed = name_Renamed", lines[4]);
         Assert.Equal("\t\t\tReturn name_Renamed", lines[8]);
     }
 }

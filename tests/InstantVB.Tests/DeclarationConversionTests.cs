@@ -58,6 +58,12 @@ public class DeclarationConversionTests
     // a namespace, a field, a property and a qualifier named like VB keywords
     [InlineData("namespace Lib\n{\npublic class Node\n{\n\tpublic Node Next;\n\tpublic int End { get; set; }\n\tpublic Array All()\n\t{\n\t\treturn Enum.GetValues(typeof(Color));\n\t}\n}\n}",
         "Namespace [Lib]\nPublic Class Node\n\tPublic [Next] As Node\n\tPublic Property [End] As Integer\n\tPublic Function All() As Array\n\t\tReturn [Enum].GetValues(GetType(Color))\n\tEnd Function\nEnd Class\nEnd Namespace")]
+    // enum members named like VB keywords
+    [InlineData("enum Command { Start, Stop, Next, End }",
+        "Enum Command\n\tStart\n\t[Stop]\n\t[Next]\n\t[End]\nEnd Enum")]
+    // a parameter named like a field and, but for case, like a property
+    [InlineData("public class T\n{\n\tprivate double celsius;\n\tpublic T(double celsius)\n\t{\n\t\tCelsius = celsius;\n\t}\n\tpublic double Celsius { get { return celsius; } set { celsius = value; } }\n}",
+        "Public Class T\n\' INSTANT VB NOTE: \'celsius\' was renamed since Visual Basic does not allow fields to have the same case-insensitive name as other class members:\n\tPrivate celsius_Renamed As Double\n\tPublic Sub New(ByVal celsius_Renamed As Double)\n\t\tCelsius = celsius_Renamed\n\tEnd Sub\n\tPublic Property Celsius As Double\n\t\tGet\n\t\t\tReturn celsius_Renamed\n\t\tEnd Get\n\t\tSet(ByVal value As Double)\n\t\t\tcelsius_Renamed = value\n\t\tEnd Set\n\tEnd Property\nEnd Class")]
     // a local constant
     [InlineData("void M()\n{\n\tconst string unit = \"kg\";\n\tint k = 4;\n\tConsole.Write(k + unit);\n}",
         "Private Sub M()\n\tConst unit As String = \"kg\"\n\tDim k As Integer = 4\n\tConsole.Write(k & unit)\nEnd Sub")]

@@ -32,6 +32,12 @@ public class ExpressionConversionTests
         "Private Function M(ByVal ch As Char) As Char\n\tReturn ChrW(AscW(ch) + 1)\nEnd Function")]
     [InlineData("void M(char ch)\r{\r\tch++;\r}",
         "Private Sub M(ByVal ch As Char)\n\tch = ChrW(AscW(ch) + 1)\nEnd Sub")]
+    // a char that is a call's argument is not the operand of the operator after the call
+    [InlineData("int M(string s, char c)\r{\r\treturn s.IndexOf(c) + (c);\r}",
+        "Private Function M(ByVal s As String, ByVal c As Char) As Integer\n\tReturn s.IndexOf(c) + AscW((c))\nEnd Function")]
+    // a value typed by a type parameter is concatenated by its ToString(): a field, a property, a method's parameter
+    [InlineData("class Box<T>\r{\r\tT item;\r\tpublic T First { get; set; }\r\tpublic string Show<U>(U extra)\r\t{\r\t\treturn \"<\" + item + \", \" + First + \", \" + extra;\r\t}\r}",
+        "Friend Class Box(Of T)\n\tPrivate item As T\n\tPublic Property First As T\n\tPublic Function Show(Of U)(ByVal extra As U) As String\n\t\tReturn \"<\" & item.ToString() & \", \" & First.ToString() & \", \" & extra.ToString()\n\tEnd Function\nEnd Class")]
     // an indexed list is concatenated by its element, not by the list
     [InlineData("void M(List<int> xs)\r{\r\tConsole.Write(\" \" + xs[0]);\r}",
         "Private Sub M(ByVal xs As List(Of Integer))\n\tConsole.Write(\" \" & xs(0))\nEnd Sub")]

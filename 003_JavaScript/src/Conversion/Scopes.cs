@@ -81,8 +81,8 @@ internal sealed class Scopes
     }
 
     /// <summary>
-    /// Each use of a local (or parameter) of the statement gets the rules of its type (MemberTypeInfo): a char in
-    /// arithmetic gets AscW, an enum concatenated to a string gets ToString(), a string's `+` becomes `&amp;`.
+    /// Each use of a local (or parameter), field or property of the statement gets the rules of its type (MemberTypeInfo):
+    /// a char in arithmetic gets AscW, an enum or object concatenated to a string gets ToString(), a string's `+` becomes `&amp;`.
     /// </summary>
     public void ConvertLocalStatement(ref string line, bool isLocalDeclaration, _g2323 converter)
     {
@@ -90,13 +90,15 @@ internal sealed class Scopes
         while ((index = FindIdentifier(line, index + 1, out string name)) > -1)
         {
             int end = index + name.Length;
-            VariableSymbol local = (index == 0 || line[index - 1] != '.') && IsLocalVariable(name) ? SymbolTable.Instance.FindVariable(name) : null;
-            if (local != null)
+            bool unqualified = index == 0 || line[index - 1] != '.';
+            VariableSymbol local = unqualified && IsLocalVariable(name) ? SymbolTable.Instance.FindVariable(name) : null;
+            string memberType = "";
+            if (local != null || unqualified && SymbolTable.Instance._g220(name, _g2614.Instance.CurrentTypeName, out memberType))
             {
-                _g1536._g1578(local.TypeText, out string typeName, out string typeArguments, out string arraySuffix);
+                _g1536._g1578(local?.TypeText ?? memberType, out string typeName, out string typeArguments, out string arraySuffix);
                 int tail = line.Length - end;
-                MemberTypeInfo.ConvertMemberExpression(new MemberTypeInfo(typeName, local.TypeArguments.Length > 0 ? local.TypeArguments : typeArguments,
-                    local.ArraySuffix.Length > 0 ? local.ArraySuffix : arraySuffix, new _g939(), false), ref line, ref index, ref end, _g2614.Instance._g1244());
+                MemberTypeInfo.ConvertMemberExpression(new MemberTypeInfo(typeName, local?.TypeArguments.Length > 0 ? local.TypeArguments : typeArguments,
+                    local?.ArraySuffix.Length > 0 ? local.ArraySuffix : arraySuffix, new _g939(), false), ref line, ref index, ref end, _g2614.Instance._g1244());
                 end = System.Math.Max(end, line.Length - tail); // past what the rules wrote (a whole-line rewrite keeps no index)
             }
             index = end - 1;

@@ -21,9 +21,9 @@ internal static class TypeConversionRules
         _g303 typeInfo = OperationSupport.Instance.FindTypeByName(typeName, -1);
         if (typeInfo == null)
         {
-            // a class or interface of the converted code
+            // a class or interface of the converted code, or a type parameter of the current type or method
             ClassScope userType = SymbolTable.Instance.FindTypeByName(typeName);
-            return userType != null ? userType.Kind == _g378.ClassType : SymbolTable.Instance._g654(typeName, 0);
+            return userType != null ? userType.Kind == _g378.ClassType : SymbolTable.Instance._g654(typeName, 0) || _g921._g928(_g2614.Instance._g1234, typeName, "", out _, out _);
         }
         return (typeInfo._g307 == _g378.ClassType || typeInfo._g307 == _g378.InterfaceType) && typeInfo._g308 != "System.String" && typeInfo._g308 != "System.Object";
     }

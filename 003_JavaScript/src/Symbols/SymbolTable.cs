@@ -225,9 +225,9 @@ internal sealed partial class SymbolTable
         {
             renameReason = RenameReason.SameNameLocalAsMethodGenericTypeParameter;
         }
-        // a member named like the local but for case would be read as the local in VB (not a field renamed anyway,
-        // nor when a field has the local's own name: the local would get that field's new name)
-        else if ((HasFieldDifferingInCase(name, out VariableSymbol field) && field.NewName.Length == 0 || HasMethodDifferingInCase(name) || HasPropertyDifferingInCase(name)) && !IsField(name))
+        // a member named like the local but for case would be read as the local in VB (not a field renamed anyway);
+        // a field with the local's own name is reached through Me, as in C#
+        else if (HasFieldDifferingInCase(name, out VariableSymbol field) && field.NewName.Length == 0 || HasMethodDifferingInCase(name) || HasPropertyDifferingInCase(name))
         {
             renameReason = RenameReason.Required;
         }

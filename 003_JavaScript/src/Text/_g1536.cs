@@ -655,10 +655,13 @@ internal static partial class _g1536
         return trimmed.StartsWith('(') && _g327._g332(trimmed, 0) == trimmed.Length - 1;
     }
 
-    // The range [start, end) is enclosed by a matching pair of parentheses.
+    // The range [start, end) is enclosed by a matching pair of parentheses that group it, not those of a call ("f(x)").
     public static bool IsWithinParentheses(string expression, int start, int end)
     {
-        return start > 0 && end < expression.Length && expression[start - 1] == '(' && _g327._g332(expression, start - 1) == end;
+        if (start <= 0 || end >= expression.Length || expression[start - 1] != '(' || _g327._g332(expression, start - 1) != end)
+            return false;
+        string before = expression.Substring(0, start - 1).TrimEnd();
+        return before.Length == 0 || !_g947._g949(before[^1]) || _g965._g984(before);
     }
 
     // Array rank suffix to VB form: "[]" -> "()", "[,][]" -> "(,)()"; blanks are dropped, "?" kept.

@@ -144,7 +144,8 @@ namespace ClassTranslator
         };
 
         public static bool IsKeyword(string word) => _g965._g983(word);
-        public static bool IsReservedWord(string word) => _g965._g994(word);
+        // A name that VB reserves: the enum member writer marks it "@name", which Process then writes "[name]".
+        public static bool IsReservedWord(string word) => _g965._g983(word);
         public static bool IsClosingDelimiter(string word) => closingDelimiters.Contains(word.Trim());
     }
 }
