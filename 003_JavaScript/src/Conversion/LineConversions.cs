@@ -77,10 +77,11 @@ internal static class LineConversions
             string before = trimmed.Substring(0, trimmed.Length - 1).TrimEnd();
             return !_g514.IsBlockHeader(before) && (before.EndsWith('=') || _g1465._g1507(before, "new", 0, true) > -1);
         }
-        if (nextLine.TrimStart().StartsWith('{')) // after a statement or a variable declaration, not after a header
+        string following = nextLine.TrimStart();
+        if (following.StartsWith('{')) // after a statement or a variable declaration, not after a header
             return _g1465._g1507(trimmed, "new", 0, true) > -1 && !_g514.IsBlockHeader(trimmed)
                 && DeclarationParser.Categorize(trimmed, true, Types.Instance.GetCurrentTypeName(), false, out _) is StatementType.None or StatementType.FieldDeclaration;
-        string following = nextLine.TrimStart(); // the next line goes on with `.Member` or a binary operator (not a comment, ++ or --)
+        // the next line goes on with `.Member` or a binary operator (not a comment, ++ or --)
         if (following.StartsWith('.') || _g1536.OperatorAfter(following, 0, out _).Length > 0 && !(following.StartsWith("//") || following.StartsWith("/*") || following.StartsWith("++") || following.StartsWith("--")))
             return true;
         int from = _g1465._g1507(trimmed, "from", 0, true);
@@ -116,7 +117,8 @@ internal static class LineConversions
         _g358._g367(ref continuation, out comment);
         if (comment.Length > 0)
             trailingComment = trailingComment.Length > 0 ? trailingComment + " " + comment.TrimStart() : comment;
-        line = line.TrimEnd() + (continuation.TrimStart().StartsWith('.') ? "" : " ") + continuation.Trim();
+        continuation = continuation.Trim();
+        line = line.TrimEnd() + (continuation.StartsWith('.') ? "" : " ") + continuation;
         lines[next] = "ignore";
         return true;
     }
