@@ -72,6 +72,9 @@ public class ExpressionConversionTests
     [InlineData(
         "class Program\r\n{\r\n    static void Main()\r\n    {\r\n        Func<int, int> square = delegate (int v)\r\n        {\r\n            int r = v * v;\r\n            return r;\r\n        };\r\n        Action show = delegate { Console.Write(1); Console.Write(2); };\r\n    }\r\n}",
         "Friend Class Program\r\n    Shared Sub Main()\r\n        Dim square As Func(Of Integer, Integer) = Function(v As Integer)\r\n        \tDim r As Integer = v * v\r\n        \tReturn r\r\n        End Function\r\n        Dim show As Action = Sub()\r\n        \tConsole.Write(1)\r\n        \tConsole.Write(2)\r\n        End Sub\r\n    End Sub\r\nEnd Class")]
+    // a delegate created from a delegate creation around a lambda: the lambda's call keeps its own closing parenthesis
+    [InlineData("void M()\r{\r\tAction a = new Action(new Action(() => Console.WriteLine(1, 2)));\r}",
+        "Private Sub M()\n\tDim a As New Action(Sub() Console.WriteLine(1, 2))\nEnd Sub")]
     // events: a lambda subscribed with += becomes AddHandler; so does a method group after a class with a one-line constructor
     [InlineData(
         "class Program\r\n{\r\n    static void Main()\r\n    {\r\n        c.Changed += (sender, n) => Console.WriteLine(n);\r\n    }\r\n}",

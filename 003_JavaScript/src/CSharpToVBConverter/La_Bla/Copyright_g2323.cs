@@ -530,7 +530,7 @@ internal sealed partial class _g2323
                             int innerParen = argList[0].IndexOf('(');
                             if (_g327._g332(argList[0], innerParen) == argList[0].AsSpan().TrimEnd().Length - 1)
                             {
-                                argList[0] = argList[0].Substring(innerParen + 1).TrimEnd([')', ' ']);
+                                argList[0] = argList[0].Substring(innerParen + 1, _g327._g332(argList[0], innerParen) - innerParen - 1);
                                 int closeParen = _g327._g332(line, openParen);
                                 line = _g1432._g1437(line, openParen + 1, closeParen - openParen - 1, argList[0]);
                             }
