@@ -403,7 +403,7 @@ internal sealed partial class SymbolTable : SymbolTableBase
         string matchingTypeName;
         string upperName;
         matchingTypeName = FindTypeForCapitalizedName(name, out upperName);
-        VariableSymbol local = new(name, false, "", "", typeText, newName, renameReason, blockLevel, isConstant, false, initialValue, arraySuffix, false, false, false, upperName, matchingTypeName);
+        VariableSymbol local = new(name, false, "", "", typeText, newName, renameReason, blockLevel, false, isConstant, initialValue, arraySuffix, false, false, false, upperName, matchingTypeName);
         if (IsReservedLocal(name))
         {
             LocalRegistry.RemoveLocal(name, _locals);

@@ -48,13 +48,13 @@ internal static partial class PostConversionAction
 				if (ConversionOptions.languageCompatibility || !ToResourcesXmlTypes.Instance.ContainsKey(name))
 				{
 					int position = -1;
-					while ((position = DelegateRemoval.IndexOf(content, name, position + 1, true)) > -1)
+					while ((position = DelegateRemoval.IndexOfWord(content, name, position + 1, true)) > -1)
 					{
 						if (AppCore.terminationRequested) return;
 
 						if (!CommonTypeResolution.IsMemberName(content, position, name, false))
 						{
-							content = DelegateRemoval.Replace(content, name, classNames[name], true, true);
+							content = TextFunctions.ReplaceAt(content, position, name.Length, classNames[name]);
 						}
 					}
 				}
