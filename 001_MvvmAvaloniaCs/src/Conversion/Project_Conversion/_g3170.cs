@@ -1178,6 +1178,7 @@ internal static class ProjectConversion
 		if (skipProject)
 			return;
 
+		projectFileData = resolvedProjectFileData;
 		CollectProjectFiles(ref projectFileData, projectFolder, codeFiles, codeFolders, markupFiles, markupFolders, otherFiles, otherFolders);
 	}
 
