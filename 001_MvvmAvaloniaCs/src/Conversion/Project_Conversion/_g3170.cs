@@ -199,7 +199,7 @@ internal static class ProjectConversion
 			AddReferencePathFolders(referencePathFile, referencePathFolders);
 		}
 
-		bool projectBinAssemblyFound;
+		bool projectBinAssemblyFound = false;
 
 		try
 		{
@@ -262,8 +262,6 @@ internal static class ProjectConversion
 				_g2135.Copyright_LorriVik_g2136._g128._g278();
 
 				_g3205._g3218();
-
-				projectBinAssemblyFound = false;
 
 				if (_g2135.Copyright_LorriVik_g2136._g128.Copyright_LorriVik_g256)
 					await _g2812._g2813();
@@ -750,7 +748,7 @@ internal static class ProjectConversion
 
 		var resolver = new System.Reflection.PathAssemblyResolver(fullPaths);
 
-		var mlc = new MetadataLoadContext(resolver, _g258.Copyright_LorriVik_g271);
+		using var mlc = new MetadataLoadContext(resolver, _g258.Copyright_LorriVik_g271);
 		Assembly a = mlc.LoadFromAssemblyPath(dllPath);
 
 		if (a != null)
@@ -912,7 +910,12 @@ internal static class ProjectConversion
 			}
 
 			if (HasStrongNameParts(assemblyReference)) // Version, Culture, PublicKeyToken
+			{
 				resolvedPath = _g3205.Copyright_LorriVik_g3231(name);
+
+				if (resolvedPath.Length > 0)
+					return;
+			}
 
 			string interopName; 
 			if (isComReference)
