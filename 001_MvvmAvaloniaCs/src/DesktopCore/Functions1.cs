@@ -15,7 +15,7 @@ internal static class fLaunch
     // Launches an application.
     public static void RunApplication(String fileName)
     {
-        var app = new Process() { StartInfo = { FileName = fileName, UseShellExecute = true, CreateNoWindow = true } };
+        using var app = new Process() { StartInfo = { FileName = fileName, UseShellExecute = true, CreateNoWindow = true } };
         app.Start();
         app.WaitForExit();
     }
