@@ -135,6 +135,26 @@ public class ProjectConversionTests
         Assert.Equal(new[] { "Namespace Demo", "    Public Class Helper", "    End Class", "End Namespace" }, Lines(Path.Combine(target, "Common", "Helper.vb")));
     }
 
+    // A code file that the project includes by a path with backslashes, as Visual Studio writes it, is converted on any system.
+    [AvaloniaFact]
+    public void ACodeFileIncludedByABackslashPathIsConverted()
+    {
+        string source = NewFolder();
+        string target = NewFolder();
+        Directory.CreateDirectory(Path.Combine(source, "Demo"));
+        string project = WriteProject(Path.Combine(source, "Demo"));
+        File.WriteAllText(project, File.ReadAllText(project).Replace("</Project>", "  <ItemGroup>\r\n    <Compile Include=\"..\\Common\\Helper.cs\" />\r\n  </ItemGroup>\r\n</Project>"));
+        Directory.CreateDirectory(Path.Combine(source, "Common"));
+        File.WriteAllText(Path.Combine(source, "Common", "Helper.cs"), "namespace Demo\r\n{\r\n    public class Helper\r\n    {\r\n    }\r\n}\r\n");
+        var window = new Dorbevo.MainWindow();
+        window.Show();
+
+        var messages = Convert(window, project, Path.Combine(target, "Demo"), "The conversion is complete");
+
+        Assert.StartsWith("The conversion is complete: 4 files converted", messages.Last());
+        Assert.True(File.Exists(Path.Combine(target, "Common", "Helper.vb")));
+    }
+
     [AvaloniaFact]
     public void ConvertOfASolutionWritesTheVBSolutionAndItsProjectsAndItsHistoryRowCountsThem()
     {
