@@ -114,16 +114,20 @@ public class ProjectConversionTests
         historyWindow.Close();
     }
 
-    // A code file that the project includes through a local targets file that it imports is converted with the others.
-    [AvaloniaFact]
-    public void ACodeFileIncludedByAnImportedTargetsFileIsConverted()
+    // A code file outside the project's folder is converted with the others: included by the project with backslashes,
+    // as Visual Studio writes them, or through a local targets file that the project imports.
+    [AvaloniaTheory]
+    [InlineData("  <ItemGroup>\r\n    <Compile Include=\"..\\Common\\Helper.cs\" />\r\n  </ItemGroup>\r\n", null)]
+    [InlineData("  <Import Project=\"Shared.targets\" />\r\n", "<Project>\r\n  <ItemGroup>\r\n    <Compile Include=\"../Common/Helper.cs\" />\r\n  </ItemGroup>\r\n</Project>\r\n")]
+    public void ACodeFileIncludedFromAnotherFolderIsConverted(string projectItems, string targets)
     {
         string source = NewFolder();
         string target = NewFolder();
         Directory.CreateDirectory(Path.Combine(source, "Demo"));
         string project = WriteProject(Path.Combine(source, "Demo"));
-        File.WriteAllText(project, File.ReadAllText(project).Replace("</Project>", "  <Import Project=\"Shared.targets\" />\r\n</Project>"));
-        File.WriteAllText(Path.Combine(source, "Demo", "Shared.targets"), "<Project>\r\n  <ItemGroup>\r\n    <Compile Include=\"../Common/Helper.cs\" />\r\n  </ItemGroup>\r\n</Project>\r\n");
+        File.WriteAllText(project, File.ReadAllText(project).Replace("</Project>", projectItems + "</Project>"));
+        if (targets != null)
+            File.WriteAllText(Path.Combine(source, "Demo", "Shared.targets"), targets);
         Directory.CreateDirectory(Path.Combine(source, "Common"));
         File.WriteAllText(Path.Combine(source, "Common", "Helper.cs"), "namespace Demo\r\n{\r\n    public class Helper\r\n    {\r\n    }\r\n}\r\n");
         var window = new Dorbevo.MainWindow();
@@ -133,26 +137,6 @@ public class ProjectConversionTests
 
         Assert.StartsWith("The conversion is complete: 4 files converted", messages.Last());
         Assert.Equal(new[] { "Namespace Demo", "    Public Class Helper", "    End Class", "End Namespace" }, Lines(Path.Combine(target, "Common", "Helper.vb")));
-    }
-
-    // A code file that the project includes by a path with backslashes, as Visual Studio writes it, is converted on any system.
-    [AvaloniaFact]
-    public void ACodeFileIncludedByABackslashPathIsConverted()
-    {
-        string source = NewFolder();
-        string target = NewFolder();
-        Directory.CreateDirectory(Path.Combine(source, "Demo"));
-        string project = WriteProject(Path.Combine(source, "Demo"));
-        File.WriteAllText(project, File.ReadAllText(project).Replace("</Project>", "  <ItemGroup>\r\n    <Compile Include=\"..\\Common\\Helper.cs\" />\r\n  </ItemGroup>\r\n</Project>"));
-        Directory.CreateDirectory(Path.Combine(source, "Common"));
-        File.WriteAllText(Path.Combine(source, "Common", "Helper.cs"), "namespace Demo\r\n{\r\n    public class Helper\r\n    {\r\n    }\r\n}\r\n");
-        var window = new Dorbevo.MainWindow();
-        window.Show();
-
-        var messages = Convert(window, project, Path.Combine(target, "Demo"), "The conversion is complete");
-
-        Assert.StartsWith("The conversion is complete: 4 files converted", messages.Last());
-        Assert.True(File.Exists(Path.Combine(target, "Common", "Helper.vb")));
     }
 
     [AvaloniaFact]
