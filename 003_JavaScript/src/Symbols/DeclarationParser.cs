@@ -591,9 +591,9 @@ internal static class DeclarationParser
         }
         string after = declaration.After;
         int colonIndex = _g1465._g1504(after, ":", 0);
-        if (colonIndex == -1)
+        if (colonIndex == -1 || _g1465._g1507(after.Substring(0, colonIndex), "where", 0, true) > -1)
         {
-            return;
+            return; // no base list: a colon after `where` is a constraint's
         }
         string list = after.Substring(colonIndex + 1);
         int whereIndex = _g1465._g1507(list, "where", 0, true);
