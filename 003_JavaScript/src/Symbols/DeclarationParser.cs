@@ -310,11 +310,11 @@ internal static class DeclarationParser
         return declaration != null && declaration.Kind.Length == 0 && declaration.Modifiers.Count == 0 && declaration.Name.Length > 0 && !statementWords.Contains(declaration.Type) && declaration.After.TrimStart().StartsWith('=') && !declaration.After.TrimStart().StartsWith("=>", StringComparison.Ordinal);
     }
 
-    /// <summary>The statement declares no variable (e.g. "x=foo;" rather than "int x=foo;").</summary>
+    /// <summary>The statement declares no variable (e.g. "x=foo;" or "return x;" rather than "int x=foo;").</summary>
     public static bool _g598(string statement)
     {
         Declaration declaration = Parse(statement);
-        return declaration == null || declaration.Name.Length == 0;
+        return declaration == null || declaration.Name.Length == 0 || declaration.Type is "return" or "throw" || declaration.Type == "await" && declaration.Name != "using";
     }
 
     public static bool IsEventMember(string line) => Parse(line)?.Kind == "event";
