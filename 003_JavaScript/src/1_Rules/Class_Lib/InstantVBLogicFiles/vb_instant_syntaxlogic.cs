@@ -488,6 +488,7 @@ internal sealed partial class _g2323
                                                     if (TextUtil.IndexOfWord(Line, "fixed", 0, true) > -1 && Line.TrimEnd(';', ' ').EndsWith(']'))
                                                     {
                                                         Issues.Add(IssueType.FixedSizeBuffers);
+                                                        Line = Comments.CommentOut(Line);
                                                         done = true;
                                                         break;
                                                     }
