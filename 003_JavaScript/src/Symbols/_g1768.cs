@@ -188,21 +188,6 @@ internal static class _g1768
         return literal.Length > 0 && char.IsDigit(literal[0]) || literal.Length > 1 && literal[0] == '.' && char.IsDigit(literal[1]);
     }
 
-    /// <summary>The whole text is one numeric literal ("2.5", "0xFF", "10UL", "1e-3"), not an expression that starts with one ("1 + x").</summary>
-    private static bool IsWholeNumericLiteral(string text)
-    {
-        string literal = text.Trim().TrimStart('-', '+');
-        for (int index = 0; index < literal.Length; index++)
-        {
-            bool isExponentSign = literal[index] is '-' or '+' && index > 0 && literal[index - 1] is 'e' or 'E' && !literal.StartsWith("0x", StringComparison.OrdinalIgnoreCase);
-            if (!_g947._g949(literal[index]) && literal[index] != '.' && !isExponentSign)
-            {
-                return false;
-            }
-        }
-        return true;
-    }
-
     /// <summary>VB type name of a numeric literal by its suffix and form.</summary>
     private static string NumericLiteralType(string literal)
     {
@@ -255,7 +240,7 @@ internal static class _g1768
         {
             LiteralKind.String => _g1465._g1487(text) ? "String" : "",
             LiteralKind.Char => "Char",
-            LiteralKind.Numeric => IsWholeNumericLiteral(text) ? NumericLiteralType(text) : "",
+            LiteralKind.Numeric => _g815._g147(text) ? NumericLiteralType(text) : "",
             _ => text is "true" or "false" or "True" or "False" ? "Boolean" : ""
         };
         if (literalType.Length > 0)
