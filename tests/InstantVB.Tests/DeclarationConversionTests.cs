@@ -34,6 +34,9 @@ public class DeclarationConversionTests
     // a member of a generic .NET interface
     [InlineData("public class Money : IComparable<Money>\r{\r\tpublic int CompareTo(Money other)\r\t{\r\t\treturn 0;\r\t}\r}",
         "Public Class Money\r\tImplements IComparable(Of Money)\r\r\tPublic Function CompareTo(ByVal other As Money) As Integer Implements IComparable(Of Money).CompareTo\r\t\tReturn 0\r\tEnd Function\rEnd Class")]
+    // a property named like a property of its .NET base class overloads it
+    [InlineData("public class Bag : Collection<int>\n{\n\tpublic int Count\n\t{\n\t\tget { return 0; }\n\t}\n}",
+        "Public Class Bag\n\tInherits Collection(Of Integer)\n\n\tPublic ReadOnly Overloads Property Count As Integer\n\t\tGet\n\t\t\tReturn 0\n\t\tEnd Get\n\tEnd Property\nEnd Class")]
     // members of a generic interface that take its type parameter, implemented for a type parameter and for int,
     // and one that returns a generic type
     [InlineData("interface IBag<T>\n{\n\tvoid Add(T item);\n\tT[] Copy(T[] extra);\n\tList<string> Names();\n}\nclass Pairs<K, V> : IBag<V>\n{\n\tpublic void Add(V item) { }\n\tpublic V[] Copy(V[] extra) { return extra; }\n\tpublic List<string> Names() { return null; }\n}\nclass Ints : IBag<int>\n{\n\tpublic void Add(int item) { }\n\tpublic int[] Copy(int[] extra) { return extra; }\n\tpublic List<string> Names() { return null; }\n}",
@@ -67,6 +70,9 @@ public class DeclarationConversionTests
     // a local constant
     [InlineData("void M()\n{\n\tconst string unit = \"kg\";\n\tint k = 4;\n\tConsole.Write(k + unit);\n}",
         "Private Sub M()\n\tConst unit As String = \"kg\"\n\tDim k As Integer = 4\n\tConsole.Write(k & unit)\nEnd Sub")]
+    // a C# namespace that VB imports under another name
+    [InlineData("using System;\nusing Microsoft.CSharp;\nclass A\n{\n}",
+        "Imports System\nImports Microsoft.VisualBasic\nFriend Class A\nEnd Class")]
     public void DeclarationConvertsToVB(string source, string expected)
     {
         Assert.Equal(Lines(expected), Converted(source));

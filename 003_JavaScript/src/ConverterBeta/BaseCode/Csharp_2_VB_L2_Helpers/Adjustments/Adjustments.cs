@@ -182,6 +182,11 @@ internal static class Adjustments
             removeLine = true;
             return;
         }
+        if (isRecognized)
+        {
+            line = CodeText.ReplaceWholeWord(line, namespaceName, equivalent, false, true);
+            namespaceName = equivalent;
+        }
 
         if (isAlias)
         {

@@ -112,8 +112,8 @@ internal sealed partial class _g2164 : _g160 {
     }
     public bool Copyright_LorriVik_g2156(string typeName, string memberName, int genericCount) {
         var methods = _g1768._g1867<List<string>>(typeName, instanceMethodsByType._g1889);
-        if (methods != null)
-            return methods.Contains(memberName);
+        if (methods != null && methods.Contains(memberName))
+            return true;
         var properties = _g1768._g1867<List<string>>(typeName, instancePropertiesByType._g1889);
         return (properties != null && properties.Contains(memberName));
     }
