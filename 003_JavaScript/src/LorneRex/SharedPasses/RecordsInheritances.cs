@@ -203,6 +203,7 @@ public static class SourceInfoAcquisition
                                             enumMemberName = member;
                                             memberValue = null;
                                         }
+                                        SymbolTable.Instance.AddEnumMember(enumMemberName, enumName, qualifiedEnumName);
                                     }
                                     else
                                     {
