@@ -34,9 +34,9 @@ public class DeclarationConversionTests
     // a member of a generic .NET interface
     [InlineData("public class Money : IComparable<Money>\r{\r\tpublic int CompareTo(Money other)\r\t{\r\t\treturn 0;\r\t}\r}",
         "Public Class Money\r\tImplements IComparable(Of Money)\r\r\tPublic Function CompareTo(ByVal other As Money) As Integer Implements IComparable(Of Money).CompareTo\r\t\tReturn 0\r\tEnd Function\rEnd Class")]
-    // a property named like a property of its .NET base class overloads it
-    [InlineData("public class Bag : Collection<int>\n{\n\tpublic int Count\n\t{\n\t\tget { return 0; }\n\t}\n}",
-        "Public Class Bag\n\tInherits Collection(Of Integer)\n\n\tPublic ReadOnly Overloads Property Count As Integer\n\t\tGet\n\t\t\tReturn 0\n\t\tEnd Get\n\tEnd Property\nEnd Class")]
+    // an interface property that a .NET base class provides is implemented through it, as a method is
+    [InlineData("public interface ICounted\n{\n\tint Count { get; }\n}\npublic class Bag : Collection<int>, ICounted\n{\n}",
+        "Public Interface ICounted\n\tReadOnly Property Count As Integer\nEnd Interface\nPublic Class Bag\n\tInherits Collection(Of Integer)\n\tImplements ICounted\n\n\tPrivate ReadOnly Property ICounted_Count As Integer Implements ICounted.Count\n\t\tGet\n\t\t\tReturn MyBase.Count\n\t\tEnd Get\n\tEnd Property\n\nEnd Class")]
     // members of a generic interface that take its type parameter, implemented for a type parameter and for int,
     // and one that returns a generic type
     [InlineData("interface IBag<T>\n{\n\tvoid Add(T item);\n\tT[] Copy(T[] extra);\n\tList<string> Names();\n}\nclass Pairs<K, V> : IBag<V>\n{\n\tpublic void Add(V item) { }\n\tpublic V[] Copy(V[] extra) { return extra; }\n\tpublic List<string> Names() { return null; }\n}\nclass Ints : IBag<int>\n{\n\tpublic void Add(int item) { }\n\tpublic int[] Copy(int[] extra) { return extra; }\n\tpublic List<string> Names() { return null; }\n}",
