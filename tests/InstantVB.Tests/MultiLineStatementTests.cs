@@ -74,6 +74,9 @@ public class MultiLineStatementTests
         "Public Enum Color\r\tRed = 1\r\tGreen = 5\rEnd Enum\rPublic Class P\rEnd Class")]
     [InlineData("public interface IAccount { void Bump(); }",
         "Public Interface IAccount\r\tSub Bump()\rEnd Interface")]
+    // an interface's static member with a body is commented out (VB has no Shared interface members)
+    [InlineData("public interface IShape\r{\r\tdouble Area();\r\tstatic int Twice(int x) => x * 2;\r}",
+        "Public Interface IShape\r\tFunction Area() As Double\r\t'static int Twice(int x) => x * 2\rEnd Interface")]
     // braces at the end of header lines
     [InlineData("public class Calc {\r\tpublic int Max(int a, int b) {\r\t\tif (a > b) {\r\t\t\treturn a;\r\t\t} else if (a == b) {\r\t\t\treturn 0;\r\t\t} else {\r\t\t\treturn b;\r\t\t}\r\t}\r}",
         "Public Class Calc\r\tPublic Function Max(ByVal a As Integer, ByVal b As Integer) As Integer\r\t\tIf a > b Then\r\t\t\tReturn a\r\t\tElseIf a = b Then\r\t\t\tReturn 0\r\t\tElse\r\t\t\tReturn b\r\t\tEnd If\r\tEnd Function\rEnd Class")]

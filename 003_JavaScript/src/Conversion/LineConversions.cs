@@ -304,13 +304,15 @@ internal static class LineConversions
 
     /// <summary>
     /// Interface members: the access and inheritance modifiers VB doesn't allow there are dropped;
-    /// a member with an implementation (static, sealed) can't be declared and is skipped.
+    /// a member with an implementation (static, sealed) can't be declared and is skipped (commented out).
     /// </summary>
     public static void CheckInterfaceMember(ref string line, out bool skip)
     {
-        skip = _g1465._g1507(line, "sealed", 0, true) > -1;
+        skip = _g1465._g1507(line, "sealed", 0, true) > -1 || _g1465._g1507(line, "static", 0, true) > -1;
         foreach (string modifier in new[] { "public ", "internal ", "abstract ", "virtual " })
             line = _g1465._g1500(line, modifier, "", false, true);
+        if (skip)
+            line = _g358._g369(line);
     }
 
     /// <summary>
