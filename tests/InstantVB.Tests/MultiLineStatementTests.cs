@@ -55,6 +55,9 @@ public class MultiLineStatementTests
     // an else-if branch without braces closes like a braced one; an if/else as its body keeps its own else
     [InlineData("void M(int n)\r{\r\tif (n < 10)\r\t\ts = 1;\r\telse if (n < 100)\r\t\ts = 2;\r\telse if (n < 900)\r\t\tif (k) s = 3;\r\t\telse s = 4;\r\telse\r\t\ts = 5;\r}",
         "Private Sub M(ByVal n As Integer)\r\tIf n < 10 Then\r\t\ts = 1\r\tElseIf n < 100 Then\r\t\ts = 2\r\tElseIf n < 900 Then\r\t\tIf k Then\r\t\t\ts = 3\r\t\tElse\r\t\t\ts = 4\r\t\tEnd If\r\tElse\r\t\ts = 5\r\tEnd If\rEnd Sub")]
+    // an else-if with its statement on its line ends the body of the if around it
+    [InlineData("void M(bool a, bool b, bool c)\r{\r\tif (a)\r\t\tif (b) X();\r\t\telse if (c) Y();\r\tZ();\r}",
+        "Private Sub M(ByVal a As Boolean, ByVal b As Boolean, ByVal c As Boolean)\r\tIf a Then\r\t\tIf b Then\r\t\t\tX()\r\t\tElseIf c Then\r\t\t\tY()\r\t\tEnd If\r\tEnd If\r\tZ()\rEnd Sub")]
     // an assignment in a loop condition runs before the loop and at the end of each pass
     [InlineData("void M(StringReader r)\r{\r\tstring line;\r\twhile ((line = r.ReadLine()) != null)\r\t\tUse(line);\r}",
         "Private Sub M(ByVal r As StringReader)\r\tDim line As String\r\tline = r.ReadLine()\r' INSTANT VB WARNING: An assignment within expression was extracted from the following statement:\r' ORIGINAL LINE: while ((line = r.ReadLine()) != null)\r\tDo While line IsNot Nothing\r\t\tUse(line)\r\t\tline = r.ReadLine()\r\tLoop\rEnd Sub")]

@@ -207,7 +207,7 @@ internal static class _g722
         if (keyword == "else")
         {
             string rest = text.Substring(4).Trim();
-            return rest.Length > 0 && !rest.StartsWith("if", System.StringComparison.Ordinal);
+            return rest.Length > 0 && (!rest.StartsWith("if", System.StringComparison.Ordinal) || HasInlineBody(rest));
         }
         int openIndex = text.IndexOf('(');
         int closeIndex = openIndex > -1 ? _g327._g332(text, openIndex) : -1;
