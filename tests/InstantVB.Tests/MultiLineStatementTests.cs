@@ -61,6 +61,9 @@ public class MultiLineStatementTests
     // an assignment in a loop condition runs before the loop and at the end of each pass
     [InlineData("void M(StringReader r)\r{\r\tstring line;\r\twhile ((line = r.ReadLine()) != null)\r\t\tUse(line);\r}",
         "Private Sub M(ByVal r As StringReader)\r\tDim line As String\r\tline = r.ReadLine()\r' INSTANT VB WARNING: An assignment within expression was extracted from the following statement:\r' ORIGINAL LINE: while ((line = r.ReadLine()) != null)\r\tDo While line IsNot Nothing\r\t\tUse(line)\r\t\tline = r.ReadLine()\r\tLoop\rEnd Sub")]
+    // an increment in an else-if condition can't run before it: it stays, marked as not extracted
+    [InlineData("void M(int n)\r{\r\tif (n < 10)\r\t\ts = 1;\r\telse if (++i < 100)\r\t\ts = 2;\r}",
+        "Private Sub M(ByVal n As Integer)\r\tIf n < 10 Then\r\t\ts = 1\r' INSTANT VB TODO TASK: The following line contains an assignment within expression that was not extracted by Instant VB:\r' ORIGINAL LINE: else if (++i < 100)\r\tElseIf ++i < 100 Then\r\t\ts = 2\r\tEnd If\rEnd Sub")]
     // braced bodies on their header's line
     [InlineData("string Sign(int n)\r{\r\tif (n == 0) { Console.Write(\"z\"); return \"zero\"; }\r\twhile (k < 3) { k++; }\r\treturn \"pos\";\r}",
         "Private Function Sign(ByVal n As Integer) As String\r\tIf n = 0 Then\r\t\tConsole.Write(\"z\")\r\t\tReturn \"zero\"\r\tEnd If\r\tDo While k < 3\r\t\tk += 1\r\tLoop\r\tReturn \"pos\"\rEnd Function")]

@@ -66,7 +66,7 @@ internal static partial class _g1536
         }
         else
         {
-            if (category == _g1535.DoWhileBlock || StartsWithWord(line.TrimStart(), "ElseIf"))
+            if (category == _g1535.DoWhileBlock || StartsWithWord(line.TrimStart(), "ElseIf") || StartsWithWord(line.TrimStart(), "else"))
                 return;
             line = indent + VBHelper.TranslateCode(statement.Trim(), true, null, false).Trim() + "\r\n" + line;
         }

@@ -372,7 +372,13 @@ using ClassTranslator;
 						string expression = lValString + " " + op + "= 1";
 						var lineCat = Methods.IdentifyLineCategory(line);
 						expression = ExpressionConverter.ConvertExpressionsBeforeOperatorProcessing(expression, true, null, false);
-						Methods.InsertPrecedingLine(ref line, lineCat, output, expression, lines, lineIndex, out _, this, expression, phase1);
+						Methods.InsertPrecedingLine(ref line, lineCat, output, expression, lines, lineIndex, out bool inserted, this, expression, phase1);
+						if (!inserted) // nothing can go before an else-if or the condition ending a do loop: the operator stays
+						{
+							line = line.Insert(index, expr);
+							ConversionNotes.Append(LanguageConversion.AssignmentsWithinExpressions);
+							return;
+						}
 						ConversionNotes.Append(LanguageConversion.ExtractedAssignmentWithinExpression);
 					}
 				}
