@@ -69,9 +69,11 @@ public class MultiLineStatementTests
         "Private Function Sign(ByVal n As Integer) As String\r\tIf n = 0 Then\r\t\tConsole.Write(\"z\")\r\t\tReturn \"zero\"\r\tEnd If\r\tDo While k < 3\r\t\tk += 1\r\tLoop\r\tReturn \"pos\"\rEnd Function")]
     [InlineData("void M()\r{\r\tdo { i++; } while (i < 3);\r}",
         "Private Sub M()\r\tDo\r\t\ti += 1\r\tLoop While i < 3\rEnd Sub")]
-    // a while loop after a block's closing brace starts a loop of its own
+    // a while loop or a statement after a block's closing brace is not the end of a do loop
     [InlineData("void M(int n)\r{\r\tif (n < 10) { s = 1; } while (k < 3) k++;\r}",
         "Private Sub M(ByVal n As Integer)\r\tIf n < 10 Then\r\t\ts = 1\r\tEnd If\r\tDo While k < 3\r\t\tk += 1\r\tLoop\rEnd Sub")]
+    [InlineData("void M(bool a)\r{\r\tif (a) { B(); } whileCount = F(a);\r}",
+        "Private Sub M(ByVal a As Boolean)\r\tIf a Then\r\t\tB()\r\tEnd If\r\twhileCount = F(a)\rEnd Sub")]
     [InlineData("void M()\r{\r\ttry { F(); } catch (ArgumentException ex) when (ex.ParamName == \"a\") { G(); }\r}",
         "Private Sub M()\r\tTry\r\t\tF()\r\tCatch ex As ArgumentException When ex.ParamName = \"a\"\r\t\tG()\r\tEnd Try\rEnd Sub")]
     [InlineData("public class A\r{\r\tpublic void Log(string text) { Console.WriteLine(text); }\r}",

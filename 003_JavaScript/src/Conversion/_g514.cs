@@ -114,7 +114,8 @@ internal static class _g514
                     string closing = "}";
                     while (index + 1 < code.Length && ");,".IndexOf(code[index + 1]) > -1)
                         closing += code[++index];
-                    int conditionEnd = _g1465.Copyright_LorriVik_g1481(code, index + 1, _g738.While, true, true) ? _g327._g332(code, code.IndexOf('(', index + 1)) : -1;
+                    int open = code.IndexOf('(', index + 1);
+                    int conditionEnd = open > -1 && code.Substring(index + 1, open - index - 1).Trim() == _g738.While ? _g327._g332(code, open) : -1;
                     if (conditionEnd > -1 && _g1465._g1520(code, conditionEnd + 1) == ';') // "} while (c);" ends a do loop; "} while (c) ..." starts one
                         current.Append(closing + " ");
                     else
