@@ -3,8 +3,7 @@ using static UiDriver;
 
 // Ordinary C# outside the samples: parameterless constructors, generic and escaped names in headers,
 // comparisons that look like type argument lists, locals and fields renamed for VB, array creation items,
-// the type written for var locals, blocks written on their header's line, and the types read from a generic
-// class header's where clause or from an expression that starts with a literal.
+// the type written for var locals, and blocks written on their header's line.
 public class ConverterTests
 {
     [Fact]
@@ -74,17 +73,5 @@ public class ConverterTests
         Assert.Equal("\tPrivate name_Renamed As String", lines[2]);
         Assert.Equal("\t\tMe.name_Renamed = name_Renamed", lines[4]);
         Assert.Equal("\t\t\tReturn name_Renamed", lines[8]);
-    }
-
-    [Theory]
-    // a constraint of a generic base class is not one of its base types: the derived class forwards the interface member
-    [InlineData("interface IShape\n{\n\tint Area();\n}\nclass Base<T> where T : IShape\n{\n\tpublic int Area() { return 1; }\n}\nclass Derived : Base<Derived>, IShape\n{\n}",
-        "Friend Interface IShape\n\tFunction Area() As Integer\nEnd Interface\nFriend Class Base(Of T As IShape)\n\tPublic Function Area() As Integer\n\t\tReturn 1\n\tEnd Function\nEnd Class\nFriend Class Derived\n\tInherits Base(Of Derived)\n\tImplements IShape\n\n\tPrivate Function IShape_Area() As Integer Implements IShape.Area\n\t\tReturn MyBase.Area()\n\tEnd Function\n\nEnd Class")]
-    // an expression that starts with a literal has not the literal's type: a string's length is added, a sum with a Double is no integer division
-    [InlineData("void M(int n, double y)\n{\n\tConsole.Write(\"abc\".Length + n);\n\tConsole.Write((1 + y) / 2);\n}",
-        "Private Sub M(ByVal n As Integer, ByVal y As Double)\n\tConsole.Write(\"abc\".Length + n)\n' INSTANT VB WARNING: Instant VB cannot determine whether both operands of this division are integer types - if they are then you should use the VB integer division operator:\n\tConsole.Write((1 + y) / 2)\nEnd Sub")]
-    public void TypesAreReadFromTheWholeHeaderOrExpression(string source, string expected)
-    {
-        Assert.Equal(Lines(expected), Converted(source));
     }
 }

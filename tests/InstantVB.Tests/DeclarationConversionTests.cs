@@ -37,6 +37,9 @@ public class DeclarationConversionTests
     // an interface property that a .NET base class provides is implemented through it, as a method is
     [InlineData("public interface ICounted\n{\n\tint Count { get; }\n}\npublic class Bag : Collection<int>, ICounted\n{\n}",
         "Public Interface ICounted\n\tReadOnly Property Count As Integer\nEnd Interface\nPublic Class Bag\n\tInherits Collection(Of Integer)\n\tImplements ICounted\n\n\tPrivate ReadOnly Property ICounted_Count As Integer Implements ICounted.Count\n\t\tGet\n\t\t\tReturn MyBase.Count\n\t\tEnd Get\n\tEnd Property\n\nEnd Class")]
+    // a constraint of a generic base class is not one of its base types: the derived class forwards the interface member
+    [InlineData("interface IShape\n{\n\tint Area();\n}\nclass Base<T> where T : IShape\n{\n\tpublic int Area() { return 1; }\n}\nclass Derived : Base<Derived>, IShape\n{\n}",
+        "Friend Interface IShape\n\tFunction Area() As Integer\nEnd Interface\nFriend Class Base(Of T As IShape)\n\tPublic Function Area() As Integer\n\t\tReturn 1\n\tEnd Function\nEnd Class\nFriend Class Derived\n\tInherits Base(Of Derived)\n\tImplements IShape\n\n\tPrivate Function IShape_Area() As Integer Implements IShape.Area\n\t\tReturn MyBase.Area()\n\tEnd Function\n\nEnd Class")]
     // members of a generic interface that take its type parameter, implemented for a type parameter and for int,
     // and one that returns a generic type
     [InlineData("interface IBag<T>\n{\n\tvoid Add(T item);\n\tT[] Copy(T[] extra);\n\tList<string> Names();\n}\nclass Pairs<K, V> : IBag<V>\n{\n\tpublic void Add(V item) { }\n\tpublic V[] Copy(V[] extra) { return extra; }\n\tpublic List<string> Names() { return null; }\n}\nclass Ints : IBag<int>\n{\n\tpublic void Add(int item) { }\n\tpublic int[] Copy(int[] extra) { return extra; }\n\tpublic List<string> Names() { return null; }\n}",

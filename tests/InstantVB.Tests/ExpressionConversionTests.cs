@@ -28,6 +28,9 @@ public class ExpressionConversionTests
         "Enum Color\n\tRed = 0\nEnd Enum\nPrivate Function M(ByVal c As Color) As String\n\tReturn c.ToString() & \" \"\nEnd Function")]
     [InlineData("interface IJob\r{\r}\rclass Job : IJob\r{\r}\rstring M(Job a, IJob b)\r{\r\treturn a + \" \" + b;\r}",
         "Friend Interface IJob\nEnd Interface\nFriend Class Job\n\tImplements IJob\n\nEnd Class\nPrivate Function M(ByVal a As Job, ByVal b As IJob) As String\n\tReturn a.ToString() & \" \" & b.ToString()\nEnd Function")]
+    // an expression that starts with a literal has not the literal's type: a string's length is added, a sum with a Double is no integer division
+    [InlineData("void M(int n, double y)\n{\n\tConsole.Write(\"abc\".Length + n);\n\tConsole.Write((1 + y) / 2);\n}",
+        "Private Sub M(ByVal n As Integer, ByVal y As Double)\n\tConsole.Write(\"abc\".Length + n)\n' INSTANT VB WARNING: Instant VB cannot determine whether both operands of this division are integer types - if they are then you should use the VB integer division operator:\n\tConsole.Write((1 + y) / 2)\nEnd Sub")]
     [InlineData("char M(char ch)\r{\r\treturn (char)(ch + 1);\r}",
         "Private Function M(ByVal ch As Char) As Char\n\tReturn ChrW(AscW(ch) + 1)\nEnd Function")]
     [InlineData("void M(char ch)\r{\r\tch++;\r}",
