@@ -312,7 +312,7 @@ internal static class LineConversions
         foreach (string modifier in new[] { "public ", "internal ", "abstract ", "virtual " })
             line = _g1465._g1500(line, modifier, "", false, true);
         if (skip)
-            line = _g358._g369(line);
+            line = Comments.CommentOut(line);
     }
 
     /// <summary>
