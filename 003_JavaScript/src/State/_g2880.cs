@@ -119,5 +119,5 @@ internal static class _g2880
         return false;
     }
 
-    private static string ToLocalSeparators(string path) => path.Replace('\\', Path.DirectorySeparatorChar).Replace('/', Path.DirectorySeparatorChar);
+    internal static string ToLocalSeparators(string path) => path.Replace('\\', Path.DirectorySeparatorChar).Replace('/', Path.DirectorySeparatorChar);
 }

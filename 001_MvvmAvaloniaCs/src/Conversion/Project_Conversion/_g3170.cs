@@ -1358,7 +1358,7 @@ internal static class ProjectConversion
 
 				foreach (string path in paths)
 				{
-					string includedFile2 = path.Trim().Replace('\\', Path.DirectorySeparatorChar); // e.g. ..\Common\File.cs on Unix
+					string includedFile2 = _g2880.ToLocalSeparators(path.Trim()); // e.g. ..\Common\File.cs on Unix
 
 					if (_g1432._g1439(includedFile2, "$(MSBuildThisFileDirectory)"))
 						includedFile2 = includedFile2.Substring("$(MSBuildThisFileDirectory)".Length);
