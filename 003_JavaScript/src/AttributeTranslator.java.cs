@@ -37,7 +37,7 @@ internal sealed partial class KnownMethodMember : KnownMember
 			if (HasReturnType && !_returnTypeResolved && _returnTypeName.Length > 0)
 			{
 				string arraySuffix = _returnArraySuffix.Length > 0 ? TypeNameHelper.ConvertArrayRank(_returnArraySuffix) : "";
-				string genericPart = _returnGenericPart.Length > 0 ? GenericHelper.ConvertGenericArguments(_returnGenericPart) : "";
+				string genericPart = _returnGenericPart.Length > 0 ? GenericsHelper.ConvertGenericArguments(_returnGenericPart) : "";
 				_returnType = new ResolvedType(_returnTypeName, genericPart, arraySuffix, GenericMap, _useShortQualifier);
 				_returnTypeResolved = true;
 			}
@@ -70,7 +70,7 @@ internal sealed partial class KnownMethodMember : KnownMember
 		string typeName = returnType.TypeName;
 		string genericPart = returnType.GenericPart;
 		string arraySuffix = returnType.ArraySuffix;
-		if (GenericHelper.TryResolveGenericType(typeArguments, returnType.Context, target, ref typeName, ref genericPart, ref arraySuffix, false))
+		if (GenericsHelper.TryResolveGenericType(typeArguments, returnType.Context, target, ref typeName, ref genericPart, ref arraySuffix, false))
 		{
 			returnType = new ResolvedType(typeName, genericPart, arraySuffix, new GenericTypeMap(), false);
 		}
@@ -96,7 +96,7 @@ internal sealed partial class KnownMethodMember : KnownMember
 			{
 				if (typeArguments.Length == 0 && Signature.MaxArgumentCount > 0)
 				{
-					typeArguments = GenericHelper.InferTypeArguments(code, position, argumentIndex, Parameters);
+					typeArguments = GenericsHelper.InferTypeArguments(code, position, argumentIndex, Parameters);
 				}
 				ResolvedType returnType = ResolveReturnType(target, typeArguments);
 				int originalEnd = callEnd;
@@ -120,7 +120,7 @@ internal sealed partial class KnownMethodMember : KnownMember
 		if (ReturnType.SupportsIndexing)
 		{
 			string qualifier;
-			if (QualifierScanner.HasQualifier(code, position))
+			if (IdentifierHelper.HasQualifier(code, position))
 			{
 				qualifier = CallMatcher.GetQualifier(code, position);
 			}
@@ -134,12 +134,12 @@ internal sealed partial class KnownMethodMember : KnownMember
 				if (nameEnd < code.Length && code[nameEnd] == '(')
 				{
 					int openIndex = code.IndexOf('(', nameEnd);
-					int closeIndex = ParenthesisHelper.FindClosingParenthesis(code, openIndex);
+					int closeIndex = Brackets.FindClosingBracket(code, openIndex);
 					if (closeIndex > -1)
 					{
-						if (closeIndex == code.Length - 1 || CodeStringHelper.NextNonBlankChar(code, closeIndex + 1) != '(')
+						if (closeIndex == code.Length - 1 || CodeText.NextNonWhitespaceChar(code, closeIndex + 1) != '(')
 						{
-							if (CodeStringHelper.IndexOfWord(code, "Property", 0, true) == -1)
+							if (CodeText.IndexOfWordOutsideLiterals(code, "Property", 0, true) == -1)
 							{
 								code = code.Insert(nameEnd, "()");
 							}
@@ -176,10 +176,10 @@ internal sealed partial class KnownMethodMember : KnownMember
 
 	public bool TryConvertExtensionArguments(ref string code, int position, string objectType, int argumentsIndex, StringBuilder declarations, List<string> addedLines, int lineIndex, _g2323 context, ConversionSettings settings)
 	{
-		string arguments = ParenthesisHelper.GetArgumentList(code, argumentsIndex);
+		string arguments = Brackets.GetContents(code, argumentsIndex);
 		if (arguments.Length > 0)
 		{
-			int argumentCount = CodeStringHelper.SplitOutsideBrackets(arguments, ',', false).Count;
+			int argumentCount = CodeText.SplitAtTopLevel(arguments, ',', false).Count;
 			if (argumentCount <= Signature.MaxArgumentCount && !(argumentCount < Signature.MinArgumentCount) && DeclarationParser.IsMatchingType(objectType, OwnerType) && ConvertArguments(ref code, "", true, position, declarations, addedLines, lineIndex, context, settings))
 			{
 				return true;
@@ -222,7 +222,7 @@ internal sealed partial class KnownMethodMember : KnownMember
 		{
 			return false;
 		}
-		string arguments = ParenthesisHelper.GetArgumentList(code, argumentsStart);
+		string arguments = Brackets.GetContents(code, argumentsStart);
 		int originalLength = arguments.Length;
 		bool hasNamedArguments;
 		List<int> parameterIndexes;
@@ -236,7 +236,7 @@ internal sealed partial class KnownMethodMember : KnownMember
 		bool changed;
 		if (!string.IsNullOrWhiteSpace(arguments))
 		{
-			argumentList = CodeStringHelper.SplitOutsideBrackets(arguments, ',', false);
+			argumentList = CodeText.SplitAtTopLevel(arguments, ',', false);
 			for (int index = 0; index < argumentList.Count; index++)
 			{
 				argumentList[index] = argumentList[index].Trim();
@@ -256,9 +256,9 @@ internal sealed partial class KnownMethodMember : KnownMember
 			for (int argumentIndex = 0; argumentIndex < argumentList.Count; argumentIndex++)
 			{
 				string argument = argumentList[argumentIndex].Trim();
-				if (declarations != null && StringHelper.StartsWithOrdinal(argument, CSharpKeywords.Out + " "))
+				if (declarations != null && StringUtils.StartsWithOrdinal(argument, CSharpKeywords.Out + " "))
 				{
-					List<string> parts = CodeStringHelper.SplitOutsideBrackets(argument, ' ', false);
+					List<string> parts = CodeText.SplitAtTopLevel(argument, ' ', false);
 					if (parts.Count == 3)
 					{
 						changed = true;
@@ -267,21 +267,21 @@ internal sealed partial class KnownMethodMember : KnownMember
 						string genericPart;
 						string arraySuffix;
 						string variableName;
-						StatementLocation location;
+						InsertionPoint location;
 						string declaration;
 						bool inserted;
 						if (typeName == "var")
 						{
 							if (explicitTypeArguments.Length > 0 && name == "TryParse")
 							{
-								typeName = GenericHelper.GetTryParseTargetType(explicitTypeArguments);
+								typeName = GenericsHelper.GetFirstGenericArgument(explicitTypeArguments);
 							}
 							else
 							{
 								string declaredName, declaredType, declaredSuffix;
 								if (Parameters[argumentIndex].Context.IsGenericParameter && DeclarationParser.TryParseDeclaration(target, out declaredName, out declaredType, out declaredSuffix, false, false) && declaredType.Length > 0)
 								{
-									string typeArgument = GenericHelper.GetTypeArgument(declaredType, Parameters[argumentIndex].Context.Name);
+									string typeArgument = GenericsHelper.GetTypeArgument(declaredType, Parameters[argumentIndex].Context.Name);
 									if (typeArgument.Length > 0)
 									{
 										typeName = typeArgument;
@@ -308,18 +308,18 @@ internal sealed partial class KnownMethodMember : KnownMember
 						argument = CSharpKeywords.Out + " " + variableName;
 						argumentList[argumentIndex] = argument;
 						location = TypeNameHelper.GetStatementLocation(code);
-						declaration = VbKeywords.Dim + " " + variableName + " " + VbKeywords.As + " " + typeName;
+						declaration = VBKeywords.Dim + " " + variableName + " " + VBKeywords.As + " " + typeName;
 						declaration = StatementConverter.Convert(declaration, true, context, false);
 						TypeNameHelper.InsertDeclaration(ref code, location, declarations, declaration, addedLines, lineIndex, out inserted, context, "", settings);
 						if (inserted)
 						{
-							position = CodeStringHelper.IndexOfWordFrom(code, name, position + name.Length, true);
+							position = CodeText.IndexOfWordOutsideLiterals(code, name, position + name.Length, true);
 							if (position == -1)
 							{
 								return false;
 							}
 							argumentsStart = TypeNameHelper.FindArgumentListStart(code, position, name);
-							arguments = ParenthesisHelper.ReadArgumentList(code, argumentsStart);
+							arguments = Brackets.GetContents(code, argumentsStart);
 						}
 						LocalVariableTable.Instance.Add(variableName, false, baseType, context.BlockStack.Count, false, genericPart, arraySuffix, true, context.MethodName, (context.PropertyName.Length > 0));
 					}
@@ -361,7 +361,7 @@ internal sealed partial class KnownMethodMember : KnownMember
 				parameterType = Parameters[index].TypeName;
 				parameterGenericPart = Parameters[index].GenericPart;
 				parameterArraySuffix = Parameters[index].ArraySuffix;
-				if (GenericHelper.TryResolveGenericType(explicitTypeArguments, Parameters[index].Context, target, ref parameterType, ref parameterGenericPart, ref parameterArraySuffix, false))
+				if (GenericsHelper.TryResolveGenericType(explicitTypeArguments, Parameters[index].Context, target, ref parameterType, ref parameterGenericPart, ref parameterArraySuffix, false))
 				{
 					converter = new ArgumentConverter(parameterType, parameterGenericPart, parameterArraySuffix);
 				}
@@ -393,7 +393,7 @@ internal sealed partial class KnownMethodMember : KnownMember
 			}
 			if (hasNamedArguments && parameterIndexes != null)
 			{
-				List<string> convertedArguments = CodeStringHelper.SplitOutsideBrackets(newArguments, ',', false);
+				List<string> convertedArguments = CodeText.SplitAtTopLevel(newArguments, ',', false);
 				newArguments = "";
 				for (int index = 0; index < parameterIndexes.Count; index++)
 				{
@@ -413,14 +413,14 @@ internal sealed partial class KnownMethodMember : KnownMember
 					}
 				}
 			}
-			code = StringHelper.ReplaceRange(code, argumentsStart + 1, originalLength, newArguments);
+			code = StringUtils.ReplaceRange(code, argumentsStart + 1, originalLength, newArguments);
 		}
 		return true;
 	}
 
 	public bool IsDelegateParameterCall(string code, int position, int parameterIndex, string indent)
 	{
-		if (Parameters != null && Parameters.Count > parameterIndex && DelegateTypeTable.IsDelegateType(Parameters[parameterIndex].TypeName, GenericHelper.GetTypeArgumentList(Parameters[parameterIndex].GenericPart)))
+		if (Parameters != null && Parameters.Count > parameterIndex && DelegateTypeTable.IsDelegateType(Parameters[parameterIndex].TypeName, GenericsHelper.GetTypeArgumentList(Parameters[parameterIndex].GenericPart)))
 		{
 			string target;
 			int callEnd, argumentIndex;

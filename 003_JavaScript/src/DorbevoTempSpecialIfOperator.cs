@@ -10,7 +10,7 @@ public static class DorbevoTempSpecialIfOperator
         System.Text.StringBuilder codeBuilder = new System.Text.StringBuilder(inputCode.Length);
         NamespaceContext namespaceContext = new NamespaceContext();
         System.Collections.Generic.Stack<string> namespaceStack = new System.Collections.Generic.Stack<string>();
-        System.Collections.Generic.List<string> lines = DecimalParser.SplitLines(inputCode);
+        System.Collections.Generic.List<string> lines = CodeText.SplitLines(inputCode);
         int multilineTranslationCommentEndIndex = -1;
         string codeComment = "";
         int patternRuleMatchCount = 0;
@@ -40,48 +40,48 @@ public static class DorbevoTempSpecialIfOperator
             try
             {
                 bool handled = false;
-                if (!string.IsNullOrWhiteSpace(code) && !DecimalParser.Peek(code, 0, '#', true))
+                if (!string.IsNullOrWhiteSpace(code) && !CodeText.StartsWithAtIndex(code, 0, '#', true))
                 {
-                    if (DecimalParser.Peek(code, 0, CodeComment.OpenInline, true, true))
+                    if (CodeText.StartsWithAtIndex(code, 0, Comments.VBCommentToken, true, true))
                         handled = true;
                     else
                     {
                         SpecialIfOperatorsContext.CSCode = code;
                         int codeLength = code.Length;
                         int startIndex, endIndex;
-                        while (codeLength > 0 && (codeLength = DecimalParser.FindLast(code, "DorbevoTempSpecialIfOperator(", codeLength - 1, true)) > -1)
+                        while (codeLength > 0 && (codeLength = CodeText.LastIndexOfWordOutsideLiterals(code, "DorbevoTempSpecialIfOperator(", codeLength - 1, true)) > -1)
                         {
                             if (AppCore.IsCancelled)
                                 return "";
 
                             startIndex = code.IndexOf('(', codeLength);
-                            endIndex = ScopeParser.FindEndExclusive(code, startIndex);
+                            endIndex = Brackets.FindClosingBracket(code, startIndex);
                             if (endIndex > -1)
                             {
-                                System.Collections.Generic.List<string> argsList = DecimalParser.Split(ScopeParser.GetBetweenExclusive(code, startIndex, endIndex), ',', false);
+                                System.Collections.Generic.List<string> argsList = CodeText.SplitAtTopLevel(Brackets.GetContents(code, startIndex, endIndex), ',', false);
                                 if (argsList.Count == 3)
                                 {
                                     string arg1 = argsList[0].Trim();
-                                    if (StringHelper.EndsWith(arg1, " Is Nothing"))
+                                    if (StringUtils.EndsWithOrdinal(arg1, " Is Nothing"))
                                     {
                                         string arg1ObjectName = arg1.Substring(0, arg1.Length - " Is Nothing".Length);
                                         string arg3 = argsList[2].Trim();
-                                        if (StringHelper.StartsWith(arg3, arg1ObjectName))
+                                        if (StringUtils.StartsWithOrdinal(arg3, arg1ObjectName))
                                         {
                                             string parsedArg3Remainder = arg3.Substring(arg1ObjectName.Length);
-                                            if (arg1ObjectName.StartsWith('(') && ScopeParser.FindEndExclusive(arg1ObjectName, 0) == arg1ObjectName.Length - 1)
+                                            if (arg1ObjectName.StartsWith('(') && Brackets.FindClosingBracket(arg1ObjectName, 0) == arg1ObjectName.Length - 1)
                                                 arg1ObjectName = arg1ObjectName.Substring(1, arg1ObjectName.Length - 2).Trim();
                                             string newOpCode = arg1ObjectName + '?' + parsedArg3Remainder;
-                                            code = StringHelper.ReplaceNext(code, codeLength, 1 + endIndex - codeLength, newOpCode);
+                                            code = StringUtils.ReplaceRange(code, codeLength, 1 + endIndex - codeLength, newOpCode);
                                         }
                                         else
                                         {
                                             string newArg1ObjectName = '(' + arg1ObjectName + ')';
-                                            if (StringHelper.StartsWith(arg3, newArg1ObjectName))
+                                            if (StringUtils.StartsWithOrdinal(arg3, newArg1ObjectName))
                                             {
                                                 string parsedArg3Remainder = arg3.Substring(newArg1ObjectName.Length);
                                                 string newOpCode = newArg1ObjectName + '?' + parsedArg3Remainder;
-                                                code = StringHelper.ReplaceNext(code, codeLength, 1 + endIndex - codeLength, newOpCode);
+                                                code = StringUtils.ReplaceRange(code, codeLength, 1 + endIndex - codeLength, newOpCode);
                                             }
                                         }
                                     }
@@ -98,15 +98,15 @@ public static class DorbevoTempSpecialIfOperator
                             }
                         }
 
-                        if (Options.Settings.PropertyWithParamsReplacePattern && DecimalParser.Find(code, "Property", 0, true) > -1)
+                        if (Options.Settings.PropertyWithParamsReplacePattern && CodeText.IndexOfWordOutsideLiterals(code, "Property", 0, true) > -1)
                         {
                             string paramsWithAs = "() As ";
-                            int paramsIndex = DecimalParser.FindClean(code, paramsWithAs, 0, true);
-                            if (paramsIndex > -1 && !ScopeParser.InsideOfParentheses(code, paramsIndex, BracketKind.Round))
-                                code = StringHelper.ReplaceNext(code, paramsIndex, paramsWithAs.Length, " As ");
+                            int paramsIndex = CodeText.IndexOfOutsideLiterals(code, paramsWithAs, 0, true);
+                            if (paramsIndex > -1 && !Brackets.IsEnclosed(code, paramsIndex, BracketKind.Round))
+                                code = StringUtils.ReplaceRange(code, paramsIndex, paramsWithAs.Length, " As ");
                         }
 
-                        CodeComment.Extract(ref code, out lineComment);
+                        Comments.SplitTrailingComment(ref code, out lineComment);
                         SpecialIfOperatorsContext.CSLine = code;
 
                         namespaceContext.Process(ref code);
@@ -123,28 +123,28 @@ public static class DorbevoTempSpecialIfOperator
                         ProcessArrayCreation(ref code);
 
                         int typeNameStartIndex = -1;
-                        if (DecimalParser.Find(code, Keyword.Class + " ", 0, true) > -1)
-                            typeNameStartIndex = DecimalParser.Find(code, Keyword.Class + " ", 0, true) + Keyword.Class.Length + 1;
-                        else if (DecimalParser.Find(code, Keyword.Structure + " ", 0, true) > -1)
-                            typeNameStartIndex = DecimalParser.Find(code, Keyword.Structure + " ", 0, true) + Keyword.Structure.Length + 1;
+                        if (CodeText.IndexOfWordOutsideLiterals(code, VBKeywords.Class + " ", 0, true) > -1)
+                            typeNameStartIndex = CodeText.IndexOfWordOutsideLiterals(code, VBKeywords.Class + " ", 0, true) + VBKeywords.Class.Length + 1;
+                        else if (CodeText.IndexOfWordOutsideLiterals(code, VBKeywords.Structure + " ", 0, true) > -1)
+                            typeNameStartIndex = CodeText.IndexOfWordOutsideLiterals(code, VBKeywords.Structure + " ", 0, true) + VBKeywords.Structure.Length + 1;
 
                         if (typeNameStartIndex > -1)
                         {
-                            string typeName = VariableParser.ParseQualifiedName(code, typeNameStartIndex);
+                            string typeName = IdentifierHelper.ParseQualifiedNameAt(code, typeNameStartIndex);
                             if (typeName.Length > 0)
                                 namespaceStack.Push(typeName);
                         }
                         else if (namespaceStack.Count > 0)
                         {
-                            if (code.Trim() == Keyword.EndClass || code.Trim() == Keyword.EndStructure)
+                            if (code.Trim() == VBKeywords.EndClass || code.Trim() == VBKeywords.EndStructure)
                                 namespaceStack.Pop();
                             else
                             {
-                                int eventIndex = DecimalParser.Find(code, Keyword.Event, 0, true);
-                                if (eventIndex > -1 && code.Trim() != Keyword.EndEvent && DecimalParser.Find(code, "Custom", 0, true) == -1)
+                                int eventIndex = CodeText.IndexOfWordOutsideLiterals(code, VBKeywords.Event, 0, true);
+                                if (eventIndex > -1 && code.Trim() != VBKeywords.EndEvent && CodeText.IndexOfWordOutsideLiterals(code, "Custom", 0, true) == -1)
                                 {
                                     int eventNameStartIndex = eventIndex + "event".Length + 1;
-                                    string eventName = VariableParser.ParseQualifiedName(code, eventNameStartIndex);
+                                    string eventName = IdentifierHelper.ParseQualifiedNameAt(code, eventNameStartIndex);
                                     if (eventName.Length > 0)
                                     {
                                         string typeName = namespaceStack.Peek();
@@ -156,8 +156,8 @@ public static class DorbevoTempSpecialIfOperator
                             }
                         }
 
-                        code = DecimalParser.ReplaceWholeWord(code, "async Sub", "Async Sub", false, true);
-                        code = DecimalParser.ReplaceWholeWord(code, "async Function", "Async Function", false, true);
+                        code = CodeText.ReplaceWordOutsideLiterals(code, "async Sub", "Async Sub", false, true);
+                        code = CodeText.ReplaceWordOutsideLiterals(code, "async Function", "Async Function", false, true);
 
                         if (code.Trim() == "Do")
                         {
@@ -165,55 +165,55 @@ public static class DorbevoTempSpecialIfOperator
                             if (loopLineIndex > -1)
                             {
                                 string loopExpression = lines[loopLineIndex].TrimStart().Substring("Loop While ".Length).Trim();
-                                if (StringHelper.StartsWith(loopExpression, ConstantPrefix.LoopFlag) && VariableParser.IsClean(loopExpression))
+                                if (StringUtils.StartsWithOrdinal(loopExpression, ConstantPrefix.LoopFlag) && IdentifierHelper.IsValidIdentifier(loopExpression))
                                 {
-                                    string tempFlagVariableDimCode = DecimalParser.GetStartWhitespace(code) + "Dim " + loopExpression + " As Boolean";
-                                    tempFlagVariableDimCode = DecimalParser.CleanWhitespace(tempFlagVariableDimCode);
+                                    string tempFlagVariableDimCode = CodeText.GetLeadingWhitespace(code) + "Dim " + loopExpression + " As Boolean";
+                                    tempFlagVariableDimCode = CodeText.CleanWhitespace(tempFlagVariableDimCode);
                                     codeBuilder.Append("\r\n" + tempFlagVariableDimCode);
                                 }
                             }
                         }
 
-                        code = DecimalParser.ReplaceMaybeNotFound(code, "::", ".", true, true);
+                        code = CodeText.ReplaceWordOutsideLiterals(code, "::", ".", true, true);
 
-                        int meIndexerIndex = StringHelper.Find(code, Keyword.Me + "[");
+                        int meIndexerIndex = StringUtils.IndexOfOrdinal(code, VBKeywords.Me + "[");
                         if (meIndexerIndex > -1)
                         {
                             int openBracketIndex = code.IndexOf('[', meIndexerIndex);
-                            int closeBracketIndex = ScopeParser.FindEndExclusive(code, openBracketIndex);
+                            int closeBracketIndex = Brackets.FindClosingBracket(code, openBracketIndex);
                             if (closeBracketIndex > -1)
                             {
-                                code = StringHelper.ReplaceCharAt(code, closeBracketIndex, ")");
-                                code = StringHelper.ReplaceNext(code, meIndexerIndex, (Keyword.Me + "[").Length, Keyword.Me + ".Item(");
+                                code = StringUtils.ReplaceCharAt(code, closeBracketIndex, ")");
+                                code = StringUtils.ReplaceRange(code, meIndexerIndex, (VBKeywords.Me + "[").Length, VBKeywords.Me + ".Item(");
                             }
                         }
 
-                        code = DecimalParser.ReplaceMaybeNotFound(code, "[", "(", true, true);
-                        code = DecimalParser.ReplaceMaybeNotFound(code, "]", ")", true, true);
-                        code = DecimalParser.ReplaceWholeWord(code, CSharpKeyword.Unsafe + " ", "", true, true);
-                        code = DecimalParser.ReplaceWholeWord(code, CSharpKeyword.Volatile + " ", "", true, true);
+                        code = CodeText.ReplaceWordOutsideLiterals(code, "[", "(", true, true);
+                        code = CodeText.ReplaceWordOutsideLiterals(code, "]", ")", true, true);
+                        code = CodeText.ReplaceWordOutsideLiterals(code, CSharpKeywords.Unsafe + " ", "", true, true);
+                        code = CodeText.ReplaceWordOutsideLiterals(code, CSharpKeywords.Volatile + " ", "", true, true);
                         StringLiteralParser.ReplaceIsEqual(ref code);
-                        code = DecimalParser.ReplaceWholeWord(code, "partial", "[partial]", true, true);
-                        code = DecimalParser.ReplaceWholeWord(code, "global", "[global]", true, true);
-                        code = DecimalParser.ReplaceWholeWord(code, "default", "Nothing", true, true);
-                        code = DecimalParser.ReplaceWholeWord(code, "goto", "GoTo", false, true);
+                        code = CodeText.ReplaceWordOutsideLiterals(code, "partial", "[partial]", true, true);
+                        code = CodeText.ReplaceWordOutsideLiterals(code, "global", "[global]", true, true);
+                        code = CodeText.ReplaceWordOutsideLiterals(code, "default", "Nothing", true, true);
+                        code = CodeText.ReplaceWordOutsideLiterals(code, "goto", "GoTo", false, true);
 
                         ProcessStringMethodConcatenation(ref code);
                         ProcessStringAdditionFollowedByLiteral(ref code);
                         code = code.Replace("InstantVBTempAdditionEquals", "+=");
                         code = code.Replace("InstantVBTempAddition", "+");
                         ProcessCharacterIndexing(ref code);
-                        ValueParser.ProcessLiterals(ref code);
+                        NumericLiteral.ProcessLiterals(ref code);
                         DorbevoTranslationCommentParser.ProcessPatternRuleMatch(ref code);
                         ProcessModulusOperatorOverload(ref code);
 
                         if (code.Trim() == "Do While True")
-                            code = DecimalParser.GetStartWhitespace(code) + "Do";
+                            code = CodeText.GetLeadingWhitespace(code) + "Do";
 
-                        code = DecimalParser.ReplaceMaybeNotFound(code, " As var =", " =", true, true);
-                        code = DecimalParser.ReplaceMaybeNotFound(code, " As var=", " =", true, true);
+                        code = CodeText.ReplaceWordOutsideLiterals(code, " As var =", " =", true, true);
+                        code = CodeText.ReplaceWordOutsideLiterals(code, " As var=", " =", true, true);
 
-                        if (Options.Settings.ConvertNullable && !StringHelper.StartsWith(code, "Imports "))
+                        if (Options.Settings.ConvertNullable && !StringUtils.StartsWithOrdinal(code, "Imports "))
                             ProcessNullable(ref code);
 
                         if (Options.Settings.ReplaceConvertMethods)
@@ -228,36 +228,36 @@ public static class DorbevoTempSpecialIfOperator
                         if (Options.Settings.CombineSingleLineIfs && multilineTranslationCommentEndIndex == -1)
                             ProcessSingleLineIf(code, lines, lineIndex, ref multilineTranslationCommentEndIndex, ref lineComment, out codeComment);
 
-                        KeywordEscaper.Process(ref code);
+                        KeywordHelper.Process(ref code);
 
                         if (code.IndexOf('.') > -1)
                         {
                             int memberNewIndex = -1;
-                            while ((memberNewIndex = DecimalParser.FindClean(code, ".New(", memberNewIndex + 1, true)) > -1)
+                            while ((memberNewIndex = CodeText.IndexOfOutsideLiterals(code, ".New(", memberNewIndex + 1, true)) > -1)
                             {
                                 string qualifier = ExpressionParser.GetQualifier(code, memberNewIndex + 1);
                                 if (qualifier != "Me" && qualifier != "MyBase")
-                                    code = StringHelper.ReplaceNext(code, memberNewIndex + 1, "New".Length, "[New]");
+                                    code = StringUtils.ReplaceRange(code, memberNewIndex + 1, "New".Length, "[New]");
                             }
                         }
 
                         ProcessAsNew(ref code);
 
-                        code = DecimalParser.ReplaceWholeWord(code, "System.Int32", "Integer", true, true);
-                        code = DecimalParser.ReplaceWholeWord(code, "System.Int64", "Long", true, true);
-                        code = DecimalParser.ReplaceWholeWord(code, "System.Int16", "Short", true, true);
-                        code = DecimalParser.ReplaceWholeWord(code, "System.UInt32", "UInteger", true, true);
-                        code = DecimalParser.ReplaceWholeWord(code, "System.UInt64", "ULong", true, true);
-                        code = DecimalParser.ReplaceWholeWord(code, "System.UInt16", "UShort", true, true);
-                        code = DecimalParser.ReplaceWholeWord(code, "System.Boolean", "Boolean", true, true);
-                        code = DecimalParser.ReplaceWholeWord(code, "System.Double", "Double", true, true);
-                        code = DecimalParser.ReplaceWholeWord(code, "System.Single", "Single", true, true);
-                        code = DecimalParser.ReplaceWholeWord(code, "System.String", "String", true, true);
-                        code = DecimalParser.ReplaceWholeWord(code, "System.Byte", "Byte", true, true);
-                        code = DecimalParser.ReplaceWholeWord(code, "System.SByte", "SByte", true, true);
-                        code = DecimalParser.ReplaceWholeWord(code, "System.Decimal", "Decimal", true, true);
-                        code = DecimalParser.ReplaceWholeWord(code, "System.Char", "Char", true, true);
-                        code = DecimalParser.ReplaceWholeWord(code, "System.Object", "Object", true, true);
+                        code = CodeText.ReplaceWordOutsideLiterals(code, "System.Int32", "Integer", true, true);
+                        code = CodeText.ReplaceWordOutsideLiterals(code, "System.Int64", "Long", true, true);
+                        code = CodeText.ReplaceWordOutsideLiterals(code, "System.Int16", "Short", true, true);
+                        code = CodeText.ReplaceWordOutsideLiterals(code, "System.UInt32", "UInteger", true, true);
+                        code = CodeText.ReplaceWordOutsideLiterals(code, "System.UInt64", "ULong", true, true);
+                        code = CodeText.ReplaceWordOutsideLiterals(code, "System.UInt16", "UShort", true, true);
+                        code = CodeText.ReplaceWordOutsideLiterals(code, "System.Boolean", "Boolean", true, true);
+                        code = CodeText.ReplaceWordOutsideLiterals(code, "System.Double", "Double", true, true);
+                        code = CodeText.ReplaceWordOutsideLiterals(code, "System.Single", "Single", true, true);
+                        code = CodeText.ReplaceWordOutsideLiterals(code, "System.String", "String", true, true);
+                        code = CodeText.ReplaceWordOutsideLiterals(code, "System.Byte", "Byte", true, true);
+                        code = CodeText.ReplaceWordOutsideLiterals(code, "System.SByte", "SByte", true, true);
+                        code = CodeText.ReplaceWordOutsideLiterals(code, "System.Decimal", "Decimal", true, true);
+                        code = CodeText.ReplaceWordOutsideLiterals(code, "System.Char", "Char", true, true);
+                        code = CodeText.ReplaceWordOutsideLiterals(code, "System.Object", "Object", true, true);
 
                         InlineConditional.AppendPendingLines(codeBuilder);
                     }
@@ -272,14 +272,14 @@ public static class DorbevoTempSpecialIfOperator
                 }
 
                 if (code.IndexOf('.') > -1 && code.Length > "DorbevoGlobalScope".Length)
-                    code = DecimalParser.ReplaceWholeWord(code, "DorbevoGlobalScope.", "Global.", true, true);
+                    code = CodeText.ReplaceWordOutsideLiterals(code, "DorbevoGlobalScope.", "Global.", true, true);
 
                 if (handled)
                     CommentLineParser.Process(ref code, ref lineComment);
 
-                code = DecimalParser.CleanWhitespace(code);
+                code = CodeText.CleanWhitespace(code);
 
-                if (!handled && !DecimalParser.Peek(code, 0, '#', true))
+                if (!handled && !CodeText.StartsWithAtIndex(code, 0, '#', true))
                 {
                     Options.General.DisplayUnconvertedCodeAnnotation(ref code, lines, lineIndex);
                 }
@@ -296,7 +296,7 @@ public static class DorbevoTempSpecialIfOperator
                         codeBuilder.Append(' ' + code.Trim());
                         if (codeComment.Length > 0)
                         {
-                            codeBuilder.Append(' ' + CodeComment.OpenInline + codeComment);
+                            codeBuilder.Append(' ' + Comments.VBCommentToken + codeComment);
                             codeComment = "";
                         }
                         multilineTranslationCommentEndIndex = -1;
@@ -306,7 +306,7 @@ public static class DorbevoTempSpecialIfOperator
                 }
 
                 if (lineComment.Length > 0)
-                    codeBuilder.Append(' ' + Options.Settings.PostProcess(CodeComment.OpenInline + lineComment));
+                    codeBuilder.Append(' ' + Options.Settings.PostProcess(Comments.VBCommentToken + lineComment));
             }
             catch
             {
@@ -317,23 +317,23 @@ public static class DorbevoTempSpecialIfOperator
         codeBuilder.Replace("DorbevoTempUnderscore", "underscore");
         codeBuilder.Replace("DorbevoTempFlag_", "");
         codeBuilder.Replace("DorbevoTempConditionalFlag_", "");
-        codeBuilder.Replace(IfOperatorSpecialMacroVariableName, Keyword.If);
+        codeBuilder.Replace(IfOperatorSpecialMacroVariableName, VBKeywords.If);
 
         string commentedCode = codeBuilder.ToString();
 
-        if (!SpecialIfOperatorsContext.IsFullConversion && !StringHelper.EndsWith(commentedCode, "\r\n"))
+        if (!SpecialIfOperatorsContext.IsFullConversion && !StringUtils.EndsWithOrdinal(commentedCode, "\r\n"))
             commentedCode += "\r\n";
 
         string usingStatementsToPrepend = "";
         foreach (string usingName in namespaceContext.Names)
         {
             string usingCode = "Imports " + usingName;
-            if (DecimalParser.FindClean(commentedCode, usingCode + "\r\n", 0, true) == -1)
+            if (CodeText.IndexOfOutsideLiterals(commentedCode, usingCode + "\r\n", 0, true) == -1)
                 usingStatementsToPrepend += usingCode + "\r\n";
         }
         if (usingStatementsToPrepend.Length > 0)
         {
-            if (DecimalParser.Peek(commentedCode, 0, "Imports ", true, true))
+            if (CodeText.StartsWithAtIndex(commentedCode, 0, "Imports ", true, true))
                 commentedCode = usingStatementsToPrepend + commentedCode.TrimStart(new[] { '\r', '\n' });
             else
                 commentedCode = usingStatementsToPrepend + "\r\n" + commentedCode.TrimStart(new[] { '\r', '\n' });
@@ -373,19 +373,19 @@ public static class DorbevoTempSpecialIfOperator
     private static void ProcessArrayCreation(ref string code)
     {
         int newIndex = -1;
-        while ((newIndex = DecimalParser.Find(code, "New ", newIndex + 1, true)) > -1)
+        while ((newIndex = CodeText.IndexOfWordOutsideLiterals(code, "New ", newIndex + 1, true)) > -1)
         {
             if (AppCore.IsCancelled)
                 return;
 
             string newArg = code.Substring(newIndex + "New".Length + 1);
-            string trimmedName = VariableParser.ParseName(newArg, 0);
-            bool isAssignment = DecimalParser.ReverseLocate(code, newIndex - 1) == '=';
+            string trimmedName = IdentifierHelper.ParseName(newArg, 0);
+            bool isAssignment = CodeText.PreviousNonWhitespaceChar(code, newIndex - 1) == '=';
             int newTypeEndIndex;
-            if (StringHelper.StartsWith(StringHelper.TrimTerminators(newArg), trimmedName + "(Of"))
+            if (StringUtils.StartsWithOrdinal(CodeText.TrimTerminators(newArg), trimmedName + "(Of"))
             {
-                int openOfParenIndex = StringHelper.Find(newArg, "(Of ");
-                int closeOfParenIndex = ScopeParser.FindEndExclusive(newArg, openOfParenIndex);
+                int openOfParenIndex = StringUtils.IndexOfOrdinal(newArg, "(Of ");
+                int closeOfParenIndex = Brackets.FindClosingBracket(newArg, openOfParenIndex);
 
                 if (closeOfParenIndex > -1)
                     newTypeEndIndex = closeOfParenIndex + 1;
@@ -395,12 +395,12 @@ public static class DorbevoTempSpecialIfOperator
             else
                 newTypeEndIndex = trimmedName.Length;
 
-            if (DecimalParser.Peek(newArg, newTypeEndIndex, '[', true))
+            if (CodeText.StartsWithAtIndex(newArg, newTypeEndIndex, '[', true))
             {
                 bool hasInitializedArrayBrackets = false;
                 bool hasEmptyArrayBrackets = false;
                 int argParenIndex = code.IndexOf('[', newIndex);
-                string args = ScopeParser.GetContents(code, argParenIndex);
+                string args = Brackets.GetContents(code, argParenIndex);
                 string arrayLengths = "";
                 if (string.IsNullOrWhiteSpace(args))
                 {
@@ -409,7 +409,7 @@ public static class DorbevoTempSpecialIfOperator
                 }
                 else
                 {
-                    int newNewCloseBracketParenIndex = ScopeParser.FindEnd(code, argParenIndex);
+                    int newNewCloseBracketParenIndex = Brackets.FindArrayBracketsEnd(code, argParenIndex);
 
                     if (newNewCloseBracketParenIndex + 1 == code.Length)
                     {
@@ -417,7 +417,7 @@ public static class DorbevoTempSpecialIfOperator
                         if (isAssignment)
                             hasInitializedArrayBrackets = true;
                     }
-                    else if (DecimalParser.Locate(code, newNewCloseBracketParenIndex + 1) == '{')
+                    else if (CodeText.NextNonWhitespaceChar(code, newNewCloseBracketParenIndex + 1) == '{')
                     {
                         if (isAssignment)
                             hasEmptyArrayBrackets = true;
@@ -425,16 +425,16 @@ public static class DorbevoTempSpecialIfOperator
                     else
                         code = code.Insert(newNewCloseBracketParenIndex + 1, "{}");
 
-                    System.Collections.Generic.List<string> arrayArgs = DecimalParser.Split(args, ',', false);
+                    System.Collections.Generic.List<string> arrayArgs = CodeText.SplitAtTopLevel(args, ',', false);
                     for (int argIndex = 0; argIndex < arrayArgs.Count; ++argIndex)
                     {
                         string arrayArg = arrayArgs[argIndex].Trim();
                         TypeCode type;
-                        bool success = ValueParser.TryParseByTypeCode(arrayArg, out type);
+                        bool success = NumericLiteral.TryParseByTypeCode(arrayArg, out type);
                         string arrayLength;
                         if (success && type == TypeCode.Int)
                         {
-                            int x = ValueParser.ParseInt(arrayArg) - 1;
+                            int x = NumericLiteral.ParseInt(arrayArg) - 1;
                             if (x == -1)
                                 arrayLength = "";
                             else
@@ -442,14 +442,14 @@ public static class DorbevoTempSpecialIfOperator
                         }
                         else if (success && type == TypeCode.Long)
                         {
-                            long x = ValueParser.ParseLong(arrayArg) - 1L;
+                            long x = NumericLiteral.ParseLong(arrayArg) - 1L;
                             if (x == -1L)
                                 arrayLength = "";
                             else
                                 arrayLength = x.ToString();
                         }
                         else if (arrayArg.Length > 0)
-                            arrayLength = ValueParser.PeekObject(arrayArg);
+                            arrayLength = NumericLiteral.SubtractOne(arrayArg);
                         else
                             arrayLength = "";
 
@@ -459,22 +459,22 @@ public static class DorbevoTempSpecialIfOperator
                             arrayLengths = arrayLengths + ", " + arrayLength;
                     }
                     if (arrayLengths.Length > 0)
-                        code = StringHelper.ReplaceNext(code, argParenIndex + 1, args.Length, arrayLengths);
+                        code = StringUtils.ReplaceRange(code, argParenIndex + 1, args.Length, arrayLengths);
                     else
                         code = code.Remove(argParenIndex + 1, args.Length);
                 }
 
-                if ((hasInitializedArrayBrackets || hasEmptyArrayBrackets) && Options.Settings.NewInitializerPattern && DecimalParser.Find(code, Keyword.Sub, 0, true) == -1)
+                if ((hasInitializedArrayBrackets || hasEmptyArrayBrackets) && Options.Settings.NewInitializerPattern && CodeText.IndexOfWordOutsideLiterals(code, VBKeywords.Sub, 0, true) == -1)
                 {
-                    string trimmedNewName = VariableParser.ParseName(code, 0);
-                    if (trimmedNewName == Keyword.Dim || trimmedNewName == Keyword.Private || ArrayParser.HasFunctionName(code))
+                    string trimmedNewName = IdentifierHelper.ParseName(code, 0);
+                    if (trimmedNewName == VBKeywords.Dim || trimmedNewName == VBKeywords.Private || ArrayParser.HasFunctionName(code))
                     {
                         int equalIndex = code.LastIndexOf('=', newIndex);
-                        if (DecimalParser.Find(code.Substring(0, equalIndex), Keyword.As + " " + trimmedName, 0, true) > -1)
+                        if (CodeText.IndexOfWordOutsideLiterals(code.Substring(0, equalIndex), VBKeywords.As + " " + trimmedName, 0, true) > -1)
                         {
                             if (hasEmptyArrayBrackets)
                             {
-                                int openCurlyIndex = DecimalParser.FindClean(code, '{', equalIndex);
+                                int openCurlyIndex = CodeText.IndexOfOutsideLiterals(code, '{', equalIndex);
                                 if (openCurlyIndex > -1)
                                     code = code.Remove(equalIndex + 1, openCurlyIndex - equalIndex - 1).Insert(equalIndex + 1, " ");
                             }
@@ -484,12 +484,12 @@ public static class DorbevoTempSpecialIfOperator
                                 if (originalOpenBracketIndex > -1 && originalOpenBracketIndex < newIndex)
                                 {
                                     code = code.Substring(0, equalIndex).TrimEnd();
-                                    int newOriginalCloseBracketIndex = ScopeParser.FindEndExclusive(code, originalOpenBracketIndex);
+                                    int newOriginalCloseBracketIndex = Brackets.FindClosingBracket(code, originalOpenBracketIndex);
 
                                     if (arrayLengths.Length == 0)
                                         arrayLengths = "-1";
 
-                                    code = StringHelper.ReplaceNext(code, originalOpenBracketIndex + 1, newOriginalCloseBracketIndex - originalOpenBracketIndex - 1, arrayLengths);
+                                    code = StringUtils.ReplaceRange(code, originalOpenBracketIndex + 1, newOriginalCloseBracketIndex - originalOpenBracketIndex - 1, arrayLengths);
                                 }
                             }
                         }
@@ -505,12 +505,12 @@ public static class DorbevoTempSpecialIfOperator
         {
             foreach (string name in KnownStringMembers.StringMethods)
             {
-                code = DecimalParser.ReplaceMaybeNotFound(code, name + "() + ", name + "() & ", true, true);
-                code = DecimalParser.ReplaceMaybeNotFound(code, name + " () + ", name + "() & ", true, true);
-                code = DecimalParser.ReplaceMaybeNotFound(code, name + "()+ ", name + "() & ", true, true);
-                code = DecimalParser.ReplaceMaybeNotFound(code, name + " ()+ ", name + "() & ", true, true);
-                code = DecimalParser.ReplaceMaybeNotFound(code, name + "()+", name + "() & ", true, true);
-                code = DecimalParser.ReplaceMaybeNotFound(code, name + " ()+", name + "() & ", true, true);
+                code = CodeText.ReplaceWordOutsideLiterals(code, name + "() + ", name + "() & ", true, true);
+                code = CodeText.ReplaceWordOutsideLiterals(code, name + " () + ", name + "() & ", true, true);
+                code = CodeText.ReplaceWordOutsideLiterals(code, name + "()+ ", name + "() & ", true, true);
+                code = CodeText.ReplaceWordOutsideLiterals(code, name + " ()+ ", name + "() & ", true, true);
+                code = CodeText.ReplaceWordOutsideLiterals(code, name + "()+", name + "() & ", true, true);
+                code = CodeText.ReplaceWordOutsideLiterals(code, name + " ()+", name + "() & ", true, true);
             }
         }
     }
@@ -522,56 +522,56 @@ public static class DorbevoTempSpecialIfOperator
 
         foreach (string entity in KnownStringMembers.StringProperties)
         {
-            code = DecimalParser.ReplaceMaybeNotFound(code, entity + " + ", entity + " & ", true, true);
-            code = DecimalParser.ReplaceMaybeNotFound(code, entity + "+ ", entity + " & ", true, true);
-            code = DecimalParser.ReplaceMaybeNotFound(code, entity + "+", entity + " & ", true, true);
-            code = DecimalParser.ReplaceMaybeNotFound(code, " + " + entity, " & " + entity, true, true);
-            code = DecimalParser.ReplaceMaybeNotFound(code, " +" + entity, " & " + entity, true, true);
-            code = DecimalParser.ReplaceMaybeNotFound(code, "+" + entity, " & " + entity, true, true);
+            code = CodeText.ReplaceWordOutsideLiterals(code, entity + " + ", entity + " & ", true, true);
+            code = CodeText.ReplaceWordOutsideLiterals(code, entity + "+ ", entity + " & ", true, true);
+            code = CodeText.ReplaceWordOutsideLiterals(code, entity + "+", entity + " & ", true, true);
+            code = CodeText.ReplaceWordOutsideLiterals(code, " + " + entity, " & " + entity, true, true);
+            code = CodeText.ReplaceWordOutsideLiterals(code, " +" + entity, " & " + entity, true, true);
+            code = CodeText.ReplaceWordOutsideLiterals(code, "+" + entity, " & " + entity, true, true);
         }
 
         foreach (string controlConstant in s_ControlCharConstants)
         {
-            code = DecimalParser.ReplaceMaybeNotFound(code, controlConstant + " + ", controlConstant + " & ", true, true);
-            code = DecimalParser.ReplaceMaybeNotFound(code, controlConstant + "+ ", controlConstant + " & ", true, true);
-            code = DecimalParser.ReplaceMaybeNotFound(code, controlConstant + "+", controlConstant + " & ", true, true);
-            code = DecimalParser.ReplaceMaybeNotFound(code, " + " + controlConstant, " & " + controlConstant, true, true);
-            code = DecimalParser.ReplaceMaybeNotFound(code, " +" + controlConstant, " & " + controlConstant, true, true);
-            code = DecimalParser.ReplaceMaybeNotFound(code, "+" + controlConstant, " & " + controlConstant, true, true);
+            code = CodeText.ReplaceWordOutsideLiterals(code, controlConstant + " + ", controlConstant + " & ", true, true);
+            code = CodeText.ReplaceWordOutsideLiterals(code, controlConstant + "+ ", controlConstant + " & ", true, true);
+            code = CodeText.ReplaceWordOutsideLiterals(code, controlConstant + "+", controlConstant + " & ", true, true);
+            code = CodeText.ReplaceWordOutsideLiterals(code, " + " + controlConstant, " & " + controlConstant, true, true);
+            code = CodeText.ReplaceWordOutsideLiterals(code, " +" + controlConstant, " & " + controlConstant, true, true);
+            code = CodeText.ReplaceWordOutsideLiterals(code, "+" + controlConstant, " & " + controlConstant, true, true);
         }
 
         const string Environment_NewLine_Constant = "Environment.NewLine";
         if (code.Contains(Environment_NewLine_Constant))
         {
-            code = DecimalParser.ReplaceMaybeNotFound(code, "Environment.NewLine + ", "Environment.NewLine & ", true, true);
-            code = DecimalParser.ReplaceMaybeNotFound(code, "Environment.NewLine+ ", "Environment.NewLine & ", true, true);
-            code = DecimalParser.ReplaceMaybeNotFound(code, "Environment.NewLine+", "Environment.NewLine & ", true, true);
-            code = DecimalParser.ReplaceMaybeNotFound(code, " + Environment.NewLine", " & Environment.NewLine", true, true);
-            code = DecimalParser.ReplaceMaybeNotFound(code, " +Environment.NewLine", " & Environment.NewLine", true, true);
-            code = DecimalParser.ReplaceMaybeNotFound(code, "+Environment.NewLine", " & Environment.NewLine", true, true);
-            code = DecimalParser.ReplaceMaybeNotFound(code, " + System.Environment.NewLine", " & System.Environment.NewLine", true, true);
-            code = DecimalParser.ReplaceMaybeNotFound(code, " +System.Environment.NewLine", " & System.Environment.NewLine", true, true);
-            code = DecimalParser.ReplaceMaybeNotFound(code, "+System.Environment.NewLine", " & System.Environment.NewLine", true, true);
+            code = CodeText.ReplaceWordOutsideLiterals(code, "Environment.NewLine + ", "Environment.NewLine & ", true, true);
+            code = CodeText.ReplaceWordOutsideLiterals(code, "Environment.NewLine+ ", "Environment.NewLine & ", true, true);
+            code = CodeText.ReplaceWordOutsideLiterals(code, "Environment.NewLine+", "Environment.NewLine & ", true, true);
+            code = CodeText.ReplaceWordOutsideLiterals(code, " + Environment.NewLine", " & Environment.NewLine", true, true);
+            code = CodeText.ReplaceWordOutsideLiterals(code, " +Environment.NewLine", " & Environment.NewLine", true, true);
+            code = CodeText.ReplaceWordOutsideLiterals(code, "+Environment.NewLine", " & Environment.NewLine", true, true);
+            code = CodeText.ReplaceWordOutsideLiterals(code, " + System.Environment.NewLine", " & System.Environment.NewLine", true, true);
+            code = CodeText.ReplaceWordOutsideLiterals(code, " +System.Environment.NewLine", " & System.Environment.NewLine", true, true);
+            code = CodeText.ReplaceWordOutsideLiterals(code, "+System.Environment.NewLine", " & System.Environment.NewLine", true, true);
         }
 
-        code = DecimalParser.ReplaceMaybeNotFound(code, " += \"", " &= \"", false, true);
-        code = DecimalParser.ReplaceMaybeNotFound(code, "+= \"", " &= \"", false, true);
-        code = DecimalParser.ReplaceMaybeNotFound(code, " +=\"", " &= \"", false, true);
-        code = DecimalParser.ReplaceMaybeNotFound(code, "+=\"", " &= \"", false, true);
+        code = CodeText.ReplaceWordOutsideLiterals(code, " += \"", " &= \"", false, true);
+        code = CodeText.ReplaceWordOutsideLiterals(code, "+= \"", " &= \"", false, true);
+        code = CodeText.ReplaceWordOutsideLiterals(code, " +=\"", " &= \"", false, true);
+        code = CodeText.ReplaceWordOutsideLiterals(code, "+=\"", " &= \"", false, true);
 
         int codeIndex = -1;
-        while ((codeIndex = DecimalParser.FindClean(code, "+ (\"", codeIndex + 1, true)) > -1)
+        while ((codeIndex = CodeText.IndexOfOutsideLiterals(code, "+ (\"", codeIndex + 1, true)) > -1)
         {
             if (AppCore.IsCancelled)
                 return;
 
             int openParensIndex = code.IndexOf('(', codeIndex);
-            int closeParensIndex = ScopeParser.FindEndExclusive(code, openParensIndex);
+            int closeParensIndex = Brackets.FindClosingBracket(code, openParensIndex);
             if (closeParensIndex > -1)
             {
-                if (closeParensIndex + 1 >= code.Length || DecimalParser.Locate(code, closeParensIndex + 1) != '.')
+                if (closeParensIndex + 1 >= code.Length || CodeText.NextNonWhitespaceChar(code, closeParensIndex + 1) != '.')
                 {
-                    code = StringHelper.ReplaceCharAt(code, codeIndex, '&');
+                    code = StringUtils.ReplaceCharAt(code, codeIndex, '&');
                     if (code[codeIndex - 1] != ' ')
                     {
                         code = code.Insert(codeIndex, " ");
@@ -580,91 +580,91 @@ public static class DorbevoTempSpecialIfOperator
                 }
             }
 
-            codeIndex = DecimalParser.ParseStringLiteralIfExists(code, codeIndex + 2);
+            codeIndex = CodeText.ParseStringLiteralIfExists(code, codeIndex + 2);
             if (codeIndex == -1)
                 break;
         }
 
         int parensIndex = -1;
-        while ((parensIndex = DecimalParser.FindClean(code, "+ \"", parensIndex + 1, true)) > -1)
+        while ((parensIndex = CodeText.IndexOfOutsideLiterals(code, "+ \"", parensIndex + 1, true)) > -1)
         {
             if (AppCore.IsCancelled)
                 return;
 
-            code = StringHelper.ReplaceCharAt(code, parensIndex, '&');
+            code = StringUtils.ReplaceCharAt(code, parensIndex, '&');
             if (code[parensIndex - 1] != ' ')
             {
                 code = code.Insert(parensIndex, " ");
                 ++parensIndex;
             }
 
-            parensIndex = DecimalParser.ParseStringLiteralIfExists(code, parensIndex + 2);
+            parensIndex = CodeText.ParseStringLiteralIfExists(code, parensIndex + 2);
             if (parensIndex == -1)
                 break;
         }
 
         parensIndex = -1;
-        while ((parensIndex = DecimalParser.FindClean(code, "+\"", parensIndex + 1, true)) > -1)
+        while ((parensIndex = CodeText.IndexOfOutsideLiterals(code, "+\"", parensIndex + 1, true)) > -1)
         {
             if (AppCore.IsCancelled)
                 return;
 
-            code = StringHelper.ReplaceCharAt(code, parensIndex, "& ");
+            code = StringUtils.ReplaceCharAt(code, parensIndex, "& ");
             if (code[parensIndex - 1] != ' ')
             {
                 code = code.Insert(parensIndex, " ");
                 ++parensIndex;
             }
 
-            parensIndex = DecimalParser.ParseStringLiteralIfExists(code, parensIndex + 2);
+            parensIndex = CodeText.ParseStringLiteralIfExists(code, parensIndex + 2);
             if (parensIndex == -1)
                 break;
         }
 
         int codeIndex2 = -1;
-        while ((codeIndex2 = StringHelper.Find(code, "\" + ", codeIndex2 + 1)) > -1)
+        while ((codeIndex2 = StringUtils.IndexOfOrdinal(code, "\" + ", codeIndex2 + 1)) > -1)
         {
             int plusIndex = code.IndexOf('+', codeIndex2 + 1);
-            if (!DecimalParser.IsCommentOrString(code, plusIndex))
-                code = StringHelper.ReplaceCharAt(code, plusIndex, '&');
+            if (!CodeText.IsCommentOrString(code, plusIndex))
+                code = StringUtils.ReplaceCharAt(code, plusIndex, '&');
         }
 
         codeIndex2 = -1;
-        while ((codeIndex2 = StringHelper.Find(code, "\"c + ", codeIndex2 + 1)) > -1)
+        while ((codeIndex2 = StringUtils.IndexOfOrdinal(code, "\"c + ", codeIndex2 + 1)) > -1)
         {
             int plusIndex = code.IndexOf('+', codeIndex2 + 1);
-            if (!DecimalParser.IsCommentOrString(code, plusIndex))
-                code = StringHelper.ReplaceCharAt(code, plusIndex, '&');
+            if (!CodeText.IsCommentOrString(code, plusIndex))
+                code = StringUtils.ReplaceCharAt(code, plusIndex, '&');
         }
 
         codeIndex2 = -1;
-        while ((codeIndex2 = StringHelper.Find(code, "\"+ ", codeIndex2 + 1)) > -1)
+        while ((codeIndex2 = StringUtils.IndexOfOrdinal(code, "\"+ ", codeIndex2 + 1)) > -1)
         {
-            if (!DecimalParser.IsCommentOrString(code, codeIndex2 + 1))
-                code = StringHelper.ReplaceNext(code, codeIndex2 + 1, 2, " & ");
+            if (!CodeText.IsCommentOrString(code, codeIndex2 + 1))
+                code = StringUtils.ReplaceRange(code, codeIndex2 + 1, 2, " & ");
         }
 
         codeIndex2 = -1;
-        while ((codeIndex2 = StringHelper.Find(code, "\" +", codeIndex2 + 1)) > -1)
+        while ((codeIndex2 = StringUtils.IndexOfOrdinal(code, "\" +", codeIndex2 + 1)) > -1)
         {
-            if (!DecimalParser.IsCommentOrString(code, codeIndex2 + 2))
-                code = StringHelper.ReplaceNext(code, codeIndex2 + 1, 2, " & ");
+            if (!CodeText.IsCommentOrString(code, codeIndex2 + 2))
+                code = StringUtils.ReplaceRange(code, codeIndex2 + 1, 2, " & ");
         }
 
         codeIndex2 = -1;
-        while ((codeIndex2 = StringHelper.Find(code, "\"+", codeIndex2 + 1)) > -1)
+        while ((codeIndex2 = StringUtils.IndexOfOrdinal(code, "\"+", codeIndex2 + 1)) > -1)
         {
-            if (!DecimalParser.IsCommentOrString(code, codeIndex2 + 1))
-                code = StringHelper.ReplaceCharAt(code, codeIndex2 + 1, " & ");
+            if (!CodeText.IsCommentOrString(code, codeIndex2 + 1))
+                code = StringUtils.ReplaceCharAt(code, codeIndex2 + 1, " & ");
         }
     }
 
     private static void ProcessCharacterIndexing(ref string code)
     {
         int variableIndex = -1;
-        while ((variableIndex = StringHelper.Find(code, "\"(", variableIndex + 1)) > -1)
+        while ((variableIndex = StringUtils.IndexOfOrdinal(code, "\"(", variableIndex + 1)) > -1)
         {
-            if (!DecimalParser.IsCommentOrString(code, variableIndex + 1))
+            if (!CodeText.IsCommentOrString(code, variableIndex + 1))
                 code = code.Insert(variableIndex + 1, ".Chars");
         }
     }
@@ -675,37 +675,37 @@ public static class DorbevoTempSpecialIfOperator
             return;
 
         int variableIndex = -1;
-        while ((variableIndex = DecimalParser.FindClean(code, "Nullable(Of ", variableIndex + 1, false)) > -1)
+        while ((variableIndex = CodeText.IndexOfOutsideLiterals(code, "Nullable(Of ", variableIndex + 1, false)) > -1)
         {
             if (AppCore.IsCancelled)
                 return;
 
             int openParenIndex = code.IndexOf('(', variableIndex);
-            int closeParenIndex = ScopeParser.FindEndExclusive(code, openParenIndex);
+            int closeParenIndex = Brackets.FindClosingBracket(code, openParenIndex);
             if (closeParenIndex > -1)
             {
-                string nullableVariable = ScopeParser.GetBetweenExclusive(code, openParenIndex, closeParenIndex).Substring("Of ".Length);
+                string nullableVariable = Brackets.GetContents(code, openParenIndex, closeParenIndex).Substring("Of ".Length);
                 if (nullableVariable.Length > 0)
                 {
                     int asIndex;
-                    if (VariableParser.ReverseParse(code, variableIndex - 1) == Keyword.As)
-                        asIndex = DecimalParser.FindLast(code, Keyword.As, variableIndex, true);
+                    if (IdentifierHelper.ParseIdentifierBefore(code, variableIndex - 1) == VBKeywords.As)
+                        asIndex = CodeText.LastIndexOfWordOutsideLiterals(code, VBKeywords.As, variableIndex, true);
                     else
                         asIndex = -1;
-                    bool isMemberSignature = DecimalParser.Find(code, Keyword.Function, 0, true) > -1 || DecimalParser.Find(code, Keyword.Sub, 0, true) > -1 || DecimalParser.Find(code, CSharpKeyword.Operator, 0, true) > -1 || DecimalParser.Find(code, "delegate", 0, true) > -1;
+                    bool isMemberSignature = CodeText.IndexOfWordOutsideLiterals(code, VBKeywords.Function, 0, true) > -1 || CodeText.IndexOfWordOutsideLiterals(code, VBKeywords.Sub, 0, true) > -1 || CodeText.IndexOfWordOutsideLiterals(code, CSharpKeywords.Operator, 0, true) > -1 || CodeText.IndexOfWordOutsideLiterals(code, "delegate", 0, true) > -1;
 
-                    if (asIndex == -1 || Options.Settings.NullableConversion || isMemberSignature && !ScopeParser.InsideOfParentheses(code, asIndex, BracketKind.Round))
-                        code = StringHelper.ReplaceNext(code, variableIndex, 1 + closeParenIndex - variableIndex, nullableVariable + "?");
-                    else if (DecimalParser.Locate(code, closeParenIndex + 1) == '(')
-                        code = StringHelper.ReplaceNext(code, variableIndex, 1 + closeParenIndex - variableIndex, nullableVariable + "?");
+                    if (asIndex == -1 || Options.Settings.NullableConversion || isMemberSignature && !Brackets.IsEnclosed(code, asIndex, BracketKind.Round))
+                        code = StringUtils.ReplaceRange(code, variableIndex, 1 + closeParenIndex - variableIndex, nullableVariable + "?");
+                    else if (CodeText.NextNonWhitespaceChar(code, closeParenIndex + 1) == '(')
+                        code = StringUtils.ReplaceRange(code, variableIndex, 1 + closeParenIndex - variableIndex, nullableVariable + "?");
                     else
                     {
-                        code = StringHelper.ReplaceNext(code, variableIndex, 1 + closeParenIndex - variableIndex, nullableVariable);
+                        code = StringUtils.ReplaceRange(code, variableIndex, 1 + closeParenIndex - variableIndex, nullableVariable);
 
-                        if (DecimalParser.ReverseLocate(code, asIndex - 1) == ')')
+                        if (CodeText.PreviousNonWhitespaceChar(code, asIndex - 1) == ')')
                         {
                             int parenpart = code.LastIndexOf(')', asIndex);
-                            int openParenIndex2 = ScopeParser.FindStart(code, parenpart);
+                            int openParenIndex2 = Brackets.FindOpeningBracket(code, parenpart);
 
                             if (openParenIndex2 > -1)
                                 code = code.Insert(openParenIndex2, "?");
@@ -723,20 +723,20 @@ public static class DorbevoTempSpecialIfOperator
         if (code.IndexOf('%') == -1)
             return;
 
-        if (DecimalParser.FindClean(code, "operator", 0, false) == -1)
+        if (CodeText.IndexOfOutsideLiterals(code, "operator", 0, false) == -1)
         {
-            int index = DecimalParser.FindClean(code, "%=", 0, true);
-            if (index > -1 && DecimalParser.ReverseLocate(code, index - 1) != '<')
+            int index = CodeText.IndexOfOutsideLiterals(code, "%=", 0, true);
+            if (index > -1 && CodeText.PreviousNonWhitespaceChar(code, index - 1) != '<')
             {
                 string left = code.Substring(0, index).Trim();
                 string right = code.Substring(index + 2).Trim();
-                code = DecimalParser.GetStartWhitespace(code) + left + " = " + left + " Mod " + right;
+                code = CodeText.GetLeadingWhitespace(code) + left + " = " + left + " Mod " + right;
             }
         }
-        code = DecimalParser.ReplaceMaybeNotFound(code, " % ", " Mod ", true, true);
-        code = DecimalParser.ReplaceMaybeNotFound(code, " %", " Mod ", true, true);
-        code = DecimalParser.ReplaceMaybeNotFound(code, "% ", " Mod ", true, true);
-        code = DecimalParser.ReplaceMaybeNotFound(code, "%", " Mod ", true, true);
+        code = CodeText.ReplaceWordOutsideLiterals(code, " % ", " Mod ", true, true);
+        code = CodeText.ReplaceWordOutsideLiterals(code, " %", " Mod ", true, true);
+        code = CodeText.ReplaceWordOutsideLiterals(code, "% ", " Mod ", true, true);
+        code = CodeText.ReplaceWordOutsideLiterals(code, "%", " Mod ", true, true);
     }
 
     private static void ProcessConvertIntrinsicTypeMethodCall(ref string code)
@@ -744,7 +744,7 @@ public static class DorbevoTempSpecialIfOperator
         if (code.IndexOf('.') == -1)
             return;
 
-        if (StringHelper.Find(code, "Convert.To") == -1)
+        if (StringUtils.IndexOfOrdinal(code, "Convert.To") == -1)
             return;
 
         MethodCallReplacer.ReplaceMethodName(ref code, "System.Convert.ToBoolean", "CBool", 1);
@@ -784,28 +784,28 @@ public static class DorbevoTempSpecialIfOperator
         if (Options.Settings.UseAsNew)
         {
             int newIndex = -1;
-            while ((newIndex = DecimalParser.FindClean(code, "= New", newIndex + 1, true)) > -1)
+            while ((newIndex = CodeText.IndexOfOutsideLiterals(code, "= New", newIndex + 1, true)) > -1)
             {
                 if (AppCore.IsCancelled)
                     return;
 
                 int typeStartIndex = newIndex + "= ".Length + "New".Length;
-                string typeName = VariableParser.ParseName(code, typeStartIndex);
+                string typeName = IdentifierHelper.ParseName(code, typeStartIndex);
                 if (typeName.Length > 0)
                 {
                     string fullTypeName;
                     int typeEndIndex;
-                    int typeNameIndex = StringHelper.Find(code, typeName, typeStartIndex);
+                    int typeNameIndex = StringUtils.IndexOfOrdinal(code, typeName, typeStartIndex);
                     int typeNameEndIndex = typeNameIndex + typeName.Length;
-                    if (DecimalParser.Locate(code, typeNameEndIndex) == '(')
+                    if (CodeText.NextNonWhitespaceChar(code, typeNameEndIndex) == '(')
                     {
                         int openParenIndex = code.IndexOf('(', typeNameEndIndex);
-                        if (DecimalParser.Peek(code, openParenIndex, "(Of ", false, true))
+                        if (CodeText.StartsWithAtIndex(code, openParenIndex, "(Of ", false, true))
                         {
-                            int closeParenIndex = ScopeParser.FindEndExclusive(code, openParenIndex);
+                            int closeParenIndex = Brackets.FindClosingBracket(code, openParenIndex);
                             if (closeParenIndex > -1)
                             {
-                                char nextChar = DecimalParser.Locate(code, closeParenIndex + 1);
+                                char nextChar = CodeText.NextNonWhitespaceChar(code, closeParenIndex + 1);
                                 if (nextChar == '(')
                                 {
                                     openParenIndex = code.IndexOf('(', closeParenIndex + 1);
@@ -815,8 +815,8 @@ public static class DorbevoTempSpecialIfOperator
                                 else if (nextChar == '.')
                                 {
                                     int dotIndex = code.IndexOf('.', closeParenIndex + 1);
-                                    string memberName = DorbevoTranslationCommentParser.ParseExpression(code, dotIndex, ExpressionBoundary.UnaryOps);
-                                    if (StringHelper.EndsWith(memberName, "()"))
+                                    string memberName = _g1536.GetOperandAfter(code, dotIndex, OperandOptions.UnaryOps);
+                                    if (StringUtils.EndsWithOrdinal(memberName, "()"))
                                         memberName = memberName.Substring(0, memberName.Length - "()".Length);
                                     int memberEndIndex = dotIndex + memberName.Length + 1;
                                     fullTypeName = code.Substring(typeNameIndex, memberEndIndex - typeNameIndex);
@@ -843,29 +843,29 @@ public static class DorbevoTempSpecialIfOperator
                         typeEndIndex = typeNameEndIndex;
                     }
 
-                    if (!Options.Settings.NewInitializerPattern && typeEndIndex < code.Length && DecimalParser.Locate(code, typeEndIndex) == '(')
+                    if (!Options.Settings.NewInitializerPattern && typeEndIndex < code.Length && CodeText.NextNonWhitespaceChar(code, typeEndIndex) == '(')
                     {
                         int argsOpenIndex = code.IndexOf('(', typeEndIndex);
-                        int argsCloseIndex = ScopeParser.FindEndExclusive(code, argsOpenIndex);
-                        if (argsCloseIndex > -1 && argsCloseIndex + 1 < code.Length && DecimalParser.Locate(code, argsCloseIndex + 1) == '{')
+                        int argsCloseIndex = Brackets.FindClosingBracket(code, argsOpenIndex);
+                        if (argsCloseIndex > -1 && argsCloseIndex + 1 < code.Length && CodeText.NextNonWhitespaceChar(code, argsCloseIndex + 1) == '{')
                             return;
                     }
 
-                    if (typeEndIndex == code.Length || DecimalParser.Locate(code, typeEndIndex) != '{')
+                    if (typeEndIndex == code.Length || CodeText.NextNonWhitespaceChar(code, typeEndIndex) != '{')
                     {
-                        if (DecimalParser.ReversePeek(code, newIndex - 1, " " + Keyword.As + " " + fullTypeName, true, true) && !DecimalParser.ReversePeek(code, newIndex - 1, "? " + Keyword.As + " " + fullTypeName, true, true))
+                        if (CodeText.EndsWithAtIndex(code, newIndex - 1, " " + VBKeywords.As + " " + fullTypeName, true, true) && !CodeText.EndsWithAtIndex(code, newIndex - 1, "? " + VBKeywords.As + " " + fullTypeName, true, true))
                         {
-                            int depth = ScopeParser.GetDepth(code, newIndex);
+                            int depth = Brackets.GetDepth(code, newIndex);
                             int asIndex = newIndex;
-                            while ((asIndex = DecimalParser.FindLast(code, Keyword.As, asIndex - 1, true)) > -1)
+                            while ((asIndex = CodeText.LastIndexOfWordOutsideLiterals(code, VBKeywords.As, asIndex - 1, true)) > -1)
                             {
                                 if (AppCore.IsCancelled)
                                     return;
 
-                                if (ScopeParser.GetDepth(code, asIndex) == depth)
+                                if (Brackets.GetDepth(code, asIndex) == depth)
                                     break;
                             }
-                            code = StringHelper.ReplaceNext(code, asIndex, typeEndIndex - asIndex, Keyword.As + " New " + fullTypeName);
+                            code = StringUtils.ReplaceRange(code, asIndex, typeEndIndex - asIndex, VBKeywords.As + " New " + fullTypeName);
                         }
                     }
                 }
@@ -918,12 +918,12 @@ public static class DorbevoTempSpecialIfOperator
     private static void ProcessVerbatimStrings(ref string code, bool isCommentLine)
     {
         int openTagIndex = -1;
-        while ((openTagIndex = StringHelper.Find(code, "\"DorbevoTempVerbatimOpenTag", openTagIndex + 1)) > -1)
+        while ((openTagIndex = StringUtils.IndexOfOrdinal(code, "\"DorbevoTempVerbatimOpenTag", openTagIndex + 1)) > -1)
         {
             if (AppCore.IsCancelled)
                 return;
 
-            int closeTagIndex = StringHelper.Find(code, "DorbevoTempVerbatimCloseTag", openTagIndex + "DorbevoTempVerbatimOpenTag".Length);
+            int closeTagIndex = StringUtils.IndexOfOrdinal(code, "DorbevoTempVerbatimCloseTag", openTagIndex + "DorbevoTempVerbatimOpenTag".Length);
             if (closeTagIndex == -1)
                 break;
 
@@ -931,15 +931,15 @@ public static class DorbevoTempSpecialIfOperator
             string content = code.Substring(contentStartIndex, closeTagIndex - contentStartIndex);
             content = content.Replace("DorbevoTempVerbatimDoubleQuote", "\"\"");
             if (isCommentLine)
-                content = content.Replace("DorbevoTempVerbatimStringLiteralLineJoin", "\r\n" + CodeComment.OpenInline);
+                content = content.Replace("DorbevoTempVerbatimStringLiteralLineJoin", "\r\n" + Comments.VBCommentToken);
             else
                 content = content.Replace("DorbevoTempVerbatimStringLiteralLineJoin", "\r\n");
 
-            int closeQuoteIndex = StringHelper.Find(code, "\"", closeTagIndex);
+            int closeQuoteIndex = StringUtils.IndexOfOrdinal(code, "\"", closeTagIndex);
             if (closeQuoteIndex == -1)
                 break;
 
-            code = StringHelper.ReplaceNext(code, openTagIndex, 1 + closeQuoteIndex - openTagIndex, "\"" + content + "\"");
+            code = StringUtils.ReplaceRange(code, openTagIndex, 1 + closeQuoteIndex - openTagIndex, "\"" + content + "\"");
         }
     }
 
@@ -949,37 +949,37 @@ public static class DorbevoTempSpecialIfOperator
             return;
 
         int newIndex = -1;
-        while ((newIndex = DecimalParser.Find(code, Keyword.New, newIndex + 1, true)) > -1)
+        while ((newIndex = CodeText.IndexOfWordOutsideLiterals(code, VBKeywords.New, newIndex + 1, true)) > -1)
         {
             if (AppCore.IsCancelled)
                 return;
 
-            if (DecimalParser.ReversePeek(code, newIndex - 1, Keyword.Of, true, true))
+            if (CodeText.EndsWithAtIndex(code, newIndex - 1, VBKeywords.Of, true, true))
                 return;
 
-            int typeStartIndex = newIndex + Keyword.New.Length;
-            string typeName = VariableParser.ParseName(code, typeStartIndex);
-            int typeNameEndIndex = StringHelper.Find(code, typeName, typeStartIndex) + typeName.Length;
-            if (DecimalParser.Locate(code, typeNameEndIndex) == '(')
+            int typeStartIndex = newIndex + VBKeywords.New.Length;
+            string typeName = IdentifierHelper.ParseName(code, typeStartIndex);
+            int typeNameEndIndex = StringUtils.IndexOfOrdinal(code, typeName, typeStartIndex) + typeName.Length;
+            if (CodeText.NextNonWhitespaceChar(code, typeNameEndIndex) == '(')
             {
                 int argsOpenIndex = -1;
                 int openParenIndex = code.IndexOf('(', typeNameEndIndex);
-                if (DecimalParser.Peek(code, openParenIndex, "(Of ", false, true))
+                if (CodeText.StartsWithAtIndex(code, openParenIndex, "(Of ", false, true))
                 {
-                    int closeParenIndex = ScopeParser.FindEndExclusive(code, openParenIndex);
+                    int closeParenIndex = Brackets.FindClosingBracket(code, openParenIndex);
                     if (closeParenIndex == -1)
                         continue;
 
-                    if (DecimalParser.Locate(code, closeParenIndex + 1) == '(')
+                    if (CodeText.NextNonWhitespaceChar(code, closeParenIndex + 1) == '(')
                         argsOpenIndex = code.IndexOf('(', closeParenIndex + 1);
                 }
                 else
                     argsOpenIndex = openParenIndex;
 
-                if (argsOpenIndex > -1 && DecimalParser.Locate(code, argsOpenIndex + 1) == ')')
+                if (argsOpenIndex > -1 && CodeText.NextNonWhitespaceChar(code, argsOpenIndex + 1) == ')')
                 {
                     int argsCloseIndex = code.IndexOf(')', argsOpenIndex + 1);
-                    if (argsCloseIndex + 1 == code.Length || DecimalParser.Locate(code, argsCloseIndex + 1) != '{')
+                    if (argsCloseIndex + 1 == code.Length || CodeText.NextNonWhitespaceChar(code, argsCloseIndex + 1) != '{')
                         code = code.Remove(argsOpenIndex, 1 + argsCloseIndex - argsOpenIndex);
                 }
             }
@@ -989,13 +989,13 @@ public static class DorbevoTempSpecialIfOperator
     private static void ProcessSingleLineIf(string code, System.Collections.Generic.List<string> lines, int lineIndex, ref int mergeLineIndex, ref string lineComment, out string mergedLineComment)
     {
         mergedLineComment = "";
-        if (DecimalParser.Peek(code, 0, "If ", true, true) && StringHelper.EndsWith(code, " Then"))
+        if (CodeText.StartsWithAtIndex(code, 0, "If ", true, true) && StringUtils.EndsWithOrdinal(code, " Then"))
         {
             int bodyLineIndex = DorbevoTranslationCommentParser.FindNextCodeLine(lines, lineIndex + 1);
             if (bodyLineIndex > -1)
             {
                 string bodyLine = lines[bodyLineIndex].Trim();
-                if (bodyLine != "Else" && !StringHelper.StartsWith(bodyLine, "ElseIf") && !StringHelper.StartsWith(bodyLine, "End If"))
+                if (bodyLine != "Else" && !StringUtils.StartsWithOrdinal(bodyLine, "ElseIf") && !StringUtils.StartsWithOrdinal(bodyLine, "End If"))
                 {
                     int endIfLineIndex = DorbevoTranslationCommentParser.FindNextCodeLine(lines, bodyLineIndex + 1);
                     if (endIfLineIndex > -1 && lines[endIfLineIndex].Trim() == "End If")

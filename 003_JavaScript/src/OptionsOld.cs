@@ -16,10 +16,10 @@ namespace Options
         {
             if (UseSpaceAfterCommentToken)
             {
-                int index = StringHelper.FindIndex(fromVBCommented, CommentTokenConverter.CommentToken);
-                if (index > -1 && !ConversionHelpers.IsFoundFrom(fromVBCommented, 0, CommentTokenConverter.CommentToken + " ", true, true))
+                int index = CodeText.FindIndex(fromVBCommented, Comments.VBCommentToken);
+                if (index > -1 && !CodeText.StartsWithAtIndex(fromVBCommented, 0, Comments.VBCommentToken + " ", true, true))
                 {
-                    return fromVBCommented.Insert(index + CommentTokenConverter.CommentToken.Length, " "); // Add space after comment '.
+                    return fromVBCommented.Insert(index + Comments.VBCommentToken.Length, " "); // Add space after comment '.
                 }
             }
 

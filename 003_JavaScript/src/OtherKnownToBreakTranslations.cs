@@ -7,7 +7,7 @@ internal static class AccessModifierHelper
 
     public static bool HasVBAccessModifier(string line)
     {
-        return StringHelper.IndexOfWholeWord(line, "Public", 0, true) > -1 || StringHelper.IndexOfWholeWord(line, "Protected", 0, true) > -1 || StringHelper.IndexOfWholeWord(line, "Friend", 0, true) > -1 || StringHelper.IndexOfWholeWord(line, "Private", 0, true) > -1;
+        return CodeText.IndexOfWordOutsideLiterals(line, "Public", 0, true) > -1 || CodeText.IndexOfWordOutsideLiterals(line, "Protected", 0, true) > -1 || CodeText.IndexOfWordOutsideLiterals(line, "Friend", 0, true) > -1 || CodeText.IndexOfWordOutsideLiterals(line, "Private", 0, true) > -1;
     }
 
     public static string ConvertAccessModifier(string csharpModifier)
@@ -37,26 +37,26 @@ internal static class AccessModifierHelper
         {
             if (addDefaultModifier)
             {
-                if (ConversionOptions.IsEnabled(ProgramSettings.SettingKind.SkipDefaultModifierOnPartial) && StringHelper.IndexOfWholeWord(line, "partial", 0, true) > -1)
+                if (ConversionOptions.IsEnabled(ProgramSettings.SettingKind.SkipDefaultModifierOnPartial) && CodeText.IndexOfWordOutsideLiterals(line, "partial", 0, true) > -1)
                     return;
                 if (isTypeDeclaration)
-                    line = StringHelper.GetLeadingWhitespace(line) + VBKeywords.Friend + " " + line.Trim();
+                    line = CodeText.GetLeadingWhitespace(line) + VBKeywords.Friend + " " + line.Trim();
                 else
-                    line = StringHelper.GetLeadingWhitespace(line) + VBKeywords.Private + " " + line.Trim();
+                    line = CodeText.GetLeadingWhitespace(line) + VBKeywords.Private + " " + line.Trim();
             }
         }
         else
         {
-            if (StringHelper.IndexOfWholeWord(line, CSharpKeywords.Private + " " + CSharpKeywords.Protected, 0, true) > -1)
+            if (CodeText.IndexOfWordOutsideLiterals(line, CSharpKeywords.Private + " " + CSharpKeywords.Protected, 0, true) > -1)
             {
-                line = StringHelper.ReplaceWholeWord(line, CSharpKeywords.Private + " " + CSharpKeywords.Protected, VBKeywords.Private + " " + VBKeywords.Protected, false, true);
+                line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Private + " " + CSharpKeywords.Protected, VBKeywords.Private + " " + VBKeywords.Protected, false, true);
                 return;
             }
 
-            line = StringHelper.ReplaceWholeWord(line, CSharpKeywords.Public, VBKeywords.Public, false, true);
-            line = StringHelper.ReplaceWholeWord(line, CSharpKeywords.Protected, VBKeywords.Protected, false, true);
-            line = StringHelper.ReplaceWholeWord(line, CSharpKeywords.Internal, VBKeywords.Friend, false, true);
-            line = StringHelper.ReplaceWholeWord(line, CSharpKeywords.Private, VBKeywords.Private, false, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Public, VBKeywords.Public, false, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Protected, VBKeywords.Protected, false, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Internal, VBKeywords.Friend, false, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Private, VBKeywords.Private, false, true);
         }
     }
 }

@@ -23,15 +23,15 @@ internal static class AttributeConverter
 			if (content.Length != 0)
 			{
 				originalAttributes = originalAttributes + "[" + content + "]";
-				content = CodeStringHelper.ReplaceWord(content, "assembly:", "Assembly:", true, true);
+				content = CodeText.ReplaceWordOutsideLiterals(content, "assembly:", "Assembly:", true, true);
 				string returnList = "";
 				string attributeList = "";
-				foreach (string item in CodeStringHelper.SplitOutsideBrackets(content, ',', false))
+				foreach (string item in CodeText.SplitAtTopLevel(content, ',', false))
 				{
 					string attribute = item.Trim();
-					string compact = StringHelper.RemoveWhitespace(attribute);
+					string compact = StringUtils.RemoveWhitespace(attribute);
 					bool isReturnAttribute = false;
-					if (CodeStringHelper.MatchesAt(compact, 0, "return:", false, false))
+					if (CodeText.StartsWithAtIndex(compact, 0, "return:", false, false))
 					{
 						isReturnAttribute = true;
 						int colonIndex = attribute.IndexOf(':');
@@ -55,11 +55,11 @@ internal static class AttributeConverter
 					if (!ConverterOptions.Instance.LeaveAttributesUnconverted)
 					{
 						ConvertAttribute(ref attribute);
-						if (StringHelper.IndexOfIgnoreCase(StringHelper.RemoveWhitespace(attribute), "Target:=") > -1)
+						if (StringUtils.IndexOfIgnoreCase(StringUtils.RemoveWhitespace(attribute), "Target:=") > -1)
 						{
 							attribute = attribute.Replace(".Properties.Settings", ".Settings");
 							int resourcesIndex = -1;
-							while ((resourcesIndex = StringHelper.IndexOfOrdinal(attribute, "Properties.Resources")) > -1)
+							while ((resourcesIndex = StringUtils.IndexOfOrdinal(attribute, "Properties.Resources")) > -1)
 							{
 								if (AppCore.CancellationPending)
 								{
@@ -67,10 +67,10 @@ internal static class AttributeConverter
 								}
 								if (resourcesIndex > 0 && attribute[resourcesIndex - 1] == '.')
 								{
-									int quoteIndex = StringHelper.LastIndexOfOrdinal(attribute, "\"", resourcesIndex);
+									int quoteIndex = StringUtils.LastIndexOfOrdinal(attribute, "\"", resourcesIndex);
 									if (quoteIndex > -1)
 									{
-										attribute = StringHelper.ReplaceRange(attribute, quoteIndex + 1, resourcesIndex - quoteIndex - 1 + "Properties.Resources".Length, "My.Resources.Resources");
+										attribute = StringUtils.ReplaceRange(attribute, quoteIndex + 1, resourcesIndex - quoteIndex - 1 + "Properties.Resources".Length, "My.Resources.Resources");
 									}
 									else
 									{
@@ -79,7 +79,7 @@ internal static class AttributeConverter
 								}
 								else
 								{
-									attribute = StringHelper.ReplaceRange(attribute, resourcesIndex, "Properties.Resources".Length, "My.Resources.Resources");
+									attribute = StringUtils.ReplaceRange(attribute, resourcesIndex, "Properties.Resources".Length, "My.Resources.Resources");
 								}
 							}
 						}
@@ -120,27 +120,27 @@ internal static class AttributeConverter
 		int closeIndex;
 		if (openIndex > -1)
 		{
-			closeIndex = ParenthesisHelper.FindClosingParenthesis(attribute, openIndex);
+			closeIndex = Brackets.FindClosingBracket(attribute, openIndex);
 			if (closeIndex > -1)
 			{
-				string argumentText = ParenthesisHelper.GetArgumentList(attribute, openIndex, closeIndex);
+				string argumentText = Brackets.GetContents(attribute, openIndex, closeIndex);
 				if (argumentText.Length > 0)
 				{
-					List<string> argumentList = CodeStringHelper.SplitOutsideBrackets(argumentText, ',', false);
+					List<string> argumentList = CodeText.SplitAtTopLevel(argumentText, ',', false);
 					attribute = attribute.Substring(0, openIndex);
 					string positionalArguments = "";
 					bool inNamedArguments = false;
 					for (int index = 0; index < argumentList.Count; index++)
 					{
 						string argument = argumentList[index].Trim();
-						if (inNamedArguments || CodeStringHelper.IndexOfOutsideStrings(argument, '=', 0) > -1)
+						if (inNamedArguments || CodeText.IndexOfOutsideLiterals(argument, '=', 0) > -1)
 						{
 							if (namedArguments.Length > 0)
 							{
 								namedArguments += ", ";
 							}
 							argument = StatementConverter.Convert(argument + ";", true, null, false);
-							argument = CodeStringHelper.ReplaceFirstOutsideStrings(argument, "=", ":=", false, true);
+							argument = CodeText.ReplaceWordOutsideLiterals(argument, "=", ":=", false, true);
 							namedArguments += argument;
 							inNamedArguments = true;
 						}
@@ -162,7 +162,7 @@ internal static class AttributeConverter
 			}
 		}
 		string target;
-		if (StringHelper.StartsWithOrdinal(attribute, "Assembly:"))
+		if (StringUtils.StartsWithOrdinal(attribute, "Assembly:"))
 		{
 			int colonIndex = attribute.IndexOf(':');
 			target = attribute.Substring(0, colonIndex);
@@ -178,7 +178,7 @@ internal static class AttributeConverter
 		if (openIndex == -1)
 		{
 			hadNoArguments = true;
-			if (!StringHelper.EndsWithOrdinal(attribute, "Attribute"))
+			if (!StringUtils.EndsWithOrdinal(attribute, "Attribute"))
 			{
 				addedSuffix = true;
 				attribute += "Attribute";
@@ -189,14 +189,14 @@ internal static class AttributeConverter
 		{
 			hadNoArguments = false;
 			string typeName = attribute.Substring(0, openIndex).TrimEnd();
-			if (!StringHelper.EndsWithOrdinal(typeName, "Attribute"))
+			if (!StringUtils.EndsWithOrdinal(typeName, "Attribute"))
 			{
 				addedSuffix = true;
 				attribute = typeName + "Attribute" + attribute.Substring(openIndex);
 			}
 		}
 		attribute = StatementConverter.Convert(DummyAssignmentPrefix + attribute + ";", true, null, false);
-		if (StringHelper.StartsWithOrdinal(attribute, DummyAssignmentPrefix))
+		if (StringUtils.StartsWithOrdinal(attribute, DummyAssignmentPrefix))
 		{
 			attribute = attribute.Substring(DummyAssignmentPrefix.Length);
 		}
@@ -206,22 +206,22 @@ internal static class AttributeConverter
 			if (addedSuffix)
 			{
 				string convertedName = attribute.Substring(0, openIndex).TrimEnd();
-				if (StringHelper.EndsWithOrdinal(convertedName, "Attribute"))
+				if (StringUtils.EndsWithOrdinal(convertedName, "Attribute"))
 				{
 					attribute = convertedName.Substring(0, convertedName.Length - "Attribute".Length) + attribute.Substring(openIndex);
 				}
 			}
-			if (hadNoArguments && StringHelper.EndsWithOrdinal(attribute, "()"))
+			if (hadNoArguments && StringUtils.EndsWithOrdinal(attribute, "()"))
 			{
 				attribute = attribute.Substring(0, attribute.Length - "()".Length);
 			}
 			if (namedArguments.Length > 0)
 			{
 				openIndex = attribute.IndexOf('(');
-				closeIndex = ParenthesisHelper.FindClosingParenthesis(attribute, openIndex);
+				closeIndex = Brackets.FindClosingBracket(attribute, openIndex);
 				if (closeIndex > -1)
 				{
-					if (CodeStringHelper.PreviousNonBlankChar(attribute, closeIndex - 1) == '(')
+					if (CodeText.PreviousNonWhitespaceChar(attribute, closeIndex - 1) == '(')
 					{
 						attribute = attribute.Insert(closeIndex, namedArguments);
 					}

@@ -12,7 +12,7 @@ internal static class LambdaConverter {
 
     public static void ConvertLambda(ref string line, bool checkLineStart, _g2323 context) {
         int arrowPos = -1;
-        while ((arrowPos = _g1465._g1507(line, "=>", arrowPos + 1, true)) > -1) {
+        while ((arrowPos = CodeText.IndexOfWordOutsideLiterals(line, "=>", arrowPos + 1, true)) > -1) {
             if (AppCore._g55) {
                 return;
             }
@@ -21,43 +21,43 @@ internal static class LambdaConverter {
                 return;
             }
             string keyword = "";
-            if (_g327._g339(line, arrowPos, _g325.Round)) {
-                int enclosingOpen = _g327.ElvaLin_g331(line, arrowPos, _g325.Round);
-                if (enclosingOpen - 1 < line.Length && _g1465._g1522(line, enclosingOpen - 1) == ')') {
+            if (Brackets.IsEnclosed(line, arrowPos, BracketKind.Round)) {
+                int enclosingOpen = Brackets.FindEnclosingBracket(line, arrowPos, BracketKind.Round);
+                if (enclosingOpen - 1 < line.Length && CodeText.PreviousNonWhitespaceChar(line, enclosingOpen - 1) == ')') {
                     int typeArgsClose = line.LastIndexOf(')', enclosingOpen - 1);
-                    int typeArgsOpen = _g327._g333(line, typeArgsClose);
-                    if (typeArgsOpen > -1 && _g1465.ElvaLin_g1481(line, typeArgsOpen, "(Of ", false, true)) {
+                    int typeArgsOpen = Brackets.FindOpeningBracket(line, typeArgsClose);
+                    if (typeArgsOpen > -1 && CodeText.StartsWithAtIndex(line, typeArgsOpen, "(Of ", false, true)) {
                         string typeArgs = line.Substring(typeArgsOpen, 1 + typeArgsClose - typeArgsOpen);
-                        string typeName = _g947._g954(line.Substring(0, typeArgsOpen).TrimEnd(), -1);
+                        string typeName = IdentifierHelper.ParseQualifiedNameBefore(line.Substring(0, typeArgsOpen).TrimEnd(), -1);
                         if (typeName.Length > 0) {
-                            int typeNamePos = _g1432._g1448(line, typeName, typeArgsOpen - 1);
-                            if (_g1465._g1482(line, typeNamePos - 1, "New", true, true)) {
-                                if (_g2108._g2122(typeName, ElvaLin_g921._g930(typeArgs))) {
-                                    keyword = _g1962.ElvaLin_g2046;
+                            int typeNamePos = StringUtils.LastIndexOfOrdinal(line, typeName, typeArgsOpen - 1);
+                            if (CodeText.EndsWithAtIndex(line, typeNamePos - 1, "New", true, true)) {
+                                if (_g2108._g2122(typeName, GenericsHelper.CountTypeArguments(typeArgs))) {
+                                    keyword = VBKeywords.Sub;
                                 } else if (typeName == "Func") {
-                                    keyword = _g1962._g487;
+                                    keyword = VBKeywords.Function;
                                 } else if (typeName == "Action") {
-                                    keyword = _g1962.ElvaLin_g2046;
+                                    keyword = VBKeywords.Sub;
                                 }
                             }
                         }
                     }
                 } else {
-                    string callee = _g947._g954(line.Substring(0, enclosingOpen).TrimEnd(), -1);
+                    string callee = IdentifierHelper.ParseQualifiedNameBefore(line.Substring(0, enclosingOpen).TrimEnd(), -1);
                     if (callee.Length > 0) {
-                        int calleePos = _g1432._g1448(line, callee, enclosingOpen - 1);
-                        if (_g1465._g1482(line, calleePos - 1, "New", true, true)) {
+                        int calleePos = StringUtils.LastIndexOfOrdinal(line, callee, enclosingOpen - 1);
+                        if (CodeText.EndsWithAtIndex(line, calleePos - 1, "New", true, true)) {
                             if (_g2108._g2122(callee, 0)) {
-                                keyword = _g1962.ElvaLin_g2046;
+                                keyword = VBKeywords.Sub;
                             } else if (callee == "Action") {
-                                keyword = _g1962.ElvaLin_g2046;
+                                keyword = VBKeywords.Sub;
                             }
                         } else if (callee[0] != '.') {
-                            string arguments = _g327._g329(line, enclosingOpen);
+                            string arguments = Brackets.GetContents(line, enclosingOpen);
                             if (arguments.Length > 0) {
                                 int argumentIndex = -1;
                                 string textSoFar = line.Substring(0, enclosingOpen + 1);
-                                System.Collections.Generic.List<string> argumentList = _g1465.ElvaLin_g1501(arguments, ',', false);
+                                System.Collections.Generic.List<string> argumentList = CodeText.SplitAtTopLevel(arguments, ',', false);
                                 for (int argIdx = 0; argIdx < argumentList.Count; argIdx++) {
                                     if (argIdx > 0) {
                                         textSoFar += ", ";
@@ -69,24 +69,24 @@ internal static class LambdaConverter {
                                     }
                                 }
                                 if (argumentIndex != -1 && (_g2669.ElvaLin_g2136._g2147(callee, argumentIndex) || _g2135.ElvaLin_g2136._g2147(callee, argumentIndex, _g2614.ElvaLin_g2136._g1244()))) {
-                                    keyword = _g1962.ElvaLin_g2046;
+                                    keyword = VBKeywords.Sub;
                                 }
                             }
-                        } else if (_g1465._g1482(line, calleePos - 1, "Return", true, true)) {
-                            keyword = _g1962._g487;
+                        } else if (CodeText.EndsWithAtIndex(line, calleePos - 1, "Return", true, true)) {
+                            keyword = VBKeywords.Function;
                         }
                     }
                 }
             }
             if (checkLineStart && keyword.Length == 0) {
-                string firstWord = _g947._g957(line, 0);
+                string firstWord = IdentifierHelper.ParseQualifiedNameAt(line, 0);
                 if (firstWord.Length > 0) {
-                    int afterFirstWord = _g1432._g1443(line, firstWord) + firstWord.Length;
-                    _g1465._g1520(line, afterFirstWord);
+                    int afterFirstWord = StringUtils.IndexOfOrdinal(line, firstWord) + firstWord.Length;
+                    CodeText.NextNonWhitespaceChar(line, afterFirstWord);
                     string firstWordTypeArgs;
-                    if (_g1465.ElvaLin_g1481(line, afterFirstWord, "(Of ", true, true)) {
+                    if (CodeText.StartsWithAtIndex(line, afterFirstWord, "(Of ", true, true)) {
                         int typeArgsStart = line.IndexOf('(', afterFirstWord);
-                        int typeArgsEnd = _g327._g332(line, typeArgsStart);
+                        int typeArgsEnd = Brackets.FindClosingBracket(line, typeArgsStart);
                         if (typeArgsEnd > -1) {
                             firstWordTypeArgs = line.Substring(typeArgsStart, 1 + typeArgsEnd - typeArgsStart);
                         } else {
@@ -95,60 +95,60 @@ internal static class LambdaConverter {
                     } else {
                         firstWordTypeArgs = "";
                     }
-                    if (_g1465.ElvaLin_g1481(line, 0, firstWord + " ", true, true) && _g2108._g2122(firstWord, ElvaLin_g921._g930(firstWordTypeArgs))) {
-                        keyword = _g1962.ElvaLin_g2046;
+                    if (CodeText.StartsWithAtIndex(line, 0, firstWord + " ", true, true) && _g2108._g2122(firstWord, GenericsHelper.CountTypeArguments(firstWordTypeArgs))) {
+                        keyword = VBKeywords.Sub;
                     }
                 }
             }
             if (keyword.Length == 0) {
-                string firstBodyWord = ElvaLin_g1536._g1600(line, bodyStart - 1, _g1534.None).Trim();
+                string firstBodyWord = ElvaLin_g1536.GetOperandAfter(line, bodyStart - 1, OperandOptions.None).Trim();
                 if (firstBodyWord.Length > 0) {
                     if (firstBodyWord == "await") {
-                        int awaitPos = _g1432._g1443(line, "await", bodyStart);
-                        firstBodyWord = ElvaLin_g1536._g1600(line, awaitPos + "await".Length, _g1534.None).Trim();
+                        int awaitPos = StringUtils.IndexOfOrdinal(line, "await", bodyStart);
+                        firstBodyWord = ElvaLin_g1536.GetOperandAfter(line, awaitPos + "await".Length, OperandOptions.None).Trim();
                     }
                     if (firstBodyWord == "Return") {
-                        keyword = _g1962._g487;
-                    } else if (_g1432.ElvaLin_g1441(firstBodyWord, ".Dispose()")) {
-                        keyword = _g1962.ElvaLin_g2046;
-                    } else if (_g1432.ElvaLin_g1441(firstBodyWord, "++") || _g1432.ElvaLin_g1441(firstBodyWord, "--")) {
-                        keyword = _g1962.ElvaLin_g2046;
+                        keyword = VBKeywords.Function;
+                    } else if (StringUtils.EndsWithOrdinal(firstBodyWord, ".Dispose()")) {
+                        keyword = VBKeywords.Sub;
+                    } else if (StringUtils.EndsWithOrdinal(firstBodyWord, "++") || StringUtils.EndsWithOrdinal(firstBodyWord, "--")) {
+                        keyword = VBKeywords.Sub;
                     } else if (firstBodyWord == "default") {
-                        keyword = _g1962._g487;
-                        int defaultPos = _g1432._g1443(line, "default", bodyStart);
-                        line = _g1432._g1437(line, defaultPos, "default".Length, "Nothing");
-                    } else if (_g1432._g1439(firstBodyWord, _g1962._g767 + " ")) {
+                        keyword = VBKeywords.Function;
+                        int defaultPos = StringUtils.IndexOfOrdinal(line, "default", bodyStart);
+                        line = StringUtils.ReplaceRange(line, defaultPos, "default".Length, "Nothing");
+                    } else if (StringUtils.StartsWithOrdinal(firstBodyWord, VBKeywords.New + " ")) {
                         int parenPos = firstBodyWord.IndexOf('(');
                         if (parenPos > -1) {
-                            int closeParenPos = _g327._g332(firstBodyWord, parenPos);
+                            int closeParenPos = Brackets.FindClosingBracket(firstBodyWord, parenPos);
                             if (closeParenPos > -1 && closeParenPos < firstBodyWord.Length - 1 && firstBodyWord[closeParenPos + 1] == '.') {
                                 string memberName = firstBodyWord.Substring(closeParenPos + 2);
                                 if (_g2669.ElvaLin_g2136._g1394(memberName)) {
-                                    keyword = _g1962.ElvaLin_g2046;
+                                    keyword = VBKeywords.Sub;
                                 } else if (_g2437.ElvaLin_g2451(memberName)) {
-                                    keyword = _g1962.ElvaLin_g2046;
+                                    keyword = VBKeywords.Sub;
                                 }
                             }
                         } else {
-                            keyword = _g1962._g487;
+                            keyword = VBKeywords.Function;
                         }
                     } else {
-                        if (_g1432._g1439(firstBodyWord, "await ")) {
-                            int awaitEnd = _g1432._g1443(firstBodyWord, "await") + "await".Length;
-                            firstBodyWord = ElvaLin_g1536._g1600(firstBodyWord, awaitEnd, _g1534.None).Trim();
+                        if (StringUtils.StartsWithOrdinal(firstBodyWord, "await ")) {
+                            int awaitEnd = StringUtils.IndexOfOrdinal(firstBodyWord, "await") + "await".Length;
+                            firstBodyWord = ElvaLin_g1536.GetOperandAfter(firstBodyWord, awaitEnd, OperandOptions.None).Trim();
                         }
                         if (IsSubCall(firstBodyWord, _g2614.ElvaLin_g2136._g1244())) {
-                            keyword = _g1962.ElvaLin_g2046;
+                            keyword = VBKeywords.Sub;
                         }
                     }
                     if (keyword.Length == 0) {
-                        if (_g1465._g1522(line, arrowPos - 1) != ')') {
-                            string lastParameter = _g947._g954(line, arrowPos - 1);
-                            if (_g1465.ElvaLin_g1481(line, bodyStart, lastParameter, true, true)) {
-                                int parameterEnd = _g1432._g1443(line, lastParameter, arrowPos) + lastParameter.Length;
-                                char nextChar = _g1465._g1520(line, parameterEnd);
+                        if (CodeText.PreviousNonWhitespaceChar(line, arrowPos - 1) != ')') {
+                            string lastParameter = IdentifierHelper.ParseQualifiedNameBefore(line, arrowPos - 1);
+                            if (CodeText.StartsWithAtIndex(line, bodyStart, lastParameter, true, true)) {
+                                int parameterEnd = StringUtils.IndexOfOrdinal(line, lastParameter, arrowPos) + lastParameter.Length;
+                                char nextChar = CodeText.NextNonWhitespaceChar(line, parameterEnd);
                                 if (nextChar == ')' || nextChar == ',') {
-                                    keyword = _g1962._g487;
+                                    keyword = VBKeywords.Function;
                                 }
                             }
                         }
@@ -157,41 +157,41 @@ internal static class LambdaConverter {
                             if (callParen > -1) {
                                 string calledName, calledTypeArgs, calledRest;
                                 if (_g1768.ElvaLin_g156(firstBodyWord.Substring(0, callParen).TrimEnd(), out calledName, out calledTypeArgs, out calledRest, false, false)) {
-                                    if (_g2108._g2122(calledName, ElvaLin_g921._g930(calledTypeArgs))) {
-                                        keyword = _g1962.ElvaLin_g2046;
+                                    if (_g2108._g2122(calledName, GenericsHelper.CountTypeArguments(calledTypeArgs))) {
+                                        keyword = VBKeywords.Sub;
                                     } else {
-                                        keyword = _g1962._g487;
+                                        keyword = VBKeywords.Function;
                                     }
                                 } else {
-                                    keyword = _g1962._g487;
+                                    keyword = VBKeywords.Function;
                                 }
                             } else {
-                                keyword = _g1962._g487;
+                                keyword = VBKeywords.Function;
                                 string body = line.Substring(bodyStart).Trim();
                                 if (body.Length > firstBodyWord.Length) {
                                     string restOfBody = body.Substring(firstBodyWord.Length).TrimStart();
                                     if (restOfBody.IndexOf('=') > -1) {
-                                        if (_g1432._g1439(restOfBody, "+=")) {
+                                        if (StringUtils.StartsWithOrdinal(restOfBody, "+=")) {
                                             string handlerStatement = body.TrimEnd(')');
                                             string originalHandlerStatement = handlerStatement;
                                             if (_g2243._g597(handlerStatement, _g584.AddHandlerStatement, context != null && context._g2349, null)) {
                                                 bool handled;
                                                 _g2243._g2245(ref handlerStatement, context, null, out handled);
-                                                line = _g1465._g1500(line, originalHandlerStatement, handlerStatement, false, true);
+                                                line = CodeText.ReplaceWordOutsideLiterals(line, originalHandlerStatement, handlerStatement, false, true);
                                             }
-                                            keyword = _g1962.ElvaLin_g2046;
-                                        } else if (_g1432._g1439(restOfBody, "-=")) {
+                                            keyword = VBKeywords.Sub;
+                                        } else if (StringUtils.StartsWithOrdinal(restOfBody, "-=")) {
                                             string removeStatement = body.TrimEnd(')');
                                             string originalRemoveStatement = removeStatement;
                                             if (_g2243._g597(removeStatement, _g584.RemoveHandlerStatement, context != null && context._g2349, null)) {
                                                 _g2243._g2244(ref removeStatement);
-                                                line = _g1465._g1500(line, originalRemoveStatement, removeStatement, false, true);
+                                                line = CodeText.ReplaceWordOutsideLiterals(line, originalRemoveStatement, removeStatement, false, true);
                                             }
-                                            keyword = _g1962.ElvaLin_g2046;
-                                        } else if (_g1432._g1439(restOfBody, "*=") || _g1432._g1439(restOfBody, "/=")) {
-                                            keyword = _g1962.ElvaLin_g2046;
-                                        } else if (restOfBody.StartsWith('=') && !_g1432._g1439(restOfBody, "==")) {
-                                            keyword = _g1962.ElvaLin_g2046;
+                                            keyword = VBKeywords.Sub;
+                                        } else if (StringUtils.StartsWithOrdinal(restOfBody, "*=") || StringUtils.StartsWithOrdinal(restOfBody, "/=")) {
+                                            keyword = VBKeywords.Sub;
+                                        } else if (restOfBody.StartsWith('=') && !StringUtils.StartsWithOrdinal(restOfBody, "==")) {
+                                            keyword = VBKeywords.Sub;
                                         }
                                     }
                                 }
@@ -199,55 +199,55 @@ internal static class LambdaConverter {
                         }
                     }
                 } else {
-                    keyword = _g1962._g487;
+                    keyword = VBKeywords.Function;
                 }
             }
-            if (_g1465._g1522(line, arrowPos - 1) == ')') {
+            if (CodeText.PreviousNonWhitespaceChar(line, arrowPos - 1) == ')') {
                 int parameterClose = line.LastIndexOf(')', arrowPos);
-                int parameterOpen = _g327._g333(line, parameterClose);
+                int parameterOpen = Brackets.FindOpeningBracket(line, parameterClose);
                 if (parameterOpen > -1) {
                     string parameters = GetLambdaParameters(line, parameterOpen, -1);
-                    if (_g1465._g1482(line, parameterOpen - 1, "async", false, true)) {
+                    if (CodeText.EndsWithAtIndex(line, parameterOpen - 1, "async", false, true)) {
                         line = line.Insert(parameterOpen, " ");
                         parameterOpen++;
                         parameterClose++;
                         arrowPos++;
                     }
-                    line = _g1432._g1437(line, parameterOpen, 2 + arrowPos - parameterOpen, keyword + "(" + parameters + ") ");
-                    if (_g327._g339(line, arrowPos, _g325.Round)) {
-                        line = _g1465._g1498(line, ";)", ")", false, true);
-                        line = _g1465._g1498(line, "; )", ")", false, true);
-                        line = _g1465._g1498(line, ";,", ",", false, true);
-                        line = _g1465._g1498(line, "; ,", ",", false, true);
+                    line = StringUtils.ReplaceRange(line, parameterOpen, 2 + arrowPos - parameterOpen, keyword + "(" + parameters + ") ");
+                    if (Brackets.IsEnclosed(line, arrowPos, BracketKind.Round)) {
+                        line = CodeText.ReplaceWordOutsideLiterals(line, ";)", ")", false, true);
+                        line = CodeText.ReplaceWordOutsideLiterals(line, "; )", ")", false, true);
+                        line = CodeText.ReplaceWordOutsideLiterals(line, ";,", ",", false, true);
+                        line = CodeText.ReplaceWordOutsideLiterals(line, "; ,", ",", false, true);
                     }
-                    _g1465._g1508(ref line);
+                    CodeText.RemoveDoubleSpaces(ref line);
                 }
             } else {
-                string parameterName = _g947._g954(line, arrowPos - 1);
+                string parameterName = IdentifierHelper.ParseQualifiedNameBefore(line, arrowPos - 1);
                 if (parameterName.Length > 0) {
-                    int parameterPos = _g1432._g1448(line, parameterName, arrowPos);
-                    if (parameterPos > 0 && _g1465._g1482(line, parameterPos - 1, "async", false, true)) {
+                    int parameterPos = StringUtils.LastIndexOfOrdinal(line, parameterName, arrowPos);
+                    if (parameterPos > 0 && CodeText.EndsWithAtIndex(line, parameterPos - 1, "async", false, true)) {
                         line = line.Insert(parameterPos, " ");
                         parameterPos++;
                         arrowPos++;
                     }
-                    line = _g1432._g1437(line, parameterPos, 2 + arrowPos - parameterPos, keyword + "(" + parameterName.Trim() + ") ");
-                    if (_g327._g339(line, arrowPos, _g325.Round)) {
-                        line = _g1465._g1498(line, ";)", ")", false, true);
-                        line = _g1465._g1498(line, "; )", ")", false, true);
+                    line = StringUtils.ReplaceRange(line, parameterPos, 2 + arrowPos - parameterPos, keyword + "(" + parameterName.Trim() + ") ");
+                    if (Brackets.IsEnclosed(line, arrowPos, BracketKind.Round)) {
+                        line = CodeText.ReplaceWordOutsideLiterals(line, ";)", ")", false, true);
+                        line = CodeText.ReplaceWordOutsideLiterals(line, "; )", ")", false, true);
                     }
-                    _g1465._g1508(ref line);
+                    CodeText.RemoveDoubleSpaces(ref line);
                 }
             }
         }
     }
     private static string GetLambdaParameters(string line, int openParenPos, int nestingLevel) {
-        string parameterText = _g327._g328(line, openParenPos);
+        string parameterText = Brackets.GetRawContents(line, openParenPos);
         int ignoredCount;
         string result;
         if (parameterText.Length > 0) {
             bool untyped = false;
-            System.Collections.Generic.List<string> parameterList = _g1465.ElvaLin_g1501(parameterText, ',', false);
+            System.Collections.Generic.List<string> parameterList = CodeText.SplitAtTopLevel(parameterText, ',', false);
             for (int index = 0; index < parameterList.Count; index++) {
                 if (!parameterList[index].Trim().Contains(' ')) {
                     untyped = true;
@@ -259,7 +259,7 @@ internal static class LambdaConverter {
             } else {
                 System.Collections.Generic.List<string> ignoredList;
                 result = _g2429.ElvaLin_g2431(parameterText, true, new System.Collections.Generic.List<string>(), out ignoredList, out ignoredCount, "", false, false, true, nestingLevel, false);
-                result = _g1465._g1500(result, _g1962.ElvaLin_g1966 + " ", "", true, true);
+                result = CodeText.ReplaceWordOutsideLiterals(result, VBKeywords.ByVal + " ", "", true, true);
             }
         } else {
             result = "";
@@ -274,33 +274,33 @@ internal static class LambdaConverter {
         AnonymousFunctions.ConvertAnonymousMethods(ref line); // "delegate (int x)" is the lambda "(int x) =>"
         string arrow = "=>";
         int arrowPos = -1;
-        while ((arrowPos = _g1465._g1504(line, arrow, arrowPos + 1, true)) > -1) {
+        while ((arrowPos = CodeText.IndexOfOutsideLiterals(line, arrow, arrowPos + 1, true)) > -1) {
             if (AppCore._g55) {
                 return;
             }
             int bodyStart = arrowPos + arrow.Length;
             bool arrowAtEnd = bodyStart == System.MemoryExtensions.TrimEnd(System.MemoryExtensions.AsSpan(line)).Length;
-            if (arrowAtEnd || bodyStart >= line.Length ? false : _g1465._g1520(line, bodyStart) == '{') {
+            if (arrowAtEnd || bodyStart >= line.Length ? false : CodeText.NextNonWhitespaceChar(line, bodyStart) == '{') {
                 int openBrace = line.IndexOf('{', bodyStart);
-                int closeBrace = _g327._g332(line, openBrace);
+                int closeBrace = Brackets.FindClosingBracket(line, openBrace);
                 if (closeBrace > -1) {
                     lambdaCounter++;
                     string token = LambdaTokenPrefix + lambdaCounter.ToString();
                     string body = line.Substring(openBrace + 1, closeBrace - openBrace - 1).Trim();
-                    line = _g1432._g1437(line, openBrace, 1 + closeBrace - openBrace, token);
-                    _g965.ElvaLin_g1001(ref body);
+                    line = StringUtils.ReplaceRange(line, openBrace, 1 + closeBrace - openBrace, token);
+                    KeywordHelper.NormalizeLambdaBody(ref body);
                     int ignored;
                     body = _g514._g533(body, out ignored, true, false, "", true);
-                    System.Collections.Generic.List<string> bodyLines = _g1465._g1480(body);
+                    System.Collections.Generic.List<string> bodyLines = CodeText.SplitLines(body);
                     string head = line.Substring(0, bodyStart);
-                    if (ConvertLambdaContinued(ref head, bodyLines.Exists(bodyLine => _g1432._g1439(bodyLine.TrimStart(), _g1962._g778 + " ")), context)) {
+                    if (ConvertLambdaContinued(ref head, bodyLines.Exists(bodyLine => StringUtils.StartsWithOrdinal(bodyLine.TrimStart(), VBKeywords.Return + " ")), context)) {
                         line = head + line.Substring(bodyStart);
                     }
                     System.Collections.Generic.List<string> blockLines = new System.Collections.Generic.List<string>();
-                    string indent = _g1465.ElvaLin_g1476(line);
+                    string indent = CodeText.GetLeadingWhitespace(line);
                     blockLines.Add(indent + "{");
                     foreach (string bodyLine in bodyLines) {
-                        blockLines.Add(indent + _g1892._g1907 + bodyLine);
+                        blockLines.Add(indent + _g1892.IndentString + bodyLine);
                     }
                     blockLines.Add(indent + "}");
                     lambdaBlocks.Add(token, blockLines);
@@ -315,13 +315,13 @@ internal static class LambdaConverter {
                 bool blockStarted = false;
                 for (int nextIndex = lineIndex + 1; nextIndex < lines.Count; nextIndex++) {
                     string nextLine = lines[nextIndex].TrimEnd();
-                    if (!blockStarted && _g1465.ElvaLin_g1481(nextLine, 0, '{', true)) {
+                    if (!blockStarted && CodeText.StartsWithAtIndex(nextLine, 0, '{', true)) {
                         blockStarted = true;
                     }
                     if (blockStarted) {
-                        if (nextLine.Length > 0 && !_g1465.ElvaLin_g1481(nextLine, 0, _g358.ElvaLin_g361, true, true) && nextLine.TrimStart()[0] != '#' && nextLine != "ignore") {
+                        if (nextLine.Length > 0 && !CodeText.StartsWithAtIndex(nextLine, 0, Comments.CSharpCommentToken, true, true) && nextLine.TrimStart()[0] != '#' && nextLine != "ignore") {
                             string comment;
-                            _g358._g367(ref nextLine, out comment);
+                            Comments.SplitTrailingComment(ref nextLine, out comment);
                             _g557._g582(ref nextLine, context._g2344);
                             _g557._g582(ref nextLine, context._g2345);
                             if (AppCore._g55) {
@@ -331,7 +331,7 @@ internal static class LambdaConverter {
                             int previousLength = collected.Length;
                             collected += nextLine;
                             int openBracePos = collected.IndexOf('{');
-                            int closeBracePos = _g327._g332(collected, openBracePos);
+                            int closeBracePos = Brackets.FindClosingBracket(collected, openBracePos);
                             if (closeBracePos > -1) {
                                 lambdaCounter++;
                                 string token = LambdaTokenPrefix + lambdaCounter.ToString();
@@ -354,8 +354,8 @@ internal static class LambdaConverter {
                                     for (int followIndex = nextIndex + 1; followIndex < lines.Count; followIndex--, followIndex++) {
                                         string followLine = lines[followIndex].TrimEnd();
                                         string followComment = "";
-                                        if (followLine.Length > 0 && !_g1465.ElvaLin_g1481(followLine, 0, _g358.ElvaLin_g361, true, true) && followLine.TrimStart()[0] != '#' && followLine != "ignore") {
-                                            _g358._g367(ref followLine, out followComment);
+                                        if (followLine.Length > 0 && !CodeText.StartsWithAtIndex(followLine, 0, Comments.CSharpCommentToken, true, true) && followLine.TrimStart()[0] != '#' && followLine != "ignore") {
+                                            Comments.SplitTrailingComment(ref followLine, out followComment);
                                             if (AppCore._g55) {
                                                 return;
                                             }
@@ -372,7 +372,7 @@ internal static class LambdaConverter {
                                     lines.RemoveAt(removeIndex);
                                 }
                                 if (comment.Length > 0) {
-                                    lambdaLines.Add(nextLine.Substring(0, closeInLine + 1) + " " + _g358._g360 + comment);
+                                    lambdaLines.Add(nextLine.Substring(0, closeInLine + 1) + " " + Comments.VBCommentToken + comment);
                                 } else {
                                     lambdaLines.Add(nextLine.Substring(0, closeInLine + 1));
                                 }
@@ -380,20 +380,20 @@ internal static class LambdaConverter {
                                 break;
                             }
                             if (comment.Length > 0) {
-                                lambdaLines.Add(nextLine + " " + _g358._g360 + comment);
+                                lambdaLines.Add(nextLine + " " + Comments.VBCommentToken + comment);
                             } else {
                                 lambdaLines.Add(nextLine);
                             }
                             if (!isSub && !returnsValue) {
-                                if (_g1465.ElvaLin_g1481(nextLine, 0, _g738._g778, true, true)) {
-                                    if (nextLine.Trim().TrimEnd(';') == _g738._g778) {
+                                if (CodeText.StartsWithAtIndex(nextLine, 0, CSharpKeywords.Return, true, true)) {
+                                    if (nextLine.Trim().TrimEnd(';') == CSharpKeywords.Return) {
                                         isSub = true;
                                     } else {
                                         returnsValue = true;
                                     }
-                                } else if (_g1465.ElvaLin_g1481(nextLine, 0, "await ", true, false)) {
-                                    int awaitEnd = _g1432._g1443(nextLine, "await") + "await".Length;
-                                    if (IsSubCall(ElvaLin_g1536._g1600(nextLine, awaitEnd, _g1534.None).Trim(), _g2614.ElvaLin_g2136._g1244())) {
+                                } else if (CodeText.StartsWithAtIndex(nextLine, 0, "await ", true, false)) {
+                                    int awaitEnd = StringUtils.IndexOfOrdinal(nextLine, "await") + "await".Length;
+                                    if (IsSubCall(ElvaLin_g1536.GetOperandAfter(nextLine, awaitEnd, OperandOptions.None).Trim(), _g2614.ElvaLin_g2136._g1244())) {
                                         isSub = true;
                                     } else {
                                         awaitsValue = true;
@@ -417,11 +417,11 @@ internal static class LambdaConverter {
     public static bool OutputLambdaMultiline(ref string line, System.Text.StringBuilder output, _g2323 context) {
         System.Collections.Generic.Stack<System.Collections.Generic.List<string>> pending = null;
         int tokenPos;
-        while ((tokenPos = _g1432._g1448(line, LambdaTokenPrefix, line.Length - 1)) > -1) {
+        while ((tokenPos = StringUtils.LastIndexOfOrdinal(line, LambdaTokenPrefix, line.Length - 1)) > -1) {
             if (AppCore._g55) {
                 return false;
             }
-            string token = _g947.ElvaLin_g956(line, tokenPos);
+            string token = IdentifierHelper.ParseIdentifierAt(line, tokenPos);
             if (token.Length == 0) {
                 return false;
             }
@@ -439,12 +439,12 @@ internal static class LambdaConverter {
             System.Collections.Generic.List<string> lambdaLines = lambdaBlocks[token];
             bool isFunction = false;
             if (line.EndsWith(')')) {
-                int openParen = _g327._g333(line, line.Length - 1);
-                if (openParen > -1 && _g1465._g1482(line, openParen - 1, "Function", true, true)) {
+                int openParen = Brackets.FindOpeningBracket(line, line.Length - 1);
+                if (openParen > -1 && CodeText.EndsWithAtIndex(line, openParen - 1, "Function", true, true)) {
                     isFunction = true;
                 }
             }
-            CleanUpAndAddBackLines(lambdaLines, context, isFunction, _g1465.ElvaLin_g1476(line));
+            CleanUpAndAddBackLines(lambdaLines, context, isFunction, CodeText.GetLeadingWhitespace(line));
             if (trailing.Length > 0) {
                 lambdaLines[lambdaLines.Count - 1] += trailing;
             }
@@ -481,7 +481,7 @@ internal static class LambdaConverter {
         ElvaLin_g1041._g1055();
         text = _g2319._g2322(text, context, isFunction, indent).TrimEnd().TrimStart(new char[]{'\n', '\r'});
         lines.Clear();
-        lines.AddRange(_g1465._g1480(text));
+        lines.AddRange(CodeText.SplitLines(text));
     }
     #endregion
 
@@ -489,39 +489,39 @@ internal static class LambdaConverter {
 
     private static bool ConvertLambdaContinued(ref string line, bool isFunction, _g2323 context) {
         // check for any parameter check before lambda symbol
-        if (_g1432.ElvaLin_g1441(line, "=>")) {
-            int arrowPos = _g1432._g1448(line, "=>");
+        if (StringUtils.EndsWithOrdinal(line, "=>")) {
+            int arrowPos = StringUtils.LastIndexOfOrdinal(line, "=>");
             int parameterOpen;
             int parameterClose;
-            if (_g1465._g1522(line, arrowPos - 1) == ')') {
+            if (CodeText.PreviousNonWhitespaceChar(line, arrowPos - 1) == ')') {
                 parameterClose = line.LastIndexOf(')', arrowPos - 1);
-                parameterOpen = _g327._g333(line, parameterClose);
+                parameterOpen = Brackets.FindOpeningBracket(line, parameterClose);
                 if (parameterOpen == -1) {
                     return false;
                 }
                 // the word preceding the open parean on the left is "Async" or "Static async"
-                if (_g1465._g1482(line, parameterOpen - 1, "async", false, true)) {
+                if (CodeText.EndsWithAtIndex(line, parameterOpen - 1, "async", false, true)) {
                     // so add a space between it and parean to ensure the word isn't mistaken for a parameter
                     line = line.Insert(parameterOpen, " ");
                     parameterOpen++;
                 }
             } else {
-                string parameterName = _g947._g954(line, arrowPos - 1);
-                int parameterPos = _g1432._g1448(line, parameterName, arrowPos);
+                string parameterName = IdentifierHelper.ParseQualifiedNameBefore(line, arrowPos - 1);
+                int parameterPos = StringUtils.LastIndexOfOrdinal(line, parameterName, arrowPos);
                 // the word preceding on the left is "Async" or "Static async"
-                if (parameterPos > 0 && _g1465._g1482(line, parameterPos - 1, "async", false, true)) {
+                if (parameterPos > 0 && CodeText.EndsWithAtIndex(line, parameterPos - 1, "async", false, true)) {
                     // so add a space between it and parameter to ensure it isn't mistaken as an attribute
                     line = line.Insert(parameterPos, " ");
                     parameterPos++;
                 }
-                line = _g1432._g1437(line, parameterPos, parameterName.Length, "(" + parameterName + ")");
+                line = StringUtils.ReplaceRange(line, parameterPos, parameterName.Length, "(" + parameterName + ")");
                 parameterOpen = parameterPos;
                 parameterClose = line.IndexOf(')', parameterOpen + 1);
             }
             if (parameterClose > -1) {
                 // add lambda variables as Nothing to parameters on left
                 string parameters = GetLambdaParameters(line, parameterOpen, context._g2343.Count);
-                line = line.Substring(0, parameterOpen) + (isFunction ? _g1962._g487 : _g1962.ElvaLin_g2046) + "(" + parameters + ")";
+                line = line.Substring(0, parameterOpen) + (isFunction ? VBKeywords.Function : VBKeywords.Sub) + "(" + parameters + ")";
                 return true; // complete
             }
         }

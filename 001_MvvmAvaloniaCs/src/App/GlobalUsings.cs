@@ -1,9 +1,6 @@
 // The first-commit files of the desktop program are in the global namespace and name these windows without one.
 global using App = Dorbevo.App;
 global using MainWindow = Dorbevo.MainWindow;
-// The engine's text helpers under the names the desktop program's files give them.
-global using fStrings = _g1432;
-global using fLines = _g1465;
 global using fComments = Comments;
 // The project conversion flow's names: the facade over the main window, the two project converters
 // and the engine's project state, text helpers, type store and assembly names.
@@ -13,9 +10,6 @@ global using SymbolTable = InstantVBLogic.Symbols.SymbolTable;
 global using _g2629 = LorriVik.GeneralConverter;
 global using ProjectConversionContext = LorriVik.GeneralConverter;
 global using UnhandledFilePattern = ProjectSpecialFile;
-global using StringFunctions = _g1465;
-global using StringExtensions = _g1432;
-global using _g358 = Comments;
 global using _g2135 = InstantVBLogic.OperationSupport;
 global using AssemblyNameHelper = _g834;
 global using ProjectTypeGuids = GeneralConstants;

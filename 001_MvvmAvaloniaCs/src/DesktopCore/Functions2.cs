@@ -99,21 +99,21 @@ internal static class fSnippetConversion
             {
                 // Guard against unsupported script language
 
-                if (fStrings.IndexOfIgnoreCase(sourceCode, "page language") > -1 || fStrings.IndexOfIgnoreCase(sourceCode, "script language") > -1)
+                if (StringUtils.IndexOfIgnoreCase(sourceCode, "page language") > -1 || StringUtils.IndexOfIgnoreCase(sourceCode, "script language") > -1)
                 {
                     fComments.Reset();
-                    var lines = fLines.SplitLines(sourceCode);
+                    var lines = CodeText.SplitLines(sourceCode);
                     String comment = null;
 
                     for (var i = 0; i < lines.Count; i++)
                     {
                         var strippedLine = lines[i].Trim();
 
-                        if (strippedLine.Length != 0 && !fStrings.StartsWith(strippedLine, fComments.LineCommentMarker))
+                        if (strippedLine.Length != 0 && !StringUtils.StartsWithOrdinal(strippedLine, fComments.CSharpCommentToken))
                         {
                             fComments.StripComment(ref strippedLine, ref comment);
 
-                            if (fLines.IndexOf(strippedLine, "page language", 0, false) > -1 || fLines.IndexOf(strippedLine, "script language", 0, false) > -1)
+                            if (CodeText.IndexOfOutsideLiterals(strippedLine, "page language", 0, false) > -1 || CodeText.IndexOfOutsideLiterals(strippedLine, "script language", 0, false) > -1)
                             {
                                 result.Message = $"ASP.NET script is not converted by {AppCore.CurrentProductName}.";
                                 return result;

@@ -18,7 +18,7 @@ internal sealed class Sandbox
         AppCore.ConversionIncomplete = false;
     }
 
-    public bool IsLimitReached => fLines.SplitLines(MainWindow.Instance.SourceCode).Count(line => line.Trim().Length > 0) > AppCore.FreeEditionLineLimit;
+    public bool IsLimitReached => CodeText.SplitLines(MainWindow.Instance.SourceCode).Count(line => line.Trim().Length > 0) > AppCore.FreeEditionLineLimit;
 }
 
 internal static class fSandbox

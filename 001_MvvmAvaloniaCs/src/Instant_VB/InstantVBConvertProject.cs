@@ -9,17 +9,17 @@ internal static class InstantVBConvertProject
 {
 	public static string CreateTargetPath(string filePathSource, string targetRootDir, string targetDir, bool createDir)
 	{
-		string fileName = StringFunctions.ReplaceString(filePathSource, InstantVBGlobals.SourceFileExt, InstantVBGlobals.TargetFileExt, true, false);
+		string fileName = CodeText.ReplaceText(filePathSource, InstantVBGlobals.SourceFileExt, InstantVBGlobals.TargetFileExt, true, false);
 		if (ProjectConversionContext.Current.IsWpfProject)
 		{
 			if (InstantVBGlobals.vbToCSharp)
 			{
-				if (StringExtensions.Contains(fileName, "Application.xaml.cs"))
+				if (StringUtils.Contains(fileName, "Application.xaml.cs"))
 				{
 					fileName = "App.xaml.cs";
 				}
 			}
-			else if (InstantVBGlobals.cSharpToVB && StringExtensions.Contains(fileName, "App.xaml.vb"))
+			else if (InstantVBGlobals.cSharpToVB && StringUtils.Contains(fileName, "App.xaml.vb"))
 			{
 				fileName = "Application.xaml.vb";
 			}
@@ -49,7 +49,7 @@ internal static class InstantVBConvertProject
 
 		FileInfo projectFile = new FileInfo(sourceProjectPath);
 		string sourceNameWOutExt = "";
-		if (StringExtensions.EndsWithIgnoreCase(projectFile.Name, InstantVBGlobals.SourceProjectFileExt))
+		if (StringUtils.EndsWithIgnoreCase(projectFile.Name, InstantVBGlobals.SourceProjectFileExt))
 		{
 			sourceNameWOutExt = projectFile.Name.Substring(0, projectFile.Name.Length - InstantVBGlobals.SourceProjectFileExt.Length);
 		}
@@ -123,10 +123,10 @@ internal static class InstantVBConvertProject
 			}
 
 			string rootNamespace = "";
-			int pos = StringExtensions.IndexOfOrdinal(projectSettings, "<RootNamespace>");
+			int pos = StringUtils.IndexOfOrdinal(projectSettings, "<RootNamespace>");
 			if (pos > -1)
 			{
-				int epos = StringExtensions.IndexOfOrdinal(projectSettings, "</RootNamespace>", pos);
+				int epos = StringUtils.IndexOfOrdinal(projectSettings, "</RootNamespace>", pos);
 				if (epos > -1)
 				{
 					int start = pos + "<RootNamespace>".Length;
@@ -148,7 +148,7 @@ internal static class InstantVBConvertProject
 			{
 				for (int i = 0; i < filesToCopy.Count; i++)
 				{
-					if (StringExtensions.EndsWithIgnoreCase(Path.GetFileName(filesToCopy[i]), ".xaml"))
+					if (StringUtils.EndsWithIgnoreCase(Path.GetFileName(filesToCopy[i]), ".xaml"))
 					{
 						string xamlContent;
 						FileSystemIO.ReadAllText(filesToCopy[i], out xamlContent);
@@ -284,7 +284,7 @@ internal static class InstantVBConvertProject
 			foreach (string projectPath in projectPaths)
 			{
 				string projectFileName;
-				int separatorPos = StringExtensions.LastIndexOfPathSeparator(projectPath, -1);
+				int separatorPos = StringUtils.LastIndexOfPathSeparator(projectPath, -1);
 				if (separatorPos > -1)
 				{
 					projectFileName = projectPath.Substring(separatorPos + 1);
@@ -317,14 +317,14 @@ internal static class InstantVBConvertProject
 					}
 
 					FileInfo projectFile = new FileInfo(sourceProjectPath);
-					string targetProjectPath = Path.Combine(targetProjectDir, StringFunctions.ReplaceString(projectFile.Name, InstantVBGlobals.SourceProjectFileExt, InstantVBGlobals.TargetProjectFileExt, false, false));
+					string targetProjectPath = Path.Combine(targetProjectDir, CodeText.ReplaceText(projectFile.Name, InstantVBGlobals.SourceProjectFileExt, InstantVBGlobals.TargetProjectFileExt, false, false));
 					if (InstantVBGlobals.cSharpToVB)
 					{
-						targetProjectPath = StringFunctions.ReplaceString(targetProjectPath, ".csdproj", ".vbdproj", false, false);
+						targetProjectPath = CodeText.ReplaceText(targetProjectPath, ".csdproj", ".vbdproj", false, false);
 					}
 					else
 					{
-						targetProjectPath = StringFunctions.ReplaceString(targetProjectPath, ".vbdproj", ".csdproj", false, false);
+						targetProjectPath = CodeText.ReplaceText(targetProjectPath, ".vbdproj", ".csdproj", false, false);
 					}
 					if (!Directory.Exists(targetProjectDir))
 					{
@@ -416,11 +416,11 @@ internal static class InstantVBConvertProject
 			string sourcePath = allFiles[i];
 			if (!ListFunctions.ContainsIgnoreCase(sourceFiles, sourcePath) && !ListFunctions.ContainsIgnoreCase(filesToCopy, sourcePath) && !ListFunctions.ContainsIgnoreCase(linkedFiles, sourcePath) && !FileSystemIO.IsExcludedFile(sourcePath))
 			{
-				int pos = StringExtensions.IndexOfOrdinal(sourcePath, sourceDir);
+				int pos = StringUtils.IndexOfOrdinal(sourcePath, sourceDir);
 				if (pos > -1)
 				{
-					string targetPath = StringExtensions.ReplaceAt(sourcePath, pos, sourceDir.Length, targetDir);
-					if (!StringExtensions.Contains(targetPath, allFiles[i]))
+					string targetPath = StringUtils.ReplaceRange(sourcePath, pos, sourceDir.Length, targetDir);
+					if (!StringUtils.Contains(targetPath, allFiles[i]))
 					{
 						FileInfo targetFile = new FileInfo(targetPath);
 						targetFile.Directory.Create();
@@ -446,10 +446,10 @@ internal static class InstantVBConvertProject
 					FileSystemIO.ReadAllText(webConfigFile, out fileContents);
 
 					int pos = -1;
-					while ((pos = StringFunctions.IndexOfString(fileContents, "add namespace=\"", pos + 1, false)) > -1)
+					while ((pos = CodeText.IndexOfString(fileContents, "add namespace=\"", pos + 1, false)) > -1)
 					{
 						int valueStart = pos + "add namespace=".Length;
-						string importedNamespace = StringFunctions.GetFirstQuotedString(fileContents.Substring(valueStart));
+						string importedNamespace = CodeText.GetFirstQuotedString(fileContents.Substring(valueStart));
 						importedNamespace = importedNamespace.Substring(1, importedNamespace.Length - 2);
 						ProjectConversionContext.Current.AddImportedNamespace(importedNamespace);
 					}
@@ -457,10 +457,10 @@ internal static class InstantVBConvertProject
 					try
 					{
 						int assemblyPos = -1;
-						while ((assemblyPos = StringFunctions.IndexOfString(fileContents, "add assembly=\"", assemblyPos + 1, false)) > -1)
+						while ((assemblyPos = CodeText.IndexOfString(fileContents, "add assembly=\"", assemblyPos + 1, false)) > -1)
 						{
 							int valueStart = assemblyPos + "add assembly=".Length;
-							string assemblyValue = StringFunctions.GetFirstQuotedString(fileContents.Substring(valueStart));
+							string assemblyValue = CodeText.GetFirstQuotedString(fileContents.Substring(valueStart));
 							assemblyValue = assemblyValue.Substring(1, assemblyValue.Length - 2);
 							string assemblyName = AssemblyNameHelper.GetShortName(assemblyValue);
 							string replacement;
@@ -518,26 +518,26 @@ internal static class InstantVBConvertProject
 				continue;
 			}
 
-			if (StringExtensions.EndsWithIgnoreCase(fileName, "WEB.CONFIG"))
+			if (StringUtils.EndsWithIgnoreCase(fileName, "WEB.CONFIG"))
 			{
 				ConvertWebConfig(ref fileContents);
 			}
-			else if (StringExtensions.EndsWithIgnoreCase(fileName, ".CONFIG"))
+			else if (StringUtils.EndsWithIgnoreCase(fileName, ".CONFIG"))
 			{
 				ConvertConfig(ref fileContents);
 			}
-			else if (StringExtensions.EndsWithIgnoreCase(fileName, ".WEBINFO"))
+			else if (StringUtils.EndsWithIgnoreCase(fileName, ".WEBINFO"))
 			{
 				ConvertWebInfo(ref fileContents, out webUrlPath, ref targetPath, sourceDir, targetDir);
 			}
-			else if (StringExtensions.EndsWithIgnoreCase(fileName, ".XAML"))
+			else if (StringUtils.EndsWithIgnoreCase(fileName, ".XAML"))
 			{
 				if (ProjectConversionContext.Current.IsWpfProject)
 				{
 					ProjectConversionContext.Current.ConvertXamlFile(ref fileContents, ref fileName, ref targetPath);
 				}
 			}
-			else if (StringExtensions.EndsWithIgnoreCase(fileName, ".USER"))
+			else if (StringUtils.EndsWithIgnoreCase(fileName, ".USER"))
 			{
 				if (InstantVBGlobals.vbToCSharp)
 				{
@@ -553,32 +553,32 @@ internal static class InstantVBConvertProject
 					fileContents = fileContents.Replace("</CSHARP", "</VisualBasic");
 					fileContents = fileContents.Replace("</ECSHARP", "</EVisualBasic");
 				}
-				targetPath = StringFunctions.ReplaceString(targetPath, InstantVBGlobals.SourceProjectFileExt, InstantVBGlobals.TargetProjectFileExt, false, false);
+				targetPath = CodeText.ReplaceText(targetPath, InstantVBGlobals.SourceProjectFileExt, InstantVBGlobals.TargetProjectFileExt, false, false);
 				if (InstantVBGlobals.vbToCSharp)
 				{
-					targetPath = StringFunctions.ReplaceString(targetPath, ".vbdproj.", ".csdproj.", false, false);
+					targetPath = CodeText.ReplaceText(targetPath, ".vbdproj.", ".csdproj.", false, false);
 				}
 				else
 				{
-					targetPath = StringFunctions.ReplaceString(targetPath, ".csdproj.", ".vbdproj.", false, false);
+					targetPath = CodeText.ReplaceText(targetPath, ".csdproj.", ".vbdproj.", false, false);
 				}
 			}
-			else if (StringExtensions.EndsWithIgnoreCase(fileName, ".RESX"))
+			else if (StringUtils.EndsWithIgnoreCase(fileName, ".RESX"))
 			{
 				fileContents = fileContents.Replace(InstantVBGlobals.SourceFileExt, InstantVBGlobals.TargetFileExt);
 				fileContents = fileContents.Replace(InstantVBGlobals.SourceFileExt.ToUpper(), InstantVBGlobals.TargetFileExt.ToUpper());
 			}
-			else if (StringExtensions.EndsWithOrdinal(fileName, ".shproj"))
+			else if (StringUtils.EndsWithOrdinal(fileName, ".shproj"))
 			{
 				ConvertSharedProject(ref fileContents);
 			}
-			else if (StringExtensions.EndsWithOrdinal(fileName, ".projitems"))
+			else if (StringUtils.EndsWithOrdinal(fileName, ".projitems"))
 			{
 				ConvertProjItems(ref fileContents);
 			}
 
-			fileContents = StringFunctions.ReplaceString(fileContents, sourceDir, targetDir, true, false);
-			fileContents = StringFunctions.ReplaceString(fileContents, sourceDir.Replace("\\", "/"), targetDir.Replace("\\", "/"), true, false);
+			fileContents = CodeText.ReplaceText(fileContents, sourceDir, targetDir, true, false);
+			fileContents = CodeText.ReplaceText(fileContents, sourceDir.Replace("\\", "/"), targetDir.Replace("\\", "/"), true, false);
 
 			try
 			{
@@ -597,7 +597,7 @@ internal static class InstantVBConvertProject
 	public static void ConvertSolutionFile(ref string solutionContent, List<string> projectPaths, List<string> projectDirs, List<string> externalProjects)
 	{
 		StringBuilder newContent = new StringBuilder();
-		List<string> lines = StringFunctions.SplitLines(solutionContent);
+		List<string> lines = CodeText.SplitLines(solutionContent);
 		for (int i = 0; i < lines.Count; i++)
 		{
 			string line = lines[i].TrimEnd();
@@ -613,10 +613,10 @@ internal static class InstantVBConvertProject
 					line = line.Replace("Visual C#", "Visual Basic");
 				}
 
-				if (StringExtensions.StartsWithOrdinal(StringExtensions.TrimWhitespace(line), "Project(\"{"))
+				if (StringUtils.StartsWithOrdinal(StringUtils.TrimWhitespace(line), "Project(\"{"))
 				{
 					string projectExt = InstantVBGlobals.SourceProjectFileExt;
-					int extPos = StringExtensions.IndexOfIgnoreCase(line, projectExt + "\"");
+					int extPos = StringUtils.IndexOfIgnoreCase(line, projectExt + "\"");
 					if (extPos == -1)
 					{
 						if (InstantVBGlobals.vbToCSharp)
@@ -627,18 +627,18 @@ internal static class InstantVBConvertProject
 						{
 							projectExt = ".csdproj";
 						}
-						extPos = StringExtensions.IndexOfIgnoreCase(line, projectExt + "\"");
+						extPos = StringUtils.IndexOfIgnoreCase(line, projectExt + "\"");
 					}
 
 					if (extPos > -1)
 					{
-						string quotedPath = StringFunctions.GetLastQuotedString(line.Substring(0, extPos + projectExt.Length + 1));
+						string quotedPath = CodeText.GetLastQuotedString(line.Substring(0, extPos + projectExt.Length + 1));
 						string projectPath = quotedPath.Substring(1, quotedPath.Length - 2);
 						string newProjectPath;
-						int parentPos = StringExtensions.LastIndexOfOrdinal(projectPath, "..\\");
+						int parentPos = StringUtils.LastIndexOfOrdinal(projectPath, "..\\");
 						if (parentPos == -1)
 						{
-							parentPos = StringExtensions.LastIndexOfOrdinal(projectPath, "../");
+							parentPos = StringUtils.LastIndexOfOrdinal(projectPath, "../");
 						}
 						if (parentPos > -1)
 						{
@@ -666,7 +666,7 @@ internal static class InstantVBConvertProject
 						line = line.Replace(projectPath, newProjectPath);
 
 						string projectDir;
-						int separatorPos = StringExtensions.LastIndexOfPathSeparator(newProjectPath, -1);
+						int separatorPos = StringUtils.LastIndexOfPathSeparator(newProjectPath, -1);
 						if (separatorPos == -1)
 						{
 							projectDir = "";
@@ -740,7 +740,7 @@ internal static class InstantVBConvertProject
 
 		if (InstantVBGlobals.vbToCSharp)
 		{
-			if (StringExtensions.IndexOfOrdinal(fileContents, "CSharpCodeProvider") > -1)
+			if (StringUtils.IndexOfOrdinal(fileContents, "CSharpCodeProvider") > -1)
 			{
 				return;
 			}
@@ -749,7 +749,7 @@ internal static class InstantVBConvertProject
 		}
 		else
 		{
-			if (StringExtensions.IndexOfOrdinal(fileContents, "VBCodeProvider") > -1)
+			if (StringUtils.IndexOfOrdinal(fileContents, "VBCodeProvider") > -1)
 			{
 				return;
 			}
@@ -793,17 +793,17 @@ internal static class InstantVBConvertProject
 			fileContents = fileContents.Replace(".csdproj", ".vbdproj");
 		}
 
-		targetPath = StringFunctions.ReplaceString(targetPath, InstantVBGlobals.SourceProjectFileExt, InstantVBGlobals.TargetProjectFileExt, false, false);
+		targetPath = CodeText.ReplaceText(targetPath, InstantVBGlobals.SourceProjectFileExt, InstantVBGlobals.TargetProjectFileExt, false, false);
 		if (InstantVBGlobals.vbToCSharp)
 		{
-			targetPath = StringFunctions.ReplaceString(targetPath, ".vbdproj.", ".csdproj.", false, false);
+			targetPath = CodeText.ReplaceText(targetPath, ".vbdproj.", ".csdproj.", false, false);
 		}
 		else
 		{
-			targetPath = StringFunctions.ReplaceString(targetPath, ".csdproj.", ".vbdproj.", false, false);
+			targetPath = CodeText.ReplaceText(targetPath, ".csdproj.", ".vbdproj.", false, false);
 		}
 
-		int pos = StringFunctions.IndexOfString(fileContents, "URLPath = ", 0, false);
+		int pos = CodeText.IndexOfString(fileContents, "URLPath = ", 0, false);
 		if (pos > 0)
 		{
 			int openQuote = fileContents.IndexOf('"', pos);

@@ -21,7 +21,7 @@ public sealed class SourceFileEntry
     {
         FullPath = fullPath;
         InitialFlag = initialFlag;
-        int separatorIndex = _g1432._g1434(fullPath, -1);
+        int separatorIndex = StringUtils.LastIndexOfPathSeparator(fullPath, -1);
         string fileName;
         if (separatorIndex > -1) {
             fileName = fullPath.Substring(separatorIndex + 1);

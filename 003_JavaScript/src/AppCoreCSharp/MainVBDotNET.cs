@@ -25,7 +25,7 @@ namespace InstantVBLogic
             }
 
             condition = condition.Substring("while".Length).Trim().TrimEnd(';').TrimEnd();
-            if (condition.StartsWith('(') && _g327._g332(condition, 0) == condition.Length - 1)
+            if (condition.StartsWith('(') && Brackets.FindClosingBracket(condition, 0) == condition.Length - 1)
             {
                 condition = condition.Substring(1, condition.Length - 2).Trim();
             }
@@ -35,20 +35,20 @@ namespace InstantVBLogic
 
         public static void ConvertForToWhileLoop(ref string line, StringBuilder output, _g2323 blockState, out string iteratorStatements)
         {
-            _g684._g694(line, out var initializer, out var condition, out var iterator);
+            StatementParsers.SplitForHeader(line, out var initializer, out var condition, out var iterator);
 
-            var indent = _g1465.Copyright_LorriVik_g1476(line);
+            var indent = CodeText.GetLeadingWhitespace(line);
 
             if (initializer.Length > 0)
             {
                 var declarations = "";
                 var declaredType = "";
 
-                var declarators = _g1465.Copyright_LorriVik_g1501(initializer, ',', false);
+                var declarators = CodeText.SplitAtTopLevel(initializer, ',', false);
 
                 for (var index = 0; index < declarators.Count; index++)
                 {
-                    _g684._g695(declarators[index], index == 0, out var name, out var typeName, out var value);
+                    StatementParsers.SplitDeclarator(declarators[index], index == 0, out var name, out var typeName, out var value);
 
                     // the type of the first declarator applies to all of them
                     if (index == 0 && typeName.Length > 0)
@@ -66,7 +66,7 @@ namespace InstantVBLogic
                         {
                             var genericPart = "";
                             var baseType = declaredType;
-                            var genericIndex = _g1432._g1443(declaredType, "(Of ");
+                            var genericIndex = StringUtils.IndexOfOrdinal(declaredType, "(Of ");
                             if (genericIndex > -1)
                             {
                                 genericPart = declaredType.Substring(genericIndex);
@@ -95,23 +95,23 @@ namespace InstantVBLogic
 
             if (iterator.Length > 0)
             {
-                var statements = _g1465.Copyright_LorriVik_g1501(iterator, ',', false);
+                var statements = CodeText.SplitAtTopLevel(iterator, ',', false);
 
                 for (var index = 0; index < statements.Count; index++)
                 {
                     var statement = statements[index].Trim();
 
-                    iteratorStatements += "\r\n" + indent + _g1892._g1907 + VBHelper.TranslateCode(statement + ";");
+                    iteratorStatements += "\r\n" + indent + _g1892.IndentString + VBHelper.TranslateCode(statement + ";");
                 }
             }
 
             if (condition.Length == 0)
             {
-                line = indent + _g1962.Copyright_LorriVik_g1976 + " True";
+                line = indent + VBKeywords.DoWhile + " True";
             }
             else
             {
-                line = indent + _g1962.Copyright_LorriVik_g1976 + " " + condition;
+                line = indent + VBKeywords.DoWhile + " " + condition;
             }
         }
 
@@ -172,7 +172,7 @@ namespace InstantVBLogic
 
             extraStatement = "";
 
-            _g684._g694(line, out var initializer, out var condition, out var iterator);
+            StatementParsers.SplitForHeader(line, out var initializer, out var condition, out var iterator);
             if (initializer.Length == 0)
             {
                 keepAsWhile = true;
@@ -195,28 +195,28 @@ namespace InstantVBLogic
             {
                 var limit = "";
 
-                var operatorIndex = _g1465._g1504(condition, "<=", 0);
+                var operatorIndex = CodeText.IndexOfOutsideLiterals(condition, "<=", 0);
                 if (operatorIndex > -1)
                 {
                     limit = condition.Substring(operatorIndex + 2).Trim();
                 }
                 else
                 {
-                    operatorIndex = _g1465._g1504(condition, '<', 0);
+                    operatorIndex = CodeText.IndexOfOutsideLiterals(condition, '<', 0);
                     if (operatorIndex > -1)
                     {
                         limit = condition.Substring(operatorIndex + 1).Trim();
                     }
                     else
                     {
-                        operatorIndex = _g1465._g1504(condition, ">=", 0);
+                        operatorIndex = CodeText.IndexOfOutsideLiterals(condition, ">=", 0);
                         if (operatorIndex > -1)
                         {
                             limit = condition.Substring(operatorIndex + 2).Trim();
                         }
                         else
                         {
-                            operatorIndex = _g1465._g1504(condition, '>', 0);
+                            operatorIndex = CodeText.IndexOfOutsideLiterals(condition, '>', 0);
                             if (operatorIndex > -1)
                             {
                                 limit = condition.Substring(operatorIndex + 1).Trim();
@@ -233,7 +233,7 @@ namespace InstantVBLogic
                 }
             }
 
-            if (_g1465.Copyright_LorriVik_g1501(initializer, ',', false).Count > 1 || _g1465._g1518(initializer, '=') > 1)
+            if (CodeText.SplitAtTopLevel(initializer, ',', false).Count > 1 || CodeText.CountChar(initializer, '=') > 1)
             {
                 keepAsWhile = true;
 
@@ -248,7 +248,7 @@ namespace InstantVBLogic
                 return;
             }
 
-            _g684._g695(initializer, true, out loopVariable, out var typeName, out var startValue);
+            StatementParsers.SplitDeclarator(initializer, true, out loopVariable, out var typeName, out var startValue);
 
             if (_g1768.Copyright_LorriVik_g1831(typeName) == _g377.Date)
             {
@@ -261,7 +261,7 @@ namespace InstantVBLogic
 
             var endValue = "";
 
-            if (_g1465.Copyright_LorriVik_g1481(condition, 0, loopVariable + " <") || _g1465.Copyright_LorriVik_g1481(condition, 0, loopVariable + "<"))
+            if (CodeText.StartsWithAtIndex(condition, 0, loopVariable + " <") || CodeText.StartsWithAtIndex(condition, 0, loopVariable + "<"))
             {
                 countsUp = true;
 
@@ -272,10 +272,10 @@ namespace InstantVBLogic
                 }
                 else
                 {
-                    endValue = Copyright_LorriVik_g1126._g1164(condition.Substring(lessIndex + 1).Trim());
+                    endValue = NumericLiteral.SubtractOne(condition.Substring(lessIndex + 1).Trim());
                 }
             }
-            else if (_g1465.Copyright_LorriVik_g1481(condition, 0, loopVariable + " >") || _g1465.Copyright_LorriVik_g1481(condition, 0, loopVariable + ">"))
+            else if (CodeText.StartsWithAtIndex(condition, 0, loopVariable + " >") || CodeText.StartsWithAtIndex(condition, 0, loopVariable + ">"))
             {
                 countsUp = false;
 
@@ -286,7 +286,7 @@ namespace InstantVBLogic
                 }
                 else
                 {
-                    endValue = Copyright_LorriVik_g1126._g1165(condition.Substring(greaterIndex + 1).Trim());
+                    endValue = NumericLiteral.AddOne(condition.Substring(greaterIndex + 1).Trim());
                 }
             }
             else
@@ -297,7 +297,7 @@ namespace InstantVBLogic
 
             var step = "";
 
-            var compactIterator = _g1432.Copyright_LorriVik_g1436(iterator);
+            var compactIterator = StringUtils.RemoveWhitespace(iterator);
 
             if (iterator.Length == 0)
             {
@@ -306,7 +306,7 @@ namespace InstantVBLogic
                 return;
             }
 
-            if (_g1465.Copyright_LorriVik_g1501(iterator, ',', false).Count > 1)
+            if (CodeText.SplitAtTopLevel(iterator, ',', false).Count > 1)
             {
                 keepAsWhile = true;
 
@@ -321,25 +321,25 @@ namespace InstantVBLogic
             {
                 step = "-1";
             }
-            else if (countsUp && _g1465.Copyright_LorriVik_g1481(compactIterator, 0, loopVariable + "+="))
+            else if (countsUp && CodeText.StartsWithAtIndex(compactIterator, 0, loopVariable + "+="))
             {
-                var operatorIndex = _g1432._g1443(iterator, "+=");
+                var operatorIndex = StringUtils.IndexOfOrdinal(iterator, "+=");
 
                 step = iterator.Substring(operatorIndex + 2).Trim();
             }
-            else if (countsUp && _g1465.Copyright_LorriVik_g1481(compactIterator, 0, loopVariable + "=" + loopVariable + "+"))
+            else if (countsUp && CodeText.StartsWithAtIndex(compactIterator, 0, loopVariable + "=" + loopVariable + "+"))
             {
                 var plusIndex = iterator.IndexOf('+');
 
                 step = iterator.Substring(plusIndex + 1).Trim();
             }
-            else if (!countsUp && _g1465.Copyright_LorriVik_g1481(compactIterator, 0, loopVariable + "-="))
+            else if (!countsUp && CodeText.StartsWithAtIndex(compactIterator, 0, loopVariable + "-="))
             {
-                var operatorIndex = _g1432._g1443(iterator, "-=");
+                var operatorIndex = StringUtils.IndexOfOrdinal(iterator, "-=");
 
                 step = "-" + iterator.Substring(operatorIndex + 2).Trim();
             }
-            else if (!countsUp && _g1465.Copyright_LorriVik_g1481(compactIterator, 0, loopVariable + "=" + loopVariable + "-"))
+            else if (!countsUp && CodeText.StartsWithAtIndex(compactIterator, 0, loopVariable + "=" + loopVariable + "-"))
             {
                 var minusIndex = iterator.IndexOf('-');
 
@@ -362,7 +362,7 @@ namespace InstantVBLogic
             if (typeName.Length > 0)
             {
                 typeName = typeName.Replace('[', '(').Replace(']', ')');
-                Copyright_LorriVik_g1536._g1578(typeName, out var baseType, out var genericPart, out var typeSuffix);
+                Copyright_LorriVik_g1536.SplitTypeName(typeName, out var baseType, out var genericPart, out var typeSuffix);
 
                 var vbType = _g2108._g2123(baseType);
 
@@ -375,28 +375,28 @@ namespace InstantVBLogic
                     }
                 }
 
-                forStatement = _g1962._g758 + " " + loopVariable + " " + _g1962._g1965 + " " + vbType + genericPart + typeSuffix + " = " + startValue + " " + _g1962._g2049 + " " + endValue;
+                forStatement = VBKeywords.For + " " + loopVariable + " " + VBKeywords.As + " " + vbType + genericPart + typeSuffix + " = " + startValue + " " + VBKeywords.To + " " + endValue;
             }
             else
             {
-                forStatement = _g1962._g758 + " " + loopVariable + " = " + startValue + " " + _g1962._g2049 + " " + endValue;
+                forStatement = VBKeywords.For + " " + loopVariable + " = " + startValue + " " + VBKeywords.To + " " + endValue;
             }
 
             if (step != "+1")
             {
-                forStatement += " " + _g1962._g2044 + " " + step;
+                forStatement += " " + VBKeywords.Step + " " + step;
             }
 
-            line = _g1465.Copyright_LorriVik_g1476(line) + forStatement;
+            line = CodeText.GetLeadingWhitespace(line) + forStatement;
         }
 
         public static void ConvertForEach(ref string line, int blockDepth, string scopeName, bool scopeFlag, out string loopVariable, out string extraStatement)
         {
             extraStatement = "";
 
-            var keywordIndex = _g1465._g1504(line, _g738._g759, 0);
+            var keywordIndex = CodeText.IndexOfOutsideLiterals(line, CSharpKeywords.ForEach, 0);
             var openParen = line.IndexOf('(');
-            var closeParen = _g327._g332(line, openParen);
+            var closeParen = Brackets.FindClosingBracket(line, openParen);
 
             line = line.Remove(closeParen, 1);
             if (line[openParen - 1] == ' ')
@@ -405,13 +405,13 @@ namespace InstantVBLogic
             }
             else
             {
-                line = _g1465._g1498(line, "(", " ", false);
+                line = CodeText.ReplaceWordOutsideLiterals(line, "(", " ", false);
             }
 
-            var inIndex = _g1465._g1507(line, "in", keywordIndex);
+            var inIndex = CodeText.IndexOfWordOutsideLiterals(line, "in", keywordIndex);
 
-            line = _g1432._g1437(line, inIndex, 2, _g1962._g2013);
-            var declarationStart = keywordIndex + _g738._g759.Length + 1;
+            line = StringUtils.ReplaceRange(line, inIndex, 2, VBKeywords.In);
+            var declarationStart = keywordIndex + CSharpKeywords.ForEach.Length + 1;
 
             var declaration = line.Substring(declarationStart, inIndex - declarationStart).Trim();
 
@@ -419,7 +419,7 @@ namespace InstantVBLogic
             {
                 // variable(s) not declared so regular ForEach is applicable
 
-                line = _g1465._g1500(line, _g738._g759, _g1962._g759, false);
+                line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.ForEach, VBKeywords.ForEach, false);
                 loopVariable = declaration;
                 return;
             }
@@ -437,13 +437,13 @@ namespace InstantVBLogic
             var collectionStart = inIndex + "in".Length;
             var collection = line.Substring(collectionStart).Trim();
 
-            if (_g1432._g1439(collection, "from "))
+            if (StringUtils.StartsWithOrdinal(collection, "from "))
             {
-                collection = _g1465._g1500(collection, loopVariable, Options._g380.Copyright_LorriVik_g411(loopVariable, _g379.None), true);
+                collection = CodeText.ReplaceWordOutsideLiterals(collection, loopVariable, Options._g380.Copyright_LorriVik_g411(loopVariable, _g379.None), true);
                 line = line.Substring(0, collectionStart) + " " + collection;
             }
 
-            var isImplicitlyTyped = typeName == _g738.Copyright_LorriVik_g791;
+            var isImplicitlyTyped = typeName == CSharpKeywords.Var;
 
             // get the type
             if (!isImplicitlyTyped && typeSuffix.Length == 0 && genericPart.Length == 0 && _g1768.Copyright_LorriVik_g1831(typeName) == _g377.Char
@@ -473,16 +473,16 @@ namespace InstantVBLogic
                     }
                     else if (sourceGeneric.Length > 0)
                     {
-                        if (_g815.Copyright_LorriVik_g816.Contains(sourceType))
+                        if (KnownNames.DictionaryTypes.Contains(sourceType))
                         {
                             typeName = "KeyValuePair";
                             genericPart = sourceGeneric;
                         }
-                        else if (sourceGeneric.StartsWith('(') && sourceGeneric.EndsWith(')') && Copyright_LorriVik_g921._g930(sourceGeneric) == 1)
+                        else if (sourceGeneric.StartsWith('(') && sourceGeneric.EndsWith(')') && GenericsHelper.CountTypeArguments(sourceGeneric) == 1)
                         {
-                            Copyright_LorriVik_g1536._g1578(Copyright_LorriVik_g921._g937(sourceGeneric), out var elementType, out var elementGeneric, out var elementSuffix);
+                            Copyright_LorriVik_g1536.SplitTypeName(GenericsHelper.GetFirstGenericArgument(sourceGeneric), out var elementType, out var elementGeneric, out var elementSuffix);
 
-                            if (_g947._g952(elementType))
+                            if (IdentifierHelper.IsValidQualifiedName(elementType))
                             {
                                 typeName = elementType;
                                 genericPart = elementGeneric;
@@ -513,35 +513,35 @@ namespace InstantVBLogic
             if (isImplicitlyTyped)
             {
                 var knownNames = _g2614.Copyright_LorriVik_g2136._g1250;
-                if (_g1432._g1435(knownNames, loopVariable) || _g1432._g1442(knownNames, "." + loopVariable) || VisualBasicRuntimeFunctions.Contains(loopVariable))
+                if (StringUtils.EqualsIgnoreCase(knownNames, loopVariable) || StringUtils.EndsWithIgnoreCase(knownNames, "." + loopVariable) || VisualBasicRuntimeFunctions.Contains(loopVariable))
                 {
-                    newDeclaration = loopVariable + " " + _g1962._g1965 + " " + _g2108._g2123(typeName) + (appendGeneric ? genericPart : "") + typeSuffix;
-                    line = _g1432._g1437(line, declarationStart, declaration.Length, newDeclaration);
+                    newDeclaration = loopVariable + " " + VBKeywords.As + " " + _g2108._g2123(typeName) + (appendGeneric ? genericPart : "") + typeSuffix;
+                    line = StringUtils.ReplaceRange(line, declarationStart, declaration.Length, newDeclaration);
                 }
                 else
                 {
-                    line = _g1432._g1437(line, declarationStart, declaration.Length, loopVariable);
+                    line = StringUtils.ReplaceRange(line, declarationStart, declaration.Length, loopVariable);
                 }
             }
             else
             {
-                newDeclaration = loopVariable + " " + _g1962._g1965 + " " + _g2108._g2123(typeName) + (appendGeneric ? genericPart : "") + typeSuffix;
-                line = _g1432._g1437(line, declarationStart, declaration.Length, newDeclaration);
+                newDeclaration = loopVariable + " " + VBKeywords.As + " " + _g2108._g2123(typeName) + (appendGeneric ? genericPart : "") + typeSuffix;
+                line = StringUtils.ReplaceRange(line, declarationStart, declaration.Length, newDeclaration);
             }
 
-            line = _g1465._g1498(line, _g738._g759, _g1962._g759, false);
+            line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.ForEach, VBKeywords.ForEach, false);
         }
 
         public static void ConvertElseIfHeader(ref string line, bool afterClosingBrace, string pendingText, StringBuilder output)
         {
             if (afterClosingBrace)
             {
-                line = _g1465._g1498(line, "} " + _g738._g794, _g1962._g2020, false);
-                line = _g1465._g1498(line, "}" + _g738._g794, _g1962._g2020, false);
+                line = CodeText.ReplaceWordOutsideLiterals(line, "} " + CSharpKeywords.While, VBKeywords.LoopWhile, false);
+                line = CodeText.ReplaceWordOutsideLiterals(line, "}" + CSharpKeywords.While, VBKeywords.LoopWhile, false);
             }
             else
             {
-                line = _g1465._g1498(line, _g738._g794, _g1962._g2020, false);
+                line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.While, VBKeywords.LoopWhile, false);
             }
 
             var openParen = line.IndexOf('(');
@@ -553,7 +553,7 @@ namespace InstantVBLogic
             }
 
             // Remove the parentheses
-            var closeParen = _g327._g332(line, openParen);
+            var closeParen = Brackets.FindClosingBracket(line, openParen);
             line = line.Remove(closeParen, 1);
             line = line.Remove(openParen, 1);
             line = line.TrimEnd() + " Then";
@@ -570,55 +570,55 @@ namespace InstantVBLogic
 
         private static bool IsLimitModifiedInLoop(List<string> lines, string limit, int lineIndex)
         {
-            if (Copyright_LorriVik_g1536._g1565(limit))
+            if (Copyright_LorriVik_g1536.IsLiteral(limit))
             {
                 return false;
             }
 
             // strip off translated "functions"
-            var memberIndex = _g1465._g1504(limit, ".Count", 0);
+            var memberIndex = CodeText.IndexOfOutsideLiterals(limit, ".Count", 0);
             if (memberIndex == -1)
             {
-                memberIndex = _g1465._g1504(limit, ".Length", 0);
+                memberIndex = CodeText.IndexOfOutsideLiterals(limit, ".Length", 0);
             }
             if (memberIndex == -1)
             {
-                memberIndex = _g1465._g1504(limit, ".GetUpperBound", 0);
+                memberIndex = CodeText.IndexOfOutsideLiterals(limit, ".GetUpperBound", 0);
             }
             if (memberIndex == -1)
             {
-                memberIndex = _g1465._g1504(limit, ".GetLength", 0);
+                memberIndex = CodeText.IndexOfOutsideLiterals(limit, ".GetLength", 0);
             }
 
             string limitName;
             if (memberIndex > -1)
             {
-                limitName = Copyright_LorriVik_g1536._g1599(limit, memberIndex, _g1534.None).Trim();
+                limitName = Copyright_LorriVik_g1536.GetOperandBefore(limit, memberIndex, OperandOptions.None).Trim();
             }
             else
             {
                 limitName = limit;
             }
 
-            if (!_g947._g952(limitName))
+            if (!IdentifierHelper.IsValidQualifiedName(limitName))
             {
                 return true;
             }
 
-            _g319 blockTracker = new _g319();
+            BraceDepthTracker blockTracker = new BraceDepthTracker();
 
             for (var index = lineIndex + 1; index < lines.Count; index++)
             {
                 var current = lines[index].Trim();
 
-                if (current.Length == 0 || _g1432._g1439(current, _g358.Copyright_LorriVik_g361))
+                if (current.Length == 0 || StringUtils.StartsWithOrdinal(current, Comments.CSharpCommentToken))
                 {
                     continue;
                 }
 
-                _g358._g367(ref current, out _);
+                Comments.SplitTrailingComment(ref current, out _);
 
-                if (blockTracker._g323(current, out var blockEnded))
+                if (blockTracker.CountBraces(current, out var blockEnded))
                 {
                     if (blockEnded)
                     {
@@ -626,21 +626,21 @@ namespace InstantVBLogic
                     }
                 }
 
-                var nameIndex = _g1465._g1507(current, limitName, 0);
+                var nameIndex = CodeText.IndexOfWordOutsideLiterals(current, limitName, 0);
                 if (nameIndex > -1)
                 {
-                    if (_g1432._g1439(current, limitName + "."))
+                    if (StringUtils.StartsWithOrdinal(current, limitName + "."))
                     {
                         return true;
                     }
 
-                    if (_g327._g339(current, nameIndex, _g325.Round))
+                    if (Brackets.IsEnclosed(current, nameIndex, BracketKind.Round))
                     {
-                        var previousChar = _g1465._g1522(current, nameIndex - 1);
+                        var previousChar = CodeText.PreviousNonWhitespaceChar(current, nameIndex - 1);
 
                         if (previousChar == '(' || previousChar == ',')
                         {
-                            var nextChar = _g1465._g1520(current, nameIndex + limitName.Length);
+                            var nextChar = CodeText.NextNonWhitespaceChar(current, nameIndex + limitName.Length);
 
                             if (nextChar == ',' || nextChar == ')')
                             {
@@ -650,20 +650,20 @@ namespace InstantVBLogic
                     }
                     else if (current.IndexOf('=') > -1)
                     {
-                        var compactLine = _g1432.Copyright_LorriVik_g1436(current);
+                        var compactLine = StringUtils.RemoveWhitespace(current);
 
-                        if (_g1465.Copyright_LorriVik_g1481(compactLine, 0, limitName + "=") ||
-                            _g1465.Copyright_LorriVik_g1481(compactLine, 0, limitName + "+=") ||
-                            _g1465.Copyright_LorriVik_g1481(compactLine, 0, limitName + "-=") ||
-                            _g1465.Copyright_LorriVik_g1481(compactLine, 0, limitName + "*=") ||
-                            _g1465.Copyright_LorriVik_g1481(compactLine, 0, limitName + "/="))
+                        if (CodeText.StartsWithAtIndex(compactLine, 0, limitName + "=") ||
+                            CodeText.StartsWithAtIndex(compactLine, 0, limitName + "+=") ||
+                            CodeText.StartsWithAtIndex(compactLine, 0, limitName + "-=") ||
+                            CodeText.StartsWithAtIndex(compactLine, 0, limitName + "*=") ||
+                            CodeText.StartsWithAtIndex(compactLine, 0, limitName + "/="))
                         {
                             return true;
                         }
                     }
                     else
                     {
-                        var compactLine = _g1432.Copyright_LorriVik_g1436(current);
+                        var compactLine = StringUtils.RemoveWhitespace(current);
                         if (compactLine.Contains(limitName + "++") || compactLine.Contains(limitName + "--") || compactLine.Contains("++" + limitName) || compactLine.Contains("--" + limitName))
                         {
                             return true;

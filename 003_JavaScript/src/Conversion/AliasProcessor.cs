@@ -7,7 +7,7 @@ internal static class AliasProcessor
         if (code.IndexOf("::", System.StringComparison.Ordinal) == -1)
             return;
 
-        code = _g1465._g1498(code, "global::", "Global.", true, true);
-        code = _g1465._g1498(code, "::", ".", true, true);
+        code = CodeText.ReplaceWordOutsideLiterals(code, "global::", "Global.", true, true);
+        code = CodeText.ReplaceWordOutsideLiterals(code, "::", ".", true, true);
     }
 }

@@ -8,24 +8,24 @@ internal static class AnonymousFunctions
     public static void ConvertAnonymousMethods(ref string line)
     {
         int index = -1;
-        while ((index = _g1465._g1507(line, "delegate", index + 1, true)) > -1)
+        while ((index = CodeText.IndexOfWordOutsideLiterals(line, "delegate", index + 1, true)) > -1)
         {
             int afterKeyword = index + "delegate".Length;
-            char next = _g1465._g1520(line, afterKeyword);
+            char next = CodeText.NextNonWhitespaceChar(line, afterKeyword);
             if (next == '(')
             {
                 int openIndex = line.IndexOf('(', afterKeyword);
-                int closeIndex = _g327._g332(line, openIndex);
+                int closeIndex = Brackets.FindClosingBracket(line, openIndex);
                 if (closeIndex == -1)
                     break;
 
                 line = line.Substring(0, index) + line.Substring(openIndex, closeIndex + 1 - openIndex) + " =>" + line.Substring(closeIndex + 1);
-                InlineSingleStatementBody(ref line, _g1465._g1504(line, "=>", index) + 2);
+                InlineSingleStatementBody(ref line, CodeText.IndexOfOutsideLiterals(line, "=>", index) + 2);
             }
             else if (next == '{')
             {
                 line = line.Substring(0, index) + "() =>" + line.Substring(afterKeyword);
-                InlineSingleStatementBody(ref line, _g1465._g1504(line, "=>", index) + 2);
+                InlineSingleStatementBody(ref line, CodeText.IndexOfOutsideLiterals(line, "=>", index) + 2);
             }
         }
     }
@@ -33,17 +33,17 @@ internal static class AnonymousFunctions
     // A body of one statement written on the line ("=> { return x; }", "=> { f(); }") becomes an expression body ("=> x", "=> f()").
     private static void InlineSingleStatementBody(ref string line, int bodyStart)
     {
-        if (_g1465._g1520(line, bodyStart) != '{')
+        if (CodeText.NextNonWhitespaceChar(line, bodyStart) != '{')
             return;
         int openIndex = line.IndexOf('{', bodyStart);
-        int closeIndex = _g327._g332(line, openIndex);
+        int closeIndex = Brackets.FindClosingBracket(line, openIndex);
         if (closeIndex == -1)
             return;
         string body = line.Substring(openIndex + 1, closeIndex - openIndex - 1).Trim().TrimEnd(';').TrimEnd();
-        if (body.Length == 0 || _g1465._g1504(body, ';', 0) > -1)
+        if (body.Length == 0 || CodeText.IndexOfOutsideLiterals(body, ';', 0) > -1)
             return;
-        if (_g1465._g1507(body, _g738.Return, 0, false) == 0)
-            body = body.Substring(_g738.Return.Length).Trim();
+        if (CodeText.IndexOfWordOutsideLiterals(body, CSharpKeywords.Return, 0, false) == 0)
+            body = body.Substring(CSharpKeywords.Return.Length).Trim();
         line = line.Substring(0, openIndex) + body + line.Substring(closeIndex + 1);
     }
 }

@@ -6,7 +6,7 @@ internal static class ArrayParser
     // True if the line starts with a declaration modifier: "Friend x7 As Short() = New Short(1){}".
     public static bool HasFunctionName(string code)
     {
-        string firstWord = _g947.Copyright_LorriVik_g956(code, 0);
+        string firstWord = IdentifierHelper.ParseIdentifierAt(code, 0);
         return System.Array.IndexOf(DeclarationModifiers, firstWord) > -1;
     }
 }

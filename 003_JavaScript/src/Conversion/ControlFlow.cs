@@ -5,12 +5,12 @@ using System;
 /// </summary>
 internal static class ControlFlow
 {
-    public static bool IsIf(string line) => StartsWithKeyword(line.TrimStart(), _g738.If);
+    public static bool IsIf(string line) => StartsWithKeyword(line.TrimStart(), CSharpKeywords.If);
 
     public static bool IsElseIf(string line)
     {
         string trimmed = line.TrimStart();
-        return StartsWithKeyword(trimmed, _g738.Else) && StartsWithKeyword(trimmed.Substring(_g738.Else.Length).TrimStart(), _g738.If);
+        return StartsWithKeyword(trimmed, CSharpKeywords.Else) && StartsWithKeyword(trimmed.Substring(CSharpKeywords.Else.Length).TrimStart(), CSharpKeywords.If);
     }
 
     /// <summary>
@@ -24,8 +24,8 @@ internal static class ControlFlow
     public static bool IsWhile(string line, out bool isWhileLoop, out bool isDoWhileEnd)
     {
         string trimmed = line.TrimStart();
-        isWhileLoop = StartsWithKeyword(trimmed, _g738.While);
-        isDoWhileEnd = trimmed.StartsWith('}') && StartsWithKeyword(trimmed.Substring(1).TrimStart(), _g738.While);
+        isWhileLoop = StartsWithKeyword(trimmed, CSharpKeywords.While);
+        isDoWhileEnd = trimmed.StartsWith('}') && StartsWithKeyword(trimmed.Substring(1).TrimStart(), CSharpKeywords.While);
         return isWhileLoop || isDoWhileEnd;
     }
 
@@ -38,7 +38,7 @@ internal static class ControlFlow
     public static void SplitBraces(ref string line, out bool split)
     {
         string text = line.TrimEnd();
-        string indent = _g1465.Copyright_LorriVik_g1476(line);
+        string indent = CodeText.GetLeadingWhitespace(line);
         string laidOut = text.EndsWith('{') && text.Trim().Length > 1 && _g514.IsBlockHeader(text.Substring(0, text.Length - 1).Trim(), "{") // a property's accessors follow on the next lines
             ? text.Substring(0, text.Length - 1).TrimEnd() + "\r\n" + indent + "{"
             : _g514._g533(line, out _, true, false, indent, true);
@@ -54,6 +54,6 @@ internal static class ControlFlow
         string rest = text.Substring(keyword.Length);
         if (rest.Length == 0 || !char.IsWhiteSpace(rest[0]) && rest[0] != '(')
             return false;
-        return keyword == _g738.Else || rest.TrimStart().StartsWith('(');
+        return keyword == CSharpKeywords.Else || rest.TrimStart().StartsWith('(');
     }
 }

@@ -5,12 +5,12 @@ internal static class ConversionMethods
     // by the caller); a member named "Of", a VB keyword, is written "[Of]".
     public static void ReplaceOfKeyword(ref string member)
     {
-        string indent = _g1465.Copyright_LorriVik_g1476(member);
+        string indent = CodeText.GetLeadingWhitespace(member);
         string text = member.TrimStart();
         if (text.StartsWith('@'))
             text = text.Substring(1);
 
-        string name = _g947.Copyright_LorriVik_g956(text, 0);
+        string name = IdentifierHelper.ParseIdentifierAt(text, 0);
         if (string.Equals(name, "Of", System.StringComparison.OrdinalIgnoreCase))
             text = "[" + name + "]" + text.Substring(name.Length);
 
@@ -21,10 +21,10 @@ internal static class ConversionMethods
     // into another scope; endIndex becomes the end of the replacement.
     public static void UpdateWithVariableRefactoring(ref string line, string reference, string variableName, ref int startIndex, ref int endIndex)
     {
-        if (!_g1465.Copyright_LorriVik_g1481(line, startIndex, reference, false, true))
+        if (!CodeText.StartsWithAtIndex(line, startIndex, reference, false, true))
             return;
 
-        line = _g1432._g1437(line, startIndex, endIndex - startIndex, variableName);
+        line = StringUtils.ReplaceRange(line, startIndex, endIndex - startIndex, variableName);
         endIndex = startIndex + variableName.Length;
     }
 }

@@ -60,7 +60,7 @@ public sealed class ConvertCode
     {
         foreach (ConvertCode conversion in conversions)
         {
-            List<string> lines = _g1465._g1480(conversion._sourceCode);
+            List<string> lines = CodeText.SplitLines(conversion._sourceCode);
             _g1288 regionTokens = new _g1288();
             for (int index = 0; index < lines.Count; index++)
             {
@@ -85,7 +85,7 @@ public sealed class ConvertCode
     // Steps 3 to 5 (after AcquireSourceInfo).
     internal void Convert()
     {
-        List<string> vbLines = _g1465._g1480(InstantVBLogic.VBHelper.Execute(_code, false, false, _statementsOnly, _fileName));
+        List<string> vbLines = CodeText.SplitLines(InstantVBLogic.VBHelper.Execute(_code, false, false, _statementsOnly, _fileName));
         for (int index = 0; index < vbLines.Count; index++)
         {
             string line = vbLines[index];

@@ -19,7 +19,5 @@ internal static class DorbevoTranslationCommentParser
         }
     }
 
-    public static string ParseExpression(string code, int index, _g1534 boundary) => Copyright_LorriVik_g1536._g1600(code, index, boundary);
-
-    public static int FindNextCodeLine(List<string> lines, int startIndex) => Copyright_LorriVik_g1536.Copyright_LorriVik_g1591(lines, startIndex);
+    public static int FindNextCodeLine(List<string> lines, int startIndex) => Copyright_LorriVik_g1536.NextCodeLine(lines, startIndex);
 }

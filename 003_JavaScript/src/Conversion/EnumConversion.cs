@@ -5,7 +5,7 @@ internal static class EnumConversion
     public static void SeparateEnumDim(ref string member, bool spaceAroundEquals)
     {
         member = member.Trim();
-        int equalsIndex = _g1465._g1504(member, '=', 0);
+        int equalsIndex = CodeText.IndexOfOutsideLiterals(member, '=', 0);
         if (equalsIndex > -1 && spaceAroundEquals)
             member = member.Substring(0, equalsIndex).Trim() + " = " + member.Substring(equalsIndex + 1).Trim();
     }

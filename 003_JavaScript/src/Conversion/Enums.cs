@@ -16,11 +16,11 @@ internal static class Enums
     {
         for (int index = 0; index < Modifiers.GetLength(0); index++)
         {
-            if (_g1465._g1504(line, Modifiers[index, 0] + " ", 0, true) > -1)
-                line = _g1465._g1498(line, Modifiers[index, 0] + " ", Modifiers[index, 1] + " ", false, true);
+            if (CodeText.IndexOfOutsideLiterals(line, Modifiers[index, 0] + " ", 0, true) > -1)
+                line = CodeText.ReplaceWordOutsideLiterals(line, Modifiers[index, 0] + " ", Modifiers[index, 1] + " ", false, true);
         }
-        line = _g1465._g1500(line, "enum", "Enum", false, true);
-        int colon = _g1465._g1504(line, ":", 0, true);
+        line = CodeText.ReplaceWordOutsideLiterals(line, "enum", "Enum", false, true);
+        int colon = CodeText.IndexOfOutsideLiterals(line, ":", 0, true);
         if (colon > -1)
         {
             string baseType = line.Substring(colon + 1).Trim();

@@ -4,8 +4,8 @@ internal static class ExpressionConversion
     // "x is not T" -> "x is @not T": the "not" of a negated pattern is marked so that it is not taken for an operand.
     public static void NormalizeIsOperators(ref string line)
     {
-        if (_g1465._g1507(line, "is not", 0, true) > -1)
-            line = _g1465._g1500(line, "is not", "is @not", true, true);
+        if (CodeText.IndexOfWordOutsideLiterals(line, "is not", 0, true) > -1)
+            line = CodeText.ReplaceWordOutsideLiterals(line, "is not", "is @not", true, true);
     }
 
     // Patterns that are not types: "x is null" -> "x Is Nothing" ("IsNot" when negated), constant patterns
@@ -16,7 +16,7 @@ internal static class ExpressionConversion
         string replacement;
         if (pattern == "null" || pattern == "Nothing")
             replacement = (isNot ? "IsNot " : "Is ") + "Nothing";
-        else if (!isNot && pattern.Length > 1 && "<>".IndexOf(pattern[0]) > -1 && _g1465._g1507(pattern, "and", 0, true) == -1 && _g1465._g1507(pattern, "or", 0, true) == -1)
+        else if (!isNot && pattern.Length > 1 && "<>".IndexOf(pattern[0]) > -1 && CodeText.IndexOfWordOutsideLiterals(pattern, "and", 0, true) == -1 && CodeText.IndexOfWordOutsideLiterals(pattern, "or", 0, true) == -1)
             replacement = pattern;
         else if (IsConstant(pattern))
             replacement = (isNot ? "<> " : "= ") + pattern;
@@ -42,15 +42,15 @@ internal static class ExpressionConversion
     public static void ConvertEnumValue(ref string line, out bool castAdded)
     {
         castAdded = false;
-        int equalsIndex = _g1465._g1504(line, '=', 0);
+        int equalsIndex = CodeText.IndexOfOutsideLiterals(line, '=', 0);
         if (equalsIndex == -1)
             return;
 
-        int uncheckedIndex = _g1465._g1507(line, "unchecked", equalsIndex, true);
-        if (uncheckedIndex > -1 && _g1465._g1520(line, uncheckedIndex + "unchecked".Length) == '(')
+        int uncheckedIndex = CodeText.IndexOfWordOutsideLiterals(line, "unchecked", equalsIndex, true);
+        if (uncheckedIndex > -1 && CodeText.NextNonWhitespaceChar(line, uncheckedIndex + "unchecked".Length) == '(')
         {
             int openIndex = line.IndexOf('(', uncheckedIndex);
-            int closeIndex = _g327._g332(line, openIndex);
+            int closeIndex = Brackets.FindClosingBracket(line, openIndex);
             if (closeIndex > -1)
                 line = line.Substring(0, uncheckedIndex) + line.Substring(openIndex + 1, closeIndex - openIndex - 1) + line.Substring(closeIndex + 1);
         }

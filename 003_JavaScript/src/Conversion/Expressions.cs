@@ -18,7 +18,7 @@ internal sealed class Expressions
     public void ConvertStatementExpressions(ref string line, bool isDeclaration, List<string> lines, int lineIndex)
     {
         if (!isDeclaration && line.TrimStart().StartsWith('('))
-            line = _g1465.Copyright_LorriVik_g1476(line) + "Call " + line.TrimStart();
+            line = CodeText.GetLeadingWhitespace(line) + "Call " + line.TrimStart();
     }
 
     /// <summary>
@@ -27,19 +27,19 @@ internal sealed class Expressions
     public void ConvertInvocations(ref string line, List<string> lines, int lineIndex, StringBuilder output, _g2323 converter, _g1288 context)
     {
         int open = -1;
-        while ((open = _g1465._g1504(line, '(', open + 1)) > -1)
+        while ((open = CodeText.IndexOfOutsideLiterals(line, '(', open + 1)) > -1)
         {
-            int close = _g327._g332(line, open);
+            int close = Brackets.FindClosingBracket(line, open);
             if (close == -1)
                 return;
-            List<string> arguments = _g1465.Copyright_LorriVik_g1501(line.Substring(open + 1, close - open - 1), ',');
+            List<string> arguments = CodeText.SplitAtTopLevel(line.Substring(open + 1, close - open - 1), ',');
             bool changed = false;
             for (int argumentIndex = 0; argumentIndex < arguments.Count; argumentIndex++)
             {
                 string argument = arguments[argumentIndex].Trim();
                 foreach (string modifier in new[] { "ref ", "out ", "in " })
                 {
-                    if (argument.StartsWith(modifier, System.StringComparison.Ordinal) && _g947._g952(argument.Substring(modifier.Length).Trim()))
+                    if (argument.StartsWith(modifier, System.StringComparison.Ordinal) && IdentifierHelper.IsValidQualifiedName(argument.Substring(modifier.Length).Trim()))
                     {
                         argument = argument.Substring(modifier.Length).Trim();
                         changed = true;
@@ -57,6 +57,6 @@ internal sealed class Expressions
     /// </summary>
     public void ConvertMemberAccess(ref string line, string typeName, bool isDeclaration)
     {
-        line = _g1465._g1498(line, "global::", "Global.", true, true);
+        line = CodeText.ReplaceWordOutsideLiterals(line, "global::", "Global.", true, true);
     }
 }

@@ -10,13 +10,13 @@ internal static class Initializers
     /// </summary>
     public static void Convert(ref string line)
     {
-        int newIndex = _g1465._g1504(line, "= new(", 0, true);
+        int newIndex = CodeText.IndexOfOutsideLiterals(line, "= new(", 0, true);
         if (newIndex == -1)
-            newIndex = _g1465._g1504(line, "= new (", 0, true);
+            newIndex = CodeText.IndexOfOutsideLiterals(line, "= new (", 0, true);
         if (newIndex == -1)
             return;
         string declaration = line.Substring(0, newIndex).Trim();
-        string name = _g947._g953(declaration, -1);
+        string name = IdentifierHelper.ParseIdentifierBefore(declaration, -1);
         string type = declaration.Substring(0, declaration.Length - name.Length).Trim();
         bool removed = true;
         while (removed)
@@ -31,7 +31,7 @@ internal static class Initializers
                 }
             }
         }
-        if (name.Length == 0 || type.Length == 0 || type == _g738.Var)
+        if (name.Length == 0 || type.Length == 0 || type == CSharpKeywords.Var)
             return;
         int parenIndex = line.IndexOf('(', newIndex);
         line = line.Substring(0, parenIndex).TrimEnd() + " " + type + line.Substring(parenIndex);

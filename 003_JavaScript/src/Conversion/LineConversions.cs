@@ -13,7 +13,7 @@ internal static class LineConversions
     public static void Protect(ref string line, List<string> store)
     {
         int start;
-        while ((start = _g1465._g1504(line, "/*", 0, true)) > -1)
+        while ((start = CodeText.IndexOfOutsideLiterals(line, "/*", 0, true)) > -1)
         {
             int end = line.IndexOf("*/", start + 2, StringComparison.Ordinal);
             if (end == -1)
@@ -31,7 +31,7 @@ internal static class LineConversions
         foreach (string comment in store)
         {
             if (comment.Length > 0)
-                line += " " + _g358._g360 + " " + comment;
+                line += " " + Comments.VBCommentToken + " " + comment;
         }
         store.Clear();
         Adjustments.RestoreTempEscapes(ref line);
@@ -75,20 +75,20 @@ internal static class LineConversions
         if (trimmed.EndsWith('{'))
         {
             string before = trimmed.Substring(0, trimmed.Length - 1).TrimEnd();
-            return !_g514.IsBlockHeader(before) && (before.EndsWith('=') || _g1465._g1507(before, "new", 0, true) > -1);
+            return !_g514.IsBlockHeader(before) && (before.EndsWith('=') || CodeText.IndexOfWordOutsideLiterals(before, "new", 0, true) > -1);
         }
         string following = nextLine.TrimStart();
         if (following.StartsWith('{')) // after a statement or a variable declaration, not after a header
-            return _g1465._g1507(trimmed, "new", 0, true) > -1 && !_g514.IsBlockHeader(trimmed)
+            return CodeText.IndexOfWordOutsideLiterals(trimmed, "new", 0, true) > -1 && !_g514.IsBlockHeader(trimmed)
                 && DeclarationParser.Categorize(trimmed, true, Types.Instance.GetCurrentTypeName(), false, out _) is StatementType.None or StatementType.FieldDeclaration;
         // the next line goes on with `.Member` or a binary operator (not a comment, ++ or --)
         if (following.StartsWith('.') || _g1536.OperatorAfter(following, 0, out _).Length > 0 && !(following.StartsWith("//") || following.StartsWith("/*") || following.StartsWith("++") || following.StartsWith("--")))
             return true;
-        int from = _g1465._g1507(trimmed, "from", 0, true);
-        if (from == -1 || _g1465._g1507(trimmed, "in", from, true) == -1)
+        int from = CodeText.IndexOfWordOutsideLiterals(trimmed, "from", 0, true);
+        if (from == -1 || CodeText.IndexOfWordOutsideLiterals(trimmed, "in", from, true) == -1)
             return false;
         string beforeQuery = trimmed.Substring(0, from).TrimEnd();
-        return beforeQuery.Length == 0 || beforeQuery.EndsWith('=') || beforeQuery == _g1962._g778;
+        return beforeQuery.Length == 0 || beforeQuery.EndsWith('=') || beforeQuery == VBKeywords.Return;
     }
 
     /// <summary>
@@ -114,7 +114,7 @@ internal static class LineConversions
         if (continuation == "ignore" || continuation.TrimStart().StartsWith('#'))
             return false;
         string comment;
-        _g358._g367(ref continuation, out comment);
+        Comments.SplitTrailingComment(ref continuation, out comment);
         if (comment.Length > 0)
             trailingComment = trailingComment.Length > 0 ? trailingComment + " " + comment.TrimStart() : comment;
         continuation = continuation.Trim();
@@ -152,7 +152,7 @@ internal static class LineConversions
         int index = 0;
         while (index < trimmed.Length && trimmed[index] == '[')
         {
-            int close = _g327._g332(trimmed, index);
+            int close = Brackets.FindClosingBracket(trimmed, index);
             if (close == -1)
                 return false;
             index = close + 1;
@@ -199,10 +199,10 @@ internal static class LineConversions
     /// </summary>
     public static void PrepareStatement(ref string line)
     {
-        if (_g1465._g1504(line, " @with", 0, true) == -1)
+        if (CodeText.IndexOfOutsideLiterals(line, " @with", 0, true) == -1)
         {
-            line = _g1465._g1498(line, " with {", " @with {", true, true);
-            line = _g1465._g1498(line, " with{", " @with{", true, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, " with {", " @with {", true, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, " with{", " @with{", true, true);
         }
     }
 
@@ -213,8 +213,8 @@ internal static class LineConversions
     {
         foreach (string modifier in new[] { "volatile ", "required ", "scoped " })
         {
-            if (_g1465._g1507(line, modifier.Trim(), 0, true) > -1)
-                line = _g1465._g1500(line, modifier, "", false, true);
+            if (CodeText.IndexOfWordOutsideLiterals(line, modifier.Trim(), 0, true) > -1)
+                line = CodeText.ReplaceWordOutsideLiterals(line, modifier, "", false, true);
         }
     }
 
@@ -225,14 +225,14 @@ internal static class LineConversions
     public static void ConvertDeclarationTypes(ref string line)
     {
         int index = 0;
-        while ((index = _g1465._g1504(line, '?', index + 1)) > 0)
+        while ((index = CodeText.IndexOfOutsideLiterals(line, '?', index + 1)) > 0)
         {
             int start = index;
-            while (start > 0 && (_g947._g949(line[start - 1]) || line[start - 1] == '.'))
+            while (start > 0 && (IdentifierHelper.IsIdentifierCharacter(line[start - 1]) || line[start - 1] == '.'))
                 start--;
             string after = line.Substring(index + 1);
-            string declarator = _g947._g957(after.TrimStart(), 0);
-            char next = _g1465._g1520(after.TrimStart(), declarator.Length);
+            string declarator = IdentifierHelper.ParseQualifiedNameAt(after.TrimStart(), 0);
+            char next = CodeText.NextNonWhitespaceChar(after.TrimStart(), declarator.Length);
             if (start < index && (after.StartsWith('>') || after.StartsWith(',') || after.StartsWith(' ') && declarator.Length > 0 && next is '=' or ';' or ',' or ')' or '\0'))
                 line = line.Substring(0, start) + "Nullable<" + line.Substring(start, index - start) + ">" + after;
         }
@@ -248,7 +248,7 @@ internal static class LineConversions
         var result = new StringBuilder(line.Length);
         for (int index = 0; index < line.Length; index++)
         {
-            int literalEnd = _g327.LiteralEnd(line, index);
+            int literalEnd = Brackets.LiteralEnd(line, index);
             if (literalEnd > index)
             {
                 result.Append(line, index, literalEnd + 1 - index);
@@ -256,7 +256,7 @@ internal static class LineConversions
                 continue;
             }
             char c = line[index];
-            bool numberStart = char.IsDigit(c) && (index == 0 || !_g947._g949(line[index - 1]) && line[index - 1] != '.' && line[index - 1] != '&');
+            bool numberStart = char.IsDigit(c) && (index == 0 || !IdentifierHelper.IsIdentifierCharacter(line[index - 1]) && line[index - 1] != '.' && line[index - 1] != '&');
             if (!numberStart)
             {
                 result.Append(c);
@@ -266,7 +266,7 @@ internal static class LineConversions
             while (end < line.Length && (char.IsDigit(line[end]) || line[end] == '.' || line[end] == '_'))
                 end++;
             result.Append(line, index, end - index);
-            if (end < line.Length && !(end + 1 < line.Length && _g947._g949(line[end + 1])))
+            if (end < line.Length && !(end + 1 < line.Length && IdentifierHelper.IsIdentifierCharacter(line[end + 1])))
             {
                 switch (line[end])
                 {
@@ -298,7 +298,7 @@ internal static class LineConversions
     public static void FinishStatement(ref string line)
     {
         line = line.TrimEnd();
-        if (line.EndsWith(';') && _g1465._g1504(line, ";", 0, true) == line.Length - 1)
+        if (line.EndsWith(';') && CodeText.IndexOfOutsideLiterals(line, ";", 0, true) == line.Length - 1)
             line = line.Substring(0, line.Length - 1).TrimEnd();
     }
 
@@ -308,9 +308,9 @@ internal static class LineConversions
     /// </summary>
     public static void CheckInterfaceMember(ref string line, out bool skip)
     {
-        skip = _g1465._g1507(line, "sealed", 0, true) > -1 || _g1465._g1507(line, "static", 0, true) > -1;
+        skip = CodeText.IndexOfWordOutsideLiterals(line, "sealed", 0, true) > -1 || CodeText.IndexOfWordOutsideLiterals(line, "static", 0, true) > -1;
         foreach (string modifier in new[] { "public ", "internal ", "abstract ", "virtual " })
-            line = _g1465._g1500(line, modifier, "", false, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, modifier, "", false, true);
         if (skip)
             line = Comments.CommentOut(line);
     }
@@ -329,7 +329,7 @@ internal static class LineConversions
             else if (trimmed == "}" && --depth <= 0)
                 return;
             else if (depth == 1 && (trimmed == "init" || trimmed == "init;" || trimmed.StartsWith("init ", StringComparison.Ordinal) || trimmed.EndsWith(" init;", StringComparison.Ordinal)))
-                lines[next] = _g1465._g1500(lines[next], "init", "set", false, true);
+                lines[next] = CodeText.ReplaceWordOutsideLiterals(lines[next], "init", "set", false, true);
             else if (depth == 0 && trimmed.Length > 0)
                 return;
         }
@@ -344,13 +344,13 @@ internal static class LineConversions
         foreach (string keyword in new[] { "unchecked", "checked" })
         {
             int index;
-            while ((index = _g1465._g1507(line, keyword, 0, true)) > -1)
+            while ((index = CodeText.IndexOfWordOutsideLiterals(line, keyword, 0, true)) > -1)
             {
                 int open = index + keyword.Length;
-                if (_g1465._g1520(line, open) != '(')
+                if (CodeText.NextNonWhitespaceChar(line, open) != '(')
                     break;
                 open = line.IndexOf('(', open);
-                int close = _g327._g332(line, open);
+                int close = Brackets.FindClosingBracket(line, open);
                 if (close == -1)
                     break;
                 line = line.Substring(0, index) + "(" + line.Substring(open + 1, close - open - 1) + ")" + line.Substring(close + 1);
@@ -373,7 +373,7 @@ internal static class LineConversions
                 depth++;
             else if (trimmed == "}" && --depth == 0)
                 return;
-            else if (depth == 1 && trimmed.StartsWith(_g738.Case + " ", StringComparison.Ordinal))
+            else if (depth == 1 && trimmed.StartsWith(CSharpKeywords.Case + " ", StringComparison.Ordinal))
                 caseCount++;
         }
     }
@@ -389,7 +389,7 @@ internal static class LineConversions
         int depth = 0;
         for (int index = 0; index < line.Length; index++)
         {
-            int literalEnd = _g327.LiteralEnd(line, index);
+            int literalEnd = Brackets.LiteralEnd(line, index);
             if (literalEnd > index)
             {
                 index = literalEnd;

@@ -32,11 +32,11 @@ internal static class LineRewriter
         }
         if (trimmed.StartsWith("//", System.StringComparison.Ordinal))
         {
-            line = _g1465.Copyright_LorriVik_g1476(line) + _g358._g360 + trimmed.Substring(2);
+            line = CodeText.GetLeadingWhitespace(line) + Comments.VBCommentToken + trimmed.Substring(2);
             return;
         }
         for (int index = 0; index < Keywords.GetLength(0); index++)
-            line = _g1465._g1500(line, Keywords[index, 0], Keywords[index, 1], true, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, Keywords[index, 0], Keywords[index, 1], true, true);
         MarkContextualKeyword(ref line, " is not ", " is @not ");
         MarkContextualKeyword(ref line, " when (", " @when (");
         MarkContextualKeyword(ref line, " when(", " @when(");
@@ -49,16 +49,16 @@ internal static class LineRewriter
     {
         for (int index = 0; index < Operators.GetLength(0); index++)
         {
-            line = _g1465._g1498(line, " " + Operators[index, 0] + " ", " " + Operators[index, 1] + " ", true, true);
-            line = _g1465._g1498(line, Operators[index, 0], " " + Operators[index, 1] + " ", true, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, " " + Operators[index, 0] + " ", " " + Operators[index, 1] + " ", true, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, Operators[index, 0], " " + Operators[index, 1] + " ", true, true);
         }
         if (line.TrimStart().StartsWith('#'))
-            line = _g1465._g1498(line, "!", "Not ", true, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, "!", "Not ", true, true);
     }
 
     private static void MarkContextualKeyword(ref string line, string form, string markedForm)
     {
-        if (_g1465._g1504(line, markedForm, 0, true) == -1)
-            line = _g1465._g1498(line, form, markedForm, true, true);
+        if (CodeText.IndexOfOutsideLiterals(line, markedForm, 0, true) == -1)
+            line = CodeText.ReplaceWordOutsideLiterals(line, form, markedForm, true, true);
     }
 }

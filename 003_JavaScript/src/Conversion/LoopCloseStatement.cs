@@ -9,13 +9,13 @@ internal static class LoopCloseStatement
         for (int index = doLineIndex; index < lines.Count; index++)
         {
             string line = lines[index].Trim();
-            if (line == "Do" || _g1432._g1439(line, "Do "))
+            if (line == "Do" || StringUtils.StartsWithOrdinal(line, "Do "))
                 depth++;
-            else if (line == "Loop" || _g1432._g1439(line, "Loop "))
+            else if (line == "Loop" || StringUtils.StartsWithOrdinal(line, "Loop "))
             {
                 depth--;
                 if (depth == 0)
-                    return _g1432._g1439(line, "Loop While ") ? index : -1;
+                    return StringUtils.StartsWithOrdinal(line, "Loop While ") ? index : -1;
             }
         }
 

@@ -12,16 +12,16 @@ internal sealed class MemberNameAdjuster
     // expression[startIndex..endIndex) is an expression of this type; the member accessed after it is renamed.
     public void Adjust(ref string expression, ref int startIndex, ref int endIndex)
     {
-        if (_typeName.Length == 0 || endIndex >= expression.Length || !_g1465.Copyright_LorriVik_g1481(expression, endIndex, '.', true))
+        if (_typeName.Length == 0 || endIndex >= expression.Length || !CodeText.StartsWithAtIndex(expression, endIndex, '.', true))
             return;
 
         int memberIndex = expression.IndexOf('.', endIndex) + 1;
-        string member = _g947.Copyright_LorriVik_g956(expression, memberIndex);
+        string member = IdentifierHelper.ParseIdentifierAt(expression, memberIndex);
         if (member.Length == 0)
             return;
 
         string newName = _g2669.Copyright_LorriVik_g2136.GetRenamedMember(_typeName, member);
         if (newName.Length > 0)
-            expression = _g1432._g1437(expression, expression.IndexOf(member, memberIndex, System.StringComparison.Ordinal), member.Length, newName);
+            expression = StringUtils.ReplaceRange(expression, expression.IndexOf(member, memberIndex, System.StringComparison.Ordinal), member.Length, newName);
     }
 }

@@ -9,23 +9,23 @@ internal static class MethodCallReplacer
             return;
 
         int index = -1;
-        while ((index = _g1465._g1504(code, qualifiedName + "(", index + 1)) > -1)
+        while ((index = CodeText.IndexOfOutsideLiterals(code, qualifiedName + "(", index + 1)) > -1)
         {
             if (AppCore._g55)
                 return;
 
-            if (index > 0 && (_g947._g949(code[index - 1]) || code[index - 1] == '.'))
+            if (index > 0 && (IdentifierHelper.IsIdentifierCharacter(code[index - 1]) || code[index - 1] == '.'))
                 continue;
 
             int openIndex = index + qualifiedName.Length;
-            int closeIndex = _g327._g332(code, openIndex);
+            int closeIndex = Brackets.FindClosingBracket(code, openIndex);
             if (closeIndex == -1)
                 continue;
 
-            string arguments = _g327._g329(code, openIndex, closeIndex);
-            int count = arguments.Length == 0 ? 0 : _g1465.Copyright_LorriVik_g1501(arguments, ',').Count;
+            string arguments = Brackets.GetContents(code, openIndex, closeIndex);
+            int count = arguments.Length == 0 ? 0 : CodeText.SplitAtTopLevel(arguments, ',').Count;
             if (count == argumentCount)
-                code = _g1432._g1437(code, index, qualifiedName.Length, replacement);
+                code = StringUtils.ReplaceRange(code, index, qualifiedName.Length, replacement);
         }
     }
 }

@@ -12,23 +12,23 @@ internal static class ObjectInitializerParser
     public static void ProcessMembers(ref string code, List<string> lines, int lineIndex)
     {
         int braceIndex = -1;
-        while ((braceIndex = _g1465._g1504(code, '{', braceIndex + 1)) > -1)
+        while ((braceIndex = CodeText.IndexOfOutsideLiterals(code, '{', braceIndex + 1)) > -1)
         {
-            int closeIndex = _g327._g332(code, braceIndex);
+            int closeIndex = Brackets.FindClosingBracket(code, braceIndex);
             if (closeIndex == -1)
                 return;
 
             string content = code.Substring(braceIndex + 1, closeIndex - braceIndex - 1);
-            bool isObjectInitializer = _g1465._g1482(code, braceIndex - 1, "With", true, true);
-            bool isNestedArray = content.TrimStart().StartsWith('{') && !_g1465._g1482(code, braceIndex - 1, "From", true, true);
+            bool isObjectInitializer = CodeText.EndsWithAtIndex(code, braceIndex - 1, "With", true, true);
+            bool isNestedArray = content.TrimStart().StartsWith('{') && !CodeText.EndsWithAtIndex(code, braceIndex - 1, "From", true, true);
             if (string.IsNullOrWhiteSpace(content) || !isObjectInitializer && !isNestedArray)
                 continue;
 
-            string indent = _g1465.Copyright_LorriVik_g1476(code);
-            List<string> items = _g1465.Copyright_LorriVik_g1501(content, ',');
+            string indent = CodeText.GetLeadingWhitespace(code);
+            List<string> items = CodeText.SplitAtTopLevel(content, ',');
             List<string> newLines = new List<string>();
             for (int index = 0; index < items.Count; index++)
-                newLines.Add(indent + _g1892._g1907 + items[index].Trim() + (index < items.Count - 1 ? "," : ""));
+                newLines.Add(indent + _g1892.IndentString + items[index].Trim() + (index < items.Count - 1 ? "," : ""));
             newLines.Add(indent + "}" + code.Substring(closeIndex + 1));
 
             code = code.Substring(0, braceIndex + 1);

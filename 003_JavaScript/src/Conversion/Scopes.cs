@@ -23,11 +23,11 @@ internal sealed class Scopes
     /// </summary>
     public void ConvertEventWiring(ref string line, _g585 statementType, List<string> lines, int lineIndex)
     {
-        string indent = _g1465.Copyright_LorriVik_g1476(line);
+        string indent = CodeText.GetLeadingWhitespace(line);
         string statement = line.Trim();
-        if (statement.StartsWith(_g1962.Me + ".", System.StringComparison.Ordinal))
-            statement = statement.Substring(_g1962.Me.Length + 1);
-        string name = _g947.Copyright_LorriVik_g956(statement, 0);
+        if (statement.StartsWith(VBKeywords.Me + ".", System.StringComparison.Ordinal))
+            statement = statement.Substring(VBKeywords.Me.Length + 1);
+        string name = IdentifierHelper.ParseIdentifierAt(statement, 0);
         if (name.Length > 0 && SymbolTable.Instance._g2674(name))
         {
             string rest = statement.Substring(name.Length);
@@ -35,7 +35,7 @@ internal sealed class Scopes
             {
                 if (rest.StartsWith(invoke, System.StringComparison.Ordinal) && rest.EndsWith(')'))
                 {
-                    line = indent + _g1962.RaiseEvent + " " + name + rest.Substring(invoke.Length - 1);
+                    line = indent + VBKeywords.RaiseEvent + " " + name + rest.Substring(invoke.Length - 1);
                     return;
                 }
             }
@@ -44,7 +44,7 @@ internal sealed class Scopes
         int index = -1;
         while ((index = FindIdentifier(line, index + 1, out string candidate)) > -1)
         {
-            string qualifier = index > 3 && line.Substring(0, index).EndsWith(_g1962.Me + ".", System.StringComparison.Ordinal) ? _g1962.Me : "";
+            string qualifier = index > 3 && line.Substring(0, index).EndsWith(VBKeywords.Me + ".", System.StringComparison.Ordinal) ? VBKeywords.Me : "";
             if (qualifier.Length == 0 && index > 0 && line[index - 1] == '.' || !SymbolTable.Instance._g2674(candidate))
             {
                 index += candidate.Length - 1;
@@ -67,12 +67,12 @@ internal sealed class Scopes
             return;
         foreach (string op in new[] { "%=", "??=" })
         {
-            int index = _g1465._g1504(line, op, 0, true);
+            int index = CodeText.IndexOfOutsideLiterals(line, op, 0, true);
             if (index == -1)
                 continue;
             string target = line.Substring(0, index).Trim();
             string value = line.Substring(index + op.Length).Trim();
-            string indent = _g1465.Copyright_LorriVik_g1476(line);
+            string indent = CodeText.GetLeadingWhitespace(line);
             line = op == "%="
                 ? indent + target + " = " + target + " Mod " + value
                 : indent + target + " = If(" + target + ", " + value + ")";
@@ -95,7 +95,7 @@ internal sealed class Scopes
             string memberType = "";
             if (local != null || unqualified && SymbolTable.Instance._g220(name, _g2614.Instance.CurrentTypeName, out memberType))
             {
-                _g1536._g1578(local?.TypeText ?? memberType, out string typeName, out string typeArguments, out string arraySuffix);
+                _g1536.SplitTypeName(local?.TypeText ?? memberType, out string typeName, out string typeArguments, out string arraySuffix);
                 int tail = line.Length - end;
                 MemberTypeInfo.ConvertMemberExpression(new MemberTypeInfo(typeName, local?.TypeArguments.Length > 0 ? local.TypeArguments : typeArguments,
                     local?.ArraySuffix.Length > 0 ? local.ArraySuffix : arraySuffix, new _g939(), false), ref line, ref index, ref end, _g2614.Instance._g1244());
@@ -116,7 +116,7 @@ internal sealed class Scopes
         {
             int open = index + name.Length;
             MethodSymbol method = (index == 0 || line[index - 1] != '.') && open < line.Length && line[open] == '(' ? SymbolTable.Instance._g2694(name).Find(candidate => candidate.HasDelegateSignature) : null;
-            int end = method != null ? _g327._g332(line, open) + 1 : 0;
+            int end = method != null ? Brackets.FindClosingBracket(line, open) + 1 : 0;
             if (end > 0)
                 MemberTypeInfo.ConvertMemberExpression(method.DelegateSignature, ref line, ref index, ref end, _g2614.Instance._g1244());
         }
@@ -128,14 +128,14 @@ internal sealed class Scopes
     /// </summary>
     public void ConvertNewExpressions(ref string line, List<string> lines, int lineIndex, StringBuilder output, bool isDeclaration, _g2323 converter, _g1288 context)
     {
-        line = _g1465._g1500(line, _g738.New, _g1962.New, true, true);
+        line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.New, VBKeywords.New, true, true);
         int index = -1;
-        while ((index = _g1465._g1507(line, _g1962.New, index + 1, true)) > -1)
+        while ((index = CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.New, index + 1, true)) > -1)
         {
-            int open = index + _g1962.New.Length;
-            while (open < line.Length && (_g947._g949(line[open]) || line[open] == '.' || line[open] == ' '))
+            int open = index + VBKeywords.New.Length;
+            while (open < line.Length && (IdentifierHelper.IsIdentifierCharacter(line[open]) || line[open] == '.' || line[open] == ' '))
                 open++;
-            int close = open < line.Length && line[open] == '<' ? _g327._g332(line, open) : -1;
+            int close = open < line.Length && line[open] == '<' ? Brackets.FindClosingBracket(line, open) : -1;
             if (close == -1)
                 continue;
             string created = line.Substring(index, close + 1 - index);
@@ -151,13 +151,13 @@ internal sealed class Scopes
     public void ConvertIndexing(ref string line, List<string> lines, int lineIndex, StringBuilder output, bool isDeclaration, _g2323 converter, _g1288 context)
     {
         int index = -1;
-        while ((index = _g1465._g1504(line, '[', index + 1)) > -1)
+        while ((index = CodeText.IndexOfOutsideLiterals(line, '[', index + 1)) > -1)
         {
             string before = line.Substring(0, index).TrimEnd();
-            if (before.Length == 0 || _g327._g329(line, index).Trim(',', ' ').Length == 0 ||
-                _g1465._g1482(before, before.Length - _g947._g954(before, -1).Length - 1, _g1962.New, true, true))
+            if (before.Length == 0 || Brackets.GetContents(line, index).Trim(',', ' ').Length == 0 ||
+                CodeText.EndsWithAtIndex(before, before.Length - IdentifierHelper.ParseQualifiedNameBefore(before, -1).Length - 1, VBKeywords.New, true, true))
                 continue;
-            int close = _g327._g332(line, index);
+            int close = Brackets.FindClosingBracket(line, index);
             if (close == -1)
                 return;
             line = line.Substring(0, index) + "(" + line.Substring(index + 1, close - index - 1) + ")" + line.Substring(close + 1);
@@ -183,15 +183,15 @@ internal sealed class Scopes
     {
         for (int index = start; index < line.Length; index++)
         {
-            int literalEnd = _g327.LiteralEnd(line, index);
+            int literalEnd = Brackets.LiteralEnd(line, index);
             if (literalEnd > index)
             {
                 index = literalEnd;
                 continue;
             }
-            if (_g947._g950(line[index]) && (index == 0 || !_g947._g949(line[index - 1]) && line[index - 1] != '"')) // not the c of "x"c
+            if (IdentifierHelper.IsLetterOrUnderscore(line[index]) && (index == 0 || !IdentifierHelper.IsIdentifierCharacter(line[index - 1]) && line[index - 1] != '"')) // not the c of "x"c
             {
-                name = _g947.Copyright_LorriVik_g956(line, index);
+                name = IdentifierHelper.ParseIdentifierAt(line, index);
                 return index;
             }
         }

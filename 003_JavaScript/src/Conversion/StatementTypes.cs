@@ -18,13 +18,13 @@ internal static class StatementTypes
     /// </summary>
     public static bool IsAutoProperty(string line)
     {
-        int open = _g1465._g1504(line, '{', 0);
+        int open = CodeText.IndexOfOutsideLiterals(line, '{', 0);
         if (open == -1)
             return false;
-        int close = _g327._g332(line, open);
+        int close = Brackets.FindClosingBracket(line, open);
         if (close == -1)
             return false;
-        string accessors = _g1432.Copyright_LorriVik_g1436(line.Substring(open + 1, close - open - 1));
+        string accessors = StringUtils.RemoveWhitespace(line.Substring(open + 1, close - open - 1));
         return accessors.Length > 0 && accessors.EndsWith(';') && accessors.IndexOf('{') == -1 && accessors.IndexOf("=>", StringComparison.Ordinal) == -1;
     }
 
@@ -36,13 +36,13 @@ internal static class StatementTypes
     {
         // a class or structure auto-property has accessors (unless abstract or extern)
         if (IsAutoProperty(line) && Types.Instance.CurrentKind != TypeKind.InterfaceType)
-            return _g1465._g1507(line, "abstract", 0, true) > -1 || _g1465._g1507(line, "extern", 0, true) > -1;
+            return CodeText.IndexOfWordOutsideLiterals(line, "abstract", 0, true) > -1 || CodeText.IndexOfWordOutsideLiterals(line, "extern", 0, true) > -1;
         if (DeclarationParser.IsBodiless(line))
             return true;
         string original = LineInfo.OriginalLine ?? "";
-        _g358._g367(ref original, out _);
+        Comments.SplitTrailingComment(ref original, out _);
         original = original.TrimEnd();
-        return original.EndsWith(';') && _g1465._g1504(original, "{", 0, true) == -1;
+        return original.EndsWith(';') && CodeText.IndexOfOutsideLiterals(original, "{", 0, true) == -1;
     }
 
     /// <summary>
@@ -50,8 +50,8 @@ internal static class StatementTypes
     /// </summary>
     public static bool IsUnconvertible(string line)
     {
-        return _g1465._g1507(line, "unsafe", 0, true) > -1 || _g1465._g1504(line, "delegate*", 0, true) > -1 ||
-               _g1465._g1504(line, "ref struct", 0, true) > -1 || _g1465._g1504(line, "*", 0, true) > -1 && IsPointerDeclaration(line);
+        return CodeText.IndexOfWordOutsideLiterals(line, "unsafe", 0, true) > -1 || CodeText.IndexOfOutsideLiterals(line, "delegate*", 0, true) > -1 ||
+               CodeText.IndexOfOutsideLiterals(line, "ref struct", 0, true) > -1 || CodeText.IndexOfOutsideLiterals(line, "*", 0, true) > -1 && IsPointerDeclaration(line);
     }
 
     public static bool UsesUnsupportedFeature(string line) => DeclarationParser.IsUnsupportedMember(line);
@@ -61,7 +61,7 @@ internal static class StatementTypes
     /// </summary>
     public static bool IsCompoundAssignmentOperator(string line)
     {
-        int index = _g1465._g1507(line, "operator", 0, true);
+        int index = CodeText.IndexOfWordOutsideLiterals(line, "operator", 0, true);
         if (index == -1)
             return false;
         string rest = line.Substring(index + "operator".Length).TrimStart();
@@ -78,8 +78,8 @@ internal static class StatementTypes
     /// </summary>
     public static bool IsInstanceIncrementOrDecrementOperator(string line)
     {
-        int index = _g1465._g1507(line, "operator", 0, true);
-        if (index == -1 || _g1465._g1507(line, "static", 0, true) > -1)
+        int index = CodeText.IndexOfWordOutsideLiterals(line, "operator", 0, true);
+        if (index == -1 || CodeText.IndexOfWordOutsideLiterals(line, "static", 0, true) > -1)
             return false;
         string rest = line.Substring(index + "operator".Length).TrimStart();
         return rest.StartsWith("++", StringComparison.Ordinal) || rest.StartsWith("--", StringComparison.Ordinal);
@@ -91,7 +91,7 @@ internal static class StatementTypes
     public static bool IsComplete(string line)
     {
         string trimmed = line.Trim();
-        return trimmed.Length == 0 || trimmed == "ignore" || trimmed.StartsWith(_g358._g360, StringComparison.Ordinal);
+        return trimmed.Length == 0 || trimmed == "ignore" || trimmed.StartsWith(Comments.VBCommentToken, StringComparison.Ordinal);
     }
 
     /// <summary>
@@ -119,7 +119,7 @@ internal static class StatementTypes
     /// </summary>
     public static bool IsPartialMember(string line, bool isFollowedByBlock)
     {
-        int partialIndex = _g1465._g1507(line, "partial", 0, true);
+        int partialIndex = CodeText.IndexOfWordOutsideLiterals(line, "partial", 0, true);
         int parenIndex = line.IndexOf('(');
         return !isFollowedByBlock && partialIndex > -1 && (parenIndex == -1 || partialIndex < parenIndex);
     }
@@ -129,8 +129,8 @@ internal static class StatementTypes
     /// </summary>
     public static bool IsPartialEvent(string line, bool isFollowedByBlock)
     {
-        int partialIndex = _g1465._g1507(line, "partial", 0, true);
-        int eventIndex = _g1465._g1507(line, "event", 0, true);
+        int partialIndex = CodeText.IndexOfWordOutsideLiterals(line, "partial", 0, true);
+        int eventIndex = CodeText.IndexOfWordOutsideLiterals(line, "event", 0, true);
         return partialIndex > -1 && eventIndex > partialIndex;
     }
 
@@ -140,8 +140,8 @@ internal static class StatementTypes
     public static bool IsForEach(string line, out bool isAwaitForEach)
     {
         string trimmed = line.TrimStart();
-        isAwaitForEach = StartsWithWord(trimmed, "await") && StartsWithWord(trimmed.Substring("await".Length).TrimStart(), _g738.ForEach);
-        return isAwaitForEach || StartsWithWord(trimmed, _g738.ForEach);
+        isAwaitForEach = StartsWithWord(trimmed, "await") && StartsWithWord(trimmed.Substring("await".Length).TrimStart(), CSharpKeywords.ForEach);
+        return isAwaitForEach || StartsWithWord(trimmed, CSharpKeywords.ForEach);
     }
 
     /// <summary>
@@ -155,10 +155,10 @@ internal static class StatementTypes
         if (!DeclarationParser.IsLocalFunction(line))
             return false;
         int open = line.IndexOf('(');
-        int close = open > -1 ? _g327._g332(line, open) : -1;
+        int close = open > -1 ? Brackets.FindClosingBracket(line, open) : -1;
         if (close == -1)
             return false;
-        name = _g947._g953(line, open - 1);
+        name = IdentifierHelper.ParseIdentifierBefore(line, open - 1);
         returnType = line.Substring(0, open).Trim();
         returnType = returnType.Substring(0, Math.Max(0, returnType.Length - name.Length)).Trim();
         parameters = line.Substring(open + 1, close - open - 1);
@@ -170,21 +170,21 @@ internal static class StatementTypes
     /// </summary>
     public static void CheckUnsupported(string line)
     {
-        int switchIndex = _g1465._g1507(line, "switch", 0, true);
+        int switchIndex = CodeText.IndexOfWordOutsideLiterals(line, "switch", 0, true);
         if (switchIndex > 0 && !StartsWithWord(line.TrimStart(), "switch"))
             Issues.Add(IssueType.UnsupportedFeature);
-        else if (_g1465._g1504(line, "= ref ", 0, true) > -1 || StartsWithWord(line.TrimStart(), "ref"))
+        else if (CodeText.IndexOfOutsideLiterals(line, "= ref ", 0, true) > -1 || StartsWithWord(line.TrimStart(), "ref"))
             Issues.Add(IssueType.UnsupportedFeature);
     }
 
     private static bool IsPointerDeclaration(string line)
     {
-        int star = _g1465._g1504(line, "*", 0, true);
-        return star > 0 && _g947._g949(line[star - 1]) && star + 1 < line.Length && (line[star + 1] == ' ' || line[star + 1] == '*');
+        int star = CodeText.IndexOfOutsideLiterals(line, "*", 0, true);
+        return star > 0 && IdentifierHelper.IsIdentifierCharacter(line[star - 1]) && star + 1 < line.Length && (line[star + 1] == ' ' || line[star + 1] == '*');
     }
 
     private static bool StartsWithWord(string text, string word)
     {
-        return text.StartsWith(word, StringComparison.Ordinal) && (text.Length == word.Length || !_g947._g949(text[word.Length]));
+        return text.StartsWith(word, StringComparison.Ordinal) && (text.Length == word.Length || !IdentifierHelper.IsIdentifierCharacter(text[word.Length]));
     }
 }

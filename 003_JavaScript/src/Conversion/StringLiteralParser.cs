@@ -4,6 +4,6 @@ internal static class StringLiteralParser
     public static void ReplaceIsEqual(ref string code)
     {
         if (code.IndexOf("==", System.StringComparison.Ordinal) > -1)
-            code = _g1465._g1498(code, "==", "=", true, true);
+            code = CodeText.ReplaceWordOutsideLiterals(code, "==", "=", true, true);
     }
 }

@@ -9,13 +9,13 @@ internal static class TrailingDirectiveCommentParser
         if (wholeText.IndexOf('#') == -1)
             return;
 
-        List<string> lines = _g1465._g1480(wholeText);
+        List<string> lines = CodeText.SplitLines(wholeText);
         for (int index = 0; index < lines.Count; index++)
         {
             string line = lines[index];
             string trimmed = line.TrimStart();
             if (trimmed.Length > 1 && trimmed[0] == '#')
-                lines[index] = _g1465.Copyright_LorriVik_g1476(line) + "#" + trimmed.Substring(1).Trim();
+                lines[index] = CodeText.GetLeadingWhitespace(line) + "#" + trimmed.Substring(1).Trim();
         }
 
         wholeText = string.Join("\r\n", lines);

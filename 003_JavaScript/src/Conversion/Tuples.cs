@@ -12,16 +12,16 @@ internal static class Tuples
     /// </summary>
     public static void ConvertDeconstruction(ref string line)
     {
-        string indent = _g1465.Copyright_LorriVik_g1476(line);
+        string indent = CodeText.GetLeadingWhitespace(line);
         string statement = line.Trim();
         bool declares = statement.StartsWith("var (", System.StringComparison.Ordinal) || statement.StartsWith("Dim (", System.StringComparison.Ordinal);
         int open = statement.IndexOf('(');
         if (open == -1 || !declares && open != 0)
             return;
-        int close = _g327._g332(statement, open);
-        if (close == -1 || _g1465._g1520(statement, close + 1) != '=' || statement.IndexOf("==", close, System.StringComparison.Ordinal) > -1)
+        int close = Brackets.FindClosingBracket(statement, open);
+        if (close == -1 || CodeText.NextNonWhitespaceChar(statement, close + 1) != '=' || statement.IndexOf("==", close, System.StringComparison.Ordinal) > -1)
             return;
-        List<string> targets = _g1465.Copyright_LorriVik_g1501(statement.Substring(open + 1, close - open - 1), ',');
+        List<string> targets = CodeText.SplitAtTopLevel(statement.Substring(open + 1, close - open - 1), ',');
         string value = statement.Substring(statement.IndexOf('=', close) + 1).Trim();
         var result = new StringBuilder(indent + "Dim tempTuple = " + value);
         for (int index = 0; index < targets.Count; index++)
@@ -31,7 +31,7 @@ internal static class Tuples
                 continue;
             string element = "tempTuple.Item" + (index + 1);
             if (declares || target.IndexOf(' ') > -1)
-                result.Append("\r\n" + indent + "Dim " + _g947._g953(target, -1) + " = " + element);
+                result.Append("\r\n" + indent + "Dim " + IdentifierHelper.ParseIdentifierBefore(target, -1) + " = " + element);
             else
                 result.Append("\r\n" + indent + target + " = " + element);
         }

@@ -41,9 +41,9 @@ internal static class _g1009
     // name is also looked up in System unless exactName. Null if unknown.
     public static _g303 _g1020(string typeName, out bool isArray, bool exactName)
     {
-        _g1536._g1578(typeName, out string baseName, out string typeArguments, out string arraySuffix);
+        _g1536.SplitTypeName(typeName, out string baseName, out string typeArguments, out string arraySuffix);
         isArray = arraySuffix.Length > 0;
-        int arity = _g921._g930(typeArguments);
+        int arity = GenericsHelper.CountTypeArguments(typeArguments);
         _g303 typeInfo = _g2135.Copyright_LorriVik_g2136._g133(baseName, arity);
         if (typeInfo == null && !exactName && baseName.IndexOf('.') == -1)
             typeInfo = _g2135.Copyright_LorriVik_g2136._g133("System." + baseName, arity);
@@ -97,7 +97,7 @@ internal static class _g1009
             return false;
 
         memberEnd = index + name.Length;
-        return !strictMatch || _g1465._g1520(line, memberEnd) != '(';
+        return !strictMatch || CodeText.NextNonWhitespaceChar(line, memberEnd) != '(';
     }
 
     public static bool TryMatchMemberAccess(string code, string name, int position, _g376 scope, string qualifier, string ownerType, int ownerTypeParameterCount, List<string> ownerTypeNames, out string target, out int start, out int end, bool allowUnqualified, string currentTypeName, bool isStatement, QualifierMode mode, bool isExtensionCall)
@@ -136,7 +136,7 @@ internal static class _g1009
 
     public static bool IsQualifierMatch(_g376 scope, string ownerType, int ownerTypeParameterCount, List<string> ownerTypeNames, string ownerQualifier, string qualifier, ICollection<string> importedNamespaces, QualifierMode mode, ICollection<string> otherQualifiers)
     {
-        if (ownerQualifier.Length > 0 && (qualifier == ownerQualifier || mode == QualifierMode.TwoDotsLess && _g1432.Copyright_LorriVik_g1441(ownerQualifier, "." + qualifier)))
+        if (ownerQualifier.Length > 0 && (qualifier == ownerQualifier || mode == QualifierMode.TwoDotsLess && StringUtils.EndsWithOrdinal(ownerQualifier, "." + qualifier)))
             return true;
 
         if (importedNamespaces != null && ownerType.IndexOf('.') > -1 && importedNamespaces.Contains(ownerType.Substring(0, ownerType.LastIndexOf('.'))) && qualifier == ownerType.Substring(ownerType.LastIndexOf('.') + 1))
@@ -152,16 +152,16 @@ internal static class _g1009
             return false;
 
         string baseName = _g2263._g2264(typeName, out _, out _);
-        return baseName == ownerTypeName || _g1432.Copyright_LorriVik_g1441(ownerTypeName, "." + baseName) || _g1432.Copyright_LorriVik_g1441(baseName, "." + ownerTypeName);
+        return baseName == ownerTypeName || StringUtils.EndsWithOrdinal(ownerTypeName, "." + baseName) || StringUtils.EndsWithOrdinal(baseName, "." + ownerTypeName);
     }
 
     private static bool IsNameAt(string line, int index, string name)
     {
-        if (index < 0 || !_g1465.Copyright_LorriVik_g1481(line, index, name, false, true))
+        if (index < 0 || !CodeText.StartsWithAtIndex(line, index, name, false, true))
             return false;
 
         int after = index + name.Length;
-        return (index == 0 || !_g947._g949(line[index - 1])) && (after == line.Length || !_g947._g949(line[after]));
+        return (index == 0 || !IdentifierHelper.IsIdentifierCharacter(line[index - 1])) && (after == line.Length || !IdentifierHelper.IsIdentifierCharacter(line[after]));
     }
 
     // The qualifier of the name at index ("" if none); start becomes the start of the qualifier.
@@ -174,7 +174,7 @@ internal static class _g1009
             return "";
 
         int operandEnd = dotIndex > 0 && line[dotIndex - 1] == '?' ? dotIndex - 1 : dotIndex;
-        string qualifier = _g1536._g1599(line, operandEnd).Trim();
+        string qualifier = _g1536.GetOperandBefore(line, operandEnd).Trim();
         if (qualifier.Length > 0)
             start = line.LastIndexOf(qualifier, operandEnd, System.StringComparison.Ordinal);
         return qualifier;
@@ -187,10 +187,10 @@ internal static class _g1009
         openIndex = -1;
         closeIndex = -1;
         int index = afterName;
-        if (_g1465.Copyright_LorriVik_g1481(line, index, "(Of ", true, true) || _g1465.Copyright_LorriVik_g1481(line, index, '<', true))
+        if (CodeText.StartsWithAtIndex(line, index, "(Of ", true, true) || CodeText.StartsWithAtIndex(line, index, '<', true))
         {
             int typeOpen = line.IndexOfAny(new[] { '(', '<' }, index);
-            int typeClose = _g327._g332(line, typeOpen);
+            int typeClose = Brackets.FindClosingBracket(line, typeOpen);
             if (typeClose == -1)
                 return false;
 
@@ -198,18 +198,18 @@ internal static class _g1009
             index = typeClose + 1;
         }
 
-        if (_g1465._g1520(line, index) != '(')
+        if (CodeText.NextNonWhitespaceChar(line, index) != '(')
             return false;
 
         openIndex = line.IndexOf('(', index);
-        closeIndex = _g327._g332(line, openIndex);
+        closeIndex = Brackets.FindClosingBracket(line, openIndex);
         return closeIndex > -1;
     }
 
     private static bool ArgumentCountMatches(string line, int openIndex, int closeIndex, _g486 signature)
     {
-        string arguments = _g327._g329(line, openIndex, closeIndex);
-        int count = arguments.Length == 0 ? 0 : _g1465.Copyright_LorriVik_g1501(arguments, ',').Count;
+        string arguments = Brackets.GetContents(line, openIndex, closeIndex);
+        int count = arguments.Length == 0 ? 0 : CodeText.SplitAtTopLevel(arguments, ',').Count;
         return count >= signature._g493 && (count <= signature._g492 || signature.HasParamArray);
     }
 }

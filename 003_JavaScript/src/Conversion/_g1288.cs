@@ -35,7 +35,7 @@ internal sealed class _g1288
     public void _g1299(string directive)
     {
         string text = directive.Trim();
-        string keyword = _g947._g957(text, 1).ToLowerInvariant();
+        string keyword = IdentifierHelper.ParseQualifiedNameAt(text, 1).ToLowerInvariant();
         string condition = ConditionOf(text, keyword.Length + 1);
         switch (keyword)
         {
@@ -93,7 +93,7 @@ internal sealed class _g1288
     private Section SectionOf(ref string line)
     {
         string text = line.Trim();
-        string keyword = text.StartsWith('#') ? _g947._g957(text, 1).ToLowerInvariant() : "";
+        string keyword = text.StartsWith('#') ? IdentifierHelper.ParseQualifiedNameAt(text, 1).ToLowerInvariant() : "";
         if (keyword == "end")
             keyword = "endif"; // the VB #End If that the main pass wrote for a copied section's #endif
         if (section != Section.Converted)

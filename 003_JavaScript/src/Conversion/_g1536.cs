@@ -10,21 +10,21 @@ internal static partial class _g1536
     /// (IfBlock), a Select Case (SwitchBlock) or another block header (OtherBlock); a loop condition
     /// (DoWhileBlock) is evaluated on every pass.
     /// </summary>
-    public static _g1535 _g1618(string line)
+    public static InsertionPoint _g1618(string line)
     {
         string trimmed = line.TrimStart();
         if (StartsWithWord(trimmed, "If") || StartsWithWord(trimmed, "ElseIf") || StartsWithWord(trimmed, "if") || StartsWithWord(trimmed, "else"))
-            return _g1535.IfBlock;
+            return InsertionPoint.IfBlock;
         if (trimmed.StartsWith("Select Case ", StringComparison.Ordinal) || StartsWithWord(trimmed, "switch"))
-            return _g1535.SwitchBlock;
+            return InsertionPoint.SwitchBlock;
         if (StartsWithWord(trimmed, "While") || StartsWithWord(trimmed, "while") || StartsWithWord(trimmed, "Loop") || trimmed.StartsWith("Do ", StringComparison.Ordinal) || trimmed.StartsWith('}'))
-            return _g1535.DoWhileBlock;
+            return InsertionPoint.DoWhileBlock;
         foreach (string header in new[] { "For", "for", "foreach", "Using", "using", "SyncLock", "lock", "With", "Case", "case", "Catch", "catch" })
         {
             if (StartsWithWord(trimmed, header))
-                return _g1535.OtherBlock;
+                return InsertionPoint.OtherBlock;
         }
-        return _g1535.OtherLine;
+        return InsertionPoint.OtherLine;
     }
 
     /// <summary>
@@ -32,20 +32,20 @@ internal static partial class _g1536
     /// statement before a loop condition would run only once: inserted is false there. For a While loop the
     /// statement given as repeatedStatement is also run at the end of each pass.
     /// </summary>
-    public static void _g1619(ref string line, _g1535 category, StringBuilder output, string statement, List<string> lines, int lineIndex, out bool inserted, _g2323 converter, string repeatedStatement, _g1288 context)
+    public static void _g1619(ref string line, InsertionPoint category, StringBuilder output, string statement, List<string> lines, int lineIndex, out bool inserted, _g2323 converter, string repeatedStatement, _g1288 context)
     {
         inserted = false;
         string trimmed = line.TrimStart();
         bool isWhileLoop = StartsWithWord(trimmed, "While") || StartsWithWord(trimmed, "while") || trimmed.StartsWith("Do While ", StringComparison.Ordinal);
         if (output == null || statement.Trim().Length == 0 || StartsWithWord(trimmed, "ElseIf") || StartsWithWord(trimmed, "else") ||
-            category == _g1535.DoWhileBlock && !isWhileLoop)
+            category == InsertionPoint.DoWhileBlock && !isWhileLoop)
             return;
-        string indent = _g1465.Copyright_LorriVik_g1476(line);
-        foreach (string statementLine in _g1465._g1480(statement.Trim()))
+        string indent = CodeText.GetLeadingWhitespace(line);
+        foreach (string statementLine in CodeText.SplitLines(statement.Trim()))
             output.Append((output.Length == 0 ? "" : "\r\n") + indent + statementLine.Trim());
         inserted = true;
         if (isWhileLoop && repeatedStatement.Trim().Length > 0 && converter != null && converter._g2343.Count > 0 && converter._g2343.Peek()._g2225 == _g2218.WhileBlock)
-            converter._g2343.Peek().SetForLoopEnd("", "", "\r\n" + indent + _g1892._g1907 + repeatedStatement.Trim());
+            converter._g2343.Peek().SetForLoopEnd("", "", "\r\n" + indent + _g1892.IndentString + repeatedStatement.Trim());
     }
 
     /// <summary>
@@ -53,44 +53,44 @@ internal static partial class _g1536
     /// for a statement that must run first, converted and placed before the line being converted.
     /// Only plain statements take a statement after them.
     /// </summary>
-    public static void _g1620(ref string line, _g1535 category, List<string> lines, int lineIndex, string statement, ref bool added, bool afterLine)
+    public static void _g1620(ref string line, InsertionPoint category, List<string> lines, int lineIndex, string statement, ref bool added, bool afterLine)
     {
         if (lines == null || statement.Trim().Length == 0)
             return;
-        string indent = _g1465.Copyright_LorriVik_g1476(line);
+        string indent = CodeText.GetLeadingWhitespace(line);
         if (afterLine)
         {
-            if (category != _g1535.OtherLine)
+            if (category != InsertionPoint.OtherLine)
                 return;
             lines.Insert(lineIndex + 1, indent + statement.Trim());
         }
         else
         {
-            if (category == _g1535.DoWhileBlock || StartsWithWord(line.TrimStart(), "ElseIf") || StartsWithWord(line.TrimStart(), "else"))
+            if (category == InsertionPoint.DoWhileBlock || StartsWithWord(line.TrimStart(), "ElseIf") || StartsWithWord(line.TrimStart(), "else"))
                 return;
             line = indent + VBHelper.TranslateCode(statement.Trim(), true, null, false).Trim() + "\r\n" + line;
         }
         added = true;
     }
 
-    public static _g1535 IdentifyLineCategory(string line) => _g1618(line);
-    public static _g1535 GetInsertionPoint(string line) => _g1618(line);
-    public static _g1535 GetStatementLocation(string line) => _g1618(line);
+    public static InsertionPoint IdentifyLineCategory(string line) => _g1618(line);
+    public static InsertionPoint GetInsertionPoint(string line) => _g1618(line);
+    public static InsertionPoint GetStatementLocation(string line) => _g1618(line);
 
-    public static void InsertPrecedingLine(ref string line, _g1535 category, StringBuilder output, string statement, List<string> lines, int lineIndex, out bool inserted, _g2323 converter, string repeatedStatement, _g1288 context)
+    public static void InsertPrecedingLine(ref string line, InsertionPoint category, StringBuilder output, string statement, List<string> lines, int lineIndex, out bool inserted, _g2323 converter, string repeatedStatement, _g1288 context)
         => _g1619(ref line, category, output, statement, lines, lineIndex, out inserted, converter, repeatedStatement, context);
 
-    public static void InsertBefore(ref string line, _g1535 category, StringBuilder output, string statement, List<string> lines, int lineIndex, out bool inserted, _g2323 converter, string repeatedStatement, _g1288 context)
+    public static void InsertBefore(ref string line, InsertionPoint category, StringBuilder output, string statement, List<string> lines, int lineIndex, out bool inserted, _g2323 converter, string repeatedStatement, _g1288 context)
         => _g1619(ref line, category, output, statement, lines, lineIndex, out inserted, converter, repeatedStatement, context);
 
-    public static void InsertDeclaration(ref string line, _g1535 category, StringBuilder output, string statement, List<string> lines, int lineIndex, out bool inserted, _g2323 converter, string repeatedStatement, _g1288 context)
+    public static void InsertDeclaration(ref string line, InsertionPoint category, StringBuilder output, string statement, List<string> lines, int lineIndex, out bool inserted, _g2323 converter, string repeatedStatement, _g1288 context)
         => _g1619(ref line, category, output, statement, lines, lineIndex, out inserted, converter, repeatedStatement, context);
 
-    public static void AddDeclarationStatement(ref string line, _g1535 category, List<string> lines, int lineIndex, string statement, ref bool added, bool afterLine)
+    public static void AddDeclarationStatement(ref string line, InsertionPoint category, List<string> lines, int lineIndex, string statement, ref bool added, bool afterLine)
         => _g1620(ref line, category, lines, lineIndex, statement, ref added, afterLine);
 
     private static bool StartsWithWord(string text, string word)
     {
-        return text.StartsWith(word, StringComparison.Ordinal) && (text.Length == word.Length || !_g947._g949(text[word.Length]));
+        return text.StartsWith(word, StringComparison.Ordinal) && (text.Length == word.Length || !IdentifierHelper.IsIdentifierCharacter(text[word.Length]));
     }
 }

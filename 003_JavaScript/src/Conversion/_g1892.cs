@@ -9,7 +9,7 @@ internal static partial class _g1892
     /// </summary>
     public static void Copyright_LorriVik_g1911(string line, List<string> lines, int lineIndex, Stack<_g2323> stateStack, ref _g2323 state, Stack<_g2614> scopeStack)
     {
-        string keyword = _g947._g957(line, 1).ToLowerInvariant();
+        string keyword = IdentifierHelper.ParseQualifiedNameAt(line, 1).ToLowerInvariant();
         switch (keyword)
         {
             case "if":

@@ -12,15 +12,15 @@ internal static class _g2243
     public static bool _g597(string statement, _g584 kind, bool inInitializeComponent, StringBuilder output)
     {
         _g2247(statement, kind, out string eventReference, out string handlerName, out bool isExcluded, out int start, out _);
-        if (start == -1 || !_g947._g952(eventReference))
+        if (start == -1 || !IdentifierHelper.IsValidQualifiedName(eventReference))
             return false;
 
         string handler = statement.Substring(start).Trim().TrimEnd(';').TrimEnd();
-        if (_g1432._g1439(handler, "new ") || _g1432._g1439(handler, "New ") || _g1432._g1439(handler, "AddressOf ") || _g1432._g1439(handler, "delegate") || _g1465._g1504(handler, "=>", 0) > -1 || _g1432._g1439(handler, _g1962.Sub + "(") || _g1432._g1439(handler, _g1962.Function + "("))
+        if (StringUtils.StartsWithOrdinal(handler, "new ") || StringUtils.StartsWithOrdinal(handler, "New ") || StringUtils.StartsWithOrdinal(handler, "AddressOf ") || StringUtils.StartsWithOrdinal(handler, "delegate") || CodeText.IndexOfOutsideLiterals(handler, "=>", 0) > -1 || StringUtils.StartsWithOrdinal(handler, VBKeywords.Sub + "(") || StringUtils.StartsWithOrdinal(handler, VBKeywords.Function + "("))
             return true;
 
         // a method group: accepted in designer code, for the class's own methods and for known events
-        return handlerName.Length > 0 && (inInitializeComponent || _g2669.Copyright_LorriVik_g2136._g1370(handlerName) || _g2669.Copyright_LorriVik_g2136._g2674(_g947._g953(eventReference, -1)));
+        return handlerName.Length > 0 && (inInitializeComponent || _g2669.Copyright_LorriVik_g2136._g1370(handlerName) || _g2669.Copyright_LorriVik_g2136._g2674(IdentifierHelper.ParseIdentifierBefore(eventReference, -1)));
     }
 
     public static bool IsStatement(string statement, _g584 kind, bool inInitializeComponent, StringBuilder output) => _g597(statement, kind, inInitializeComponent, output);
@@ -59,23 +59,23 @@ internal static class _g2243
         handlerName = "";
         isExcluded = true;
         end = statement.TrimEnd().TrimEnd(';').TrimEnd().Length;
-        int operatorIndex = _g1465._g1504(statement, kind == _g584.AddHandlerStatement ? "+=" : "-=", 0);
+        int operatorIndex = CodeText.IndexOfOutsideLiterals(statement, kind == _g584.AddHandlerStatement ? "+=" : "-=", 0);
         start = operatorIndex == -1 ? -1 : operatorIndex + 2;
         if (start == -1)
             return;
 
         eventReference = WithoutSelf(statement.Substring(0, operatorIndex).Trim());
         string handler = statement.Substring(start, System.Math.Max(end - start, 0)).Trim();
-        if (_g1432._g1439(handler, "new ") || _g1432._g1439(handler, "New "))
+        if (StringUtils.StartsWithOrdinal(handler, "new ") || StringUtils.StartsWithOrdinal(handler, "New "))
         {
             int openIndex = handler.IndexOf('(');
-            handler = openIndex == -1 ? "" : _g327._g329(handler, openIndex);
+            handler = openIndex == -1 ? "" : Brackets.GetContents(handler, openIndex);
         }
-        else if (_g1432._g1439(handler, "AddressOf "))
+        else if (StringUtils.StartsWithOrdinal(handler, "AddressOf "))
             handler = handler.Substring("AddressOf ".Length).Trim();
 
         handler = WithoutSelf(handler);
-        if (_g947.IsValid(handler))
+        if (IdentifierHelper.IsValidIdentifier(handler))
         {
             handlerName = handler;
             isExcluded = false;
@@ -84,30 +84,30 @@ internal static class _g2243
 
     private static void ConvertHandlerStatement(ref string statement, _g584 kind)
     {
-        int operatorIndex = _g1465._g1504(statement, kind == _g584.AddHandlerStatement ? "+=" : "-=", 0);
+        int operatorIndex = CodeText.IndexOfOutsideLiterals(statement, kind == _g584.AddHandlerStatement ? "+=" : "-=", 0);
         if (operatorIndex == -1)
             return;
 
         string eventReference = statement.Substring(0, operatorIndex).Trim();
         string handler = statement.Substring(operatorIndex + 2).Trim().TrimEnd(';').TrimEnd();
-        if (_g1432._g1439(handler, "new ") || _g1432._g1439(handler, "New "))
+        if (StringUtils.StartsWithOrdinal(handler, "new ") || StringUtils.StartsWithOrdinal(handler, "New "))
         {
             int openIndex = handler.IndexOf('(');
-            if (openIndex > -1 && _g327._g332(handler, openIndex) == handler.Length - 1)
-                handler = _g327._g329(handler, openIndex);
+            if (openIndex > -1 && Brackets.FindClosingBracket(handler, openIndex) == handler.Length - 1)
+                handler = Brackets.GetContents(handler, openIndex);
         }
 
-        if (!_g1432._g1439(handler, "AddressOf ") && _g1465._g1504(handler, "=>", 0) == -1 && !_g1432._g1439(handler, "delegate") && _g947._g952(handler))
+        if (!StringUtils.StartsWithOrdinal(handler, "AddressOf ") && CodeText.IndexOfOutsideLiterals(handler, "=>", 0) == -1 && !StringUtils.StartsWithOrdinal(handler, "delegate") && IdentifierHelper.IsValidQualifiedName(handler))
             handler = "AddressOf " + handler;
 
         string keyword = kind == _g584.AddHandlerStatement ? "AddHandler " : "RemoveHandler ";
-        statement = _g1465.Copyright_LorriVik_g1476(statement) + keyword + eventReference + ", " + handler;
+        statement = CodeText.GetLeadingWhitespace(statement) + keyword + eventReference + ", " + handler;
     }
 
     private static string WithoutSelf(string name)
     {
-        if (_g1432._g1439(name, "this."))
+        if (StringUtils.StartsWithOrdinal(name, "this."))
             return name.Substring("this.".Length);
-        return _g1432._g1439(name, "Me.") ? name.Substring("Me.".Length) : name;
+        return StringUtils.StartsWithOrdinal(name, "Me.") ? name.Substring("Me.".Length) : name;
     }
 }

@@ -71,22 +71,22 @@ internal sealed partial class _g2323
     private void ConvertDefaultValues(ref string line)
     {
         int index = -1;
-        while ((index = _g1465._g1507(line, "default", index + 1, true)) > -1)
+        while ((index = CodeText.IndexOfWordOutsideLiterals(line, "default", index + 1, true)) > -1)
         {
             int next = index + "default".Length;
-            char following = _g1465._g1520(line, next);
+            char following = CodeText.NextNonWhitespaceChar(line, next);
             if (following == ':')
                 continue;
             int end = next;
             if (following == '(')
             {
                 int open = line.IndexOf('(', next);
-                int close = _g327._g332(line, open);
+                int close = Brackets.FindClosingBracket(line, open);
                 if (close == -1)
                     return;
                 end = close + 1;
             }
-            line = line.Substring(0, index) + _g1962.Nothing + line.Substring(end);
+            line = line.Substring(0, index) + VBKeywords.Nothing + line.Substring(end);
         }
     }
 
@@ -106,11 +106,11 @@ internal sealed partial class _g2323
     {
         foreach (string notKeyword in new[] { "not", "@not" })
         {
-            line = _g1465._g1498(line, " is " + notKeyword + " " + _g1962.Nothing, " IsNot " + _g1962.Nothing, true, true);
-            line = _g1465._g1498(line, " is " + notKeyword + " null", " IsNot " + _g1962.Nothing, true, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, " is " + notKeyword + " " + VBKeywords.Nothing, " IsNot " + VBKeywords.Nothing, true, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, " is " + notKeyword + " null", " IsNot " + VBKeywords.Nothing, true, true);
         }
-        line = _g1465._g1498(line, " is " + _g1962.Nothing, " Is " + _g1962.Nothing, true, true);
-        line = _g1465._g1498(line, " is null", " Is " + _g1962.Nothing, true, true);
+        line = CodeText.ReplaceWordOutsideLiterals(line, " is " + VBKeywords.Nothing, " Is " + VBKeywords.Nothing, true, true);
+        line = CodeText.ReplaceWordOutsideLiterals(line, " is null", " Is " + VBKeywords.Nothing, true, true);
     }
 
     /// <summary>
@@ -120,26 +120,26 @@ internal sealed partial class _g2323
     private void ConvertNullConditional(ref string line)
     {
         int index = 0;
-        while ((index = _g1465._g1504(line, "?.", index + 1, true)) > 0)
+        while ((index = CodeText.IndexOfOutsideLiterals(line, "?.", index + 1, true)) > 0)
         {
             // the target is the whole operand before, an earlier ?. of the chain (already converted) included
-            string target = _g1536._g1599(line, index).Trim().TrimStart('!', '~');
+            string target = _g1536.GetOperandBefore(line, index).Trim().TrimStart('!', '~');
             if (target.Length == 0)
                 continue;
             int targetStart = index - target.Length;
             int memberEnd = index + 2;
-            while (memberEnd < line.Length && _g947._g949(line[memberEnd]))
+            while (memberEnd < line.Length && IdentifierHelper.IsIdentifierCharacter(line[memberEnd]))
                 memberEnd++;
             if (memberEnd < line.Length && line[memberEnd] == '(')
             {
-                int close = _g327._g332(line, memberEnd);
+                int close = Brackets.FindClosingBracket(line, memberEnd);
                 if (close == -1)
                     return;
                 memberEnd = close + 1;
             }
             string access = target + "." + line.Substring(index + 2, memberEnd - index - 2);
-            line = line.Substring(0, targetStart) + "DorbevoTempSpecialIfOperator(" + target + " Is " + _g1962.Nothing + ", " +
-                   _g1962.Nothing + ", " + access + ")" + line.Substring(memberEnd);
+            line = line.Substring(0, targetStart) + "DorbevoTempSpecialIfOperator(" + target + " Is " + VBKeywords.Nothing + ", " +
+                   VBKeywords.Nothing + ", " + access + ")" + line.Substring(memberEnd);
             index = targetStart;
         }
     }
@@ -161,7 +161,7 @@ internal sealed partial class _g2323
     {
         for (int index = 0; index < line.Length; index++)
         {
-            int end = _g327.LiteralEnd(line, index);
+            int end = Brackets.LiteralEnd(line, index);
             int quote = end > index ? line.IndexOf('"', index) : -1;
             if (quote > index && end > quote && line[end] == '"' && line.Substring(index, quote - index).IndexOf('@') > -1)
             {
@@ -176,7 +176,7 @@ internal sealed partial class _g2323
 
     private void ConvertNameOf(ref string line)
     {
-        line = _g1465._g1500(line, "nameof", "NameOf", true, true);
+        line = CodeText.ReplaceWordOutsideLiterals(line, "nameof", "NameOf", true, true);
     }
 
     /// <summary>
@@ -184,10 +184,10 @@ internal sealed partial class _g2323
     /// </summary>
     private void ConvertTypeComparisons(ref string line, string typeName)
     {
-        if (_g1465._g1504(line, "GetType(", 0, true) == -1)
+        if (CodeText.IndexOfOutsideLiterals(line, "GetType(", 0, true) == -1)
             return;
-        line = _g1465._g1498(line, ") == GetType(", ") Is GetType(", true, true);
-        line = _g1465._g1498(line, ") != GetType(", ") IsNot GetType(", true, true);
+        line = CodeText.ReplaceWordOutsideLiterals(line, ") == GetType(", ") Is GetType(", true, true);
+        line = CodeText.ReplaceWordOutsideLiterals(line, ") != GetType(", ") IsNot GetType(", true, true);
     }
 
     /// <summary>
@@ -195,11 +195,11 @@ internal sealed partial class _g2323
     /// </summary>
     private void ConvertEqualityChecks(ref string line, string typeName)
     {
-        string nothing = _g1962.Nothing;
-        line = _g1465._g1498(line, " != " + nothing, " IsNot " + nothing, true, true);
-        line = _g1465._g1498(line, " == " + nothing, " Is " + nothing, true, true);
-        line = _g1465._g1498(line, nothing + " != ", nothing + " IsNot ", true, true);
-        line = _g1465._g1498(line, nothing + " == ", nothing + " Is ", true, true);
+        string nothing = VBKeywords.Nothing;
+        line = CodeText.ReplaceWordOutsideLiterals(line, " != " + nothing, " IsNot " + nothing, true, true);
+        line = CodeText.ReplaceWordOutsideLiterals(line, " == " + nothing, " Is " + nothing, true, true);
+        line = CodeText.ReplaceWordOutsideLiterals(line, nothing + " != ", nothing + " IsNot ", true, true);
+        line = CodeText.ReplaceWordOutsideLiterals(line, nothing + " == ", nothing + " Is ", true, true);
     }
 
     /// <summary>
@@ -210,16 +210,16 @@ internal sealed partial class _g2323
     private void ConvertStringConcatenation(ref string line)
     {
         int index = -1;
-        while ((index = _g1465._g1504(line, "+", index + 1, true)) > -1)
+        while ((index = CodeText.IndexOfOutsideLiterals(line, "+", index + 1, true)) > -1)
         {
             bool isCompound = index + 1 < line.Length && line[index + 1] == '=';
             if (index + 1 < line.Length && line[index + 1] == '+' || index > 0 && line[index - 1] == '+')
                 continue;
             string before = line.Substring(0, index).TrimEnd();
             string after = line.Substring(index + (isCompound ? 2 : 1)).TrimStart();
-            string leftOperand = _g1536._g1599(line, index);
+            string leftOperand = _g1536.GetOperandBefore(line, index);
             bool stringBefore = (before.EndsWith('"') || line.Substring(0, index - leftOperand.Length).TrimEnd().EndsWith(MemberTypeInfo.TempAmpersand) || _g1768._g1813(leftOperand.Trim())) && !isCompound;
-            bool stringAfter = after.StartsWith('"') || after.StartsWith("$\"", System.StringComparison.Ordinal) || _g1768._g1813(_g1536._g1600(line, index + 1).Trim());
+            bool stringAfter = after.StartsWith('"') || after.StartsWith("$\"", System.StringComparison.Ordinal) || _g1768._g1813(_g1536.GetOperandAfter(line, index + 1).Trim());
             if (!stringBefore && !stringAfter)
                 continue;
             if (isCompound)
@@ -235,7 +235,7 @@ internal sealed partial class _g2323
     /// </summary>
     private void ConvertArithmetic(ref string line, bool isUnchecked)
     {
-        if (_g1465._g1507(line, "Operator", 0, true) == -1) // "Operator /(" names an overloaded operator, no division
+        if (CodeText.IndexOfWordOutsideLiterals(line, "Operator", 0, true) == -1) // "Operator /(" names an overloaded operator, no division
             _g2384(ref line);
         Adjustments.ConvertHexLiterals(ref line);
         ConvertHexConstants(ref line, isUnchecked);
@@ -269,17 +269,17 @@ internal sealed partial class _g2323
     {
         for (int index = 0; index < line.Length; index++)
         {
-            int literalEnd = _g327.LiteralEnd(line, index);
+            int literalEnd = Brackets.LiteralEnd(line, index);
             if (literalEnd > index)
                 index = literalEnd;
-            else if (_g947._g950(line[index]) && (index == 0 || !_g947._g949(line[index - 1]) && line[index - 1] != '.'))
+            else if (IdentifierHelper.IsLetterOrUnderscore(line[index]) && (index == 0 || !IdentifierHelper.IsIdentifierCharacter(line[index - 1]) && line[index - 1] != '.'))
             {
-                string name = _g947.ParseIdentifier(line, index);
+                string name = IdentifierHelper.ParseIdentifier(line, index);
                 VariableSymbol local = _g2669.Copyright_LorriVik_g2136.FindVariable(name);
                 string newName = local != null && local.NewName.Length > 0 ? local.NewName : name;
                 line = line.Substring(0, index) + newName + line.Substring(index + name.Length);
                 int end = index + name.Length;
-                if (name == _g1962.Me)
+                if (name == VBKeywords.Me)
                     new MemberNameAdjuster(_g2614.Copyright_LorriVik_g2136.CurrentTypeName, "", "").Adjust(ref line, ref index, ref end);
                 index += newName.Length - 1;
             }
@@ -293,9 +293,9 @@ internal sealed partial class _g2323
     private void QualifyUnqualifiedCalls(ref string line, string call, string qualifier)
     {
         int index = -1;
-        while ((index = _g1465._g1507(line, call, index + 1, true)) > -1)
+        while ((index = CodeText.IndexOfWordOutsideLiterals(line, call, index + 1, true)) > -1)
         {
-            if (_g1465._g1522(line, index - 1) == '.')
+            if (CodeText.PreviousNonWhitespaceChar(line, index - 1) == '.')
                 continue;
             line = line.Insert(index, qualifier + ".");
             index += qualifier.Length + 1;

@@ -14,13 +14,13 @@ internal static class _g2796
     {
         baseTypeName = "";
         baseTypeArguments = "";
-        ConvertModifiers(ref line, "class", _g1962._g745);
+        ConvertModifiers(ref line, "class", VBKeywords.Class);
         List<string> baseList = TakeBaseList(ref line);
         for (int index = 0; index < baseList.Count; index++)
         {
             string written = baseList[index];
             SplitBaseType(written, out string name, out string arguments, out List<string> typeArguments);
-            bool isBaseClass = classInfo != null ? classInfo.BaseType != null && (name == classInfo.BaseType.Name || name == classInfo.BaseType.FullName || _g1432.Copyright_LorriVik_g1441(name, "." + classInfo.BaseType.Name)) : index == 0 && !IsInterfaceName(name, typeArguments.Count);
+            bool isBaseClass = classInfo != null ? classInfo.BaseType != null && (name == classInfo.BaseType.Name || name == classInfo.BaseType.FullName || StringUtils.EndsWithOrdinal(name, "." + classInfo.BaseType.Name)) : index == 0 && !IsInterfaceName(name, typeArguments.Count);
             string vbType = ToVBTypeName(written);
             if (isBaseClass)
             {
@@ -29,7 +29,7 @@ internal static class _g2796
             }
 
             implementsList.Add(vbType);
-            inheritedInterfaces.Add(new BaseTypeReference(name, _g947._g953(name, -1), arguments, typeArguments));
+            inheritedInterfaces.Add(new BaseTypeReference(name, IdentifierHelper.ParseIdentifierBefore(name, -1), arguments, typeArguments));
         }
 
         implementsInterfaces = implementsList.Count > 0;
@@ -54,13 +54,13 @@ internal static class _g2796
         List<string> baseInterfaces = new List<string>();
         foreach (string written in TakeBaseList(ref line))
             baseInterfaces.Add(ToVBTypeName(written));
-        inheritsLine = baseInterfaces.Count == 0 ? "" : _g1962._g2014 + " " + string.Join(", ", baseInterfaces);
+        inheritsLine = baseInterfaces.Count == 0 ? "" : VBKeywords.Inherits + " " + string.Join(", ", baseInterfaces);
     }
 
     private static void ConvertModifiers(ref string line, string csKeyword, string vbKeyword)
     {
         AccessModifierHelper.ConvertModifiers(ref line, _g2614.Copyright_LorriVik_g2136._g1244().Length == 0, true);
-        int keywordIndex = _g1465._g1507(line, csKeyword, 0, true);
+        int keywordIndex = CodeText.IndexOfWordOutsideLiterals(line, csKeyword, 0, true);
         if (keywordIndex == -1)
             return;
 
@@ -79,10 +79,10 @@ internal static class _g2796
                     break;
                 case "sealed":
                 case "static":
-                    modifiers.Add(_g1962._g2029);
+                    modifiers.Add(VBKeywords.NotInheritable);
                     break;
                 case "new":
-                    modifiers.Add(_g1962._g2042);
+                    modifiers.Add(VBKeywords.Shadows);
                     break;
                 case "unsafe":
                 case "readonly":
@@ -98,7 +98,7 @@ internal static class _g2796
         if (isPartial)
             modifiers.Insert(0, "Partial");
         modifiers.Add(vbKeyword);
-        line = _g1465.Copyright_LorriVik_g1476(line) + string.Join(" ", modifiers) + line.Substring(keywordIndex + csKeyword.Length);
+        line = CodeText.GetLeadingWhitespace(line) + string.Join(" ", modifiers) + line.Substring(keywordIndex + csKeyword.Length);
     }
 
     // Takes ": A, B<C>" off the header (before any "where" clause) and converts the where clauses; returns the
@@ -106,12 +106,12 @@ internal static class _g2796
     private static List<string> TakeBaseList(ref string line)
     {
         List<string> baseList = new List<string>();
-        int whereIndex = _g1465._g1507(line, "where", 0, true);
-        int colonIndex = _g1465._g1504(line, ":", 0, true);
+        int whereIndex = CodeText.IndexOfWordOutsideLiterals(line, "where", 0, true);
+        int colonIndex = CodeText.IndexOfOutsideLiterals(line, ":", 0, true);
         if (colonIndex > -1 && (whereIndex == -1 || colonIndex < whereIndex))
         {
             int listEnd = whereIndex == -1 ? line.Length : whereIndex;
-            foreach (string item in _g1465.Copyright_LorriVik_g1501(line.Substring(colonIndex + 1, listEnd - colonIndex - 1), ',', true))
+            foreach (string item in CodeText.SplitAtTopLevel(line.Substring(colonIndex + 1, listEnd - colonIndex - 1), ',', true))
             {
                 if (item.Trim().Length > 0)
                     baseList.Add(item.Trim());
@@ -120,7 +120,7 @@ internal static class _g2796
         }
 
         _g2263._g2265(ref line);
-        if (_g1465._g1507(line, "where", 0, true) > -1)
+        if (CodeText.IndexOfWordOutsideLiterals(line, "where", 0, true) > -1)
             _g2263.ConvertGenericAssignments(ref line, null);
         line = line.TrimEnd();
         return baseList;
@@ -148,7 +148,7 @@ internal static class _g2796
 
         string inner = arguments.Length == 0 ? "" : arguments.StartsWith('<') ? arguments.Substring(1, arguments.Length - 2) : arguments.Substring("(Of".Length, arguments.Length - "(Of".Length - 1);
         typeArguments = new List<string>();
-        foreach (string argument in _g1465.Copyright_LorriVik_g1501(inner, ',', true))
+        foreach (string argument in CodeText.SplitAtTopLevel(inner, ',', true))
         {
             if (argument.Trim().Length > 0)
                 typeArguments.Add(argument.Trim());
@@ -158,7 +158,7 @@ internal static class _g2796
     // Without symbol information: a user interface, or the .NET naming convention "IName".
     private static bool IsInterfaceName(string name, int arity)
     {
-        string simpleName = _g947._g953(name, -1);
+        string simpleName = IdentifierHelper.ParseIdentifierBefore(name, -1);
         return _g2669.Copyright_LorriVik_g2136._g654(name, arity) || simpleName.Length > 1 && simpleName[0] == 'I' && char.IsUpper(simpleName[1]);
     }
 }

@@ -33,7 +33,7 @@ internal static class _g514
         void Emit(string text)
         {
             if (text.Trim().Length > 0)
-                lines.Add(indentation + _g1465.Copyright_LorriVik_g1526(indentBlocks ? depth + embedded + (depth >= section ? 1 : 0) : 0, _g1892._g1907) + text.Trim());
+                lines.Add(indentation + CodeText.Repeat(indentBlocks ? depth + embedded + (depth >= section ? 1 : 0) : 0, _g1892.IndentString) + text.Trim());
         }
 
         void EmitCurrent()
@@ -44,7 +44,7 @@ internal static class _g514
 
         for (int index = 0; index < code.Length; index++)
         {
-            int literalEnd = _g327.LiteralEnd(code, index);
+            int literalEnd = Brackets.LiteralEnd(code, index);
             if (literalEnd > index)
             {
                 current.Append(code, index, literalEnd + 1 - index);
@@ -59,7 +59,7 @@ internal static class _g514
                 break;
             }
 
-            char next = _g1465._g1520(code, index + 1);
+            char next = CodeText.NextNonWhitespaceChar(code, index + 1);
             if (c == '(' || c == ')')
             {
                 parens += c == '(' ? 1 : -1;
@@ -86,7 +86,7 @@ internal static class _g514
             switch (c)
             {
                 case '{':
-                    if (IsBlockHeader(pending, _g327._g328(code, index)))
+                    if (IsBlockHeader(pending, Brackets.GetRawContents(code, index)))
                     {
                         if (keepBracesOnHeaderLine && pending.Length > 0)
                             current.Append(" {");
@@ -115,15 +115,15 @@ internal static class _g514
                     while (index + 1 < code.Length && ");,".IndexOf(code[index + 1]) > -1)
                         closing += code[++index];
                     int open = code.IndexOf('(', index + 1);
-                    int conditionEnd = open > -1 && code.Substring(index + 1, open - index - 1).Trim() == _g738.While ? _g327._g332(code, open) : -1;
-                    if (conditionEnd > -1 && _g1465._g1520(code, conditionEnd + 1) == ';') // "} while (c);" ends a do loop; "} while (c) ..." starts one
+                    int conditionEnd = open > -1 && code.Substring(index + 1, open - index - 1).Trim() == CSharpKeywords.While ? Brackets.FindClosingBracket(code, open) : -1;
+                    if (conditionEnd > -1 && CodeText.NextNonWhitespaceChar(code, conditionEnd + 1) == ';') // "} while (c);" ends a do loop; "} while (c) ..." starts one
                         current.Append(closing + " ");
                     else
                         Emit(closing);
                     break;
                 case ':':
                     current.Append(c);
-                    if ((_g1432._g1439(pending, _g738.Case + " ") || pending == _g738.Default) && next != ':' && code[index - 1] != ':')
+                    if ((StringUtils.StartsWithOrdinal(pending, CSharpKeywords.Case + " ") || pending == CSharpKeywords.Default) && next != ':' && code[index - 1] != ':')
                     {
                         section = int.MaxValue;
                         EmitCurrent();
@@ -137,7 +137,7 @@ internal static class _g514
                     break;
                 case ' ':
                     current.Append(c);
-                    if (splitEmbeddedStatements && System.Array.IndexOf(BlockKeywords, pending) > -1 && next != '{' && !_g1465.Copyright_LorriVik_g1481(code, index + 1, "if", true, true))
+                    if (splitEmbeddedStatements && System.Array.IndexOf(BlockKeywords, pending) > -1 && next != '{' && !CodeText.StartsWithAtIndex(code, index + 1, "if", true, true))
                     {
                         EmitCurrent();
                         embedded++;
@@ -167,7 +167,7 @@ internal static class _g514
         for (int index = 1; index < lines.Count - 1; index++)
         {
             if (lines[index].Trim().Length > 0)
-                lines[index] = indentation + _g1892._g1907 + lines[index].Substring(least);
+                lines[index] = indentation + _g1892.IndentString + lines[index].Substring(least);
         }
     }
 
@@ -178,7 +178,7 @@ internal static class _g514
 
         foreach (string keyword in ControlKeywords)
         {
-            if (_g1432._g1439(text, keyword) && text.Length > keyword.Length && (text[keyword.Length] == ' ' || text[keyword.Length] == '('))
+            if (StringUtils.StartsWithOrdinal(text, keyword) && text.Length > keyword.Length && (text[keyword.Length] == ' ' || text[keyword.Length] == '('))
                 return true;
         }
 
@@ -190,7 +190,7 @@ internal static class _g514
     // or event whose accessors have bodies (braces: the text between the "{" and its "}").
     internal static bool IsBlockHeader(string text, string braces = "")
     {
-        return text.Length == 0 || IsControlHeader(text) || System.Array.IndexOf(BlockKeywords, text) > -1 || text.EndsWith("=>") || _g1432._g1439(text, "catch")
+        return text.Length == 0 || IsControlHeader(text) || System.Array.IndexOf(BlockKeywords, text) > -1 || text.EndsWith("=>") || StringUtils.StartsWithOrdinal(text, "catch")
             || System.Array.IndexOf(AccessorKeywords, text.Substring(text.LastIndexOf(' ') + 1)) > -1
             || DeclarationParser.Categorize(text, true, Types.Instance.GetCurrentTypeName(), false, out _) is StatementType kind
                 && (kind is StatementType.ClassHeader or StatementType.StructureHeader or StatementType.InterfaceHeader or StatementType.EnumHeader or StatementType.NamespaceStatement

@@ -12,7 +12,7 @@ internal static class _g557
     {
         foreach (string modifier in new[] { "required", "unsafe", "file" })
         {
-            int index = _g1465._g1507(line, modifier + " ", 0, true);
+            int index = CodeText.IndexOfWordOutsideLiterals(line, modifier + " ", 0, true);
             if (index > -1 && (line.IndexOf('(') == -1 || index < line.IndexOf('(')))
             {
                 line = line.Remove(index, modifier.Length + 1);
@@ -30,8 +30,8 @@ internal static class _g557
         bool hasSemicolon = value.EndsWith(';');
         value = value.TrimStart('=').TrimEnd(';').Trim();
         // An array creation "new T[n] {...}": its items are converted to the element type.
-        int braceIndex = arraySuffix.Length > 0 && value.StartsWith("new ", System.StringComparison.Ordinal) ? _g1536.Copyright_LorriVik_g1571(value, 0) : -1;
-        int closeBraceIndex = braceIndex > -1 ? _g327._g332(value, braceIndex) : -1;
+        int braceIndex = arraySuffix.Length > 0 && value.StartsWith("new ", System.StringComparison.Ordinal) ? _g1536.FindInitializerBrace(value, 0) : -1;
+        int closeBraceIndex = braceIndex > -1 ? Brackets.FindClosingBracket(value, braceIndex) : -1;
         if (closeBraceIndex > -1)
             Copyright_LorriVik_g581(ref value, typeName + typeArguments, _g373.ArrayType, braceIndex, ref closeBraceIndex);
         else if (value.Length == 0 || !new DeclaredTypeInfo(typeName, typeArguments, arraySuffix).TryConvertValue(ref value))
@@ -44,7 +44,7 @@ internal static class _g557
     // Removes a C# "readonly" member modifier (VB has no read-only struct members); true if one was removed.
     public static bool _g577(ref string line)
     {
-        int index = _g1465._g1507(line, "readonly ", 0, true);
+        int index = CodeText.IndexOfWordOutsideLiterals(line, "readonly ", 0, true);
         if (index == -1 || line.IndexOf('(') > -1 && index > line.IndexOf('('))
             return false;
 
@@ -59,7 +59,7 @@ internal static class _g557
     {
         positions = null;
         unresolved = false;
-        List<string> items = _g1465.Copyright_LorriVik_g1501(arguments, ',');
+        List<string> items = CodeText.SplitAtTopLevel(arguments, ',');
         if (parameters == null || !items.Exists(item => NamedArgumentColon(item) > -1))
             return false;
 
@@ -105,7 +105,7 @@ internal static class _g557
     // Index of the ':' after the parameter name of a named argument ("count: 3"), or -1.
     private static int NamedArgumentColon(string argument)
     {
-        string name = _g947.Copyright_LorriVik_g956(argument, 0);
+        string name = IdentifierHelper.ParseIdentifierAt(argument, 0);
         if (name.Length == 0)
             return -1;
 
@@ -124,24 +124,24 @@ internal static class _g557
         if (string.IsNullOrWhiteSpace(content))
             return;
 
-        _g1536._g1578(elementType, out string typeName, out string typeArguments, out string arraySuffix);
+        _g1536.SplitTypeName(elementType, out string typeName, out string typeArguments, out string arraySuffix);
         DeclaredTypeInfo valueType = new DeclaredTypeInfo(typeName, typeArguments, arraySuffix);
-        List<string> items = _g1465.Copyright_LorriVik_g1501(content, ',');
+        List<string> items = CodeText.SplitAtTopLevel(content, ',');
         for (int index = 0; index < items.Count; index++)
         {
             string item = items[index].Trim();
             if (kind == _g373.DictionaryType)
             {
                 string key, value;
-                int equalsIndex = _g1465._g1504(item, '=', 0);
-                if (item.StartsWith('[') && equalsIndex > -1 && _g327._g332(item, 0) > -1)
+                int equalsIndex = CodeText.IndexOfOutsideLiterals(item, '=', 0);
+                if (item.StartsWith('[') && equalsIndex > -1 && Brackets.FindClosingBracket(item, 0) > -1)
                 {
-                    key = _g327._g329(item, 0);
+                    key = Brackets.GetContents(item, 0);
                     value = item.Substring(equalsIndex + 1).Trim();
                 }
-                else if (item.StartsWith('{') && _g327._g332(item, 0) == item.Length - 1 && _g1465.Copyright_LorriVik_g1501(_g327._g329(item, 0), ',').Count == 2)
+                else if (item.StartsWith('{') && Brackets.FindClosingBracket(item, 0) == item.Length - 1 && CodeText.SplitAtTopLevel(Brackets.GetContents(item, 0), ',').Count == 2)
                 {
-                    List<string> pair = _g1465.Copyright_LorriVik_g1501(_g327._g329(item, 0), ',');
+                    List<string> pair = CodeText.SplitAtTopLevel(Brackets.GetContents(item, 0), ',');
                     key = pair[0].Trim();
                     value = pair[1].Trim();
                 }
@@ -154,7 +154,7 @@ internal static class _g557
             else
             {
                 int rowClose = item.Length - 1;
-                if (kind == _g373.ArrayType && item.StartsWith('{') && _g327._g332(item, 0) == rowClose)
+                if (kind == _g373.ArrayType && item.StartsWith('{') && Brackets.FindClosingBracket(item, 0) == rowClose)
                     Copyright_LorriVik_g581(ref item, elementType, kind, 0, ref rowClose);
                 else
                     valueType.TryConvertValue(ref item);
@@ -172,8 +172,8 @@ internal static class _g557
     {
         foreach (KeyValuePair<string, string> alias in aliases)
         {
-            if (_g1465._g1507(line, alias.Key, 0, true) > -1)
-                line = _g1465._g1500(line, alias.Key, alias.Value, true, true);
+            if (CodeText.IndexOfWordOutsideLiterals(line, alias.Key, 0, true) > -1)
+                line = CodeText.ReplaceWordOutsideLiterals(line, alias.Key, alias.Value, true, true);
         }
     }
 
@@ -181,11 +181,11 @@ internal static class _g557
     public static void ExtractAttributeSections(ref string declaration, out List<string> sections)
     {
         sections = new List<string>();
-        string indent = _g1465.Copyright_LorriVik_g1476(declaration);
+        string indent = CodeText.GetLeadingWhitespace(declaration);
         string rest = declaration.TrimStart();
         while (rest.StartsWith('['))
         {
-            int close = _g327._g332(rest, 0);
+            int close = Brackets.FindClosingBracket(rest, 0);
             if (close == -1)
                 break;
 

@@ -72,7 +72,7 @@ internal sealed partial class KnownMethodMember
     public bool _g772 => IsReadOnly;
     public IReadOnlyList<string> Copyright_LorriVik_g2206 => Aliases;
 
-    public string TypeText => _g2108._g2123(_returnTypeName) + (_returnGenericPart.Length > 0 ? Copyright_LorriVik_g921._g934(_returnGenericPart) : "") + (_returnArraySuffix.Length > 0 ? Copyright_LorriVik_g1536._g1612(_returnArraySuffix) : "");
+    public string TypeText => _g2108._g2123(_returnTypeName) + (_returnGenericPart.Length > 0 ? GenericsHelper.ConvertGenericArguments(_returnGenericPart) : "") + (_returnArraySuffix.Length > 0 ? Copyright_LorriVik_g1536.ConvertArrayRank(_returnArraySuffix) : "");
 
     public void Copyright_LorriVik_g301(out string delegateTypeText, out string genericPart, out string arraySuffix, out bool disablesDelegateOption)
     {

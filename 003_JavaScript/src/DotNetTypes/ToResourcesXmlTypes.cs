@@ -136,7 +136,7 @@ internal static class TypeAliases
     /// <summary>A type argument as the member keys (DeclarationParser.Copyright_LorriVik_g646) name it: "Integer", or "T1" for a type parameter of the current type.</summary>
     internal static string GetSimpleName(string typeName)
     {
-        if (_g921._g928(_g2614.Instance._g1234, typeName, "", out int methodIndex, out int typeIndex))
+        if (GenericsHelper.TryFindTypeParameter(_g2614.Instance._g1234, typeName, "", out int methodIndex, out int typeIndex))
             return DeclarationParser.Copyright_LorriVik_g646(typeName, "", "", true, methodIndex, typeIndex);
         string netName = PostConversionAction.GetDotNetTypeForUnifiedTypeName(typeName);
         return netName.Substring(netName.LastIndexOf('.') + 1);

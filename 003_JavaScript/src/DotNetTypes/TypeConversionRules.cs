@@ -23,7 +23,7 @@ internal static class TypeConversionRules
         {
             // a class or interface of the converted code, or a type parameter of the current type or method
             ClassScope userType = SymbolTable.Instance.FindTypeByName(typeName);
-            return userType != null ? userType.Kind == _g378.ClassType : SymbolTable.Instance._g654(typeName, 0) || _g921._g928(_g2614.Instance._g1234, typeName, "", out _, out _);
+            return userType != null ? userType.Kind == _g378.ClassType : SymbolTable.Instance._g654(typeName, 0) || GenericsHelper.TryFindTypeParameter(_g2614.Instance._g1234, typeName, "", out _, out _);
         }
         return (typeInfo._g307 == _g378.ClassType || typeInfo._g307 == _g378.InterfaceType) && typeInfo._g308 != "System.String" && typeInfo._g308 != "System.Object";
     }

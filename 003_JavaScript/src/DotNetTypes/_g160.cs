@@ -13,21 +13,21 @@ internal abstract class _g160
     private readonly Dictionary<string, List<Type>> _extensionContainers = new(StringComparer.Ordinal);
     private readonly HashSet<Type> _registeredTypes = [];
     private readonly Dictionary<Type, _g303> _typeInfos = [];
-    private readonly Copyright_LorriVik_g1886<_g303> _typesByName = new();
-    private readonly Copyright_LorriVik_g1886<_g2466> _delegatesByName = new();
-    private readonly Copyright_LorriVik_g1886<_g2200> _membersByType = new();
-    private readonly Copyright_LorriVik_g1886<_g2200> _typedMembersByName = new();
-    private readonly Copyright_LorriVik_g1886<_g897> _eventsByNamespace = new();
+    private readonly ConcurrentMultiMap<_g303> _typesByName = new();
+    private readonly ConcurrentMultiMap<_g2466> _delegatesByName = new();
+    private readonly ConcurrentMultiMap<_g2200> _membersByType = new();
+    private readonly ConcurrentMultiMap<_g2200> _typedMembersByName = new();
+    private readonly ConcurrentMultiMap<_g897> _eventsByNamespace = new();
     private readonly HashSet<string> _valueTypeNames = [];
 
     protected readonly bool _g168;
     protected readonly bool _g169;
     protected readonly ConcurrentDictionary<Type, List<_g2200>> Copyright_LorriVik_g176 = new();
-    protected readonly Copyright_LorriVik_g1886<_g2200> _g177 = new();
-    protected readonly Copyright_LorriVik_g1886<_g2200> _g178 = new();
-    protected readonly Copyright_LorriVik_g1886<_g2200> _g179 = new();
-    protected readonly Copyright_LorriVik_g1886<_g2200> _g180 = new();
-    protected readonly Copyright_LorriVik_g1886<_g2200> Copyright_LorriVik_g181 = new();
+    protected readonly ConcurrentMultiMap<_g2200> _g177 = new();
+    protected readonly ConcurrentMultiMap<_g2200> _g178 = new();
+    protected readonly ConcurrentMultiMap<_g2200> _g179 = new();
+    protected readonly ConcurrentMultiMap<_g2200> _g180 = new();
+    protected readonly ConcurrentMultiMap<_g2200> Copyright_LorriVik_g181 = new();
 
     protected _g160(string assemblyFile) : this(null, assemblyFile, true)
     {
@@ -164,8 +164,8 @@ internal abstract class _g160
                 kind = _g378.ClassType;
             typeInfo = new _g303(type, kind);
             _typeInfos.Add(type, typeInfo);
-            _typesByName._g1890(typeInfo._g308, typeInfo);
-            _typesByName._g1890(_g834.StripArity(type.Name), typeInfo);
+            _typesByName.AddValue(typeInfo._g308, typeInfo);
+            _typesByName.AddValue(_g834.StripArity(type.Name), typeInfo);
         }
         return typeInfo;
     }
@@ -192,15 +192,15 @@ internal abstract class _g160
 
     protected bool _g190(Type type) => type.IsGenericParameter && (type.GenericParameterAttributes & GenericParameterAttributes.NotNullableValueTypeConstraint) != 0;
 
-    protected void _g198(_g2200 member) => _typedMembersByName._g1890(member._g284, member);
+    protected void _g198(_g2200 member) => _typedMembersByName.AddValue(member._g284, member);
 
-    protected void _g199(string typeName, _g2200 member) => _membersByType._g1890(typeName, member);
+    protected void _g199(string typeName, _g2200 member) => _membersByType.AddValue(typeName, member);
 
-    protected void _g200(string typeName, _g2200 member) => _membersByType._g1890(typeName, member);
+    protected void _g200(string typeName, _g2200 member) => _membersByType.AddValue(typeName, member);
 
-    protected void Copyright_LorriVik_g201(string typeName, _g2200 member) => _membersByType._g1890(typeName, member);
+    protected void Copyright_LorriVik_g201(string typeName, _g2200 member) => _membersByType.AddValue(typeName, member);
 
-    protected void _g204(string namespaceName, _g897 eventEntry) => _eventsByNamespace._g1890(namespaceName, eventEntry);
+    protected void _g204(string namespaceName, _g897 eventEntry) => _eventsByNamespace.AddValue(namespaceName, eventEntry);
 
     protected _g303 _g209(string name, int arity)
     {
@@ -275,9 +275,9 @@ internal abstract class _g160
 
     protected void Copyright_LorriVik_g221(string namespaceName, _g2466 delegateInfo)
     {
-        _delegatesByName._g1890(delegateInfo._g308, delegateInfo);
+        _delegatesByName.AddValue(delegateInfo._g308, delegateInfo);
         if (namespaceName.Length > 0 && delegateInfo._g308.StartsWith(namespaceName + ".", StringComparison.Ordinal))
-            _delegatesByName._g1890(delegateInfo._g308.Substring(namespaceName.Length + 1), delegateInfo);
+            _delegatesByName.AddValue(delegateInfo._g308.Substring(namespaceName.Length + 1), delegateInfo);
     }
 
     internal _g2466 _g223(string name, int genericCount)
@@ -299,7 +299,7 @@ internal abstract class _g160
     {
         if (HasType(name))
             return true;
-        foreach (List<_g897> events in _eventsByNamespace._g1889.Values)
+        foreach (List<_g897> events in _eventsByNamespace.AsDictionary.Values)
         {
             if (events.Exists(eventEntry => eventEntry._name == name))
                 return true;

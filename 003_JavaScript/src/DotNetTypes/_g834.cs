@@ -170,7 +170,7 @@ internal static class _g834
             if (!parameter.IsOptional && !isParamArray)
                 requiredParameterCount++;
             _g875(parameter, out bool isByRef, out bool isOut);
-            details.Add(new _g2609(parameter.Name, _g2108._g2123(typeName), arrayPart.Length > 0 ? Copyright_LorriVik_g1536._g1612(arrayPart) : "", genericPart.Length > 0 ? Copyright_LorriVik_g921._g934(genericPart) : "",
+            details.Add(new _g2609(parameter.Name, _g2108._g2123(typeName), arrayPart.Length > 0 ? Copyright_LorriVik_g1536.ConvertArrayRank(arrayPart) : "", genericPart.Length > 0 ? GenericsHelper.ConvertGenericArguments(genericPart) : "",
                 parameter.IsOptional ? Copyright_LorriVik_g851(parameter) : "", isByRef, isOut, new _g939(methodPosition, typePosition, methodArrayPosition, typeArrayPosition), isParamArray));
         }
         return details;

@@ -79,7 +79,7 @@ public static class VBHelper
         var stateStack = new Stack<_g2323>();
         var scopeStack = new Stack<_g2614>();
 
-        var lines = _g1465._g1480(code);
+        var lines = CodeText.SplitLines(code);
 
         var lineContext = new _g1288();
 
@@ -92,8 +92,8 @@ public static class VBHelper
             state._g2354();
 
             _g353._g354();
-            _g353._g125();
-            _g353._g355();
+            _g1892.ResetTempNames();
+            _g1892.ResetTempNames();
 
             if (_g2629.Copyright_LorriVik_g2136._g1308)
             {
@@ -141,7 +141,7 @@ public static class VBHelper
             }
 
             // Directive = #If, #Else, #End, etc.
-            if (_g1465.Copyright_LorriVik_g1481(line, 0, '#', true))
+            if (CodeText.StartsWithAtIndex(line, 0, '#', true))
             {
                 _g1892.Copyright_LorriVik_g1911(line.TrimStart(), lines, lineIndex, stateStack, ref state, scopeStack);
             }

@@ -20,7 +20,7 @@ internal sealed partial class _g2323
 					output.Append("\r\nNamespace Global");
 				}
 
-				line = _g1892._g1907 + line;
+				line = _g1892.IndentString + line;
 			}
 		}
 
@@ -29,7 +29,7 @@ internal sealed partial class _g2323
 	private bool _g2377(string line)
 	{
 
-		if (_g1465._g1504(line, "=>", 0, true) > -1)
+		if (CodeText.IndexOfOutsideLiterals(line, "=>", 0, true) > -1)
 		{
 			Copyright_LorriVik_g1041._g1063(_g507.LambdaExpressionsNotConvertedIfLocalsReferenced);
 			return true;
@@ -44,11 +44,11 @@ internal sealed partial class _g2323
 
 		string fileName = _g2614.Copyright_LorriVik_g2136._g1274;
 
-		if (fileName == "Form" || _g1432.Copyright_LorriVik_g1441(fileName, ".Form"))
+		if (fileName == "Form" || StringUtils.EndsWithOrdinal(fileName, ".Form"))
 		{
 			if (line.Contains("DialogResult") && !_g2669.Copyright_LorriVik_g2136._g147("DialogResult") && !_g2135.Copyright_LorriVik_g2136._g148("DialogResult"))
 			{
-				line = _g1465._g1500(line, "DialogResult.", "System.Windows.Forms.DialogResult.", true, true);
+				line = CodeText.ReplaceWordOutsideLiterals(line, "DialogResult.", "System.Windows.Forms.DialogResult.", true, true);
 			}
 		}
 
@@ -66,29 +66,29 @@ internal sealed partial class _g2323
 		{
 			int wIndex = -1;    //Start at -1 so that the format's of Index would work just as well at position 0 as at position 1, eliminating the need to add + 1 to the below Index as would be required if the Index's were initialized to 0.
 
-			while ((wIndex = _g1465._g1507(line, word, wIndex + 1, true)) > -1)
+			while ((wIndex = CodeText.IndexOfWordOutsideLiterals(line, word, wIndex + 1, true)) > -1)
 			{
 				if (AppCore._g55)
 				{
 					return;
 				}
 
-				if (_g1465._g1520(line, wIndex + word.Length) == '(')
+				if (CodeText.NextNonWhitespaceChar(line, wIndex + word.Length) == '(')
 				{
 					int orIndex = line.IndexOf('(', wIndex);
 
-					int crIndex = _g327._g332(line, orIndex);
+					int crIndex = Brackets.FindClosingBracket(line, orIndex);
 
 					if (crIndex > -1)
 					{
-						string content = _g327._g329(line, orIndex, crIndex);
+						string content = Brackets.GetContents(line, orIndex, crIndex);
 
 						string baseType;
 						string typeArgs;
 						string typeSuffix;
 						if (_g1768.Copyright_LorriVik_g156(content, out baseType, out typeArgs, out typeSuffix, false, false) && _g1768.Copyright_LorriVik_g1831(baseType) == _g377.Char && typeSuffix.Length > 0)
 						{
-							line = _g1432._g1437(line, wIndex, 1 + crIndex - wIndex, "(" + content + ").ToString()");
+							line = StringUtils.ReplaceRange(line, wIndex, 1 + crIndex - wIndex, "(" + content + ").ToString()");
 						}
 					}
 				}
@@ -112,7 +112,7 @@ internal sealed partial class _g2323
 			}
 
 			//if less than and greater than symbols enveloping a tag:
-			otIndex = _g327._g332(line, prevOTIndex);
+			otIndex = Brackets.FindClosingBracket(line, prevOTIndex);
 
 			if (otIndex == -1)
 			{
@@ -121,7 +121,7 @@ internal sealed partial class _g2323
 
 			openedClosedTagList.Add(line.Substring(prevOTIndex, 1 + otIndex - prevOTIndex));
 
-			if (otIndex + 1 == line.Length || _g1465._g1520(line, otIndex + 1) != '<')
+			if (otIndex + 1 == line.Length || CodeText.NextNonWhitespaceChar(line, otIndex + 1) != '<')
 			{
 				break;
 			}
@@ -148,8 +148,8 @@ internal sealed partial class _g2323
 			if (varTypeIndex > -1)
 			{
 				line = declaration.Substring(0, varTypeIndex).TrimEnd();
-				int asIndex = _g1432._g1443(line, " As ");
-				varType = _g947._g953(line, asIndex - 1);
+				int asIndex = StringUtils.IndexOfOrdinal(line, " As ");
+				varType = IdentifierHelper.ParseIdentifierBefore(line, asIndex - 1);
 			}
 		}
 
@@ -164,9 +164,9 @@ internal sealed partial class _g2323
 
 				if (fEqu > -1)
 				{
-					if (!_g327._g339(newLines[i], fEqu, _g325.Round))
+					if (!Brackets.IsEnclosed(newLines[i], fEqu, BracketKind.Round))
 					{
-						newLines[i] = _g1465.Copyright_LorriVik_g1476(newLines[i]) + varType + " = " + newLines[i].Substring(fEqu + 1).TrimStart();
+						newLines[i] = CodeText.GetLeadingWhitespace(newLines[i]) + varType + " = " + newLines[i].Substring(fEqu + 1).TrimStart();
 					}
 				}
 			}
@@ -179,7 +179,7 @@ internal sealed partial class _g2323
 
 	private void _g2383(ref string line, ref System.Collections.Generic.List<string> commentLines, bool convertNested)
 	{
-		if (_g1465._g1504(line, '?', 0) == -1)
+		if (CodeText.IndexOfOutsideLiterals(line, '?', 0) == -1)
 		{
 			return;
 		}
@@ -189,40 +189,40 @@ internal sealed partial class _g2323
 
 		int i = line.Length;
 
-		while (i > 0 && (i = _g1465._g1509(line, '?', i - 1)) > -1)
+		while (i > 0 && (i = CodeText.LastIndexOfOutsideLiterals(line, '?', i - 1)) > -1)
 		{
 			if (AppCore._g55)
 			{
 				return;
 			}
 
-			if (!(i + 1 < line.Length && _g1465._g1520(line, i + 1) == ')'))
+			if (!(i + 1 < line.Length && CodeText.NextNonWhitespaceChar(line, i + 1) == ')'))
 			{
 				int ifStart;
-				Copyright_LorriVik_g1536._g1567(line, i, true, out ifStart);
+				Copyright_LorriVik_g1536.FindTernaryConditionStart(line, i, true, out ifStart);
 
-				if (!_g1465.Copyright_LorriVik_g1481(line, ifStart, "New ", true, true))
+				if (!CodeText.StartsWithAtIndex(line, ifStart, "New ", true, true))
 				{
 					if (ifStart >= i)
 					{
 						return;
 					}
 
-					int delim2Start = Copyright_LorriVik_g1536._g1568(line, i);
+					int delim2Start = Copyright_LorriVik_g1536.FindTernaryColon(line, i);
 
 					if (delim2Start > -1)
 					{
 						int delim2End;
-						Copyright_LorriVik_g1536._g1569(line, delim2Start, out delim2End);
+						Copyright_LorriVik_g1536.FindTernaryElseEnd(line, delim2Start, out delim2End);
 
 						if (delim2End > delim2Start)
 						{
 							string ifCond = line.Substring(ifStart, i - ifStart).Trim();
-							ifCond = Copyright_LorriVik_g1536._g1610(ifCond);
+							ifCond = Copyright_LorriVik_g1536.StripEnclosingParentheses(ifCond);
 							string ifVal = line.Substring(i + 1, delim2Start - i - 1).Trim();
 							string elseVal = line.Substring(delim2Start + 1, delim2End - delim2Start).Trim();
 
-							if (Copyright_LorriVik_g1536.Copyright_LorriVik_g1586(ifVal) || Copyright_LorriVik_g1536.Copyright_LorriVik_g1586(elseVal))
+							if (Copyright_LorriVik_g1536.ContainsTernary(ifVal) || Copyright_LorriVik_g1536.ContainsTernary(elseVal))
 							{
 								wasTernaryOp = true;
 
@@ -233,7 +233,7 @@ internal sealed partial class _g2323
 								}
 							}
 
-							line = _g1432._g1437(line, ifStart, 1 + delim2End - ifStart, _g1962._g762 + "(" + ifCond + ", " + ifVal + ", " + elseVal + ")");
+							line = StringUtils.ReplaceRange(line, ifStart, 1 + delim2End - ifStart, VBKeywords.If + "(" + ifCond + ", " + ifVal + ", " + elseVal + ")");
 						}
 					}
 					else
@@ -248,11 +248,11 @@ internal sealed partial class _g2323
 		{
 			//Since we do not have the AllTypes available to properly convert a nested ternary op, we build it the message to the user with it within the same comment line
 
-			string commentStartDelim = _g1465.Copyright_LorriVik_g1476(originalLine);
+			string commentStartDelim = CodeText.GetLeadingWhitespace(originalLine);
 
 			i = originalLine.Length;
 
-			while (i > 0 && (i = _g1465._g1509(originalLine, '?', i - 1)) > -1)
+			while (i > 0 && (i = CodeText.LastIndexOfOutsideLiterals(originalLine, '?', i - 1)) > -1)
 			{
 				if (AppCore._g55)
 				{
@@ -260,15 +260,15 @@ internal sealed partial class _g2323
 				}
 
 				int ifStart;
-				Copyright_LorriVik_g1536._g1567(originalLine, i, true, out ifStart);
+				Copyright_LorriVik_g1536.FindTernaryConditionStart(originalLine, i, true, out ifStart);
 
 				int delim2Start;
-				if (_g1465.Copyright_LorriVik_g1481(originalLine, ifStart, "New ", true, true))
+				if (CodeText.StartsWithAtIndex(originalLine, ifStart, "New ", true, true))
 				{
-					string arrType = _g947._g957(originalLine.Substring(ifStart).TrimStart(), 0);
-					int arrIndex = _g1432._g1443(originalLine, arrType, ifStart);
+					string arrType = IdentifierHelper.ParseQualifiedNameAt(originalLine.Substring(ifStart).TrimStart(), 0);
+					int arrIndex = StringUtils.IndexOfOrdinal(originalLine, arrType, ifStart);
 
-					if (_g1465._g1520(originalLine, arrIndex + arrType.Length) == '?' && originalLine.IndexOf('?', arrIndex) == i)
+					if (CodeText.NextNonWhitespaceChar(originalLine, arrIndex + arrType.Length) == '?' && originalLine.IndexOf('?', arrIndex) == i)
 					{
 						continue;
 					}
@@ -278,32 +278,32 @@ internal sealed partial class _g2323
 					return;
 				}
 
-				delim2Start = Copyright_LorriVik_g1536._g1568(originalLine, i);
+				delim2Start = Copyright_LorriVik_g1536.FindTernaryColon(originalLine, i);
 
 				if (delim2Start > -1)
 				{
 					int delim2End;
-					Copyright_LorriVik_g1536._g1569(originalLine, delim2Start, out delim2End);
+					Copyright_LorriVik_g1536.FindTernaryElseEnd(originalLine, delim2Start, out delim2End);
 
 					if (delim2End > delim2Start)
 					{
-						if (i > 0 && _g1465._g1509(originalLine, '?', i - 1) == -1)
+						if (i > 0 && CodeText.LastIndexOfOutsideLiterals(originalLine, '?', i - 1) == -1)
 						{
 							string ifCond = originalLine.Substring(ifStart, i - ifStart).Trim();
-							ifCond = Copyright_LorriVik_g1536._g1610(ifCond);
+							ifCond = Copyright_LorriVik_g1536.StripEnclosingParentheses(ifCond);
 							string ifVal = originalLine.Substring(i + 1, delim2Start - i - 1).Trim();
-							ifVal = Copyright_LorriVik_g1536._g1610(ifVal);
+							ifVal = Copyright_LorriVik_g1536.StripEnclosingParentheses(ifVal);
 							string elseVal = originalLine.Substring(delim2Start + 1, delim2End - delim2Start).Trim();
-							elseVal = Copyright_LorriVik_g1536._g1610(elseVal);
+							elseVal = Copyright_LorriVik_g1536.StripEnclosingParentheses(elseVal);
 
 							string newP0 = originalLine;
 							string newP0Else = originalLine;
 
-							newP0 = _g1432._g1437(newP0, ifStart, 1 + delim2End - ifStart, ifVal);
-							newP0Else = _g1432._g1437(newP0Else, ifStart, 1 + delim2End - ifStart, elseVal);
+							newP0 = StringUtils.ReplaceRange(newP0, ifStart, 1 + delim2End - ifStart, ifVal);
+							newP0Else = StringUtils.ReplaceRange(newP0Else, ifStart, 1 + delim2End - ifStart, elseVal);
 
-							newP0 = _g1465._g1499(newP0, _g2324, ":", true, true);
-							newP0Else = _g1465._g1499(newP0Else, _g2324, ":", true, true);
+							newP0 = CodeText.ReplaceText(newP0, _g2324, ":", true, true);
+							newP0Else = CodeText.ReplaceText(newP0Else, _g2324, ":", true, true);
 
 							if (!newP0Else.EndsWith(';'))
 							{
@@ -312,20 +312,20 @@ internal sealed partial class _g2323
 
 							commentLines = new System.Collections.Generic.List<string>();
 
-							commentLines.Insert(0, _g1892._g1907 + newP0Else);
-							commentLines.Insert(0, commentStartDelim + _g738._g750);
+							commentLines.Insert(0, _g1892.IndentString + newP0Else);
+							commentLines.Insert(0, commentStartDelim + CSharpKeywords.Else);
 
 							if (!newP0.EndsWith(';'))
 							{
 								newP0 += ";";
 							}
 
-							commentLines.Insert(0, _g1892._g1907 + newP0);
-							commentLines.Insert(0, commentStartDelim + _g738._g762 + " (" + ifCond + ")");
+							commentLines.Insert(0, _g1892.IndentString + newP0);
+							commentLines.Insert(0, commentStartDelim + CSharpKeywords.If + " (" + ifCond + ")");
 							return;
 						}
 
-						originalLine = _g1432._g1437(originalLine, delim2Start, 1, _g2324);
+						originalLine = StringUtils.ReplaceRange(originalLine, delim2Start, 1, _g2324);
 					}
 				}
 			}
@@ -337,14 +337,14 @@ internal sealed partial class _g2323
 	{
 		int slashIndex = -1;
 
-		while ((slashIndex = _g1465._g1504(line, '/', slashIndex + 1)) > -1)
+		while ((slashIndex = CodeText.IndexOfOutsideLiterals(line, '/', slashIndex + 1)) > -1)
 		{
 			if (AppCore._g55)
 			{
 				return;
 			}
 
-			string leftSide = Copyright_LorriVik_g1536._g1599(line, slashIndex, _g1534.None).Trim();
+			string leftSide = Copyright_LorriVik_g1536.GetOperandBefore(line, slashIndex, OperandOptions.None).Trim();
 
 			if (leftSide.Length == 0)
 			{
@@ -367,11 +367,11 @@ internal sealed partial class _g2323
 
 			if (line[slashIndex + 1] == '=')
 			{
-				rightSide = Copyright_LorriVik_g1536._g1600(line, slashIndex + 1, _g1534.None).Trim();
+				rightSide = Copyright_LorriVik_g1536.GetOperandAfter(line, slashIndex + 1, OperandOptions.None).Trim();
 			}
 			else
 			{
-				rightSide = Copyright_LorriVik_g1536._g1600(line, slashIndex, _g1534.None).Trim();
+				rightSide = Copyright_LorriVik_g1536.GetOperandAfter(line, slashIndex, OperandOptions.None).Trim();
 			}
 
 			if (rightSide.Length == 0)
@@ -391,7 +391,7 @@ internal sealed partial class _g2323
 				continue;
 			}
 
-			line = _g1432._g1438(line, slashIndex, '\\');
+			line = StringUtils.ReplaceCharAt(line, slashIndex, '\\');
 
 		}
 	}
@@ -401,7 +401,7 @@ internal sealed partial class _g2323
 		//All escaped quotes are to have a space added surrounding them - whether already inside a string literal or not.  This is because a space is required outside the quote due to VB's odd way of handling them.  Escaped quote conversions have already been taken care of, so there should be no issue converting them here.
 		int quoteIndex = -1;
 
-		while ((quoteIndex = _g1465._g1504(line, "\"", quoteIndex + 1, true)) > -1)
+		while ((quoteIndex = CodeText.IndexOfOutsideLiterals(line, "\"", quoteIndex + 1, true)) > -1)
 		{
 			if (AppCore._g55)
 			{
@@ -414,7 +414,7 @@ internal sealed partial class _g2323
 			}
 
 			//if the quote starts an escaped quote:
-			if (_g1465._g1484(line.Substring(quoteIndex, 4)))
+			if (CodeText.StartsWithEscapedQuote(line.Substring(quoteIndex, 4)))
 			{
 				string escapedQuotes = line.Substring(quoteIndex, 4);
 				int newQuoteIndex = quoteIndex + escapedQuotes.Length;
@@ -422,7 +422,7 @@ internal sealed partial class _g2323
 				_g2437._g2458(ref line, escapedQuotes, ref quoteIndex, ref newQuoteIndex);
 			}
 
-			quoteIndex = _g1465.Copyright_LorriVik_g1496(line, quoteIndex);
+			quoteIndex = CodeText.ClosingQuoteIndex(line, quoteIndex);
 
 			if (quoteIndex == -1)
 			{
@@ -436,23 +436,23 @@ internal sealed partial class _g2323
 
 		int sqIndex = -1;
 
-		while ((sqIndex = _g1465._g1504(line, '[', sqIndex + 1)) > -1)
+		while ((sqIndex = CodeText.IndexOfOutsideLiterals(line, '[', sqIndex + 1)) > -1)
 		{
 			if (AppCore._g55)
 			{
 				return;
 			}
 
-			int sqEnd = _g327._g332(line, sqIndex);
+			int sqEnd = Brackets.FindClosingBracket(line, sqIndex);
 
-			string indexes = _g327._g329(line, sqIndex, sqEnd);
+			string indexes = Brackets.GetContents(line, sqIndex, sqEnd);
 
 			if (indexes.Length == 0)
 			{
 				continue;
 			}
 
-			string varName = _g947._g954(line, sqIndex - 1);
+			string varName = IdentifierHelper.ParseQualifiedNameBefore(line, sqIndex - 1);
 
 			if (varName.Length == 0)
 			{
@@ -462,12 +462,12 @@ internal sealed partial class _g2323
 			string baseType;
 			string typeArgs;
 			string typeSuffix;
-			if (_g1768.Copyright_LorriVik_g156(varName, out baseType, out typeArgs, out typeSuffix, false, false) && typeArgs.Length > 0 && (_g1432._g1439(typeArgs, "(Of Char") || _g1432._g1439(typeArgs, "(Of System.Char")))
+			if (_g1768.Copyright_LorriVik_g156(varName, out baseType, out typeArgs, out typeSuffix, false, false) && typeArgs.Length > 0 && (StringUtils.StartsWithOrdinal(typeArgs, "(Of Char") || StringUtils.StartsWithOrdinal(typeArgs, "(Of System.Char")))
 			{
 				continue;
 			}
 
-			System.Collections.Generic.List<string> inArgs = _g1465.Copyright_LorriVik_g1501(indexes, ',', false);
+			System.Collections.Generic.List<string> inArgs = CodeText.SplitAtTopLevel(indexes, ',', false);
 
 			string replace = "";
 			bool isCharIndex = false;
@@ -491,7 +491,7 @@ internal sealed partial class _g2323
 
 			if (isCharIndex)
 			{
-				line = _g1432._g1437(line, sqIndex + 1, sqEnd - sqIndex - 1, replace);
+				line = StringUtils.ReplaceRange(line, sqIndex + 1, sqEnd - sqIndex - 1, replace);
 			}
 		}
 	}
@@ -500,18 +500,18 @@ internal sealed partial class _g2323
 	{
 		declarations = "";
 
-		line = _g1465._g1498(line, "using", "Using", false, true);
+		line = CodeText.ReplaceWordOutsideLiterals(line, "using", "Using", false, true);
 
 		int oRIndex = line.IndexOf('(');
 
 		if (oRIndex > -1)
 		{
-			int cRIndex = _g327._g332(line, oRIndex);
+			int cRIndex = Brackets.FindClosingBracket(line, oRIndex);
 
 			if (cRIndex > -1)
 			{
 				string middle = "";
-				System.Collections.Generic.List<string> commaSepParts = _g1465.Copyright_LorriVik_g1501(_g327._g328(line, oRIndex, cRIndex), ',', false);
+				System.Collections.Generic.List<string> commaSepParts = CodeText.SplitAtTopLevel(Brackets.GetRawContents(line, oRIndex, cRIndex), ',', false);
 				string prevType = "";
 
 				for (int c = 0; c < commaSepParts.Count; c++)
@@ -520,7 +520,7 @@ internal sealed partial class _g2323
 
 					string currType = "";
 
-					string isOnlyCom = _g947._g957(currCommaSepPart, 0);
+					string isOnlyCom = IdentifierHelper.ParseQualifiedNameAt(currCommaSepPart, 0);
 
 					if (currCommaSepPart == isOnlyCom)
 					{
@@ -535,13 +535,13 @@ internal sealed partial class _g2323
 
 						currType = _g2319.Copyright_LorriVik_g2321(currCommaSepPart, true, null, false).TrimStart();
 
-						if (_g1465.Copyright_LorriVik_g1481(currType, 0, _g1962._g1974, false, true))
+						if (CodeText.StartsWithAtIndex(currType, 0, VBKeywords.Dim, false, true))
 						{
 							currType = currType.Substring(4);
-							if (_g1432._g1439(currCommaSepPart, isOnlyCom + "(Of "))
+							if (StringUtils.StartsWithOrdinal(currCommaSepPart, isOnlyCom + "(Of "))
 							{
 								int oGIndex = currCommaSepPart.IndexOf('(');
-								int cGIndex = _g327._g332(currCommaSepPart, oGIndex);
+								int cGIndex = Brackets.FindClosingBracket(currCommaSepPart, oGIndex);
 
 								if (cGIndex > -1)
 								{
@@ -557,9 +557,9 @@ internal sealed partial class _g2323
 								prevType = isOnlyCom;
 							}
 						}
-						else if (_g1432._g1439(_g1432.Copyright_LorriVik_g1436(currCommaSepPart), isOnlyCom + "="))
+						else if (StringUtils.StartsWithOrdinal(StringUtils.RemoveWhitespace(currCommaSepPart), isOnlyCom + "="))
 						{
-							declarations += "\r\n" + _g1465.Copyright_LorriVik_g1476(line) + currType;
+							declarations += "\r\n" + CodeText.GetLeadingWhitespace(line) + currType;
 
 							int eqIndex = currType.IndexOf('=');
 
@@ -577,7 +577,7 @@ internal sealed partial class _g2323
 					}
 				}
 
-				line = _g1432._g1437(line, oRIndex, 1 + cRIndex - oRIndex, middle);
+				line = StringUtils.ReplaceRange(line, oRIndex, 1 + cRIndex - oRIndex, middle);
 
 				if (line[oRIndex - 1] != ' ')
 				{
@@ -589,27 +589,27 @@ internal sealed partial class _g2323
 
 	private void _g2388(ref string line)
 	{
-		if (_g1465.Copyright_LorriVik_g1481(line, 0, "(" + _g1962._g767 + " ", true, true) || _g1465.Copyright_LorriVik_g1481(line, 0, _g1962._g767 + " ", true, true))
+		if (CodeText.StartsWithAtIndex(line, 0, "(" + VBKeywords.New + " ", true, true) || CodeText.StartsWithAtIndex(line, 0, VBKeywords.New + " ", true, true))
 		{
-			int findex = _g1465._g1504(line, _g1962._g767, 0, true);
+			int findex = CodeText.IndexOfOutsideLiterals(line, VBKeywords.New, 0, true);
 
-			char delim = _g1465._g1520(line, findex + _g1962._g767.Length);
+			char delim = CodeText.NextNonWhitespaceChar(line, findex + VBKeywords.New.Length);
 
 			if (delim == '(' || delim == '=')
 				return;
 
-			string funcName = _g947._g957(line, findex + _g1962._g767.Length + 1);
+			string funcName = IdentifierHelper.ParseQualifiedNameAt(line, findex + VBKeywords.New.Length + 1);
 
 			if (funcName.Length == 0)
 				return;
 
-			int funcIndex = _g1432._g1443(line, funcName, findex + _g1962._g767.Length + 1);
+			int funcIndex = StringUtils.IndexOfOrdinal(line, funcName, findex + VBKeywords.New.Length + 1);
 
-			char nextToFuncChar = _g1465._g1520(line, funcIndex + funcName.Length);
+			char nextToFuncChar = CodeText.NextNonWhitespaceChar(line, funcIndex + funcName.Length);
 
 			if (nextToFuncChar == '{')
 			{
-				line = _g1465.Copyright_LorriVik_g1476(line) + "Call " + line.TrimStart();
+				line = CodeText.GetLeadingWhitespace(line) + "Call " + line.TrimStart();
 			}
 
 			if (nextToFuncChar != '(')
@@ -622,11 +622,11 @@ internal sealed partial class _g2323
 
 			int funcCall;
 
-			if (_g1465.Copyright_LorriVik_g1481(line, funcParams, "(Of ", false, true))
+			if (CodeText.StartsWithAtIndex(line, funcParams, "(Of ", false, true))
 			{
-				int funcParamsEnd = _g327._g332(line, funcParams);
+				int funcParamsEnd = Brackets.FindClosingBracket(line, funcParams);
 
-				if (_g1465._g1520(line, funcParamsEnd + 1) != '(')
+				if (CodeText.NextNonWhitespaceChar(line, funcParamsEnd + 1) != '(')
 				{
 					line = line.Insert(funcParamsEnd + 1, "()");
 				}
@@ -640,17 +640,17 @@ internal sealed partial class _g2323
 				funcCall = funcParams;
 			}
 
-			int funcCallEnd = _g327._g332(line, funcCall);
+			int funcCallEnd = Brackets.FindClosingBracket(line, funcCall);
 
-			if (funcCallEnd == line.Length - 1 || _g1465._g1520(line, funcCallEnd + 1) == ';')
+			if (funcCallEnd == line.Length - 1 || CodeText.NextNonWhitespaceChar(line, funcCallEnd + 1) == ';')
 			{
-				string thisCanBeAnything = _g1892._g1920;
+				string thisCanBeAnything = _g1892.NextTempName;
 
-				line = _g1465.Copyright_LorriVik_g1476(line) + _g1962._g1974 + " " + thisCanBeAnything + " " + _g1962._g1965 + " " + funcName + " = " + line.TrimStart();
+				line = CodeText.GetLeadingWhitespace(line) + VBKeywords.Dim + " " + thisCanBeAnything + " " + VBKeywords.As + " " + funcName + " = " + line.TrimStart();
 			}
 			else
 			{
-				line = _g1465.Copyright_LorriVik_g1476(line) + "Call " + line.TrimStart();
+				line = CodeText.GetLeadingWhitespace(line) + "Call " + line.TrimStart();
 			}
 		}
 
@@ -658,7 +658,7 @@ internal sealed partial class _g2323
 
 	private void _g2389(ref string line)
 	{
-		line = _g1465._g1498(line, _g738._g783, _g1962.Copyright_LorriVik_g2041, false, true);
+		line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Switch, VBKeywords.SelectCase, false, true);
 
 		int paramsIndex = line.IndexOf('(');
 
@@ -668,7 +668,7 @@ internal sealed partial class _g2323
 			paramsIndex++;
 		}
 
-		int paramsEndIndex = _g327._g332(line, paramsIndex);
+		int paramsEndIndex = Brackets.FindClosingBracket(line, paramsIndex);
 
 		line = line.Remove(paramsEndIndex, 1);
 
@@ -678,7 +678,7 @@ internal sealed partial class _g2323
 		}
 		else
 		{
-			line = _g1432._g1438(line, paramsIndex, ' ');
+			line = StringUtils.ReplaceCharAt(line, paramsIndex, ' ');
 		}
 
 	}
@@ -688,7 +688,7 @@ internal sealed partial class _g2323
 
 		//For a Switch Case Statement; is called when need to find the End Select:
 
-		_g319 beginConstStatementCounter = new _g319(1);
+		BraceDepthTracker beginConstStatementCounter = new BraceDepthTracker(1);
 		System.Collections.Generic.List<string> move = new System.Collections.Generic.List<string>();
 		bool startMoving = false;
 
@@ -697,16 +697,16 @@ internal sealed partial class _g2323
 
 			string nextLine = lines[i].Trim();
 
-			if (nextLine.Length == 0 || _g1432._g1439(nextLine, _g358.Copyright_LorriVik_g361))
+			if (nextLine.Length == 0 || StringUtils.StartsWithOrdinal(nextLine, Comments.CSharpCommentToken))
 			{
 				continue;
 			}
 
 			string varTypeTemp;
-			_g358._g367(ref nextLine, out varTypeTemp);
+			Comments.SplitTrailingComment(ref nextLine, out varTypeTemp);
 
 			bool is0;
-			if (beginConstStatementCounter._g323(nextLine, out is0))
+			if (beginConstStatementCounter.CountBraces(nextLine, out is0))
 			{
 				if (is0)
 				{
@@ -715,7 +715,7 @@ internal sealed partial class _g2323
 			}
 
 			//Only need to move to after the opening Switch Case portion Select statement if there are locals declared.
-			if (beginConstStatementCounter._g322 == 1 && _g1465.Copyright_LorriVik_g1481(nextLine, 0, _g738._g743, false, true))
+			if (beginConstStatementCounter.Depth == 1 && CodeText.StartsWithAtIndex(nextLine, 0, CSharpKeywords.Case, false, true))
 			{
 				startMoving = true;
 			}
@@ -750,12 +750,12 @@ internal sealed partial class _g2323
 		{
 			string nextLine = lines[i].Trim();
 
-			if (nextLine.Length == 0 || _g1432._g1439(nextLine, _g358.Copyright_LorriVik_g361))
+			if (nextLine.Length == 0 || StringUtils.StartsWithOrdinal(nextLine, Comments.CSharpCommentToken))
 			{
 				continue;
 			}
 
-			if (!_g1465.Copyright_LorriVik_g1481(nextLine, 0, _g738._g743, false, true))
+			if (!CodeText.StartsWithAtIndex(nextLine, 0, CSharpKeywords.Case, false, true))
 			{
 				break;
 			}
@@ -772,15 +772,15 @@ internal sealed partial class _g2323
 		bool ifCond;
 		int findex, fsubstrIndex;
 
-		if (line.IndexOf('=') > -1 && _g1465.Copyright_LorriVik_g1481(line, 0, '(', true))
+		if (line.IndexOf('=') > -1 && CodeText.StartsWithAtIndex(line, 0, '(', true))
 		{
 			int paramsIndex = line.IndexOf('(');
-			int paramsEndIndex = _g327._g332(line, paramsIndex);
+			int paramsEndIndex = Brackets.FindClosingBracket(line, paramsIndex);
 
 			if (paramsEndIndex > -1 && paramsEndIndex < line.Length - 1)
 			{
 				// '(test.data = 491.ToString).ToLower().Contains(CStr(23).ToLower) AndAlso (CDbl(96) = 39) Then
-				char funcChar = _g1465._g1520(line, paramsEndIndex + 1);
+				char funcChar = CodeText.NextNonWhitespaceChar(line, paramsEndIndex + 1);
 
 				if (funcChar == '.' || funcChar == '[')
 				{
@@ -791,18 +791,18 @@ internal sealed partial class _g2323
 						string varName = line.Substring(paramsIndex + 1, eqIndex - paramsIndex - 1).Trim();
 						string val = line.Substring(eqIndex + 1, paramsEndIndex - eqIndex - 1).Trim();
 
-						if (_g947._g952(varName) && _g947._g952(val))
+						if (IdentifierHelper.IsValidQualifiedName(varName) && IdentifierHelper.IsValidQualifiedName(val))
 						{
 							string newline = varName + " = " + val;
 
-							_g1535 statementParams = Copyright_LorriVik_g1536._g1618(line);
+							InsertionPoint statementParams = Copyright_LorriVik_g1536._g1618(line);
 							newline = _g2319.Copyright_LorriVik_g2321(newline, true, null, false);
 
 							bool skipIf;
 
 							Copyright_LorriVik_g1536._g1619(ref line, statementParams, output, newline, lines, lineIndex, out skipIf, this, newline, context);
 
-							line = _g1465.Copyright_LorriVik_g1476(line) + val + line.Substring(paramsEndIndex + 1);
+							line = CodeText.GetLeadingWhitespace(line) + val + line.Substring(paramsEndIndex + 1);
 
 							Copyright_LorriVik_g1041._g1063(_g507.ExtractedAssignmentWithinExpression);
 
@@ -818,7 +818,7 @@ internal sealed partial class _g2323
 		findex = line.Length;
 		fsubstrIndex = -1;
 
-		while (findex > 0 && (findex = _g1465._g1509(line, '=', findex - 1)) > -1)
+		while (findex > 0 && (findex = CodeText.LastIndexOfOutsideLiterals(line, '=', findex - 1)) > -1)
 		{
 			if (AppCore._g55)
 			{
@@ -835,7 +835,7 @@ internal sealed partial class _g2323
 					continue;
 				}
 
-				prevChar = _g1465._g1522(line, findex - 1);
+				prevChar = CodeText.PreviousNonWhitespaceChar(line, findex - 1);
 
 				switch (prevChar)
 				{
@@ -853,13 +853,13 @@ internal sealed partial class _g2323
 			if (!(line.Length > findex + 1 && line[findex + 1] == '>'))
 			{
 
-				if (_g327._g339(line, findex, _g325.Curly))
+				if (Brackets.IsEnclosed(line, findex, BracketKind.Curly))
 				{
 					continue;
 				}
 
-				int funcEnd = _g1465._g1507(line, _g1962._g487 + "(", 0, true);
-				int fromStart = _g1465._g1507(line, _g1962.Copyright_LorriVik_g2046 + "(", 0, true);
+				int funcEnd = CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.Function + "(", 0, true);
+				int fromStart = CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.Sub + "(", 0, true);
 
 				if (funcEnd > -1 && funcEnd < findex)
 				{
@@ -871,21 +871,21 @@ internal sealed partial class _g2323
 				}
 
 				//'make sure this is not like this: dim z = From obj In arr Where True = True Let var = True Select obj
-				if (_g1465._g1507(line, "From", 0, true) > -1 && !_g1465.Copyright_LorriVik_g1481(line, 0, "From", true, true))
+				if (CodeText.IndexOfWordOutsideLiterals(line, "From", 0, true) > -1 && !CodeText.StartsWithAtIndex(line, 0, "From", true, true))
 				{
-					if (!_g1465.Copyright_LorriVik_g1481(line, findex + 1, "(From", true, true))
+					if (!CodeText.StartsWithAtIndex(line, findex + 1, "(From", true, true))
 					{
 						//dim from = 3  --skip as this is not true
-						string fromTest = _g947._g957(line, findex + 1);
+						string fromTest = IdentifierHelper.ParseQualifiedNameAt(line, findex + 1);
 
 						if (fromTest == "Group" || fromTest == "From")
 						{
 							continue;
 						}
 
-						int fromIndex = _g1465._g1507(line, "From", 0, true);
+						int fromIndex = CodeText.IndexOfWordOutsideLiterals(line, "From", 0, true);
 
-						char bracketAfter = _g1465._g1520(line, fromIndex + "From".Length);
+						char bracketAfter = CodeText.NextNonWhitespaceChar(line, fromIndex + "From".Length);
 
 						if (bracketAfter == '{')
 						{
@@ -893,13 +893,13 @@ internal sealed partial class _g2323
 						}
 
 						//dim where = where = 3 -- so make sure we skip this one:
-						string keyWord = _g947._g954(line, findex - 1);
+						string keyWord = IdentifierHelper.ParseQualifiedNameBefore(line, findex - 1);
 
 						if (keyWord.Length > 0)
 						{
-							int keyWordIndex = _g1432._g1448(line, keyWord, findex);
+							int keyWordIndex = StringUtils.LastIndexOfOrdinal(line, keyWord, findex);
 
-							string twoPreKey = _g947._g954(line, keyWordIndex - 1);
+							string twoPreKey = IdentifierHelper.ParseQualifiedNameBefore(line, keyWordIndex - 1);
 
 							if (twoPreKey != "Let")
 							{
@@ -920,19 +920,19 @@ internal sealed partial class _g2323
 
 					continue;
 				}
-				else if (_g327._g339(line, findex, _g325.Square))
+				else if (Brackets.IsEnclosed(line, findex, BracketKind.Square))
 				{
 					ifCond = true;
 					continue;
 				}
-				else if (_g327._g339(line, findex, _g325.Round))
+				else if (Brackets.IsEnclosed(line, findex, BracketKind.Round))
 				{
 					//'we are inside parenthesis - which leads to VB converison issue:  Dim x = ((i = 3) = (i = 4))
-					int paramsStart = _g327.Copyright_LorriVik_g331(line, findex, _g325.Round);
+					int paramsStart = Brackets.FindEnclosingBracket(line, findex, BracketKind.Round);
 
 					if (paramsStart > -1)
 					{
-						int paramsEnd = _g327._g332(line, paramsStart);
+						int paramsEnd = Brackets.FindClosingBracket(line, paramsStart);
 
 						if (paramsEnd > -1)
 						{
@@ -943,20 +943,20 @@ internal sealed partial class _g2323
 
 							if (inCalc.EndsWith('/') || inCalc.EndsWith('*') || inCalc.EndsWith('+') || inCalc.EndsWith('-') || inCalc.EndsWith('%') || inCalc.EndsWith('&') || inCalc.EndsWith('|') || inCalc.EndsWith('^'))
 							{
-								leftSideChar = Copyright_LorriVik_g1536._g1599(line, findex - 1, _g1534.None).Trim();
+								leftSideChar = Copyright_LorriVik_g1536.GetOperandBefore(line, findex - 1, OperandOptions.None).Trim();
 								relOp = line.Substring(findex - 1, 2);
 							}
 							else
 							{
-								leftSideChar = Copyright_LorriVik_g1536._g1599(line, findex, _g1534.None).Trim();
+								leftSideChar = Copyright_LorriVik_g1536.GetOperandBefore(line, findex, OperandOptions.None).Trim();
 								relOp = "=";
 							}
 
-							if (!Copyright_LorriVik_g1536.Copyright_LorriVik_g1611(leftSideChar))
+							if (!Copyright_LorriVik_g1536.IsLiteralOrEmpty(leftSideChar))
 							{
-								string rightSideChar = Copyright_LorriVik_g1536._g1600(line, findex, _g1534.None).Trim();
+								string rightSideChar = Copyright_LorriVik_g1536.GetOperandAfter(line, findex, OperandOptions.None).Trim();
 
-								int varIndex = _g1432._g1448(line, leftSideChar, findex - 1);
+								int varIndex = StringUtils.LastIndexOfOrdinal(line, leftSideChar, findex - 1);
 
 								string prevPart;
 
@@ -969,7 +969,7 @@ internal sealed partial class _g2323
 									prevPart = "";
 								}
 
-								int rightSideCharIndex = _g1432._g1443(line, rightSideChar, findex + 1) + rightSideChar.Length;
+								int rightSideCharIndex = StringUtils.IndexOfOrdinal(line, rightSideChar, findex + 1) + rightSideChar.Length;
 
 								string nextPart;
 
@@ -982,9 +982,9 @@ internal sealed partial class _g2323
 									nextPart = "";
 								}
 
-								string charBeforeRoundPChar = _g947._g954(line, paramsStart - 1);
+								string charBeforeRoundPChar = IdentifierHelper.ParseQualifiedNameBefore(line, paramsStart - 1);
 
-								if (_g1465._g1522(line, paramsStart - 1) == ')' || (charBeforeRoundPChar.Length > 0 && !_g965._g983(charBeforeRoundPChar)))
+								if (CodeText.PreviousNonWhitespaceChar(line, paramsStart - 1) == ')' || (charBeforeRoundPChar.Length > 0 && !KeywordHelper.IsVBKeyword(charBeforeRoundPChar)))
 								{
 									if (paramsEnd + 1 < line.Length)
 									{
@@ -1011,9 +1011,9 @@ internal sealed partial class _g2323
 
 								newline = _g2319.Copyright_LorriVik_g2321(newline, true, null, false);
 
-								_g1535 statementParams = Copyright_LorriVik_g1536._g1618(line);
+								InsertionPoint statementParams = Copyright_LorriVik_g1536._g1618(line);
 
-								foreach (string split in _g1465._g1480(newline))
+								foreach (string split in CodeText.SplitLines(newline))
 								{
 									if (split.Length == 0)
 									{
@@ -1041,17 +1041,17 @@ internal sealed partial class _g2323
 					ifCond = true;  //This will lead to (if) used as (if ==)
 					continue;
 				}
-				else if (_g1465.Copyright_LorriVik_g1481(line, 0, _g1962.Copyright_LorriVik_g2041, true, true))
+				else if (CodeText.StartsWithAtIndex(line, 0, VBKeywords.SelectCase, true, true))
 				{
 					//(SELECT CASE True HANDLING Not Default) - see if converted to switch
 
-					string varPart = line.Substring(0, findex).Trim().Substring(_g1962.Copyright_LorriVik_g2041.Length).Trim();
+					string varPart = line.Substring(0, findex).Trim().Substring(VBKeywords.SelectCase.Length).Trim();
 
-					if (!Copyright_LorriVik_g1536.Copyright_LorriVik_g1611(varPart))
+					if (!Copyright_LorriVik_g1536.IsLiteralOrEmpty(varPart))
 					{
 						string newline = varPart + " = " + line.Substring(findex + 1).TrimStart();
 
-						_g1535 statementParams = Copyright_LorriVik_g1536._g1618(line);
+						InsertionPoint statementParams = Copyright_LorriVik_g1536._g1618(line);
 
 						newline = _g2319.Copyright_LorriVik_g2321(newline, true, null, false);
 
@@ -1059,7 +1059,7 @@ internal sealed partial class _g2323
 
 						Copyright_LorriVik_g1536._g1619(ref line, statementParams, output, newline, lines, lineIndex, out skipIf, this, newline, context);
 
-						line = _g1465.Copyright_LorriVik_g1476(line) + "Select Case " + varPart;
+						line = CodeText.GetLeadingWhitespace(line) + "Select Case " + varPart;
 
 						Copyright_LorriVik_g1041._g1063(_g507.ExtractedAssignmentWithinExpression);
 
@@ -1070,11 +1070,11 @@ internal sealed partial class _g2323
 				}
 				else if (hasAssignment)
 				{
-					string startingMethodName = _g947.Copyright_LorriVik_g956(line, 0);
+					string startingMethodName = IdentifierHelper.ParseIdentifierAt(line, 0);
 
-					if (startingMethodName == _g1962._g1974 || startingMethodName == _g1962._g490 || startingMethodName == _g1962._g2043 || startingMethodName == _g1962.Copyright_LorriVik_g746 || startingMethodName == _g1962._g774 || startingMethodName == _g1962._g775 || startingMethodName == _g1962._g2010 || startingMethodName == _g1962._g289 || startingMethodName == _g1962.Copyright_LorriVik_g776)
+					if (startingMethodName == VBKeywords.Dim || startingMethodName == VBKeywords.Static || startingMethodName == VBKeywords.Shared || startingMethodName == VBKeywords.Const || startingMethodName == VBKeywords.Private || startingMethodName == VBKeywords.Public || startingMethodName == VBKeywords.Friend || startingMethodName == VBKeywords.Protected || startingMethodName == VBKeywords.ReadOnly)
 					{
-						if (_g1465.Copyright_LorriVik_g1501(line, ',', false).Count > 1)
+						if (CodeText.SplitAtTopLevel(line, ',', false).Count > 1)
 						{
 							continue;
 						}
@@ -1085,18 +1085,18 @@ internal sealed partial class _g2323
 						//(unsupported case - must convert to declare statement):
 
 						//Need to now find the method name after the first relational operator:
-						string arg2Relop = Copyright_LorriVik_g1536._g1600(line, findex, _g1534.None);
+						string arg2Relop = Copyright_LorriVik_g1536.GetOperandAfter(line, findex, OperandOptions.None);
 
 						if (arg2Relop.Length > 0)
 						{
-							int arg2RelopIndex = _g1465._g1504(line, arg2Relop, findex, true);
+							int arg2RelopIndex = CodeText.IndexOfOutsideLiterals(line, arg2Relop, findex, true);
 
 							if (arg2RelopIndex > -1)
 							{
 								string firstPart = line.Substring(0, fsubstrIndex).Trim();
 								string lastPart = line.Substring(arg2RelopIndex).Trim();
 
-								line = _g1465.Copyright_LorriVik_g1476(line) + lastPart;
+								line = CodeText.GetLeadingWhitespace(line) + lastPart;
 
 								int eqChar = firstPart.IndexOf('=');
 
@@ -1104,7 +1104,7 @@ internal sealed partial class _g2323
 								{
 									bool skipIf = false;
 
-									_g1535 statementParams = Copyright_LorriVik_g1536._g1618(line);
+									InsertionPoint statementParams = Copyright_LorriVik_g1536._g1618(line);
 
 									Copyright_LorriVik_g1536._g1620(ref line, statementParams, lines, lineIndex, firstPart, ref skipIf, true);
 								}
@@ -1122,7 +1122,7 @@ internal sealed partial class _g2323
 				else
 				{
 					//only want actual conditions not relational, not logical ops or types
-					if (_g1465._g1504(line, "Operator", 0, true) == -1)
+					if (CodeText.IndexOfOutsideLiterals(line, "Operator", 0, true) == -1)
 					{
 						hasAssignment = true;
 
@@ -1148,10 +1148,10 @@ internal sealed partial class _g2323
 			}
 		}
 
-		if (fsubstrIndex > -1 && _g1465.Copyright_LorriVik_g1481(line, 0, _g1962._g778 + " ", true, true))
+		if (fsubstrIndex > -1 && CodeText.StartsWithAtIndex(line, 0, VBKeywords.Return + " ", true, true))
 		{
 			string whileConditional = line.Substring(0, fsubstrIndex).TrimEnd();
-			string generateCondition = _g1465.Copyright_LorriVik_g1476(line) + line.TrimStart().Substring(_g738._g778.Length).TrimStart();
+			string generateCondition = CodeText.GetLeadingWhitespace(line) + line.TrimStart().Substring(CSharpKeywords.Return.Length).TrimStart();
 			lineIndex++;
 			lines.Insert(lineIndex, generateCondition);
 			lineIndex++;

@@ -258,7 +258,7 @@ internal sealed partial class SymbolTable : SymbolTableBase
     }
     public bool HasLocalDifferingInCase(string name)
     {
-        if (Identifiers.IsValid(name) == false)
+        if (IdentifierHelper.IsValidIdentifier(name) == false)
         {
             return false;
         }
@@ -273,7 +273,7 @@ internal sealed partial class SymbolTable : SymbolTableBase
     }
     public bool HasTopLevelLocalDifferingInCase(string name)
     {
-        if (Identifiers.IsValid(name) == false)
+        if (IdentifierHelper.IsValidIdentifier(name) == false)
         {
             return false;
         }
@@ -305,7 +305,7 @@ internal sealed partial class SymbolTable : SymbolTableBase
     public void AddEvent(string declaration, string name, string typeText, string modifiers, bool isStatic, bool isExplicitImplementation, bool isCustom)
     {
         bool needsRename = false;
-        if (TextSearch.EndsWithWordAt(declaration.TrimEnd(';'), declaration.TrimEnd(';').Length - 1, name + " " + name, false, false))
+        if (CodeText.EndsWithAtIndex(declaration.TrimEnd(';'), declaration.TrimEnd(';').Length - 1, name + " " + name, false, false))
         {
             needsRename = true;
         }
@@ -319,16 +319,16 @@ internal sealed partial class SymbolTable : SymbolTableBase
         }
         int qualifiedIndex = StringUtils.IndexOfOrdinal(declaration, "." + name);
         string interfaceName;
-        if (isExplicitImplementation && qualifiedIndex > -1 && qualifiedIndex == TextSearch.IndexOfWord(declaration, name, 0, true) - 1)
+        if (isExplicitImplementation && qualifiedIndex > -1 && qualifiedIndex == CodeText.IndexOfWordOutsideLiterals(declaration, name, 0, true) - 1)
         {
             int lastQualifiedIndex = StringUtils.LastIndexOfOrdinal(declaration, "." + name);
-            if (TextSearch.PreviousChar(declaration, lastQualifiedIndex - 1) == ')')
+            if (CodeText.PreviousNonWhitespaceChar(declaration, lastQualifiedIndex - 1) == ')')
             {
                 int closeIndex = declaration.LastIndexOf(')', lastQualifiedIndex);
-                int openIndex = Brackets.FindOpening(declaration, closeIndex);
-                if (openIndex > -1 && TextSearch.StartsWithAt(declaration, openIndex + 1, "Of ", true, true))
+                int openIndex = Brackets.FindOpeningBracket(declaration, closeIndex);
+                if (openIndex > -1 && CodeText.StartsWithAtIndex(declaration, openIndex + 1, "Of ", true, true))
                 {
-                    interfaceName = Identifiers.GetIdentifierBefore(declaration, openIndex - 1);
+                    interfaceName = IdentifierHelper.ParseQualifiedNameBefore(declaration, openIndex - 1);
                 }
                 else
                 {
@@ -337,7 +337,7 @@ internal sealed partial class SymbolTable : SymbolTableBase
             }
             else
             {
-                interfaceName = Identifiers.GetIdentifierBefore(declaration, lastQualifiedIndex - 1);
+                interfaceName = IdentifierHelper.ParseQualifiedNameBefore(declaration, lastQualifiedIndex - 1);
             }
         }
         else
@@ -345,7 +345,7 @@ internal sealed partial class SymbolTable : SymbolTableBase
             interfaceName = "";
         }
         TypeNames.SplitGenericArguments(typeText, out string baseTypeName, out string genericArguments);
-        int arity = genericArguments.Length > 0 ? GenericArity.Count(genericArguments) : 0;
+        int arity = genericArguments.Length > 0 ? GenericsHelper.CountTypeArguments(genericArguments) : 0;
         DelegateSymbol? delegateSymbol = GetDelegate(baseTypeName, arity);
         MethodSignature? signature;
         if (delegateSymbol != null)
@@ -399,7 +399,7 @@ internal sealed partial class SymbolTable : SymbolTableBase
             newName = Options.Renaming.Rename(name, RenameStyle.None);
             AddRenameNote(name, false, isParameter, renameReason);
         }
-        string arraySuffix = TypeNames.NormalizeArraySuffix(arraySuffixText);
+        string arraySuffix = _g1536.ConvertArrayRank(arraySuffixText);
         string matchingTypeName;
         string upperName;
         matchingTypeName = FindTypeForCapitalizedName(name, out upperName);
@@ -424,7 +424,7 @@ internal sealed partial class SymbolTable : SymbolTableBase
         {
             newName = Options.Renaming.Rename(name, RenameStyle.None);
         }
-        string arraySuffix = TypeNames.NormalizeArraySuffix(arraySuffixText);
+        string arraySuffix = _g1536.ConvertArrayRank(arraySuffixText);
         string matchingTypeName;
         string upperName;
         if (isWithEvents || isPropertyBacking)
@@ -502,7 +502,7 @@ internal sealed partial class SymbolTable : SymbolTableBase
         bool isProperty = kind == StatementKind.PropertyMethodHeader;
         if (isProperty && isPreprocessed == false)
         {
-            header = TextSearch.Replace(header, "." + CSharpKeywords.This, "." + VBKeywords.Me, false, true);
+            header = CodeText.ReplaceWordOutsideLiterals(header, "." + CSharpKeywords.This, "." + VBKeywords.Me, false, true);
         }
         bool isIndexer = isProperty && IsIndexerDeclaration(header);
         if (isPreprocessed == false)
@@ -519,11 +519,11 @@ internal sealed partial class SymbolTable : SymbolTableBase
             return null;
         }
         bool hasQualifiedName = isInterfaceMember == false && DeclarationParser.HasQualifiedName(header);
-        bool isAbstract = hasQualifiedName == false && isInterfaceMember == false && TextSearch.IndexOfKeyword(header, CSharpKeywords.Abstract, 0, true) > -1 && TextSearch.IndexOfKeyword(header, CSharpKeywords.Extern, 0, true) == -1;
-        bool isStatic = isInterfaceMember == false && TextSearch.IndexOfKeyword(header, CSharpKeywords.Static, 0, true) > -1;
-        bool isExtensionMethod = isStatic && TextSearch.IndexOfWord(header, "(" + VBKeywords.Me + " ", 0, true) > -1;
-        bool isOverride = hasQualifiedName == false && isStatic == false && isInterfaceMember == false && TextSearch.IndexOfKeyword(header, CSharpKeywords.Override, 0, true) > -1;
-        bool isNew = hasQualifiedName == false && isStatic == false && isOverride == false && TextSearch.IndexOfKeyword(header, CSharpKeywords.New, 0, true) > -1;
+        bool isAbstract = hasQualifiedName == false && isInterfaceMember == false && CodeText.IndexOfWordOutsideLiterals(header, CSharpKeywords.Abstract, 0, true) > -1 && CodeText.IndexOfWordOutsideLiterals(header, CSharpKeywords.Extern, 0, true) == -1;
+        bool isStatic = isInterfaceMember == false && CodeText.IndexOfWordOutsideLiterals(header, CSharpKeywords.Static, 0, true) > -1;
+        bool isExtensionMethod = isStatic && CodeText.IndexOfWordOutsideLiterals(header, "(" + VBKeywords.Me + " ", 0, true) > -1;
+        bool isOverride = hasQualifiedName == false && isStatic == false && isInterfaceMember == false && CodeText.IndexOfWordOutsideLiterals(header, CSharpKeywords.Override, 0, true) > -1;
+        bool isNew = hasQualifiedName == false && isStatic == false && isOverride == false && CodeText.IndexOfWordOutsideLiterals(header, CSharpKeywords.New, 0, true) > -1;
         List<ParameterSymbol>? extendedParameters = null;
         List<string>? extendedParameterTypes = null;
         string extendedTypeName = "";
@@ -593,7 +593,7 @@ internal sealed partial class SymbolTable : SymbolTableBase
             memberName = name;
         }
         int qualifiedIndex = StringUtils.IndexOfOrdinal(header, "." + memberName);
-        bool isExplicitImplementation = hasQualifiedName && qualifiedIndex > -1 && qualifiedIndex == TextSearch.IndexOfWord(header, memberName, 0, true) - 1;
+        bool isExplicitImplementation = hasQualifiedName && qualifiedIndex > -1 && qualifiedIndex == CodeText.IndexOfWordOutsideLiterals(header, memberName, 0, true) - 1;
         string qualifierName = "";
         string qualifierTypeArguments = "";
         if (isExplicitImplementation)
@@ -608,29 +608,29 @@ internal sealed partial class SymbolTable : SymbolTableBase
             {
                 lastQualifiedIndex = StringUtils.LastIndexOfOrdinal(header, "." + memberName);
             }
-            if (TextSearch.PreviousChar(header, lastQualifiedIndex - 1) == ')')
+            if (CodeText.PreviousNonWhitespaceChar(header, lastQualifiedIndex - 1) == ')')
             {
                 int closeIndex = header.LastIndexOf(')', lastQualifiedIndex);
-                int openIndex = Brackets.FindOpening(header, closeIndex);
-                if (openIndex > -1 && TextSearch.StartsWithAt(header, openIndex + 1, "Of ", true, true))
+                int openIndex = Brackets.FindOpeningBracket(header, closeIndex);
+                if (openIndex > -1 && CodeText.StartsWithAtIndex(header, openIndex + 1, "Of ", true, true))
                 {
-                    qualifierName = Identifiers.GetIdentifierBefore(header, openIndex - 1);
+                    qualifierName = IdentifierHelper.ParseQualifiedNameBefore(header, openIndex - 1);
                     qualifierTypeArguments = header[openIndex..(closeIndex + 1)];
                     VBSyntax.ConvertTypeArguments(ref qualifierTypeArguments);
                 }
             }
             else
             {
-                qualifierName = Identifiers.GetIdentifierBefore(header, lastQualifiedIndex - 1);
+                qualifierName = IdentifierHelper.ParseQualifiedNameBefore(header, lastQualifiedIndex - 1);
             }
         }
-        bool hasParameterList = header.TrimEnd(';').EndsWith(')') && TextSearch.IndexOfKeyword(header, CSharpKeywords.Operator, 0, true) == -1;
+        bool hasParameterList = header.TrimEnd(';').EndsWith(')') && CodeText.IndexOfWordOutsideLiterals(header, CSharpKeywords.Operator, 0, true) == -1;
         string returnBaseType;
         string returnGenericArguments;
         string returnArraySuffix;
         if (hasParameterList || isProperty)
         {
-            TypeNames.SplitType(DeclarationParser.GetReturnType(header), out returnBaseType, out returnGenericArguments, out returnArraySuffix);
+            _g1536.SplitTypeName(DeclarationParser.GetReturnType(header), out returnBaseType, out returnGenericArguments, out returnArraySuffix);
         }
         else
         {
@@ -645,7 +645,7 @@ internal sealed partial class SymbolTable : SymbolTableBase
             if (hasInlineAccessors || isPreprocessed || (isInterfaceMember && kind == StatementKind.PropertyMethodHeader && DeclarationParser.HasInlineAccessors(header)))
             {
                 int openBraceIndex = header.IndexOf('{');
-                int closeBraceIndex = Brackets.FindClosing(header, openBraceIndex);
+                int closeBraceIndex = Brackets.FindClosingBracket(header, openBraceIndex);
                 string accessorBlock = header[openBraceIndex..(closeBraceIndex + 1)];
                 DeclarationParser.ParseAccessors(accessorBlock, out hasGetter, out hasSetter);
             }

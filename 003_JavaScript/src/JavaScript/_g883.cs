@@ -19,7 +19,7 @@ internal sealed class _g883
         string value = ElvaLin_g886;
         if (_argumentIndex > -1 && arguments.Length > 0)
         {
-            IReadOnlyList<string> parts = ElvaLin_g921._g938(arguments);
+            IReadOnlyList<string> parts = GenericsHelper.SplitCommaList(arguments);
             if (parts.Count > _argumentIndex)
                 value = parts[_argumentIndex];
         }

@@ -14,7 +14,7 @@ internal static class ElvaLin_g906
         if (line.IndexOf('"') == -1)
             return;
         int start = -1;
-        while ((start = _g1465._g1504(line, "$\"", start + 1, true)) > -1)
+        while ((start = CodeText.IndexOfOutsideLiterals(line, "$\"", start + 1, true)) > -1)
         {
             if (AppCore._g55)
                 return;
@@ -46,13 +46,13 @@ internal static class ElvaLin_g906
                     if (closeBrace == -1)
                         return;
                     argumentNumber++;
-                    string content = _g327._g329(line, brace, closeBrace);
+                    string content = Brackets.GetContents(line, brace, closeBrace);
                     string expression;
                     string placeholder;
-                    List<string> colonParts = _g1465.ElvaLin_g1501(content, ':', false);
+                    List<string> colonParts = CodeText.SplitAtTopLevel(content, ':', false);
                     if (colonParts.Count == 1)
                     {
-                        List<string> commaParts = _g1465.ElvaLin_g1501(content, ',', false);
+                        List<string> commaParts = CodeText.SplitAtTopLevel(content, ',', false);
                         if (commaParts.Count == 1)
                         {
                             expression = content;
@@ -69,7 +69,7 @@ internal static class ElvaLin_g906
                         expression = colonParts[0].Trim();
                         placeholder = argumentNumber.ToString() + content.Substring(expression.Length).TrimStart();
                     }
-                    line = _g1432._g1437(line, brace + 1, closeBrace - brace - 1, placeholder);
+                    line = StringUtils.ReplaceRange(line, brace + 1, closeBrace - brace - 1, placeholder);
                     closeBrace = _g910(line, brace);
                     brace = closeBrace;
                     expressions.Add(expression);
@@ -124,7 +124,7 @@ internal static class ElvaLin_g906
                 }
                 else if (_g65._g80)
                 {
-                    if (!_g1465._g1493(text, c))
+                    if (!CodeText.IsEscaped(text, c))
                         return c;
                 }
             }
@@ -169,24 +169,24 @@ internal static class ElvaLin_g906
         else
             return;
         int index = -1;
-        while ((index = _g1432._g1443(line, formatCall, index + 1)) > -1)
+        while ((index = StringUtils.IndexOfOrdinal(line, formatCall, index + 1)) > -1)
         {
             if (AppCore._g55)
                 return;
-            if (_g1465._g1520(line, index + formatCall.Length) == '(' && (index <= 0 || line[index - 1] != '.'))
+            if (CodeText.NextNonWhitespaceChar(line, index + formatCall.Length) == '(' && (index <= 0 || line[index - 1] != '.'))
             {
                 int openParen = line.IndexOf('(', index);
-                int closeParen = _g327._g332(line, openParen);
+                int closeParen = Brackets.FindClosingBracket(line, openParen);
                 if (closeParen == -1)
                     break;
-                string argumentText = _g327._g329(line, openParen, closeParen);
+                string argumentText = Brackets.GetContents(line, openParen, closeParen);
                 if (!string.IsNullOrWhiteSpace(argumentText))
                 {
-                    List<string> arguments = _g1465.ElvaLin_g1501(argumentText, ',', false);
+                    List<string> arguments = CodeText.SplitAtTopLevel(argumentText, ',', false);
                     if (arguments.Count > 1 && arguments[arguments.Count - 1].Trim() == _g907)
                     {
                         string format = arguments[0].Trim();
-                        if (_g65._g67 && !_g1465._g1487(format))
+                        if (_g65._g67 && !CodeText.IsStringLiteral(format))
                         {
                             string rebuilt = "";
                             for (int k = 0; k < arguments.Count - 1; k++)
@@ -195,7 +195,7 @@ internal static class ElvaLin_g906
                                     rebuilt += @",";
                                 rebuilt += arguments[k].Trim();
                             }
-                            line = _g1432._g1437(line, openParen + 1, closeParen - openParen - 1, rebuilt);
+                            line = StringUtils.ReplaceRange(line, openParen + 1, closeParen - openParen - 1, rebuilt);
                         }
                         else
                         {
@@ -211,13 +211,13 @@ internal static class ElvaLin_g906
                                     int closeBrace = format.IndexOf('}', braceIndex + 1);
                                     if (closeBrace == -1)
                                         break;
-                                    string placeholder = _g327._g329(format, braceIndex, closeBrace);
+                                    string placeholder = Brackets.GetContents(format, braceIndex, closeBrace);
                                     int suffixIndex;
                                     string indexText;
-                                    List<string> colonParts = _g1465.ElvaLin_g1501(placeholder, ':', false);
+                                    List<string> colonParts = CodeText.SplitAtTopLevel(placeholder, ':', false);
                                     if (colonParts.Count == 1)
                                     {
-                                        List<string> commaParts = _g1465.ElvaLin_g1501(placeholder, ',', false);
+                                        List<string> commaParts = CodeText.SplitAtTopLevel(placeholder, ',', false);
                                         indexText = commaParts[0].Trim();
                                         if (commaParts.Count > 1)
                                             suffixIndex = placeholder.IndexOf(',' );
@@ -231,7 +231,7 @@ internal static class ElvaLin_g906
                                     }
                                     try
                                     {
-                                        int argumentNumber = ElvaLin_g1126._g1153(indexText);
+                                        int argumentNumber = NumericLiteral.ParseInt(indexText);
                                         if (arguments.Count > argumentNumber + 1)
                                         {
                                             string argument = arguments[argumentNumber + 1].Trim();
@@ -240,7 +240,7 @@ internal static class ElvaLin_g906
                                                 replacement = argument + placeholder.Substring(suffixIndex);
                                             else
                                                 replacement = argument;
-                                            format = _g1432._g1437(format, braceIndex + 1, closeBrace - braceIndex - 1, replacement);
+                                            format = StringUtils.ReplaceRange(format, braceIndex + 1, closeBrace - braceIndex - 1, replacement);
                                             braceIndex += replacement.Length;
                                         }
                                     }
@@ -250,7 +250,7 @@ internal static class ElvaLin_g906
                                     }
                                 }
                             }
-                            line = _g1432._g1437(line, index, 1 + closeParen - index, @"$" + format);
+                            line = StringUtils.ReplaceRange(line, index, 1 + closeParen - index, @"$" + format);
                         }
                     }
                 }

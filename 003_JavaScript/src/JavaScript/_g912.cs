@@ -55,7 +55,7 @@ internal sealed class _g912
     {
         if (_g65.ElvaLin_g81)
         {
-            if (_g1432._g1439(line, @"Imports "))
+            if (StringUtils.StartsWithOrdinal(line, @"Imports "))
                 return;
         }
         foreach (NamespaceEntry entry in _namespaces)
@@ -70,13 +70,13 @@ internal sealed class _g912
             return false;
         bool changed = false;
         int index = -1;
-        while ((index = _g1465._g1507(line, entry._name, index + 1, true)) > -1)
+        while ((index = CodeText.IndexOfWordOutsideLiterals(line, entry._name, index + 1, true)) > -1)
         {
             if (AppCore._g55)
                 return false;
             if (index > 0 && (line[index - 1] == '.' || line[index - 1] == ':'))
                 continue;
-            if (_g1465._g1520(line, index + entry._name.Length) == '.')
+            if (CodeText.NextNonWhitespaceChar(line, index + entry._name.Length) == '.')
             {
                 bool isNullable = false;
                 bool isOtherType = false;
@@ -85,7 +85,7 @@ internal sealed class _g912
                 int afterDot = index + (entry._name + ".").Length;
                 if (entry.TypeNames.Count > 0)
                 {
-                    string identifier = _g947.ElvaLin_g956(line, afterDot);
+                    string identifier = IdentifierHelper.ParseIdentifierAt(line, afterDot);
                     if (identifier.Length > 0)
                     {
                         foreach (string typeName in entry.TypeNames)

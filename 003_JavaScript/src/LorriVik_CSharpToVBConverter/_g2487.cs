@@ -75,14 +75,14 @@ internal sealed class MemberTypeInfo
             ExpressionConverter.NormalizeGenericArguments(ref temp);
             GenericArguments = temp;
 
-            _genericParameterCount = GenericTypeNames.CountGenericArguments(GenericArguments);
+            _genericParameterCount = GenericsHelper.CountTypeArguments(GenericArguments);
         }
 
         if (arraySuffix.Length > 0)
         {
             ArraySuffix = arraySuffix;
 
-            _arrayDimensionCount = TextScanner.CountChar(ArraySuffix, '(');
+            _arrayDimensionCount = CodeText.CountChar(ArraySuffix, '(');
         }
 
         ResolveDeclaredType(nameIsTypeName, out var classType, out var nameType, out var typeName, out var namespaceName);
@@ -328,13 +328,13 @@ internal sealed class MemberTypeInfo
         if (memberName.Length > 0)
         {
             ExpressionParser.SplitTypeName(memberName, out string throwawayString, out string typeName, out _);
-            if (typeName.Length <= 0 || TypeName != GenericTypeNames.GetFirstGenericArgument(typeName))
+            if (typeName.Length <= 0 || TypeName != GenericsHelper.GetFirstGenericArgument(typeName))
             {
                 TypeName = TypeConversionRules.ToUnconvertedTypeName(throwawayString);
 
                 if (typeName.Length > 0)
                 {
-                    GenericArguments = GenericTypeNames.ToGenericArgumentList(typeName);
+                    GenericArguments = GenericsHelper.ConvertGenericArguments(typeName);
                 }
 
                 return true;
@@ -350,7 +350,7 @@ internal sealed class MemberTypeInfo
             string definedInUnconvertedType = TypeConversionRules.ToUnconvertedTypeName(baseType.Name);
             CheckEnumerable(definedInUnconvertedType, baseType.GenericParameterCount);
 
-            if (!StringHelper.StartsWithOrdinal(definedInUnconvertedType, "System."))
+            if (!StringUtils.StartsWithOrdinal(definedInUnconvertedType, "System."))
             {
                 if (SourceTypeCatalog.Instance.TryGetType(baseType.Name, baseType.GenericParameterCount, out var baseClass))
                 {
@@ -391,7 +391,7 @@ internal sealed class MemberTypeInfo
                 string definedInUnconvertedFileBaseTypeFullName = TypeConversionRules.ToUnconvertedTypeName(baseTypeFullName.Name);
                 CheckEnumerable(definedInUnconvertedFileBaseTypeFullName, baseTypeFullName.GenericParameterCount);
 
-                if (!StringHelper.StartsWithOrdinal(definedInUnconvertedFileBaseTypeFullName, "System."))
+                if (!StringUtils.StartsWithOrdinal(definedInUnconvertedFileBaseTypeFullName, "System."))
                 {
                     var baseClassTypes = DotNetTypeCatalog.Instance.GetBaseTypes(definedInUnconvertedFileBaseTypeFullName, baseTypeFullName.GenericParameterCount);
                     if (baseClassTypes is not null)
@@ -407,7 +407,7 @@ internal sealed class MemberTypeInfo
         }
         else
         {
-            if (!StringHelper.StartsWithOrdinal(typeName, "System."))
+            if (!StringUtils.StartsWithOrdinal(typeName, "System."))
             {
                 var baseClassTypes = DotNetTypeCatalog.Instance.GetBaseTypes(typeName, genericParameterCount);
                 if (baseClassTypes is not null)
@@ -514,15 +514,15 @@ internal sealed class MemberTypeInfo
             _isGenericCollection = ExpressionParser.IsGenericCollectionType(TypeName);
             if (_isGenericCollection)
             {
-                if (StringHelper.EndsWithOrdinal(GenericArguments, ".Enumerator") ||
-                    StringHelper.EndsWithOrdinal(GenericArguments, ".KeyCollection") ||
-                    StringHelper.EndsWithOrdinal(GenericArguments, ".ValueCollection"))
+                if (StringUtils.EndsWithOrdinal(GenericArguments, ".Enumerator") ||
+                    StringUtils.EndsWithOrdinal(GenericArguments, ".KeyCollection") ||
+                    StringUtils.EndsWithOrdinal(GenericArguments, ".ValueCollection"))
                 {
                     _isGenericCollection = false;
                     return;
                 }
 
-                string name = GenericTypeNames.GetFirstGenericArgument(GenericArguments);
+                string name = GenericsHelper.GetFirstGenericArgument(GenericArguments);
 
                 if (name.Length == 0)
                 {
@@ -552,7 +552,7 @@ internal sealed class MemberTypeInfo
 
                     string typeNameName = ExpressionParser.GetSimpleName(memberName);
                     _resolvingIndexerType = TypeName == typeNameName ||
-                        StringHelper.EndsWithOrdinal(TypeName, "." + typeNameName);
+                        StringUtils.EndsWithOrdinal(TypeName, "." + typeNameName);
                     try
                     {
                         TypeNameNormalizer.Normalize(ref typeName, ref namespaceName);
@@ -574,14 +574,14 @@ internal sealed class MemberTypeInfo
         indexerKind = IndexerKind.None;
         if (ArraySuffix.Length > 0)
         {
-            if (endIndex < expression.Length && TextScanner.NextNonWhitespaceChar(expression, endIndex) == '[')
+            if (endIndex < expression.Length && CodeText.NextNonWhitespaceChar(expression, endIndex) == '[')
             {
                 int startIndex = expression.IndexOf('[', endIndex);
-                char charAfterOpeningBracket = TextScanner.NextNonWhitespaceChar(expression, startIndex + 1);
+                char charAfterOpeningBracket = CodeText.NextNonWhitespaceChar(expression, startIndex + 1);
 
                 if (charAfterOpeningBracket != ']' && charAfterOpeningBracket != ',' && charAfterOpeningBracket != '[')
                 {
-                    int indexOfCloseBracket = BracketMatcher.FindClosingArrayBracket(expression, startIndex, _arrayDimensionCount, out var genericCount);
+                    int indexOfCloseBracket = Brackets.FindClosingArrayBracket(expression, startIndex, _arrayDimensionCount, out var genericCount);
 
                     if (indexOfCloseBracket > -1)
                     {
@@ -606,10 +606,10 @@ internal sealed class MemberTypeInfo
             if (_collectionElementType is null)
                 return null;
 
-            if (endIndex < expression.Length && TextScanner.NextNonWhitespaceChar(expression, endIndex) == '[')
+            if (endIndex < expression.Length && CodeText.NextNonWhitespaceChar(expression, endIndex) == '[')
             {
                 int startIndex = expression.IndexOf('[', endIndex);
-                int indexOfCloseBracket = BracketMatcher.FindClosingBracket(expression, startIndex);
+                int indexOfCloseBracket = Brackets.FindClosingBracket(expression, startIndex);
 
                 if (indexOfCloseBracket > -1)
                 {
@@ -622,13 +622,13 @@ internal sealed class MemberTypeInfo
         }
         else if (_indexerReturnType is not null)
         {
-            if (endIndex < expression.Length && TextScanner.NextNonWhitespaceChar(expression, endIndex) == '[')
+            if (endIndex < expression.Length && CodeText.NextNonWhitespaceChar(expression, endIndex) == '[')
             {
                 int startIndex = expression.IndexOf('[', endIndex);
 
-                if (TextScanner.NextNonWhitespaceChar(expression, startIndex + 1) != ']')
+                if (CodeText.NextNonWhitespaceChar(expression, startIndex + 1) != ']')
                 {
-                    int indexOfCloseBracket = BracketMatcher.FindClosingBracket(expression, startIndex);
+                    int indexOfCloseBracket = Brackets.FindClosingBracket(expression, startIndex);
 
                     if (indexOfCloseBracket > -1)
                     {
@@ -681,7 +681,7 @@ internal sealed class MemberTypeInfo
 
                 if (memberType.ArraySuffix.Length > 0)
                 {
-                    if (endIndex >= expression.Length || TextScanner.NextNonWhitespaceChar(expression, endIndex) == '[')
+                    if (endIndex >= expression.Length || CodeText.NextNonWhitespaceChar(expression, endIndex) == '[')
                     {
                         continue;
                     }
@@ -691,7 +691,7 @@ internal sealed class MemberTypeInfo
                     break;
                 }
 
-                if ((memberType._isGenericCollection || memberType._indexerReturnType is not null) && endIndex < expression.Length && TextScanner.NextNonWhitespaceChar(expression, endIndex) == '[')
+                if ((memberType._isGenericCollection || memberType._indexerReturnType is not null) && endIndex < expression.Length && CodeText.NextNonWhitespaceChar(expression, endIndex) == '[')
                 {
                     continue;
                 }
@@ -726,13 +726,13 @@ internal sealed class MemberTypeInfo
                 }
                 else if (memberType._isEnumerable && endIndex < expression.Length)
                 {
-                    if (TextScanner.IsFollowedBy(expression, endIndex, ".Count(", false, true))
+                    if (CodeText.StartsWithAtIndex(expression, endIndex, ".Count(", false, true))
                     {
                         int openingBracketIndex = expression.IndexOf('(', endIndex);
-                        int closingBracketIndex = BracketMatcher.FindClosingBracket(expression, openingBracketIndex);
+                        int closingBracketIndex = Brackets.FindClosingBracket(expression, openingBracketIndex);
                         if (closingBracketIndex > -1)
                         {
-                            string betweenParentheses = BracketMatcher.GetTextBetweenBrackets(expression, openingBracketIndex, closingBracketIndex);
+                            string betweenParentheses = Brackets.GetContents(expression, openingBracketIndex, closingBracketIndex);
                             if (betweenParentheses.Length > 0)
                             {
                                 expression = expression.Insert(endIndex, ".AsEnumerable()");
@@ -773,17 +773,17 @@ internal sealed class MemberTypeInfo
                 if (endIndex < expression.Length && expression[endIndex] == '.' && memberType._staticMemberNames is not null && memberType._staticMemberNames.Count > 0 && 
                     !memberName.StartsWith('(') && startIndex > 0 && !string.IsNullOrWhiteSpace(expression.Substring(0, startIndex)))
                 {
-                    string subMemberName = IdentifierReader.ReadIdentifier(expression, endIndex + 1);
+                    string subMemberName = IdentifierHelper.ReadIdentifier(expression, endIndex + 1);
                     if (subMemberName.Length > 0)
                     {
                         int indexAfterSubMemberName = (endIndex + 1) + subMemberName.Length;
                         bool isStaticContext = false;
                         if (indexAfterSubMemberName == expression.Length)
                             isStaticContext = true;
-                        else if (TextScanner.NextNonWhitespaceChar(expression, indexAfterSubMemberName) != '(')
+                        else if (CodeText.NextNonWhitespaceChar(expression, indexAfterSubMemberName) != '(')
                             isStaticContext = true;
 
-                        if (isStaticContext && memberType._staticMemberNames.Contains(subMemberName) && !TextScanner.IsPrecededBy(expression, startIndex - 1, VBKeywords.StaticAccessPrefix, true, true))
+                        if (isStaticContext && memberType._staticMemberNames.Contains(subMemberName) && !CodeText.EndsWithAtIndex(expression, startIndex - 1, VBKeywords.StaticAccessPrefix, true, true))
                         {
                             expression = expression.Insert(startIndex, VBKeywords.StaticAccessPrefix + " ");
                             int offset = VBKeywords.StaticAccessPrefix.Length + 1;
@@ -813,23 +813,23 @@ internal sealed class MemberTypeInfo
 
         if (startIndex > 0)
         {
-            char charBefore = TextScanner.PreviousNonWhitespaceChar(expression, startIndex - 1);
+            char charBefore = CodeText.PreviousNonWhitespaceChar(expression, startIndex - 1);
             if (charBefore == '*' || charBefore == '/' || charBefore == '+' || charBefore == '-' || charBefore == '%')
             {
                 int stringIndex = expression.LastIndexOf(charBefore, startIndex - 1);
-                string before = ExpressionParser.GetExpressionBefore(expression, stringIndex, ExpressionBoundary.None).Trim();
+                string before = ExpressionParser.GetOperandBefore(expression, stringIndex, OperandOptions.None).Trim();
 
                 if (ExpressionTypeInference.TryGetPrimitiveType(before, out PrimitiveType nameType) && nameType == PrimitiveType.Int)
                 {
                     // C# automatically casts any int value to uint; VB does not.
 
-                    int beforeIndex = StringHelper.LastIndexOfOrdinal(expression, before, stringIndex - 1);
+                    int beforeIndex = StringUtils.LastIndexOfOrdinal(expression, before, stringIndex - 1);
 
                     int beforeIndexEnd = beforeIndex + before.Length;
                     expression = expression.Insert(beforeIndexEnd, ")");
                     expression = expression.Insert(beforeIndex, "CUInt(");
 
-                    startIndex = StringHelper.IndexOfOrdinal(expression, memberName, beforeIndex + "CUInt(".Length);
+                    startIndex = StringUtils.IndexOfOrdinal(expression, memberName, beforeIndex + "CUInt(".Length);
                     endIndex = startIndex + memberName.Length;
 
                     return;
@@ -838,19 +838,19 @@ internal sealed class MemberTypeInfo
         }
         if (endIndex < expression.Length)
         {
-            char charAfter = TextScanner.NextNonWhitespaceChar(expression, endIndex);
+            char charAfter = CodeText.NextNonWhitespaceChar(expression, endIndex);
             if (charAfter == '*' || charAfter == '/' || charAfter == '+' || charAfter == '-' || charAfter == '%')
             {
                 int stringIndex = expression.IndexOf(charAfter, endIndex);
-                if (TextScanner.NextNonWhitespaceChar(expression, stringIndex + 1) != '=')
+                if (CodeText.NextNonWhitespaceChar(expression, stringIndex + 1) != '=')
                 {
-                    string after = ExpressionParser.GetExpressionAfter(expression, stringIndex, ExpressionBoundary.None).Trim();
+                    string after = ExpressionParser.GetOperandAfter(expression, stringIndex, OperandOptions.None).Trim();
 
                     if (ExpressionTypeInference.TryGetPrimitiveType(after, out PrimitiveType nameType) && nameType == PrimitiveType.Int)
                     {
                         // C# automatically casts any int value to uint; VB does not.
 
-                        int afterIndex = StringHelper.IndexOfOrdinal(expression, after, stringIndex + 1);
+                        int afterIndex = StringUtils.IndexOfOrdinal(expression, after, stringIndex + 1);
 
                         int afterIndexEnd = afterIndex + after.Length;
                         expression = expression.Insert(afterIndexEnd, ")");
@@ -870,24 +870,24 @@ internal sealed class MemberTypeInfo
 
         if (startIndex > 0)
         {
-            char charBefore = TextScanner.PreviousNonWhitespaceChar(expression, startIndex - 1);
+            char charBefore = CodeText.PreviousNonWhitespaceChar(expression, startIndex - 1);
             if (charBefore == '*' || charBefore == '/' || charBefore == '+' || charBefore == '-' || charBefore == '%')
             {
                 int stringIndex = expression.LastIndexOf(charBefore, startIndex - 1);
-                string before = ExpressionParser.GetExpressionBefore(expression, stringIndex, ExpressionBoundary.None).Trim();
+                string before = ExpressionParser.GetOperandBefore(expression, stringIndex, OperandOptions.None).Trim();
 
                 if (ExpressionTypeInference.TryGetPrimitiveType(before, out PrimitiveType nameType, out var unconvertedUnsignedType) && 
                     (nameType == PrimitiveType.Int || nameType == PrimitiveType.Long || (nameType == PrimitiveType.UnsignedInt && !unconvertedUnsignedType)))
                 {
                     // C# automatically casts any ulong value to uint or int; VB does not.
 
-                    int beforeIndex = StringHelper.LastIndexOfOrdinal(expression, before, stringIndex - 1);
+                    int beforeIndex = StringUtils.LastIndexOfOrdinal(expression, before, stringIndex - 1);
 
                     int beforeIndexEnd = beforeIndex + before.Length;
                     expression = expression.Insert(beforeIndexEnd, ")");
                     expression = expression.Insert(beforeIndex, "CULng(");
 
-                    startIndex = StringHelper.IndexOfOrdinal(expression, memberName, beforeIndex + "CULng(".Length);
+                    startIndex = StringUtils.IndexOfOrdinal(expression, memberName, beforeIndex + "CULng(".Length);
                     endIndex = startIndex + memberName.Length;
 
                     return;
@@ -896,20 +896,20 @@ internal sealed class MemberTypeInfo
         }
         if (endIndex < expression.Length)
         {
-            char charAfter = TextScanner.NextNonWhitespaceChar(expression, endIndex);
+            char charAfter = CodeText.NextNonWhitespaceChar(expression, endIndex);
             if (charAfter == '*' || charAfter == '/' || charAfter == '+' || charAfter == '-' || charAfter == '%')
             {
                 int stringIndex = expression.IndexOf(charAfter, endIndex);
-                if (TextScanner.NextNonWhitespaceChar(expression, stringIndex + 1) != '=')
+                if (CodeText.NextNonWhitespaceChar(expression, stringIndex + 1) != '=')
                 {
-                    string after = ExpressionParser.GetExpressionAfter(expression, stringIndex, ExpressionBoundary.None).Trim();
+                    string after = ExpressionParser.GetOperandAfter(expression, stringIndex, OperandOptions.None).Trim();
 
                     if (ExpressionTypeInference.TryGetPrimitiveType(after, out PrimitiveType nameType, out var unconvertedUnsignedType) &&
                         (nameType == PrimitiveType.Int || nameType == PrimitiveType.Long || (nameType == PrimitiveType.UnsignedInt && !unconvertedUnsignedType)))
                     {
                         // C# automatically casts any ulong value to uint or int; VB does not.
 
-                        int afterIndex = StringHelper.IndexOfOrdinal(expression, after, stringIndex + 1);
+                        int afterIndex = StringUtils.IndexOfOrdinal(expression, after, stringIndex + 1);
 
                         int afterIndexEnd = afterIndex + after.Length;
                         expression = expression.Insert(afterIndexEnd, ")");
@@ -925,12 +925,12 @@ internal sealed class MemberTypeInfo
     private static void ConvertStringMember(ref string expression, string memberName, ref int startIndex, ref int endIndex)
     {
         // Ensure there are no spaces between field names and the indexer operator.
-        expression = TextScanner.ReplaceOutsideStrings(expression, memberName + " [", memberName + "[", true, true);
+        expression = CodeText.ReplaceWordOutsideLiterals(expression, memberName + " [", memberName + "[", true, true);
 
         // Make sure there are spaces between field names and added operations.
-        expression = TextScanner.ReplaceOutsideStrings(expression, memberName + "+", memberName + " +", true, true);
+        expression = CodeText.ReplaceWordOutsideLiterals(expression, memberName + "+", memberName + " +", true, true);
 
-        if (endIndex < expression.Length && TextScanner.IsFollowedBy(expression, endIndex, '[', true))
+        if (endIndex < expression.Length && CodeText.StartsWithAtIndex(expression, endIndex, '[', true))
         {
             int openingBracketIndex = expression.IndexOf('[', endIndex);
             char charAfterOpeningBracket = expression[openingBracketIndex + 1];
@@ -938,7 +938,7 @@ internal sealed class MemberTypeInfo
             bool isInterpolation = charAfterOpeningBracket == '\"';
             if (!isInterpolation)
             {
-                int ending = BracketMatcher.FindClosingBracket(expression, openingBracketIndex);
+                int ending = Brackets.FindClosingBracket(expression, openingBracketIndex);
 
                 if (ending > -1)
                 {
@@ -952,13 +952,13 @@ internal sealed class MemberTypeInfo
 
                     openingBracketIndex = endIndex;
 
-                    string betweenParentheses = BracketMatcher.GetTextBetweenBrackets(expression, openingBracketIndex);
+                    string betweenParentheses = Brackets.GetContents(expression, openingBracketIndex);
                     if (betweenParentheses.Length > 0)
                     {
-                        var parameters = TextScanner.SplitOutsideBrackets(betweenParentheses, ',', false);
+                        var parameters = CodeText.SplitAtTopLevel(betweenParentheses, ',', false);
                         if (parameters.Count == 1)
                         {
-                            expression = StringHelper.ReplaceCharAt(expression, openingBracketIndex, ".Chars[");
+                            expression = StringUtils.ReplaceCharAt(expression, openingBracketIndex, ".Chars[");
                         }
                     }
                 }
@@ -970,23 +970,23 @@ internal sealed class MemberTypeInfo
 
     private static void MarkStringConcatenation(ref string expression, string memberName, ref int startIndex, ref int endIndex)
     {
-        if (endIndex < expression.Length && TextScanner.IsFollowedBy(expression, endIndex, " +", false, true) && expression.Substring(0, startIndex).Trim() != VBKeywords.Return) // check the first condition first because it is faster, since the second has to search the full string.
+        if (endIndex < expression.Length && CodeText.StartsWithAtIndex(expression, endIndex, " +", false, true) && expression.Substring(0, startIndex).Trim() != VBKeywords.Return) // check the first condition first because it is faster, since the second has to search the full string.
         {
             int plusIndex = expression.IndexOf('+', endIndex);
-            expression = StringHelper.ReplaceRange(expression, plusIndex, 1, TempAmpersand);
+            expression = StringUtils.ReplaceRange(expression, plusIndex, 1, TempAmpersand);
         }
 
-        if (TextScanner.PreviousNonWhitespaceChar(expression, startIndex - 1) == '+')
+        if (CodeText.PreviousNonWhitespaceChar(expression, startIndex - 1) == '+')
         {
-            if (endIndex == expression.Length || !TextScanner.IsFollowedBy(expression, endIndex, '.', true))
+            if (endIndex == expression.Length || !CodeText.StartsWithAtIndex(expression, endIndex, '.', true))
             {
                 int plusIndex = expression.LastIndexOf('+', startIndex);
 
-                expression = StringHelper.ReplaceCharAt(expression, plusIndex, " " + TempAmpersand + " ");
-                TextScanner.RemoveDoubleSpaces(ref expression);
-                TextScanner.RemoveDoubleSpaces(ref expression);
+                expression = StringUtils.ReplaceCharAt(expression, plusIndex, " " + TempAmpersand + " ");
+                CodeText.RemoveDoubleSpaces(ref expression);
+                CodeText.RemoveDoubleSpaces(ref expression);
 
-                startIndex = TextScanner.IndexOfWord(expression, memberName, plusIndex, true);
+                startIndex = CodeText.IndexOfWordOutsideLiterals(expression, memberName, plusIndex, true);
                 endIndex = startIndex + memberName.Length;
             }
         }
@@ -996,54 +996,54 @@ internal sealed class MemberTypeInfo
     {
         PrimitiveTypes.CheckNullableUsage(expression, startIndex, endIndex);
 
-        if (endIndex < expression.Length && TextScanner.IsFollowedBy(expression, endIndex, "!=", true, true))
+        if (endIndex < expression.Length && CodeText.StartsWithAtIndex(expression, endIndex, "!=", true, true))
         {
-            int notEqualsIndex = StringHelper.IndexOfOrdinal(expression, "!=", endIndex);
+            int notEqualsIndex = StringUtils.IndexOfOrdinal(expression, "!=", endIndex);
 
-            string afterExpression = ExpressionParser.GetExpressionAfter(expression, notEqualsIndex + 1, ExpressionBoundary.None);
-            int indexOfAfterExpression = StringHelper.IndexOfOrdinal(expression, afterExpression, notEqualsIndex + 1);
+            string afterExpression = ExpressionParser.GetOperandAfter(expression, notEqualsIndex + 1, OperandOptions.None);
+            int indexOfAfterExpression = StringUtils.IndexOfOrdinal(expression, afterExpression, notEqualsIndex + 1);
 
-            expression = StringHelper.ReplaceRange(expression, startIndex, indexOfAfterExpression + afterExpression.Length - startIndex, "Not " + memberName +
+            expression = StringUtils.ReplaceRange(expression, startIndex, indexOfAfterExpression + afterExpression.Length - startIndex, "Not " + memberName +
                 ".Equals(" + afterExpression.Trim() + ")");
             startIndex += "Not ".Length;
             endIndex = startIndex + memberName.Length;
         }
-        else if (endIndex < expression.Length && TextScanner.IsFollowedBy(expression, endIndex, "==", true, true))
+        else if (endIndex < expression.Length && CodeText.StartsWithAtIndex(expression, endIndex, "==", true, true))
         {
-            int equalsIndex = StringHelper.IndexOfOrdinal(expression, "==", endIndex);
+            int equalsIndex = StringUtils.IndexOfOrdinal(expression, "==", endIndex);
 
-            string afterExpression = ExpressionParser.GetExpressionAfter(expression, equalsIndex + 1, ExpressionBoundary.None);
-            int indexOfAfterExpression = StringHelper.IndexOfOrdinal(expression, afterExpression, equalsIndex + 1);
+            string afterExpression = ExpressionParser.GetOperandAfter(expression, equalsIndex + 1, OperandOptions.None);
+            int indexOfAfterExpression = StringUtils.IndexOfOrdinal(expression, afterExpression, equalsIndex + 1);
 
-            expression = StringHelper.ReplaceRange(expression, startIndex, indexOfAfterExpression + afterExpression.Length - startIndex, memberName +
+            expression = StringUtils.ReplaceRange(expression, startIndex, indexOfAfterExpression + afterExpression.Length - startIndex, memberName +
                 ".Equals(" + afterExpression.Trim() + ")");
         }
-        else if (TextScanner.IsPrecededBy(expression, startIndex - 1, "!=", true, true))
+        else if (CodeText.EndsWithAtIndex(expression, startIndex - 1, "!=", true, true))
         {
-            int notEqualsIndex = StringHelper.LastIndexOfOrdinal(expression, "!=", startIndex);
+            int notEqualsIndex = StringUtils.LastIndexOfOrdinal(expression, "!=", startIndex);
 
-            var beforeExpression = ExpressionParser.GetExpressionBefore(expression, notEqualsIndex, ExpressionBoundary.None);
+            var beforeExpression = ExpressionParser.GetOperandBefore(expression, notEqualsIndex, OperandOptions.None);
             if (beforeExpression.Length > 0)
             {
-                int indexOfBeforeExpression = StringHelper.LastIndexOfOrdinal(expression, beforeExpression, notEqualsIndex);
+                int indexOfBeforeExpression = StringUtils.LastIndexOfOrdinal(expression, beforeExpression, notEqualsIndex);
 
-                expression = StringHelper.ReplaceRange(expression, indexOfBeforeExpression, endIndex - indexOfBeforeExpression, "Not " + memberName +
+                expression = StringUtils.ReplaceRange(expression, indexOfBeforeExpression, endIndex - indexOfBeforeExpression, "Not " + memberName +
                     ".Equals(" + beforeExpression.Trim() + ")");
 
-                startIndex = TextScanner.IndexOfWord(expression, memberName, indexOfBeforeExpression, true);
+                startIndex = CodeText.IndexOfWordOutsideLiterals(expression, memberName, indexOfBeforeExpression, true);
                 endIndex = startIndex + memberName.Length;
             }
         }
-        else if (TextScanner.IsPrecededBy(expression, startIndex - 1, "==", true, true))
+        else if (CodeText.EndsWithAtIndex(expression, startIndex - 1, "==", true, true))
         {
-            int equalsIndex = StringHelper.LastIndexOfOrdinal(expression, "==", startIndex);
+            int equalsIndex = StringUtils.LastIndexOfOrdinal(expression, "==", startIndex);
 
-            var beforeExpression = ExpressionParser.GetExpressionBefore(expression, equalsIndex, ExpressionBoundary.None);
+            var beforeExpression = ExpressionParser.GetOperandBefore(expression, equalsIndex, OperandOptions.None);
             if (beforeExpression.Length > 0)
             {
-                int indexOfBeforeExpression = StringHelper.LastIndexOfOrdinal(expression, beforeExpression, equalsIndex);
+                int indexOfBeforeExpression = StringUtils.LastIndexOfOrdinal(expression, beforeExpression, equalsIndex);
 
-                expression = StringHelper.ReplaceRange(expression, indexOfBeforeExpression, endIndex - indexOfBeforeExpression, memberName +
+                expression = StringUtils.ReplaceRange(expression, indexOfBeforeExpression, endIndex - indexOfBeforeExpression, memberName +
                     ".Equals(" + beforeExpression.Trim() + ")");
             }
         }
@@ -1051,11 +1051,11 @@ internal sealed class MemberTypeInfo
 
     private static void ConvertDelegateAssignment(ref string expression, string memberName, string typeName, string genericArguments, ref int startIndex, ref int endIndex)
     {
-        if (TextScanner.IndexOfOutsideStrings(expression, "+=", 0, true) == -1 && TextScanner.IndexOfOutsideStrings(expression, "-=", 0, true) == -1)
+        if (CodeText.IndexOfOutsideLiterals(expression, "+=", 0, true) == -1 && CodeText.IndexOfOutsideLiterals(expression, "-=", 0, true) == -1)
             return;
 
-        bool isFollowedByPlus = TextScanner.IsFollowedBy(expression, endIndex, "+=", true, true);
-        bool isFollowedByMinus = !isFollowedByPlus && TextScanner.IsFollowedBy(expression, endIndex, "-=", true, true);
+        bool isFollowedByPlus = CodeText.StartsWithAtIndex(expression, endIndex, "+=", true, true);
+        bool isFollowedByMinus = !isFollowedByPlus && CodeText.StartsWithAtIndex(expression, endIndex, "-=", true, true);
 
         if (isFollowedByPlus || isFollowedByMinus)
         {
@@ -1077,25 +1077,25 @@ internal sealed class MemberTypeInfo
             bool isMinusEquals = false;
             int operationIndex = -1;
 
-            if (TextScanner.IsPrecededBy(expression, startIndex - 1, "+=", true, true) || TextScanner.IsPrecededBy(expression, startIndex - 1, "+= CType(", true, true))
+            if (CodeText.EndsWithAtIndex(expression, startIndex - 1, "+=", true, true) || CodeText.EndsWithAtIndex(expression, startIndex - 1, "+= CType(", true, true))
             {
                 isPlusEquals = true;
-                operationIndex = StringHelper.LastIndexOfOrdinal(expression, "+=", startIndex);
+                operationIndex = StringUtils.LastIndexOfOrdinal(expression, "+=", startIndex);
             }
-            else if (TextScanner.IsPrecededBy(expression, startIndex - 1, "-=", true, true) || TextScanner.IsPrecededBy(expression, startIndex - 1, "-= CType(", true, true))
+            else if (CodeText.EndsWithAtIndex(expression, startIndex - 1, "-=", true, true) || CodeText.EndsWithAtIndex(expression, startIndex - 1, "-= CType(", true, true))
             {
                 isMinusEquals = true;
-                operationIndex = StringHelper.LastIndexOfOrdinal(expression, "-=", startIndex);
+                operationIndex = StringUtils.LastIndexOfOrdinal(expression, "-=", startIndex);
             }
 
             if (!isPlusEquals && !isMinusEquals)
                 return;
 
-            var beforeExpression = ExpressionParser.GetExpressionBefore(expression, operationIndex, ExpressionBoundary.None).Trim();
+            var beforeExpression = ExpressionParser.GetOperandBefore(expression, operationIndex, OperandOptions.None).Trim();
             if (beforeExpression.Length == 0)
                 return;
 
-            int indexOfBeforeExpression = StringHelper.LastIndexOfOrdinal(expression, beforeExpression, operationIndex);
+            int indexOfBeforeExpression = StringUtils.LastIndexOfOrdinal(expression, beforeExpression, operationIndex);
             string afterExpression = expression.Substring(operationIndex + 2).Trim();
 
             if (isPlusEquals)
@@ -1103,14 +1103,14 @@ internal sealed class MemberTypeInfo
             else if (isMinusEquals)
                 expression = expression.Substring(0, indexOfBeforeExpression) + VBKeywords.RemoveHandler + " " + beforeExpression + ", " + afterExpression;
 
-            startIndex = TextScanner.IndexOfWord(expression, memberName, 0, true);
+            startIndex = CodeText.IndexOfWordOutsideLiterals(expression, memberName, 0, true);
             endIndex = startIndex + memberName.Length;
         }
     }
 
     private static void ConvertInterfaceObjectMethodCall(ref string expression, string memberName, ref int startIndex, ref int endIndex)
     {
-        if (endIndex < expression.Length && TextScanner.IsFollowedBy(expression, endIndex, ".Equals(", false, true))
+        if (endIndex < expression.Length && CodeText.StartsWithAtIndex(expression, endIndex, ".Equals(", false, true))
         {
             if (startIndex > 0 && expression[startIndex - 1] == ')')
             {
@@ -1119,10 +1119,10 @@ internal sealed class MemberTypeInfo
             }
 
             int startIndexOfArguments = expression.IndexOf('(', endIndex);
-            if (BracketMatcher.GetTextInBrackets(expression, startIndexOfArguments).Length > 0 && TextScanner.SplitOutsideBrackets(BracketMatcher.GetTextInBrackets(expression, startIndexOfArguments), ',', false).Count == 1)
+            if (Brackets.GetContents(expression, startIndexOfArguments).Length > 0 && CodeText.SplitAtTopLevel(Brackets.GetContents(expression, startIndexOfArguments), ',', false).Count == 1)
             {
                 // The Equals methods with 2 parameters are static members of the Object type, which is not handled by this converter.
-                expression = StringHelper.ReplaceRange(expression, startIndex, memberName.Length, "DirectCast(" + memberName + ", Object)");
+                expression = StringUtils.ReplaceRange(expression, startIndex, memberName.Length, "DirectCast(" + memberName + ", Object)");
                 startIndex += "DirectCast(".Length;
                 endIndex += "DirectCast(".Length;
             }
@@ -1131,9 +1131,9 @@ internal sealed class MemberTypeInfo
         {
             foreach (string method in ObjectMethodNames)
             {
-                if (endIndex < expression.Length && TextScanner.IsFollowedBy(expression, endIndex, "." + method + "()", false, true))
+                if (endIndex < expression.Length && CodeText.StartsWithAtIndex(expression, endIndex, "." + method + "()", false, true))
                 {
-                    expression = StringHelper.ReplaceRange(expression, startIndex, memberName.Length + ".".Length + method.Length + "()".Length, "DirectCast(" + memberName + ", Object)." + method + "()");
+                    expression = StringUtils.ReplaceRange(expression, startIndex, memberName.Length + ".".Length + method.Length + "()".Length, "DirectCast(" + memberName + ", Object)." + method + "()");
                     startIndex += "DirectCast(".Length;
                     endIndex += "DirectCast(".Length;
                 }
@@ -1146,7 +1146,7 @@ internal sealed class MemberTypeInfo
         if (expression.IndexOf('+') == -1)
             return;
 
-        if (TextScanner.NextNonWhitespaceChar(expression, endIndex) == '+')
+        if (CodeText.NextNonWhitespaceChar(expression, endIndex) == '+')
         {
             int plusIndex = expression.IndexOf('+', startIndex);
             if (expression[plusIndex - 1] != ' ')
@@ -1158,7 +1158,7 @@ internal sealed class MemberTypeInfo
             // Get the expression after the operation
             int indexOfTextAfterOperator;
             bool isPlusEquals;
-            if (TextScanner.IsFollowedBy(expression, endIndex, "+=", true, true))
+            if (CodeText.StartsWithAtIndex(expression, endIndex, "+=", true, true))
             {
                 indexOfTextAfterOperator = expression.IndexOf('=', endIndex);
                 isPlusEquals = true;
@@ -1174,28 +1174,28 @@ internal sealed class MemberTypeInfo
                 isPlusEquals = false;
             }
 
-            if (PrimitiveTypes.IsStringExpression(ExpressionParser.GetExpressionAfter(expression, indexOfTextAfterOperator, ExpressionBoundary.None).Trim()))
+            if (PrimitiveTypes.IsStringExpression(ExpressionParser.GetOperandAfter(expression, indexOfTextAfterOperator, OperandOptions.None).Trim()))
             {
                 if (isPlusEquals)
                 {
-                    int index = StringHelper.IndexOfOrdinal(expression, "+=", endIndex);
+                    int index = StringUtils.IndexOfOrdinal(expression, "+=", endIndex);
 
-                    expression = StringHelper.ReplaceRange(expression, index, "+=".Length, TempAdditionEquals);
+                    expression = StringUtils.ReplaceRange(expression, index, "+=".Length, TempAdditionEquals);
                 }
                 else
                 {
                     int index = expression.IndexOf('+', endIndex);
 
-                    expression = StringHelper.ReplaceRange(expression, index, 1, TempAddition);
+                    expression = StringUtils.ReplaceRange(expression, index, 1, TempAddition);
                 }
             }
         }
 
-        if (startIndex > 0 && TextScanner.PreviousNonWhitespaceChar(expression, startIndex - 1) == '+')
+        if (startIndex > 0 && CodeText.PreviousNonWhitespaceChar(expression, startIndex - 1) == '+')
         {
             int plusIndex = expression.LastIndexOf('+', startIndex);
 
-            if (PrimitiveTypes.IsStringExpression(ExpressionParser.GetExpressionBefore(expression, plusIndex, ExpressionBoundary.None).Trim()))
+            if (PrimitiveTypes.IsStringExpression(ExpressionParser.GetOperandBefore(expression, plusIndex, OperandOptions.None).Trim()))
             {
                 if (plusIndex > 0 && expression[plusIndex - 1] != ' ')
                 {
@@ -1212,14 +1212,14 @@ internal sealed class MemberTypeInfo
                     ++endIndex;
                 }
 
-                expression = StringHelper.ReplaceRange(expression, plusIndex, 1, TempAddition); // VB doesn't result in a compiler error for number + string, but the behavior is not the same as C#
+                expression = StringUtils.ReplaceRange(expression, plusIndex, 1, TempAddition); // VB doesn't result in a compiler error for number + string, but the behavior is not the same as C#
             }
         }
     }
 
     private static void ConvertEqualityToEquals(ref string expression, string memberName, string scopeName, ref int startIndex, ref int endIndex)
     {
-        if (StringHelper.IndexOfOrdinal(expression, "==") == -1 && StringHelper.IndexOfOrdinal(expression, "!=") == -1)
+        if (StringUtils.IndexOfOrdinal(expression, "==") == -1 && StringUtils.IndexOfOrdinal(expression, "!=") == -1)
             return;
 
         ExpressionConverter.ReplaceComparisonOperator(ref expression, memberName, "Is", "", "Equals", scopeName, ref startIndex, ref endIndex);
@@ -1234,7 +1234,7 @@ internal sealed class MemberTypeInfo
         if (expression.IndexOf('+') == -1)
             return;
 
-        if (endIndex < expression.Length && TextScanner.NextNonWhitespaceChar(expression, endIndex) == '+')
+        if (endIndex < expression.Length && CodeText.NextNonWhitespaceChar(expression, endIndex) == '+')
         {
             int plusIndex = expression.IndexOf('+', startIndex);
             if (expression[plusIndex - 1] != ' ')
@@ -1245,7 +1245,7 @@ internal sealed class MemberTypeInfo
 
             // Get the expression after the operation
             int indexOfTextAfterOperator;
-            if (TextScanner.IsFollowedBy(expression, endIndex, "+=", true, true))
+            if (CodeText.StartsWithAtIndex(expression, endIndex, "+=", true, true))
             {
                 indexOfTextAfterOperator = expression.IndexOf('=', endIndex);
             }
@@ -1259,19 +1259,19 @@ internal sealed class MemberTypeInfo
                 indexOfTextAfterOperator = expression.IndexOf('+', plusIndex);
             }
 
-            if (PrimitiveTypes.IsStringExpression(ExpressionParser.GetExpressionAfter(expression, indexOfTextAfterOperator, ExpressionBoundary.None).Trim()))
+            if (PrimitiveTypes.IsStringExpression(ExpressionParser.GetOperandAfter(expression, indexOfTextAfterOperator, OperandOptions.None).Trim()))
             {
                 expression = expression.Insert(endIndex, ".ToString()");
             }
         }
 
-        if (startIndex > 0 && TextScanner.PreviousNonWhitespaceChar(expression, startIndex - 1) == '+')
+        if (startIndex > 0 && CodeText.PreviousNonWhitespaceChar(expression, startIndex - 1) == '+')
         {
-            if (endIndex == expression.Length || TextScanner.NextNonWhitespaceChar(expression, endIndex) is not ('.' or '['))
+            if (endIndex == expression.Length || CodeText.NextNonWhitespaceChar(expression, endIndex) is not ('.' or '['))
             {
                 int plusIndex = expression.LastIndexOf('+', startIndex);
 
-                if (PrimitiveTypes.IsStringExpression(ExpressionParser.GetExpressionBefore(expression, plusIndex, ExpressionBoundary.None).Trim()))
+                if (PrimitiveTypes.IsStringExpression(ExpressionParser.GetOperandBefore(expression, plusIndex, OperandOptions.None).Trim()))
                 {
                     if (plusIndex > 0 && expression[plusIndex - 1] != ' ')
                     {
@@ -1307,19 +1307,19 @@ internal sealed class MemberTypeInfo
         {
             string remainingExpression = expression.Substring(endIndex).TrimStart();
 
-            if (StringHelper.StartsWithOrdinal(remainingExpression, "== Nothing"))
+            if (StringUtils.StartsWithOrdinal(remainingExpression, "== Nothing"))
             {
-                int nullIndex = StringHelper.IndexOfOrdinal(expression, "Nothing", endIndex) + "Nothing".Length;
-                expression = StringHelper.ReplaceRange(expression, startIndex, nullIndex - startIndex, "False");
+                int nullIndex = StringUtils.IndexOfOrdinal(expression, "Nothing", endIndex) + "Nothing".Length;
+                expression = StringUtils.ReplaceRange(expression, startIndex, nullIndex - startIndex, "False");
                 ConversionWarnings.Add(ConversionWarning.ValueTypeComparedWithNull);
 
                 return true;
             }
 
-            if (StringHelper.StartsWithOrdinal(remainingExpression, "!= Nothing"))
+            if (StringUtils.StartsWithOrdinal(remainingExpression, "!= Nothing"))
             {
-                int nullIndex = StringHelper.IndexOfOrdinal(expression, "Nothing", endIndex) + "Nothing".Length;
-                expression = StringHelper.ReplaceRange(expression, startIndex, nullIndex - startIndex, "True");
+                int nullIndex = StringUtils.IndexOfOrdinal(expression, "Nothing", endIndex) + "Nothing".Length;
+                expression = StringUtils.ReplaceRange(expression, startIndex, nullIndex - startIndex, "True");
                 ConversionWarnings.Add(ConversionWarning.ValueTypeComparedWithNull);
 
                 return true;

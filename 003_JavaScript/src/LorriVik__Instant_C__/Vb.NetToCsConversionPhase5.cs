@@ -8,7 +8,7 @@ using ClassTranslator;
 		{
 			ExpressionConversion.NormalizeIsOperators(ref line);
 			int ndx = line.Length;
-			while (ndx > 0 && (ndx = StringHelper.LastIndexOfWholeWord(line, "is", ndx - 1, true)) > -1)
+			while (ndx > 0 && (ndx = CodeText.LastIndexOfWholeWord(line, "is", ndx - 1, true)) > -1)
 			{
 				if (AppCore.move_on_flag)
 					return;
@@ -16,7 +16,7 @@ using ClassTranslator;
 				int afterKeywordIndex = ndx + "is".Length;
 
 				bool isNot = false;
-				if (StringHelper.SubstringEquals(line, afterKeywordIndex, " @not", false, true))
+				if (CodeText.StartsWithAtIndex(line, afterKeywordIndex, " @not", false, true))
 				{
 					isNot = true;
 					line = line.Remove(afterKeywordIndex, " @not".Length);
@@ -26,7 +26,7 @@ using ClassTranslator;
 					line = line.Insert(afterKeywordIndex, " ");
 
 				// the type following the 'is' keyword:
-				string type = Methods.GetRValueString(line, afterKeywordIndex, GetLValueFlags.None);
+				string type = Methods.GetOperandAfter(line, afterKeywordIndex, OperandOptions.None);
 				if (type.Length == 0)
 				{
 					if (isNot)
@@ -46,9 +46,9 @@ using ClassTranslator;
 
 				string pattern = type;
 
-				int typeVarIndex = TextHelper.IndexOfWholeWord(line, pattern, afterKeywordIndex);
+				int typeVarIndex = CodeText.IndexOfWordOutsideLiterals(line, pattern, afterKeywordIndex);
 
-				string conditionalExpr = Methods.GetLValueString(line, ndx, GetLValueFlags.None);
+				string conditionalExpr = Methods.GetOperandBefore(line, ndx, OperandOptions.None);
 
 				int patternEndIndex = typeVarIndex + pattern.Length;
 
@@ -56,19 +56,19 @@ using ClassTranslator;
 				{
 					// A pattern variable is nothing more than a simple identifier:
 					string typeVar = IdentifierHelper.GetIdentifierAt(line, patternEndIndex);
-					if (typeVar.Length > 0 && !TypeHelper.IsClosingDelimiter(typeVar))
+					if (typeVar.Length > 0 && !ClassTranslator.TypeHelper.IsClosingDelimiter(typeVar))
 					{
 						bool operatorPatternVariableHandled = false;
 						if (lines != null && lineIndex > -1)
 						{
-							string negationExpr = Methods.GetLValueString(line, ndx, GetLValueFlags.None).Trim();
-							if (negationExpr.Length > 0 && !StringHelper.SubstringEquals(line, 0, Keyword.Else, true, true))
+							string negationExpr = Methods.GetOperandBefore(line, ndx, OperandOptions.None).Trim();
+							if (negationExpr.Length > 0 && !CodeText.StartsWithAtIndex(line, 0, VBKeywords.Else, true, true))
 							{
-								_g1535 lineCat = Methods.IdentifyLineCategory(line);
-								int typeVarIndex2 = TextHelper.IndexOfWholeWord(line, typeVar, patternEndIndex);
+								InsertionPoint lineCat = Methods.IdentifyLineCategory(line);
+								int typeVarIndex2 = CodeText.IndexOfWordOutsideLiterals(line, typeVar, patternEndIndex);
 								int typeVarEndIndex = typeVarIndex2 + typeVar.Length;
 
-								if (lineCat == _g1535.OtherLine && StringHelper.IndexOfWholeWord(line, typeVar, typeVarEndIndex, true) == -1 && !StringHelper.SubstringEquals(line, 0, "Return", true, true))
+								if (lineCat == InsertionPoint.OtherLine && CodeText.IndexOfWordOutsideLiterals(line, typeVar, typeVarEndIndex, true) == -1 && !CodeText.StartsWithAtIndex(line, 0, "Return", true, true))
 								{
 									line = line.Remove(typeVarIndex2, typeVar.Length);
 									string declStatement = pattern + " " + typeVar + " = (" + pattern + ")" + negationExpr + ";";
@@ -87,7 +87,7 @@ using ClassTranslator;
 									string conditional = ExpressionConverter.ConvertExpressionsBeforeOperatorProcessing(outerCondition, true, this, false);
 									Methods.InsertPrecedingLine(ref line, lineCat, output, conditional, lines, lineIndex, out bool inserted, this, "", phase1);
 									if (inserted)
-										lineCat = _g1535.IfBlock;
+										lineCat = InsertionPoint.IfBlock;
 
 									string assignStatement;
 									if (isNot)
@@ -97,12 +97,12 @@ using ClassTranslator;
 									string assignment = ExpressionConverter.ConvertExpressionsBeforeOperatorProcessing(assignStatement, true, this, false);
 									Methods.InsertPrecedingLine(ref line, lineCat, output, assignment, lines, lineIndex, out inserted, this, "", phase1);
 
-									int ndx1 = TextHelper.LastIndexOfWholeWord(line, conditionalExpr.Trim(), ndx);
-									typeVarIndex2 = TextHelper.IndexOfWholeWord(line, typeVar, patternEndIndex);
+									int ndx1 = CodeText.LastIndexOfWholeWord(line, conditionalExpr.Trim(), ndx);
+									typeVarIndex2 = CodeText.IndexOfWordOutsideLiterals(line, typeVar, patternEndIndex);
 									typeVarEndIndex = typeVarIndex2 + typeVar.Length;
-									line = TextHelper.ReplaceSubstring(line, ndx1, typeVarEndIndex - ndx1, refVarName);
+									line = StringUtils.ReplaceRange(line, ndx1, typeVarEndIndex - ndx1, refVarName);
 
-									Methods.DecomposeType(type, out string baseType, out string genericArgs, out string dims);
+									Methods.SplitTypeName(type, out string baseType, out string genericArgs, out string dims);
 									string convertedType = Types.ConvertType(baseType);
 									string convertedGenericArgs = TypeFormatting.ConvertBracketsAndParensAndSpacing(genericArgs);
 
@@ -117,11 +117,11 @@ using ClassTranslator;
 				}
 
 				if (isNot)
-					line = TextHelper.ReplaceSubstring(line, ndx, "is".Length, "IsNot");
+					line = StringUtils.ReplaceRange(line, ndx, "is".Length, "IsNot");
 				else
-					line = TextHelper.ReplaceSubstring(line, ndx, "is".Length, "Is");
+					line = StringUtils.ReplaceRange(line, ndx, "is".Length, "Is");
 
-				line = line.Insert(ndx - conditionalExpr.Length, Keyword.TypeOf + " ");
+				line = line.Insert(ndx - conditionalExpr.Length, VBKeywords.TypeOf + " ");
 			}
 		}
 
@@ -130,7 +130,7 @@ using ClassTranslator;
 			handled = false;
 			if (!string.IsNullOrWhiteSpace(line) && line.Trim() != "{" && line.Trim() != "}")
 			{
-				string ws = StringHelper.MakeLeadingWhiteSpace(line); // remembering the white space
+				string ws = CodeText.GetLeadingWhitespace(line); // remembering the white space
 
 				if (appendPrefix)
 				{
@@ -145,7 +145,7 @@ using ClassTranslator;
 
 				ConvertHexConstants(ref line, castAdded);
 
-				List<string> dims = StringHelper.SplitWithOpenSubscriptTracking(line.TrimEnd(',', ' '), ',', false);
+				List<string> dims = CodeText.SplitAtTopLevel(line.TrimEnd(',', ' '), ',', false);
 
 				for (int ndx = 0; ndx < dims.Count; ndx++)
 				{
@@ -165,7 +165,7 @@ using ClassTranslator;
 					{
 						array = dim[..eqInd].Trim();
 						string value = dim[(eqInd + 1)..].Trim();
-						if (StringHelper.IsCharLiteral(value))
+						if (CodeText.IsCharLiteral(value))
 							dim = dim[..eqInd] + "= AscW(" + value + ")";
 					}
 					else
@@ -183,8 +183,8 @@ using ClassTranslator;
 						CodeModel.Instance.QualifyIfEnum(ref dim, qualName);
 					}
 
-					if (TypeHelper.IsReservedWord(array))
-						dim = StringHelper.ReplaceWholeWord(dim, array, "@" + array, false, true);
+					if (KeywordHelper.IsVBKeyword(array))
+						dim = CodeText.ReplaceWordOutsideLiterals(dim, array, "@" + array, false, true);
 
 					if (attributeInfo.Length > 0)
 						output.Append("\r\n" + ws + attributeInfo + (Options.Instance.RemoveExcessVbLineContinuations ? "" : " _"));
@@ -194,7 +194,7 @@ using ClassTranslator;
 
 				if (trailingComment.Length > 0)
 				{
-					output.Append(" " + Symbols.CommentStart + trailingComment);
+					output.Append(" " + Comments.VBCommentToken + trailingComment);
 					trailingComment = "";
 				}
 
@@ -207,28 +207,28 @@ using ClassTranslator;
 			foreach (string oper in new string[] { "+", "-" })
 			{
 				int ndx = -1;
-				while ((ndx = StringHelper.IndexOfInCode(line, oper + "=", ndx + 1, true)) > -1)
+				while ((ndx = CodeText.IndexOfOutsideLiterals(line, oper + "=", ndx + 1, true)) > -1)
 				{
 					if (AppCore.move_on_flag)
 						return;
 
 					int nextOpOrAssignIndex = ndx + (oper + "=").Length;
-					if (nextOpOrAssignIndex < line.Length && StringHelper.CharAt(line, nextOpOrAssignIndex) == '1')
+					if (nextOpOrAssignIndex < line.Length && CodeText.NextNonWhitespaceChar(line, nextOpOrAssignIndex) == '1')
 					{
 						int nextIndex = line.IndexOf('1', ndx);
-						if (nextIndex + 1 < line.Length && StringHelper.CharAt(line, nextIndex + 1) == ')')
+						if (nextIndex + 1 < line.Length && CodeText.NextNonWhitespaceChar(line, nextIndex + 1) == ')')
 						{
 							int closingParenIndex = line.IndexOf(')', ndx);
-							int openingParenIndex = ParenMatching.FindMatchingOpeningParen(line, closingParenIndex);
+							int openingParenIndex = Brackets.FindOpeningBracket(line, closingParenIndex);
 							if (openingParenIndex > -1)
 							{
 								string variable = line.Substring(openingParenIndex + 1, ndx - openingParenIndex - 1).Trim();
-								if (IdentifierHelper.IsValidVariableName(variable))
+								if (IdentifierHelper.IsValidIdentifier(variable))
 								{
 									if (openingParenIndex > 0 && IdentifierHelper.IsIdentifierCharacter(line[openingParenIndex - 1]))
-										line = TextHelper.ReplaceSubstring(line, openingParenIndex + 1, closingParenIndex - openingParenIndex - 1, oper + oper + variable);
+										line = StringUtils.ReplaceRange(line, openingParenIndex + 1, closingParenIndex - openingParenIndex - 1, oper + oper + variable);
 									else
-										line = TextHelper.ReplaceSubstring(line, openingParenIndex, 1 + closingParenIndex - openingParenIndex, oper + oper + variable);
+										line = StringUtils.ReplaceRange(line, openingParenIndex, 1 + closingParenIndex - openingParenIndex, oper + oper + variable);
 								}
 							}
 						}
@@ -237,7 +237,7 @@ using ClassTranslator;
 			}
 
 			int ndx2 = -1;
-			while ((ndx2 = StringHelper.IndexOfInCode(line, "++", ndx2 + 1, true)) > -1)
+			while ((ndx2 = CodeText.IndexOfOutsideLiterals(line, "++", ndx2 + 1, true)) > -1)
 			{
 				if (AppCore.move_on_flag)
 					return;
@@ -252,10 +252,10 @@ using ClassTranslator;
 					ConvertPostfixOperator(ref line, ndx2, '+', lines, lineIndex);
 			}
 
-			line = StringHelper.ReplaceAll(line, "  += 1", " += 1", true, true);
+			line = CodeText.ReplaceWordOutsideLiterals(line, "  += 1", " += 1", true, true);
 
 			ndx2 = -1;
-			while ((ndx2 = StringHelper.IndexOfInCode(line, "--", ndx2 + 1, true)) > -1)
+			while ((ndx2 = CodeText.IndexOfOutsideLiterals(line, "--", ndx2 + 1, true)) > -1)
 			{
 				if (AppCore.move_on_flag)
 					return;
@@ -270,7 +270,7 @@ using ClassTranslator;
 					ConvertPostfixOperator(ref line, ndx2, '-', lines, lineIndex);
 			}
 
-			line = StringHelper.ReplaceAll(line, "  -= 1", " -= 1", true, true);
+			line = CodeText.ReplaceWordOutsideLiterals(line, "  -= 1", " -= 1", true, true);
 		}
 
 		private void ClassifyIncrementOperator(string line, int index, out bool isPrefix, out bool isPostfix)
@@ -286,7 +286,7 @@ using ClassTranslator;
 			if (rValString.Length > 0 && IdentifierHelper.IsIdentifierStartCharacter(rValString[0]))
 			{
 				string possibleIdentifier = IdentifierHelper.GetIdentifierAt(rValString, 0);
-				if (TypeHelper.IsKeyword(possibleIdentifier))
+				if (KeywordHelper.IsVBKeyword(possibleIdentifier))
 				{
 					isPrefix = false;
 					isPostfix = true;
@@ -315,7 +315,7 @@ using ClassTranslator;
 				}
 				else
 				{
-					if (StringHelper.EndsWithAt(preceding, preceding.Length - 1, "select", true, true))
+					if (CodeText.EndsWithAtIndex(preceding, preceding.Length - 1, "select", true, true))
 					{
 						ConversionNotes.Append(LanguageConversion.AssignmentsWithinExpressions);
 						return;
@@ -323,18 +323,18 @@ using ClassTranslator;
 				}
 			}
 
-			string lValString = Methods.GetRValueString(line, index + 1, GetLValueFlags.None).Trim();
+			string lValString = Methods.GetOperandAfter(line, index + 1, OperandOptions.None).Trim();
 			if (lValString.Length > 0)
 			{
 				string rValString = line.TrimStart();
 				string expr = op + "" + op;
-				if (expr + TextHelper.FirstWord(lValString) == TextHelper.FirstWord(rValString))
+				if (expr + CodeText.FirstWord(lValString) == CodeText.FirstWord(rValString))
 				{
-					line = StringHelper.MakeLeadingWhiteSpace(line) + lValString + " " + op + "= 1";
+					line = CodeText.GetLeadingWhitespace(line) + lValString + " " + op + "= 1";
 				}
-				else if (StringHelper.SubstringEquals(rValString, 0, Keyword.Return, false, true))
+				else if (CodeText.StartsWithAtIndex(rValString, 0, VBKeywords.Return, false, true))
 				{
-					int lValIndex = TextHelper.IndexOfWholeWord(line, lValString, index);
+					int lValIndex = CodeText.IndexOfWordOutsideLiterals(line, lValString, index);
 					if (lValIndex > -1)
 					{
 						line = line.Insert(lValIndex + lValString.Length, " " + op + "= 1");
@@ -345,17 +345,17 @@ using ClassTranslator;
 				else
 				{
 					bool isOkay = false;
-					if (TextHelper.EndsWithCaseSensitive(TextHelper.FirstWord(rValString), expr + lValString) && StringHelper.CharAtOrDefault(line, index - 1) == '=')
+					if (StringUtils.EndsWithOrdinal(CodeText.FirstWord(rValString), expr + lValString) && CodeText.PreviousNonWhitespaceChar(line, index - 1) == '=')
 					{
 						isOkay = true;
 					}
 					else
 					{
-						int equalsIndex = TextHelper.IndexOfWholeWord(line, lValString, index);
+						int equalsIndex = CodeText.IndexOfWordOutsideLiterals(line, lValString, index);
 
 						if (equalsIndex > -1)
 						{
-							if (StringHelper.IndexOfWholeWord(line, lValString, 0, true) == equalsIndex)
+							if (CodeText.IndexOfWordOutsideLiterals(line, lValString, 0, true) == equalsIndex)
 							{
 								isOkay = true;
 							}
@@ -397,11 +397,11 @@ using ClassTranslator;
 				}
 			}
 
-			string lVal = Methods.GetLValueString(line, index, GetLValueFlags.None).Trim();
+			string lVal = Methods.GetOperandBefore(line, index, OperandOptions.None).Trim();
 			if (lVal.Length > 0)
 			{
-				int lValIndex = StringHelper.LastIndexOfWholeWord(line, lVal, index, true);
-				if (StringHelper.EndsWithAt(line, lValIndex - 1, "select", true, true))
+				int lValIndex = CodeText.LastIndexOfWholeWord(line, lVal, index, true);
+				if (CodeText.EndsWithAtIndex(line, lValIndex - 1, "select", true, true))
 				{
 					ConversionNotes.Append(LanguageConversion.AssignmentsWithinExpressions);
 					return;
@@ -409,32 +409,32 @@ using ClassTranslator;
 
 				string rValString = line.TrimStart();
 				string expr = op + "" + op;
-				if (TextHelper.FirstWord(lVal) + expr == TextHelper.FirstWord(rValString))
+				if (CodeText.FirstWord(lVal) + expr == CodeText.FirstWord(rValString))
 				{
-					line = TextHelper.ReplaceSubstring(line, index, 2, " " + op + "= 1");
+					line = StringUtils.ReplaceRange(line, index, 2, " " + op + "= 1");
 					return;
 				}
 
-				if (StringHelper.SubstringEquals(rValString, 0, Keyword.Return, false, true))
+				if (CodeText.StartsWithAtIndex(rValString, 0, VBKeywords.Return, false, true))
 				{
-					line = TextHelper.ReplaceSubstring(line, index, 2, " " + op + "= 1");
+					line = StringUtils.ReplaceRange(line, index, 2, " " + op + "= 1");
 					return;
 				}
 
 				if (lines != null)
 				{
 					bool isOkay = false;
-					if (lValIndex > 0 && TextHelper.EndsWithCaseSensitive(TextHelper.FirstWord(rValString), lVal + expr) && StringHelper.CharAtOrDefault(line, lValIndex - 1) == '=')
+					if (lValIndex > 0 && StringUtils.EndsWithOrdinal(CodeText.FirstWord(rValString), lVal + expr) && CodeText.PreviousNonWhitespaceChar(line, lValIndex - 1) == '=')
 					{
 						isOkay = true;
 					}
-					else if (StringHelper.SubstringEquals(rValString, 0, Keyword.While, false, true) || StringHelper.SubstringEquals(rValString, 0, Keyword.If, false, true))
+					else if (CodeText.StartsWithAtIndex(rValString, 0, VBKeywords.DoWhile, false, true) || CodeText.StartsWithAtIndex(rValString, 0, VBKeywords.If, false, true))
 					{
 						ConversionNotes.Append(LanguageConversion.AssignmentsWithinExpressions);
 					}
 					else if (lValIndex > -1)
 					{
-						if (StringHelper.IndexOfWholeWord(line, lVal, lValIndex + lVal.Length, true) == -1)
+						if (CodeText.IndexOfWordOutsideLiterals(line, lVal, lValIndex + lVal.Length, true) == -1)
 							isOkay = true;
 						else
 							ConversionNotes.Append(LanguageConversion.AssignmentsWithinExpressions);
@@ -456,14 +456,14 @@ using ClassTranslator;
 		{
 			// Adds type suffixes to hex constants that do not fit an Integer
 			int ndx = -1;
-			while ((ndx = StringHelper.IndexOf(line, "&H", ndx + 1, false)) > -1)
+			while ((ndx = CodeText.IndexOfOutsideLiterals(line, "&H", ndx + 1, false)) > -1)
 			{
 				if (AppCore.move_on_flag)
 					return;
 
 				if (ndx + 2 < line.Length)
 				{
-					if (castAdded && StringHelper.EndsWithAt(line, ndx - 1, "CInt(", true, true))
+					if (castAdded && CodeText.EndsWithAtIndex(line, ndx - 1, "CInt(", true, true))
 						break;
 
 					switch (line[ndx + 2].ToString().ToUpper())
@@ -474,10 +474,10 @@ using ClassTranslator;
 							continue;
 					}
 
-					int theLen = HexConstants.HexConstantLength(line[ndx..]);
+					int theLen = NumericLiteral.HexConstantLength(line[ndx..]);
 					if (theLen >= 10)
 					{
-						BuiltInType typeCode = HexConstants.HexIntegerType(line[ndx..(ndx + theLen)], out bool isInvalid);
+						BuiltInType typeCode = NumericLiteral.HexIntegerType(line[ndx..(ndx + theLen)], out bool isInvalid);
 						if (!isInvalid)
 						{
 							string value = "";
@@ -514,20 +514,20 @@ using ClassTranslator;
 		private void RefactorSpecialReferences(ref string line, string variableName)
 		{
 			int ndx = -1;
-			while ((ndx = StringHelper.IndexOfWholeWord(line, Keyword.OuterThis, ndx + 1, true)) > -1)
+			while ((ndx = CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.OuterThis, ndx + 1, true)) > -1)
 			{
 				if (AppCore.move_on_flag)
 					return;
 
-				int beyondInd = ndx + Keyword.OuterThis.Length;
-				ConversionMethods.UpdateWithVariableRefactoring(ref line, Keyword.OuterThis, variableName, ref ndx, ref beyondInd);
+				int beyondInd = ndx + VBKeywords.OuterThis.Length;
+				ConversionMethods.UpdateWithVariableRefactoring(ref line, VBKeywords.OuterThis, variableName, ref ndx, ref beyondInd);
 			}
 
 			ClassScope currentClass = CodeModel.Instance.CurrentClass;
 			if (currentClass == null || (currentClass.Kind != TypeKind.DotNetStructType && !currentClass.IsModule))
 			{
 				ndx = -1;
-				while ((ndx = StringHelper.IndexOfWholeWord(line, "Me", ndx + 1, true)) > -1)
+				while ((ndx = CodeText.IndexOfWordOutsideLiterals(line, "Me", ndx + 1, true)) > -1)
 				{
 					if (AppCore.move_on_flag)
 						return;
@@ -537,7 +537,7 @@ using ClassTranslator;
 			}
 
 			ndx = -1;
-			while ((ndx = StringHelper.IndexOfWholeWord(line, "DBNull.Value", ndx + 1, true)) > -1)
+			while ((ndx = CodeText.IndexOfWordOutsideLiterals(line, "DBNull.Value", ndx + 1, true)) > -1)
 			{
 				if (AppCore.move_on_flag)
 					return;
@@ -546,20 +546,20 @@ using ClassTranslator;
 			}
 
 			ndx = -1;
-			while ((ndx = StringHelper.IndexOfInCode(line, "GetType(", ndx + 1, true)) > -1)
+			while ((ndx = CodeText.IndexOfOutsideLiterals(line, "GetType(", ndx + 1, true)) > -1)
 			{
 				if (AppCore.move_on_flag)
 					return;
 				int parenIndex = line.IndexOf('(', ndx);
-				int matchingCloseParenIndex = ParenMatching.FindMatchingClosingParen(line, parenIndex);
+				int matchingCloseParenIndex = Brackets.FindClosingBracket(line, parenIndex);
 				if (matchingCloseParenIndex > -1)
 				{
 					int beyondInd = matchingCloseParenIndex + 1;
 					int startIndex;
-					if (IdentifierHelper.LiesBeforeLeadingDot(line, ndx))
+					if (IdentifierHelper.HasQualifier(line, ndx))
 					{
-						string before = IdentifierHelper.GetWordBeforeLeadingDot(line, ndx - 1 - 1);
-						startIndex = TextHelper.LastIndexOfWholeWord(line, before, ndx);
+						string before = IdentifierHelper.ParseQualifiedNameBefore(line, ndx - 1 - 1);
+						startIndex = CodeText.LastIndexOfWholeWord(line, before, ndx);
 					}
 					else
 					{
@@ -570,16 +570,16 @@ using ClassTranslator;
 				}
 			}
 			ndx = -1;
-			while ((ndx = StringHelper.IndexOfInCode(line, "Cursor", ndx + 1, true)) > -1)
+			while ((ndx = CodeText.IndexOfOutsideLiterals(line, "Cursor", ndx + 1, true)) > -1)
 			{
 				if (AppCore.move_on_flag)
 					return;
 				int beyondInd = ndx + "Cursor".Length;
 				int startIndex;
-				if (IdentifierHelper.LiesBeforeLeadingDot(line, ndx))
+				if (IdentifierHelper.HasQualifier(line, ndx))
 				{
-					string before = IdentifierHelper.GetWordBeforeLeadingDot(line, ndx - 1 - 1);
-					startIndex = TextHelper.LastIndexOfWholeWord(line, before, ndx);
+					string before = IdentifierHelper.ParseQualifiedNameBefore(line, ndx - 1 - 1);
+					startIndex = CodeText.LastIndexOfWholeWord(line, before, ndx);
 				}
 				else
 				{
@@ -593,18 +593,18 @@ using ClassTranslator;
 
 		private void ConvertLockStatement(ref string line)
 		{
-			line = StringHelper.ReplaceWholeWord(line, "lock", Keyword.SyncLock, false, true);
+			line = CodeText.ReplaceWordOutsideLiterals(line, "lock", VBKeywords.SyncLock, false, true);
 			int parenInd = line.IndexOf('(');
 			if (parenInd > -1)
 			{
-				int mateInd = ParenMatching.FindMatchingClosingParen(line, parenInd);
+				int mateInd = Brackets.FindClosingBracket(line, parenInd);
 				if (mateInd > -1)
 				{
 					line = line.Remove(mateInd, 1);
 					if (line[parenInd - 1] == ' ')
 						line = line.Remove(parenInd, 1);
 					else
-						line = TextHelper.ReplaceChar(line, parenInd, ' ');
+						line = StringUtils.ReplaceCharAt(line, parenInd, ' ');
 				}
 			}
 		}
@@ -613,15 +613,15 @@ using ClassTranslator;
 		{
 			linesAdded = false;
 			int ndx = -2;
-			while ((ndx = StringHelper.IndexOf(line, "??", ndx + 2, true)) > -1)
+			while ((ndx = CodeText.IndexOfOutsideLiterals(line, "??", ndx + 2, true)) > -1)
 			{
 				if (AppCore.move_on_flag)
 					return;
 
-				string lValString = Methods.GetLValueString(line, ndx, GetLValueFlags.None).Trim();
+				string lValString = Methods.GetOperandBefore(line, ndx, OperandOptions.None).Trim();
 				if (lValString.Length > 0)
 				{
-					string rValString = Methods.GetRValueString(line, ndx + 1, GetLValueFlags.None).Trim();
+					string rValString = Methods.GetOperandAfter(line, ndx + 1, OperandOptions.None).Trim();
 					if (rValString.Length > 0)
 					{
 						if (line[ndx + 2] != ' ')
@@ -635,46 +635,46 @@ using ClassTranslator;
 						else
 							lValStringWithPossibleParens = lValString;
 
-						int lValInd = TextHelper.LastIndexOfWholeWord(line, lValString, ndx);
+						int lValInd = CodeText.LastIndexOfWholeWord(line, lValString, ndx);
 						var curLineCategory = Methods.IdentifyLineCategory(line);
 						if (!rValString.StartsWith('(') || !Methods.RValCoversEntireExpression(rValString))
 						{
-							if (ExtractAssignmentsWithinExpressions && curLineCategory == _g1535.OtherLine && TextHelper.StartsWithOrdinal(rValString, "throw ") && lValInd > 0 && StringHelper.CharAtOrDefault(line, lValInd - 1) == '=')
+							if (ExtractAssignmentsWithinExpressions && curLineCategory == InsertionPoint.OtherLine && StringUtils.StartsWithOrdinal(rValString, "throw ") && lValInd > 0 && CodeText.PreviousNonWhitespaceChar(line, lValInd - 1) == '=')
 							{
 								int equalsInd = line.LastIndexOf('=', lValInd - 1);
-								if (!Methods.IsExprChar(StringHelper.CharAtOrDefault(line, equalsInd - 1)))
+								if (!Methods.IsOperatorChar(CodeText.PreviousNonWhitespaceChar(line, equalsInd - 1)))
 								{
 									string newLVal = line[0..equalsInd].Trim();
-									string ws = StringHelper.MakeLeadingWhiteSpace(line);
+									string ws = CodeText.GetLeadingWhitespace(line);
 									if (lValString.EndsWith(')'))
 									{
 										string lvalue = CodeFormatting.NextTempName;
 										lines.Insert(lineIndex + 1, ws + "var " + lvalue + " = " + lValString + ";");
 										lines.Insert(lineIndex + 2, ws + "if (" + lvalue + " != Nothing)");
-										lines.Insert(lineIndex + 3, ws + CodeFormatting.Tab + newLVal + " = " + lvalue + ";");
+										lines.Insert(lineIndex + 3, ws + CodeFormatting.IndentString + newLVal + " = " + lvalue + ";");
 										lines.Insert(lineIndex + 4, ws + "else");
-										lines.Insert(lineIndex + 5, ws + CodeFormatting.Tab + rValString + ";");
+										lines.Insert(lineIndex + 5, ws + CodeFormatting.IndentString + rValString + ";");
 									}
 									else
 									{
 										lines.Insert(lineIndex + 1, ws + "if (" + lValString + " != Nothing)");
-										lines.Insert(lineIndex + 2, ws + CodeFormatting.Tab + newLVal + " = " + lValString + ";");
+										lines.Insert(lineIndex + 2, ws + CodeFormatting.IndentString + newLVal + " = " + lValString + ";");
 										lines.Insert(lineIndex + 3, ws + "else");
-										lines.Insert(lineIndex + 4, ws + CodeFormatting.Tab + rValString + ";");
+										lines.Insert(lineIndex + 4, ws + CodeFormatting.IndentString + rValString + ";");
 									}
 									linesAdded = true;
 									return;
 								}
 							}
-							line = StringHelper.ReplaceAll(line, lValString + " ?? " + rValString, "If(" + lValString + ", " + rValString + ")", true, true);
+							line = CodeText.ReplaceWordOutsideLiterals(line, lValString + " ?? " + rValString, "If(" + lValString + ", " + rValString + ")", true, true);
 						}
 						else
 						{
 							string tempVarName = "";
-							bool isOperatorStatement = curLineCategory != _g1535.SwitchBlock && curLineCategory != _g1535.DoWhileBlock && curLineCategory != _g1535.OtherBlock;
+							bool isOperatorStatement = curLineCategory != InsertionPoint.SwitchBlock && curLineCategory != InsertionPoint.DoWhileBlock && curLineCategory != InsertionPoint.OtherBlock;
 
 							// a call could have side effects, so its value is stored once:
-							if (lValString.EndsWith(')') && ParenMatching.FindMatchingOpeningParen(lValString, lValString.Length - 1) != 0 && output != null && isOperatorStatement)
+							if (lValString.EndsWith(')') && Brackets.FindOpeningBracket(lValString, lValString.Length - 1) != 0 && output != null && isOperatorStatement)
 							{
 								tempVarName = CodeFormatting.NextTempName;
 								string precedingLine = tempVarName + " = " + lValString + ";";
@@ -689,7 +689,7 @@ using ClassTranslator;
 								Methods.InsertPrecedingLine(ref line, curLineCategory, output, csInit, lines, lineIndex, out _, this, precedingLine, phase1);
 							}
 
-							bool needsParens = lValInd > 0 && StringHelper.CharAtOrDefault(line, lValInd - 1) == ':';
+							bool needsParens = lValInd > 0 && CodeText.PreviousNonWhitespaceChar(line, lValInd - 1) == ':';
 
 							string csTypeNullable;
 							if (TypeResolver.GetTypeExpressionIsOf(lValString, out string expressionType, out string typeText, out _, false, false) && typeText.Length > 0 && Types.IsClrValueType(expressionType) && TypeResolver.SuitableBuiltInType(expressionType) != BuiltInType.String)
@@ -701,17 +701,17 @@ using ClassTranslator;
 							}
 							else if (tempVarName.Length > 0)
 							{
-								csTypeNullable = "(" + tempVarName + " != " + TypeHelper.Nothing + ") ? " + tempVarName + " : " + rValString;
+								csTypeNullable = "(" + tempVarName + " != " + ClassTranslator.TypeHelper.Nothing + ") ? " + tempVarName + " : " + rValString;
 							}
 							else
 							{
-								csTypeNullable = "(" + lValStringWithPossibleParens + " != " + TypeHelper.Nothing + ") ? " + lValString + " : " + rValString;
+								csTypeNullable = "(" + lValStringWithPossibleParens + " != " + ClassTranslator.TypeHelper.Nothing + ") ? " + lValString + " : " + rValString;
 							}
 
 							if (needsParens)
 								csTypeNullable = "(" + csTypeNullable + ")";
 
-							line = StringHelper.ReplaceAll(line, lValString + " ?? " + rValString, csTypeNullable, false, true);
+							line = CodeText.ReplaceWordOutsideLiterals(line, lValString + " ?? " + rValString, csTypeNullable, false, true);
 						}
 						ConversionState.CurrentLine = line;
 						continue;

@@ -18,12 +18,6 @@ internal static class _g353
         PostConversionAction.RevertSubstitutions();
         LambdaConverter.Reset();
         _g1041._g1055();
-        _g125();
+        _g1892.ResetTempNames();
     }
-
-    // start or end of a type
-    internal static void _g125() => _g355();
-
-    // start or end of a method: temporary variable names start again
-    internal static void _g355() => _g1892.ResetTempNames();
 }

@@ -60,7 +60,7 @@ internal sealed partial class ClassScope
 
     public void SetBaseType(string name, string nameWithArity, string typeArguments)
     {
-        List<string> arguments = typeArguments.Length > 0 ? [.. _g921._g929(typeArguments)] : [];
+        List<string> arguments = typeArguments.Length > 0 ? [.. GenericsHelper.GetTypeArgumentList(typeArguments)] : [];
         BaseType = new BaseTypeReference(CodeHelper.QualifyTypeName(name), name, typeArguments, arguments);
     }
 

@@ -39,7 +39,7 @@ internal static class DeclarationParser
         string text = line.Trim();
         while (text.StartsWith('['))
         {
-            int closeIndex = _g327._g332(text, 0);
+            int closeIndex = Brackets.FindClosingBracket(text, 0);
             if (closeIndex == -1)
             {
                 break;
@@ -52,7 +52,7 @@ internal static class DeclarationParser
     private static string LeadingWord(string text)
     {
         int end = 0;
-        while (end < text.Length && _g947._g949(text[end]))
+        while (end < text.Length && IdentifierHelper.IsIdentifierCharacter(text[end]))
         {
             end++;
         }
@@ -65,7 +65,7 @@ internal static class DeclarationParser
         int index = 0;
         if (text.StartsWith('('))
         {
-            index = _g327._g332(text, 0) + 1;
+            index = Brackets.FindClosingBracket(text, 0) + 1;
             if (index == 0)
             {
                 return 0;
@@ -73,19 +73,19 @@ internal static class DeclarationParser
         }
         else
         {
-            while (index < text.Length && (_g947._g949(text[index]) || text[index] == '.' || text[index] == ':' || text[index] == '@'))
+            while (index < text.Length && (IdentifierHelper.IsIdentifierCharacter(text[index]) || text[index] == '.' || text[index] == ':' || text[index] == '@'))
             {
                 index++;
             }
-            if (index < text.Length && (text[index] == '<' || _g1465.Copyright_LorriVik_g1481(text, index, "(Of ", false, true)))
+            if (index < text.Length && (text[index] == '<' || CodeText.StartsWithAtIndex(text, index, "(Of ", false, true)))
             {
-                int closeIndex = _g327._g332(text, index);
+                int closeIndex = Brackets.FindClosingBracket(text, index);
                 if (closeIndex == -1)
                 {
                     return index;
                 }
                 index = closeIndex + 1;
-                while (index < text.Length && text[index] == '.' || index < text.Length && _g947._g949(text[index]) && text[index - 1] != '>')
+                while (index < text.Length && text[index] == '.' || index < text.Length && IdentifierHelper.IsIdentifierCharacter(text[index]) && text[index - 1] != '>')
                 {
                     index++;
                 }
@@ -95,7 +95,7 @@ internal static class DeclarationParser
         {
             if (text[index] == '[' || text[index] == '(')
             {
-                int closeIndex = _g327._g332(text, index);
+                int closeIndex = Brackets.FindClosingBracket(text, index);
                 if (closeIndex == -1 || text.Substring(index + 1, closeIndex - index - 1).Trim(',', ' ').Length > 0)
                 {
                     break;
@@ -114,7 +114,7 @@ internal static class DeclarationParser
         while (index < text.Length)
         {
             int start = index;
-            while (index < text.Length && (_g947._g949(text[index]) || text[index] == '@'))
+            while (index < text.Length && (IdentifierHelper.IsIdentifierCharacter(text[index]) || text[index] == '@'))
             {
                 index++;
             }
@@ -122,9 +122,9 @@ internal static class DeclarationParser
             {
                 return start > 0 ? start - 1 : 0;
             }
-            if (index < text.Length && (text[index] == '<' || _g1465.Copyright_LorriVik_g1481(text, index, "(Of ", false, true)))
+            if (index < text.Length && (text[index] == '<' || CodeText.StartsWithAtIndex(text, index, "(Of ", false, true)))
             {
-                int closeIndex = _g327._g332(text, index);
+                int closeIndex = Brackets.FindClosingBracket(text, index);
                 if (closeIndex > -1 && closeIndex + 1 < text.Length && text[closeIndex + 1] == '.')
                 {
                     index = closeIndex + 2;
@@ -347,15 +347,15 @@ internal static class DeclarationParser
     {
         string text = line.TrimEnd();
         Declaration declaration = Parse(text);
-        return text.EndsWith(';') || text.EndsWith('}') || _g1465._g1504(text, "=>", 0) > -1 || declaration != null && (declaration.Modifiers.Contains("abstract") || declaration.Modifiers.Contains("extern") || OriginalLineEndsDeclaration(GetMemberName(text)));
+        return text.EndsWith(';') || text.EndsWith('}') || CodeText.IndexOfOutsideLiterals(text, "=>", 0) > -1 || declaration != null && (declaration.Modifiers.Contains("abstract") || declaration.Modifiers.Contains("extern") || OriginalLineEndsDeclaration(GetMemberName(text)));
     }
 
     private static bool OriginalLineEndsDeclaration(string memberName)
     {
         string original = _g18._g20;
-        _g358._g367(ref original, out _);
+        Comments.SplitTrailingComment(ref original, out _);
         original = original.TrimEnd();
-        return memberName.Length > 0 && original.EndsWith(';') && _g1465._g1507(original, memberName, 0, true) > -1;
+        return memberName.Length > 0 && original.EndsWith(';') && CodeText.IndexOfWordOutsideLiterals(original, memberName, 0, true) > -1;
     }
 
     /// <summary>A method header met while another member is open (a local function).</summary>
@@ -378,7 +378,7 @@ internal static class DeclarationParser
 
     public static void RecordOperator(string line) => knownOperators.Add(OperatorKey(line));
 
-    private static string OperatorKey(string line) => _g2614.Instance._g1253 + ":" + _g1432.Copyright_LorriVik_g1436(StripAttributes(line));
+    private static string OperatorKey(string line) => _g2614.Instance._g1253 + ":" + StringUtils.RemoveWhitespace(StripAttributes(line));
 
     /// <summary>Definition part of a partial method (the implementation part is registered).</summary>
     public static bool ShouldSkipMethod(string line, bool isFollowedByBlock) => IsPartialDefinition(line, isFollowedByBlock);
@@ -389,7 +389,7 @@ internal static class DeclarationParser
     private static bool IsPartialDefinition(string line, bool isFollowedByBlock)
     {
         Declaration declaration = Parse(line);
-        return declaration != null && declaration.Modifiers.Contains("partial") && !isFollowedByBlock && _g1465._g1504(line, "=>", 0) == -1 && !line.TrimEnd().EndsWith('}');
+        return declaration != null && declaration.Modifiers.Contains("partial") && !isFollowedByBlock && CodeText.IndexOfOutsideLiterals(line, "=>", 0) == -1 && !line.TrimEnd().EndsWith('}');
     }
 
     /// <summary>The header ends with `{` (its block opens on this line).</summary>
@@ -401,17 +401,17 @@ internal static class DeclarationParser
     public static bool _g649(string line, int index)
     {
         int after = index + "await".Length;
-        if (after >= line.Length || !char.IsWhiteSpace(line[after]) || index > 0 && _g947._g949(line[index - 1]))
+        if (after >= line.Length || !char.IsWhiteSpace(line[after]) || index > 0 && IdentifierHelper.IsIdentifierCharacter(line[index - 1]))
         {
             return false;
         }
-        char next = _g1465._g1520(line, after);
-        return next != '=' && next != ';' && next != ',' && next != ')' && next != '.' && next != '\0' || _g1465.Copyright_LorriVik_g1481(line, after, "==", true, true);
+        char next = CodeText.NextNonWhitespaceChar(line, after);
+        return next != '=' && next != ';' && next != ',' && next != ')' && next != '.' && next != '\0' || CodeText.StartsWithAtIndex(line, after, "==", true, true);
     }
 
     public static bool IsExpressionBodied(string header, out int arrowIndex)
     {
-        arrowIndex = _g1465._g1504(header, "=>", 0);
+        arrowIndex = CodeText.IndexOfOutsideLiterals(header, "=>", 0);
         return arrowIndex > -1;
     }
 
@@ -445,11 +445,11 @@ internal static class DeclarationParser
     /// <summary>Name after a type keyword (C# or VB: class/Class, struct/Structure, interface/Interface, enum/Enum).</summary>
     private static string GetTypeName(string line, string keyword, string vbKeyword)
     {
-        int index = _g1465._g1507(line, keyword, 0, true);
+        int index = CodeText.IndexOfWordOutsideLiterals(line, keyword, 0, true);
         string found = keyword;
         if (index == -1)
         {
-            index = _g1465._g1507(line, vbKeyword, 0, true);
+            index = CodeText.IndexOfWordOutsideLiterals(line, vbKeyword, 0, true);
             found = vbKeyword;
         }
         if (index == -1)
@@ -489,7 +489,7 @@ internal static class DeclarationParser
     public static string _g625(string line)
     {
         // the converter asks after turning the modifiers into VB ("Private event x y"): the event clause decides
-        int eventIndex = _g1465._g1507(line, "event", 0, true);
+        int eventIndex = CodeText.IndexOfWordOutsideLiterals(line, "event", 0, true);
         GetEventTypeAndName(eventIndex > -1 ? line.Substring(eventIndex) : line, out _, out string eventName);
         return eventName;
     }
@@ -511,7 +511,7 @@ internal static class DeclarationParser
     public static List<string> SplitTypeParameters(string list)
     {
         List<string> names = [];
-        foreach (string item in _g1465.Copyright_LorriVik_g1501(list, ',', true))
+        foreach (string item in CodeText.SplitAtTopLevel(list, ',', true))
         {
             string name = StripAttributes(item);
             if (LeadingWord(name) is "in" or "out")
@@ -529,7 +529,7 @@ internal static class DeclarationParser
         typeParameters = null;
         constraints = null;
         string text = line;
-        int whereIndex = _g1465._g1507(text, "where", 0, true);
+        int whereIndex = CodeText.IndexOfWordOutsideLiterals(text, "where", 0, true);
         if (whereIndex > -1)
         {
             constraints = [];
@@ -539,7 +539,7 @@ internal static class DeclarationParser
                 if (colonIndex > 0)
                 {
                     List<string> parts = [];
-                    foreach (string part in _g1465.Copyright_LorriVik_g1501(clause.Substring(colonIndex + 1).Trim().TrimEnd('{', ';', ' '), ',', true))
+                    foreach (string part in CodeText.SplitAtTopLevel(clause.Substring(colonIndex + 1).Trim().TrimEnd('{', ';', ' '), ',', true))
                     {
                         parts.Add(part.Trim());
                     }
@@ -556,7 +556,7 @@ internal static class DeclarationParser
         string after = declaration.Name.Length > 0 ? declaration.After.TrimStart() : "";
         if (after.StartsWith('<'))
         {
-            int closeIndex = _g327._g332(after, 0);
+            int closeIndex = Brackets.FindClosingBracket(after, 0);
             if (closeIndex > 0)
             {
                 typeParameters = SplitTypeParameters(after.Substring(1, closeIndex - 1));
@@ -590,20 +590,20 @@ internal static class DeclarationParser
             return;
         }
         string after = declaration.After;
-        int colonIndex = _g1465._g1504(after, ":", 0);
-        if (colonIndex == -1 || _g1465._g1507(after.Substring(0, colonIndex), "where", 0, true) > -1)
+        int colonIndex = CodeText.IndexOfOutsideLiterals(after, ":", 0);
+        if (colonIndex == -1 || CodeText.IndexOfWordOutsideLiterals(after.Substring(0, colonIndex), "where", 0, true) > -1)
         {
             return; // no base list: a colon after `where` is a constraint's
         }
         string list = after.Substring(colonIndex + 1);
-        int whereIndex = _g1465._g1507(list, "where", 0, true);
+        int whereIndex = CodeText.IndexOfWordOutsideLiterals(list, "where", 0, true);
         if (whereIndex > -1)
         {
             list = list.Substring(0, whereIndex);
         }
         baseTypes = [];
         interfaceNames = [];
-        foreach (string item in _g1465.Copyright_LorriVik_g1501(list.Trim().TrimEnd('{', ' '), ',', true))
+        foreach (string item in CodeText.SplitAtTopLevel(list.Trim().TrimEnd('{', ' '), ',', true))
         {
             string entry = item.Trim();
             int parenIndex = entry.IndexOf('(');
@@ -615,8 +615,8 @@ internal static class DeclarationParser
             {
                 continue;
             }
-            _g1536._g1578(entry, out string name, out string typeArguments, out _);
-            List<string> arguments = typeArguments.Length > 0 ? [.. _g921._g929(typeArguments)] : [];
+            _g1536.SplitTypeName(entry, out string name, out string typeArguments, out _);
+            List<string> arguments = typeArguments.Length > 0 ? [.. GenericsHelper.GetTypeArgumentList(typeArguments)] : [];
             BaseTypeReference reference = new(CodeHelper.QualifyTypeName(name), name, typeArguments, arguments);
             baseTypes.Add(reference);
             if (kind == _g378.ClassType && baseTypes.Count == 1 && !_g654(name, arguments.Count) && !LooksLikeInterfaceName(name))
@@ -649,7 +649,7 @@ internal static class DeclarationParser
     /// <summary>A type name of the declared type (`class Foo(int x)`): a primary constructor, which VB lacks.</summary>
     public static void _g592(string line, string typeName)
     {
-        int nameIndex = _g1465._g1507(line, typeName, 0, true);
+        int nameIndex = CodeText.IndexOfWordOutsideLiterals(line, typeName, 0, true);
         if (nameIndex == -1)
         {
             return;
@@ -657,7 +657,7 @@ internal static class DeclarationParser
         string after = line.Substring(nameIndex + typeName.Length).TrimStart();
         if (after.StartsWith('<'))
         {
-            after = after.Substring(_g327._g332(after, 0) + 1).TrimStart();
+            after = after.Substring(Brackets.FindClosingBracket(after, 0) + 1).TrimStart();
         }
         if (after.StartsWith('('))
         {
@@ -671,7 +671,7 @@ internal static class DeclarationParser
     public static int _g633(string header)
     {
         // an operator's parameter list is the first '(' after the operator token ("operator <(", "operator !(")
-        int operatorIndex = _g1465._g1507(header, "operator", 0, true);
+        int operatorIndex = CodeText.IndexOfWordOutsideLiterals(header, "operator", 0, true);
         if (operatorIndex > -1 && (operatorIndex == 0 || header[operatorIndex - 1] != '@'))
             return header.IndexOf('(', operatorIndex);
         int depth = 0;
@@ -698,7 +698,7 @@ internal static class DeclarationParser
                     return -1;
                 }
             }
-            else if (current == '(' && depth <= 0 && index > 0 && (_g947._g949(header[index - 1]) || header[index - 1] == '>') && !_g1465.Copyright_LorriVik_g1481(header, index + 1, "Of ", false, true))
+            else if (current == '(' && depth <= 0 && index > 0 && (IdentifierHelper.IsIdentifierCharacter(header[index - 1]) || header[index - 1] == '>') && !CodeText.StartsWithAtIndex(header, index + 1, "Of ", false, true))
             {
                 return index;
             }
@@ -711,18 +711,18 @@ internal static class DeclarationParser
     public static int IndexOfMethodEndParen(string header)
     {
         int openIndex = _g633(header);
-        return openIndex == -1 ? -1 : _g327._g332(header, openIndex);
+        return openIndex == -1 ? -1 : Brackets.FindClosingBracket(header, openIndex);
     }
 
     private static List<string> ParameterItems(string line, bool isIndexer)
     {
-        int openIndex = isIndexer ? line.IndexOf('[', Math.Max(0, _g1465._g1507(line, "this", 0, true))) : _g633(line);
-        int closeIndex = openIndex > -1 ? _g327._g332(line, openIndex) : -1;
+        int openIndex = isIndexer ? line.IndexOf('[', Math.Max(0, CodeText.IndexOfWordOutsideLiterals(line, "this", 0, true))) : _g633(line);
+        int closeIndex = openIndex > -1 ? Brackets.FindClosingBracket(line, openIndex) : -1;
         if (closeIndex <= openIndex + 1)
         {
             return [];
         }
-        List<string> items = _g1465.Copyright_LorriVik_g1501(line.Substring(openIndex + 1, closeIndex - openIndex - 1), ',', true);
+        List<string> items = CodeText.SplitAtTopLevel(line.Substring(openIndex + 1, closeIndex - openIndex - 1), ',', true);
         items.RemoveAll(item => item.Trim().Length == 0);
         return items;
     }
@@ -732,7 +732,7 @@ internal static class DeclarationParser
     {
         string text = StripAttributes(parameter);
         defaultValue = "";
-        int equalsIndex = _g1465._g1504(text, "=", 0);
+        int equalsIndex = CodeText.IndexOfOutsideLiterals(text, "=", 0);
         if (equalsIndex > -1)
         {
             defaultValue = text.Substring(equalsIndex + 1).Trim();
@@ -755,7 +755,7 @@ internal static class DeclarationParser
         name = typeLength < text.Length ? text.Substring(typeLength).Trim() : isLambda ? text : "";
         isVoidPointer = type.StartsWith("void*", StringComparison.Ordinal);
         isNullable = type.EndsWith('?');
-        _g1536._g1578(type, out typeName, out typeArguments, out arraySuffix);
+        _g1536.SplitTypeName(type, out typeName, out typeArguments, out arraySuffix);
     }
 
     /// <summary>Parameter record of one C# parameter, or null for an empty item.</summary>
@@ -778,7 +778,7 @@ internal static class DeclarationParser
         foreach (string item in items)
         {
             string text = StripAttributes(item);
-            if (_g1465._g1504(text, "=", 0) == -1 && LeadingWord(text) != "params")
+            if (CodeText.IndexOfOutsideLiterals(text, "=", 0) == -1 && LeadingWord(text) != "params")
             {
                 minParameters++;
             }
@@ -811,12 +811,12 @@ internal static class DeclarationParser
         bool firstIsGeneric = IsGenericPart(firstPart); // callers give (generic, array) or (array, generic)
         string genericPart = firstIsGeneric ? firstPart : IsGenericPart(secondPart) ? secondPart : "";
         string arrayPart = firstIsGeneric ? secondPart : genericPart.Length > 0 ? firstPart : firstPart + secondPart;
-        string arrayKey = _g1536._g1612(arrayPart);
+        string arrayKey = _g1536.ConvertArrayRank(arrayPart);
         if (isGenericParameter)
         {
             return (methodIndex > -1 ? "M" + methodIndex : "T" + typeIndex) + arrayKey;
         }
-        return _g2108._g2123(typeName) + _g1432.Copyright_LorriVik_g1436(genericPart) + arrayKey;
+        return _g2108._g2123(typeName) + StringUtils.RemoveWhitespace(genericPart) + arrayKey;
     }
 
     // accessors
@@ -844,7 +844,7 @@ internal static class DeclarationParser
             {
                 depth--;
             }
-            else if (depth == 1 && _g947._g949(current) && (index == 0 || !_g947._g949(text[index - 1])))
+            else if (depth == 1 && IdentifierHelper.IsIdentifierCharacter(current) && (index == 0 || !IdentifierHelper.IsIdentifierCharacter(text[index - 1])))
             {
                 string word = LeadingWord(text.Substring(index));
                 hasGetter |= word == "get";
@@ -880,7 +880,7 @@ internal static class DeclarationParser
         {
             return false;
         }
-        int openLine = _g1536.Copyright_LorriVik_g1591(lines, lineIndex + 1, true);
+        int openLine = _g1536.NextCodeLine(lines, lineIndex + 1, true);
         if (openLine == -1 || !lines[openLine].Trim().StartsWith('{'))
         {
             return false;
@@ -938,7 +938,7 @@ internal static class DeclarationParser
             return;
         }
         string pattern = text.Substring(4).Trim();
-        int whenIndex = _g1465._g1507(pattern, "when", 0, true);
+        int whenIndex = CodeText.IndexOfWordOutsideLiterals(pattern, "when", 0, true);
         if (whenIndex > -1)
         {
             pattern = pattern.Substring(0, whenIndex).Trim();

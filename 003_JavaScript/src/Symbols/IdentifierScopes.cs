@@ -72,7 +72,7 @@ internal class IdentifierScopeStack
             IdentifierScopeStack copy = (IdentifierScopeStack)MemberwiseClone();
             copy._identifiers = [.. _identifiers];
             copy._inferredTypes = new Dictionary<int, string>(_inferredTypes);
-            copy.Scopes = _g356._g357(Scopes, scope => scope.Copy);
+            copy.Scopes = CopyHelper.Clone(Scopes, scope => scope.Copy);
             return copy;
         }
     }

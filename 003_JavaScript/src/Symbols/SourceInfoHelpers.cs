@@ -44,8 +44,6 @@ internal static class CodeHelper
         ClassScope type = SymbolTable.Instance.FindTypeByName(name);
         return type == null ? name : type.FullName;
     }
-
-    public static void SplitTypeName(string typeText, out string typeName, out string typeArguments, out string arraySuffix) => _g1536._g1578(typeText, out typeName, out typeArguments, out arraySuffix);
 }
 
 /// <summary>Pre-pass line normalisation.</summary>
@@ -56,21 +54,21 @@ internal static class LinePreprocessor
         string text = line.TrimStart();
         while (text.StartsWith('['))
         {
-            int closeIndex = _g327._g332(text, 0);
+            int closeIndex = Brackets.FindClosingBracket(text, 0);
             if (closeIndex == -1)
             {
                 break;
             }
             text = text.Substring(closeIndex + 1).TrimStart();
         }
-        line = _g1465.Copyright_LorriVik_g1476(line) + text;
+        line = CodeText.GetLeadingWhitespace(line) + text;
     }
 
     /// <summary>Drop `global::` qualifiers and tabs inside the line.</summary>
     public static void NormalizeLine(ref string line)
     {
-        string indent = _g1465.Copyright_LorriVik_g1476(line);
-        line = indent + _g1465._g1500(line.Substring(indent.Length), "global::", "", true, true).Replace('\t', ' ');
+        string indent = CodeText.GetLeadingWhitespace(line);
+        line = indent + CodeText.ReplaceWordOutsideLiterals(line.Substring(indent.Length), "global::", "", true, true).Replace('\t', ' ');
     }
 
     /// <summary>Replace `using` alias names by their targets.</summary>
@@ -78,9 +76,9 @@ internal static class LinePreprocessor
     {
         foreach (KeyValuePair<string, string> alias in aliases)
         {
-            if (_g1465._g1507(line, alias.Key, 0, true) > -1)
+            if (CodeText.IndexOfWordOutsideLiterals(line, alias.Key, 0, true) > -1)
             {
-                line = _g1465._g1500(line, alias.Key, alias.Value, true, true);
+                line = CodeText.ReplaceWordOutsideLiterals(line, alias.Key, alias.Value, true, true);
             }
         }
     }
@@ -92,7 +90,7 @@ internal static class LinePreprocessor
         while (OpenBrackets(line) > 0 && nextIndex < lines.Count)
         {
             string nextLine = lines[nextIndex];
-            _g358._g367(ref nextLine, out string nextComment);
+            Comments.SplitTrailingComment(ref nextLine, out string nextComment);
             line = line.TrimEnd() + " " + nextLine.Trim();
             comment += nextComment;
             lines[nextIndex] = "ignore";
@@ -114,7 +112,7 @@ internal static class LinePreprocessor
     public static void StripEnumAttributes(ref string line, out bool hadAttributes)
     {
         string original = line;
-        List<string> members = _g1465.Copyright_LorriVik_g1501(line, ',', false);
+        List<string> members = CodeText.SplitAtTopLevel(line, ',', false);
         for (int index = 0; index < members.Count; index++)
         {
             string member = members[index];
@@ -141,19 +139,19 @@ internal static class LinePreparer
         for (int index = 0; index < lines.Count; index++)
         {
             string line = lines[index];
-            string indent = _g1465.Copyright_LorriVik_g1476(line);
+            string indent = CodeText.GetLeadingWhitespace(line);
             string code = line.Trim();
-            _g358._g367(ref code, out string comment);
+            Comments.SplitTrailingComment(ref code, out string comment);
             code = code.Trim();
-            if (code.Length > 1 && code.EndsWith('{') && _g327._g332(code, code.Length - 1) == -1 && _g1465._g1504(code, "{", 0) == code.Length - 1)
+            if (code.Length > 1 && code.EndsWith('{') && Brackets.FindClosingBracket(code, code.Length - 1) == -1 && CodeText.IndexOfOutsideLiterals(code, "{", 0) == code.Length - 1)
             {
                 lines[index] = indent + code.Substring(0, code.Length - 1).TrimEnd() + comment;
                 lines.Insert(index + 1, indent + "{");
             }
             else if (code.Length > 1 && code.Contains('{') && DeclarationParser.Categorize(code, false, "", false, out _) is StatementType.ClassHeader or StatementType.StructureHeader or StatementType.InterfaceHeader or StatementType.EnumHeader or StatementType.NamespaceStatement or StatementType.ConstructorMethodHeader or StatementType.StandardMethodHeader or StatementType.OperatorMethodHeader)
             {
-                int braceIndex = _g1465._g1504(code, "{", 0);
-                int closeIndex = _g327._g332(code, braceIndex);
+                int braceIndex = CodeText.IndexOfOutsideLiterals(code, "{", 0);
+                int closeIndex = Brackets.FindClosingBracket(code, braceIndex);
                 string body = code.Substring(braceIndex + 1, (closeIndex > -1 ? closeIndex : code.Length) - braceIndex - 1).Trim();
                 lines[index] = indent + code.Substring(0, braceIndex).TrimEnd() + comment;
                 lines.Insert(index + 1, indent + "{");
@@ -260,7 +258,7 @@ internal static class FieldNormalizer
     public static void Normalize(ref string line)
     {
         LinePreprocessor.RemoveAttributes(ref line);
-        string indent = _g1465.Copyright_LorriVik_g1476(line);
+        string indent = CodeText.GetLeadingWhitespace(line);
         string[] words = line.Trim().TrimEnd(';', ' ').Split(' ');
         List<string> kept = [];
         bool inModifiers = true;
@@ -282,30 +280,30 @@ internal static class InitializerHelper
     /// <summary>Register the fields the line declares (the types as VB names).</summary>
     public static void Process(ref string line, bool isClassLevel)
     {
-        List<string> declarators = _g1465.Copyright_LorriVik_g1501(line, ',', true);
+        List<string> declarators = CodeText.SplitAtTopLevel(line, ',', true);
         if (declarators.Count == 0 || !isClassLevel)
         {
             return;
         }
         string typeText = DeclarationParser.GetReturnType(StripInitializer(declarators[0]));
-        bool isStatic = _g1465._g1507(line, "static", 0, true) > -1;
-        bool isConstant = _g1465._g1507(line, "const", 0, true) > -1;
-        _g1536._g1578(typeText, out string typeName, out string typeArguments, out string arraySuffix);
-        string vbTypeArguments = typeArguments.Length > 0 ? _g921.Copyright_LorriVik_g936(typeArguments) : "";
+        bool isStatic = CodeText.IndexOfWordOutsideLiterals(line, "static", 0, true) > -1;
+        bool isConstant = CodeText.IndexOfWordOutsideLiterals(line, "const", 0, true) > -1;
+        _g1536.SplitTypeName(typeText, out string typeName, out string typeArguments, out string arraySuffix);
+        string vbTypeArguments = typeArguments.Length > 0 ? GenericsHelper.ConvertGenericArgumentSyntax(typeArguments) : "";
         for (int index = 0; index < declarators.Count; index++)
         {
             string declarator = StripInitializer(declarators[index]);
             string name = index == 0 ? DeclarationParser.GetMemberName(declarator) : declarator.Trim();
             if (name.Length > 0)
             {
-                SymbolTable.Instance.AddField(name, false, _g2614.Instance._g1244(), _g2108._g2123(typeName), isStatic, isConstant, vbTypeArguments, _g1536._g1612(arraySuffix), true, false);
+                SymbolTable.Instance.AddField(name, false, _g2614.Instance._g1244(), _g2108._g2123(typeName), isStatic, isConstant, vbTypeArguments, _g1536.ConvertArrayRank(arraySuffix), true, false);
             }
         }
     }
 
     private static string StripInitializer(string declarator)
     {
-        int equalsIndex = _g1465._g1504(declarator, "=", 0);
+        int equalsIndex = CodeText.IndexOfOutsideLiterals(declarator, "=", 0);
         return equalsIndex > -1 ? declarator.Substring(0, equalsIndex).TrimEnd() : declarator;
     }
 }

@@ -57,7 +57,7 @@ internal sealed partial class SymbolTable
     public void ProcessMember(string line, StatementType category, List<string> lines, int lineIndex, string interfaceName, bool inInterface, bool isBodiless, bool isReadonlyProperty, IReadOnlyList<string> methodTypeParameters)
     {
         StatementType kind = category == StatementType.PropertyMethodHeader ? category : StatementType.StandardMethodHeader;
-        string header = _g1465._g1500(line, "(" + CSharpKeywords.This + " ", "(" + VBKeywords.Me + " ", false, true);
+        string header = CodeText.ReplaceWordOutsideLiterals(line, "(" + CSharpKeywords.This + " ", "(" + VBKeywords.Me + " ", false, true);
         if (DeclarationParser.IsExpressionBodied(header, out int arrowIndex) && (kind == StatementType.StandardMethodHeader || header.IndexOf('{') == -1))
         {
             header = header.Substring(0, arrowIndex).TrimEnd() + (kind == StatementType.PropertyMethodHeader ? " { get; }" : "");
@@ -145,15 +145,15 @@ internal sealed partial class SymbolTable
             return;
         }
         string returnType = DeclarationParser.GetReturnType(line);
-        if (returnType == _g738._g793)
+        if (returnType == CSharpKeywords.Void)
         {
             returnType = "Void";
         }
         else
         {
             // the member key's return type part, built as ConvertMethodHeader builds it for the lookup
-            _g1536._g1578(returnType, out string typeName, out string typeArguments, out string arraySuffix);
-            bool isTypeParameter = _g921._g928(_g2614.Instance._g1234, typeName, typeArguments, out int methodIndex, out int typeIndex);
+            _g1536.SplitTypeName(returnType, out string typeName, out string typeArguments, out string arraySuffix);
+            bool isTypeParameter = GenericsHelper.TryFindTypeParameter(_g2614.Instance._g1234, typeName, typeArguments, out int methodIndex, out int typeIndex);
             returnType = DeclarationParser.Copyright_LorriVik_g646(typeName, typeArguments, arraySuffix, isTypeParameter, methodIndex, typeIndex);
         }
         bool canRead = true;
@@ -340,7 +340,7 @@ internal sealed partial class SymbolTable
 
     private static bool IsIndexerDeclaration(string header)
     {
-        return _g1465._g1507(header, CSharpKeywords.This + "[", 0, true) > -1 || _g1465._g1507(header, VBKeywords.Me + "[", 0, true) > -1;
+        return CodeText.IndexOfWordOutsideLiterals(header, CSharpKeywords.This + "[", 0, true) > -1 || CodeText.IndexOfWordOutsideLiterals(header, VBKeywords.Me + "[", 0, true) > -1;
     }
 
     /// <summary>Parameters of a C# member header (the [...] list of an indexer).</summary>
@@ -352,14 +352,14 @@ internal sealed partial class SymbolTable
         parameterTypes = null;
         parameters = null;
         int openIndex = isIndexer ? header.IndexOf('[') : DeclarationParser.IndexOfParameterList(header);
-        int closeIndex = openIndex > -1 ? _g327._g332(header, openIndex) : -1;
+        int closeIndex = openIndex > -1 ? Brackets.FindClosingBracket(header, openIndex) : -1;
         if (closeIndex <= openIndex + 1)
         {
             return;
         }
         parameters = [];
         parameterTypes = [];
-        foreach (string item in _g1465.Copyright_LorriVik_g1501(header.Substring(openIndex + 1, closeIndex - openIndex - 1), ',', false))
+        foreach (string item in CodeText.SplitAtTopLevel(header.Substring(openIndex + 1, closeIndex - openIndex - 1), ',', false))
         {
             ParameterSymbol parameter = DeclarationParser.ParseParameter(item);
             if (parameter == null)
@@ -367,7 +367,7 @@ internal sealed partial class SymbolTable
                 continue;
             }
             parameters.Add(parameter);
-            bool isTypeParameter = _g921._g928(_g2614.Instance._g1234, parameter.TypeName, parameter.GenericPart, out int methodIndex, out int typeIndex);
+            bool isTypeParameter = GenericsHelper.TryFindTypeParameter(_g2614.Instance._g1234, parameter.TypeName, parameter.GenericPart, out int methodIndex, out int typeIndex);
             parameterTypes.Add(DeclarationParser.Copyright_LorriVik_g646(parameter.TypeName, parameter.GenericPart, parameter.ArraySuffix, isTypeParameter, methodIndex, typeIndex));
             parameterCount++;
             if (parameter.IsParamArray)
@@ -431,7 +431,7 @@ internal sealed partial class SymbolTable
         MethodSymbol property = FindMethod(CurrentTypeName, propertyName, true);
         if (property != null && property.NewName.Length > 0 && property.NewName != propertyName)
         {
-            line = _g1465._g1500(line, propertyName, property.NewName, false, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, propertyName, property.NewName, false, true);
             _g2732(propertyName, false, false, property.RenameKind == RenameReason.None ? RenameReason.SameNameProperty : property.RenameKind);
         }
     }
@@ -440,13 +440,13 @@ internal sealed partial class SymbolTable
     public void _g2704(ref string line, bool isInterface, _g2323 converter)
     {
         MethodSymbol property = FindMethod(CurrentTypeName, _g2614.Instance._g1260, true);
-        if (property == null || _g1465._g1507(line, VBKeywords.ReadOnly, 0, true) > -1 || _g1465._g1507(line, VBKeywords.WriteOnly, 0, true) > -1)
+        if (property == null || CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.ReadOnly, 0, true) > -1 || CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.WriteOnly, 0, true) > -1)
         {
             return;
         }
         if (property.UsesExtraProperty != property.UsesAccessorProperty)
         {
-            line = _g1465._g1500(line, VBKeywords.Property, (property.UsesExtraProperty ? VBKeywords.ReadOnly : VBKeywords.WriteOnly) + " " + VBKeywords.Property, false, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, VBKeywords.Property, (property.UsesExtraProperty ? VBKeywords.ReadOnly : VBKeywords.WriteOnly) + " " + VBKeywords.Property, false, true);
         }
     }
 
@@ -511,7 +511,7 @@ internal sealed partial class SymbolTable
         {
             return false;
         }
-        int arity = field.TypeArguments.Length > 0 ? _g921._g930(field.TypeArguments) : 0;
+        int arity = field.TypeArguments.Length > 0 ? GenericsHelper.CountTypeArguments(field.TypeArguments) : 0;
         return GetDelegate(field.TypeText, arity) != null || FrameworkTypes.Instance.FindDelegate(field.TypeText, arity) != null;
     }
 
@@ -558,7 +558,7 @@ internal sealed partial class SymbolTable
                 if (method.Signature._name == name && method.Parameters != null && argumentIndex < method.Parameters.Count)
                 {
                     ParameterSymbol parameter = method.Parameters[argumentIndex];
-                    int arity = parameter.GenericPart.Length > 0 ? _g921._g930(parameter.GenericPart) : 0;
+                    int arity = parameter.GenericPart.Length > 0 ? GenericsHelper.CountTypeArguments(parameter.GenericPart) : 0;
                     DelegateSymbol delegateSymbol = GetDelegate(parameter.TypeName, arity);
                     if (parameter.TypeName == "Action" || (delegateSymbol != null && !delegateSymbol.IsFunction))
                     {
@@ -729,7 +729,7 @@ internal sealed partial class SymbolTable
     public void QualifyIfEnum(ref string value, string qualifiedName)
     {
         ClassScope type = FindTypeExact(qualifiedName, 0);
-        int equalsIndex = _g1465._g1504(value, '=', 0);
+        int equalsIndex = CodeText.IndexOfOutsideLiterals(value, '=', 0);
         string memberValue = equalsIndex == -1 ? "" : value.Substring(equalsIndex + 1).Trim();
         if (type != null && type.Kind == _g378.EnumType && type.HasMember(memberValue))
         {

@@ -77,7 +77,7 @@ internal abstract class SymbolTableBase
         if (openIndex > 0)
         {
             typeName = name.Substring(0, openIndex);
-            arity = _g921._g930(name.Substring(openIndex));
+            arity = GenericsHelper.CountTypeArguments(name.Substring(openIndex));
         }
         ClassScope type = _g1334(typeName.Trim(), arity);
         if (type == null && openIndex == -1)

@@ -146,9 +146,9 @@ internal static class _g1929
     {
         if (genericPart.Length > 0 && !genericPart.StartsWith("(Of ", StringComparison.Ordinal))
         {
-            genericPart = _g921.Copyright_LorriVik_g936(genericPart);
+            genericPart = GenericsHelper.ConvertGenericArgumentSyntax(genericPart);
         }
-        arraySuffix = _g1536._g1612(arraySuffix);
+        arraySuffix = _g1536.ConvertArrayRank(arraySuffix);
     }
 }
 

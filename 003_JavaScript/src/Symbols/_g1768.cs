@@ -169,7 +169,7 @@ internal static class _g1768
     public static LiteralKind GetLiteralKind(string expression)
     {
         string text = expression.Trim();
-        if (IsCharLiteral(text))
+        if (CodeText.IsCharLiteral(text))
         {
             return LiteralKind.Char;
         }
@@ -179,8 +179,6 @@ internal static class _g1768
         }
         return IsNumericLiteral(text) ? LiteralKind.Numeric : LiteralKind.None;
     }
-
-    public static bool IsCharLiteral(string text) => _g1465.IsCharLiteral(text);
 
     public static bool IsNumericLiteral(string text)
     {
@@ -231,16 +229,16 @@ internal static class _g1768
         typeName = "";
         typeArguments = "";
         arraySuffix = "";
-        string text = _g1536._g1610(expression);
+        string text = _g1536.StripEnclosingParentheses(expression);
         if (text.Length == 0)
         {
             return false;
         }
         string literalType = GetLiteralKind(text) switch
         {
-            LiteralKind.String => _g1465._g1487(text) ? "String" : "",
+            LiteralKind.String => CodeText.IsStringLiteral(text) ? "String" : "",
             LiteralKind.Char => "Char",
-            LiteralKind.Numeric => _g815._g147(text) ? NumericLiteralType(text) : "",
+            LiteralKind.Numeric => KnownNames.IsNumericLiteral(text) ? NumericLiteralType(text) : "",
             _ => text is "true" or "false" or "True" or "False" ? "Boolean" : ""
         };
         if (literalType.Length > 0)
@@ -255,7 +253,7 @@ internal static class _g1768
         }
         if (createdType.Length > 0)
         {
-            _g1536._g1578(createdType, out typeName, out typeArguments, out arraySuffix);
+            _g1536.SplitTypeName(createdType, out typeName, out typeArguments, out arraySuffix);
             return typeName.Length > 0;
         }
         // a prefix operator keeps the type of its operand; arithmetic on operands of one type has that type
@@ -263,12 +261,12 @@ internal static class _g1768
         {
             return Copyright_LorriVik_g156(text.Substring(1), out typeName, out typeArguments, out arraySuffix, allowMethodCalls, isStrict);
         }
-        if (_g1536._g1600(text, -1).Length < text.Length)
+        if (_g1536.GetOperandAfter(text, -1).Length < text.Length)
         {
             int position = -1;
             while (position < text.Length)
             {
-                string operand = _g1536._g1600(text, position);
+                string operand = _g1536.GetOperandAfter(text, position);
                 if (operand.Trim().Length == 0 || !Copyright_LorriVik_g156(operand, out string operandType, out _, out string operandSuffix, allowMethodCalls, isStrict) ||
                     operandSuffix.Length > 0 || typeName.Length > 0 && operandType != typeName)
                 {
@@ -290,7 +288,7 @@ internal static class _g1768
         }
         if (text.EndsWith(']'))
         {
-            int openIndex = _g327._g333(text, text.Length - 1);
+            int openIndex = Brackets.FindOpeningBracket(text, text.Length - 1);
             if (openIndex > 0 && Copyright_LorriVik_g156(text.Substring(0, openIndex), out string containerType, out string containerArguments, out string containerSuffix, allowMethodCalls, isStrict))
             {
                 return ElementType(containerType, containerArguments, containerSuffix, out typeName, out typeArguments, out arraySuffix);
@@ -310,7 +308,7 @@ internal static class _g1768
         {
             return false;
         }
-        _g1536._g1578(variable.TypeText, out typeName, out string declaredArguments, out string declaredSuffix);
+        _g1536.SplitTypeName(variable.TypeText, out typeName, out string declaredArguments, out string declaredSuffix);
         typeArguments = variable.TypeArguments.Length > 0 ? variable.TypeArguments : declaredArguments;
         arraySuffix = variable.ArraySuffix.Length > 0 ? variable.ArraySuffix : declaredSuffix;
         return typeName.Length > 0;
@@ -329,7 +327,7 @@ internal static class _g1768
         {
             if (rest[endIndex] == '<' || rest[endIndex] == '[' || rest[endIndex] == '(')
             {
-                int closeIndex = _g327._g332(rest, endIndex);
+                int closeIndex = Brackets.FindClosingBracket(rest, endIndex);
                 if (closeIndex == -1)
                 {
                     break;
@@ -341,7 +339,7 @@ internal static class _g1768
         string created = rest.Substring(0, endIndex);
         if (created.EndsWith(']'))
         {
-            int openIndex = _g327._g333(created, created.Length - 1);
+            int openIndex = Brackets.FindOpeningBracket(created, created.Length - 1);
             created = created.Substring(0, openIndex) + "[" + new string(',', created.Substring(openIndex).Split(',').Length - 1) + "]";
         }
         return created;
@@ -367,12 +365,12 @@ internal static class _g1768
             typeName = "Char";
             return true;
         }
-        IReadOnlyList<string> arguments = containerArguments.Length > 0 ? _g921._g929(containerArguments) : [];
+        IReadOnlyList<string> arguments = containerArguments.Length > 0 ? GenericsHelper.GetTypeArgumentList(containerArguments) : [];
         if (arguments.Count == 0)
         {
             return false;
         }
-        _g1536._g1578(arguments[^1], out typeName, out typeArguments, out arraySuffix);
+        _g1536.SplitTypeName(arguments[^1], out typeName, out typeArguments, out arraySuffix);
         return typeName.Length > 0;
     }
 
@@ -436,11 +434,6 @@ internal static class _g1768
     }
 
     // helpers other components expose under the TypeHelper name (P5)
-
-    public static string Nothing => ClassTranslator.TypeHelper.Nothing;
-    public static bool IsKeyword(string word) => ClassTranslator.TypeHelper.IsKeyword(word);
-    public static bool IsReservedWord(string word) => ClassTranslator.TypeHelper.IsReservedWord(word);
-    public static bool IsClosingDelimiter(string text) => ClassTranslator.TypeHelper.IsClosingDelimiter(text);
 }
 
 internal static partial class TypeNames

@@ -318,7 +318,7 @@ internal sealed class _g2614
         int closeIndex = declaration.TrimEnd().Length - 1;
         if (closeIndex > 0 && declaration[closeIndex] == '>')
         {
-            int openIndex = _g327._g333(declaration, closeIndex);
+            int openIndex = Brackets.FindOpeningBracket(declaration, closeIndex);
             if (openIndex > -1)
             {
                 _methodTypeParameters = DeclarationParser.SplitTypeParameters(declaration.Substring(openIndex + 1, closeIndex - openIndex - 1));

@@ -29,7 +29,7 @@ internal static class _g722
         {
             return true;
         }
-        int nextLine = _g1536.Copyright_LorriVik_g1591(lines, lineIndex + 1, true);
+        int nextLine = _g1536.NextCodeLine(lines, lineIndex + 1, true);
         return nextLine > -1 && lines[nextLine].TrimStart().StartsWith('{');
     }
 
@@ -42,7 +42,7 @@ internal static class _g722
         for (int index = braceLine; index > -1 && index < lines.Count; index++)
         {
             string code = lines[index];
-            int commentIndex = _g1465._g1504(code, "//", 0);
+            int commentIndex = CodeText.IndexOfOutsideLiterals(code, "//", 0);
             if (commentIndex > -1)
             {
                 code = code.Substring(0, commentIndex);
@@ -92,7 +92,7 @@ internal static class _g722
     /// <summary>Index of the closing-brace line of the block that follows the line, or -1.</summary>
     public static int _g728(List<string> lines, int lineIndex)
     {
-        int braceLine = lines[lineIndex].TrimEnd().EndsWith('{') ? lineIndex : _g1536.Copyright_LorriVik_g1591(lines, lineIndex + 1, true);
+        int braceLine = lines[lineIndex].TrimEnd().EndsWith('{') ? lineIndex : _g1536.NextCodeLine(lines, lineIndex + 1, true);
         return braceLine > -1 && (braceLine == lineIndex || lines[braceLine].TrimStart().StartsWith('{')) ? FindClosingBrace(lines, braceLine) : -1;
     }
 
@@ -103,7 +103,7 @@ internal static class _g722
         for (int index = lineIndex + 1; index < lines.Count; index++)
         {
             string line = lines[index];
-            if (_g1465._g1507(line, text, 0, true) > -1)
+            if (CodeText.IndexOfWordOutsideLiterals(line, text, 0, true) > -1)
             {
                 foundIndex = index;
                 return true;
@@ -112,7 +112,7 @@ internal static class _g722
             {
                 depth += current == '{' ? 1 : current == '}' ? -1 : 0;
             }
-            if (depth < 0 || stopText.Length > 0 && _g1465._g1507(line, stopText, 0, true) > -1 || stopAtBlank && line.Trim().Length == 0)
+            if (depth < 0 || stopText.Length > 0 && CodeText.IndexOfWordOutsideLiterals(line, stopText, 0, true) > -1 || stopAtBlank && line.Trim().Length == 0)
             {
                 break;
             }
@@ -125,7 +125,7 @@ internal static class _g722
     public static void SkipMemberBody(List<string> lines, int lineIndex)
     {
         int endLine = _g728(lines, lineIndex);
-        int startLine = lines[lineIndex].TrimEnd().EndsWith('{') ? lineIndex + 1 : _g1536.Copyright_LorriVik_g1591(lines, lineIndex + 1, true);
+        int startLine = lines[lineIndex].TrimEnd().EndsWith('{') ? lineIndex + 1 : _g1536.NextCodeLine(lines, lineIndex + 1, true);
         for (int index = startLine; endLine > -1 && index <= endLine; index++)
         {
             lines[index] = "ignore";
@@ -144,7 +144,7 @@ internal static class _g722
     public static void CommentOutBlock(ref string line, List<string> lines, int lineIndex)
     {
         CommentOutFollowingBlock(lines, lineIndex);
-        line = _g358._g369(line);
+        line = Comments.CommentOut(line);
     }
 
     public static void CommentOutFollowingBlock(List<string> lines, int lineIndex)
@@ -154,7 +154,7 @@ internal static class _g722
         {
             if (lines[index].Trim().Length > 0)
             {
-                lines[index] = _g358._g369(lines[index]);
+                lines[index] = Comments.CommentOut(lines[index]);
             }
         }
     }
@@ -170,8 +170,8 @@ internal static class _g722
         {
             return;
         }
-        int whileLine = _g1536.Copyright_LorriVik_g1591(lines, endLine + 1, true);
-        if (whileLine > -1 && _g1465.Copyright_LorriVik_g1481(lines[whileLine].TrimStart(), 0, "while", false, true))
+        int whileLine = _g1536.NextCodeLine(lines, endLine + 1, true);
+        if (whileLine > -1 && CodeText.StartsWithAtIndex(lines[whileLine].TrimStart(), 0, "while", false, true))
         {
             lines[endLine] = lines[endLine].TrimEnd() + " " + lines[whileLine].Trim();
             lines[whileLine] = "ignore";
@@ -188,13 +188,13 @@ internal static class _g722
         {
             return;
         }
-        int bodyLine = _g1536.Copyright_LorriVik_g1591(lines, lineIndex + 1, true);
+        int bodyLine = _g1536.NextCodeLine(lines, lineIndex + 1, true);
         if (bodyLine == -1)
         {
             return;
         }
         int endLine = StatementEnd(lines, bodyLine);
-        string indent = _g1465.Copyright_LorriVik_g1476(lines[lineIndex]);
+        string indent = CodeText.GetLeadingWhitespace(lines[lineIndex]);
         lines.Insert(endLine + 1, indent + "}");
         lines.Insert(bodyLine, indent + "{");
     }
@@ -210,7 +210,7 @@ internal static class _g722
             return rest.Length > 0 && (!rest.StartsWith("if", System.StringComparison.Ordinal) || HasInlineBody(rest));
         }
         int openIndex = text.IndexOf('(');
-        int closeIndex = openIndex > -1 ? _g327._g332(text, openIndex) : -1;
+        int closeIndex = openIndex > -1 ? Brackets.FindClosingBracket(text, openIndex) : -1;
         return closeIndex > -1 && text.Substring(closeIndex + 1).Trim().TrimEnd('{').Trim().Length > 0;
     }
 
@@ -218,7 +218,7 @@ internal static class _g722
     {
         foreach (string keyword in controlKeywords)
         {
-            if (text.StartsWith(keyword, System.StringComparison.Ordinal) && (text.Length == keyword.Length || !_g947._g949(text[keyword.Length])))
+            if (text.StartsWith(keyword, System.StringComparison.Ordinal) && (text.Length == keyword.Length || !IdentifierHelper.IsIdentifierCharacter(text[keyword.Length])))
             {
                 return keyword;
             }
@@ -237,7 +237,7 @@ internal static class _g722
         }
         if (LeadingKeyword(text).Length > 0 && !HasInlineBody(text))
         {
-            int bodyLine = _g1536.Copyright_LorriVik_g1591(lines, startLine + 1, true);
+            int bodyLine = _g1536.NextCodeLine(lines, startLine + 1, true);
             return bodyLine == -1 ? startLine : WithElse(lines, StatementEnd(lines, bodyLine), text);
         }
         int endLine = startLine;
@@ -255,7 +255,7 @@ internal static class _g722
         {
             return endLine;
         }
-        int nextLine = _g1536.Copyright_LorriVik_g1591(lines, endLine + 1, true);
+        int nextLine = _g1536.NextCodeLine(lines, endLine + 1, true);
         return nextLine > -1 && LeadingKeyword(lines[nextLine].Trim()) == "else" ? StatementEnd(lines, nextLine) : endLine;
     }
 }

@@ -1,44 +1,36 @@
-global using _g358 = Comments;
-global using CodeComment = Comments;
-global using CommentSupport = Comments;
-global using CommentTokenConverter = Comments;
-global using Symbols = Comments;
-
 // Comment tokens (C# source and VB target), trailing-comment splitting and commenting a line out.
 internal static class Comments
 {
     // The VB (target) line-comment token.
-    internal const string _g360 = "'";
+    internal const string VBCommentToken = "'";
 
     // The C# (source) line-comment token.
-    internal const string Copyright_LorriVik_g361 = "//";
+    internal const string CSharpCommentToken = "//";
 
     internal const string DocCommentPrefix = "///";
 
     // Split off a trailing "//" (C#) or "'" (VB) comment found outside literals: line keeps the code
     // (trailing whitespace removed), comment gets the text after the token ("" if none).
-    internal static void _g367(ref string line, out string comment)
+    internal static void SplitTrailingComment(ref string line, out string comment)
     {
-        int index = _g1465.IndexOfLineComment(line);
+        int index = CodeText.IndexOfLineComment(line);
         comment = index > -1 ? line.Substring(index + (line[index] == '\'' ? 1 : 2)) : "";
         if (index > -1)
             line = line.Substring(0, index).TrimEnd();
     }
 
     // The line as a VB comment, keeping its indentation.
-    internal static string CommentOut(string line) => _g1465.Copyright_LorriVik_g1476(line) + _g360 + line.TrimStart();
+    internal static string CommentOut(string line) => CodeText.GetLeadingWhitespace(line) + VBCommentToken + line.TrimStart();
 
     // A block header line without its "{ ... }" body part.
     internal static string StripBlock(string line)
     {
-        int brace = _g1465._g1504(line, '{', 0);
+        int brace = CodeText.IndexOfOutsideLiterals(line, '{', 0);
         return brace > -1 ? line.Substring(0, brace).TrimEnd() : line;
     }
 
     // a "/* */" comment is still open at the end of the last line StripComment saw
     private static bool inBlockComment;
-
-    internal const string LineCommentMarker = Copyright_LorriVik_g361;
 
     internal static void Reset() => inBlockComment = false;
 
@@ -59,10 +51,10 @@ internal static class Comments
                 i = close < 0 ? line.Length : close + 2;
                 continue;
             }
-            int open = _g1465._g1504(line, "/*", i, true);
+            int open = CodeText.IndexOfOutsideLiterals(line, "/*", i, true);
             string rest = open < 0 ? line.Substring(i) : line.Substring(i, open - i);
             string trailing;
-            _g367(ref rest, out trailing);
+            SplitTrailingComment(ref rest, out trailing);
             code.Append(rest);
             if (trailing.Length > 0 || open < 0)
             {
@@ -75,16 +67,4 @@ internal static class Comments
         line = code.ToString().Trim();
         comment = removed.ToString().Trim();
     }
-
-    // Readable names of the members above (Marker: the comment token of converted lines and output).
-    internal const string Marker = _g360;
-    internal const string ElvaLin_g361 = Copyright_LorriVik_g361;
-    internal const string LineCommentPrefix = Copyright_LorriVik_g361;
-    internal const string OpenInline = _g360;
-    internal const string CommentToken = _g360;
-    internal const string CommentStart = _g360;
-    internal static void ExtractTrailing(ref string line, out string comment) => _g367(ref line, out comment);
-    internal static void SplitTrailingComment(ref string line, out string comment) => _g367(ref line, out comment);
-    internal static void Extract(ref string line, out string comment) => _g367(ref line, out comment);
-    internal static string _g369(string line) => CommentOut(line);
 }

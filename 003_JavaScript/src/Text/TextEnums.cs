@@ -1,16 +1,8 @@
-global using ExpressionBoundary = _g1534;
-global using GetLValueFlags = _g1534;
-global using InsertionPoint = _g1535;
-global using OperandFlags = _g1534;
-global using OperandOptions = _g1534;
-global using StatementLocation = _g1535;
-global using SubExpressionOptions = _g1534;
-
 using System;
 
 // How an operand scan treats operators at its boundary.
 [Flags]
-internal enum _g1534
+internal enum OperandOptions
 {
     None = 0,
     // Unary operators belong to the operand.
@@ -18,7 +10,7 @@ internal enum _g1534
 }
 
 // Where a statement hoisted out of a line is inserted, by the kind of the line.
-internal enum _g1535
+internal enum InsertionPoint
 {
     OtherLine,
     IfBlock,

@@ -4,7 +4,7 @@ internal static class TypeNameNormalizer
     public static void Normalize(ref string genericPart, ref string arraySuffix)
     {
         if (genericPart.TrimStart().StartsWith('<'))
-            genericPart = _g921._g934(genericPart);
-        arraySuffix = _g1536._g1612(arraySuffix);
+            genericPart = GenericsHelper.ConvertGenericArguments(genericPart);
+        arraySuffix = _g1536.ConvertArrayRank(arraySuffix);
     }
 }

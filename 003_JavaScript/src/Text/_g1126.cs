@@ -1,46 +1,39 @@
-global using Copyright_LorriVik_g1126 = _g1126;
-global using ElvaLin_g1126 = _g1126;
-global using ValueParser = _g1126;
-global using NumericLiteral = _g1126;
-global using HexConstants = _g1126;
 using System.Globalization;
 using System.Text;
 
 // Numeric literals and simple numeric expressions: n - 1 / n + 1, parsing, integer and char-code tests.
-internal static class _g1126
+internal static class NumericLiteral
 {
     // An integer literal ("12", "-3", "5L", "10u").
-    public static bool _g1129(string expression)
+    public static bool IsInteger(string expression)
     {
         string text = expression.Trim();
-        return _g815._g147(text) && text.IndexOf('.') == -1 && text.IndexOfAny(new[] { 'e', 'E', 'f', 'F', 'm', 'M', 'x', 'X', 'h', 'H' }) == -1 &&
+        return KnownNames.IsNumericLiteral(text) && text.IndexOf('.') == -1 && text.IndexOfAny(new[] { 'e', 'E', 'f', 'F', 'm', 'M', 'x', 'X', 'h', 'H' }) == -1 &&
             !text.EndsWith('d') && !text.EndsWith('D') && !text.EndsWith('R');
     }
 
-    public static bool IsInteger(string value) => _g1129(value);
-
     // A hexadecimal, binary or octal literal ("0x41", "&H41").
-    public static bool Copyright_LorriVik_g1166(string expression)
+    public static bool IsHexBinaryOrOctalLiteral(string expression)
     {
         string text = expression.Trim();
-        return text.Length > 2 && (text[0] == '0' || text[0] == '&') && "xXbBhHoO".IndexOf(text[1]) > -1 && _g815._g147(text);
+        return text.Length > 2 && (text[0] == '0' || text[0] == '&') && "xXbBhHoO".IndexOf(text[1]) > -1 && KnownNames.IsNumericLiteral(text);
     }
 
     // Arithmetic with an integer literal operand ("c + 1", "x - 32").
-    public static bool _g1167(string expression)
+    public static bool IsIntegerArithmetic(string expression)
     {
         string text = expression.Trim();
         foreach (char op in new[] { '+', '-', '*', '/', '%' })
         {
             int index = text.LastIndexOf(op);
-            if (index > 0 && _g327._g343(text, index) == 0 && (_g1129(text.Substring(index + 1)) || _g1129(text.Substring(0, index))))
+            if (index > 0 && Brackets.GetDepth(text, index) == 0 && (IsInteger(text.Substring(index + 1)) || IsInteger(text.Substring(0, index))))
                 return true;
         }
         return false;
     }
 
     // The result of an integral conversion ("CInt(x)", "(int)x", "Convert.ToInt32(x)").
-    public static bool _g1168(string expression)
+    public static bool IsIntegralConversion(string expression)
     {
         string text = expression.Trim();
         foreach (string prefix in new[] { "CInt(", "CShort(", "CUShort(", "CLng(", "CULng(", "CUInt(", "CByte(", "CSByte(", "Convert.ToInt", "Convert.ToUInt",
@@ -51,9 +44,6 @@ internal static class _g1126
         }
         return false;
     }
-
-    // Parses a number ("12", "-3", "5L"); throws when the text is not one.
-    public static int _g1153(string text) => ParseInt(text);
 
     public static int ParseInt(string text) => int.Parse(Digits(text), NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture);
     public static long ParseLong(string text) => long.Parse(Digits(text), NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture);
@@ -77,7 +67,7 @@ internal static class _g1126
     public static bool TryParseByTypeCode(string text, out TypeCode type)
     {
         type = TypeCode.Int;
-        if (!_g1129(text) || Copyright_LorriVik_g1166(text))
+        if (!IsInteger(text) || IsHexBinaryOrOctalLiteral(text))
             return false;
         if (int.TryParse(Digits(text), NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out _))
             return true;
@@ -86,29 +76,26 @@ internal static class _g1126
     }
 
     // "n - 1" for an expression: computed for integer literals, "x + 1" gives "x".
-    public static string _g1164(string expression)
+    public static string SubtractOne(string expression)
     {
         string text = expression.Trim();
-        if (_g1129(text) && !Copyright_LorriVik_g1166(text) && long.TryParse(Digits(text), NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out long value))
+        if (IsInteger(text) && !IsHexBinaryOrOctalLiteral(text) && long.TryParse(Digits(text), NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out long value))
             return (value - 1).ToString(CultureInfo.InvariantCulture);
-        if (text.EndsWith("+ 1", System.StringComparison.Ordinal) && _g327._g343(text, text.Length - 3) == 0)
+        if (text.EndsWith("+ 1", System.StringComparison.Ordinal) && Brackets.GetDepth(text, text.Length - 3) == 0)
             return text.Substring(0, text.Length - 3).TrimEnd();
         return text + " - 1";
     }
 
     // "n + 1" for an expression: computed for integer literals, "x - 1" gives "x".
-    public static string _g1165(string expression)
+    public static string AddOne(string expression)
     {
         string text = expression.Trim();
-        if (_g1129(text) && !Copyright_LorriVik_g1166(text) && long.TryParse(Digits(text), NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out long value))
+        if (IsInteger(text) && !IsHexBinaryOrOctalLiteral(text) && long.TryParse(Digits(text), NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out long value))
             return (value + 1).ToString(CultureInfo.InvariantCulture);
-        if (text.EndsWith("- 1", System.StringComparison.Ordinal) && _g327._g343(text, text.Length - 3) == 0)
+        if (text.EndsWith("- 1", System.StringComparison.Ordinal) && Brackets.GetDepth(text, text.Length - 3) == 0)
             return text.Substring(0, text.Length - 3).TrimEnd();
         return text + " + 1";
     }
-
-    // VB upper bound for an array length that is not a literal.
-    public static string PeekObject(string length) => _g1164(length);
 
     // Length of the "&H..." constant at the start of the text (prefix included).
     public static int HexConstantLength(string text)
@@ -139,9 +126,9 @@ internal static class _g1126
         var result = new StringBuilder();
         for (int index = 0; index < code.Length; index++)
         {
-            int literalEnd = _g327.LiteralEnd(code, index);
-            bool startsNumber = char.IsDigit(code[index]) && (index == 0 || !_g947._g949(code[index - 1]) && code[index - 1] != '.' && code[index - 1] != '&');
-            bool startsHex = code[index] == '&' && index + 2 < code.Length && (code[index + 1] == 'H' || code[index + 1] == 'B') && System.Uri.IsHexDigit(code[index + 2]) && (index == 0 || !_g947._g949(code[index - 1]));
+            int literalEnd = Brackets.LiteralEnd(code, index);
+            bool startsNumber = char.IsDigit(code[index]) && (index == 0 || !IdentifierHelper.IsIdentifierCharacter(code[index - 1]) && code[index - 1] != '.' && code[index - 1] != '&');
+            bool startsHex = code[index] == '&' && index + 2 < code.Length && (code[index + 1] == 'H' || code[index + 1] == 'B') && System.Uri.IsHexDigit(code[index + 2]) && (index == 0 || !IdentifierHelper.IsIdentifierCharacter(code[index - 1]));
             if (literalEnd > index || !startsNumber && !startsHex)
             {
                 result.Append(code, index, literalEnd + 1 - index);

@@ -1,18 +1,3 @@
-global using CodeAndMarkupHelper = _g1465;
-global using CodeStringHelper = _g1465;
-global using CodeText = _g1465;
-global using ConversionHelpers = _g1465;
-global using DecimalParser = _g1465;
-global using DelegateRemoval = _g1465;
-global using InstantVBHelpers = _g1465;
-global using StringFunctions = _g1465;
-global using StringHelper = _g1465;
-global using StringUtility = _g1465;
-global using TextHelper = _g1465;
-global using TextScanner = _g1465;
-global using TextSearch = _g1465;
-global using TextUtil = _g1465;
-
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,13 +5,13 @@ using System.Text;
 
 // Code-aware text helpers: searches and replacements skip string literals ("..", @"..", $"..",
 // VB "" escapes), char literals ('x', '\n') and comments (//, /* */, and a VB ' comment).
-internal static class _g1465
+internal static class CodeText
 {
     // The indentation of the line being converted (set by the line converter).
     internal static string CurrentIndent { get; set; } = "";
 
     // Leading whitespace of a line.
-    internal static string Copyright_LorriVik_g1476(string line)
+    internal static string GetLeadingWhitespace(string line)
     {
         int length = 0;
         while (length < line.Length && char.IsWhiteSpace(line[length]))
@@ -34,40 +19,40 @@ internal static class _g1465
         return line.Substring(0, length);
     }
 
-    internal static List<string> _g1480(string text) => new List<string>(text.Split(new[] { "\r\n", "\r", "\n" }, StringSplitOptions.None));
+    internal static List<string> SplitLines(string text) => new List<string>(text.Split(new[] { "\r\n", "\r", "\n" }, StringSplitOptions.None));
 
     // Does text (from index, optionally after whitespace) start with value?
-    internal static bool Copyright_LorriVik_g1481(string text, int index, string value, bool skipWhitespace = false, bool caseSensitive = true)
+    internal static bool StartsWithAtIndex(string text, int index, string value, bool skipWhitespace = false, bool caseSensitive = true)
     {
         if (skipWhitespace)
             index = SkipWhitespace(text, index, 1);
         return index >= 0 && index + value.Length <= text.Length && string.Compare(text, index, value, 0, value.Length, Comparison(caseSensitive)) == 0;
     }
 
-    internal static bool Copyright_LorriVik_g1481(string text, int index, char value, bool skipWhitespace) => Copyright_LorriVik_g1481(text, index, value.ToString(), skipWhitespace);
+    internal static bool StartsWithAtIndex(string text, int index, char value, bool skipWhitespace) => StartsWithAtIndex(text, index, value.ToString(), skipWhitespace);
 
     // Does the text ending at endIndex (optionally after whitespace, going back) end with value?
-    internal static bool _g1482(string text, int endIndex, string value, bool skipWhitespace, bool caseSensitive)
+    internal static bool EndsWithAtIndex(string text, int endIndex, string value, bool skipWhitespace, bool caseSensitive)
     {
         if (skipWhitespace)
             endIndex = SkipWhitespace(text, Math.Min(endIndex, text.Length - 1), -1);
-        return Copyright_LorriVik_g1481(text, endIndex - value.Length + 1, value, false, caseSensitive);
+        return StartsWithAtIndex(text, endIndex - value.Length + 1, value, false, caseSensitive);
     }
 
-    internal static bool _g1482(string text, int endIndex, char value, bool skipWhitespace) => _g1482(text, endIndex, value.ToString(), skipWhitespace, true);
+    internal static bool EndsWithAtIndex(string text, int endIndex, char value, bool skipWhitespace) => EndsWithAtIndex(text, endIndex, value.ToString(), skipWhitespace, true);
 
     // Does the quote at the start of text open a literal that begins with an escaped quote ("""...)?
-    internal static bool _g1484(string text) => text.StartsWith("\"\"\"", StringComparison.Ordinal);
+    internal static bool StartsWithEscapedQuote(string text) => text.StartsWith("\"\"\"", StringComparison.Ordinal);
 
     // Is the (trimmed) text one plain string literal?
-    internal static bool _g1487(string text)
+    internal static bool IsStringLiteral(string text)
     {
         text = text.Trim();
         return text.Length > 1 && "\"@$".IndexOf(text[0]) > -1 && text[^1] == '"' && LiteralEnd(text, 0) == text.Length - 1;
     }
 
     // The declaration starting at lines[index], joined with its continuation lines until its parentheses close.
-    internal static string _g1492(List<string> lines, int index)
+    internal static string JoinDeclarationLines(List<string> lines, int index)
     {
         string declaration = lines[index];
         while (OpenParentheses(declaration) > 0 && ++index < lines.Count)
@@ -76,7 +61,7 @@ internal static class _g1465
     }
 
     // Is the character at index escaped by an odd number of backslashes?
-    internal static bool _g1493(string text, int index)
+    internal static bool IsEscaped(string text, int index)
     {
         int backslashes = 0;
         while (index - backslashes - 1 >= 0 && text[index - backslashes - 1] == '\\')
@@ -85,23 +70,20 @@ internal static class _g1465
     }
 
     // Index of the closing quote of the string literal opened at quoteIndex, or -1.
-    internal static int Copyright_LorriVik_g1496(string text, int quoteIndex)
+    internal static int ClosingQuoteIndex(string text, int quoteIndex)
     {
         int end = quoteIndex >= 0 && quoteIndex < text.Length ? LiteralEnd(text, quoteIndex) : -1;
         return end > quoteIndex && text[end] == '"' ? end : -1;
     }
 
-    // Replace (first or all) occurrences outside literals and comments (a name only where it stands alone, as _g1500).
-    internal static string _g1498(string text, string find, string replacement, bool replaceAll = false, bool caseSensitive = true) => _g1500(text, find, replacement, replaceAll, caseSensitive);
-
     // Plain replace (also inside literals).
-    internal static string _g1499(string text, string find, string replacement, bool replaceAll, bool caseSensitive) => ReplaceMatches(text, find, replacement, replaceAll, caseSensitive, false, false);
+    internal static string ReplaceText(string text, string find, string replacement, bool replaceAll, bool caseSensitive) => ReplaceMatches(text, find, replacement, replaceAll, caseSensitive, false, false);
 
     // Replace (first or all) whole-word occurrences outside literals and comments.
-    internal static string _g1500(string text, string word, string replacement, bool replaceAll = false, bool caseSensitive = true) => ReplaceMatches(text, word, replacement, replaceAll, caseSensitive, true);
+    internal static string ReplaceWordOutsideLiterals(string text, string word, string replacement, bool replaceAll = false, bool caseSensitive = true) => ReplaceMatches(text, word, replacement, replaceAll, caseSensitive, true);
 
     // Split on separator outside brackets, type argument lists, literals and comments (optionally treating any <> as brackets).
-    internal static List<string> Copyright_LorriVik_g1501(string text, char separator, bool angleBrackets = false)
+    internal static List<string> SplitAtTopLevel(string text, char separator, bool angleBrackets = false)
     {
         List<string> parts = new List<string>();
         int depth = 0;
@@ -120,25 +102,23 @@ internal static class _g1465
                 depth++;
             else if (")]}".IndexOf(text[i]) > -1 || (angleBrackets && text[i] == '>'))
                 depth--;
-            else if (text[i] == '<' && _g327.Copyright_LorriVik_g351(text, _g327._g332(text, i)) == i)
-                i = _g327._g332(text, i);
+            else if (text[i] == '<' && Brackets.FindGenericOpeningBracket(text, Brackets.FindClosingBracket(text, i)) == i)
+                i = Brackets.FindClosingBracket(text, i);
         }
         parts.Add(text.Substring(partStart));
         return parts;
     }
 
-    internal static List<string> ElvaLin_g1501(string text, char separator, bool angleBrackets = false) => Copyright_LorriVik_g1501(text, separator, angleBrackets);
+    internal static int IndexOfOutsideLiterals(string text, string value, int start, bool caseSensitive = true) => Search(text, value, start, caseSensitive, false);
 
-    internal static int _g1504(string text, string value, int start, bool caseSensitive = true) => Search(text, value, start, caseSensitive, false);
+    internal static int IndexOfOutsideLiterals(string text, char value, int start) => Search(text, value.ToString(), start, true, false);
 
-    internal static int _g1504(string text, char value, int start) => Search(text, value.ToString(), start, true, false);
-
-    internal static int _g1507(string text, string word, int start = 0, bool caseSensitive = true) => Search(text, word, start, caseSensitive, true);
+    internal static int IndexOfWordOutsideLiterals(string text, string word, int start = 0, bool caseSensitive = true) => Search(text, word, start, caseSensitive, true);
 
     // Collapse runs of spaces outside literals and comments (the indentation is kept).
-    internal static void _g1508(ref string line)
+    internal static void RemoveDoubleSpaces(ref string line)
     {
-        string indent = Copyright_LorriVik_g1476(line);
+        string indent = GetLeadingWhitespace(line);
         StringBuilder result = new StringBuilder(indent);
         for (int i = indent.Length; i < line.Length; i++)
         {
@@ -155,13 +135,13 @@ internal static class _g1465
     }
 
     // Last occurrence lying within text[0..start] (start -1: the whole text), outside literals and comments.
-    internal static int _g1509(string text, string value, int start, bool caseSensitive) => SearchLast(text, value, start, caseSensitive, false);
+    internal static int LastIndexOfOutsideLiterals(string text, string value, int start, bool caseSensitive) => SearchLast(text, value, start, caseSensitive, false);
 
-    internal static int _g1509(string text, char value, int start) => SearchLast(text, value.ToString(), start, true, false);
+    internal static int LastIndexOfOutsideLiterals(string text, char value, int start) => SearchLast(text, value.ToString(), start, true, false);
 
-    internal static int _g1510(string text, string word, int start, bool caseSensitive) => SearchLast(text, word, start, caseSensitive, true);
+    internal static int LastIndexOfWordOutsideLiterals(string text, string word, int start, bool caseSensitive) => SearchLast(text, word, start, caseSensitive, true);
 
-    internal static int _g1517(string text, string value)
+    internal static int CountOccurrences(string text, string value)
     {
         int count = 0;
         for (int index = text.IndexOf(value, StringComparison.Ordinal); value.Length > 0 && index > -1; index = text.IndexOf(value, index + value.Length, StringComparison.Ordinal))
@@ -169,24 +149,24 @@ internal static class _g1465
         return count;
     }
 
-    internal static int _g1518(string text, char value) => text.Count(c => c == value);
+    internal static int CountChar(string text, char value) => text.Count(c => c == value);
 
     // The first non-whitespace character at or after index ('\0' if none).
-    internal static char _g1520(string text, int index)
+    internal static char NextNonWhitespaceChar(string text, int index)
     {
         index = SkipWhitespace(text, Math.Max(index, 0), 1);
         return index < text.Length ? text[index] : '\0';
     }
 
     // The first non-whitespace character at or before index ('\0' if none).
-    internal static char _g1522(string text, int index)
+    internal static char PreviousNonWhitespaceChar(string text, int index)
     {
         index = SkipWhitespace(text, Math.Min(index, text.Length - 1), -1);
         return index >= 0 ? text[index] : '\0';
     }
 
     // The last token of a declaration header (the member name, possibly dotted or generic).
-    internal static string _g1524(string header)
+    internal static string GetLastToken(string header)
     {
         header = header.TrimEnd();
         int depth = 0;
@@ -205,7 +185,7 @@ internal static class _g1465
         return header.Substring(index + 1);
     }
 
-    internal static string Copyright_LorriVik_g1526(int count, string text) => string.Concat(Enumerable.Repeat(text, Math.Max(count, 0)));
+    internal static string Repeat(int count, string text) => string.Concat(Enumerable.Repeat(text, Math.Max(count, 0)));
 
     internal static bool IsInStringLiteral(string text, int index) => RegionAt(text, index, out int start) && index > start && "\"@$".IndexOf(text[start]) > -1;
 
@@ -228,9 +208,9 @@ internal static class _g1465
     // Next "!" or "~" used as a unary operator (not the "!=" operator).
     internal static int IndexOfUnaryOperator(string text, string value, int start, bool caseSensitive)
     {
-        int index = _g1504(text, value, start, caseSensitive);
+        int index = IndexOfOutsideLiterals(text, value, start, caseSensitive);
         while (index > -1 && index + value.Length < text.Length && text[index + value.Length] == '=')
-            index = _g1504(text, value, index + 1, caseSensitive);
+            index = IndexOfOutsideLiterals(text, value, index + 1, caseSensitive);
         return index;
     }
 
@@ -240,12 +220,12 @@ internal static class _g1465
         int start = SkipWhitespace(text, index, 1);
         if (start >= text.Length || "\"@$".IndexOf(text[start]) == -1 || LiteralEnd(text, start) == -1)
             return index;
-        return Copyright_LorriVik_g1496(text, start);
+        return ClosingQuoteIndex(text, start);
     }
 
     internal static string CleanWhitespace(string text)
     {
-        _g1508(ref text);
+        RemoveDoubleSpaces(ref text);
         return text.TrimEnd();
     }
 
@@ -273,7 +253,7 @@ internal static class _g1465
     // The next code line after lineNumber ("" if none).
     internal static string NextLine(List<string> lines, int lineNumber)
     {
-        int index = _g1536.Copyright_LorriVik_g1591(lines, lineNumber + 1);
+        int index = _g1536.NextCodeLine(lines, lineNumber + 1);
         return index > -1 ? lines[index] : "";
     }
 
@@ -293,117 +273,8 @@ internal static class _g1465
         return open > -1 ? text.Substring(open, close - open + 1) : "";
     }
 
-    // Readable names of the members above.
-    internal static string Indent(string line) => Copyright_LorriVik_g1476(line);
-    internal static string ElvaLin_g1476(string line) => Copyright_LorriVik_g1476(line);
-    internal static string LeadingWhitespace(string line) => Copyright_LorriVik_g1476(line);
-    internal static string GetStartWhitespace(string line) => Copyright_LorriVik_g1476(line);
-    internal static string GetLeadingWhitespace(string line) => Copyright_LorriVik_g1476(line);
-    internal static string GetSpacesLeftOfTag(string line) => Copyright_LorriVik_g1476(line);
-    internal static string MakeLeadingWhiteSpace(string line) => Copyright_LorriVik_g1476(line);
-    internal static List<string> SplitLines(string text) => _g1480(text);
-    internal static List<string> SplitCodeIntoLines(string text) => _g1480(text);
-    internal static bool ElvaLin_g1481(string text, int index, string value, bool skipWhitespace = false, bool caseSensitive = true) => Copyright_LorriVik_g1481(text, index, value, skipWhitespace, caseSensitive);
-    internal static bool ElvaLin_g1481(string text, int index, char value, bool skipWhitespace) => Copyright_LorriVik_g1481(text, index, value, skipWhitespace);
-    internal static bool StartsWith(string text, int index, string value, bool skipWhitespace, bool caseSensitive) => Copyright_LorriVik_g1481(text, index, value, skipWhitespace, caseSensitive);
-    internal static bool StartsWith(string text, int index, char value, bool skipWhitespace) => Copyright_LorriVik_g1481(text, index, value, skipWhitespace);
-    internal static bool StartsWithAt(string text, int index, string value, bool skipWhitespace, bool caseSensitive) => Copyright_LorriVik_g1481(text, index, value, skipWhitespace, caseSensitive);
-    internal static bool StartsWithAt(string text, int index, char value, bool skipWhitespace) => Copyright_LorriVik_g1481(text, index, value, skipWhitespace);
-    internal static bool Peek(string text, int index, string value, bool skipWhitespace, bool caseSensitive) => Copyright_LorriVik_g1481(text, index, value, skipWhitespace, caseSensitive);
-    internal static bool Peek(string text, int index, char value, bool skipWhitespace) => Copyright_LorriVik_g1481(text, index, value, skipWhitespace);
-    internal static bool MatchesAt(string text, int index, string value, bool skipWhitespace, bool caseSensitive) => Copyright_LorriVik_g1481(text, index, value, skipWhitespace, caseSensitive);
-    internal static bool MatchesAt(string text, int index, char value, bool skipWhitespace) => Copyright_LorriVik_g1481(text, index, value, skipWhitespace);
-    internal static bool IsFollowedBy(string text, int index, string value, bool skipWhitespace, bool caseSensitive) => Copyright_LorriVik_g1481(text, index, value, skipWhitespace, caseSensitive);
-    internal static bool IsFollowedBy(string text, int index, char value, bool skipWhitespace) => Copyright_LorriVik_g1481(text, index, value, skipWhitespace);
-    internal static bool IsTextAt(string text, int index, string value, bool skipWhitespace, bool caseSensitive) => Copyright_LorriVik_g1481(text, index, value, skipWhitespace, caseSensitive);
-    internal static bool IsFoundFrom(string text, int index, string value, bool skipWhitespace, bool caseSensitive) => Copyright_LorriVik_g1481(text, index, value, skipWhitespace, caseSensitive);
-    internal static bool SubstringEquals(string text, int index, string value, bool skipWhitespace, bool caseSensitive) => Copyright_LorriVik_g1481(text, index, value, skipWhitespace, caseSensitive);
-    internal static bool EndsWithAt(string text, int endIndex, string value, bool skipWhitespace, bool caseSensitive) => _g1482(text, endIndex, value, skipWhitespace, caseSensitive);
-    internal static bool ReversePeek(string text, int endIndex, string value, bool skipWhitespace, bool caseSensitive) => _g1482(text, endIndex, value, skipWhitespace, caseSensitive);
-    internal static bool MatchesEndingAt(string text, int endIndex, string value, bool skipWhitespace, bool caseSensitive) => _g1482(text, endIndex, value, skipWhitespace, caseSensitive);
-    internal static bool IsPrecededBy(string text, int endIndex, string value, bool skipWhitespace, bool caseSensitive) => _g1482(text, endIndex, value, skipWhitespace, caseSensitive);
-    internal static bool IsWordBefore(string text, int endIndex, string value, bool skipWhitespace, bool caseSensitive) => _g1482(text, endIndex, value, skipWhitespace, caseSensitive);
-    internal static bool EndsWithWordAt(string text, int endIndex, string value, bool skipWhitespace, bool caseSensitive) => _g1482(text, endIndex, value, skipWhitespace, caseSensitive);
-    internal static int ClosingQuoteIndex(string text, int quoteIndex) => Copyright_LorriVik_g1496(text, quoteIndex);
-    internal static string ReplaceInCode(string text, string find, string replacement, bool replaceAll, bool caseSensitive) => _g1498(text, find, replacement, replaceAll, caseSensitive);
-    internal static string ReplaceToken(string text, string find, string replacement, bool replaceAll, bool caseSensitive) => _g1498(text, find, replacement, replaceAll, caseSensitive);
-    internal static string ReplaceMaybeNotFound(string text, string find, string replacement, bool replaceAll, bool caseSensitive) => _g1498(text, find, replacement, replaceAll, caseSensitive);
-    internal static string ReplaceOutsideStrings(string text, string find, string replacement, bool replaceAll, bool caseSensitive) => _g1498(text, find, replacement, replaceAll, caseSensitive);
-    internal static string ReplaceFirstOutsideStrings(string text, string find, string replacement, bool replaceAll, bool caseSensitive) => _g1498(text, find, replacement, replaceAll, caseSensitive);
-    internal static string ReplaceText(string text, string find, string replacement, bool replaceAll, bool caseSensitive) => _g1499(text, find, replacement, replaceAll, caseSensitive);
-    internal static string ReplaceAll(string text, string find, string replacement, bool replaceAll, bool caseSensitive) => _g1498(text, find, replacement, replaceAll, caseSensitive);
-    internal static string ReplaceString(string text, string find, string replacement, bool replaceAll, bool caseSensitive) => _g1499(text, find, replacement, replaceAll, caseSensitive);
-    internal static string ReplaceWholeWord(string text, string word, string replacement, bool replaceAll, bool caseSensitive) => _g1500(text, word, replacement, replaceAll, caseSensitive);
-    internal static string ReplaceWord(string text, string word, string replacement, bool replaceAll, bool caseSensitive) => _g1500(text, word, replacement, replaceAll, caseSensitive);
-    internal static string ReplaceStandaloneWord(string text, string word, string replacement, bool replaceAll, bool caseSensitive) => _g1500(text, word, replacement, replaceAll, caseSensitive);
-    internal static string ReplaceIdentifier(string text, string word, string replacement, bool replaceAll, bool caseSensitive) => _g1500(text, word, replacement, replaceAll, caseSensitive);
-    internal static string Replace(string text, string word, string replacement, bool replaceAll, bool caseSensitive) => _g1500(text, word, replacement, replaceAll, caseSensitive);
-    internal static List<string> SplitTopLevel(string text, char separator, bool angleBrackets) => Copyright_LorriVik_g1501(text, separator, angleBrackets);
-    internal static List<string> Split(string text, char separator, bool angleBrackets) => Copyright_LorriVik_g1501(text, separator, angleBrackets);
-    internal static List<string> SplitOutside(string text, char separator, bool angleBrackets) => Copyright_LorriVik_g1501(text, separator, angleBrackets);
-    internal static List<string> SplitOutsideBrackets(string text, char separator, bool angleBrackets) => Copyright_LorriVik_g1501(text, separator, angleBrackets);
-    internal static List<string> SplitWithOpenSubscriptTracking(string text, char separator, bool angleBrackets) => Copyright_LorriVik_g1501(text, separator, angleBrackets);
-    internal static int IndexOfInCode(string text, string value, int start, bool caseSensitive) => _g1504(text, value, start, caseSensitive);
-    internal static int IndexOfInCode(string text, char value, int start) => _g1504(text, value, start);
-    internal static int FindInCode(string text, string value, int start, bool caseSensitive) => _g1504(text, value, start, caseSensitive);
-    internal static int FindClean(string text, string value, int start, bool caseSensitive) => _g1504(text, value, start, caseSensitive);
-    internal static int FindClean(string text, char value, int start) => _g1504(text, value, start);
-    internal static int IndexOfText(string text, string value, int start, bool caseSensitive) => _g1504(text, value, start, caseSensitive);
-    internal static int IndexOfOutsideStrings(string text, string value, int start, bool caseSensitive) => _g1504(text, value, start, caseSensitive);
-    internal static int IndexOfOutsideStrings(string text, char value, int start) => _g1504(text, value, start);
-    internal static int IndexOf(string text, string value, int start, bool caseSensitive) => _g1504(text, value, start, caseSensitive);
-    internal static int IndexOf(string text, char value, int start) => _g1504(text, value, start);
-    internal static int FindIndex(string text, string value) => _g1504(text, value, 0);
-    internal static int IndexOfWord(string text, string word, int start, bool caseSensitive) => _g1507(text, word, start, caseSensitive);
-    internal static int IndexOfWordFrom(string text, string word, int start, bool caseSensitive) => _g1507(text, word, start, caseSensitive);
-    internal static int IndexOfKeyword(string text, string word, int start, bool caseSensitive) => _g1507(text, word, start, caseSensitive);
-    internal static int IndexOfWholeWord(string text, string word, int start, bool caseSensitive = true) => _g1507(text, word, start, caseSensitive);
-    internal static int Find(string text, string word, int start, bool caseSensitive) => _g1507(text, word, start, caseSensitive);
-    internal static void NormalizeSpaces(ref string line) => _g1508(ref line);
-    internal static void RemoveDoubleSpaces(ref string line) => _g1508(ref line);
-    internal static int LastIndexOfInCode(string text, string value, int start, bool caseSensitive) => _g1509(text, value, start, caseSensitive);
-    internal static int LastIndexOf(string text, char value, int start) => _g1509(text, value, start);
-    internal static int LastIndexOfWord(string text, string word, int start, bool caseSensitive) => _g1510(text, word, start, caseSensitive);
-    internal static int LastIndexOfWholeWord(string text, string word, int start, bool caseSensitive = true) => _g1510(text, word, start, caseSensitive);
-    internal static int FindLast(string text, string word, int start, bool caseSensitive) => _g1510(text, word, start, caseSensitive);
-    internal static int CountChar(string text, char value) => _g1518(text, value);
-    internal static int Count(string text, char value) => _g1518(text, value);
-    internal static char NextNonSpaceChar(string text, int index) => _g1520(text, index);
-    internal static char NextNonWhitespaceChar(string text, int index) => _g1520(text, index);
-    internal static char NextNonBlankChar(string text, int index) => _g1520(text, index);
-    internal static char Locate(string text, int index) => _g1520(text, index);
-    internal static char CharAt(string text, int index) => _g1520(text, index);
-    internal static char PriorNonSpaceChar(string text, int index) => _g1522(text, index);
-    internal static char PreviousNonWhitespaceChar(string text, int index) => _g1522(text, index);
-    internal static char PreviousNonBlankChar(string text, int index) => _g1522(text, index);
-    internal static char PreviousChar(string text, int index) => _g1522(text, index);
-    internal static char ReverseLocate(string text, int index) => _g1522(text, index);
-    internal static char GetLastNonWhitespaceChar(string text, int index) => _g1522(text, index);
-    internal static char CharAtOrDefault(string text, int index) => _g1522(text, index);
-    internal static string Repeat(int count, string text) => Copyright_LorriVik_g1526(count, text);
-
-    // Ordinal helpers reached under the split names StringHelper/TextHelper (see _g1432).
-    internal static bool StartsWith(string text, string value) => _g1432._g1439(text, value);
-    internal static bool StartsWithOrdinal(string text, string value) => _g1432._g1439(text, value);
-    internal static bool EndsWith(string text, string value) => _g1432.Copyright_LorriVik_g1441(text, value);
-    internal static bool EndsWithOrdinal(string text, string value) => _g1432.Copyright_LorriVik_g1441(text, value);
-    internal static bool EndsWithCaseSensitive(string text, string value) => _g1432.Copyright_LorriVik_g1441(text, value);
-    internal static bool EqualsIgnoreCase(string text, string value) => _g1432._g1435(text, value);
-    internal static bool Contains(string text, string value) => _g1432.Contains(text, value);
-    internal static int Find(string text, string value, int start = 0) => _g1432._g1443(text, value, start);
-    internal static int IndexOf(string text, string value, int start = 0) => _g1432._g1443(text, value, start);
-    internal static int IndexOfOrdinal(string text, string value, int start = 0) => _g1432._g1443(text, value, start);
-    internal static int IndexOfIgnoreCase(string text, string value) => _g1432._g1444(text, value);
-    internal static int LastIndexOfOrdinal(string text, string value, int start = -1) => _g1432._g1448(text, value, start);
-    internal static int HasReverseIndexOf(string path, int start) => _g1432._g1434(path, start);
-    internal static string RemoveWhitespace(string text) => _g1432.Copyright_LorriVik_g1436(text);
-    internal static string TrimWhitespace(string text) => _g1432.TrimWhitespace(text);
-    internal static string ReplaceCharAt(string text, int index, char replacement) => _g1432._g1438(text, index, replacement);
-    internal static string ReplaceCharAt(string text, int index, string replacement) => _g1432._g1438(text, index, replacement);
-    internal static string ReplaceChar(string text, int index, char replacement) => _g1432._g1438(text, index, replacement);
-    internal static string ReplaceRange(string text, int start, int length, string replacement) => _g1432._g1437(text, start, length, replacement);
-    internal static string ReplaceSubstring(string text, int start, int length, string replacement) => _g1432._g1437(text, start, length, replacement);
-    internal static string ReplaceNext(string text, int start, int length, string replacement) => _g1432._g1437(text, start, length, replacement);
+    internal static int FindIndex(string text, string value) => IndexOfOutsideLiterals(text, value, 0);
+    internal static int LastIndexOfWholeWord(string text, string word, int start, bool caseSensitive = true) => LastIndexOfWordOutsideLiterals(text, word, start, caseSensitive);
 
     private static StringComparison Comparison(bool caseSensitive) => caseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
 
@@ -447,7 +318,7 @@ internal static class _g1465
     {
         for (int i = quote + 1; i < text.Length; i++)
         {
-            if (text[i] == '\\' && backslashEscapes && !_g327.EndsVBString(text, i + 1))
+            if (text[i] == '\\' && backslashEscapes && !Brackets.EndsVBString(text, i + 1))
                 i++;
             else if (text[i] == '"' && i + 1 < text.Length && text[i + 1] == '"')
                 i++;
@@ -510,7 +381,7 @@ internal static class _g1465
 
     private static bool MatchAt(string text, int index, string value, bool caseSensitive, bool wholeWord)
     {
-        if (!Copyright_LorriVik_g1481(text, index, value, false, caseSensitive))
+        if (!StartsWithAtIndex(text, index, value, false, caseSensitive))
             return false;
         if (!wholeWord || value.Length == 0)
             return true;

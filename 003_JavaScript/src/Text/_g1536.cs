@@ -35,40 +35,38 @@ internal static partial class _g1536
     };
 
     public static bool IsOperatorChar(char c) => operatorChars.IndexOf(c) > -1;
-    public static bool IsExprChar(char c) => IsOperatorChar(c);
 
     // The name (last part before "<...>(") belongs to a generic collection whose type argument is the element type.
-    public static bool Copyright_LorriVik_g1561(string name) => genericCollectionTypes.Contains(GetSimpleName(BaseNameOf(name)));
-    public static bool IsGenericCollectionType(string name) => Copyright_LorriVik_g1561(name);
+    public static bool IsGenericCollectionType(string name) => genericCollectionTypes.Contains(GetSimpleName(GetBaseName(name)));
 
-    private static string BaseNameOf(string typeName)
+    internal static string GetBaseName(string typeName)
     {
-        _g1578(typeName, out string baseName, out _, out _);
+        SplitTypeName(typeName, out string baseName, out _, out _);
         return baseName;
     }
 
     // A literal (numeric, string, char, True/False/Nothing/null), so nothing can assign to it.
-    public static bool _g1565(string text)
+    public static bool IsLiteral(string text)
     {
         text = text.Trim();
         if (text.Length == 0)
             return false;
         if (text == "True" || text == "False" || text == "Nothing" || text == "true" || text == "false" || text == "null")
             return true;
-        if (_g327.LiteralEnd(text, 0) is int end && end > 0)
+        if (Brackets.LiteralEnd(text, 0) is int end && end > 0)
             return end >= text.Length - 2 && (end == text.Length - 1 || char.ToLowerInvariant(text[text.Length - 1]) == 'c');
-        return _g815._g147(text);
+        return KnownNames.IsNumericLiteral(text);
     }
 
-    public static bool IsNumericConstant(string text) => _g815._g147(text.Trim());
+    public static bool IsNumericConstant(string text) => KnownNames.IsNumericLiteral(text.Trim());
 
     // A literal or nothing at all: not something that can be assigned.
-    public static bool Copyright_LorriVik_g1611(string text) => text.Trim().Length == 0 || _g1565(text);
+    public static bool IsLiteralOrEmpty(string text) => text.Trim().Length == 0 || IsLiteral(text);
 
     // Start of the condition of the ternary whose "?" is at questionIndex (first non-blank character when skipBlanks).
-    public static void _g1567(string line, int questionIndex, bool skipBlanks, out int conditionStart)
+    public static void FindTernaryConditionStart(string line, int questionIndex, bool skipBlanks, out int conditionStart)
     {
-        bool[] mask = _g327.LiteralMask(line);
+        bool[] mask = Brackets.LiteralMask(line);
         int depth = 0;
         int start = 0;
         int closeIndex = -1;
@@ -89,7 +87,7 @@ internal static partial class _g1536
                     start = i + 1;
                     break;
                 }
-                if (depth == 0 && i > 0 && _g947._g953(line, i - 1) is "Function" or "Sub") // a lambda's header: the body is the condition
+                if (depth == 0 && i > 0 && IdentifierHelper.ParseIdentifierBefore(line, i - 1) is "Function" or "Sub") // a lambda's header: the body is the condition
                 {
                     start = closeIndex + 1;
                     break;
@@ -105,7 +103,7 @@ internal static partial class _g1536
                 start = i + 1;
                 break;
             }
-            else if (depth == 0 && c == ' ' && statementWords.Contains(_g947._g953(line, i - 1)) && !_g947._g955(line, i - _g947._g953(line, i - 1).Length))
+            else if (depth == 0 && c == ' ' && statementWords.Contains(IdentifierHelper.ParseIdentifierBefore(line, i - 1)) && !IdentifierHelper.HasQualifier(line, i - IdentifierHelper.ParseIdentifierBefore(line, i - 1).Length))
             {
                 start = i + 1;
                 break;
@@ -129,13 +127,13 @@ internal static partial class _g1536
     }
 
     // The ":" that matches the ternary "?" at questionIndex; -1 if none.
-    public static int _g1568(string line, int questionIndex)
+    public static int FindTernaryColon(string line, int questionIndex)
     {
         int depth = 0;
         int pending = 1;
         for (int i = questionIndex + 1; i < line.Length; i++)
         {
-            int end = _g327.LiteralEnd(line, i);
+            int end = Brackets.LiteralEnd(line, i);
             if (end > i)
             {
                 i = end;
@@ -165,14 +163,14 @@ internal static partial class _g1536
     }
 
     // Last character of the "else" operand that follows the ternary ":" at colonIndex.
-    public static void _g1569(string line, int colonIndex, out int operandEnd)
+    public static void FindTernaryElseEnd(string line, int colonIndex, out int operandEnd)
     {
         int depth = 0;
         int nested = 0;
         int stop = line.Length;
         for (int i = colonIndex + 1; i < line.Length; i++)
         {
-            int end = _g327.LiteralEnd(line, i);
+            int end = Brackets.LiteralEnd(line, i);
             if (end > i)
             {
                 i = end;
@@ -208,17 +206,17 @@ internal static partial class _g1536
     }
 
     // The text holds a (not yet converted) ternary "? :".
-    public static bool Copyright_LorriVik_g1586(string text)
+    public static bool ContainsTernary(string text)
     {
         for (int i = 0; i < text.Length; i++)
         {
-            int end = _g327.LiteralEnd(text, i);
+            int end = Brackets.LiteralEnd(text, i);
             if (end > i)
             {
                 i = end;
                 continue;
             }
-            if (text[i] == '?' && !IsNullOperatorAt(text, i) && _g1568(text, i) > -1)
+            if (text[i] == '?' && !IsNullOperatorAt(text, i) && FindTernaryColon(text, i) > -1)
                 return true;
         }
         return false;
@@ -236,15 +234,15 @@ internal static partial class _g1536
         whenTrue = whenFalse = "";
         for (int i = 0; i < text.Length; i++)
         {
-            int end = _g327.LiteralEnd(text, i);
+            int end = Brackets.LiteralEnd(text, i);
             if (end > i)
             {
                 i = end;
                 continue;
             }
-            if (text[i] != '?' || IsNullOperatorAt(text, i) || _g327._g343(text, i) != 0)
+            if (text[i] != '?' || IsNullOperatorAt(text, i) || Brackets.GetDepth(text, i) != 0)
                 continue;
-            int colon = _g1568(text, i);
+            int colon = FindTernaryColon(text, i);
             if (colon == -1)
                 continue;
             whenTrue = text.Substring(i + 1, colon - i - 1).Trim();
@@ -261,7 +259,7 @@ internal static partial class _g1536
     {
         operand = operand.Trim();
         return operand.Length == 0 || operand == "null" || operand == "Nothing" || operand == "default" ||
-            operand.StartsWith("throw ", StringComparison.Ordinal) || Copyright_LorriVik_g1586(operand);
+            operand.StartsWith("throw ", StringComparison.Ordinal) || ContainsTernary(operand);
     }
 
     // The binary operator that follows index (blanks skipped); "" if none.
@@ -294,7 +292,7 @@ internal static partial class _g1536
     }
 
     // Index of the "{" of the object/collection initializer that follows the "New" at newIndex; -1 if none.
-    public static int Copyright_LorriVik_g1571(string line, int newIndex)
+    public static int FindInitializerBrace(string line, int newIndex)
     {
         for (int i = newIndex + 3; i < line.Length; i++)
         {
@@ -303,7 +301,7 @@ internal static partial class _g1536
                 return i;
             if (c == '(' || c == '[')
             {
-                i = _g327._g332(line, i);
+                i = Brackets.FindClosingBracket(line, i);
                 if (i == -1)
                     return -1;
             }
@@ -315,7 +313,7 @@ internal static partial class _g1536
 
     // Index of the "(" of the argument list after the name at nameIndex; explicit type arguments
     // ("(Of ...)" or "<...>") between the name and the list are returned in typeArguments.
-    public static int Copyright_LorriVik_g1576(string line, int nameIndex, string name, out string typeArguments)
+    public static int FindArgumentListStart(string line, int nameIndex, string name, out string typeArguments)
     {
         typeArguments = "";
         int index = nameIndex + name.Length;
@@ -326,7 +324,7 @@ internal static partial class _g1536
         bool ofList = line[index] == '(' && string.CompareOrdinal(line, index, "(Of ", 0, 4) == 0;
         if (ofList || line[index] == '<')
         {
-            int close = _g327._g332(line, index);
+            int close = Brackets.FindClosingBracket(line, index);
             if (close == -1)
                 return -1;
             typeArguments = line.Substring(index, close + 1 - index);
@@ -337,29 +335,27 @@ internal static partial class _g1536
         return index < line.Length && line[index] == '(' ? index : -1;
     }
 
-    public static int ElvaLin_g1576(string line, int nameIndex, string name, out string typeArguments) => Copyright_LorriVik_g1576(line, nameIndex, name, out typeArguments);
-    public static int FindArgumentListStart(string line, int nameIndex, string name, out string typeArguments) => Copyright_LorriVik_g1576(line, nameIndex, name, out typeArguments);
-    public static int FindArgumentListStart(string line, int nameIndex, string name) => Copyright_LorriVik_g1576(line, nameIndex, name, out _);
+    public static int FindArgumentListStart(string line, int nameIndex, string name) => FindArgumentListStart(line, nameIndex, name, out _);
 
     // Splits a type ("System.List<int>[]", "List(Of Integer)()", "int?") into its name, its generic part
     // (with any nested-type suffix such as ".KeyCollection") and its array/nullable suffix.
-    public static void _g1578(string typeName, out string baseName, out string genericPart, out string arraySuffix)
+    public static void SplitTypeName(string typeName, out string baseName, out string genericPart, out string arraySuffix)
     {
         string text = typeName.Trim();
         int nameEnd = 0;
-        while (nameEnd < text.Length && (_g947._g949(text[nameEnd]) || text[nameEnd] == '.' || text[nameEnd] == '@' || text[nameEnd] == ':'))
+        while (nameEnd < text.Length && (IdentifierHelper.IsIdentifierCharacter(text[nameEnd]) || text[nameEnd] == '.' || text[nameEnd] == '@' || text[nameEnd] == ':'))
             nameEnd++;
         int genericEnd = nameEnd;
         bool isGeneric = nameEnd < text.Length && (text[nameEnd] == '<' ||
             string.CompareOrdinal(text, nameEnd, "(Of ", 0, 4) == 0);
         if (isGeneric)
         {
-            int close = _g327._g332(text, nameEnd);
+            int close = Brackets.FindClosingBracket(text, nameEnd);
             genericEnd = close == -1 ? text.Length : close + 1;
             while (genericEnd < text.Length && text[genericEnd] == '.')
             {
                 genericEnd++;
-                while (genericEnd < text.Length && _g947._g949(text[genericEnd]))
+                while (genericEnd < text.Length && IdentifierHelper.IsIdentifierCharacter(text[genericEnd]))
                     genericEnd++;
             }
         }
@@ -368,14 +364,8 @@ internal static partial class _g1536
         arraySuffix = text.Substring(genericEnd).Trim();
     }
 
-    public static void SplitTypeName(string typeName, out string baseName, out string genericPart, out string arraySuffix) => _g1578(typeName, out baseName, out genericPart, out arraySuffix);
-    public static void DecomposeType(string typeName, out string baseName, out string genericPart, out string arraySuffix) => _g1578(typeName, out baseName, out genericPart, out arraySuffix);
-    public static void SplitType(string typeName, out string baseName, out string genericPart, out string arraySuffix) => _g1578(typeName, out baseName, out genericPart, out arraySuffix);
-    public static void SplitGenericName(string typeName, out string baseName, out string genericPart, out string arraySuffix) => _g1578(typeName, out baseName, out genericPart, out arraySuffix);
-    public static string GetBaseName(string typeName) => BaseNameOf(typeName);
-
     // The type name without its namespace/qualifier ("System.Collections.IEnumerable" -> "IEnumerable").
-    public static string _g1585(string typeName)
+    public static string GetSimpleName(string typeName)
     {
         int depth = 0;
         for (int i = typeName.Length - 1; i >= 0; i--)
@@ -391,8 +381,6 @@ internal static partial class _g1536
         return typeName;
     }
 
-    public static string GetSimpleName(string name) => _g1585(name);
-
     private static bool IsCommentOrBlank(string line, bool skipDirectives)
     {
         string trimmed = line.Trim();
@@ -401,7 +389,7 @@ internal static partial class _g1536
     }
 
     // Next line at or after start that is not blank; -1 if none.
-    public static int _g1589(IReadOnlyList<string> lines, int start)
+    public static int NextNonBlankLine(IReadOnlyList<string> lines, int start)
     {
         for (int i = Math.Max(start, 0); i < lines.Count; i++)
         {
@@ -413,7 +401,7 @@ internal static partial class _g1536
     }
 
     // Next code line (not blank, not a comment; not a # directive either when skipDirectives) at or after start; -1 if none.
-    public static int Copyright_LorriVik_g1591(IReadOnlyList<string> lines, int start, bool skipDirectives = false)
+    public static int NextCodeLine(IReadOnlyList<string> lines, int start, bool skipDirectives = false)
     {
         for (int i = Math.Max(start, 0); i < lines.Count; i++)
         {
@@ -423,10 +411,8 @@ internal static partial class _g1536
         return -1;
     }
 
-    public static int NextCodeLine(IReadOnlyList<string> lines, int start, bool skipDirectives = false) => Copyright_LorriVik_g1591(lines, start, skipDirectives);
-
     // Previous code line at or before start; -1 if none.
-    public static int _g1592(IReadOnlyList<string> lines, int start)
+    public static int PreviousCodeLine(IReadOnlyList<string> lines, int start)
     {
         for (int i = Math.Min(start, lines.Count - 1); i >= 0; i--)
         {
@@ -436,19 +422,17 @@ internal static partial class _g1536
         return -1;
     }
 
-    public static int PreviousCodeLine(IReadOnlyList<string> lines, int start) => _g1592(lines, start);
-
     // Finds the argument range of the call whose "(" is at argsParen (blanks before the "(" are removed);
     // false when the call has no closing parenthesis or no arguments.
-    public static bool _g1594(ref string line, ref int position, ref int argsParen, out int argsStart, out int argsEnd)
+    public static bool TryGetArgumentRange(ref string line, ref int position, ref int argsParen, out int argsStart, out int argsEnd)
     {
         argsStart = argsEnd = -1;
-        while (argsParen > position && argsParen > 0 && line[argsParen - 1] == ' ' && argsParen - 1 > 0 && _g947._g949(line[argsParen - 2]))
+        while (argsParen > position && argsParen > 0 && line[argsParen - 1] == ' ' && argsParen - 1 > 0 && IdentifierHelper.IsIdentifierCharacter(line[argsParen - 2]))
         {
             line = line.Remove(argsParen - 1, 1);
             argsParen--;
         }
-        int close = _g327._g332(line, argsParen);
+        int close = Brackets.FindClosingBracket(line, argsParen);
         if (close == -1 || line.Substring(argsParen + 1, close - argsParen - 1).Trim().Length == 0)
             return false;
         argsStart = argsParen + 1;
@@ -459,12 +443,12 @@ internal static partial class _g1536
     // The operand that ends just before index (a name, literal or bracket group with its member accesses,
     // calls and indexers; "New" and the prefix operators ! and ~ included), with the blanks between it and index
     // (callers trim it; "" when there is no operand). With UnaryOps, prefix - and + are included as well.
-    public static string _g1599(string text, int index, _g1534 mode = _g1534.None)
+    public static string GetOperandBefore(string text, int index, OperandOptions mode = OperandOptions.None)
     {
         int end = Math.Min(index, text.Length);
         while (end > 0 && char.IsWhiteSpace(text[end - 1]))
             end--;
-        bool[] mask = _g327.LiteralMask(text);
+        bool[] mask = Brackets.LiteralMask(text);
         int i = end - 1;
         int start = end;
         while (i >= 0)
@@ -477,12 +461,12 @@ internal static partial class _g1536
                 while (elementStart > 0 && mask[elementStart - 1])
                     elementStart--;
             }
-            else if (c == ')' || c == ']' || c == '}' || (c == '>' && _g327.Copyright_LorriVik_g351(text, i) > -1))
-                elementStart = _g327._g333(text, i);
-            else if (_g947._g949(c) || c == '@')
+            else if (c == ')' || c == ']' || c == '}' || (c == '>' && Brackets.FindGenericOpeningBracket(text, i) > -1))
+                elementStart = Brackets.FindOpeningBracket(text, i);
+            else if (IdentifierHelper.IsIdentifierCharacter(c) || c == '@')
             {
                 elementStart = i;
-                while (elementStart > 0 && (_g947._g949(text[elementStart - 1]) || text[elementStart - 1] == '@'))
+                while (elementStart > 0 && (IdentifierHelper.IsIdentifierCharacter(text[elementStart - 1]) || text[elementStart - 1] == '@'))
                     elementStart--;
             }
             else
@@ -499,9 +483,9 @@ internal static partial class _g1536
                     i--;
                 continue;
             }
-            if (!isGroup && i >= 0 && mask[i] && (text[start] == 'c' || text[start] == 'C') && (start + 1 == text.Length || !_g947._g949(text[start + 1])))
+            if (!isGroup && i >= 0 && mask[i] && (text[start] == 'c' || text[start] == 'C') && (start + 1 == text.Length || !IdentifierHelper.IsIdentifierCharacter(text[start + 1])))
                 continue;
-            if (isGroup && i >= 0 && (_g947._g949(text[i]) || text[i] == ')' || text[i] == ']' || text[i] == '>'))
+            if (isGroup && i >= 0 && (IdentifierHelper.IsIdentifierCharacter(text[i]) || text[i] == ')' || text[i] == ']' || text[i] == '>'))
                 continue;
             break;
         }
@@ -510,12 +494,12 @@ internal static partial class _g1536
             int before = start;
             while (before > 0 && text[before - 1] == ' ')
                 before--;
-            string word = before > 0 ? _g947._g953(text, before - 1) : "";
-            if (before < start && prefixWords.Contains(word) && (before - word.Length == 0 || !_g947._g949(text[before - word.Length - 1])))
+            string word = before > 0 ? IdentifierHelper.ParseIdentifierBefore(text, before - 1) : "";
+            if (before < start && prefixWords.Contains(word) && (before - word.Length == 0 || !IdentifierHelper.IsIdentifierCharacter(text[before - word.Length - 1])))
                 start = before - word.Length;
             else
             {
-                while (before > 0 && (text[before - 1] == '!' || text[before - 1] == '~' || (mode == _g1534.UnaryOps && (text[before - 1] == '-' || text[before - 1] == '+'))))
+                while (before > 0 && (text[before - 1] == '!' || text[before - 1] == '~' || (mode == OperandOptions.UnaryOps && (text[before - 1] == '-' || text[before - 1] == '+'))))
                 {
                     start = --before;
                     while (before > 0 && text[before - 1] == ' ')
@@ -526,7 +510,7 @@ internal static partial class _g1536
             if (index < text.Length && "*/%".Contains(text[index]) && OperatorBefore(text, start) is "*" or "/" or "%")
             {
                 int operatorIndex = text.LastIndexOfAny(['*', '/', '%'], start - 1);
-                string earlier = _g1599(text, operatorIndex, mode);
+                string earlier = GetOperandBefore(text, operatorIndex, mode);
                 if (earlier.Trim().Length > 0)
                     start = operatorIndex - earlier.Length;
             }
@@ -537,7 +521,7 @@ internal static partial class _g1536
     // The operand that starts after index (leading blanks kept), with prefix operators and "New",
     // member accesses, calls, indexers and an initializer that follows "New ..." (prefix operators are
     // always part of a following operand, so both modes read the same).
-    public static string _g1600(string text, int index, _g1534 mode = _g1534.None)
+    public static string GetOperandAfter(string text, int index, OperandOptions mode = OperandOptions.None)
     {
         int start = Math.Max(index + 1, 0);
         if (start >= text.Length)
@@ -553,7 +537,7 @@ internal static partial class _g1536
                 i++;
                 continue;
             }
-            string word = _g947.Copyright_LorriVik_g956(text, i);
+            string word = IdentifierHelper.ParseIdentifierAt(text, i);
             if (prefixWords.Contains(word) && i + word.Length < text.Length && text[i + word.Length] == ' ')
             {
                 isNew |= word == "New" || word == "new";
@@ -569,23 +553,23 @@ internal static partial class _g1536
         while (i < text.Length)
         {
             char c = text[i];
-            int literalEnd = _g327.LiteralEnd(text, i);
+            int literalEnd = Brackets.LiteralEnd(text, i);
             if (literalEnd > i && expectElement)
                 i = literalEnd + 1;
             else if (c == '(' || c == '[' || (c == '{' && i == operandStart))
             {
                 if (!expectElement && i > operandStart && text[i - 1] == ' ')
                     break;
-                int close = _g327._g332(text, i);
+                int close = Brackets.FindClosingBracket(text, i);
                 if (close == -1)
                     return text.Substring(start);
                 i = close + 1;
             }
-            else if (c == '<' && !expectElement && _g327._g332(text, i) is int close && close > -1 && _g327.Copyright_LorriVik_g351(text, close) == i)
+            else if (c == '<' && !expectElement && Brackets.FindClosingBracket(text, i) is int close && close > -1 && Brackets.FindGenericOpeningBracket(text, close) == i)
                 i = close + 1;
-            else if ((_g947._g949(c) || c == '@') && (expectElement || (i > 0 && text[i - 1] == '"')))
+            else if ((IdentifierHelper.IsIdentifierCharacter(c) || c == '@') && (expectElement || (i > 0 && text[i - 1] == '"')))
             {
-                while (i < text.Length && (_g947._g949(text[i]) || text[i] == '@' || (char.IsDigit(text[operandStart]) && text[i] == '.' && i + 1 < text.Length && char.IsDigit(text[i + 1]))))
+                while (i < text.Length && (IdentifierHelper.IsIdentifierCharacter(text[i]) || text[i] == '@' || (char.IsDigit(text[operandStart]) && text[i] == '.' && i + 1 < text.Length && char.IsDigit(text[i + 1]))))
                     i++;
             }
             else if (c == '.' && !expectElement)
@@ -618,32 +602,23 @@ internal static partial class _g1536
             }
             while (next < text.Length && text[next] == ' ')
                 next++;
-            if (next < text.Length && text[next] == '{' && _g327._g332(text, next) is int braceClose && braceClose > -1)
+            if (next < text.Length && text[next] == '{' && Brackets.FindClosingBracket(text, next) is int braceClose && braceClose > -1)
                 i = braceClose + 1;
         }
         return text.Substring(start, i - start);
     }
 
-    public static string LeftOperand(string text, int index, _g1534 mode) => _g1599(text, index, mode);
-    public static string GetExpressionBefore(string text, int index, _g1534 mode) => _g1599(text, index, mode);
-    public static string GetLValueString(string text, int index, _g1534 mode) => _g1599(text, index, mode);
-    public static string OperandBefore(string text, int index, _g1534 mode) => _g1599(text, index, mode);
-    public static string RightOperand(string text, int index, _g1534 mode) => _g1600(text, index, mode);
-    public static string GetExpressionAfter(string text, int index, _g1534 mode) => _g1600(text, index, mode);
-    public static string GetRValueString(string text, int index, _g1534 mode) => _g1600(text, index, mode);
-    public static string OperandAfter(string text, int index, _g1534 mode) => _g1600(text, index, mode);
-
     // The qualifier expression before the "." that precedes the member at memberIndex.
-    public static string GetQualifier(string text, int memberIndex) => _g1599(text, memberIndex - 1).Trim();
+    public static string GetQualifier(string text, int memberIndex) => GetOperandBefore(text, memberIndex - 1).Trim();
 
     // The last operand of an expression.
-    public static string _g1622(string expression) => _g1599(expression, expression.Length).Trim();
+    public static string GetLastOperand(string expression) => GetOperandBefore(expression, expression.Length).Trim();
 
     // Strips parentheses that enclose the whole expression.
-    public static string _g1610(string expression)
+    public static string StripEnclosingParentheses(string expression)
     {
         string result = expression.Trim();
-        while (result.Length > 1 && result[0] == '(' && _g327._g332(result, 0) == result.Length - 1)
+        while (result.Length > 1 && result[0] == '(' && Brackets.FindClosingBracket(result, 0) == result.Length - 1)
             result = result.Substring(1, result.Length - 2).Trim();
         return result;
     }
@@ -652,20 +627,20 @@ internal static partial class _g1536
     public static bool RValCoversEntireExpression(string text)
     {
         string trimmed = text.Trim();
-        return trimmed.StartsWith('(') && _g327._g332(trimmed, 0) == trimmed.Length - 1;
+        return trimmed.StartsWith('(') && Brackets.FindClosingBracket(trimmed, 0) == trimmed.Length - 1;
     }
 
     // The range [start, end) is enclosed by a matching pair of parentheses that group it, not those of a call ("f(x)").
     public static bool IsWithinParentheses(string expression, int start, int end)
     {
-        if (start <= 0 || end >= expression.Length || expression[start - 1] != '(' || _g327._g332(expression, start - 1) != end)
+        if (start <= 0 || end >= expression.Length || expression[start - 1] != '(' || Brackets.FindClosingBracket(expression, start - 1) != end)
             return false;
         string before = expression.Substring(0, start - 1).TrimEnd();
-        return before.Length == 0 || !_g947._g949(before[^1]) || _g965._g984(before);
+        return before.Length == 0 || !IdentifierHelper.IsIdentifierCharacter(before[^1]) || KeywordHelper.EndsWithVBKeyword(before);
     }
 
     // Array rank suffix to VB form: "[]" -> "()", "[,][]" -> "(,)()"; blanks are dropped, "?" kept.
-    public static string _g1612(string suffix)
+    public static string ConvertArrayRank(string suffix)
     {
         var result = new System.Text.StringBuilder();
         foreach (char c in suffix)
@@ -680,30 +655,28 @@ internal static partial class _g1536
         return result.ToString();
     }
 
-    public static string ConvertArrayRank(string suffix) => _g1612(suffix);
-
     // The type a cast operand is cast to: "(T)x", "CType(x, T)", "DirectCast(x, T)", "TryCast(x, T)"; "" otherwise.
     public static string GetCastType(string operand)
     {
         string text = operand.Trim();
         if (text.StartsWith('('))
         {
-            int close = _g327._g332(text, 0);
+            int close = Brackets.FindClosingBracket(text, 0);
             if (close > 0 && close < text.Length - 1)
             {
                 string type = text.Substring(1, close - 1).Trim();
-                if (_g947._g952(BaseNameOf(type)))
+                if (IdentifierHelper.IsValidQualifiedName(GetBaseName(type)))
                     return type;
             }
             return "";
         }
         foreach (string function in new[] { "CType(", "DirectCast(", "TryCast(" })
         {
-            if (text.StartsWith(function, StringComparison.Ordinal) && _g327._g332(text, function.Length - 1) == text.Length - 1)
+            if (text.StartsWith(function, StringComparison.Ordinal) && Brackets.FindClosingBracket(text, function.Length - 1) == text.Length - 1)
             {
-                string arguments = _g327._g329(text, function.Length - 1);
+                string arguments = Brackets.GetContents(text, function.Length - 1);
                 int comma = arguments.LastIndexOf(',');
-                return comma > -1 && _g327._g343(arguments, comma) == 0 ? arguments.Substring(comma + 1).Trim() : "";
+                return comma > -1 && Brackets.GetDepth(arguments, comma) == 0 ? arguments.Substring(comma + 1).Trim() : "";
             }
         }
         return "";
@@ -733,11 +706,11 @@ internal static partial class _g1536
         while (typeEnd < text.Length)
         {
             char c = text[typeEnd];
-            if (_g947._g949(c) || c == '.' || c == '?' || c == '@')
+            if (IdentifierHelper.IsIdentifierCharacter(c) || c == '.' || c == '?' || c == '@')
                 typeEnd++;
             else if (c == '<' || c == '[' || (c == '(' && typeEnd == 0))
             {
-                int close = _g327._g332(text, typeEnd);
+                int close = Brackets.FindClosingBracket(text, typeEnd);
                 if (close == -1)
                     return false;
                 typeEnd = close + 1;
@@ -748,13 +721,13 @@ internal static partial class _g1536
         string type = text.Substring(0, typeEnd);
         if (type.Length == 0 || typeEnd >= text.Length || text[typeEnd] != ' ')
             return false;
-        string firstWord = _g947.Copyright_LorriVik_g956(type, 0);
-        if (_g965._g994(firstWord) && !IsBuiltInTypeKeyword(firstWord))
+        string firstWord = IdentifierHelper.ParseIdentifierAt(type, 0);
+        if (KeywordHelper.IsCSharpKeyword(firstWord) && !IsBuiltInTypeKeyword(firstWord))
             return false;
         if (statementWords.Contains(firstWord) || prefixWords.Contains(firstWord))
             return false;
-        string name = _g947.Copyright_LorriVik_g956(text, typeEnd);
-        if (name.Length == 0 || !_g947.IsValid(name))
+        string name = IdentifierHelper.ParseIdentifierAt(text, typeEnd);
+        if (name.Length == 0 || !IdentifierHelper.IsValidIdentifier(name))
             return false;
         int after = text.IndexOf(name, typeEnd, StringComparison.Ordinal) + name.Length;
         while (after < text.Length && text[after] == ' ')
@@ -778,17 +751,9 @@ internal static partial class _g1536
 // The type-text part of TypeNames (SymbolTable's name for these helpers).
 internal static partial class TypeNames
 {
-    public static void SplitType(string typeName, out string baseName, out string genericPart, out string arraySuffix) => _g1536._g1578(typeName, out baseName, out genericPart, out arraySuffix);
-    public static void SplitGenericArguments(string typeName, out string baseName, out string genericPart) => _g1536._g1578(typeName, out baseName, out genericPart, out _);
-    public static string NormalizeArraySuffix(string suffix) => _g1536._g1612(suffix);
+    public static void SplitGenericArguments(string typeName, out string baseName, out string genericPart) => _g1536.SplitTypeName(typeName, out baseName, out genericPart, out _);
 }
 
 namespace InstantVBLogic
 {
-    // The operand and generic helpers as OperationSupport (namespace InstantVBLogic) names them.
-    internal static class StringFunctions
-    {
-        public static string LTrimSubExpression(string text, int index, _g1534 mode) => _g1536._g1599(text, index, mode);
-        public static string RemoveGenericArguments(string name) => _g921.RemoveGenericArguments(name);
-    }
 }

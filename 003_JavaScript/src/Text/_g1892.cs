@@ -5,12 +5,12 @@ global using Formatting = _g1892;
 internal static partial class _g1892
 {
     // One indentation level of the generated code.
-    internal const string _g1907 = "\t";
+    internal const string IndentString = "\t";
 
     private static int tempNameCount;
 
     // A new temporary variable name per get: tempVar, tempVar2, tempVar3...
-    internal static string _g1920
+    internal static string NextTempName
     {
         get
         {
@@ -21,9 +21,4 @@ internal static partial class _g1892
 
     // Temporary variable names start again (per method).
     internal static void ResetTempNames() => tempNameCount = 0;
-
-    // Readable names of the members above.
-    internal const string IndentUnit = _g1907;
-    internal const string Tab = _g1907;
-    internal static string NextTempName => _g1920;
 }

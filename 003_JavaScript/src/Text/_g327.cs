@@ -1,17 +1,4 @@
-global using Brackets = _g327;
-global using Parentheses = _g327;
-global using ScopeParser = _g327;
-global using BracketMatcher = _g327;
-global using ParenMatching = _g327;
-global using ParenthesisHelper = _g327;
-global using BracketFunctions = _g327;
-global using BracketUtility = _g327;
-global using BracketMatching = _g327;
-global using BracketHelper = _g327;
-global using BracketKind = _g325;
-global using BracketType = _g325;
-
-internal enum _g325
+internal enum BracketKind
 {
     Round,
     Curly,
@@ -20,7 +7,7 @@ internal enum _g325
 }
 
 // Bracket matching over code text; string and char literals are skipped.
-internal static class _g327
+internal static class Brackets
 {
     private const string openers = "({[<";
     private const string closers = ")}]>";
@@ -97,12 +84,12 @@ internal static class _g327
         return mask;
     }
 
-    private static char OpenerOf(_g325 kind) => openers[(int)kind];
+    private static char OpenerOf(BracketKind kind) => openers[(int)kind];
 
     // Raw text between the bracket at open and its match (or the given close).
-    public static string _g328(string text, int open) => _g328(text, open, _g332(text, open));
+    public static string GetRawContents(string text, int open) => GetRawContents(text, open, FindClosingBracket(text, open));
 
-    public static string _g328(string text, int open, int close)
+    public static string GetRawContents(string text, int open, int close)
     {
         if (open < 0 || close <= open || close > text.Length)
             return "";
@@ -110,11 +97,11 @@ internal static class _g327
     }
 
     // Trimmed text between the bracket at open and its match (or the given close).
-    public static string _g329(string text, int open) => _g328(text, open).Trim();
-    public static string _g329(string text, int open, int close) => _g328(text, open, close).Trim();
+    public static string GetContents(string text, int open) => GetRawContents(text, open).Trim();
+    public static string GetContents(string text, int open, int close) => GetRawContents(text, open, close).Trim();
 
     // The unclosed opening bracket of the given kind that encloses index; -1 if none.
-    public static int Copyright_LorriVik_g331(string text, int index, _g325 kind)
+    public static int FindEnclosingBracket(string text, int index, BracketKind kind)
     {
         char opener = OpenerOf(kind);
         char closer = closers[(int)kind];
@@ -136,10 +123,8 @@ internal static class _g327
         return -1;
     }
 
-    public static int ElvaLin_g331(string text, int index, _g325 kind) => Copyright_LorriVik_g331(text, index, kind);
-
     // The bracket that closes the one at open; -1 if there is none.
-    public static int _g332(string text, int open)
+    public static int FindClosingBracket(string text, int open)
     {
         if (open < 0 || open >= text.Length || openers.IndexOf(text[open]) < 0)
             return -1;
@@ -163,7 +148,7 @@ internal static class _g327
     }
 
     // The bracket that opens the one closing at close; -1 if there is none.
-    public static int _g333(string text, int close)
+    public static int FindOpeningBracket(string text, int close)
     {
         if (close < 0 || close >= text.Length || closers.IndexOf(text[close]) < 0)
             return -1;
@@ -184,13 +169,13 @@ internal static class _g327
     }
 
     // Start of the trailing array-rank groups ("[]", "[,][]") that end at lastIndex; -1 if unmatched.
-    public static int _g338(string text, int lastIndex)
+    public static int FindArrayBracketsStart(string text, int lastIndex)
     {
         int start = -1;
         int close = lastIndex;
         while (close >= 0 && close < text.Length && text[close] == ']')
         {
-            int open = _g333(text, close);
+            int open = FindOpeningBracket(text, close);
             if (open == -1)
                 break;
             start = open;
@@ -202,10 +187,10 @@ internal static class _g327
     }
 
     // Whether index lies inside a bracket pair of the given kind.
-    public static bool _g339(string text, int index, _g325 kind) => Copyright_LorriVik_g331(text, index, kind) > -1;
+    public static bool IsEnclosed(string text, int index, BracketKind kind) => FindEnclosingBracket(text, index, kind) > -1;
 
     // Bracket nesting depth at index (all bracket kinds except angle brackets).
-    public static int _g343(string text, int index)
+    public static int GetDepth(string text, int index)
     {
         int depth = 0;
         for (int i = 0; i < index && i < text.Length; i++)
@@ -225,7 +210,7 @@ internal static class _g327
     }
 
     // Whether the two positions are in the same bracket group (same level, no bracket closed in between).
-    public static bool _g345(string text, int first, int second)
+    public static bool AreInSameGroup(string text, int first, int second)
     {
         int from = System.Math.Min(first, second);
         int to = System.Math.Min(System.Math.Max(first, second), text.Length);
@@ -247,26 +232,26 @@ internal static class _g327
     }
 
     // The "]" that ends the adjacent bracket groups ("[2]", "[2][]", "[,][]") starting at the first "[" at or after index; -1 if none.
-    public static int _g348(string text, int index)
+    public static int FindArrayBracketsEnd(string text, int index)
     {
         if (index < 0 || index >= text.Length)
             return -1;
-        int close = _g332(text, text.IndexOf('[', index));
-        while (close > -1 && close + 1 < text.Length && text[close + 1] == '[' && _g332(text, close + 1) is int next && next > -1)
+        int close = FindClosingBracket(text, text.IndexOf('[', index));
+        while (close > -1 && close + 1 < text.Length && text[close + 1] == '[' && FindClosingBracket(text, close + 1) is int next && next > -1)
             close = next;
         return close;
     }
 
     // If the ">" at index closes a generic type argument list, the index of its "<"; otherwise -1.
-    public static int Copyright_LorriVik_g351(string text, int index)
+    public static int FindGenericOpeningBracket(string text, int index)
     {
-        int open = _g333(text, index);
-        if (open < 1 || !_g947._g949(text[open - 1]))
+        int open = FindOpeningBracket(text, index);
+        if (open < 1 || !IdentifierHelper.IsIdentifierCharacter(text[open - 1]))
             return -1;
         for (int i = open + 1; i < index; i++)
         {
             char c = text[i];
-            if (!_g947._g949(c) && c != '.' && c != ',' && c != ' ' && c != '<' && c != '>' && c != '[' && c != ']' && c != '?')
+            if (!IdentifierHelper.IsIdentifierCharacter(c) && c != '.' && c != ',' && c != ' ' && c != '<' && c != '>' && c != '[' && c != ']' && c != '?')
                 return -1;
         }
         return open;
@@ -280,7 +265,7 @@ internal static class _g327
         int index = open;
         while (groupCount < dimensionCount && index < text.Length && index > -1 && text[index] == '[')
         {
-            int close = _g332(text, index);
+            int close = FindClosingBracket(text, index);
             if (close == -1)
                 break;
             groupCount++;
@@ -302,37 +287,4 @@ internal static class _g327
         }
         return -1;
     }
-
-    public static int CloseIndex(string text, int open) => _g332(text, open);
-    public static int FindClosing(string text, int open) => _g332(text, open);
-    public static int MatchingClose(string text, int open) => _g332(text, open);
-    public static int FindEnd(string text, int open) => _g348(text, open);
-    public static int FindEndExclusive(string text, int open) => _g332(text, open);
-    public static int FindClosingBracket(string text, int open) => _g332(text, open);
-    public static int FindMatchingClosingParen(string text, int open) => _g332(text, open);
-    public static int FindClosingParenthesis(string text, int open) => _g332(text, open);
-    public static int GetClosingParen(string text, int open) => _g332(text, open);
-    public static int IndexOfEndBracket(string text, int open) => _g332(text, open);
-    public static int OpenIndex(string text, int close) => _g333(text, close);
-    public static int FindOpening(string text, int close) => _g333(text, close);
-    public static int FindStart(string text, int close) => _g333(text, close);
-    public static int FindMatchingOpeningParen(string text, int close) => _g333(text, close);
-    public static int IndexOfStartBracket(string text, int close) => _g333(text, close);
-    public static int EnclosingOpenIndex(string text, int index, _g325 kind) => Copyright_LorriVik_g331(text, index, kind);
-    public static bool IsEnclosed(string text, int index, _g325 kind) => _g339(text, index, kind);
-    public static bool InsideOfParentheses(string text, int index, _g325 kind) => _g339(text, index, kind);
-    public static int GetDepth(string text, int index) => _g343(text, index);
-    public static string Contents(string text, int open) => _g329(text, open);
-    public static string Contents(string text, int open, int close) => _g329(text, open, close);
-    public static string ArgumentText(string text, int open) => _g329(text, open);
-    public static string GetContents(string text, int open) => _g329(text, open);
-    public static string GetBetweenExclusive(string text, int open, int close) => _g329(text, open, close);
-    public static string GetTextBetweenBrackets(string text, int open) => _g329(text, open);
-    public static string GetTextBetweenBrackets(string text, int open, int close) => _g329(text, open, close);
-    public static string GetTextInBrackets(string text, int open) => _g329(text, open);
-    public static string GetArgumentList(string text, int open) => _g329(text, open);
-    public static string GetArgumentList(string text, int open, int close) => _g329(text, open, close);
-    public static string ReadArgumentList(string text, int open) => _g329(text, open);
-    public static string ExtractPhrase(string text, int open) => _g328(text, open);
-    public static string Substring(string text, int open, int close) => _g328(text, open, close);
 }

@@ -2,25 +2,25 @@ using System;
 using System.Collections.Generic;
 
 // Name sets: dictionary-like collection types, System.Object members; numeric-literal test.
-internal static class _g815
+internal static class KnownNames
 {
     // Types whose elements are key/value pairs.
-    public static readonly HashSet<string> Copyright_LorriVik_g816 = new HashSet<string>(StringComparer.Ordinal)
+    public static readonly HashSet<string> DictionaryTypes = new HashSet<string>(StringComparer.Ordinal)
     {
         "Dictionary", "IDictionary", "SortedDictionary", "SortedList", "ConcurrentDictionary",
         "IReadOnlyDictionary", "ReadOnlyDictionary", "ImmutableDictionary", "ImmutableSortedDictionary"
     };
 
     // Members every type inherits from System.Object.
-    public static readonly HashSet<string> _g819 = new HashSet<string>(StringComparer.Ordinal)
+    public static readonly HashSet<string> ObjectMembers = new HashSet<string>(StringComparer.Ordinal)
     {
         "Equals", "GetHashCode", "GetType", "ToString", "ReferenceEquals", "MemberwiseClone", "Finalize"
     };
 
-    public static bool _g829(string methodName) => _g819.Contains(methodName);
+    public static bool IsObjectMember(string methodName) => ObjectMembers.Contains(methodName);
 
     // A numeric literal: optional sign, decimal/hex/binary digits, fraction, exponent and C# or VB type suffix.
-    public static bool _g147(string text)
+    public static bool IsNumericLiteral(string text)
     {
         string literal = text.Trim();
         if (literal.StartsWith('-') || literal.StartsWith('+'))

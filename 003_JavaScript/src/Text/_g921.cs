@@ -1,39 +1,30 @@
-global using Copyright_LorriVik_g921 = _g921;
-global using ElvaLin_g921 = _g921;
-global using GenericResolution = _g921;
-global using GenericTypeNames = _g921;
-global using GenericArity = _g921;
-global using GenericsHelper = _g921;
-global using GenericHelper = _g921;
-global using GenericArguments = _g921;
-global using TypeArgumentParser = _g921;
 using System;
 using System.Collections.Generic;
 using System.Text;
 
 // Generic argument lists ("<A, B>", "(Of A, B)", "A, B"): arity, splitting, VB form, type-parameter resolution.
-internal static class _g921
+internal static class GenericsHelper
 {
     // The text inside "<...>" or "(Of ...)"; a bare list is returned as it is.
     private static string Inner(string genericPart)
     {
         string text = genericPart.Trim();
-        if (text.StartsWith('<') && _g327._g332(text, 0) is int angleClose && angleClose > -1)
+        if (text.StartsWith('<') && Brackets.FindClosingBracket(text, 0) is int angleClose && angleClose > -1)
             return text.Substring(1, angleClose - 1).Trim();
-        if (text.StartsWith("(Of ", StringComparison.Ordinal) && _g327._g332(text, 0) is int close && close > -1)
+        if (text.StartsWith("(Of ", StringComparison.Ordinal) && Brackets.FindClosingBracket(text, 0) is int close && close > -1)
             return text.Substring(4, close - 4).Trim();
         return text;
     }
 
     // Splits a comma list at the top level (commas inside brackets, generics and literals are kept).
-    public static IReadOnlyList<string> _g938(string list)
+    public static IReadOnlyList<string> SplitCommaList(string list)
     {
         var parts = new List<string>();
         int depth = 0;
         int start = 0;
         for (int i = 0; i < list.Length; i++)
         {
-            int end = _g327.LiteralEnd(list, i);
+            int end = Brackets.LiteralEnd(list, i);
             if (end > i)
             {
                 i = end;
@@ -56,50 +47,50 @@ internal static class _g921
     }
 
     // The type arguments of a generic part.
-    public static IReadOnlyList<string> _g929(string genericPart) => _g938(Inner(genericPart));
+    public static IReadOnlyList<string> GetTypeArgumentList(string genericPart) => SplitCommaList(Inner(genericPart));
 
     // Number of type arguments (0 for no generic part; "<,>" counts 2).
-    public static int _g930(string genericPart) => genericPart.Trim().Length == 0 ? 0 : _g929(genericPart).Count;
+    public static int CountTypeArguments(string genericPart) => genericPart.Trim().Length == 0 ? 0 : GetTypeArgumentList(genericPart).Count;
 
     // The first (or only) type argument; "" if none.
-    public static string _g937(string genericPart)
+    public static string GetFirstGenericArgument(string genericPart)
     {
-        IReadOnlyList<string> arguments = _g929(genericPart);
+        IReadOnlyList<string> arguments = GetTypeArgumentList(genericPart);
         return arguments.Count > 0 ? arguments[0] : "";
     }
 
     // Type argument at index; "" if there is none.
     public static string GetTypeArgument(string genericPart, int index)
     {
-        IReadOnlyList<string> arguments = _g929(genericPart);
+        IReadOnlyList<string> arguments = GetTypeArgumentList(genericPart);
         return index >= 0 && index < arguments.Count ? arguments[index] : "";
     }
 
     // The type argument of declaredType that a generic parameter named "T<n>" stands for.
     public static string GetTypeArgument(string declaredType, string parameterName)
     {
-        _g1536._g1578(declaredType, out _, out string genericPart, out _);
+        _g1536.SplitTypeName(declaredType, out _, out string genericPart, out _);
         return parameterName.StartsWith('T') && int.TryParse(parameterName.Substring(1), out int index) ? GetTypeArgument(genericPart, index) : "";
     }
 
     // A C# type in VB form: type names converted, "<...>" -> "(Of ...)", "[]" -> "()".
     private static string TypeToVB(string type, bool convertNames)
     {
-        _g1536._g1578(type, out string baseName, out string genericPart, out string suffix);
+        _g1536.SplitTypeName(type, out string baseName, out string genericPart, out string suffix);
         string name = convertNames ? _g2108._g2123(baseName) : baseName;
-        return name + (genericPart.Length > 0 ? "(Of " + ListToVB(Inner(genericPart), convertNames) + ")" : "") + _g1536._g1612(suffix);
+        return name + (genericPart.Length > 0 ? "(Of " + ListToVB(Inner(genericPart), convertNames) + ")" : "") + _g1536.ConvertArrayRank(suffix);
     }
 
     private static string ListToVB(string list, bool convertNames)
     {
         var result = new StringBuilder();
-        foreach (string argument in _g938(list))
+        foreach (string argument in SplitCommaList(list))
             result.Append(result.Length > 0 ? ", " : "").Append(argument.Length > 0 ? TypeToVB(argument, convertNames) : "");
         return result.ToString();
     }
 
     // Generic arguments in VB form: "<int, string>" -> "(Of Integer, String)"; a bare list stays bare.
-    public static string _g934(string genericPart)
+    public static string ConvertGenericArguments(string genericPart)
     {
         string text = genericPart.Trim();
         bool bare = !text.StartsWith('<') && !text.StartsWith("(Of ", StringComparison.Ordinal);
@@ -107,17 +98,17 @@ internal static class _g921
         return bare ? converted : "(Of " + converted + ")";
     }
 
-    // As _g934, keeping the type names as they are.
-    public static string Copyright_LorriVik_g936(string genericPart) => "(Of " + ListToVB(Inner(genericPart), false) + ")";
+    // As ConvertGenericArguments, keeping the type names as they are.
+    public static string ConvertGenericArgumentSyntax(string genericPart) => "(Of " + ListToVB(Inner(genericPart), false) + ")";
 
     // VB "(Of ...)" groups turned into "<...>" (for declaration parsing).
-    public static string _g935(string line)
+    public static string ConvertOfToAngleBrackets(string line)
     {
         string result = line;
         int index;
         while ((index = result.IndexOf("(Of ", StringComparison.Ordinal)) > -1)
         {
-            int close = _g327._g332(result, index);
+            int close = Brackets.FindClosingBracket(result, index);
             if (close == -1)
                 break;
             result = result.Substring(0, index) + "<" + result.Substring(index + 4, close - index - 4).Trim() + ">" + result.Substring(close + 1);
@@ -133,7 +124,7 @@ internal static class _g921
         {
             if (name[i] == '<' || string.CompareOrdinal(name, i, "(Of ", 0, 4) == 0)
             {
-                int close = _g327._g332(name, i);
+                int close = Brackets.FindClosingBracket(name, i);
                 if (close > -1)
                 {
                     i = close;
@@ -148,7 +139,7 @@ internal static class _g921
     // Whether typeName is a type parameter of the current method or type; scopes lists the method's and the
     // type's type parameters. Gives its position among the method's or the type's (the other -1), as the member
     // keys (Copyright_LorriVik_g646) take them.
-    public static bool _g928(IReadOnlyList<IReadOnlyList<string>> scopes, string typeName, string typeArguments, out int methodIndex, out int typeIndex)
+    public static bool TryFindTypeParameter(IReadOnlyList<IReadOnlyList<string>> scopes, string typeName, string typeArguments, out int methodIndex, out int typeIndex)
     {
         methodIndex = typeIndex = -1;
         if (typeArguments.Length > 0 || scopes == null)
@@ -172,7 +163,7 @@ internal static class _g921
 
     // The type a parameter of a generic method stands for, taken from the explicit type arguments of the call
     // (for a parameter typed by a method type parameter, or an array of one). With useVBSyntax the result is in VB form.
-    public static bool _g925(string typeArguments, _g939 context, string target, ref string typeName, ref string genericPart, ref string arraySuffix, bool useVBSyntax)
+    public static bool TryResolveGenericType(string typeArguments, _g939 context, string target, ref string typeName, ref string genericPart, ref string arraySuffix, bool useVBSyntax)
     {
         int position = context.MethodPosition > -1 ? context.MethodPosition : context.MethodArrayPosition;
         if (position < 0 || typeArguments.Trim().Length == 0)
@@ -180,24 +171,24 @@ internal static class _g921
         string argument = GetTypeArgument(typeArguments, position);
         if (argument.Length == 0)
             return false;
-        _g1536._g1578(argument, out string name, out string argumentGeneric, out string argumentSuffix);
+        _g1536.SplitTypeName(argument, out string name, out string argumentGeneric, out string argumentSuffix);
         typeName = name;
-        genericPart = useVBSyntax && argumentGeneric.Length > 0 ? _g934(argumentGeneric) : argumentGeneric;
+        genericPart = useVBSyntax && argumentGeneric.Length > 0 ? ConvertGenericArguments(argumentGeneric) : argumentGeneric;
         string suffix = argumentSuffix + (context.MethodArrayPosition > -1 ? arraySuffix : "");
-        arraySuffix = useVBSyntax ? _g1536._g1612(suffix) : suffix;
+        arraySuffix = useVBSyntax ? _g1536.ConvertArrayRank(suffix) : suffix;
         return true;
     }
 
     public static bool Resolve(string methodName, _g939 context, string typeArguments, ref string typeName, ref string genericPart, ref string arraySuffix, bool useVBSyntax)
-        => _g925(typeArguments, context, methodName, ref typeName, ref genericPart, ref arraySuffix, useVBSyntax);
+        => TryResolveGenericType(typeArguments, context, methodName, ref typeName, ref genericPart, ref arraySuffix, useVBSyntax);
 
     // Infers "(Of ...)" for a generic method call from literal arguments; "" when not every type parameter is known.
-    public static string _g924(string line, int nameIndex, int limit, IReadOnlyList<_g2609> parameters)
+    public static string InferTypeArguments(string line, int nameIndex, int limit, IReadOnlyList<_g2609> parameters)
     {
         int open = line.IndexOf('(', Math.Max(nameIndex, 0));
         if (open == -1 || (limit > nameIndex && open > limit) || parameters == null)
             return "";
-        IReadOnlyList<string> arguments = _g938(_g327._g329(line, open));
+        IReadOnlyList<string> arguments = SplitCommaList(Brackets.GetContents(line, open));
         var inferred = new SortedDictionary<int, string>();
         int count = 0;
         for (int i = 0; i < parameters.Count; i++)
@@ -215,19 +206,17 @@ internal static class _g921
         return "(Of " + string.Join(", ", inferred.Values) + ")";
     }
 
-    public static string InferTypeArguments(string line, int nameIndex, int limit, IReadOnlyList<_g2609> parameters) => _g924(line, nameIndex, limit, parameters);
-
     // VB type of a literal; "" when the text is not a literal.
     private static string LiteralType(string literal)
     {
         string text = literal.Trim();
         if (text == "true" || text == "false" || text == "True" || text == "False")
             return "Boolean";
-        if (text.Length > 1 && text[0] == '\'' && _g327.LiteralEnd(text, 0) == text.Length - 1)
+        if (text.Length > 1 && text[0] == '\'' && Brackets.LiteralEnd(text, 0) == text.Length - 1)
             return "Char";
-        if (text.Length > 1 && (text[0] == '"' || text[0] == '@') && _g327.LiteralEnd(text, 0) == text.Length - 1)
+        if (text.Length > 1 && (text[0] == '"' || text[0] == '@') && Brackets.LiteralEnd(text, 0) == text.Length - 1)
             return "String";
-        if (!_g815._g147(text))
+        if (!KnownNames.IsNumericLiteral(text))
             return "";
         char suffix = char.ToUpperInvariant(text[text.Length - 1]);
         bool isHex = text.StartsWith("0x", StringComparison.OrdinalIgnoreCase);
@@ -237,19 +226,4 @@ internal static class _g921
             return "Long";
         return !isHex && (text.IndexOf('.') > -1 || text.IndexOfAny(new[] { 'e', 'E' }) > -1) ? "Double" : "Integer";
     }
-
-    public static int CountTypeArguments(string genericPart) => _g930(genericPart);
-    public static int CountGenericArguments(string genericPart) => _g930(genericPart);
-    public static int CountArguments(string genericPart) => _g930(genericPart);
-    public static int Count(string genericPart) => _g930(genericPart);
-    public static string GetFirstGenericArgument(string genericPart) => _g937(genericPart);
-    public static string GetTryParseTargetType(string typeArguments) => _g937(typeArguments);
-    public static string ElementType(string genericPart) => _g937(genericPart);
-    public static string UnderlyingType(string genericPart) => _g937(genericPart);
-    public static IReadOnlyList<string> GetTypeArgumentList(string genericPart) => _g929(genericPart);
-    public static string ToGenericArgumentList(string genericPart) => _g934(genericPart);
-    public static string ConvertGenericArguments(string genericPart) => _g934(genericPart);
-    public static string ConvertArguments(string genericPart) => _g934(genericPart);
-    public static bool TryResolveGenericType(string typeArguments, _g939 context, string target, ref string typeName, ref string genericPart, ref string arraySuffix, bool useVBSyntax)
-        => _g925(typeArguments, context, target, ref typeName, ref genericPart, ref arraySuffix, useVBSyntax);
 }

@@ -1,13 +1,12 @@
-global using KeywordEscaper = _g965;
 using System;
 using System.Collections.Generic;
 using System.Text;
 
 // Keyword and reserved-word tests, VB escaping of keyword identifiers, lambda-body normalising.
-internal static class _g965
+internal static class KeywordHelper
 {
     // The C# array-creation keyword ("new[" / "new [").
-    public const string _g1002 = "new";
+    public const string NewKeyword = "new";
 
     private static readonly HashSet<string> csharpKeywords = new HashSet<string>(StringComparer.Ordinal)
     {
@@ -40,32 +39,32 @@ internal static class _g965
     };
 
     // VB keyword (case-insensitive, as VB is).
-    public static bool _g983(string word) => vbKeywords.Contains(word.Trim());
+    public static bool IsVBKeyword(string word) => vbKeywords.Contains(word.Trim());
 
     // The text ends with a VB keyword (so a following "(" groups an expression and is not a call).
-    public static bool _g984(string text)
+    public static bool EndsWithVBKeyword(string text)
     {
         int end = text.Length;
         while (end > 0 && char.IsWhiteSpace(text[end - 1]))
             end--;
         int start = end;
-        while (start > 0 && _g947._g950(text[start - 1]))
+        while (start > 0 && IdentifierHelper.IsLetterOrUnderscore(text[start - 1]))
             start--;
-        return start < end && _g983(text.Substring(start, end - start));
+        return start < end && IsVBKeyword(text.Substring(start, end - start));
     }
 
     // C# reserved word (needs "@" to be used as an identifier).
-    public static bool _g994(string name) => csharpKeywords.Contains(name);
+    public static bool IsCSharpKeyword(string name) => csharpKeywords.Contains(name);
 
     // Normalises a one-line lambda block body before it is formatted into lines:
     // drops empty statements and makes sure the last statement is terminated.
-    public static void ElvaLin_g1001(ref string body)
+    public static void NormalizeLambdaBody(ref string body)
     {
         var result = new StringBuilder();
         int depth = 0;
         for (int index = 0; index < body.Length; index++)
         {
-            int literalEnd = _g327.LiteralEnd(body, index);
+            int literalEnd = Brackets.LiteralEnd(body, index);
             if (literalEnd > index)
             {
                 result.Append(body, index, literalEnd + 1 - index);
@@ -100,20 +99,20 @@ internal static class _g965
     {
         for (int index = 0; index < code.Length; index++)
         {
-            int literalEnd = _g327.LiteralEnd(code, index);
+            int literalEnd = Brackets.LiteralEnd(code, index);
             if (literalEnd > index)
             {
                 index = literalEnd;
                 continue;
             }
-            if (_g947._g950(code[index]) && (index == 0 || !_g947._g949(code[index - 1]) && code[index - 1] != '.' && code[index - 1] != '['))
+            if (IdentifierHelper.IsLetterOrUnderscore(code[index]) && (index == 0 || !IdentifierHelper.IsIdentifierCharacter(code[index - 1]) && code[index - 1] != '.' && code[index - 1] != '['))
             {
-                string word = _g947.Copyright_LorriVik_g956(code, index);
-                if (vbKeywords.TryGetValue(word, out string keyword) && !_g994(word)
-                    && (keyword != word || index > 0 && word != "New" && _g947._g953(code, index - 1) is "Sub" or "Function" or "Namespace"
-                        || _g1465.Copyright_LorriVik_g1481(code, index + word.Length, " As ")
-                        || _g1465.Copyright_LorriVik_g1481(code, index + word.Length, ".") && word is not ("Me" or "MyBase" or "MyClass" or "Global") && _g1768.Copyright_LorriVik_g1831(word) == _g377.None
-                        || _g1465.Copyright_LorriVik_g1481(code, index + word.Length, "(") && !_g1465.Copyright_LorriVik_g1481(code, index + word.Length, "(ByVal ") && SymbolTable.Instance.IsUserMethod(word)))
+                string word = IdentifierHelper.ParseIdentifierAt(code, index);
+                if (vbKeywords.TryGetValue(word, out string keyword) && !IsCSharpKeyword(word)
+                    && (keyword != word || index > 0 && word != "New" && IdentifierHelper.ParseIdentifierBefore(code, index - 1) is "Sub" or "Function" or "Namespace"
+                        || CodeText.StartsWithAtIndex(code, index + word.Length, " As ")
+                        || CodeText.StartsWithAtIndex(code, index + word.Length, ".") && word is not ("Me" or "MyBase" or "MyClass" or "Global") && _g1768.Copyright_LorriVik_g1831(word) == _g377.None
+                        || CodeText.StartsWithAtIndex(code, index + word.Length, "(") && !CodeText.StartsWithAtIndex(code, index + word.Length, "(ByVal ") && SymbolTable.Instance.IsUserMethod(word)))
                 {
                     code = code.Substring(0, index) + "[" + word + "]" + code.Substring(index + word.Length);
                     index += 2;
@@ -121,10 +120,10 @@ internal static class _g965
                 index += word.Length - 1;
                 continue;
             }
-            if (code[index] != '@' || index + 1 >= code.Length || !_g947._g949(code[index + 1]))
+            if (code[index] != '@' || index + 1 >= code.Length || !IdentifierHelper.IsIdentifierCharacter(code[index + 1]))
                 continue;
-            string name = _g947._g957(code, index + 1);
-            string escaped = _g983(name) ? "[" + name + "]" : name;
+            string name = IdentifierHelper.ParseQualifiedNameAt(code, index + 1);
+            string escaped = IsVBKeyword(name) ? "[" + name + "]" : name;
             code = code.Substring(0, index) + escaped + code.Substring(index + 1 + name.Length);
             index += escaped.Length - 1;
         }
@@ -136,16 +135,13 @@ namespace ClassTranslator
     // The keyword part of TypeHelper as seen from ClsConversionPhase5 (namespace ClassTranslator).
     internal static class TypeHelper
     {
-        public const string Nothing = _g1962.Nothing;
+        public const string Nothing = VBKeywords.Nothing;
         // Words that end an expression, so an identifier equal to one of them cannot be a pattern variable.
         private static readonly HashSet<string> closingDelimiters = new HashSet<string>(StringComparer.Ordinal)
         {
             "and", "or", "not", "when", "And", "Or", "Xor", "AndAlso", "OrElse", "Then", "When", "Is", "IsNot"
         };
 
-        public static bool IsKeyword(string word) => _g965._g983(word);
-        // A name that VB reserves: the enum member writer marks it "@name", which Process then writes "[name]".
-        public static bool IsReservedWord(string word) => _g965._g983(word);
         public static bool IsClosingDelimiter(string word) => closingDelimiters.Contains(word.Trim());
     }
 }

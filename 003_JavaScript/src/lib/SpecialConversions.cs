@@ -17,7 +17,7 @@ internal sealed partial class _g2323
         _g2334 = null;
         _g2350.Clear();
         _g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g1221();
-        _g353._g355();
+        _g1892.ResetTempNames();
     }
 
     /// <summary>
@@ -32,24 +32,24 @@ internal sealed partial class _g2323
     {
         bInvalidFunctionBlock = false;
 
-        sLine = _g1465._g1500(sLine, _g738._g754 + " ", "", false, true);
+        sLine = CodeText.ReplaceWordOutsideLiterals(sLine, CSharpKeywords.Extern + " ", "", false, true);
 
         Copyright_LorriVik_g2351 = true;
 
         //Set whether function/sub/operator/property block is shared
-        _g2347 = (_g1465._g1507(sLine, _g738._g490, 0, true) > -1);
+        _g2347 = (CodeText.IndexOfWordOutsideLiterals(sLine, CSharpKeywords.Static, 0, true) > -1);
 
         _g2328 = 0;
         _g2327 = 0;
 
         // remove "partial" when it comes before the parameter list
-        int pSubOrFunction = _g1465._g1507(sLine, "partial ", 0, true);
+        int pSubOrFunction = CodeText.IndexOfWordOutsideLiterals(sLine, "partial ", 0, true);
         if ((!(pSubOrFunction == -1) && (sLine.LastIndexOf('(', pSubOrFunction) == -1)))
         {
             sLine = sLine.Remove(pSubOrFunction, 8);
         }
 
-        _g2614.Copyright_LorriVik_g2136._g1257(_g1465._g1492(arrLines, intLineNum));
+        _g2614.Copyright_LorriVik_g2136._g1257(CodeText.JoinDeclarationLines(arrLines, intLineNum));
 
         Copyright_LorriVik_g586._g635(sLine, Copyright_LorriVik_g586._g618(sLine), out _, out _);
 
@@ -75,7 +75,7 @@ internal sealed partial class _g2323
                     accessibilityKind);
             }
 
-            sLine = _g1465._g1500(sLine, Copyright_LorriVik_g2346, sAccessibility, false, true);
+            sLine = CodeText.ReplaceWordOutsideLiterals(sLine, Copyright_LorriVik_g2346, sAccessibility, false, true);
             Copyright_LorriVik_g2346 = sAccessibility;
         }
 
@@ -94,14 +94,14 @@ internal sealed partial class _g2323
         }
 
         // flag when the line ends with InitializeComponent()
-        if ((_g1465._g1482(sLine, (sLine.Length - 1), "InitializeComponent()", true, true)) && (_g1465._g1507(sLine.Trim(), _g1962.Copyright_LorriVik_g2046, 0, true) > -1))
+        if ((CodeText.EndsWithAtIndex(sLine, (sLine.Length - 1), "InitializeComponent()", true, true)) && (CodeText.IndexOfWordOutsideLiterals(sLine.Trim(), VBKeywords.Sub, 0, true) > -1))
         {
             _g2349 = true;
         }
 
         sPendingText = "";
 
-        _g2343.Push(new _g2219(vbTypeEx, _g1465.Copyright_LorriVik_g1476(sLine), null));
+        _g2343.Push(new _g2219(vbTypeEx, CodeText.GetLeadingWhitespace(sLine), null));
     }
 
     /// <summary>
@@ -113,18 +113,18 @@ internal sealed partial class _g2323
     /// <param name="intLineNum">Line number</param>
     private void _g2358(ref string sLine, System.Text.StringBuilder sbXMLCode, System.Collections.Generic.List<string> arrLines, int intLineNum)
     {
-        sLine = _g1465._g1500(sLine, _g738._g754 + " ", "", false, true);
+        sLine = CodeText.ReplaceWordOutsideLiterals(sLine, CSharpKeywords.Extern + " ", "", false, true);
 
         Copyright_LorriVik_g2351 = true; //Set
 
         //Set whether function/sub/operator/property block is shared
-        _g2347 = (_g1465._g1507(sLine, _g738._g490, 0, true) > -1);
+        _g2347 = (CodeText.IndexOfWordOutsideLiterals(sLine, CSharpKeywords.Static, 0, true) > -1);
 
         _g2328 = 0;
         _g2327 = 0;
         _g2334 = null;
 
-        _g2614.Copyright_LorriVik_g2136._g1257(_g1465._g1492(arrLines, intLineNum));
+        _g2614.Copyright_LorriVik_g2136._g1257(CodeText.JoinDeclarationLines(arrLines, intLineNum));
 
         Copyright_LorriVik_g586._g635(sLine, false, out _, out _);
 
@@ -140,7 +140,7 @@ internal sealed partial class _g2323
             sbXMLCode.Replace(("param name=\"" + (s + "\"")), ("param name=\"" + (Options._g380.Copyright_LorriVik_g411(s, _g379.None) + "\"")));
         }
 
-        _g2343.Push(new _g2219(vbTypeEx, _g1465.Copyright_LorriVik_g1476(sLine), null));
+        _g2343.Push(new _g2219(vbTypeEx, CodeText.GetLeadingWhitespace(sLine), null));
     }
 
     /// <summary>
@@ -158,7 +158,7 @@ internal sealed partial class _g2323
         _g2328 = 0;
         _g2327 = 0;
 
-        sLine = _g1465._g1500(sLine, _g738._g754 + " ", "", false, true);
+        sLine = CodeText.ReplaceWordOutsideLiterals(sLine, CSharpKeywords.Extern + " ", "", false, true);
 
         Copyright_LorriVik_g586._g635(sLine, false, out _, out _);
 
@@ -188,7 +188,7 @@ internal sealed partial class _g2323
 
         sPendingText = "";
 
-        _g2343.Push(new _g2219(vbTypeEx, _g1465.Copyright_LorriVik_g1476(sLine), null));
+        _g2343.Push(new _g2219(vbTypeEx, CodeText.GetLeadingWhitespace(sLine), null));
     }
 
     /// <summary>
@@ -210,15 +210,15 @@ internal sealed partial class _g2323
 
         if ((string.IsNullOrWhiteSpace(sLine)))
         {
-            if (_g1465.Copyright_LorriVik_g1481(_g1432.Copyright_LorriVik_g1436(strSubOrFunctionOrPropertyLine), 0, "<Assembly:", false, false))
+            if (CodeText.StartsWithAtIndex(StringUtils.RemoveWhitespace(strSubOrFunctionOrPropertyLine), 0, "<Assembly:", false, false))
             {
                 sLine = strSubOrFunctionOrPropertyLine;
             }
             else
             {
-                int pNextNonBlankLine = Copyright_LorriVik_g1536._g1589(arrLines, (intLineNum + 1));
+                int pNextNonBlankLine = Copyright_LorriVik_g1536.NextNonBlankLine(arrLines, (intLineNum + 1));
                 if ((((pNextNonBlankLine > -1))
-                            && ((_g1465.Copyright_LorriVik_g1481(arrLines[pNextNonBlankLine], 0, "#", true, true) && (!_g1465.Copyright_LorriVik_g1481(arrLines[pNextNonBlankLine], 0, "#Region", true, false))))))
+                            && ((CodeText.StartsWithAtIndex(arrLines[pNextNonBlankLine], 0, "#", true, true) && (!CodeText.StartsWithAtIndex(arrLines[pNextNonBlankLine], 0, "#Region", true, false))))))
                 {
                     sLine = strSubOrFunctionOrPropertyLine + (Options._g2552.Copyright_LorriVik_g2561 ? "" : " _");
                 }
@@ -232,7 +232,7 @@ internal sealed partial class _g2323
 
     private void Copyright_LorriVik_g2361(ref string sLine, System.Collections.Generic.List<string> arrLines, int intLineNum, ref string sPendingText)
     {
-        _g2614.Copyright_LorriVik_g2136._g1257(_g1465._g1492(arrLines, intLineNum));
+        _g2614.Copyright_LorriVik_g2136._g1257(CodeText.JoinDeclarationLines(arrLines, intLineNum));
 
         _g2339 = true;
         _g2429._g2430(ref sLine, arrLines, intLineNum, out _, _g2614.Copyright_LorriVik_g2136._g1244(), false, false, false, false, out _, sPendingText, null, "", 0, false, false, null, out _, out _, true, null, out _, out _);
@@ -240,8 +240,8 @@ internal sealed partial class _g2323
 
         sPendingText = "";
 
-        sLine = _g1465._g1498(sLine, "delegate", _g1962._g1973, false, true);
-        sLine = _g1465._g1500(sLine, _g1962._g2035, "<@ParamArray>", false, true);
+        sLine = CodeText.ReplaceWordOutsideLiterals(sLine, "delegate", VBKeywords.Delegate, false, true);
+        sLine = CodeText.ReplaceWordOutsideLiterals(sLine, VBKeywords.ParamArray, "<@ParamArray>", false, true);
     }
 
     private void _g2362(ref string sLine, System.Collections.Generic.List<string> arrLines, int intLineNum, ref string sPendingText, out string sEndBlock)
@@ -252,13 +252,13 @@ internal sealed partial class _g2323
 
         sPendingText = "";
 
-        sLine = _g1465._g1498(sLine, _g738._g754 + " ", "", false, true);
+        sLine = CodeText.ReplaceWordOutsideLiterals(sLine, CSharpKeywords.Extern + " ", "", false, true);
 
         switch (vbTypeEx)
         {
-            case _g2218.SubBlock: sEndBlock = ("\r\n" + (_g1465.Copyright_LorriVik_g1476(sLine) + _g1962.Copyright_LorriVik_g1991)); break;
-            case _g2218.FunctionBlock: sEndBlock = ("\r\n" + (_g1465.Copyright_LorriVik_g1476(sLine) + _g1962._g1980)); break;
-            case _g2218.PropertyBlock: sEndBlock = ("\r\n" + (_g1465.Copyright_LorriVik_g1476(sLine) + _g1962._g1988)); break;
+            case _g2218.SubBlock: sEndBlock = ("\r\n" + (CodeText.GetLeadingWhitespace(sLine) + VBKeywords.EndSub)); break;
+            case _g2218.FunctionBlock: sEndBlock = ("\r\n" + (CodeText.GetLeadingWhitespace(sLine) + VBKeywords.EndFunction)); break;
+            case _g2218.PropertyBlock: sEndBlock = ("\r\n" + (CodeText.GetLeadingWhitespace(sLine) + VBKeywords.EndProperty)); break;
         }
     }
 
@@ -267,7 +267,7 @@ internal sealed partial class _g2323
     {
         bExpanded = false;
         int pOpenBrace = sLine.IndexOf('{');
-        string propAttributes = _g327._g328(sLine, pOpenBrace);
+        string propAttributes = Brackets.GetRawContents(sLine, pOpenBrace);
         bool hasGetter = propAttributes.Contains("get;");
         bool hasSetter = propAttributes.Contains("set;");
 
@@ -276,53 +276,53 @@ internal sealed partial class _g2323
 
         if ((hasGetter))
         {
-            if ((propAttributes.Contains((_g738._g774 + " get;"))))
+            if ((propAttributes.Contains((CSharpKeywords.Private + " get;"))))
             {
-                getModifier = _g1962._g774;
+                getModifier = VBKeywords.Private;
             }
-            else if ((propAttributes.Contains((_g738._g775 + " get;"))))
+            else if ((propAttributes.Contains((CSharpKeywords.Public + " get;"))))
             {
-                getModifier = _g1962._g775;
+                getModifier = VBKeywords.Public;
             }
-            else if ((propAttributes.Contains((_g738._g289 + (" " + (_g738._g765 + " get;"))))))
+            else if ((propAttributes.Contains((CSharpKeywords.Protected + (" " + (CSharpKeywords.Internal + " get;"))))))
             {
-                getModifier = (_g1962._g289 + (" " + _g1962._g2010));
+                getModifier = (VBKeywords.Protected + (" " + VBKeywords.Friend));
             }
-            else if ((propAttributes.Contains((_g738._g289 + " get;"))))
+            else if ((propAttributes.Contains((CSharpKeywords.Protected + " get;"))))
             {
-                getModifier = _g1962._g289;
+                getModifier = VBKeywords.Protected;
             }
-            else if ((propAttributes.Contains((_g738._g765 + " get;"))))
+            else if ((propAttributes.Contains((CSharpKeywords.Internal + " get;"))))
             {
-                getModifier = _g1962._g2010;
+                getModifier = VBKeywords.Friend;
             }
         }
 
         if ((hasSetter))
         {
-            if ((propAttributes.Contains((_g738._g774 + " set;"))))
+            if ((propAttributes.Contains((CSharpKeywords.Private + " set;"))))
             {
-                setModifier = _g1962._g774;
+                setModifier = VBKeywords.Private;
             }
-            else if ((propAttributes.Contains((_g738._g775 + " set;"))))
+            else if ((propAttributes.Contains((CSharpKeywords.Public + " set;"))))
             {
-                setModifier = _g1962._g775;
+                setModifier = VBKeywords.Public;
             }
-            else if ((propAttributes.Contains((_g738._g289 + (" " + (_g738._g765 + " set;"))))))
+            else if ((propAttributes.Contains((CSharpKeywords.Protected + (" " + (CSharpKeywords.Internal + " set;"))))))
             {
-                setModifier = (_g1962._g289 + (" " + _g1962._g2010));
+                setModifier = (VBKeywords.Protected + (" " + VBKeywords.Friend));
             }
-            else if ((propAttributes.Contains((_g738._g289 + " set;"))))
+            else if ((propAttributes.Contains((CSharpKeywords.Protected + " set;"))))
             {
-                setModifier = _g1962._g289;
+                setModifier = VBKeywords.Protected;
             }
-            else if ((propAttributes.Contains((_g738._g765 + " set;"))))
+            else if ((propAttributes.Contains((CSharpKeywords.Internal + " set;"))))
             {
-                setModifier = _g1962._g2010;
+                setModifier = VBKeywords.Friend;
             }
         }
 
-        bool sharedProperty = (_g1465._g1507(sLine, _g738._g490, 0, true) > -1);
+        bool sharedProperty = (CodeText.IndexOfWordOutsideLiterals(sLine, CSharpKeywords.Static, 0, true) > -1);
         _g2429._g2430(ref sLine, arrLines, intLineNum, out _, _g2614.Copyright_LorriVik_g2136._g1244(), false, true, true, false, out string sType, sPendingText, _g2614.Copyright_LorriVik_g2136._g1267, _g2614.Copyright_LorriVik_g2136._g1272,
             _g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g1276, false, false, null, out string sPropName, out _, false, null, out string sParamsReset, out _);
 
@@ -332,7 +332,7 @@ internal sealed partial class _g2323
         {
             if ((sParamsReset.Length > 0))
             {
-                int pMethodReferenceEqualsPos = _g1465._g1510(sLine, _g1962._g763, -1, true);
+                int pMethodReferenceEqualsPos = CodeText.LastIndexOfWordOutsideLiterals(sLine, VBKeywords.Implements, -1, true);
                 if ((pMethodReferenceEqualsPos > -1))
                 {
                     sLine = sLine.Insert(pMethodReferenceEqualsPos, (sParamsReset + " "));
@@ -355,14 +355,14 @@ internal sealed partial class _g2323
 
             sPendingText = "";
 
-            sTabs = _g1465.Copyright_LorriVik_g1476(sLine);
+            sTabs = CodeText.GetLeadingWhitespace(sLine);
 
             // add backing field for property
             backingField = ("private" + sPropName.TrimStart('@'));
 
             if ((sharedProperty && (!_g2614.Copyright_LorriVik_g2136._g2624)))
             {
-                sbCode.Append(("\r\n" + (sTabs + ("Private " + (sharedProperty ? _g1962._g2043 + " " : "") + (backingField + (" As " + (sType + sParamsReset)))))));
+                sbCode.Append(("\r\n" + (sTabs + ("Private " + (sharedProperty ? VBKeywords.Shared + " " : "") + (backingField + (" As " + (sType + sParamsReset)))))));
             }
             else
             {
@@ -371,7 +371,7 @@ internal sealed partial class _g2323
 
             if ((_g2614.Copyright_LorriVik_g2136._g2624))
             {
-                sLine = _g1465._g1500(sLine, _g1962._g2043 + " ", "", false, true);
+                sLine = CodeText.ReplaceWordOutsideLiterals(sLine, VBKeywords.Shared + " ", "", false, true);
             }
 
             if ((bHasPrecedingLine))
@@ -391,20 +391,20 @@ internal sealed partial class _g2323
             // getter
             if ((hasGetter))
             {
-                sbCode.Append(("\r\n" + (sTabs + (_g1892._g1907 + ((getModifier.Length > 0 ? getModifier + " " : "") + "Get")))));
-                sbCode.Append(("\r\n" + (sTabs + (_g1892._g1907 + (_g1892._g1907 + ("Return " + backingField))))));
-                sbCode.Append(("\r\n" + (sTabs + (_g1892._g1907 + "End Get"))));
+                sbCode.Append(("\r\n" + (sTabs + (_g1892.IndentString + ((getModifier.Length > 0 ? getModifier + " " : "") + "Get")))));
+                sbCode.Append(("\r\n" + (sTabs + (_g1892.IndentString + (_g1892.IndentString + ("Return " + backingField))))));
+                sbCode.Append(("\r\n" + (sTabs + (_g1892.IndentString + "End Get"))));
             }
 
             // setter
             if ((hasSetter))
             {
-                sbCode.Append(("\r\n" + (sTabs + (_g1892._g1907 + ((setModifier.Length > 0 ? setModifier + " " : "") + ("Set(ByVal value As " + (sType + ")")))))));
-                sbCode.Append(("\r\n" + (sTabs + (_g1892._g1907 + (_g1892._g1907 + (backingField + " = value"))))));
-                sbCode.Append(("\r\n" + (sTabs + (_g1892._g1907 + "End Set"))));
+                sbCode.Append(("\r\n" + (sTabs + (_g1892.IndentString + ((setModifier.Length > 0 ? setModifier + " " : "") + ("Set(ByVal value As " + (sType + ")")))))));
+                sbCode.Append(("\r\n" + (sTabs + (_g1892.IndentString + (_g1892.IndentString + (backingField + " = value"))))));
+                sbCode.Append(("\r\n" + (sTabs + (_g1892.IndentString + "End Set"))));
             }
 
-            sbCode.Append(("\r\n" + (sTabs + _g1962._g1988)));
+            sbCode.Append(("\r\n" + (sTabs + VBKeywords.EndProperty)));
             return;
         }
     }
@@ -416,13 +416,13 @@ internal sealed partial class _g2323
     /// <param name="sbClassBlock">Variable that receives the initialized members code in visual basic</param>
     private void _g2364(ref string sLine, ref string sbClassBlock)
     {
-        _g353._g125();
+        _g1892.ResetTempNames();
         _g2339 = true; //Set
 
         System.Collections.Generic.List<string> arrClassInterfacesAndBaseClasses;
         System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> dictInheritedTypes;
 
-        Copyright_LorriVik_g586._g659(Copyright_LorriVik_g921._g935(sLine), out arrClassInterfacesAndBaseClasses, out dictInheritedTypes);
+        Copyright_LorriVik_g586._g659(GenericsHelper.ConvertOfToAngleBrackets(sLine), out arrClassInterfacesAndBaseClasses, out dictInheritedTypes);
 
         // List of class inherted interface
         System.Collections.Generic.List<_g2484> lstInheritedInterfaces = new System.Collections.Generic.List<_g2484>();
@@ -446,24 +446,24 @@ internal sealed partial class _g2323
             if (((((Options._g2552._g2608) && ((classInfo != null) && ((classInfo._g2765 && (!classInfo.Copyright_LorriVik_g2766))))))
                         || ((classInfo != null) && classInfo._g2783)))
             {
-                sLine = _g1465._g1500(sLine, _g1962._g2029 + " " + _g1962._g745, _g1962._g2022, false, true);
+                sLine = CodeText.ReplaceWordOutsideLiterals(sLine, VBKeywords.NotInheritable + " " + VBKeywords.Class, VBKeywords.Module, false, true);
 
                 if (classInfo.Copyright_LorriVik_g2766 && sClassName != "Partial")
                 {
-                    sLine = _g1465._g1500(sLine, "Partial ", "", false, true);
+                    sLine = CodeText.ReplaceWordOutsideLiterals(sLine, "Partial ", "", false, true);
                 }
 
                 bImplementsIsNotLastWord = true;
-                _g2343.Push(new _g2219(_g2218.ModuleBlock, _g1465.Copyright_LorriVik_g1476(sLine), null));
+                _g2343.Push(new _g2219(_g2218.ModuleBlock, CodeText.GetLeadingWhitespace(sLine), null));
             }
             else
             {
-                _g2343.Push(new _g2219(_g2218.ClassBlock, _g1465.Copyright_LorriVik_g1476(sLine), null));
+                _g2343.Push(new _g2219(_g2218.ClassBlock, CodeText.GetLeadingWhitespace(sLine), null));
             }
         }
         else
         {
-            _g2343.Push(new _g2219(_g2218.ClassBlock, _g1465.Copyright_LorriVik_g1476(sLine), null));
+            _g2343.Push(new _g2219(_g2218.ClassBlock, CodeText.GetLeadingWhitespace(sLine), null));
         }
 
         List<string> inheritedList = [];
@@ -472,12 +472,12 @@ internal sealed partial class _g2323
         {
             inheritedList.Add(inInterface._g2485);
         }
-        _g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g2621(sClassName, arrClassInterfacesAndBaseClasses, dictInheritedTypes, _g378.ClassType, bImplementsInterfaces, inheritedList, false, _g1465.Copyright_LorriVik_g1476(sLine),
+        _g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g2621(sClassName, arrClassInterfacesAndBaseClasses, dictInheritedTypes, _g378.ClassType, bImplementsInterfaces, inheritedList, false, CodeText.GetLeadingWhitespace(sLine),
             bImplementsIsNotLastWord);
 
         _g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g1271(sAttributesClass, sModifierClass);
 
-        _g2614.Copyright_LorriVik_g2136._g1280(sAttributesClass, Copyright_LorriVik_g921._g930(sModifierClass));
+        _g2614.Copyright_LorriVik_g2136._g1280(sAttributesClass, GenericsHelper.CountTypeArguments(sModifierClass));
 
         _g2614.Copyright_LorriVik_g2136._g1278(inheritedList);
 
@@ -485,14 +485,14 @@ internal sealed partial class _g2323
         {
             if ((_g18._g20.IndexOf(':') > -1))
             {
-                sbClassBlock = sbClassBlock + "\r\n" + _g1465.Copyright_LorriVik_g1476(sLine) + _g1892._g1907 + _g1962._g2014 + " " + sAttributesClass + sModifierClass;
+                sbClassBlock = sbClassBlock + "\r\n" + CodeText.GetLeadingWhitespace(sLine) + _g1892.IndentString + VBKeywords.Inherits + " " + sAttributesClass + sModifierClass;
             }
 
             if (((lstInheritedInterfaces.Count > 0) && !Copyright_LorriVik_g2326.Contains(_g2614.Copyright_LorriVik_g2136._g1253)))
             {
                 Copyright_LorriVik_g2326.Add(_g2614.Copyright_LorriVik_g2136._g1253);
 
-                int iModifierValue = (!string.IsNullOrEmpty(sModifierClass)) ? Copyright_LorriVik_g921._g930(sModifierClass) : 0;
+                int iModifierValue = (!string.IsNullOrEmpty(sModifierClass)) ? GenericsHelper.CountTypeArguments(sModifierClass) : 0;
 
                 HashSet<string> eventInLine = [];
                 for (int iInterfCount = 0; iInterfCount < lstInheritedInterfaces.Count; iInterfCount++)
@@ -509,7 +509,7 @@ internal sealed partial class _g2323
                             if ((_g2669.Copyright_LorriVik_g2136._g2697(strCurInterfEvent) == 0 && _g2375(sAttributesClass, strCurInterfEvent, iModifierValue,
                                 out string strImplementedVBEventEntity, out string strModifier)))
                             {
-                                string SimpleInterfaceName = Copyright_LorriVik_g1536._g1585(strCurInterf);
+                                string SimpleInterfaceName = Copyright_LorriVik_g1536.GetSimpleName(strCurInterf);
                                 if ((strImplementedVBEventEntity.Length > 0))
                                 {
                                     if ((strImplementedVBEventEntity == SimpleInterfaceName) || (strImplementedVBEventEntity == strCurInterf) || _g1768.Copyright_LorriVik_g1871(strImplementedVBEventEntity, strCurInterf)) continue;
@@ -522,14 +522,14 @@ internal sealed partial class _g2323
                                 if ((!eventInLine.Contains(strUniqueThisCall)))
                                 {
                                     eventInLine.Add(strUniqueThisCall);
-                                    string sTabs = _g1465.Copyright_LorriVik_g1476(sLine);
+                                    string sTabs = CodeText.GetLeadingWhitespace(sLine);
 
                                     if (_g2335.Count > 0)
                                     {
                                         _g2335.Add(("\r\n"));
                                     }
 
-                                    _g2335.Add(("\r\n" + (sTabs + (_g1892._g1907 + (_g1962._g774 + (" Event " + (SimpleInterfaceName + ("_" + (strCurInterfEvent.TrimStart('@') + (" " + (_g1962._g1965 + (" " + (strModifier + (" " + (_g1962._g763 + (" " + strQualifiedEvent))))))))))))))));
+                                    _g2335.Add(("\r\n" + (sTabs + (_g1892.IndentString + (VBKeywords.Private + (" Event " + (SimpleInterfaceName + ("_" + (strCurInterfEvent.TrimStart('@') + (" " + (VBKeywords.As + (" " + (strModifier + (" " + (VBKeywords.Implements + (" " + strQualifiedEvent))))))))))))))));
                                 }
                             }
                         }
@@ -545,7 +545,7 @@ internal sealed partial class _g2323
                             string strCurInterfMethod = curInterfMethod.Copyright_LorriVik_g2346;
                             if ((_g2669.Copyright_LorriVik_g2136._g2694(strCurInterfMethod).Count == 0) && (_g2669.Copyright_LorriVik_g2136.Copyright_LorriVik_g2156(sAttributesClass, strCurInterfMethod, out string strImplementedVBMemberEntity) || _g2135.Copyright_LorriVik_g2136.Copyright_LorriVik_g2156(sAttributesClass, strCurInterfMethod, iModifierValue)))
                             {
-                                string SimpleInterfaceName = Copyright_LorriVik_g1536._g1585(strCurInterf);
+                                string SimpleInterfaceName = Copyright_LorriVik_g1536.GetSimpleName(strCurInterf);
                                 if ((strImplementedVBMemberEntity.Length > 0))
                                 {
                                     if ((strImplementedVBMemberEntity == SimpleInterfaceName) || (strImplementedVBMemberEntity == strCurInterf) || _g1768.Copyright_LorriVik_g1871(strImplementedVBMemberEntity, strCurInterf)) continue;
@@ -558,7 +558,7 @@ internal sealed partial class _g2323
                                 if ((!eventInLine.Contains(strUniqueThisCall)))
                                 {
                                     eventInLine.Add(strUniqueThisCall);
-                                    string sTabs = _g1465.Copyright_LorriVik_g1476(sLine);
+                                    string sTabs = CodeText.GetLeadingWhitespace(sLine);
 
                                     if (_g2335.Count > 0)
                                     {
@@ -569,15 +569,15 @@ internal sealed partial class _g2323
 
                                     if (curInterfMethod._g487)
                                     {
-                                        sModifierType = _g1962._g487;
+                                        sModifierType = VBKeywords.Function;
                                     }
                                     else if (curInterfMethod._g489)
                                     {
-                                        sModifierType = _g1962._g489;
+                                        sModifierType = VBKeywords.Property;
                                     }
                                     else
                                     {
-                                        sModifierType = _g1962.Copyright_LorriVik_g2046;
+                                        sModifierType = VBKeywords.Sub;
                                     }
 
                                     if (curInterfMethod._g489)
@@ -586,72 +586,72 @@ internal sealed partial class _g2323
                                         string sPropType = "";
                                         if (!curInterfMethod._g2472)
                                         {
-                                            sPropType = _g1962._g2054;
+                                            sPropType = VBKeywords.WriteOnly;
                                         }
                                         else if (!curInterfMethod._g2473)
                                         {
-                                            sPropType = _g1962.Copyright_LorriVik_g776;
+                                            sPropType = VBKeywords.ReadOnly;
                                         }
 
                                         if ((curInterfMethod._g2474))
                                         {
-                                            _g2335.Add(("\r\n" + (sTabs + (_g1892._g1907 + (_g1962._g774 + (" " + (((sPropType.Length > 0 ? sPropType + " " : "")) + (sModifierType + (" " + (SimpleInterfaceName + ("_Item(" + (curInterfMethod.Copyright_LorriVik_g2476 + (") " + (_g1962._g1965 + (" " + (curInterfMethod.Copyright_LorriVik_g2471 + (" " + (_g1962._g763 + (" " + (strParent + ".Item"))))))))))))))))))));
+                                            _g2335.Add(("\r\n" + (sTabs + (_g1892.IndentString + (VBKeywords.Private + (" " + (((sPropType.Length > 0 ? sPropType + " " : "")) + (sModifierType + (" " + (SimpleInterfaceName + ("_Item(" + (curInterfMethod.Copyright_LorriVik_g2476 + (") " + (VBKeywords.As + (" " + (curInterfMethod.Copyright_LorriVik_g2471 + (" " + (VBKeywords.Implements + (" " + (strParent + ".Item"))))))))))))))))))));
                                         }
                                         else
                                         {
-                                            _g2335.Add(("\r\n" + (sTabs + (_g1892._g1907 + (_g1962._g774 + (" " + (((sPropType.Length > 0 ? sPropType + " " : "")) + (sModifierType + (" " + (SimpleInterfaceName + ("_" + (strCurInterfMethod.TrimStart('@') + ("(" + (curInterfMethod.Copyright_LorriVik_g2476 + (") " + (_g1962._g1965 + (" " + (curInterfMethod.Copyright_LorriVik_g2471 + (" " + (_g1962._g763 + (" " + strQualifiedMember)))))))))))))))))))));
+                                            _g2335.Add(("\r\n" + (sTabs + (_g1892.IndentString + (VBKeywords.Private + (" " + (((sPropType.Length > 0 ? sPropType + " " : "")) + (sModifierType + (" " + (SimpleInterfaceName + ("_" + (strCurInterfMethod.TrimStart('@') + ("(" + (curInterfMethod.Copyright_LorriVik_g2476 + (") " + (VBKeywords.As + (" " + (curInterfMethod.Copyright_LorriVik_g2471 + (" " + (VBKeywords.Implements + (" " + strQualifiedMember)))))))))))))))))))));
                                         }
                                     }
                                     else if ((curInterfMethod._g487))
                                     {
-                                        _g2335.Add(("\r\n" + (sTabs + (_g1892._g1907 + (_g1962._g774 + (" " + (sModifierType + (" " + (SimpleInterfaceName + ("_" + (strCurInterfMethod.TrimStart('@') + ("(" + (curInterfMethod.Copyright_LorriVik_g2476 + (") " + (_g1962._g1965 + (" " + (curInterfMethod.Copyright_LorriVik_g2471 + (" " + (_g1962._g763 + (" " + strQualifiedMember))))))))))))))))))));
+                                        _g2335.Add(("\r\n" + (sTabs + (_g1892.IndentString + (VBKeywords.Private + (" " + (sModifierType + (" " + (SimpleInterfaceName + ("_" + (strCurInterfMethod.TrimStart('@') + ("(" + (curInterfMethod.Copyright_LorriVik_g2476 + (") " + (VBKeywords.As + (" " + (curInterfMethod.Copyright_LorriVik_g2471 + (" " + (VBKeywords.Implements + (" " + strQualifiedMember))))))))))))))))))));
                                     }
                                     else
                                     {
-                                        _g2335.Add(("\r\n" + (sTabs + (_g1892._g1907 + (_g1962._g774 + (" " + (sModifierType + (" " + (SimpleInterfaceName + ("_" + (strCurInterfMethod.TrimStart('@') + ("(" + (curInterfMethod.Copyright_LorriVik_g2476 + (") " + (_g1962._g763 + (" " + strQualifiedMember))))))))))))))));
+                                        _g2335.Add(("\r\n" + (sTabs + (_g1892.IndentString + (VBKeywords.Private + (" " + (sModifierType + (" " + (SimpleInterfaceName + ("_" + (strCurInterfMethod.TrimStart('@') + ("(" + (curInterfMethod.Copyright_LorriVik_g2476 + (") " + (VBKeywords.Implements + (" " + strQualifiedMember))))))))))))))));
                                     }
 
                                     if ((curInterfMethod._g487))
                                     {
-                                        _g2335.Add(("\r\n" + ((sTabs + (_g1892._g1907 + _g1892._g1907)) + (_g1962._g778 + (" " + (_g1962._g2025 + ("." + (strCurInterfMethod + ("(" + (curInterfMethod._g2477 + ")"))))))))));
+                                        _g2335.Add(("\r\n" + ((sTabs + (_g1892.IndentString + _g1892.IndentString)) + (VBKeywords.Return + (" " + (VBKeywords.MyBase + ("." + (strCurInterfMethod + ("(" + (curInterfMethod._g2477 + ")"))))))))));
                                     }
                                     else if ((curInterfMethod._g489))
                                     {
                                         if ((curInterfMethod._g2472))
                                         {
-                                            _g2335.Add(("\r\n" + ((sTabs + (_g1892._g1907 + _g1892._g1907)) + _g1962._g760)));
+                                            _g2335.Add(("\r\n" + ((sTabs + (_g1892.IndentString + _g1892.IndentString)) + VBKeywords.Get)));
 
                                             if ((curInterfMethod._g2474))
                                             {
-                                                _g2335.Add(("\r\n" + ((sTabs + (_g1892._g1907 + (_g1892._g1907 + _g1892._g1907))) + (_g1962._g778 + (" " + (_g1962._g2025 + (".Item(" + (curInterfMethod._g2477 + ")"))))))));
+                                                _g2335.Add(("\r\n" + ((sTabs + (_g1892.IndentString + (_g1892.IndentString + _g1892.IndentString))) + (VBKeywords.Return + (" " + (VBKeywords.MyBase + (".Item(" + (curInterfMethod._g2477 + ")"))))))));
                                             }
                                             else
                                             {
-                                                _g2335.Add(("\r\n" + ((sTabs + (_g1892._g1907 + (_g1892._g1907 + _g1892._g1907))) + (_g1962._g778 + (" " + (_g1962._g2025 + ("." + strCurInterfMethod)))))));
+                                                _g2335.Add(("\r\n" + ((sTabs + (_g1892.IndentString + (_g1892.IndentString + _g1892.IndentString))) + (VBKeywords.Return + (" " + (VBKeywords.MyBase + ("." + strCurInterfMethod)))))));
                                             }
-                                            _g2335.Add(("\r\n" + ((sTabs + (_g1892._g1907 + _g1892._g1907)) + _g1962._g1982)));
+                                            _g2335.Add(("\r\n" + ((sTabs + (_g1892.IndentString + _g1892.IndentString)) + VBKeywords.EndGet)));
                                         }
                                         if ((curInterfMethod._g2473))
                                         {
-                                            _g2335.Add(("\r\n" + ((sTabs + (_g1892._g1907 + _g1892._g1907)) + _g1962._g780)));
+                                            _g2335.Add(("\r\n" + ((sTabs + (_g1892.IndentString + _g1892.IndentString)) + VBKeywords.Set)));
 
                                             if (curInterfMethod._g2474)
                                             {
-                                                _g2335.Add(("\r\n" + ((sTabs + (_g1892._g1907 + (_g1892._g1907 + _g1892._g1907))) + (_g1962._g2025 + (".Item(" + (curInterfMethod._g2477 + (") = " + (_g738._g790))))))));
+                                                _g2335.Add(("\r\n" + ((sTabs + (_g1892.IndentString + (_g1892.IndentString + _g1892.IndentString))) + (VBKeywords.MyBase + (".Item(" + (curInterfMethod._g2477 + (") = " + (CSharpKeywords.Value))))))));
                                             }
                                             else
                                             {
-                                                _g2335.Add(("\r\n" + ((sTabs + (_g1892._g1907 + (_g1892._g1907 + _g1892._g1907))) + (_g1962._g2025 + ("." + (strCurInterfMethod + (" = " + _g738._g790)))))));
+                                                _g2335.Add(("\r\n" + ((sTabs + (_g1892.IndentString + (_g1892.IndentString + _g1892.IndentString))) + (VBKeywords.MyBase + ("." + (strCurInterfMethod + (" = " + CSharpKeywords.Value)))))));
                                             }
 
-                                            _g2335.Add(("\r\n" + ((sTabs + (_g1892._g1907 + _g1892._g1907)) + _g1962._g1990)));
+                                            _g2335.Add(("\r\n" + ((sTabs + (_g1892.IndentString + _g1892.IndentString)) + VBKeywords.EndSet)));
                                         }
                                     }
                                     else
                                     {
-                                        _g2335.Add(("\r\n" + ((sTabs + (_g1892._g1907 + _g1892._g1907)) + (_g1962._g2025 + ("." + (strCurInterfMethod + ("(" + (curInterfMethod._g2477 + ")"))))))));
+                                        _g2335.Add(("\r\n" + ((sTabs + (_g1892.IndentString + _g1892.IndentString)) + (VBKeywords.MyBase + ("." + (strCurInterfMethod + ("(" + (curInterfMethod._g2477 + ")"))))))));
                                     }
-                                    _g2335.Add(("\r\n" + (sTabs + (_g1892._g1907 + ("End " + sModifierType)))));
+                                    _g2335.Add(("\r\n" + (sTabs + (_g1892.IndentString + ("End " + sModifierType)))));
                                 }
                             }
                         }
@@ -666,7 +666,7 @@ internal sealed partial class _g2323
             {
                 if (strInterfaces.Length == 0) strInterfaces = strCurInterf; else strInterfaces = strInterfaces + ", " + strCurInterf;
             }
-            sbClassBlock = sbClassBlock + "\r\n" + _g1465.Copyright_LorriVik_g1476(sLine) + _g1892._g1907 + _g1962._g763 + " " + strInterfaces;
+            sbClassBlock = sbClassBlock + "\r\n" + CodeText.GetLeadingWhitespace(sLine) + _g1892.IndentString + VBKeywords.Implements + " " + strInterfaces;
         }
     }
 
@@ -683,12 +683,12 @@ internal sealed partial class _g2323
         bool bBodyIsOnTheSameLine = false;
 
         //Check for situation when there are no braces
-        int pNextNonBlankLine = Copyright_LorriVik_g1536.Copyright_LorriVik_g1591(arrLines, (intLineNum + 1), true);
+        int pNextNonBlankLine = Copyright_LorriVik_g1536.NextCodeLine(arrLines, (intLineNum + 1), true);
 
         if ((pNextNonBlankLine > -1))
         {
             string sTrimmedLine = arrLines[pNextNonBlankLine].Trim();
-            _g358._g367(ref sTrimmedLine, out _);
+            Comments.SplitTrailingComment(ref sTrimmedLine, out _);
 
             if ((sTrimmedLine == "{"))
             {
@@ -708,7 +708,7 @@ internal sealed partial class _g2323
         // Convert the statement accordingly
         if ((isWhileLoop))
         {
-            newBlock = new _g2219(_g2218.WhileBlock, _g1465.Copyright_LorriVik_g1476(sLine), null);
+            newBlock = new _g2219(_g2218.WhileBlock, CodeText.GetLeadingWhitespace(sLine), null);
 
             _g2312._g2314(ref sLine, sbXMLCode, this, out convertedControlStatement);
         }
@@ -716,7 +716,7 @@ internal sealed partial class _g2323
         {
             convertedControlStatement = "";
 
-            newBlock = new _g2219(_g2218.ForBlock, _g1465.Copyright_LorriVik_g1476(sLine), null);
+            newBlock = new _g2219(_g2218.ForBlock, CodeText.GetLeadingWhitespace(sLine), null);
         }
 
         newBlock._g2232(sStartingCommentsAfterLoop, sGoToLabel, convertedControlStatement);

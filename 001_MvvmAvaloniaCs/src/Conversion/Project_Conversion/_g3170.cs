@@ -41,12 +41,12 @@ internal static class ProjectConversion
 			return false;
 		}
 
-		string fileName = _g1465._g1498(projectFile.Name, _g65.Copyright_LorriVik_g96, _g65._g97, false, false);
+		string fileName = CodeText.ReplaceWordOutsideLiterals(projectFile.Name, _g65.Copyright_LorriVik_g96, _g65._g97, false, false);
 
 		if (_g65.Copyright_LorriVik_g81)
-			fileName = _g1465._g1498(fileName, ".csdproj", ".vbdproj", false, false);
+			fileName = CodeText.ReplaceWordOutsideLiterals(fileName, ".csdproj", ".vbdproj", false, false);
 		else
-			fileName = _g1465._g1498(fileName, ".vbdproj", ".csdproj", false, false);
+			fileName = CodeText.ReplaceWordOutsideLiterals(fileName, ".vbdproj", ".csdproj", false, false);
 
 		string projectFilePath = targetFolder + Path.DirectorySeparatorChar + fileName;
 
@@ -161,7 +161,7 @@ internal static class ProjectConversion
 
 		for (int i = 0; i < sourceFiles.Count; i++)
 		{
-			int x = _g1465._g1517(relativeFolders[i], "..");
+			int x = CodeText.CountOccurrences(relativeFolders[i], "..");
 
 			if (x > 0)
 			{
@@ -310,7 +310,7 @@ internal static class ProjectConversion
 
 		int i = -1;
 
-		while ((i = _g1432._g1443(projectFileData, "<PackageReference Include", i + 1)) > -1)
+		while ((i = StringUtils.IndexOfOrdinal(projectFileData, "<PackageReference Include", i + 1)) > -1)
 		{
 			string nugetPackageName = _g2629.Copyright_LorriVik_g2136.Copyright_LorriVik_g1311(projectFileData, "<PackageReference Include", i);
 
@@ -362,7 +362,7 @@ internal static class ProjectConversion
 			}
 			else
 			{
-				int k = _g1432._g1443(projectFileData, @"/>", i);
+				int k = StringUtils.IndexOfOrdinal(projectFileData, @"/>", i);
 				if (k == -1)
 					return; // invalid data - shouldn't happen
 
@@ -374,7 +374,7 @@ internal static class ProjectConversion
 				{
 					// Not resolved yet - look for the version, e.g. <PackageReference Include="DocumentFormat.OpenXml" Version="3.1.0" />
 
-					int v = _g1432._g1443(projectFileData, "Version", i);
+					int v = StringUtils.IndexOfOrdinal(projectFileData, "Version", i);
 					string version;
 
 					if (v > -1 && v < k)
@@ -390,7 +390,7 @@ internal static class ProjectConversion
 
 						_g2880._g2889(filePath, out string assetsJson);
 
-						int libraries = _g1432._g1443(assetsJson, "\"libraries\":");
+						int libraries = StringUtils.IndexOfOrdinal(assetsJson, "\"libraries\":");
 
 						if (libraries > -1)
 						{
@@ -399,9 +399,9 @@ internal static class ProjectConversion
 							// e.g. DocumentFormat.OpenXml/3.1.0
 
 							if (version.Length > 0)
-								start1 = _g1432._g1443(assetsJson, "\"" + nugetPackageName + "/" + version + "\"", libraries);
+								start1 = StringUtils.IndexOfOrdinal(assetsJson, "\"" + nugetPackageName + "/" + version + "\"", libraries);
 							else
-								start1 = _g1432._g1443(assetsJson, "\"" + nugetPackageName + "/", libraries);
+								start1 = StringUtils.IndexOfOrdinal(assetsJson, "\"" + nugetPackageName + "/", libraries);
 
 							if (start1 > -1)
 							{
@@ -409,7 +409,7 @@ internal static class ProjectConversion
 
 								if (end1 > -1)
 								{
-									int pathIndex = _g1432._g1443(assetsJson, "\"path\":", start1);
+									int pathIndex = StringUtils.IndexOfOrdinal(assetsJson, "\"path\":", start1);
 
 									if (pathIndex > -1 && pathIndex < end1)
 									{
@@ -423,7 +423,7 @@ internal static class ProjectConversion
 											{
 												string packagesPath = pathValue.Substring(1, pathValue.Length - 2).Replace('/', Path.DirectorySeparatorChar); // e.g. documentformat.openxml/3.1.0
 
-												int files = _g1432._g1443(assetsJson, "\"files\":", start1);
+												int files = StringUtils.IndexOfOrdinal(assetsJson, "\"files\":", start1);
 
 												if (files > -1)
 												{
@@ -437,7 +437,7 @@ internal static class ProjectConversion
 
 														int dll = -1;
 
-														while ((dll = _g1432._g1444(depFilesText, ".dll", dll + 1)) > -1)
+														while ((dll = StringUtils.IndexOfIgnoreCase(depFilesText, ".dll", dll + 1)) > -1)
 														{
 															int quote1 = depFilesText.LastIndexOf('"', dll);
 															if (quote1 > -1)
@@ -494,8 +494,8 @@ internal static class ProjectConversion
 			{
 				foreach (string path in fullPaths)
 				{
-					int i = _g1432._g1434(path, -1);
-					if (i > -1 && _g1432._g1435(path.Substring(i + 1), packageInfo._g3168 + ".dll"))
+					int i = StringUtils.LastIndexOfPathSeparator(path, -1);
+					if (i > -1 && StringUtils.EqualsIgnoreCase(path.Substring(i + 1), packageInfo._g3168 + ".dll"))
 					{
 						packageInfo._g3169 = true; // found a path for a package we only have a .dll for
 						break;
@@ -539,12 +539,12 @@ internal static class ProjectConversion
 
 		int i = -1;
 
-		while ((i = _g1432._g1444(projectFileData, "<ProjectReference Include", i + 1)) > -1)
+		while ((i = StringUtils.IndexOfIgnoreCase(projectFileData, "<ProjectReference Include", i + 1)) > -1)
 		{
 			string projectName = "";
 			string data;
 
-			int end = _g1432._g1444(projectFileData, "</ProjectReference>", i);
+			int end = StringUtils.IndexOfIgnoreCase(projectFileData, "</ProjectReference>", i);
 
 			if (end > -1)
 			{
@@ -552,7 +552,7 @@ internal static class ProjectConversion
 				{
 					// Check if private assets was ignored
 
-					int x = _g1432._g1444(projectFileData, "PrivateAssets>All</PrivateAssets>", i);
+					int x = StringUtils.IndexOfIgnoreCase(projectFileData, "PrivateAssets>All</PrivateAssets>", i);
 					if (x > -1 && x < end) // private
 						continue;
 				}
@@ -561,10 +561,10 @@ internal static class ProjectConversion
 
 				data = _g2629.Copyright_LorriVik_g2136._g1313(data);
 
-				int n = _g1432._g1444(data, "<Name>", 0);
+				int n = StringUtils.IndexOfIgnoreCase(data, "<Name>", 0);
 				if (n > -1)
 				{
-					int m = _g1432._g1444(data, "</Name>", n);
+					int m = StringUtils.IndexOfIgnoreCase(data, "</Name>", n);
 					if (m > -1)
 					{
 						int startName = n + "<Name>".Length;
@@ -574,13 +574,13 @@ internal static class ProjectConversion
 			}
 			else
 			{
-				end = _g1432._g1443(projectFileData, "/>", i);
+				end = StringUtils.IndexOfOrdinal(projectFileData, "/>", i);
 
 				if (referencedProject)
 				{
 					// Check if private assets was ignored
 
-					int x = _g1432._g1444(projectFileData, "PrivateAssets=\"All\"", i);
+					int x = StringUtils.IndexOfIgnoreCase(projectFileData, "PrivateAssets=\"All\"", i);
 					if (x > -1 && x < end) // private
 						continue;
 				}
@@ -589,13 +589,13 @@ internal static class ProjectConversion
 
 				data = _g2629.Copyright_LorriVik_g2136._g1313(data);
 
-				int csp = _g1432._g1444(data, ".vbproj");
+				int csp = StringUtils.IndexOfIgnoreCase(data, ".vbproj");
 
 				if (csp == -1)
-					csp = _g1432._g1444(data, ".csproj");
+					csp = StringUtils.IndexOfIgnoreCase(data, ".csproj");
 
 				if (csp == -1)
-					csp = _g1432._g1444(data, ".fsproj");
+					csp = StringUtils.IndexOfIgnoreCase(data, ".fsproj");
 
 				if (csp > -1)
 				{
@@ -626,7 +626,7 @@ internal static class ProjectConversion
 
 					if (projectPath.Contains("..", StringComparison.Ordinal))
 					{
-						int lastBackslash = _g1432._g1434(projectPath, -1);
+						int lastBackslash = StringUtils.LastIndexOfPathSeparator(projectPath, -1);
 						if (lastBackslash > -1)
 						{
 							string left = projectPath.Substring(0, lastBackslash);
@@ -640,10 +640,10 @@ internal static class ProjectConversion
 					{
 						_g2880._g2889(projectPath, out string projectData);
 
-						int an = _g1432._g1443(projectData, "<AssemblyName>");
+						int an = StringUtils.IndexOfOrdinal(projectData, "<AssemblyName>");
 						if (an > -1)
 						{
-							int end2 = _g1432._g1443(projectData, "</AssemblyName", an);
+							int end2 = StringUtils.IndexOfOrdinal(projectData, "</AssemblyName", an);
 							if (end2 > -1)
 							{
 								int start = an + "<AssemblyName>".Length;
@@ -684,7 +684,7 @@ internal static class ProjectConversion
 	{
 		projectBinAssemblyFound = false;
 
-		int asmName = _g1432._g1444(projectFileData, "<AssemblyName>");
+		int asmName = StringUtils.IndexOfIgnoreCase(projectFileData, "<AssemblyName>");
 
 		string asmName1;
 
@@ -761,7 +761,7 @@ internal static class ProjectConversion
 	{
 		int i = -1;
 
-		while ((i = _g1432._g1444(projectFileData, "<Reference Include", i + 1)) > -1)
+		while ((i = StringUtils.IndexOfIgnoreCase(projectFileData, "<Reference Include", i + 1)) > -1)
 		{
 			string assemblyName = _g834._g835(_g2629.Copyright_LorriVik_g2136.Copyright_LorriVik_g1311(projectFileData, "<Reference Include", i));
 
@@ -771,7 +771,7 @@ internal static class ProjectConversion
 
 				if (i > -1)
 				{
-					int end = _g1432._g1443(projectFileData, "</Reference>", i);
+					int end = StringUtils.IndexOfOrdinal(projectFileData, "</Reference>", i);
 
 					if (end > -1)
 					{
@@ -780,7 +780,7 @@ internal static class ProjectConversion
 						//	 <HintPath>C:\Program Files (x86)\Microsoft SQL Server\100\SDK\Assemblies\Microsoft.SqlServer.ManagedDTS.dll</HintPath>
 						// </Reference>
 
-						int i2 = _g1432._g1443(projectFileData, "<HintPath>", i);
+						int i2 = StringUtils.IndexOfOrdinal(projectFileData, "<HintPath>", i);
 
 						if (i2 > -1 && i2 < end)
 						{
@@ -800,7 +800,7 @@ internal static class ProjectConversion
 
 		int i = -1;
 
-		while ((i = _g1432._g1444(projectFileData, "<COMReference Include", i + 1)) > -1)
+		while ((i = StringUtils.IndexOfIgnoreCase(projectFileData, "<COMReference Include", i + 1)) > -1)
 		{
 			string comObjName = _g2629.Copyright_LorriVik_g2136.Copyright_LorriVik_g1311(projectFileData, "<COMReference Include", i);
 
@@ -813,11 +813,11 @@ internal static class ProjectConversion
 
 			if (i > -1)
 			{
-				int end = _g1432._g1443(projectFileData, "</ComReference>", i);
+				int end = StringUtils.IndexOfOrdinal(projectFileData, "</ComReference>", i);
 
 				if (end > -1)
 				{
-					int i2 = _g1432._g1443(projectFileData, "<HintPath>", i);
+					int i2 = StringUtils.IndexOfOrdinal(projectFileData, "<HintPath>", i);
 
 					if (i2 > -1 && i2 < end)
 					{
@@ -884,7 +884,7 @@ internal static class ProjectConversion
 				}
 			}
 
-			if (hintPath.Length > 0 && _g1432._g1442(hintPath, ".dll"))
+			if (hintPath.Length > 0 && StringUtils.EndsWithIgnoreCase(hintPath, ".dll"))
 			{
 				if (hintPath.Contains(".."))
 					hintPath = _g2880.Copyright_LorriVik_g2901(projectFolder, hintPath);
@@ -1088,11 +1088,11 @@ internal static class ProjectConversion
 		{
 			_g2880._g2889(referencePathFile, out string projectFileData);
 
-			int i = _g1432._g1443(projectFileData, "<ReferencePath>");
+			int i = StringUtils.IndexOfOrdinal(projectFileData, "<ReferencePath>");
 
 			if (i > -1)
 			{
-				int end = _g1432._g1443(projectFileData, "</ReferencePath>", i);
+				int end = StringUtils.IndexOfOrdinal(projectFileData, "</ReferencePath>", i);
 
 				if (end > -1)
 				{
@@ -1101,7 +1101,7 @@ internal static class ProjectConversion
 
 					if (paths.Length > 0)
 					{
-						List<string> items = _g1465.Copyright_LorriVik_g1501(paths, ';', false);
+						List<string> items = CodeText.SplitAtTopLevel(paths, ';', false);
 
 						// This was observed for an interop assembly that exists in the bin as well
 						// ...\bin\Debug\netcoreapp3.1\win-x64\
@@ -1130,7 +1130,7 @@ internal static class ProjectConversion
 
 		int i = -1;
 
-		while ((i = _g1432._g1444(resolvedProjectFileData, "<Import Project=", i + 1)) > -1)
+		while ((i = StringUtils.IndexOfIgnoreCase(resolvedProjectFileData, "<Import Project=", i + 1)) > -1)
 		{
 			if (AppCore._g55)
 				break;
@@ -1146,7 +1146,7 @@ internal static class ProjectConversion
 			// <Import Project="$(MSBuildExtensionsPath)\$(MSBuildToolsVersion)\Microsoft.Common.targets" Condition="Exists('$(MSBuildExtensionsPath)\$(MSBuildToolsVersion)\Microsoft.Common.targets')" />
 
 			int projEnd = resolvedProjectFileData.IndexOf('\n', i);
-			int end1 = _g1432._g1443(resolvedProjectFileData, @"/>", i);
+			int end1 = StringUtils.IndexOfOrdinal(resolvedProjectFileData, @"/>", i);
 
 			if (end1 > -1 && end1 < projEnd)
 			{
@@ -1157,7 +1157,7 @@ internal static class ProjectConversion
 			{
 				// <Import Project="$(MSBuildBinPath)\Microsoft.VisualBasic.targets"></Import>
 
-				end = _g1432._g1444(resolvedProjectFileData, "</Import>", i);
+				end = StringUtils.IndexOfIgnoreCase(resolvedProjectFileData, "</Import>", i);
 				endLength = "</Import>".Length;
 			}
 
@@ -1171,7 +1171,7 @@ internal static class ProjectConversion
 
 					int end3 = end + endLength;
 
-					resolvedProjectFileData = _g1432._g1437(resolvedProjectFileData, i, end3 - i, data);
+					resolvedProjectFileData = StringUtils.ReplaceRange(resolvedProjectFileData, i, end3 - i, data);
 				}
 			}
 		}
@@ -1201,7 +1201,7 @@ internal static class ProjectConversion
 
 			int i = -1;
 
-			while ((i = _g1432._g1443(projectFileData, ".projitems\"", i + 1)) > -1)
+			while ((i = StringUtils.IndexOfOrdinal(projectFileData, ".projitems\"", i + 1)) > -1)
 			{
 				int end = projectFileData.IndexOf('"', i);
 				int start2 = projectFileData.LastIndexOf('"', i);
@@ -1214,7 +1214,7 @@ internal static class ProjectConversion
 				string simplePath;
 				string fileName;
 				string folder;
-				int b = _g1432._g1434(path, -1);
+				int b = StringUtils.LastIndexOfPathSeparator(path, -1);
 
 				if (b > -1)
 				{
@@ -1250,17 +1250,17 @@ internal static class ProjectConversion
 
 					int k = -1;
 
-					while ((k = _g1432._g1443(projectItemsData, "Include=\"", k + 1)) > -1)
+					while ((k = StringUtils.IndexOfOrdinal(projectItemsData, "Include=\"", k + 1)) > -1)
 					{
 						int pos = k + "Include=\"".Length;
 
 						string subString = projectItemsData.Substring(pos);
-						if (_g1432._g1439(subString, "$(MSBuildThisFileDirectory)"))
+						if (StringUtils.StartsWithOrdinal(subString, "$(MSBuildThisFileDirectory)"))
 						{
 							projectItemsData = projectItemsData.Remove(pos, "$(MSBuildThisFileDirectory)".Length);
 							projectItemsData = projectItemsData.Insert(pos, path3 + Path.DirectorySeparatorChar);
 						}
-						else if (!_g1432._g1439(subString, "..") && !_g1432._g1439(subString, "$"))
+						else if (!StringUtils.StartsWithOrdinal(subString, "..") && !StringUtils.StartsWithOrdinal(subString, "$"))
 							projectItemsData = projectItemsData.Insert(pos, path3 + Path.DirectorySeparatorChar);
 					}
 
@@ -1268,7 +1268,7 @@ internal static class ProjectConversion
 
 					string path2;
 
-					if (_g1432._g1434(path, -1) > -1)
+					if (StringUtils.LastIndexOfPathSeparator(path, -1) > -1)
 						path2 = _g2880._g2899(projectFolder, Path.GetDirectoryName(path)).TrimEnd(Path.DirectorySeparatorChar);
 					else
 						path2 = "";
@@ -1292,10 +1292,10 @@ internal static class ProjectConversion
 				}
 			}
 
-			int k2 = _g1432._g1443(projectFileData, "<AssemblyOriginatorKeyFile>");
+			int k2 = StringUtils.IndexOfOrdinal(projectFileData, "<AssemblyOriginatorKeyFile>");
 			if (k2 > -1)
 			{
-				int end = _g1432._g1443(projectFileData, "</AssemblyOriginatorKeyFile>", k2);
+				int end = StringUtils.IndexOfOrdinal(projectFileData, "</AssemblyOriginatorKeyFile>", k2);
 				if (end > -1)
 				{
 					int start2 = k2 + "<AssemblyOriginatorKeyFile>".Length;
@@ -1303,7 +1303,7 @@ internal static class ProjectConversion
 
 					path = projectFolder + Path.DirectorySeparatorChar + path;
 
-					if (File.Exists(path) && _g1432._g1434(path, -1) > -1) // some exist in the project/solution root folder
+					if (File.Exists(path) && StringUtils.LastIndexOfPathSeparator(path, -1) > -1) // some exist in the project/solution root folder
 					{
 						string path2 = Path.GetDirectoryName(path);
 
@@ -1315,10 +1315,10 @@ internal static class ProjectConversion
 				}
 			}
 
-			int k4 = _g1432._g1443(projectFileData, "<ApplicationIcon>");
+			int k4 = StringUtils.IndexOfOrdinal(projectFileData, "<ApplicationIcon>");
 			if (k4 > -1)
 			{
-				int end = _g1432._g1443(projectFileData, "</ApplicationIcon>", k4);
+				int end = StringUtils.IndexOfOrdinal(projectFileData, "</ApplicationIcon>", k4);
 				if (end > -1)
 				{
 					int start2 = k4 + "<ApplicationIcon>".Length;
@@ -1326,7 +1326,7 @@ internal static class ProjectConversion
 
 					path = projectFolder + Path.DirectorySeparatorChar + path;
 
-					if (File.Exists(path) && _g1432._g1434(path, -1) > -1) // some exist in the project root folder
+					if (File.Exists(path) && StringUtils.LastIndexOfPathSeparator(path, -1) > -1) // some exist in the project root folder
 					{
 						string path2 = Path.GetDirectoryName(path);
 
@@ -1340,9 +1340,9 @@ internal static class ProjectConversion
 
 			int start = -1;
 
-			while ((start = _g1432._g1444(projectFileData, "Include=", start + 1)) > -1)
+			while ((start = StringUtils.IndexOfIgnoreCase(projectFileData, "Include=", start + 1)) > -1)
 			{
-				string before = _g947._g953(projectFileData, start - 1);
+				string before = IdentifierHelper.ParseIdentifierBefore(projectFileData, start - 1);
 
 				if (before == "Reference" || before == "PackageReference" || before == "Folder" || before == "WebReferenceUrl" || before == "Import" || before == "AppDesigner" || before == "BinFile" || before == "ProjectReference" || before == "BootstrapperPackage")
 					continue;
@@ -1360,12 +1360,12 @@ internal static class ProjectConversion
 				{
 					string includedFile2 = _g2880.ToLocalSeparators(path.Trim()); // e.g. ..\Common\File.cs on Unix
 
-					if (_g1432._g1439(includedFile2, "$(MSBuildThisFileDirectory)"))
+					if (StringUtils.StartsWithOrdinal(includedFile2, "$(MSBuildThisFileDirectory)"))
 						includedFile2 = includedFile2.Substring("$(MSBuildThisFileDirectory)".Length);
 
 					string fileName;
 					string folder;
-					int b = _g1432._g1434(includedFile2, -1);
+					int b = StringUtils.LastIndexOfPathSeparator(includedFile2, -1);
 
 					if (b > -1)
 					{
@@ -1385,7 +1385,7 @@ internal static class ProjectConversion
 
 					var files = new List<string>();
 
-					if (_g1432.Copyright_LorriVik_g1441(folder, @"\**") || _g1432.Copyright_LorriVik_g1441(folder, @"/**"))
+					if (StringUtils.EndsWithOrdinal(folder, @"\**") || StringUtils.EndsWithOrdinal(folder, @"/**"))
 					{
 						_g2880._g2894(folder.Substring(0, folder.Length - @"\**".Length), fileName, files, false); // C:\Projects\Name\Form1.cs;C:\Projects\Name\Form2.cs
 
@@ -1398,7 +1398,7 @@ internal static class ProjectConversion
 							}
 						}
 					}
-					else if (_g1432.Copyright_LorriVik_g1441(folder, @"\*") || _g1432.Copyright_LorriVik_g1441(folder, @"/*"))
+					else if (StringUtils.EndsWithOrdinal(folder, @"\*") || StringUtils.EndsWithOrdinal(folder, @"/*"))
 					{
 						string[] directories = Directory.GetDirectories(folder.Substring(0, folder.Length - @"\*".Length));
 
@@ -1452,7 +1452,7 @@ internal static class ProjectConversion
 
 							string path2;
 
-							if (_g1432._g1434(fullPath, -1) > -1)
+							if (StringUtils.LastIndexOfPathSeparator(fullPath, -1) > -1)
 							{
 								string dir = Path.GetDirectoryName(fullPath);
 								path2 = _g2880._g2899(projectFolder, dir).TrimEnd(Path.DirectorySeparatorChar);
@@ -1466,7 +1466,7 @@ internal static class ProjectConversion
 
 								if (path2 == "My Project")
 									path2 = "Properties";
-								else if (_g1432._g1439(path2, "My Project" + Path.DirectorySeparatorChar))
+								else if (StringUtils.StartsWithOrdinal(path2, "My Project" + Path.DirectorySeparatorChar))
 									path2 = path2.Replace("My Project" + Path.DirectorySeparatorChar, "Properties" + Path.DirectorySeparatorChar);
 								else
 									path2 = path2.Replace(Path.DirectorySeparatorChar + "My Project" + Path.DirectorySeparatorChar, Path.DirectorySeparatorChar + "Properties" + Path.DirectorySeparatorChar);
@@ -1475,7 +1475,7 @@ internal static class ProjectConversion
 							{
 								if (path2 == "Properties")
 									path2 = "My Project";
-								else if (_g1432._g1439(path2, "Properties" + Path.DirectorySeparatorChar))
+								else if (StringUtils.StartsWithOrdinal(path2, "Properties" + Path.DirectorySeparatorChar))
 									path2 = path2.Replace("Properties" + Path.DirectorySeparatorChar, "My Project" + Path.DirectorySeparatorChar);
 								else
 									path2 = path2.Replace(Path.DirectorySeparatorChar + "Properties" + Path.DirectorySeparatorChar, Path.DirectorySeparatorChar + "My Project" + Path.DirectorySeparatorChar);
@@ -1485,7 +1485,7 @@ internal static class ProjectConversion
 							{
 								string filename = Path.GetFileName(fullPath);
 
-								if (_g1432._g1442(filename, _g65._g94))
+								if (StringUtils.EndsWithIgnoreCase(filename, _g65._g94))
 								{
 									if (!codeFiles.Contains(fullPath))
 									{
@@ -1493,17 +1493,17 @@ internal static class ProjectConversion
 
 										bool shouldProcessDesignerFile = false; // unless determined otherwise below
 
-										if (_g1432._g1442(fullPath, ".Designer" + _g65._g94))
+										if (StringUtils.EndsWithIgnoreCase(fullPath, ".Designer" + _g65._g94))
 										{
 											string designerFilenameWithoutExtension = Path.GetFileNameWithoutExtension(fullPath);
 											designerFilenameWithoutExtension = designerFilenameWithoutExtension.Substring(0, designerFilenameWithoutExtension.Length - ".Designer".Length); // remove .Designer
 
-											if (_g65._g77 || _g1432._g1440(designerFilenameWithoutExtension, "Resource"))
+											if (_g65._g77 || StringUtils.StartsWithIgnoreCase(designerFilenameWithoutExtension, "Resource"))
 											{
 												string resxPath = Path.Combine(Path.GetDirectoryName(fullPath), designerFilenameWithoutExtension + ".resx");
 												if (File.Exists(resxPath))
 												{
-													if (_g1432._g1444(resxPath, Path.DirectorySeparatorChar + "Properties" + Path.DirectorySeparatorChar) == -1) // in VB.NET projects the SettingsNotes.Designer.vb and Settings.Designer.vb files have corresponding .resx files, but because they're in the Properties folder are not converted
+													if (StringUtils.IndexOfIgnoreCase(resxPath, Path.DirectorySeparatorChar + "Properties" + Path.DirectorySeparatorChar) == -1) // in VB.NET projects the SettingsNotes.Designer.vb and Settings.Designer.vb files have corresponding .resx files, but because they're in the Properties folder are not converted
 													{
 														shouldProcessDesignerFile = true;
 														_g2629.Copyright_LorriVik_g2136._g1309.Add(designerFilenameWithoutExtension); // Keeps track of where Resource designer files found, in case of no data in the project file
@@ -1520,7 +1520,7 @@ internal static class ProjectConversion
 										}
 									}
 								}
-								else if (_g1432._g1442(filename, ".resx"))
+								else if (StringUtils.EndsWithIgnoreCase(filename, ".resx"))
 								{
 									if (!markupFiles.Contains(fullPath))
 									{
@@ -1528,7 +1528,7 @@ internal static class ProjectConversion
 										markupFolders.Add(path2);
 									}
 								}
-								else if (_g1432._g1442(filename, ".xaml"))
+								else if (StringUtils.EndsWithIgnoreCase(filename, ".xaml"))
 								{
 									if (!markupFiles.Contains(fullPath))
 									{
@@ -1561,7 +1561,7 @@ internal static class ProjectConversion
 			// Remove the Compile Include line added above
 			if (_g2629.Copyright_LorriVik_g2136._g1304)
 			{
-				int i2 = _g1432._g1443(projectFileData, "<Compile Include=\"**\\*.*\" />\r\n");
+				int i2 = StringUtils.IndexOfOrdinal(projectFileData, "<Compile Include=\"**\\*.*\" />\r\n");
 
 				if (i2 > -1)
 					projectFileData = projectFileData.Remove(i2, "<Compile Include=\"**\\*.*\" />\r\n".Length);
@@ -1572,18 +1572,18 @@ internal static class ProjectConversion
 	private static bool IsExcludedFile(string path)
 	{
 		// excludes files in known build output or editor folders or files
-		if (_g1432._g1444(path, @"\bin\") > -1 || _g1432._g1444(path, @"\obj\") > -1 || _g1432._g1444(path, @"\.vs\") > -1)
+		if (StringUtils.IndexOfIgnoreCase(path, @"\bin\") > -1 || StringUtils.IndexOfIgnoreCase(path, @"\obj\") > -1 || StringUtils.IndexOfIgnoreCase(path, @"\.vs\") > -1)
 		{
 			return true;
 		}
 
 		// Unix paths
-		if (_g1432._g1444(path, @"/bin/") > -1 || _g1432._g1444(path, @"/obj/") > -1 || _g1432._g1444(path, @"/.vs/") > -1)
+		if (StringUtils.IndexOfIgnoreCase(path, @"/bin/") > -1 || StringUtils.IndexOfIgnoreCase(path, @"/obj/") > -1 || StringUtils.IndexOfIgnoreCase(path, @"/.vs/") > -1)
 		{
 			return true;
 		}
 
-		if (_g1432._g1442(path, ".sln") || _g1432._g1442(path, ".csproj") || _g1432._g1442(path, ".vbproj") || _g1432._g1442(path, ".webinfo") || _g1432._g1442(path, ".config") || _g1432._g1442(path, ".projitems") || _g1432._g1442(path, ".shproj") || _g1432._g1442(path, ".suo") || _g1432._g1442(path, ".user"))
+		if (StringUtils.EndsWithIgnoreCase(path, ".sln") || StringUtils.EndsWithIgnoreCase(path, ".csproj") || StringUtils.EndsWithIgnoreCase(path, ".vbproj") || StringUtils.EndsWithIgnoreCase(path, ".webinfo") || StringUtils.EndsWithIgnoreCase(path, ".config") || StringUtils.EndsWithIgnoreCase(path, ".projitems") || StringUtils.EndsWithIgnoreCase(path, ".shproj") || StringUtils.EndsWithIgnoreCase(path, ".suo") || StringUtils.EndsWithIgnoreCase(path, ".user"))
 		{
 			return true;
 		}
@@ -1596,11 +1596,11 @@ internal static class ProjectConversion
 
 	private static void NormalizeAttributeSpacing(ref string data, string attributeName)
 	{
-		if (data.IndexOf('=') > -1 && _g1432._g1443(data, attributeName) > -1)
+		if (data.IndexOf('=') > -1 && StringUtils.IndexOfOrdinal(data, attributeName) > -1)
 		{
-			data = _g1465._g1498(data, attributeName + " = ", attributeName + "=", true, true);
-			data = _g1465._g1498(data, attributeName + " =", attributeName + "=", true, true);
-			data = _g1465._g1498(data, attributeName + "= ", attributeName + "=", true, true);
+			data = CodeText.ReplaceWordOutsideLiterals(data, attributeName + " = ", attributeName + "=", true, true);
+			data = CodeText.ReplaceWordOutsideLiterals(data, attributeName + " =", attributeName + "=", true, true);
+			data = CodeText.ReplaceWordOutsideLiterals(data, attributeName + "= ", attributeName + "=", true, true);
 		}
 	}
 

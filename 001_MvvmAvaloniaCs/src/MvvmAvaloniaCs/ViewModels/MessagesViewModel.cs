@@ -17,25 +17,25 @@ public class MessagesViewModel : ViewModelBase
 		{
 			_g2880._g2889(files[x], out string text);
 
-			List<string> lines = _g1465._g1480(text);
+			List<string> lines = CodeText.SplitLines(text);
 
 			// Collect the Notes, Warnings, and Task messages.
 			for (int y = 0; y < lines.Count; y++)
 			{
-				string commentChars = _g65._g85 ? "#" : _g358._g360;
+				string commentChars = _g65._g85 ? "#" : Comments.VBCommentToken;
 
-				if (_g1465.Copyright_LorriVik_g1481(lines[y], 0, commentChars, true, true))
+				if (CodeText.StartsWithAtIndex(lines[y], 0, commentChars, true, true))
 				{
-					if (_g1432._g1443(lines[y], Options._g380._g399) > -1 || _g1432._g1443(lines[y], Options._g380._g397) > -1 || _g1432._g1443(lines[y], Options._g380.Copyright_LorriVik_g401) > -1)
+					if (StringUtils.IndexOfOrdinal(lines[y], Options._g380._g399) > -1 || StringUtils.IndexOfOrdinal(lines[y], Options._g380._g397) > -1 || StringUtils.IndexOfOrdinal(lines[y], Options._g380.Copyright_LorriVik_g401) > -1)
 					{
 						int lineNumber = y + 1;
 						string messageText = lines[y].Trim().Substring(commentChars.Length).TrimStart().TrimEnd(':');
 
-						if (_g1432._g1439(messageText, Options._g380._g397))
+						if (StringUtils.StartsWithOrdinal(messageText, Options._g380._g397))
 							messageText = "Note: " + messageText.Substring(Options._g380._g397.Length);
-						else if (_g1432._g1439(messageText, Options._g380._g399))
+						else if (StringUtils.StartsWithOrdinal(messageText, Options._g380._g399))
 							messageText = "Warning: " + messageText.Substring(Options._g380._g399.Length);
-						else if (_g1432._g1439(messageText, Options._g380.Copyright_LorriVik_g401))
+						else if (StringUtils.StartsWithOrdinal(messageText, Options._g380.Copyright_LorriVik_g401))
 							messageText = "Task: " + messageText.Substring(Options._g380.Copyright_LorriVik_g401.Length);
 
 						_messageList.Add(new Message(files[x], lineNumber, messageText));

@@ -6,15 +6,15 @@ internal sealed partial class _g2323
     private void _g2403(ref string line)
     {
         int pos = -1;
-        while ((pos = _g1465._g1507(line, _g1962._g767, pos + 1, true)) > -1)
+        while ((pos = CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.New, pos + 1, true)) > -1)
         {
             if (AppCore._g55)
                 return;
-            int braceIndex = Copyright_LorriVik_g1536.Copyright_LorriVik_g1571(line, pos);
+            int braceIndex = Copyright_LorriVik_g1536.FindInitializerBrace(line, pos);
             if (braceIndex != -1)
             {
                 bool isAnonymous = false;
-                int typeStart = pos + _g738._g767.Length;
+                int typeStart = pos + CSharpKeywords.New.Length;
                 string genericPart = "", typeName = "", typeArguments = "";
                 bool skipInitializer = false;
                 string typeText = line.Substring(typeStart, braceIndex - typeStart).Trim();
@@ -26,9 +26,9 @@ internal sealed partial class _g2323
                         int parenIndex = typeText.IndexOf('(');
                         if (parenIndex <= -1)
                             continue;
-                        if (_g1465.Copyright_LorriVik_g1481(typeText, parenIndex, "(Of ", false, true))
+                        if (CodeText.StartsWithAtIndex(typeText, parenIndex, "(Of ", false, true))
                         {
-                            int closeIndex = _g327._g332(typeText, parenIndex);
+                            int closeIndex = Brackets.FindClosingBracket(typeText, parenIndex);
                             if (closeIndex > -1)
                             {
                                 genericPart = typeText.Substring(parenIndex, 1 + closeIndex - parenIndex);
@@ -37,7 +37,7 @@ internal sealed partial class _g2323
                             }
                         }
                         typeName = typeText.Substring(0, parenIndex).Trim();
-                        if (!_g947._g952(typeName))
+                        if (!IdentifierHelper.IsValidQualifiedName(typeName))
                             continue;
                         if (typeArguments.Length == 0)
                             skipInitializer = _g2108._g2124(typeName);
@@ -49,46 +49,46 @@ internal sealed partial class _g2323
                     }
                     else
                     {
-                        if (!_g947._g952(typeText))
+                        if (!IdentifierHelper.IsValidQualifiedName(typeText))
                             continue;
                         skipInitializer = _g2108._g2124(typeText);
                     }
                     if (!skipInitializer)
                     {
-                        int closingBrace = _g327._g332(line, braceIndex);
+                        int closingBrace = Brackets.FindClosingBracket(line, braceIndex);
                         if (closingBrace > -1)
                         {
                             if (genericPart.Length > 0)
                             {
-                                IReadOnlyList<string> typeArgs = Copyright_LorriVik_g921._g929(genericPart);
+                                IReadOnlyList<string> typeArgs = GenericsHelper.GetTypeArgumentList(genericPart);
                                 if (typeArgs.Count == 1)
                                     _g557.Copyright_LorriVik_g581(ref line, typeArgs[0], _g373.ListType, braceIndex, ref closingBrace);
                                 else if (typeArgs.Count == 2)
                                     _g557.Copyright_LorriVik_g581(ref line, typeArgs[1], _g373.DictionaryType, braceIndex, ref closingBrace);
                             }
-                            string initializerContent = _g327._g328(line, braceIndex, closingBrace);
+                            string initializerContent = Brackets.GetRawContents(line, braceIndex, closingBrace);
                             if (string.IsNullOrWhiteSpace(initializerContent))
                             {
                                 line = line.Remove(braceIndex, 1 + closingBrace - braceIndex);
                                 continue;
                             }
                             string newContent = "";
-                            List<string> items = _g1465.Copyright_LorriVik_g1501(initializerContent.Trim(), ',', false);
+                            List<string> items = CodeText.SplitAtTopLevel(initializerContent.Trim(), ',', false);
                             for (int index = 0; index < items.Count; index++)
                             {
-                                int equalsIndex = _g1465._g1504(items[index], '=', 0);
-                                if (equalsIndex > -1 && !_g327._g339(items[index], equalsIndex, _g325.Curly))
+                                int equalsIndex = CodeText.IndexOfOutsideLiterals(items[index], '=', 0);
+                                if (equalsIndex > -1 && !Brackets.IsEnclosed(items[index], equalsIndex, BracketKind.Curly))
                                 {
                                     useWith = true;
-                                    string memberName = _g947._g957(items[index], 0);
-                                    if (_g1432._g1439(_g1432.Copyright_LorriVik_g1436(items[index]), memberName + "="))
+                                    string memberName = IdentifierHelper.ParseQualifiedNameAt(items[index], 0);
+                                    if (StringUtils.StartsWithOrdinal(StringUtils.RemoveWhitespace(items[index]), memberName + "="))
                                     {
                                         if (isAnonymous)
                                             items[index] = "Key ." + items[index].Trim();
                                         else
                                         {
                                             items[index] = "." + items[index].Trim();
-                                            if (typeName.Length > 0 && _g1432._g1439(_g1432.Copyright_LorriVik_g1436(items[index]), "." + memberName + "={"))
+                                            if (typeName.Length > 0 && StringUtils.StartsWithOrdinal(StringUtils.RemoveWhitespace(items[index]), "." + memberName + "={"))
                                             {
                                                 if (_g2669.Copyright_LorriVik_g2136._g220(memberName, typeName, out string memberType) || _g2135.Copyright_LorriVik_g2136._g220(memberName, typeName, out memberType))
                                                 {
@@ -100,13 +100,13 @@ internal sealed partial class _g2323
                                     }
                                     if (index < items.Count - 1)
                                     {
-                                        string lastWord = _g947._g954(items[index], -1);
+                                        string lastWord = IdentifierHelper.ParseQualifiedNameBefore(items[index], -1);
                                         if (lastWord.Length > 0)
                                         {
-                                            int lastWordIndex = _g1432._g1448(items[index], lastWord);
-                                            if (_g947._g954(items[index].Substring(0, lastWordIndex), -1) == "select")
+                                            int lastWordIndex = StringUtils.LastIndexOfOrdinal(items[index], lastWord);
+                                            if (IdentifierHelper.ParseQualifiedNameBefore(items[index].Substring(0, lastWordIndex), -1) == "select")
                                             {
-                                                equalsIndex = _g1465._g1504(items[index], '=', 0);
+                                                equalsIndex = CodeText.IndexOfOutsideLiterals(items[index], '=', 0);
                                                 items[index] = items[index].Substring(0, equalsIndex) + " = (" + items[index].Substring(equalsIndex + 1).TrimStart() + ")";
                                             }
                                         }
@@ -114,7 +114,7 @@ internal sealed partial class _g2323
                                 }
                                 else if (isAnonymous)
                                 {
-                                    if (_g947._g952(items[index].Trim()))
+                                    if (IdentifierHelper.IsValidQualifiedName(items[index].Trim()))
                                         items[index] = "Key " + items[index].Trim();
                                 }
                                 else if (typeArguments.Length > 0)
@@ -124,7 +124,7 @@ internal sealed partial class _g2323
                                 newContent += items[index];
                             }
                             if (newContent.Length > 0)
-                                line = _g1432._g1437(line, braceIndex + 1, initializerContent.Length, newContent);
+                                line = StringUtils.ReplaceRange(line, braceIndex + 1, initializerContent.Length, newContent);
                             else
                             {
                                 line = line.Remove(braceIndex, 1 + closingBrace - braceIndex);
@@ -135,12 +135,12 @@ internal sealed partial class _g2323
                     if (useWith)
                     {
                         line = line.Insert(braceIndex, " With ");
-                        _g1465._g1508(ref line);
+                        CodeText.RemoveDoubleSpaces(ref line);
                     }
                     else
                     {
                         line = line.Insert(braceIndex, " From ");
-                        _g1465._g1508(ref line);
+                        CodeText.RemoveDoubleSpaces(ref line);
                     }
                 }
             }
@@ -153,50 +153,50 @@ internal sealed partial class _g2323
             Copyright_LorriVik_g1041._g1063(_g507.NoEquivalentToReadOnlyStructMembers);
         if (!skipModifierConversion)
             _g2102._g2105(ref line, false, _g2614.Copyright_LorriVik_g2136._g1244().Length > 0);
-        line = _g1465._g1500(line, _g1962._g767, _g1962._g2042, false, true);
-        line = _g1465._g1500(line, _g738._g739 + ' ', "", false, true);
-        line = _g1465._g1500(line, _g738._g779 + ' ', "", false, true);
-        line = _g1465._g1500(line, _g738._g792 + ' ', "", false, true);
-        if (_g1465._g1507(line, _g738._g490, 0, true) > -1)
+        line = CodeText.ReplaceWordOutsideLiterals(line, VBKeywords.New, VBKeywords.Shadows, false, true);
+        line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Abstract + ' ', "", false, true);
+        line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Sealed + ' ', "", false, true);
+        line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Virtual + ' ', "", false, true);
+        if (CodeText.IndexOfWordOutsideLiterals(line, CSharpKeywords.Static, 0, true) > -1)
         {
-            if (!_g1465._g1482(line, line.Length - 1, _g738._g490, false, true))
-                line = _g1465._g1500(line, _g738._g490, _g1962._g2043, false, true);
+            if (!CodeText.EndsWithAtIndex(line, line.Length - 1, CSharpKeywords.Static, false, true))
+                line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Static, VBKeywords.Shared, false, true);
         }
-        line = _g1465._g1500(line, _g738._g772, _g1962._g2042, false, true);
+        line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Override, VBKeywords.Shadows, false, true);
         string eventName = Copyright_LorriVik_g586._g625(line);
-        int equalsIndex = _g1465._g1504(line, '=', 0), nameIndex;
+        int equalsIndex = CodeText.IndexOfOutsideLiterals(line, '=', 0), nameIndex;
         if (equalsIndex > -1)
         {
-            nameIndex = _g1465._g1509(line, eventName, equalsIndex, true);
-            if (_g1432.Copyright_LorriVik_g1441(line, "= Nothing"))
+            nameIndex = CodeText.LastIndexOfOutsideLiterals(line, eventName, equalsIndex, true);
+            if (StringUtils.EndsWithOrdinal(line, "= Nothing"))
                 line = line.Substring(0, equalsIndex).TrimEnd();
             else
                 Copyright_LorriVik_g1041._g1063(_g507.CannotAssignToEventsInEventDeclaration);
         }
         else
-            nameIndex = _g1465._g1509(line, eventName, -1, true);
-        bool isExplicitImplementation = _g947._g955(line, nameIndex);
+            nameIndex = CodeText.LastIndexOfOutsideLiterals(line, eventName, -1, true);
+        bool isExplicitImplementation = IdentifierHelper.HasQualifier(line, nameIndex);
         string implementedName;
         if (isExplicitImplementation)
         {
-            implementedName = _g947._g954(line, nameIndex + eventName.Length - 1);
-            nameIndex = _g1465._g1509(line, implementedName, nameIndex + eventName.Length - 1, true);
-            line = _g1465._g1498(line, implementedName, eventName, false, true);
+            implementedName = IdentifierHelper.ParseQualifiedNameBefore(line, nameIndex + eventName.Length - 1);
+            nameIndex = CodeText.LastIndexOfOutsideLiterals(line, implementedName, nameIndex + eventName.Length - 1, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, implementedName, eventName, false, true);
         }
         else
             implementedName = "";
-        int spaceIndex = _g1465._g1509(line, ' ', nameIndex);
+        int spaceIndex = CodeText.LastIndexOfOutsideLiterals(line, ' ', nameIndex);
         string delegateType;
         if (spaceIndex > -1)
         {
-            delegateType = Copyright_LorriVik_g1536._g1599(line, spaceIndex, _g1534.None);
+            delegateType = Copyright_LorriVik_g1536.GetOperandBefore(line, spaceIndex, OperandOptions.None);
             if (_g2669.Copyright_LorriVik_g2136._g2729(delegateType, 0))
                 Copyright_LorriVik_g1041._g1063(_g507.EventWithNonVoidDelegateType);
             if (isCustomEvent)
-                line = _g1465._g1498(line, "event", _g1962._g1972, false, true);
+                line = CodeText.ReplaceWordOutsideLiterals(line, "event", VBKeywords.CustomEvent, false, true);
             else
-                line = _g1465._g1498(line, "event", _g1962._g1999, false, true);
-            line = _g1465._g1498(line, delegateType + " " + eventName, eventName + " " + _g1962._g1965 + " " + delegateType, false, true);
+                line = CodeText.ReplaceWordOutsideLiterals(line, "event", VBKeywords.Event, false, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, delegateType + " " + eventName, eventName + " " + VBKeywords.As + " " + delegateType, false, true);
         }
         else
             delegateType = "";
@@ -209,11 +209,11 @@ internal sealed partial class _g2323
                 for (int j = lineIndex + 2; j < blockEnd; j++)
                 {
                     string accessorLine = lines[j];
-                    int addIndex = _g1465._g1504(accessorLine, "+=", 0, true);
-                    if (addIndex > -1 && !_g327._g339(accessorLine, addIndex, _g325.Round))
+                    int addIndex = CodeText.IndexOfOutsideLiterals(accessorLine, "+=", 0, true);
+                    if (addIndex > -1 && !Brackets.IsEnclosed(accessorLine, addIndex, BracketKind.Round))
                     {
                         string target = accessorLine.Substring(0, addIndex).Trim();
-                        if (_g947._g952(target))
+                        if (IdentifierHelper.IsValidQualifiedName(target))
                         {
                             if (_g2669.Copyright_LorriVik_g2136._g2717(target))
                             {
@@ -232,7 +232,7 @@ internal sealed partial class _g2323
         }
         string implementsClause;
         if (isExplicitImplementation)
-            implementsClause = " " + _g1962._g763 + ' ' + implementedName;
+            implementsClause = " " + VBKeywords.Implements + ' ' + implementedName;
         else
         {
             implementsClause = "";
@@ -246,8 +246,8 @@ internal sealed partial class _g2323
                     int typeParamCount;
                     if (isGeneric)
                     {
-                        typeParamCount = Copyright_LorriVik_g921._g930(genericSuffix);
-                        _g327._g328(genericSuffix, 0).Substring("Of".Length + 1).Trim();
+                        typeParamCount = GenericsHelper.CountTypeArguments(genericSuffix);
+                        Brackets.GetRawContents(genericSuffix, 0).Substring("Of".Length + 1).Trim();
                     }
                     else
                         typeParamCount = 0;
@@ -266,20 +266,20 @@ internal sealed partial class _g2323
                         string qualifiedType;
                         if (isGeneric)
                         {
-                            qualifiedType = Copyright_LorriVik_g1536._g1585(declaringType) + genericSuffix;
+                            qualifiedType = Copyright_LorriVik_g1536.GetSimpleName(declaringType) + genericSuffix;
                             declaringType += genericSuffix;
                         }
                         else
-                            qualifiedType = Copyright_LorriVik_g1536._g1585(declaringType);
-                        if (_g1432._g1443(implementsClause, qualifiedType + "." + eventName) == -1)
+                            qualifiedType = Copyright_LorriVik_g1536.GetSimpleName(declaringType);
+                        if (StringUtils.IndexOfOrdinal(implementsClause, qualifiedType + "." + eventName) == -1)
                         {
-                            if (_g1432._g1443(declaringType, baseType) > -1)
+                            if (StringUtils.IndexOfOrdinal(declaringType, baseType) > -1)
                                 declaringType = baseType;
                             if (hasImplements)
                                 implementsClause = implementsClause + ", " + declaringType + "." + eventName;
                             else
                             {
-                                implementsClause = " " + _g1962._g763 + ' ' + declaringType + "." + eventName;
+                                implementsClause = " " + VBKeywords.Implements + ' ' + declaringType + "." + eventName;
                                 hasImplements = true;
                             }
                         }
@@ -297,14 +297,14 @@ internal sealed partial class _g2323
         {
             string callText = "." + methodName + "()";
             int pos = -1;
-            while (pos + 1 < line.Length && (pos = _g1465._g1504(line, callText, pos + 1, true)) > -1)
+            while (pos + 1 < line.Length && (pos = CodeText.IndexOfOutsideLiterals(line, callText, pos + 1, true)) > -1)
             {
                 if (AppCore._g55)
                     return;
-                string target = Copyright_LorriVik_g1536._g1599(line, pos, _g1534.None);
-                int targetIndex = _g1465._g1509(line, target, pos, true);
+                string target = Copyright_LorriVik_g1536.GetOperandBefore(line, pos, OperandOptions.None);
+                int targetIndex = CodeText.LastIndexOfOutsideLiterals(line, target, pos, true);
                 string replacement = _g2405[methodName];
-                line = _g1432._g1437(line, targetIndex, target.Length + callText.Length, replacement + '(' + target + ')');
+                line = StringUtils.ReplaceRange(line, targetIndex, target.Length + callText.Length, replacement + '(' + target + ')');
             }
         }
     }
@@ -315,14 +315,14 @@ internal sealed partial class _g2323
         {
             string callText = "." + methodName + "()";
             int pos = -1;
-            while (pos + 1 < line.Length && (pos = _g1465._g1504(line, callText, pos + 1, true)) > -1)
+            while (pos + 1 < line.Length && (pos = CodeText.IndexOfOutsideLiterals(line, callText, pos + 1, true)) > -1)
             {
                 if (AppCore._g55)
                     return;
-                string target = Copyright_LorriVik_g1536._g1599(line, pos, _g1534.None);
-                int targetIndex = _g1465._g1509(line, target, pos, true);
+                string target = Copyright_LorriVik_g1536.GetOperandBefore(line, pos, OperandOptions.None);
+                int targetIndex = CodeText.LastIndexOfOutsideLiterals(line, target, pos, true);
                 string replacement = _g2407[methodName];
-                line = _g1432._g1437(line, targetIndex, target.Length + callText.Length, replacement + '(' + target + ')');
+                line = StringUtils.ReplaceRange(line, targetIndex, target.Length + callText.Length, replacement + '(' + target + ')');
             }
         }
     }
@@ -331,35 +331,35 @@ internal sealed partial class _g2323
     {
         string toStringCall = ".ToString()";
         int pos = -1;
-        while (pos + 1 < line.Length && (pos = _g1465._g1504(line, toStringCall, pos + 1, true)) > -1)
+        while (pos + 1 < line.Length && (pos = CodeText.IndexOfOutsideLiterals(line, toStringCall, pos + 1, true)) > -1)
         {
             if (AppCore._g55)
                 return;
-            string target = Copyright_LorriVik_g1536._g1599(line, pos, _g1534.None);
-            int targetIndex = _g1465._g1509(line, target, pos, true);
-            line = _g1432._g1437(line, targetIndex, target.Length + toStringCall.Length, "CStr(" + target + ')');
+            string target = Copyright_LorriVik_g1536.GetOperandBefore(line, pos, OperandOptions.None);
+            int targetIndex = CodeText.LastIndexOfOutsideLiterals(line, target, pos, true);
+            line = StringUtils.ReplaceRange(line, targetIndex, target.Length + toStringCall.Length, "CStr(" + target + ')');
         }
     }
 
     private void _g2410(ref string line)
     {
         int pos = -1;
-        while (pos + 1 < line.Length && (pos = _g1465._g1504(line, ".Length", pos + 1, true)) > -1)
+        while (pos + 1 < line.Length && (pos = CodeText.IndexOfOutsideLiterals(line, ".Length", pos + 1, true)) > -1)
         {
             if (AppCore._g55)
                 return;
-            char nextChar = _g1465._g1520(line, pos + ".Length".Length);
+            char nextChar = CodeText.NextNonWhitespaceChar(line, pos + ".Length".Length);
             switch (nextChar)
             {
                 case '(':
                 case '[':
                     break;
                 default:
-                    string target = Copyright_LorriVik_g1536._g1599(line, pos, _g1534.None);
+                    string target = Copyright_LorriVik_g1536.GetOperandBefore(line, pos, OperandOptions.None);
                     if (_g1768._g1813(target))
                     {
-                        int targetIndex = _g1465._g1509(line, target, pos, true);
-                        line = _g1432._g1437(line, targetIndex, target.Length + ".Length".Length, "Microsoft.VisualBasic.Strings.Len(" + target + ')');
+                        int targetIndex = CodeText.LastIndexOfOutsideLiterals(line, target, pos, true);
+                        line = StringUtils.ReplaceRange(line, targetIndex, target.Length + ".Length".Length, "Microsoft.VisualBasic.Strings.Len(" + target + ')');
                     }
                     break;
             }
@@ -368,20 +368,20 @@ internal sealed partial class _g2323
 
     private void Copyright_LorriVik_g2411(ref string line, List<string> lines, int lineIndex)
     {
-        line = _g1465._g1500(line, _g738._g744, _g1962._g744, false, true);
+        line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Catch, VBKeywords.Catch, false, true);
         int openParen = line.IndexOf('(');
         if (openParen > -1)
         {
-            string declaration = _g327._g329(line, openParen);
+            string declaration = Brackets.GetContents(line, openParen);
             int spaceIndex = declaration.IndexOf(' ');
             if (spaceIndex > -1)
             {
                 string exceptionType, typeArgs;
-                int ofIndex = _g1432._g1443(declaration, "(Of ");
+                int ofIndex = StringUtils.IndexOfOrdinal(declaration, "(Of ");
                 if (ofIndex > -1)
                 {
                     exceptionType = declaration.Substring(0, ofIndex).TrimEnd();
-                    int ofClose = _g327._g332(declaration, ofIndex);
+                    int ofClose = Brackets.FindClosingBracket(declaration, ofIndex);
                     if (ofClose > -1)
                         typeArgs = declaration.Substring(ofIndex, 1 + ofClose - ofIndex);
                     else
@@ -392,18 +392,18 @@ internal sealed partial class _g2323
                     exceptionType = declaration.Substring(0, spaceIndex);
                     typeArgs = "";
                 }
-                string variableName = _g947._g954(declaration, -1), newDeclaration = variableName + ' ' + _g1962._g1965 + ' ' + exceptionType + typeArgs;
-                line = _g1432._g1437(line, openParen + 1, declaration.Length, newDeclaration);
+                string variableName = IdentifierHelper.ParseQualifiedNameBefore(declaration, -1), newDeclaration = variableName + ' ' + VBKeywords.As + ' ' + exceptionType + typeArgs;
+                line = StringUtils.ReplaceRange(line, openParen + 1, declaration.Length, newDeclaration);
                 _g2669.Copyright_LorriVik_g2136._g2687(variableName, false, exceptionType, _g2343.Count + 1, false, typeArgs, "", true, "", false);
-                int nextIndex = Copyright_LorriVik_g1536.Copyright_LorriVik_g1591(lines, lineIndex + 1, true);
+                int nextIndex = Copyright_LorriVik_g1536.NextCodeLine(lines, lineIndex + 1, true);
                 if (nextIndex > -1)
                 {
                     string nextLine = lines[nextIndex].Trim();
-                    if (_g1465.Copyright_LorriVik_g1481(nextLine, 0, "@when (", true, true) || _g1465.Copyright_LorriVik_g1481(nextLine, 0, "@when(", true, true))
+                    if (CodeText.StartsWithAtIndex(nextLine, 0, "@when (", true, true) || CodeText.StartsWithAtIndex(nextLine, 0, "@when(", true, true))
                     {
-                        nextLine = _g1465._g1500(nextLine, "@when", "When", false, true);
+                        nextLine = CodeText.ReplaceWordOutsideLiterals(nextLine, "@when", "When", false, true);
                         int conditionOpen = nextLine.IndexOf('(');
-                        int conditionClose = _g327._g332(nextLine, conditionOpen);
+                        int conditionClose = Brackets.FindClosingBracket(nextLine, conditionOpen);
                         nextLine = nextLine.Remove(conditionClose, 1);
                         nextLine = nextLine.Remove(conditionOpen, 1);
                         if (nextLine[conditionOpen] != ' ')
@@ -411,11 +411,11 @@ internal sealed partial class _g2323
                         line = line + ' ' + nextLine;
                         lines[nextIndex] = "ignore";
                     }
-                    else if (_g684._g699(nextLine))
+                    else if (StatementParsers.IsIfCatchFilter(nextLine))
                     {
-                        nextLine = _g1465._g1500(nextLine, _g738._g762, "When", false, true);
+                        nextLine = CodeText.ReplaceWordOutsideLiterals(nextLine, CSharpKeywords.If, "When", false, true);
                         int conditionOpen = nextLine.IndexOf('(');
-                        int conditionClose = _g327._g332(nextLine, conditionOpen);
+                        int conditionClose = Brackets.FindClosingBracket(nextLine, conditionOpen);
                         nextLine = nextLine.Remove(conditionClose, 1);
                         nextLine = nextLine.Remove(conditionOpen, 1);
                         if (nextLine[conditionOpen] != ' ')
@@ -429,35 +429,35 @@ internal sealed partial class _g2323
             {
                 _g2328++;
                 string generated = "e" + _g2328 + " As " + declaration;
-                line = _g1432._g1437(line, openParen + 1, declaration.Length, generated);
+                line = StringUtils.ReplaceRange(line, openParen + 1, declaration.Length, generated);
             }
-            int closeParen = _g327._g332(line, openParen);
+            int closeParen = Brackets.FindClosingBracket(line, openParen);
             line = line.Remove(closeParen, 1);
             if (line[openParen - 1] == ' ')
                 line = line.Remove(openParen, 1);
             else
-                line = _g1432._g1438(line, openParen, ' ');
+                line = StringUtils.ReplaceCharAt(line, openParen, ' ');
         }
     }
 
     private void _g2412(ref string line, string scope)
     {
         int pos = -1;
-        while ((pos = _g1465._g1507(line, _g1962._g767, pos + 1, true)) > -1)
+        while ((pos = CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.New, pos + 1, true)) > -1)
         {
             if (AppCore._g55)
                 return;
-            int afterNew = pos + _g1962._g767.Length;
+            int afterNew = pos + VBKeywords.New.Length;
             if (afterNew != line.Length)
             {
-                char nextChar = _g1465._g1520(line, afterNew);
+                char nextChar = CodeText.NextNonWhitespaceChar(line, afterNew);
                 switch (nextChar)
                 {
                     case '(':
                     case '=':
                         continue;
                 }
-                string typeName = _g947._g957(line, afterNew + 1);
+                string typeName = IdentifierHelper.ParseQualifiedNameAt(line, afterNew + 1);
                 if (typeName.Length != 0)
                 {
                     int firstParen = line.IndexOf('(', pos);
@@ -465,23 +465,23 @@ internal sealed partial class _g2323
                     {
                         string typeArgs;
                         int argsParen;
-                        int nameIndex = _g1432._g1443(line, typeName, afterNew + 1), argsStart, argsEnd, afterArgs;
-                        if (_g1465.Copyright_LorriVik_g1481(line, nameIndex + typeName.Length, "(Of ", true, true))
+                        int nameIndex = StringUtils.IndexOfOrdinal(line, typeName, afterNew + 1), argsStart, argsEnd, afterArgs;
+                        if (CodeText.StartsWithAtIndex(line, nameIndex + typeName.Length, "(Of ", true, true))
                         {
-                            int ofIndex = _g1432._g1443(line, "(Of ", nameIndex + typeName.Length), ofClose = _g327._g332(line, ofIndex);
-                            if (_g1465._g1520(line, ofClose + 1) != '(')
+                            int ofIndex = StringUtils.IndexOfOrdinal(line, "(Of ", nameIndex + typeName.Length), ofClose = Brackets.FindClosingBracket(line, ofIndex);
+                            if (CodeText.NextNonWhitespaceChar(line, ofClose + 1) != '(')
                                 continue;
                             argsParen = line.IndexOf('(', ofClose + 1);
                             typeArgs = line.Substring(ofIndex, 1 + ofClose - ofIndex);
                         }
                         else
                         {
-                            if (_g1465._g1520(line, nameIndex + typeName.Length) != '(')
+                            if (CodeText.NextNonWhitespaceChar(line, nameIndex + typeName.Length) != '(')
                                 continue;
                             argsParen = firstParen;
                             typeArgs = "";
                         }
-                        if (Copyright_LorriVik_g1536._g1594(ref line, ref pos, ref argsParen, out argsStart, out argsEnd))
+                        if (Copyright_LorriVik_g1536.TryGetArgumentRange(ref line, ref pos, ref argsParen, out argsStart, out argsEnd))
                         {
                             _g2487 creation = new _g2487(_g2108._g2123(typeName), typeArgs, "", new _g939(), false);
                             afterArgs = argsEnd + 1;
@@ -497,53 +497,53 @@ internal sealed partial class _g2323
     {
         bool changed = false;
         int pos = -1;
-        while ((pos = _g1465._g1507(line, _g1962._g767, pos + 1, true)) > -1)
+        while ((pos = CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.New, pos + 1, true)) > -1)
         {
             if (AppCore._g55)
                 return;
-            int openParen = _g1465._g1504(line, '(', pos);
+            int openParen = CodeText.IndexOfOutsideLiterals(line, '(', pos);
             if (openParen == -1)
                 return;
-            string typeName = _g947._g957(line, pos + _g738._g767.Length);
-            int expectedParen = pos + _g738._g767.Length + 1 + typeName.Length;
+            string typeName = IdentifierHelper.ParseQualifiedNameAt(line, pos + CSharpKeywords.New.Length);
+            int expectedParen = pos + CSharpKeywords.New.Length + 1 + typeName.Length;
             if (openParen == expectedParen || openParen == 1 + expectedParen)
             {
                 string typeArgs;
-                if (_g1465.Copyright_LorriVik_g1481(line, openParen, "(Of ", false, true))
+                if (CodeText.StartsWithAtIndex(line, openParen, "(Of ", false, true))
                 {
-                    int ofClose = _g327._g332(line, openParen);
+                    int ofClose = Brackets.FindClosingBracket(line, openParen);
                     typeArgs = line.Substring(openParen, 1 + ofClose - openParen);
-                    openParen = _g1465._g1504(line, '(', ofClose);
+                    openParen = CodeText.IndexOfOutsideLiterals(line, '(', ofClose);
                     if (openParen == -1)
                         return;
                 }
                 else
                     typeArgs = "";
-                if (_g2108._g224(typeName, Copyright_LorriVik_g921._g930(typeArgs)))
+                if (_g2108._g224(typeName, GenericsHelper.CountTypeArguments(typeArgs)))
                 {
-                    string args = _g327._g328(line, openParen);
+                    string args = Brackets.GetRawContents(line, openParen);
                     if (!string.IsNullOrWhiteSpace(args))
                     {
-                        List<string> argList = _g1465.Copyright_LorriVik_g1501(args, ',', false);
-                        if (argList.Count == 1 && _g1465.Copyright_LorriVik_g1481(argList[0], 0, _g1962._g767 + ' ', true, true) && _g1465._g1482(argList[0], argList[0].Length - 1, ')', true))
+                        List<string> argList = CodeText.SplitAtTopLevel(args, ',', false);
+                        if (argList.Count == 1 && CodeText.StartsWithAtIndex(argList[0], 0, VBKeywords.New + ' ', true, true) && CodeText.EndsWithAtIndex(argList[0], argList[0].Length - 1, ')', true))
                         {
                             int innerParen = argList[0].IndexOf('(');
-                            if (_g327._g332(argList[0], innerParen) == argList[0].AsSpan().TrimEnd().Length - 1)
+                            if (Brackets.FindClosingBracket(argList[0], innerParen) == argList[0].AsSpan().TrimEnd().Length - 1)
                             {
-                                argList[0] = argList[0].Substring(innerParen + 1, _g327._g332(argList[0], innerParen) - innerParen - 1);
-                                int closeParen = _g327._g332(line, openParen);
-                                line = _g1432._g1437(line, openParen + 1, closeParen - openParen - 1, argList[0]);
+                                argList[0] = argList[0].Substring(innerParen + 1, Brackets.FindClosingBracket(argList[0], innerParen) - innerParen - 1);
+                                int closeParen = Brackets.FindClosingBracket(line, openParen);
+                                line = StringUtils.ReplaceRange(line, openParen + 1, closeParen - openParen - 1, argList[0]);
                             }
                         }
-                        if (argList.Count == 1 && argList[0].Trim().IndexOf(' ') == -1 && !Copyright_LorriVik_g1536._g1565(argList[0].Trim()))
+                        if (argList.Count == 1 && argList[0].Trim().IndexOf(' ') == -1 && !Copyright_LorriVik_g1536.IsLiteral(argList[0].Trim()))
                         {
-                            line = line.Insert(openParen + 1, _g1962._g1964 + ' ');
+                            line = line.Insert(openParen + 1, VBKeywords.AddressOf + ' ');
                             changed = true;
                         }
-                        else if (argList.Count == 2 && argList[0].Trim().IndexOf(' ') == -1 && argList[1].Trim().IndexOf(' ') == -1 && !Copyright_LorriVik_g1536._g1565(argList[1].Trim()))
+                        else if (argList.Count == 2 && argList[0].Trim().IndexOf(' ') == -1 && argList[1].Trim().IndexOf(' ') == -1 && !Copyright_LorriVik_g1536.IsLiteral(argList[1].Trim()))
                         {
-                            string newArgs = argList[0].Trim() + ", " + _g1962._g1964 + ' ' + argList[1].Trim();
-                            line = _g1432._g1437(line, openParen + 1, args.Length, newArgs);
+                            string newArgs = argList[0].Trim() + ", " + VBKeywords.AddressOf + ' ' + argList[1].Trim();
+                            line = StringUtils.ReplaceRange(line, openParen + 1, args.Length, newArgs);
                             changed = true;
                         }
                     }
@@ -553,11 +553,11 @@ internal sealed partial class _g2323
         if (changed)
         {
             int addressOfIndex = -1;
-            while ((addressOfIndex = _g1465._g1504(line, "((AddressOf", addressOfIndex + 1, true)) > -1)
+            while ((addressOfIndex = CodeText.IndexOfOutsideLiterals(line, "((AddressOf", addressOfIndex + 1, true)) > -1)
             {
                 if (AppCore._g55)
                     return;
-                int closeIndex = _g327._g332(line, addressOfIndex);
+                int closeIndex = Brackets.FindClosingBracket(line, addressOfIndex);
                 if (line.Substring(closeIndex - 1, 2) == "))")
                 {
                     line = line.Remove(closeIndex, 1);
@@ -569,36 +569,36 @@ internal sealed partial class _g2323
 
     private void _g2414(ref string line)
     {
-        line = _g1465._g1498(line, ".ToString() [", ".ToString()[", true, true);
+        line = CodeText.ReplaceWordOutsideLiterals(line, ".ToString() [", ".ToString()[", true, true);
         int pos = -1;
-        while ((pos = _g1465._g1504(line, ".ToString()[", pos + 1, true)) > -1)
+        while ((pos = CodeText.IndexOfOutsideLiterals(line, ".ToString()[", pos + 1, true)) > -1)
         {
             if (AppCore._g55)
                 return;
             int bracketIndex = pos + ".ToString()".Length;
-            if (_g327._g332(line, bracketIndex) > -1)
-                line = _g1432._g1438(line, bracketIndex, ".Chars[");
+            if (Brackets.FindClosingBracket(line, bracketIndex) > -1)
+                line = StringUtils.ReplaceCharAt(line, bracketIndex, ".Chars[");
         }
     }
 
     private void _g2415(ref string line)
     {
         int pos = -1;
-        while ((pos = _g1465._g1507(line, "sizeof(", pos + 1, true)) > -1)
+        while ((pos = CodeText.IndexOfWordOutsideLiterals(line, "sizeof(", pos + 1, true)) > -1)
         {
             if (AppCore._g55)
                 return;
             bool unsupported = true;
-            int openParen = line.IndexOf('(', pos), closeParen = _g327._g332(line, openParen);
+            int openParen = line.IndexOf('(', pos), closeParen = Brackets.FindClosingBracket(line, openParen);
             if (closeParen > -1)
             {
-                string typeName = _g327._g329(line, openParen, closeParen);
+                string typeName = Brackets.GetContents(line, openParen, closeParen);
                 if (typeName.Length > 0)
                 {
                     _g377 type = _g1768.Copyright_LorriVik_g1831(typeName);
                     if (_g1768.Copyright_LorriVik_g1826(type) && type != _g377.Decimal || type == _g377.Char)
                     {
-                        line = _g1432._g1437(line, pos, 1 + closeParen - pos, "Len(New " + typeName + "())");
+                        line = StringUtils.ReplaceRange(line, pos, 1 + closeParen - pos, "Len(New " + typeName + "())");
                         unsupported = false;
                     }
                 }
@@ -610,34 +610,34 @@ internal sealed partial class _g2323
 
     private void Copyright_LorriVik_g2416(ref string line)
     {
-        if (_g1432._g1443(line, "ResourceManager") > -1)
+        if (StringUtils.IndexOfOrdinal(line, "ResourceManager") > -1)
         {
-            int ctorIndex = _g1465._g1504(line, "New ResourceManager", 0, true);
+            int ctorIndex = CodeText.IndexOfOutsideLiterals(line, "New ResourceManager", 0, true);
             if (ctorIndex == -1)
-                ctorIndex = _g1465._g1504(line, "New System.Resources.ResourceManager", 0, true);
+                ctorIndex = CodeText.IndexOfOutsideLiterals(line, "New System.Resources.ResourceManager", 0, true);
             if (ctorIndex > -1)
             {
                 int openParen = line.IndexOf('(', ctorIndex);
                 if (openParen > -1)
                 {
-                    int closeParen = _g327._g332(line, openParen);
+                    int closeParen = Brackets.FindClosingBracket(line, openParen);
                     if (closeParen > -1)
                     {
-                        string args = _g327._g329(line, openParen, closeParen);
+                        string args = Brackets.GetContents(line, openParen, closeParen);
                         if (args.Length > 0)
                         {
-                            List<string> argList = _g1465.Copyright_LorriVik_g1501(args, ',', false);
+                            List<string> argList = CodeText.SplitAtTopLevel(args, ',', false);
                             if (argList.Count > 1)
                             {
                                 string baseName = argList[0].Trim();
                                 if (_g1768._g1813(baseName))
                                 {
-                                    if (baseName[0] == '"' && _g1432.Copyright_LorriVik_g1441(baseName, "Properties.Resources\""))
+                                    if (baseName[0] == '"' && StringUtils.EndsWithOrdinal(baseName, "Properties.Resources\""))
                                     {
                                         string newArgs = "\"My.Resources\"";
                                         for (int index = 1; index < argList.Count; index++)
                                             newArgs = newArgs + ", " + argList[index].Trim();
-                                        line = _g1432._g1437(line, openParen + 1, closeParen - openParen - 1, newArgs);
+                                        line = StringUtils.ReplaceRange(line, openParen + 1, closeParen - openParen - 1, newArgs);
                                     }
                                     Copyright_LorriVik_g1041._g1063(_g507.ResourceManagerConstructor);
                                 }
@@ -655,43 +655,43 @@ internal sealed partial class _g2323
         {
             if (_g2629.Copyright_LorriVik_g2136._g2633.Length > 0)
             {
-                line = _g1465._g1500(line, ( "DorbevoGlobalScope." + _g2629.Copyright_LorriVik_g2136._g2633 + ".Properties.Resources." ), ( "My.Resources." ), true, true);
-                line = _g1465._g1500(line, ( "DorbevoGlobalScope." + _g2629.Copyright_LorriVik_g2136._g2633 + ".Properties.Settings." ), ( "My.Settings." ), true, true);
-                line = _g1465._g1500(line, ( _g2629.Copyright_LorriVik_g2136._g2633 + ".Properties.Resources." ), ( "My.Resources." ), true, true);
-                line = _g1465._g1500(line, ( _g2629.Copyright_LorriVik_g2136._g2633 + ".Properties.Settings." ), ( "My.Settings." ), true, true);
+                line = CodeText.ReplaceWordOutsideLiterals(line, ( "DorbevoGlobalScope." + _g2629.Copyright_LorriVik_g2136._g2633 + ".Properties.Resources." ), ( "My.Resources." ), true, true);
+                line = CodeText.ReplaceWordOutsideLiterals(line, ( "DorbevoGlobalScope." + _g2629.Copyright_LorriVik_g2136._g2633 + ".Properties.Settings." ), ( "My.Settings." ), true, true);
+                line = CodeText.ReplaceWordOutsideLiterals(line, ( _g2629.Copyright_LorriVik_g2136._g2633 + ".Properties.Resources." ), ( "My.Resources." ), true, true);
+                line = CodeText.ReplaceWordOutsideLiterals(line, ( _g2629.Copyright_LorriVik_g2136._g2633 + ".Properties.Settings." ), ( "My.Settings." ), true, true);
                 if (Copyright_LorriVik_g2331)
                 {
-                    line = _g1465._g1500(line, "Resources.", "My.Resources.", true, true);
-                    line = _g1465._g1500(line, "Settings.", "My.Settings.", true, true);
+                    line = CodeText.ReplaceWordOutsideLiterals(line, "Resources.", "My.Resources.", true, true);
+                    line = CodeText.ReplaceWordOutsideLiterals(line, "Settings.", "My.Settings.", true, true);
                 }
             }
             if (_g2329.Length > 0)
             {
-                line = _g1465._g1500(line, ( "DorbevoGlobalScope." + _g2329 + ".Properties.Resources." ), ( "My.Resources." ), true, true);
-                line = _g1465._g1500(line, ( "DorbevoGlobalScope." + _g2329 + ".Properties.Settings." ), ( "My.Settings." ), true, true);
-                line = _g1465._g1500(line, ( _g2329 + ".Properties.Resources." ), ( "My.Resources." ), true, true);
-                line = _g1465._g1500(line, ( _g2329 + ".Properties.Settings." ), ( "My.Settings." ), true, true);
-                if (_g2329 == "Properties" || _g1465._g1504(_g2329, ".Properties", 0, true) > -1)
+                line = CodeText.ReplaceWordOutsideLiterals(line, ( "DorbevoGlobalScope." + _g2329 + ".Properties.Resources." ), ( "My.Resources." ), true, true);
+                line = CodeText.ReplaceWordOutsideLiterals(line, ( "DorbevoGlobalScope." + _g2329 + ".Properties.Settings." ), ( "My.Settings." ), true, true);
+                line = CodeText.ReplaceWordOutsideLiterals(line, ( _g2329 + ".Properties.Resources." ), ( "My.Resources." ), true, true);
+                line = CodeText.ReplaceWordOutsideLiterals(line, ( _g2329 + ".Properties.Settings." ), ( "My.Settings." ), true, true);
+                if (_g2329 == "Properties" || CodeText.IndexOfOutsideLiterals(_g2329, ".Properties", 0, true) > -1)
                 {
-                    line = _g1465._g1500(line, "Resources.Culture.", "My.Resources.Culture.", true, true);
-                    line = _g1465._g1500(line, "Resources.ResourceManager.", "My.Resources.ResourceManager.", true, true);
-                    line = _g1465._g1500(line, "Settings.Default.", "My.Settings.Default.", true, true);
+                    line = CodeText.ReplaceWordOutsideLiterals(line, "Resources.Culture.", "My.Resources.Culture.", true, true);
+                    line = CodeText.ReplaceWordOutsideLiterals(line, "Resources.ResourceManager.", "My.Resources.ResourceManager.", true, true);
+                    line = CodeText.ReplaceWordOutsideLiterals(line, "Settings.Default.", "My.Settings.Default.", true, true);
                 }
             }
-            line = _g1465._g1500(line, "DorbevoGlobalScope.Properties.Resources.", "My.Resources.", true, true);
-            line = _g1465._g1500(line, "DorbevoGlobalScope.Properties.Settings.", "My.Settings.", true, true);
-            line = _g1465._g1500(line, "Properties.Resources.", "My.Resources.", true, true);
-            line = _g1465._g1500(line, "Properties.Settings.", "My.Settings.", true, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, "DorbevoGlobalScope.Properties.Resources.", "My.Resources.", true, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, "DorbevoGlobalScope.Properties.Settings.", "My.Settings.", true, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, "Properties.Resources.", "My.Resources.", true, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, "Properties.Settings.", "My.Settings.", true, true);
         }
     }
 
     private void _g2418(ref string line)
     {
-        if (_g1465.Copyright_LorriVik_g1481(line, 0, "(await ", true, true))
+        if (CodeText.StartsWithAtIndex(line, 0, "(await ", true, true))
         {
             int openParen = line.IndexOf('(');
-            int closeParen = _g327._g332(line, openParen);
-            if (closeParen > -1 && closeParen + 1 < line.Length && _g1465._g1520(line, closeParen + 1) == '.')
+            int closeParen = Brackets.FindClosingBracket(line, openParen);
+            if (closeParen > -1 && closeParen + 1 < line.Length && CodeText.NextNonWhitespaceChar(line, closeParen + 1) == '.')
                 line = line.Insert(openParen, "Call ");
         }
     }

@@ -18,7 +18,7 @@ internal static class GenericsVB
     // The C# header's type parameter list ("Name<T>(") is cut in its VB form ("Name(Of T)(").
     public static void ExtractConstraints(ref string declaration, ref int methodEndParenIndex, Dictionary<string, string> assignmentSimplifications, out string extractedGenericsCode)
     {
-        int typeParametersStart = methodEndParenIndex > 0 && declaration[methodEndParenIndex - 1] == '>' ? BracketUtility.Copyright_LorriVik_g351(declaration, methodEndParenIndex - 1) : -1;
+        int typeParametersStart = methodEndParenIndex > 0 && declaration[methodEndParenIndex - 1] == '>' ? Brackets.FindGenericOpeningBracket(declaration, methodEndParenIndex - 1) : -1;
         if (typeParametersStart > -1)
         {
             declaration = declaration.Substring(0, typeParametersStart) + "(Of " + declaration.Substring(typeParametersStart + 1, methodEndParenIndex - typeParametersStart - 2) + ")" + declaration.Substring(methodEndParenIndex);
@@ -30,7 +30,7 @@ internal static class GenericsVB
 
     public static string ConvertVBEscapedIdentifierToVBUnescaped(string identifier, out bool isVBUnescapedEscaped, out string vbUnescapedEscaped_StringRemoved)
     {
-        int vbUnescapedIndex = StringUtility.IndexOf(identifier, "(Of", 0, true);
+        int vbUnescapedIndex = CodeText.IndexOfOutsideLiterals(identifier, "(Of", 0, true);
         if (vbUnescapedIndex > -1)
         {
             isVBUnescapedEscaped = true;
@@ -48,32 +48,32 @@ internal static class GenericsVB
     public static void ConvertVBGenericsSyntax(ref string code)
     {
         int genericsIndex = -1;
-        while ((genericsIndex = StringUtility.IndexOf(code, '<', genericsIndex + 1)) > -1)
+        while ((genericsIndex = CodeText.IndexOfOutsideLiterals(code, '<', genericsIndex + 1)) > -1)
         {
             if (AppCore.ConversionAborted)
                 return;
             if (genericsIndex + 1 == code.Length)
                 break;
-            string priorWord = IdentifierUtility.PriorWord(code.Substring(0, genericsIndex), -1);
-            if (code[genericsIndex + 1] == '<' || code[genericsIndex + 1] == '>' && genericsIndex > 0 && code[genericsIndex - 1] == ' ' || genericsIndex > 0 && (priorWord.Length == 0 || priorWord == Keyword.As))
+            string priorWord = IdentifierHelper.ParseIdentifierBefore(code.Substring(0, genericsIndex), -1);
+            if (code[genericsIndex + 1] == '<' || code[genericsIndex + 1] == '>' && genericsIndex > 0 && code[genericsIndex - 1] == ' ' || genericsIndex > 0 && (priorWord.Length == 0 || priorWord == VBKeywords.As))
             {
                 ++genericsIndex;
                 continue;
             }
             int endBracketIndex;
-            if ((endBracketIndex = BracketUtility.IndexOfEndBracket(code, genericsIndex)) > -1)
+            if ((endBracketIndex = Brackets.FindClosingBracket(code, genericsIndex)) > -1)
             {
-                string bracketString = BracketUtility.ExtractPhrase(code, genericsIndex);
+                string bracketString = Brackets.GetRawContents(code, genericsIndex);
 
                 string sourceString = bracketString;
                 if (!string.IsNullOrWhiteSpace(bracketString))
                 {
                     if (sourceString.StartsWith('(') && sourceString.EndsWith(')'))
                     {
-                        string vbUnescapedEscaped_StringRemoved2 = BracketUtility.Substring(sourceString, 0, sourceString.Length - 1);
+                        string vbUnescapedEscaped_StringRemoved2 = Brackets.GetRawContents(sourceString, 0, sourceString.Length - 1);
                         if (vbUnescapedEscaped_StringRemoved2.Length > 0)
                         {
-                            List<string> inParamsSplitter = StringUtility.SplitTopLevel(vbUnescapedEscaped_StringRemoved2, ',', false);
+                            List<string> inParamsSplitter = CodeText.SplitAtTopLevel(vbUnescapedEscaped_StringRemoved2, ',', false);
                             sourceString = "(";
                             for (int i = 0; i < inParamsSplitter.Count; i++)
                             {
@@ -93,44 +93,44 @@ internal static class GenericsVB
                             sourceString += ")";
                         }
                     }
-                    sourceString = StringUtility.ReplaceWholeWord(sourceString, "[", "(", true, true);
-                    sourceString = StringUtility.ReplaceWholeWord(sourceString, "]", ")", true, true);
-                    if (StringUtility.IndexOfWord(sourceString, "dynamic", 0, true) > -1)
+                    sourceString = CodeText.ReplaceWordOutsideLiterals(sourceString, "[", "(", true, true);
+                    sourceString = CodeText.ReplaceWordOutsideLiterals(sourceString, "]", ")", true, true);
+                    if (CodeText.IndexOfWordOutsideLiterals(sourceString, "dynamic", 0, true) > -1)
                     {
                         TypeConversionOptions.ConvertDynamicToObject();
-                        sourceString = StringUtility.ReplaceStandaloneWord(sourceString, "dynamic", "Object", true, true);
+                        sourceString = CodeText.ReplaceWordOutsideLiterals(sourceString, "dynamic", "Object", true, true);
                     }
                     Adjustments.ConvertTypeNames(ref sourceString);
 
-                    code = StringExtensions.ReplaceRange(code, genericsIndex + 1, bracketString.Length, sourceString);
-                    endBracketIndex = BracketUtility.IndexOfEndBracket(code, genericsIndex);
+                    code = StringUtils.ReplaceRange(code, genericsIndex + 1, bracketString.Length, sourceString);
+                    endBracketIndex = Brackets.FindClosingBracket(code, genericsIndex);
 
                     bool bad = false;
-                    List<string> sourceStringParams = StringUtility.SplitTopLevel(sourceString, ',', false);
+                    List<string> sourceStringParams = CodeText.SplitAtTopLevel(sourceString, ',', false);
                     bool isOutIn = false;
                     for (int i = 0; i < sourceStringParams.Count; i++)
                     {
                         string sourceStringParam = sourceStringParams[i].Trim();
                         string strippedToParamExecptOutIn;
-                        if (StringExtensions.StartsWith(sourceStringParam, "out "))
+                        if (StringUtils.StartsWithOrdinal(sourceStringParam, "out "))
                         {
                             strippedToParamExecptOutIn = sourceStringParam.Substring("out ".Length);
                             isOutIn = true;
                         }
-                        else if (StringExtensions.StartsWith(sourceStringParam, "in "))
+                        else if (StringUtils.StartsWithOrdinal(sourceStringParam, "in "))
                         {
                             strippedToParamExecptOutIn = sourceStringParam.Substring("in ".Length);
                             isOutIn = true;
                         }
                         else
                             strippedToParamExecptOutIn = sourceStringParam;
-                        string leadingIdentifier = IdentifierUtility.ExtractIdentifier(strippedToParamExecptOutIn, 0);
+                        string leadingIdentifier = IdentifierHelper.ParseQualifiedNameAt(strippedToParamExecptOutIn, 0);
                         if (leadingIdentifier != strippedToParamExecptOutIn)
                         {
-                            if (StringExtensions.StartsWith(StringExtensions.TrimStart(strippedToParamExecptOutIn), leadingIdentifier + "("))
+                            if (StringUtils.StartsWithOrdinal(StringUtils.TrimStart(strippedToParamExecptOutIn), leadingIdentifier + "("))
                             {
                                 int openParenIndex = sourceStringParams[i].IndexOf('(');
-                                if (BracketUtility.IndexOfFirstNonWhitespaceChar(sourceStringParams[i], openParenIndex) == sourceStringParams[i].TrimEnd().Length - 1) // () -> none.
+                                if (Brackets.IndexOfFirstNonWhitespaceChar(sourceStringParams[i], openParenIndex) == sourceStringParams[i].TrimEnd().Length - 1) // () -> none.
                                     continue;
                                 else
                                 {
@@ -138,7 +138,7 @@ internal static class GenericsVB
                                     break;
                                 }
                             }
-                            else if (!StringExtensions.StartsWith(StringExtensions.TrimStart(strippedToParamExecptOutIn), leadingIdentifier + "<"))
+                            else if (!StringUtils.StartsWithOrdinal(StringUtils.TrimStart(strippedToParamExecptOutIn), leadingIdentifier + "<"))
                             {
                                 bad = true;
                                 break;
@@ -151,45 +151,45 @@ internal static class GenericsVB
                     if (isOutIn)
                     {
                         string extractedVBEscapedPhrase = code.Substring(genericsIndex, 1 + endBracketIndex - genericsIndex);
-                        extractedVBEscapedPhrase = StringUtility.ReplaceStandaloneWord(extractedVBEscapedPhrase, "out ", "Out ", true, true);
-                        extractedVBEscapedPhrase = StringUtility.ReplaceStandaloneWord(extractedVBEscapedPhrase, "in ", "In ", true, true);
-                        code = StringExtensions.ReplaceRange(code, genericsIndex, 1 + endBracketIndex - genericsIndex, extractedVBEscapedPhrase);
+                        extractedVBEscapedPhrase = CodeText.ReplaceWordOutsideLiterals(extractedVBEscapedPhrase, "out ", "Out ", true, true);
+                        extractedVBEscapedPhrase = CodeText.ReplaceWordOutsideLiterals(extractedVBEscapedPhrase, "in ", "In ", true, true);
+                        code = StringUtils.ReplaceRange(code, genericsIndex, 1 + endBracketIndex - genericsIndex, extractedVBEscapedPhrase);
                     }
                 }
 
-                code = StringExtensions.ReplaceCharAt(code, endBracketIndex, ')');
-                code = StringExtensions.ReplaceCharAt(code, genericsIndex, "(Of ");
+                code = StringUtils.ReplaceCharAt(code, endBracketIndex, ')');
+                code = StringUtils.ReplaceCharAt(code, genericsIndex, "(Of ");
             }
         }
     }
 
     public static void ConvertGenericAssignments(ref string code, Dictionary<string, string> assignmentSimplifications)
     {
-        int ofIndex = StringUtility.IndexOf(code, "(Of", 0, true);
+        int ofIndex = CodeText.IndexOfOutsideLiterals(code, "(Of", 0, true);
         if (ofIndex > -1)
         {
-            string matchHere = BracketUtility.ExtractPhrase(code, ofIndex);
+            string matchHere = Brackets.GetRawContents(code, ofIndex);
             int endMatch = matchHere.Length;
-            List<string> ofParams = StringUtility.SplitTopLevel(matchHere.Substring("Of ".Length), ',', false);
+            List<string> ofParams = CodeText.SplitAtTopLevel(matchHere.Substring("Of ".Length), ',', false);
             string match = "";
             for (int i = 0; i < ofParams.Count; i++)
             {
                 ofParams[i] = ofParams[i].Trim();
-                code = StringUtility.ReplaceWholeWord(code, ofParams[i] + " :", ofParams[i] + ":", false, true);
+                code = CodeText.ReplaceWordOutsideLiterals(code, ofParams[i] + " :", ofParams[i] + ":", false, true);
                 string where = "where " + ofParams[i] + ":";
-                int whereIndex = StringUtility.IndexOf(code, where, 0, true);
+                int whereIndex = CodeText.IndexOfOutsideLiterals(code, where, 0, true);
                 string genericConstraints;
                 if (whereIndex > -1)
                 {
                     int colonIndex = code.IndexOf(':', whereIndex);
                     string genericConstraintsAndRemainingText;
-                    int nextWhereIndex = StringUtility.IndexOfWord(code, "where ", colonIndex, true);
+                    int nextWhereIndex = CodeText.IndexOfWordOutsideLiterals(code, "where ", colonIndex, true);
                     if (nextWhereIndex == -1)
                         genericConstraintsAndRemainingText = code.Substring(colonIndex + 1);
                     else
                         genericConstraintsAndRemainingText = code.Substring(colonIndex + 1, nextWhereIndex - colonIndex - 1);
                     code = code.Remove(whereIndex, where.Length + genericConstraintsAndRemainingText.Length);
-                    List<string> constraints = StringUtility.SplitTopLevel(genericConstraintsAndRemainingText, ',', false);
+                    List<string> constraints = CodeText.SplitAtTopLevel(genericConstraintsAndRemainingText, ',', false);
                     string constraintsWithoutUnconvertable = "";
                     foreach (string constraint in constraints)
                     {
@@ -215,8 +215,8 @@ internal static class GenericsVB
                             if (assignmentSimplifications != null)
                                 assignmentSimplifications.TryAdd(ofParams[i], genericConstraintsListTypeBrackets);
                         }
-                        genericConstraintsListTypeBrackets = StringUtility.ReplaceWholeWord(genericConstraintsListTypeBrackets, VBKeywords.NewLowerCase + "()", VBKeywords.New, true, true);
-                        genericConstraintsListTypeBrackets = StringUtility.ReplaceWholeWord(genericConstraintsListTypeBrackets, VBKeywords.New + "()", VBKeywords.New, true, true);
+                        genericConstraintsListTypeBrackets = CodeText.ReplaceWordOutsideLiterals(genericConstraintsListTypeBrackets, VBKeywords.NewLowerCase + "()", VBKeywords.New, true, true);
+                        genericConstraintsListTypeBrackets = CodeText.ReplaceWordOutsideLiterals(genericConstraintsListTypeBrackets, VBKeywords.New + "()", VBKeywords.New, true, true);
                         genericConstraints = ofParams[i] + " " + VBKeywords.As + " " + genericConstraintsListTypeBrackets.Trim();
                     }
                 }
@@ -227,9 +227,9 @@ internal static class GenericsVB
                 else
                     match = match + ", " + genericConstraints;
             }
-            match = StringUtility.ReplaceWholeWord(match, CSharpKeywords.Class, VBKeywords.Class, true, true);
-            match = StringUtility.ReplaceWholeWord(match, CSharpKeywords.Struct, VBKeywords.Structure, true, true);
-            code = StringExtensions.ReplaceRange(code, ofIndex + 1, endMatch, match);
+            match = CodeText.ReplaceWordOutsideLiterals(match, CSharpKeywords.Class, VBKeywords.Class, true, true);
+            match = CodeText.ReplaceWordOutsideLiterals(match, CSharpKeywords.Struct, VBKeywords.Structure, true, true);
+            code = StringUtils.ReplaceRange(code, ofIndex + 1, endMatch, match);
             code = code.TrimEnd();
         }
     }
@@ -237,18 +237,18 @@ internal static class GenericsVB
     public static void ExtractGenerictCodeToConvertSeparatelyLater(ref string upperCaseMemberDeclaration, ref int methodEndParenIndex, Dictionary<string, string> assignmentSimplifications, out string extractedGenericsCode)
     {
         extractedGenericsCode = "";
-        if (methodEndParenIndex > -1 && StringUtility.GetLastNonWhitespaceChar(upperCaseMemberDeclaration, methodEndParenIndex - 1) == ')')
+        if (methodEndParenIndex > -1 && CodeText.PreviousNonWhitespaceChar(upperCaseMemberDeclaration, methodEndParenIndex - 1) == ')')
         {
             int genericEndParenIndex = upperCaseMemberDeclaration.LastIndexOf(')', methodEndParenIndex - 1);
-            int genericStartParenIndex = BracketUtility.IndexOfStartBracket(upperCaseMemberDeclaration, genericEndParenIndex);
+            int genericStartParenIndex = Brackets.FindOpeningBracket(upperCaseMemberDeclaration, genericEndParenIndex);
             if (genericStartParenIndex > -1)
             {
-                if (StringExtensions.IndexOf(upperCaseMemberDeclaration, "implicit operator") > -1)
+                if (StringUtils.IndexOfOrdinal(upperCaseMemberDeclaration, "implicit operator") > -1)
                     return;
                 extractedGenericsCode = upperCaseMemberDeclaration.Substring(genericStartParenIndex, 1 + genericEndParenIndex - genericStartParenIndex);
                 upperCaseMemberDeclaration = upperCaseMemberDeclaration.Substring(0, genericStartParenIndex) + upperCaseMemberDeclaration.Substring(genericEndParenIndex + 1);
 
-                int wordIndex = StringUtility.IndexOfWord(upperCaseMemberDeclaration, "where", 0, true);
+                int wordIndex = CodeText.IndexOfWordOutsideLiterals(upperCaseMemberDeclaration, "where", 0, true);
                 if (wordIndex > -1)
                 {
                     extractedGenericsCode = extractedGenericsCode + " " + upperCaseMemberDeclaration.Substring(wordIndex);

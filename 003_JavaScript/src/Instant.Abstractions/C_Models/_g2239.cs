@@ -12,20 +12,20 @@ internal static class CastConversion
 	public static void ConvertCasts(ref string line, bool allowUnsafeConversions)
 	{
 		int i = -1;
-		while ((i = _g1465._g1504(line, '(', i + 1)) > -1)
+		while ((i = CodeText.IndexOfOutsideLiterals(line, '(', i + 1)) > -1)
 		{
 			if (AppCore._g55)
 				return;
 			int closeParenIndex;
 			string newCast, newTypeName;
-			if (_g684.Copyright_LorriVik_g711(ref line, i, out closeParenIndex, out newCast, out newTypeName))
+			if (StatementParsers.TryParseCast(ref line, i, out closeParenIndex, out newCast, out newTypeName))
 			{
 				int end = closeParenIndex + newTypeName.Length;
 				newTypeName = newTypeName.Trim();
-				newTypeName = Copyright_LorriVik_g1536._g1610(newTypeName);
+				newTypeName = Copyright_LorriVik_g1536.StripEnclosingParentheses(newTypeName);
 				if (string.IsNullOrWhiteSpace(newTypeName)
 						&& end + 1 < line.Length
-						&& _g1432._g1439(line.Substring(end + 1).TrimStart(), "=>"))
+						&& StringUtils.StartsWithOrdinal(line.Substring(end + 1).TrimStart(), "=>"))
 				{
 					// remove the parentheses around the parameter in a single-parameter lambda
 					line = line.Remove(i, 1 + (closeParenIndex - i));
@@ -33,29 +33,29 @@ internal static class CastConversion
 				else
 				{
 					bool goBackToFindExtraParen = false;
-					if (i > 0 && _g1465._g1522(line, i - 1) == '(')
+					if (i > 0 && CodeText.PreviousNonWhitespaceChar(line, i - 1) == '(')
 					{
 						int j = line.LastIndexOf('(', i - 1);
 						if (j == 0 || string.IsNullOrWhiteSpace(line.Substring(0, j)))
 							goBackToFindExtraParen = true;
 						else
 						{
-							char c = _g1465._g1522(line, j - 1);
+							char c = CodeText.PreviousNonWhitespaceChar(line, j - 1);
 							if (c == ')')
 							{
 								int endIndex = line.LastIndexOf(')', j - 1);
-								int startIndex = _g327._g333(line, endIndex);
-								if (startIndex > -1 && !_g1432._g1439(line.Substring(startIndex), "(Of "))
+								int startIndex = Brackets.FindOpeningBracket(line, endIndex);
+								if (startIndex > -1 && !StringUtils.StartsWithOrdinal(line.Substring(startIndex), "(Of "))
 									goBackToFindExtraParen = true;
 							}
-							else if (c != '>' && !_g947._g949(c) && _g327._g332(line, j) == end + 1)
+							else if (c != '>' && !IdentifierHelper.IsIdentifierCharacter(c) && Brackets.FindClosingBracket(line, j) == end + 1)
 								goBackToFindExtraParen = true;
 						}
 					}
 					
 					string replacementString = GetCastReplacement(newCast, newTypeName, allowUnsafeConversions);
 					
-					if (_g1465._g1509(line, "Not", i, true) == i - 3)
+					if (CodeText.LastIndexOfOutsideLiterals(line, "Not", i, true) == i - 3)
 					{
 						line = line.Insert(i, " ");
 						i++;
@@ -63,13 +63,13 @@ internal static class CastConversion
 					}
 					int length = 1 + end - i;
 					int start = i;
-					line = _g1432._g1437(line, start, length, replacementString);
+					line = StringUtils.ReplaceRange(line, start, length, replacementString);
 					i += replacementString.IndexOf('(');
 					// if original type cast name placed in parentheses, remove those added parentheses
-					if (goBackToFindExtraParen && _g1465._g1522(line, start - 1) == '(')
+					if (goBackToFindExtraParen && CodeText.PreviousNonWhitespaceChar(line, start - 1) == '(')
 					{
 						int startIndex = line.LastIndexOf('(', start - 1);
-						int endIndex = _g327._g332(line, startIndex);
+						int endIndex = Brackets.FindClosingBracket(line, startIndex);
 						line = line.Remove(endIndex, 1);
 						line = line.Remove(startIndex, 1);
 						i--;
@@ -88,7 +88,7 @@ internal static class CastConversion
 
 		bool handleUnsafeCastToObject = Copyright_LorriVik_g2056._g2063(_g2614.Copyright_LorriVik_g2136._g1260);
 
-		if (expression == _g1962._g2028 && !handleUnsafeCastToObject)
+		if (expression == VBKeywords.Nothing && !handleUnsafeCastToObject)
 			return "DirectCast(" + expression + ", " + targetType + ")";
 
 		if (targetType == "dynamic")
@@ -107,7 +107,7 @@ internal static class CastConversion
 		else
 			expressionPrimitiveType = _g377.None;
 
-		int expressionArrayRankCount = expressionArrayRanks.Length > 0 ? Copyright_LorriVik_g921._g930(expressionArrayRanks) : 0;
+		int expressionArrayRankCount = expressionArrayRanks.Length > 0 ? GenericsHelper.CountTypeArguments(expressionArrayRanks) : 0;
 
 		if (expressionPrimitiveType == _g377.Object && !handleUnsafeCastToObject)
 			return "DirectCast(" + expression + ", " + targetType + ")";
@@ -129,8 +129,8 @@ internal static class CastConversion
 				preConversionString = "AscW";
 			else
 			{
-				string lastCharString = Copyright_LorriVik_g1536._g1622(expression);
-				bool lastCharExpressionIsNumber = lastCharString.Length > 0 && _g815._g147(lastCharString);
+				string lastCharString = Copyright_LorriVik_g1536.GetLastOperand(expression);
+				bool lastCharExpressionIsNumber = lastCharString.Length > 0 && KnownNames.IsNumericLiteral(lastCharString);
 				if (lastCharExpressionIsNumber)
 				{
 					switch (targetPrimitiveType)
@@ -217,17 +217,17 @@ internal static class CastConversion
 		{
 			if (preConversionString == "CChar")
 			{
-				if (_g1465._g1507(expression, "AscW(", 0, true) > -1)
+				if (CodeText.IndexOfWordOutsideLiterals(expression, "AscW(", 0, true) > -1)
 					preConversionString = "ChrW";
-				else if (Copyright_LorriVik_g1126._g1129(expression))
+				else if (NumericLiteral.IsInteger(expression))
 					preConversionString = "ChrW";
-				else if (Copyright_LorriVik_g1126.Copyright_LorriVik_g1166(expression))
+				else if (NumericLiteral.IsHexBinaryOrOctalLiteral(expression))
 					preConversionString = "ChrW";
-				else if (Copyright_LorriVik_g1126._g1167(expression))
+				else if (NumericLiteral.IsIntegerArithmetic(expression))
 					preConversionString = "ChrW";
-				else if (Copyright_LorriVik_g1126._g1168(expression))
+				else if (NumericLiteral.IsIntegralConversion(expression))
 					preConversionString = "ChrW";
-				else if (expressionTypeName.Length > 0 && _g1768._g1882(_g947._g957(expressionTypeName, 0), expressionArrayRanks))
+				else if (expressionTypeName.Length > 0 && _g1768._g1882(IdentifierHelper.ParseQualifiedNameAt(expressionTypeName, 0), expressionArrayRanks))
 					preConversionString = "ChrW";
 			}
 			if (!expression.StartsWith('&')
@@ -277,23 +277,23 @@ internal static class CastConversion
 				if (targetInner.Length > 0)
 				{
 					string csharpConversion = "(";
-					List<string> targetGenericArguments = _g1465.Copyright_LorriVik_g1501(targetInner, ',', false);
+					List<string> targetGenericArguments = CodeText.SplitAtTopLevel(targetInner, ',', false);
 					for (int j = 0; j < targetGenericArguments.Count; j++)
 					{
 						if (j > 0)
 						    csharpConversion += ", ";
 						string arg = targetGenericArguments[j].Trim();
-						string argArrayRanks = _g947._g954(arg, -1);
+						string argArrayRanks = IdentifierHelper.ParseQualifiedNameBefore(arg, -1);
 	                    if (argArrayRanks.Length > 0)
 	                    {
-	                        int arrayStart = _g1432._g1448(arg, argArrayRanks);
+	                        int arrayStart = StringUtils.LastIndexOfOrdinal(arg, argArrayRanks);
 	                        string argType = arg.Substring(0, arrayStart).TrimEnd();
 	                        if (argType.Length > 0)
 	                        {
-	                            Copyright_LorriVik_g1536._g1578(argType, out var argTypeName, out var argArrayInfo, out var argNullable);
+	                            Copyright_LorriVik_g1536.SplitTypeName(argType, out var argTypeName, out var argArrayInfo, out var argNullable);
 	                            string argPrimitiveType = _g2108._g2123(argTypeName);
-	                            string argArrayTokens = Copyright_LorriVik_g921._g934(argArrayInfo);
-	                            string argNullableToken = Copyright_LorriVik_g1536._g1612(argNullable);
+	                            string argArrayTokens = GenericsHelper.ConvertGenericArguments(argArrayInfo);
+	                            string argNullableToken = Copyright_LorriVik_g1536.ConvertArrayRank(argNullable);
 	                            csharpConversion += argArrayRanks + " As " + argPrimitiveType + argArrayTokens + argNullableToken;
 	                        }
 	                        else
@@ -311,17 +311,17 @@ internal static class CastConversion
                 return "DirectCast(" + expression + ", " + targetType + ")";
             if (expressionTypeName.Length > 0 && Copyright_LorriVik_g586._g654(expressionTypeName, 0))
                 return "DirectCast(" + expression + ", " + targetType + ")";
-            Copyright_LorriVik_g1536._g1578(targetType, out var targetTypeName, out var targetArrayRanks, out _);
+            Copyright_LorriVik_g1536.SplitTypeName(targetType, out var targetTypeName, out var targetArrayRanks, out _);
             if (expressionTypeName.Length > 0 && _g2669.Copyright_LorriVik_g2136._g1342(
                 expressionTypeName, expressionArrayRankCount,
-                targetTypeName, Copyright_LorriVik_g921._g930(targetArrayRanks)))
+                targetTypeName, GenericsHelper.CountTypeArguments(targetArrayRanks)))
             {
                 return "DirectCast(" + expression + ", " + targetType + ")";
             }
 
             if (targetTypeName.Length > 0)
             {
-                int targetArrayRankCount = targetArrayRanks.Length > 0 ? Copyright_LorriVik_g921._g930(targetArrayRanks) : 0;
+                int targetArrayRankCount = targetArrayRanks.Length > 0 ? GenericsHelper.CountTypeArguments(targetArrayRanks) : 0;
                 if (_g2669.Copyright_LorriVik_g2136._g1342(
                     targetTypeName, targetArrayRankCount,
                     expressionTypeName, expressionArrayRankCount))
@@ -381,15 +381,15 @@ internal static class CastConversion
 	public static void ConvertAsOperators(ref string line)
 	{
 		int index = -1;
-		while ((index = _g1465._g1507(line, "as", index + 1, true)) > -1)
+		while ((index = CodeText.IndexOfWordOutsideLiterals(line, "as", index + 1, true)) > -1)
 		{
 			if (AppCore._g55)
 				return;
 
-			string leftExpression = Copyright_LorriVik_g1536._g1599(line, index, _g1534.None).Trim();
-			string rightExpression = Copyright_LorriVik_g1536._g1600(line, index + 2, _g1534.None).Trim();
+			string leftExpression = Copyright_LorriVik_g1536.GetOperandBefore(line, index, OperandOptions.None).Trim();
+			string rightExpression = Copyright_LorriVik_g1536.GetOperandAfter(line, index + 2, OperandOptions.None).Trim();
 			string type, arrayInfo, nullableToken;
-			Copyright_LorriVik_g1536._g1578(rightExpression, out type, out arrayInfo, out nullableToken);
+			Copyright_LorriVik_g1536.SplitTypeName(rightExpression, out type, out arrayInfo, out nullableToken);
 			string primitiveType = _g2108._g2123(type);
 			string prefix;
 			if (_g1768._g1877(type))
@@ -400,11 +400,11 @@ internal static class CastConversion
 			{
 				prefix = "TryCast";
 			}
-			line = _g1465._g1498(line, leftExpression + " as " + rightExpression, prefix + "(" + leftExpression + ", " + primitiveType + arrayInfo + nullableToken + ")", false, true);
-			if (_g1432._g1439(_g1432.Copyright_LorriVik_g1436(line), "(" + prefix + "("))
+			line = CodeText.ReplaceWordOutsideLiterals(line, leftExpression + " as " + rightExpression, prefix + "(" + leftExpression + ", " + primitiveType + arrayInfo + nullableToken + ")", false, true);
+			if (StringUtils.StartsWithOrdinal(StringUtils.RemoveWhitespace(line), "(" + prefix + "("))
 			{
 				int startIndex = line.IndexOf('(');
-				int endIndex = _g327._g332(line, startIndex);
+				int endIndex = Brackets.FindClosingBracket(line, startIndex);
 				if (endIndex > -1)
 				{
 					line = line.Remove(endIndex, 1); // remove one set of parentheses
@@ -424,29 +424,29 @@ internal static class CastConversion
         foreach (var primitiveType in primitiveTypes)
         {
             int i = -1;
-            while ((i = _g1465._g1507(line, primitiveType + "(", i + 1, true)) > -1)
+            while ((i = CodeText.IndexOfWordOutsideLiterals(line, primitiveType + "(", i + 1, true)) > -1)
             {
 				if (AppCore._g55)
 					return;
 
                 // check for parentheses around lone type name
                 //     i.e. in expression (Boolean)(A = 1)
-                if (i > 0 && _g1465._g1522(line, i - 1) == '(')
+                if (i > 0 && CodeText.PreviousNonWhitespaceChar(line, i - 1) == '(')
                 {
 					int innerOpenIndex = line.IndexOf('(', i);
-					int innerCloseIndex = _g327._g332(line, innerOpenIndex);
+					int innerCloseIndex = Brackets.FindClosingBracket(line, innerOpenIndex);
 					if (innerCloseIndex > -1)
 					{
 						int outerOpenIndex = line.LastIndexOf('(', i);
-						int outerCloseIndex = _g327._g332(line, outerOpenIndex);
+						int outerCloseIndex = Brackets.FindClosingBracket(line, outerOpenIndex);
 						if (outerCloseIndex == innerCloseIndex + 1)
 						{
-							char t = _g1465._g1520(line, outerCloseIndex + 1);
+							char t = CodeText.NextNonWhitespaceChar(line, outerCloseIndex + 1);
 							if (t == '.' || t == '[' || t == '(')
 							{
-								char c = _g1465._g1522(line, outerOpenIndex - 1);
-								bool removeParentheses = _g947._g950(c);
-								if (removeParentheses && _g965._g984(line.Substring(0, outerOpenIndex).Trim()))
+								char c = CodeText.PreviousNonWhitespaceChar(line, outerOpenIndex - 1);
+								bool removeParentheses = IdentifierHelper.IsLetterOrUnderscore(c);
+								if (removeParentheses && KeywordHelper.EndsWithVBKeyword(line.Substring(0, outerOpenIndex).Trim()))
 									removeParentheses = false;
 								if (!removeParentheses && !char.IsDigit(c) && c != ')' && c != '>')
 								{
@@ -460,14 +460,14 @@ internal static class CastConversion
 				}
 
 				int endIndex = line.IndexOf('(', i); // position of outermost opening parenthesis
-				int matchingEndIndex = _g327._g332(line, endIndex);
+				int matchingEndIndex = Brackets.FindClosingBracket(line, endIndex);
                 if (matchingEndIndex == -1 || matchingEndIndex == (line.Length - 1))
                     break;
                 int replacementEndIndex = matchingEndIndex + 1;
-                string args = _g327._g329(line, endIndex, matchingEndIndex);
+                string args = Brackets.GetContents(line, endIndex, matchingEndIndex);
                 if (args.Length > 0)
                 {
-                    List<string> argList = _g1465.Copyright_LorriVik_g1501(args, ',', false);
+                    List<string> argList = CodeText.SplitAtTopLevel(args, ',', false);
                     if (argList.Count == 1)
                     {
 						string typeName;
@@ -484,31 +484,31 @@ internal static class CastConversion
         foreach (string typeCast in new string[] { "CType", "DirectCast" })
         {
             int i = -1;
-            while ((i = _g1465._g1507(line, typeCast, i + 1, true)) > -1)
+            while ((i = CodeText.IndexOfWordOutsideLiterals(line, typeCast, i + 1, true)) > -1)
             {
             	if (AppCore._g55)
             		return;
 
-                if (_g1465._g1520(line, i + typeCast.Length) == '(')
+                if (CodeText.NextNonWhitespaceChar(line, i + typeCast.Length) == '(')
                 {
                     // check for parentheses around lone type name
                     //     i.e. in expression (DirectCast(value, Int32))
-                    if (i > 0 && _g1465._g1522(line, i - 1) == '(')
+                    if (i > 0 && CodeText.PreviousNonWhitespaceChar(line, i - 1) == '(')
                     {
 						int innerOpenIndex = line.IndexOf('(', i);
-						int innerCloseIndex = _g327._g332(line, innerOpenIndex);
+						int innerCloseIndex = Brackets.FindClosingBracket(line, innerOpenIndex);
 						if (innerCloseIndex > -1)
 						{
 							int outerOpenIndex = line.LastIndexOf('(', i);
-							int outerCloseIndex = _g327._g332(line, outerOpenIndex);
+							int outerCloseIndex = Brackets.FindClosingBracket(line, outerOpenIndex);
 							if (outerCloseIndex == innerCloseIndex + 1)
 							{
-								char t = _g1465._g1520(line, outerCloseIndex + 1);
+								char t = CodeText.NextNonWhitespaceChar(line, outerCloseIndex + 1);
 								if (t == '.' || t == '[' || t == '(')
 								{
-									char c = _g1465._g1522(line, outerOpenIndex - 1);
-									bool removeParentheses = _g947._g950(c);
-									if (removeParentheses && _g965._g984(line.Substring(0, outerOpenIndex).Trim()))
+									char c = CodeText.PreviousNonWhitespaceChar(line, outerOpenIndex - 1);
+									bool removeParentheses = IdentifierHelper.IsLetterOrUnderscore(c);
+									if (removeParentheses && KeywordHelper.EndsWithVBKeyword(line.Substring(0, outerOpenIndex).Trim()))
 										removeParentheses = false;
 									if (!removeParentheses && !char.IsDigit(c) && c != ')' && c != '>')
 									{
@@ -522,18 +522,18 @@ internal static class CastConversion
 					}
 
 					int endIndex = line.IndexOf('(', i);
-					int matchingEndIndex = _g327._g332(line, endIndex);
+					int matchingEndIndex = Brackets.FindClosingBracket(line, endIndex);
 					if (matchingEndIndex == -1 || matchingEndIndex == (line.Length - 1))
 						break;
 					int replacementEndIndex = matchingEndIndex + 1;
 
-					string args = _g327._g329(line, endIndex, matchingEndIndex);
+					string args = Brackets.GetContents(line, endIndex, matchingEndIndex);
                     if (args.Length > 0)
 					{
-						List<string> argList = _g1465.Copyright_LorriVik_g1501(args, ',', false);
+						List<string> argList = CodeText.SplitAtTopLevel(args, ',', false);
 						if (argList.Count == 2)
 						{
-							Copyright_LorriVik_g1536._g1578(_g1465._g1498(_g1465._g1498(argList[1].Trim(), "[", "(", true, true), "]", ")", true, true), out var typeName, out var arrayInfo, out var nullableToken);
+							Copyright_LorriVik_g1536.SplitTypeName(CodeText.ReplaceWordOutsideLiterals(CodeText.ReplaceWordOutsideLiterals(argList[1].Trim(), "[", "(", true, true), "]", ")", true, true), out var typeName, out var arrayInfo, out var nullableToken);
 
 							_g1929.Copyright_LorriVik_g1936(ref arrayInfo, ref nullableToken);
 							_g2487.Copyright_LorriVik_g2526(new _g2487(_g2108._g2123(typeName), arrayInfo, nullableToken, new _g939(), false), ref line, ref i, ref replacementEndIndex, context);

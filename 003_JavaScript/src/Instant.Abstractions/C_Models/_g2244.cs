@@ -91,56 +91,56 @@ internal sealed partial class BlockHeader
 	        case _g2218.IfBlock:
 	        case _g2218.ElseIfBlock:
 	        case _g2218.ElseBlock:
-	            return _g1962._g1983;
+	            return VBKeywords.EndIf;
 	        case _g2218.SwitchBlock:
-	            return _g1962._g1989;
+	            return VBKeywords.EndSelect;
 	        case _g2218.ForBlock:
 	        case _g2218.ForEachBlock:
-	            return _g1962._g2027;
+	            return VBKeywords.Next;
 	        case _g2218.WhileBlock:
-	            return _g1962._g2018;
+	            return VBKeywords.Loop;
 	        case _g2218.SubBlock:
-	            return _g1962.Copyright_LorriVik_g1991;
+	            return VBKeywords.EndSub;
 	        case _g2218.FunctionBlock:
-	            return _g1962._g1980;
+	            return VBKeywords.EndFunction;
 	        case _g2218.PropertyBlock:
-	            return _g1962._g1988;
+	            return VBKeywords.EndProperty;
 	        case _g2218.OperatorBlock:
-	            return _g1962._g1987;
+	            return VBKeywords.EndOperator;
 	        case _g2218.GetBlock:
-	            return _g1962._g1982;
+	            return VBKeywords.EndGet;
 	        case _g2218.SetBlock:
-	            return _g1962._g1990;
+	            return VBKeywords.EndSet;
 	        case _g2218.CustomEventBlock:
-	            return _g1962._g1979;
+	            return VBKeywords.EndEvent;
 	        case _g2218.EventAddHandlerBlock:
-	            return _g1962.Copyright_LorriVik_g1981 + " " + _g1962._g1963;
+	            return VBKeywords.End + " " + VBKeywords.AddHandler;
 	        case _g2218.EventRemoveHandlerBlock:
-	            return _g1962.Copyright_LorriVik_g1981 + " " + _g1962._g2040;
+	            return VBKeywords.End + " " + VBKeywords.RemoveHandler;
 	        case _g2218.TryBlock:
 	        case _g2218.CatchBlock:
 	        case _g2218.FinallyBlock:
-	            return _g1962._g1994;
+	            return VBKeywords.EndTry;
 	        case _g2218.NamespaceBlock:
-	            return _g1962.Copyright_LorriVik_g1986;
+	            return VBKeywords.EndNamespace;
 	        case _g2218.ClassBlock:
-	            return _g1962._g1977;
+	            return VBKeywords.EndClass;
 	        case _g2218.ModuleBlock:
-	            return _g1962._g1985;
+	            return VBKeywords.EndModule;
 	        case _g2218.StructBlock:
-	            return _g1962._g1992;
+	            return VBKeywords.EndStructure;
 	        case _g2218.EnumBlock:
-	            return _g1962._g1978;
+	            return VBKeywords.EndEnum;
 	        case _g2218.InterfaceBlock:
-	            return _g1962._g1984;
+	            return VBKeywords.EndInterface;
 	        case _g2218.FunctionLambdaBlock:
-	            return _g1962._g1980;
+	            return VBKeywords.EndFunction;
 	        case _g2218.SubLambdaBlock:
-	            return _g1962.Copyright_LorriVik_g1991;
+	            return VBKeywords.EndSub;
 	        case _g2218.LockBlock:
-	            return _g1962._g1993;
+	            return VBKeywords.EndSyncLock;
 	        case _g2218.UsingBlock:
-	            return _g1962._g1995;
+	            return VBKeywords.EndUsing;
 	        default:
 	            return "";
 		}
@@ -157,12 +157,12 @@ internal sealed partial class BlockHeader
 		if (Options._g2552._g2563)
 		{
 		    if (loopVariable.Length > 0)
-		        customEndText = _g1962._g2027 + " " + loopVariable;
+		        customEndText = VBKeywords.Next + " " + loopVariable;
 		    else
-		        customEndText = _g1962._g2027 + " " + alternateVariable;
+		        customEndText = VBKeywords.Next + " " + alternateVariable;
 		}
 		else
-		    customEndText = _g1962._g2027;
+		    customEndText = VBKeywords.Next;
 	}
 
 	public void SetForEachEnd(string loopVariable, string alternateVariable)
@@ -170,12 +170,12 @@ internal sealed partial class BlockHeader
 		if (Options._g2552._g2563)
 		{
 		    if (loopVariable.Length > 0)
-		        customEndText = _g1962._g2027 + " " + loopVariable;
+		        customEndText = VBKeywords.Next + " " + loopVariable;
 		    else
-		        customEndText = _g1962._g2027 + " " + alternateVariable;
+		        customEndText = VBKeywords.Next + " " + alternateVariable;
 		}
 		else
-		    customEndText = _g1962._g2027;
+		    customEndText = VBKeywords.Next;
 	}
 
 	public void AppendEnd(List<string> lines, int lineIndex, StringBuilder output, _g1288 context, ref string trailingComment)
@@ -216,32 +216,32 @@ internal sealed partial class BlockHeader
 
 		if (trailingComment.Length > 0)
 		{
-		    output.Append(" " + _g358._g360 + trailingComment);
+		    output.Append(" " + Comments.VBCommentToken + trailingComment);
 		    trailingComment = "";
 		}
 	}
 
 	private static bool HasEndIfDirectiveAfter(List<string> lines, int lineIndex, out int nextLineIndex)
 	{
-		nextLineIndex = Copyright_LorriVik_g1536._g1589(lines, lineIndex + 1);
+		nextLineIndex = Copyright_LorriVik_g1536.NextNonBlankLine(lines, lineIndex + 1);
 		if (nextLineIndex > -1)
 		{
-			if (_g1465.Copyright_LorriVik_g1481(lines[nextLineIndex], 0, "#End If", true, true))
+			if (CodeText.StartsWithAtIndex(lines[nextLineIndex], 0, "#End If", true, true))
 			{
 				int m = FindOpeningBraceLine(lines, lineIndex);
 				if (m > -1)
 				{
-					int previousCodeLineIndex = Copyright_LorriVik_g1536._g1592(lines, m - 1);
+					int previousCodeLineIndex = Copyright_LorriVik_g1536.PreviousCodeLine(lines, m - 1);
 					if (previousCodeLineIndex > -1)
 					{
 						string previousCodeLine = lines[previousCodeLineIndex];
-						if (_g1465.Copyright_LorriVik_g1481(previousCodeLine, 0, _g738._g750, true, false))
+						if (CodeText.StartsWithAtIndex(previousCodeLine, 0, CSharpKeywords.Else, true, false))
 						{
-							int codeLineIndex = Copyright_LorriVik_g1536._g1592(lines, previousCodeLineIndex - 1);
+							int codeLineIndex = Copyright_LorriVik_g1536.PreviousCodeLine(lines, previousCodeLineIndex - 1);
 							if (codeLineIndex > -1)
 							{
-								if (_g1465.Copyright_LorriVik_g1481(lines[codeLineIndex], 0, "#If", true, true)
-									|| _g1465.Copyright_LorriVik_g1481(lines[codeLineIndex], 0, "#Else", true, true))
+								if (CodeText.StartsWithAtIndex(lines[codeLineIndex], 0, "#If", true, true)
+									|| CodeText.StartsWithAtIndex(lines[codeLineIndex], 0, "#Else", true, true))
 								{
 									return true;
 								}
@@ -265,9 +265,9 @@ internal sealed partial class BlockHeader
 		{
 			if (AppCore._g55)
 				return -1;
-			if (lines[i].IndexOf('{') > -1 && _g1465.Copyright_LorriVik_g1481(lines[i], 0, '{', true))
+			if (lines[i].IndexOf('{') > -1 && CodeText.StartsWithAtIndex(lines[i], 0, '{', true))
 				n--;
-			else if (lines[i].IndexOf('}') > -1 && _g1465.Copyright_LorriVik_g1481(lines[i], 0, '}', true))
+			else if (lines[i].IndexOf('}') > -1 && CodeText.StartsWithAtIndex(lines[i], 0, '}', true))
 				n++;
 			if (n == 0)
 			{

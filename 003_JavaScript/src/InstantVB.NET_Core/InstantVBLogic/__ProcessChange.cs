@@ -25,16 +25,16 @@ internal static class MethodHeaderConverter
         string sourceReturnType;
         List<string> parameterTypes = null;
 
-        int asyncIndex = _g1465._g1507(line, "async ", 0, true);
+        int asyncIndex = CodeText.IndexOfWordOutsideLiterals(line, "async ", 0, true);
         if (asyncIndex > -1 && line.LastIndexOf('(', asyncIndex) == -1)
-            line = _g1432._g1437(line, asyncIndex, "async ".Length, "Async ");
+            line = StringUtils.ReplaceRange(line, asyncIndex, "async ".Length, "Async ");
 
         int parenIndex = Copyright_LorriVik_g586._g633(line);
         string typeParameters;
         _g2263._g2267(ref line, ref parenIndex, typeParameterMap, out typeParameters);
 
         string interfaceTypeArguments = "";
-        int ofIndex = _g1465._g1504(line, "(Of", 0, true);
+        int ofIndex = CodeText.IndexOfOutsideLiterals(line, "(Of", 0, true);
         if (ofIndex > -1)
         {
             if (parenIndex > -1 && ofIndex > parenIndex)
@@ -51,22 +51,22 @@ internal static class MethodHeaderConverter
         string typeArguments = "";
         if (ofIndex > -1)
         {
-            int ofEnd = _g327._g332(line, ofIndex);
-            if (_g1465._g1520(line, ofEnd + 1) == '.')
+            int ofEnd = Brackets.FindClosingBracket(line, ofIndex);
+            if (CodeText.NextNonWhitespaceChar(line, ofEnd + 1) == '.')
             {
                 int dotIndex = line.IndexOf('.', ofEnd + 1);
-                string memberName = _g947._g957(line, dotIndex + 1);
+                string memberName = IdentifierHelper.ParseQualifiedNameAt(line, dotIndex + 1);
                 int afterMember = dotIndex + memberName.Length + 1;
                 if (afterMember == line.Length || 
-                    (_g1465._g1520(line, afterMember) == '(' && !_g1465.Copyright_LorriVik_g1481(line, afterMember, "(Of ", true, true)) || 
-                    _g1465._g1520(line, afterMember) == '[')
+                    (CodeText.NextNonWhitespaceChar(line, afterMember) == '(' && !CodeText.StartsWithAtIndex(line, afterMember, "(Of ", true, true)) || 
+                    CodeText.NextNonWhitespaceChar(line, afterMember) == '[')
                 {
                     interfaceTypeArguments = line.Substring(ofIndex, 1 + ofEnd - ofIndex);
                     line = line.Substring(0, ofIndex) + line.Substring(ofEnd + 1);
                 }
                 else
                 {
-                    typeArguments = Copyright_LorriVik_g1536._g1600(line, ofIndex - 1, _g1534.UnaryOps);
+                    typeArguments = Copyright_LorriVik_g1536.GetOperandAfter(line, ofIndex - 1, OperandOptions.UnaryOps);
                     line = line.Remove(ofIndex, typeArguments.Length);
                 }
             }
@@ -80,11 +80,11 @@ internal static class MethodHeaderConverter
                 }
                 typeArguments = line.Substring(ofIndex, 1 + ofEnd - ofIndex);
                 line = line.Substring(0, ofIndex) + line.Substring(ofEnd + 1);
-                ofIndex = _g1465._g1504(line, "(Of", 0, true);
+                ofIndex = CodeText.IndexOfOutsideLiterals(line, "(Of", 0, true);
                 if (ofIndex > -1)
                 {
-                    ofEnd = _g327._g332(line, ofIndex);
-                    if (_g1465._g1520(line, ofEnd + 1) == '.')
+                    ofEnd = Brackets.FindClosingBracket(line, ofIndex);
+                    if (CodeText.NextNonWhitespaceChar(line, ofEnd + 1) == '.')
                     {
                         interfaceTypeArguments = line.Substring(ofIndex, 1 + ofEnd - ofIndex);
                         line = line.Substring(0, ofIndex) + line.Substring(ofEnd + 1);
@@ -93,17 +93,17 @@ internal static class MethodHeaderConverter
             }
         }
 
-        bool isStatic = _g1465._g1507(line, _g738._g490, 0, true) > -1;
+        bool isStatic = CodeText.IndexOfWordOutsideLiterals(line, CSharpKeywords.Static, 0, true) > -1;
         if (!skipModifiers)
         {
             bool defaultPublic;
             bool outsideClass = false;
 
-            if (isStatic && _g1465._g1507(line, "Main", 0, true) > -1)
+            if (isStatic && CodeText.IndexOfWordOutsideLiterals(line, "Main", 0, true) > -1)
             {
                 defaultPublic = false;
-                if (_g1465.Copyright_LorriVik_g1481(line, 0, "private ", true, true))
-                    line = _g1465._g1500(line, "private ", "Public ", false, true);
+                if (CodeText.StartsWithAtIndex(line, 0, "private ", true, true))
+                    line = CodeText.ReplaceWordOutsideLiterals(line, "private ", "Public ", false, true);
                 if (_g2629.Copyright_LorriVik_g2136._g1308)
                     _g2629.Copyright_LorriVik_g2136._g2637(_g2614.Copyright_LorriVik_g2136._g1253);
             }
@@ -119,12 +119,12 @@ internal static class MethodHeaderConverter
             }
             else if (className.Length > 0)
             {
-                int classNameIndex = _g1465._g1504(line, className, 0, true);
+                int classNameIndex = CodeText.IndexOfOutsideLiterals(line, className, 0, true);
                 if (classNameIndex > -1 && classNameIndex < parenIndex)
                 {
-                    if (_g1465.Copyright_LorriVik_g1481(line, 0, '~', true))
+                    if (CodeText.StartsWithAtIndex(line, 0, '~', true))
                     {
-                        line = _g1465.Copyright_LorriVik_g1476(line) + "Protected Overrides Sub Finalize()";
+                        line = CodeText.GetLeadingWhitespace(line) + "Protected Overrides Sub Finalize()";
                         blockType = _g2218.SubBlock;
                         return;
                     }
@@ -143,46 +143,46 @@ internal static class MethodHeaderConverter
             _g2102._g2105(ref line, outsideClass, defaultPublic);
         }
 
-        if (isStatic && !_g1465._g1482(line, line.Length - 1, _g738._g490, false, true))
-            line = _g1465._g1500(line, _g738._g490, _g1962._g2043, false, true);
+        if (isStatic && !CodeText.EndsWithAtIndex(line, line.Length - 1, CSharpKeywords.Static, false, true))
+            line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Static, VBKeywords.Shared, false, true);
 
         if (!isStatic)
             ConvertModifiers(ref line);
 
-        string indent = _g1465.Copyright_LorriVik_g1476(line);
+        string indent = CodeText.GetLeadingWhitespace(line);
 
         bool isIndexer = false;
         if (!isConstructor && !isOperator)
         {
-            if (_g1465._g1504(line, '.' + _g738._g784 + '[', 0, true) > -1)
+            if (CodeText.IndexOfOutsideLiterals(line, '.' + CSharpKeywords.This + '[', 0, true) > -1)
             {
                 isIndexer = true;
-                line = _g1465._g1498(line, '.' + _g738._g784, ".Item", false, true);
+                line = CodeText.ReplaceWordOutsideLiterals(line, '.' + CSharpKeywords.This, ".Item", false, true);
 
-                int itemIndex = _g1465._g1504(line, ".Item", 0, true);
+                int itemIndex = CodeText.IndexOfOutsideLiterals(line, ".Item", 0, true);
                 int openBracket = line.IndexOf('[', itemIndex);
-                int closeBracket = _g327._g332(line, openBracket);
+                int closeBracket = Brackets.FindClosingBracket(line, openBracket);
                 if (closeBracket > -1)
                 {
-                    line = _g1432._g1438(line, closeBracket, ')');
-                    line = _g1432._g1438(line, openBracket, '(');
+                    line = StringUtils.ReplaceCharAt(line, closeBracket, ')');
+                    line = StringUtils.ReplaceCharAt(line, openBracket, '(');
                 }
             }
             else
             {
-                line = _g1465._g1500(line, _g1962.Copyright_LorriVik_g2021 + " [", _g1962.Copyright_LorriVik_g2021 + '[', false, true);
+                line = CodeText.ReplaceWordOutsideLiterals(line, VBKeywords.Me + " [", VBKeywords.Me + '[', false, true);
 
-                if (_g1465._g1507(line, _g1962.Copyright_LorriVik_g2021 + '[', 0, true) > -1)
+                if (CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.Me + '[', 0, true) > -1)
                 {
                     isIndexer = true;
 
-                    int thisIndex = _g1465._g1504(line, _g1962.Copyright_LorriVik_g2021 + '[', 0, true);
+                    int thisIndex = CodeText.IndexOfOutsideLiterals(line, VBKeywords.Me + '[', 0, true);
                     int openBracket = line.IndexOf('[', thisIndex);
-                    int closeBracket = _g327._g332(line, openBracket);
+                    int closeBracket = Brackets.FindClosingBracket(line, openBracket);
                     if (closeBracket > -1)
                     {
-                        line = _g1432._g1438(line, closeBracket, ')');
-                        line = _g1432._g1438(line, openBracket, '(');
+                        line = StringUtils.ReplaceCharAt(line, closeBracket, ')');
+                        line = StringUtils.ReplaceCharAt(line, openBracket, '(');
                     }
                 }
             }
@@ -192,7 +192,7 @@ internal static class MethodHeaderConverter
         if (parenIndex > -1)
         {
             string header = line.Substring(0, parenIndex).Trim();
-            methodName = _g1465._g1524(header);
+            methodName = CodeText.GetLastToken(header);
 
             string modifiersAndType, modifiers, parameters, parameterText;
             if (isConstructor)
@@ -200,21 +200,21 @@ internal static class MethodHeaderConverter
                 if (className.Length == 0)
                     Copyright_LorriVik_g1041._g1063(_g507.ConstructorDeclaredOutsideOfClass);
 
-                string constructorName = _g1962._g767;
-                line = _g1465._g1498(line, methodName, constructorName, false, true);
+                string constructorName = VBKeywords.New;
+                line = CodeText.ReplaceWordOutsideLiterals(line, methodName, constructorName, false, true);
                 methodName = constructorName;
-                parenIndex = _g1465._g1504(line, '(', 0);
+                parenIndex = CodeText.IndexOfOutsideLiterals(line, '(', 0);
                 header = line.Substring(0, parenIndex).Trim();
             }
             else
             {
-                methodName = _g1465._g1524(header);
+                methodName = CodeText.GetLastToken(header);
             }
 
             modifiersAndType = header.Substring(0, header.Length - methodName.Length).Trim();
             if (isOperator)
             {
-                string compact = _g1432.Copyright_LorriVik_g1436(line);
+                string compact = StringUtils.RemoveWhitespace(line);
                 if (compact.Contains("operator++"))
                 {
                     Copyright_LorriVik_g1041._g1063(_g507.OverloadingIncrementOperator);
@@ -224,24 +224,24 @@ internal static class MethodHeaderConverter
                     Copyright_LorriVik_g1041._g1063(_g507.OverloadingDecrementOperator);
                 }
 
-                modifiersAndType = modifiersAndType.Substring(0, modifiersAndType.Length - _g738._g770.Length).Trim();
-                if (_g1432._g1443(modifiersAndType, "implicit") > -1)
+                modifiersAndType = modifiersAndType.Substring(0, modifiersAndType.Length - CSharpKeywords.Operator.Length).Trim();
+                if (StringUtils.IndexOfOrdinal(modifiersAndType, "implicit") > -1)
                 {
-                    modifiersAndType = _g1465._g1498(modifiersAndType, "implicit", _g1962.Copyright_LorriVik_g2051, false, true);
+                    modifiersAndType = CodeText.ReplaceWordOutsideLiterals(modifiersAndType, "implicit", VBKeywords.Widening, false, true);
                     sourceReturnType = methodName;
-                    methodName = _g1962.Copyright_LorriVik_g1971;
+                    methodName = VBKeywords.CType;
                     modifiers = modifiersAndType;
                 }
-                else if (_g1432._g1443(modifiersAndType, "explicit") > -1)
+                else if (StringUtils.IndexOfOrdinal(modifiersAndType, "explicit") > -1)
                 {
-                    modifiersAndType = _g1465._g1498(modifiersAndType, "explicit", _g1962.Copyright_LorriVik_g2026, false, true);
+                    modifiersAndType = CodeText.ReplaceWordOutsideLiterals(modifiersAndType, "explicit", VBKeywords.Narrowing, false, true);
                     sourceReturnType = methodName;
-                    methodName = _g1962.Copyright_LorriVik_g1971;
+                    methodName = VBKeywords.CType;
                     modifiers = modifiersAndType;
                 }
                 else
                 {
-                    sourceReturnType = _g684._g697(modifiersAndType);
+                    sourceReturnType = StatementParsers.GetTrailingType(modifiersAndType);
                     modifiers = modifiersAndType.Substring(0, modifiersAndType.Length - sourceReturnType.Length).Trim();
                 }
             }
@@ -250,7 +250,7 @@ internal static class MethodHeaderConverter
                 if (isConstructor)
                     sourceReturnType = "";
                 else
-                    sourceReturnType = _g684._g697(modifiersAndType);
+                    sourceReturnType = StatementParsers.GetTrailingType(modifiersAndType);
 
                 modifiers = modifiersAndType.Substring(0, modifiersAndType.Length - sourceReturnType.Length).Trim();
             }
@@ -260,25 +260,25 @@ internal static class MethodHeaderConverter
                 if (modifiers.Length == 0)
                 {
                     if (isIndexer)
-                        modifiers = _g1962._g775;
+                        modifiers = VBKeywords.Public;
                     else
-                        modifiers = _g1962._g774;
+                        modifiers = VBKeywords.Private;
                 }
                 else if (isIndexer)
                 {
-                    modifiers = _g1465._g1500(modifiers, _g1962._g774, _g1962._g775, false, true);
+                    modifiers = CodeText.ReplaceWordOutsideLiterals(modifiers, VBKeywords.Private, VBKeywords.Public, false, true);
                 }
             }
 
             parameters = "";
-            parameterText = _g327._g329(line, parenIndex);
+            parameterText = Brackets.GetContents(line, parenIndex);
             if (parameterText.Length > 0)
             {
-                isExtensionMethod = _g1432._g1439(parameterText, _g1962.Copyright_LorriVik_g2021 + ' ');
+                isExtensionMethod = StringUtils.StartsWithOrdinal(parameterText, VBKeywords.Me + ' ');
                 if (isExtensionMethod)
-                    parameterText = parameterText.Substring(_g1962.Copyright_LorriVik_g2021.Length + 1);
-                parameters = ConvertParameterList(parameterText, renameParameters, renamedParameters, out parameterTypes, out parameterCount, methodName, !isConstructor && sourceReturnType != _g738._g793, line.Contains("Public ") || line.Contains("Protected "), false, -1, false);
-                if (isDelegate && _g1465._g1507(parameters, "Optional", 0, true) > -1)
+                    parameterText = parameterText.Substring(VBKeywords.Me.Length + 1);
+                parameters = ConvertParameterList(parameterText, renameParameters, renamedParameters, out parameterTypes, out parameterCount, methodName, !isConstructor && sourceReturnType != CSharpKeywords.Void, line.Contains("Public ") || line.Contains("Protected "), false, -1, false);
+                if (isDelegate && CodeText.IndexOfWordOutsideLiterals(parameters, "Optional", 0, true) > -1)
                     Copyright_LorriVik_g1041._g1063(_g507.DelegateOptionalParameter);
 
                 if (_g2669.Copyright_LorriVik_g2136._g2695(methodName, parameterCount))
@@ -286,17 +286,17 @@ internal static class MethodHeaderConverter
             }
 
             if (isConstructor ||
-                sourceReturnType == _g738._g793)
+                sourceReturnType == CSharpKeywords.Void)
             {
                 blockType = _g2218.SubBlock;
-                line = indent + (modifiers.Length > 0 ? modifiers + ' ' : "") + _g1962.Copyright_LorriVik_g2046 + ' ' + methodName + typeParameters + '(' + parameters + ')';
+                line = indent + (modifiers.Length > 0 ? modifiers + ' ' : "") + VBKeywords.Sub + ' ' + methodName + typeParameters + '(' + parameters + ')';
             }
             else
             {
                 string baseType, arrayRank, returnTypeText;
                 if (sourceReturnType.EndsWith(']'))
                 {
-                    int rankStart = _g327._g338(sourceReturnType, sourceReturnType.Length - 1);
+                    int rankStart = Brackets.FindArrayBracketsStart(sourceReturnType, sourceReturnType.Length - 1);
                     arrayRank = sourceReturnType.Substring(rankStart);
                     baseType = sourceReturnType.Substring(0, rankStart).TrimEnd();
                 }
@@ -310,7 +310,7 @@ internal static class MethodHeaderConverter
                 {
                     string tupleParameters;
                     int tupleCount;
-                    tupleParameters = ConvertParameterList(_g327._g329(baseType, 0), false, (List<string>)null, out _, out tupleCount, "", false, false, false, -1, true);
+                    tupleParameters = ConvertParameterList(Brackets.GetContents(baseType, 0), false, (List<string>)null, out _, out tupleCount, "", false, false, false, -1, true);
 
                     returnTypeText = '(' + tupleParameters + ')' + arrayRank;
                     convertedReturnType = returnTypeText;
@@ -336,7 +336,7 @@ internal static class MethodHeaderConverter
                     if (typeParameters.Length > 0)
                         Copyright_LorriVik_g1041._g1063(_g507.GenericOperators);
 
-                    line = indent + (modifiers.Length > 0 ? modifiers + ' ' : "") + _g1962._g770 + ' ' + methodName + '(' + parameters + ") " + _g1962._g1965 + ' ' + (returnTypeAttributes.Length > 0 ? returnTypeAttributes + ' ' : "") + returnTypeText;
+                    line = indent + (modifiers.Length > 0 ? modifiers + ' ' : "") + VBKeywords.Operator + ' ' + methodName + '(' + parameters + ") " + VBKeywords.As + ' ' + (returnTypeAttributes.Length > 0 ? returnTypeAttributes + ' ' : "") + returnTypeText;
                 }
                 else if (isIndexer)
                 {
@@ -352,9 +352,9 @@ internal static class MethodHeaderConverter
                         Copyright_LorriVik_g586._g637(accessorText, out hasGetter, out hasSetter);
 
                         if (!hasSetter)
-                            modifiers = (modifiers.Length > 0 ? modifiers + ' ' : "") + _g1962.Copyright_LorriVik_g776;
+                            modifiers = (modifiers.Length > 0 ? modifiers + ' ' : "") + VBKeywords.ReadOnly;
                         else if (!hasGetter)
-                            modifiers = (modifiers.Length > 0 ? modifiers + ' ' : "") + _g1962._g2054;
+                            modifiers = (modifiers.Length > 0 ? modifiers + ' ' : "") + VBKeywords.WriteOnly;
                     }
                     else
                     {
@@ -365,20 +365,20 @@ internal static class MethodHeaderConverter
                         bool isReadOnly = !hasSetter;
                         bool isWriteOnly = !hasGetter;
                         if (isReadOnly)
-                            modifiers = (modifiers.Length > 0 ? modifiers + ' ' : "") + _g1962.Copyright_LorriVik_g776;
+                            modifiers = (modifiers.Length > 0 ? modifiers + ' ' : "") + VBKeywords.ReadOnly;
                         else if (isWriteOnly)
-                            modifiers = (modifiers.Length > 0 ? modifiers + ' ' : "") + _g1962._g2054;
+                            modifiers = (modifiers.Length > 0 ? modifiers + ' ' : "") + VBKeywords.WriteOnly;
                     }
 
                     if (typeParameters.Length > 0)
                         Copyright_LorriVik_g1041._g1063(_g507.GenericIndexers);
 
-                    line = indent + _g1962._g748 + ' ' + (modifiers.Length > 0 ? modifiers + ' ' : "") + _g1962._g489 + " Item(" + parameters + ") " + _g1962._g1965 + ' ' + (returnTypeAttributes.Length > 0 ? returnTypeAttributes + ' ' : "") + returnTypeText;
+                    line = indent + VBKeywords.Default + ' ' + (modifiers.Length > 0 ? modifiers + ' ' : "") + VBKeywords.Property + " Item(" + parameters + ") " + VBKeywords.As + ' ' + (returnTypeAttributes.Length > 0 ? returnTypeAttributes + ' ' : "") + returnTypeText;
                 }
                 else
                 {
                     blockType = _g2218.FunctionBlock;
-                    line = indent + (modifiers.Length > 0 ? modifiers + ' ' : "") + _g1962._g487 + ' ' + methodName + typeParameters + '(' + parameters + ") " + _g1962._g1965 + ' ' + (returnTypeAttributes.Length > 0 ? returnTypeAttributes + ' ' : "") + returnTypeText;
+                    line = indent + (modifiers.Length > 0 ? modifiers + ' ' : "") + VBKeywords.Function + ' ' + methodName + typeParameters + '(' + parameters + ") " + VBKeywords.As + ' ' + (returnTypeAttributes.Length > 0 ? returnTypeAttributes + ' ' : "") + returnTypeText;
                 }
             }
         }
@@ -391,7 +391,7 @@ internal static class MethodHeaderConverter
             if (hasInlineAccessors)
             {
                 int braceIndex = line.IndexOf('{');
-                int braceEnd = _g327._g332(line, braceIndex);
+                int braceEnd = Brackets.FindClosingBracket(line, braceIndex);
                 if (braceEnd > -1)
                 {
                     accessorBlock = line.Substring(braceIndex, 1 + braceEnd - braceIndex);
@@ -401,19 +401,19 @@ internal static class MethodHeaderConverter
                 }
             }
 
-            methodName = _g947._g954(line, -1);
+            methodName = IdentifierHelper.ParseQualifiedNameBefore(line, -1);
 
-            int nameIndex = _g1465._g1509(line, methodName, -1, true);
+            int nameIndex = CodeText.LastIndexOfOutsideLiterals(line, methodName, -1, true);
             string modifiersAndType = line.Substring(0, nameIndex).Trim();
-            sourceReturnType = _g684._g697(modifiersAndType);
+            sourceReturnType = StatementParsers.GetTrailingType(modifiersAndType);
             string modifiers = modifiersAndType.Substring(0, modifiersAndType.Length - sourceReturnType.Length).Trim();
             if (modifiers.Length == 0 && !skipModifiers)
-                modifiers = _g1962._g774;
+                modifiers = VBKeywords.Private;
 
             string baseType, arrayRank;
             if (sourceReturnType.EndsWith(']'))
             {
-                int rankStart = _g327._g338(sourceReturnType, sourceReturnType.Length - 1);
+                int rankStart = Brackets.FindArrayBracketsStart(sourceReturnType, sourceReturnType.Length - 1);
                 arrayRank = sourceReturnType.Substring(rankStart);
                 baseType = sourceReturnType.Substring(0, rankStart).TrimEnd();
             }
@@ -438,9 +438,9 @@ internal static class MethodHeaderConverter
                 Copyright_LorriVik_g586._g637(accessorBlock, out hasGetter, out hasSetter);
 
                 if (!hasSetter)
-                    modifiers = (modifiers.Length > 0 ? modifiers + ' ' : "") + _g1962.Copyright_LorriVik_g776;
+                    modifiers = (modifiers.Length > 0 ? modifiers + ' ' : "") + VBKeywords.ReadOnly;
                 else if (!hasGetter)
-                    modifiers = (modifiers.Length > 0 ? modifiers + ' ' : "") + _g1962._g2054;
+                    modifiers = (modifiers.Length > 0 ? modifiers + ' ' : "") + VBKeywords.WriteOnly;
             }
             else
             {
@@ -455,48 +455,48 @@ internal static class MethodHeaderConverter
                 {
                     bool setterAdded = false;
 
-                    if (baseClassName.Length > 0 && _g1465._g1507(line, _g1962._g2034, 0, true) > -1 && _g2669.Copyright_LorriVik_g2136.Copyright_LorriVik_g2721(methodName))
+                    if (baseClassName.Length > 0 && CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.Overrides, 0, true) > -1 && _g2669.Copyright_LorriVik_g2136.Copyright_LorriVik_g2721(methodName))
                     {
                         int insertIndex = _g722._g728(lines, lineIndex);
                         if (insertIndex > -1)
                         {
-                            lines.Insert(insertIndex, indent + _g1892._g1907 + '}');
-                            lines.Insert(insertIndex, indent + _g1892._g1907 + _g1892._g1907 + "MyBase." + methodName + " = value;");
-                            lines.Insert(insertIndex, indent + _g1892._g1907 + '{');
-                            lines.Insert(insertIndex, indent + _g1892._g1907 + "set");
+                            lines.Insert(insertIndex, indent + _g1892.IndentString + '}');
+                            lines.Insert(insertIndex, indent + _g1892.IndentString + _g1892.IndentString + "MyBase." + methodName + " = value;");
+                            lines.Insert(insertIndex, indent + _g1892.IndentString + '{');
+                            lines.Insert(insertIndex, indent + _g1892.IndentString + "set");
                             setterAdded = true;
                         }
                     }
 
                     if (!setterAdded)
-                        modifiers = (modifiers.Length > 0 ? modifiers + ' ' : "") + _g1962.Copyright_LorriVik_g776;
+                        modifiers = (modifiers.Length > 0 ? modifiers + ' ' : "") + VBKeywords.ReadOnly;
                 }
                 else if (isWriteOnly)
                 {
                     bool getterAdded = false;
 
-                    if (baseClassName.Length > 0 && _g1465._g1507(line, _g1962._g2034, 0, true) > -1 && _g2669.Copyright_LorriVik_g2136.Copyright_LorriVik_g2721(methodName))
+                    if (baseClassName.Length > 0 && CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.Overrides, 0, true) > -1 && _g2669.Copyright_LorriVik_g2136.Copyright_LorriVik_g2721(methodName))
                     {
                         int insertIndex = _g722._g728(lines, lineIndex);
                         if (insertIndex > -1)
                         {
-                            lines.Insert(insertIndex, indent + _g1892._g1907 + '}');
-                            lines.Insert(insertIndex, indent + _g1892._g1907 + _g1892._g1907 + "Return MyBase." + methodName + ';');
-                            lines.Insert(insertIndex, indent + _g1892._g1907 + '{');
-                            lines.Insert(insertIndex, indent + _g1892._g1907 + "get");
+                            lines.Insert(insertIndex, indent + _g1892.IndentString + '}');
+                            lines.Insert(insertIndex, indent + _g1892.IndentString + _g1892.IndentString + "Return MyBase." + methodName + ';');
+                            lines.Insert(insertIndex, indent + _g1892.IndentString + '{');
+                            lines.Insert(insertIndex, indent + _g1892.IndentString + "get");
                             getterAdded = true;
                         }
                     }
 
                     if (!getterAdded)
-                        modifiers = (modifiers.Length > 0 ? modifiers + ' ' : "") + _g1962._g2054;
+                        modifiers = (modifiers.Length > 0 ? modifiers + ' ' : "") + VBKeywords.WriteOnly;
                 }
             }
 
             if (typeParameters.Length > 0)
                 Copyright_LorriVik_g1041._g1063(_g507.GenericProperties);
 
-            line = indent + (modifiers.Length > 0 ? modifiers + ' ' : "") + _g1962._g489 + ' ' + methodName + "() " + _g1962._g1965 + ' ' + (returnTypeAttributes.Length > 0 ? returnTypeAttributes + ' ' : "") + propertyTypeText;
+            line = indent + (modifiers.Length > 0 ? modifiers + ' ' : "") + VBKeywords.Property + ' ' + methodName + "() " + VBKeywords.As + ' ' + (returnTypeAttributes.Length > 0 ? returnTypeAttributes + ' ' : "") + propertyTypeText;
         }
 
         if (typeArguments.Length > 0)
@@ -516,7 +516,7 @@ internal static class MethodHeaderConverter
             {
                 if (line.EndsWith(']'))
                 {
-                    int rankStart = _g327._g338(line, line.Length - 1);
+                    int rankStart = Brackets.FindArrayBracketsStart(line, line.Length - 1);
                     if (rankStart > -1)
                         line = line.Insert(rankStart, typeArguments);
                 }
@@ -532,10 +532,10 @@ internal static class MethodHeaderConverter
         if (methodName.IndexOf('.') > -1)
         {
             isExplicitImplementation = true;
-            string shortName = _g947._g953(methodName, -1);
+            string shortName = IdentifierHelper.ParseIdentifierBefore(methodName, -1);
             interfaceName = methodName.Substring(0, methodName.Length - 1 - shortName.Length);
             shortName = shortName.TrimStart('@');
-            line = _g1465._g1498(line, methodName, shortName, false, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, methodName, shortName, false, true);
             methodName = shortName;
         }
         else
@@ -554,15 +554,15 @@ internal static class MethodHeaderConverter
             if (handledEvents.Count > 0)
             {
                 int bodyStartIndex;
-                int nextLineIndex = Copyright_LorriVik_g1536.Copyright_LorriVik_g1591(lines, lineIndex + 1, true);
+                int nextLineIndex = Copyright_LorriVik_g1536.NextCodeLine(lines, lineIndex + 1, true);
                 if (nextLineIndex > -1 && lines[nextLineIndex].Trim() == "{")
                     bodyStartIndex = nextLineIndex;
                 else
                     bodyStartIndex = -1;
 
-                string bodyIndent = _g1465.Copyright_LorriVik_g1476(line) + _g1892._g1907;
+                string bodyIndent = CodeText.GetLeadingWhitespace(line) + _g1892.IndentString;
                 HashSet<string> guardedControls = new HashSet<string>();
-                string handlesClause = " " + _g1962.Copyright_LorriVik_g2011;
+                string handlesClause = " " + VBKeywords.Handles;
                 for (int eventIndex = 0; eventIndex < handledEvents.Count; eventIndex++)
                 {
                     if (eventIndex == 0)
@@ -592,7 +592,7 @@ internal static class MethodHeaderConverter
                                     isForm = false;
 
                                 bool isControl = false;
-                                if (isForm && _g1768.Copyright_LorriVik_g156(controlName, out string controlType, out string controlTypeArguments, out string unused, false, false) && _g1432._g1439(controlType, "System.Windows.Forms") && IsControlType(controlType, Copyright_LorriVik_g921._g930(controlTypeArguments)))
+                                if (isForm && _g1768.Copyright_LorriVik_g156(controlName, out string controlType, out string controlTypeArguments, out string unused, false, false) && StringUtils.StartsWithOrdinal(controlType, "System.Windows.Forms") && IsControlType(controlType, GenericsHelper.CountTypeArguments(controlTypeArguments)))
                                 {
                                     isControl = true;
                                 }
@@ -621,21 +621,21 @@ internal static class MethodHeaderConverter
         {
             if (isExplicitImplementation)
             {
-                line = line + ' ' + _g1962._g763 + ' ' + interfaceName + interfaceTypeArguments + '.' + methodName;
+                line = line + ' ' + VBKeywords.Implements + ' ' + interfaceName + interfaceTypeArguments + '.' + methodName;
                 if (interfaceTypeArguments.Length > 0)
-                    line = _g1465._g1500(line, methodName, _g947._g953(interfaceName, -1) + "Generic_" + methodName.TrimStart('@'), false, true);
+                    line = CodeText.ReplaceWordOutsideLiterals(line, methodName, IdentifierHelper.ParseIdentifierBefore(interfaceName, -1) + "Generic_" + methodName.TrimStart('@'), false, true);
                 else
-                    line = _g1465._g1500(line, methodName, _g947._g953(interfaceName, -1) + '_' + methodName.TrimStart('@'), false, true);
+                    line = CodeText.ReplaceWordOutsideLiterals(line, methodName, IdentifierHelper.ParseIdentifierBefore(interfaceName, -1) + '_' + methodName.TrimStart('@'), false, true);
 
                 if (isIndexer)
                 {
-                    line = _g1465._g1500(line, _g1962._g748 + ' ', "", false, true);
+                    line = CodeText.ReplaceWordOutsideLiterals(line, VBKeywords.Default + ' ', "", false, true);
                 }
                 else
                 {
                     string interfaceTypeArgumentList;
                     if (interfaceTypeArguments.Length > 0)
-                        interfaceTypeArgumentList = _g327._g328(interfaceTypeArguments, 0).Substring("Of".Length + 1).Trim();
+                        interfaceTypeArgumentList = Brackets.GetRawContents(interfaceTypeArguments, 0).Substring("Of".Length + 1).Trim();
                     else
                         interfaceTypeArgumentList = "";
 
@@ -646,16 +646,16 @@ internal static class MethodHeaderConverter
                     int interfaceArity;
                     bool isGenericInterface, hasTypeParameters;
 
-                    if (sourceReturnType == _g738._g793)
+                    if (sourceReturnType == CSharpKeywords.Void)
                     {
                         returnTypeKey = "Void";
                     }
                     else
                     {
-                        Copyright_LorriVik_g1536._g1578(sourceReturnType, out string typeName, out string typeNameArguments, out string typeRank);
+                        Copyright_LorriVik_g1536.SplitTypeName(sourceReturnType, out string typeName, out string typeNameArguments, out string typeRank);
                         bool isTypeParameter;
                         int typeParameterIndex, typeParameterOwner;
-                        if (Copyright_LorriVik_g921._g928(_g2614.Copyright_LorriVik_g2136._g1234, typeName, typeNameArguments, out typeParameterIndex, out typeParameterOwner))
+                        if (GenericsHelper.TryFindTypeParameter(_g2614.Copyright_LorriVik_g2136._g1234, typeName, typeNameArguments, out typeParameterIndex, out typeParameterOwner))
                             isTypeParameter = true;
                         else
                             isTypeParameter = false;
@@ -664,7 +664,7 @@ internal static class MethodHeaderConverter
                     }
 
                     optionalDefaults = null;
-                    interfaceArity = interfaceTypeArguments.Length > 0 ? Copyright_LorriVik_g921._g930(interfaceTypeArguments) : 0;
+                    interfaceArity = interfaceTypeArguments.Length > 0 ? GenericsHelper.CountTypeArguments(interfaceTypeArguments) : 0;
 
                     if (_g2669.Copyright_LorriVik_g2136._g654(interfaceName, interfaceArity))
                         found = _g2669.Copyright_LorriVik_g2136._g2132(interfaceName, interfaceTypeArgumentList, interfaceArity, methodName, parameterCount, parameterTypes, returnTypeKey, out isGenericInterface, out matchedInterface, out hasTypeParameters, out matchedTypeParameterList, out optionalDefaults, out matchedTypeParameters, false);
@@ -703,12 +703,12 @@ internal static class MethodHeaderConverter
                         int arity;
                         if (isGeneric)
                         {
-                            typeArgumentList = _g327._g328(genericPart, 0).Substring("Of".Length + 1).Trim();
-                            _ = _g1465.Copyright_LorriVik_g1501(typeArgumentList, ',', false);
+                            typeArgumentList = Brackets.GetRawContents(genericPart, 0).Substring("Of".Length + 1).Trim();
+                            _ = CodeText.SplitAtTopLevel(typeArgumentList, ',', false);
                             convertedTypeArguments = genericPart;
                             _g2263._g2265(ref convertedTypeArguments);
                             _g2437.Copyright_LorriVik_g2446(ref convertedTypeArguments);
-                            arity = Copyright_LorriVik_g921._g930(genericPart);
+                            arity = GenericsHelper.CountTypeArguments(genericPart);
                         }
                         else
                         {
@@ -724,16 +724,16 @@ internal static class MethodHeaderConverter
                         List<string> optionalDefaults;
                         string matchedTypeParameters;
 
-                        if (sourceReturnType == _g738._g793)
+                        if (sourceReturnType == CSharpKeywords.Void)
                         {
                             returnTypeKey = "Void";
                         }
                         else
                         {
-                            Copyright_LorriVik_g1536._g1578(sourceReturnType, out string typeName, out string typeNameArguments, out string typeRank);
+                            Copyright_LorriVik_g1536.SplitTypeName(sourceReturnType, out string typeName, out string typeNameArguments, out string typeRank);
                             bool isTypeParameter;
                             int typeParameterIndex, typeParameterOwner;
-                            if (Copyright_LorriVik_g921._g928(_g2614.Copyright_LorriVik_g2136._g1234, typeName, typeNameArguments, out typeParameterIndex, out typeParameterOwner))
+                            if (GenericsHelper.TryFindTypeParameter(_g2614.Copyright_LorriVik_g2136._g1234, typeName, typeNameArguments, out typeParameterIndex, out typeParameterOwner))
                                 isTypeParameter = true;
                             else
                                 isTypeParameter = false;
@@ -742,7 +742,7 @@ internal static class MethodHeaderConverter
                         }
 
                         implementedInterface = "";
-                        if (methodName == _g1962.Copyright_LorriVik_g2021)
+                        if (methodName == VBKeywords.Me)
                             lookupName = "get_Item";
                         else
                             lookupName = methodName;
@@ -771,7 +771,7 @@ internal static class MethodHeaderConverter
                                     if (matchedTypeParameterList.Length > 0)
                                     {
                                         _g2437.Copyright_LorriVik_g2446(ref matchedTypeParameterList);
-                                        interfaceTypeArgumentText = "(Of " + Copyright_LorriVik_g921._g934(matchedTypeParameterList) + ")";
+                                        interfaceTypeArgumentText = "(Of " + GenericsHelper.ConvertGenericArguments(matchedTypeParameterList) + ")";
                                     }
                                     else
                                     {
@@ -793,26 +793,26 @@ internal static class MethodHeaderConverter
                                 if (!isIndexer)
                                     ApplyOptionalDefaults(ref line, optionalDefaults, parameterCount);
 
-                                Copyright_LorriVik_g1536._g1585(implementedInterface);
+                                Copyright_LorriVik_g1536.GetSimpleName(implementedInterface);
 
                                 string interfaceKey, memberLabel;
                                 if (interfaceTypeArgumentText.Length > 0)
                                 {
                                     if (matchedTypeParameterList.Length > 0)
                                     {
-                                        string ofClause = "(Of " + Copyright_LorriVik_g921._g934(matchedTypeParameterList) + ")";
-                                        interfaceKey = Copyright_LorriVik_g1536._g1585(implementedInterface) + ofClause;
+                                        string ofClause = "(Of " + GenericsHelper.ConvertGenericArguments(matchedTypeParameterList) + ")";
+                                        interfaceKey = Copyright_LorriVik_g1536.GetSimpleName(implementedInterface) + ofClause;
                                         implementedInterface += ofClause;
                                     }
                                     else
                                     {
-                                        interfaceKey = Copyright_LorriVik_g1536._g1585(implementedInterface) + genericPart;
+                                        interfaceKey = Copyright_LorriVik_g1536.GetSimpleName(implementedInterface) + genericPart;
                                         implementedInterface += genericPart;
                                     }
                                 }
                                 else
                                 {
-                                    interfaceKey = Copyright_LorriVik_g1536._g1585(implementedInterface);
+                                    interfaceKey = Copyright_LorriVik_g1536.GetSimpleName(implementedInterface);
                                 }
 
                                 if (lookupName == "get_Item")
@@ -820,16 +820,16 @@ internal static class MethodHeaderConverter
                                 else
                                     memberLabel = lookupName;
 
-                                if (_g1432._g1443(implementsClause, interfaceKey + '.' + memberLabel) == -1)
+                                if (StringUtils.IndexOfOrdinal(implementsClause, interfaceKey + '.' + memberLabel) == -1)
                                 {
-                                    if (_g1432._g1443(implementedInterface, interfaceType) > -1 && _g1768.Copyright_LorriVik_g1871(interfaceType, implementedInterface))
+                                    if (StringUtils.IndexOfOrdinal(implementedInterface, interfaceType) > -1 && _g1768.Copyright_LorriVik_g1871(interfaceType, implementedInterface))
                                         implementedInterface = interfaceType;
 
                                     if (hasImplements)
                                         implementsClause = implementsClause + ", " + implementedInterface + '.' + memberLabel;
                                     else
                                     {
-                                        implementsClause = " " + _g1962._g763 + ' ' + implementedInterface + '.' + memberLabel;
+                                        implementsClause = " " + VBKeywords.Implements + ' ' + implementedInterface + '.' + memberLabel;
                                         hasImplements = true;
                                     }
                                 }
@@ -840,7 +840,7 @@ internal static class MethodHeaderConverter
 
                 if (implementsClause.Length > 0)
                 {
-                    if (_g1432._g1443(implementsClause, "System.Collections.Generic.") > -1 && _g1768.Copyright_LorriVik_g1871("IList", "System.Collections.Generic.IList"))
+                    if (StringUtils.IndexOfOrdinal(implementsClause, "System.Collections.Generic.") > -1 && _g1768.Copyright_LorriVik_g1871("IList", "System.Collections.Generic.IList"))
                         line = line + implementsClause.Replace("System.Collections.Generic.", "");
                     else
                         line = line + implementsClause;
@@ -848,41 +848,41 @@ internal static class MethodHeaderConverter
             }
         }
 
-        if (_g1465._g1507(line, _g1962._g2042, 0, true) == -1)
+        if (CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.Shadows, 0, true) == -1)
         {
             string shadowLookupName;
-            if (methodName == _g1962.Copyright_LorriVik_g2021)
+            if (methodName == VBKeywords.Me)
                 shadowLookupName = "get_Item";
             else
                 shadowLookupName = methodName;
 
             if (eventHandlers != null && eventHandlers._g2784(shadowLookupName))
             {
-                int overloadsIndex = _g1465._g1507(line, _g1962._g2032, 0, true);
+                int overloadsIndex = CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.Overloads, 0, true);
                 if (overloadsIndex > -1)
                 {
-                    line = _g1432._g1437(line, overloadsIndex, _g1962._g2032.Length, _g1962._g2042);
+                    line = StringUtils.ReplaceRange(line, overloadsIndex, VBKeywords.Overloads.Length, VBKeywords.Shadows);
                 }
                 else if (blockType == _g2218.SubBlock)
                 {
-                    line = _g1465._g1500(line, _g1962.Copyright_LorriVik_g2046, _g1962._g2042 + ' ' + _g1962.Copyright_LorriVik_g2046, false, true);
+                    line = CodeText.ReplaceWordOutsideLiterals(line, VBKeywords.Sub, VBKeywords.Shadows + ' ' + VBKeywords.Sub, false, true);
                 }
                 else if (blockType == _g2218.FunctionBlock)
                 {
-                    line = _g1465._g1500(line, _g1962._g487, _g1962._g2042 + ' ' + _g1962._g487, false, true);
+                    line = CodeText.ReplaceWordOutsideLiterals(line, VBKeywords.Function, VBKeywords.Shadows + ' ' + VBKeywords.Function, false, true);
                 }
                 else if (blockType == _g2218.PropertyBlock)
                 {
-                    if (_g1465._g1507(line, _g1962.Copyright_LorriVik_g776 + ' ' + _g1962._g489, 0, true) > -1)
-                        line = _g1465._g1500(line, _g1962.Copyright_LorriVik_g776 + ' ' + _g1962._g489, _g1962._g2042 + ' ' + _g1962.Copyright_LorriVik_g776 + ' ' + _g1962._g489, false, true);
+                    if (CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.ReadOnly + ' ' + VBKeywords.Property, 0, true) > -1)
+                        line = CodeText.ReplaceWordOutsideLiterals(line, VBKeywords.ReadOnly + ' ' + VBKeywords.Property, VBKeywords.Shadows + ' ' + VBKeywords.ReadOnly + ' ' + VBKeywords.Property, false, true);
                     else
-                        line = _g1465._g1500(line, _g1962._g489, _g1962._g2042 + ' ' + _g1962._g489, false, true);
+                        line = CodeText.ReplaceWordOutsideLiterals(line, VBKeywords.Property, VBKeywords.Shadows + ' ' + VBKeywords.Property, false, true);
                 }
             }
         }
 
         if (blockType == _g2218.PropertyBlock && _g2669.Copyright_LorriVik_g2136._g2734(methodName, parameterCount))
-            line = _g1465._g1500(line, methodName + '(', Options._g2552._g2578(methodName) + '(', false, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, methodName + '(', Options._g2552._g2578(methodName) + '(', false, true);
 
         if ((blockType == _g2218.PropertyBlock && !isAutoProperty) ||
             blockType == _g2218.FunctionBlock)
@@ -891,12 +891,12 @@ internal static class MethodHeaderConverter
             {
                 if (blockType == _g2218.PropertyBlock)
                 {
-                    line = _g1465._g1500(line, _g1962._g489, "Iterator " + _g1962._g489, false, true);
+                    line = CodeText.ReplaceWordOutsideLiterals(line, VBKeywords.Property, "Iterator " + VBKeywords.Property, false, true);
                     return;
                 }
                 else if (blockType == _g2218.FunctionBlock)
                 {
-                    line = _g1465._g1500(line, _g1962._g487, "Iterator " + _g1962._g487, false, true);
+                    line = CodeText.ReplaceWordOutsideLiterals(line, VBKeywords.Function, "Iterator " + VBKeywords.Function, false, true);
                 }
             }
         }
@@ -907,7 +907,7 @@ internal static class MethodHeaderConverter
         parameterTypes = null;
         bool hasOptional = false;
         string result = "";
-        List<string> parts = _g1465.Copyright_LorriVik_g1501(parameterText, ',', false);
+        List<string> parts = CodeText.SplitAtTopLevel(parameterText, ',', false);
         parameterCount = parts.Count;
         for (int index = 0; index < parameterCount; index++)
         {
@@ -933,10 +933,10 @@ internal static class MethodHeaderConverter
             int typeParameterIndex, typeParameterOwner;
 
             string convertedType, converted;
-            if (_g1465._g1507(modifiers, _g738.Copyright_LorriVik_g771, 0, true) > -1)
+            if (CodeText.IndexOfWordOutsideLiterals(modifiers, CSharpKeywords.Out, 0, true) > -1)
             {
-                modifiers = _g1465._g1500(modifiers, _g738.Copyright_LorriVik_g771, _g1962._g777, false, true);
-                if (isVisible && !_g1465.Copyright_LorriVik_g1481(modifiers, 0, "[Out", false, true) && _g1465._g1504(modifiers, ", Out", 0, true) == -1 && !_g1465.Copyright_LorriVik_g1481(modifiers, 0, "[System.Runtime.InteropServices.Out", false, true) && _g1465._g1504(modifiers, ", System.Runtime.InteropServices.Out", 0, true) == -1)
+                modifiers = CodeText.ReplaceWordOutsideLiterals(modifiers, CSharpKeywords.Out, VBKeywords.ByRef, false, true);
+                if (isVisible && !CodeText.StartsWithAtIndex(modifiers, 0, "[Out", false, true) && CodeText.IndexOfOutsideLiterals(modifiers, ", Out", 0, true) == -1 && !CodeText.StartsWithAtIndex(modifiers, 0, "[System.Runtime.InteropServices.Out", false, true) && CodeText.IndexOfOutsideLiterals(modifiers, ", System.Runtime.InteropServices.Out", 0, true) == -1)
                 {
                     string outAttribute = "System.Runtime.InteropServices.Out()";
                     if (modifiers.StartsWith('['))
@@ -949,9 +949,9 @@ internal static class MethodHeaderConverter
                     }
                 }
             }
-            else if (_g1465._g1507(modifiers, _g738._g777, 0, true) > -1)
+            else if (CodeText.IndexOfWordOutsideLiterals(modifiers, CSharpKeywords.Ref, 0, true) > -1)
             {
-                modifiers = _g1465._g1500(modifiers, _g738._g777, _g1962._g777, false, true);
+                modifiers = CodeText.ReplaceWordOutsideLiterals(modifiers, CSharpKeywords.Ref, VBKeywords.ByRef, false, true);
             }
             else
             {
@@ -959,18 +959,18 @@ internal static class MethodHeaderConverter
                     isTupleType)
                     modifiers = modifiers.Length > 0 ? modifiers + ' ' : "";
                 else
-                    modifiers = (modifiers.Length > 0 ? modifiers + ' ' : "") + _g1962.Copyright_LorriVik_g1966;
+                    modifiers = (modifiers.Length > 0 ? modifiers + ' ' : "") + VBKeywords.ByVal;
             }
 
-            modifiers = _g1465._g1500(modifiers, "params", _g1962._g2035, false, true);
+            modifiers = CodeText.ReplaceWordOutsideLiterals(modifiers, "params", VBKeywords.ParamArray, false, true);
 
             if (modifiers.StartsWith('['))
             {
                 _g2214.Copyright_LorriVik_g2216(ref modifiers, out attributes, out string unusedTarget, out bool unusedFlag2, out string unusedText);
-                if (_g1432._g1443(attributes, "Optional") > -1)
+                if (StringUtils.IndexOfOrdinal(attributes, "Optional") > -1)
                 {
                     attributes = attributes.TrimStart('<').TrimEnd('>');
-                    List<string> attributeParts = _g1465.Copyright_LorriVik_g1501(attributes, ',', false);
+                    List<string> attributeParts = CodeText.SplitAtTopLevel(attributes, ',', false);
                     for (int partIndex = 0; partIndex < attributeParts.Count; partIndex++)
                     {
                         if (attributeParts[partIndex].Trim() == "Optional")
@@ -991,7 +991,7 @@ internal static class MethodHeaderConverter
                 attributes = "";
             }
 
-            if (Copyright_LorriVik_g921._g928(_g2614.Copyright_LorriVik_g2136._g1234, typeName, typeArguments, out typeParameterIndex, out typeParameterOwner))
+            if (GenericsHelper.TryFindTypeParameter(_g2614.Copyright_LorriVik_g2136._g1234, typeName, typeArguments, out typeParameterIndex, out typeParameterOwner))
                 isTypeParameter = true;
             else
                 isTypeParameter = false;
@@ -1006,9 +1006,9 @@ internal static class MethodHeaderConverter
             if (isTupleType && name.Length == 0)
                 converted = convertedType + typeArguments + arraySuffix;
             else if (Options._g2552._g2559)
-                converted = (modifiers.Length > 0 ? modifiers + ' ' : "") + name + ' ' + _g1962._g1965 + ' ' + convertedType + typeArguments + arraySuffix;
+                converted = (modifiers.Length > 0 ? modifiers + ' ' : "") + name + ' ' + VBKeywords.As + ' ' + convertedType + typeArguments + arraySuffix;
             else
-                converted = (modifiers.Length > 0 ? modifiers + ' ' : "") + name + arraySuffix + ' ' + _g1962._g1965 + ' ' + convertedType + typeArguments;
+                converted = (modifiers.Length > 0 ? modifiers + ' ' : "") + name + arraySuffix + ' ' + VBKeywords.As + ' ' + convertedType + typeArguments;
 
             if (defaultValue.Length > 0)
             {
@@ -1026,7 +1026,7 @@ internal static class MethodHeaderConverter
                 _g2785 renamed = _g2669.Copyright_LorriVik_g2136._g2687(name, true, convertedType, isLambda ? lambdaIndex : 0, false, typeArguments, arraySuffix, true, methodName, returnsValue);
                 if (renamed != null && renamed._g2747.Length > 0)
                 {
-                    converted = _g1465._g1500(converted, name, renamed._g2747, false, true);
+                    converted = CodeText.ReplaceWordOutsideLiterals(converted, name, renamed._g2747, false, true);
                     renamedParameters?.Add(name);
                 }
             }
@@ -1045,15 +1045,15 @@ internal static class MethodHeaderConverter
 
     private static void AddOverloadsModifier(ref string line, string methodName, string baseClassName, _g2218 blockType, int baseGenericCount)
     {
-        if (_g1465._g1507(line, _g1962._g2042, 0, true) > -1)
+        if (CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.Shadows, 0, true) > -1)
             return;
 
-        if (_g1465._g1507(line, _g1962._g2034, 0, true) > -1)
+        if (CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.Overrides, 0, true) > -1)
             return;
 
         bool needsOverloads = false;
 
-        if (_g815._g829(methodName) ||
+        if (KnownNames.IsObjectMember(methodName) ||
             (_g18._g27 && baseClassName.Length > 0))
         {
             foreach (_g2735 member in _g2669.Copyright_LorriVik_g2136._g2694(methodName))
@@ -1068,7 +1068,7 @@ internal static class MethodHeaderConverter
 
         if (!needsOverloads && baseClassName.Length > 0)
         {
-            if (_g1465._g1507(line, _g1962._g2043, 0, true) > -1 && _g2669.Copyright_LorriVik_g2136._g2693(baseClassName, methodName))
+            if (CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.Shared, 0, true) > -1 && _g2669.Copyright_LorriVik_g2136._g2693(baseClassName, methodName))
             {
                 needsOverloads = true;
             }
@@ -1082,21 +1082,21 @@ internal static class MethodHeaderConverter
 
         if (needsOverloads)
         {
-            if (_g1465._g1507(line, _g1962._g2033, 0, true) > -1)
+            if (CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.Overridable, 0, true) > -1)
             {
-                line = _g1465._g1500(line, _g1962._g2033 + ' ', _g1962._g2033 + ' ' + _g1962._g2032 + ' ', false, true);
+                line = CodeText.ReplaceWordOutsideLiterals(line, VBKeywords.Overridable + ' ', VBKeywords.Overridable + ' ' + VBKeywords.Overloads + ' ', false, true);
             }
-            else if (_g1465._g1507(line, _g1962._g2030, 0, true) > -1)
+            else if (CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.NotOverridable, 0, true) > -1)
             {
-                line = _g1465._g1500(line, _g1962._g2030 + ' ', _g1962._g2030 + ' ' + _g1962._g2032 + ' ', false, true);
+                line = CodeText.ReplaceWordOutsideLiterals(line, VBKeywords.NotOverridable + ' ', VBKeywords.NotOverridable + ' ' + VBKeywords.Overloads + ' ', false, true);
             }
-            else if (_g1465._g1507(line, _g1962._g2043, 0, true) > -1)
+            else if (CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.Shared, 0, true) > -1)
             {
-                line = _g1465._g1500(line, _g1962._g2043 + ' ', _g1962._g2032 + ' ' + _g1962._g2043 + ' ', false, true);
+                line = CodeText.ReplaceWordOutsideLiterals(line, VBKeywords.Shared + ' ', VBKeywords.Overloads + ' ' + VBKeywords.Shared + ' ', false, true);
             }
-            else if (_g1465._g1507(line, "Async", 0, true) > -1)
+            else if (CodeText.IndexOfWordOutsideLiterals(line, "Async", 0, true) > -1)
             {
-                line = _g1465._g1500(line, "Async ", _g1962._g2032 + " Async ", false, true);
+                line = CodeText.ReplaceWordOutsideLiterals(line, "Async ", VBKeywords.Overloads + " Async ", false, true);
             }
             else
             {
@@ -1104,33 +1104,33 @@ internal static class MethodHeaderConverter
                 switch (blockType)
                 {
                     case _g2218.SubBlock:
-                        keyword = _g1962.Copyright_LorriVik_g2046;
+                        keyword = VBKeywords.Sub;
                         break;
                     case _g2218.FunctionBlock:
-                        keyword = _g1962._g487;
+                        keyword = VBKeywords.Function;
                         break;
                     case _g2218.PropertyBlock:
-                        keyword = _g1962._g489;
+                        keyword = VBKeywords.Property;
                         break;
                     default:
                         return;
                 }
-                line = _g1465._g1500(line, keyword + ' ', _g1962._g2032 + ' ' + keyword + ' ', false, true);
+                line = CodeText.ReplaceWordOutsideLiterals(line, keyword + ' ', VBKeywords.Overloads + ' ' + keyword + ' ', false, true);
             }
         }
     }
 
     public static bool FindNewModifier(string line, out int modifierIndex)
     {
-        int index = _g1465._g1507(line, _g1962._g767, 0, true);
+        int index = CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.New, 0, true);
         if (index > -1)
         {
             int equalsIndex = line.IndexOf('=');
             if (equalsIndex == -1 || index < equalsIndex)
             {
-                if (!_g1465._g1482(line, line.Length - 1, _g1962._g767, false, true))
+                if (!CodeText.EndsWithAtIndex(line, line.Length - 1, VBKeywords.New, false, true))
                 {
-                    char next = _g1465._g1520(line, index + _g1962._g767.Length);
+                    char next = CodeText.NextNonWhitespaceChar(line, index + VBKeywords.New.Length);
                     if (next != '(' && next != '=')
                     {
                         modifierIndex = index;
@@ -1147,18 +1147,18 @@ internal static class MethodHeaderConverter
     private static void ConvertModifiers(ref string line)
     {
         if (FindNewModifier(line, out int newIndex))
-            line = _g1432._g1437(line, newIndex, _g1962._g767.Length, _g1962._g2042);
+            line = StringUtils.ReplaceRange(line, newIndex, VBKeywords.New.Length, VBKeywords.Shadows);
 
-        line = _g1465._g1500(line, _g738._g792, _g1962._g2033, false, true);
-        line = _g1465._g1500(line, _g738._g779, _g1962._g2030, false, true);
-        line = _g1465._g1500(line, _g738._g772, _g1962._g2034, false, true);
-        line = _g1465._g1500(line, _g738._g739, _g1962._g2024, false, true);
+        line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Virtual, VBKeywords.Overridable, false, true);
+        line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Sealed, VBKeywords.NotOverridable, false, true);
+        line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Override, VBKeywords.Overrides, false, true);
+        line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Abstract, VBKeywords.MustOverride, false, true);
 
-        if (_g1465._g1507(line, _g1962._g2034, 0, true) > -1)
+        if (CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.Overrides, 0, true) > -1)
         {
-            line = _g1465._g1498(line, _g1962._g2034 + ' ' + _g1962._g775, _g1962._g775 + ' ' + _g1962._g2034, false, true);
-            line = _g1465._g1498(line, _g1962._g2034 + ' ' + _g1962._g774, _g1962._g774 + ' ' + _g1962._g2034, false, true);
-            line = _g1465._g1498(line, _g1962._g2034 + ' ' + _g1962._g2010, _g1962._g2010 + ' ' + _g1962._g2034, false, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, VBKeywords.Overrides + ' ' + VBKeywords.Public, VBKeywords.Public + ' ' + VBKeywords.Overrides, false, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, VBKeywords.Overrides + ' ' + VBKeywords.Private, VBKeywords.Private + ' ' + VBKeywords.Overrides, false, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, VBKeywords.Overrides + ' ' + VBKeywords.Friend, VBKeywords.Friend + ' ' + VBKeywords.Overrides, false, true);
         }
     }
 
@@ -1169,13 +1169,13 @@ internal static class MethodHeaderConverter
             int openParen = Copyright_LorriVik_g586._g633(line);
             if (openParen > -1)
             {
-                int closeParen = _g327._g332(line, openParen);
+                int closeParen = Brackets.FindClosingBracket(line, openParen);
                 if (closeParen > -1)
                 {
-                    string parameterText = _g327._g329(line, openParen, closeParen);
+                    string parameterText = Brackets.GetContents(line, openParen, closeParen);
                     if (parameterText.Length > 0)
                     {
-                        List<string> parameters = _g1465.Copyright_LorriVik_g1501(parameterText, ',', false);
+                        List<string> parameters = CodeText.SplitAtTopLevel(parameterText, ',', false);
                         if (parameters.Count == defaults.Count)
                         {
                             bool changed = false;
@@ -1191,7 +1191,7 @@ internal static class MethodHeaderConverter
                                 bool modified = false;
                                 if (defaults[index].Length == 0)
                                 {
-                                    if (_g1432._g1439(parameter, "Optional "))
+                                    if (StringUtils.StartsWithOrdinal(parameter, "Optional "))
                                     {
                                         int equalsIndex = parameter.IndexOf('=');
                                         if (equalsIndex > -1)
@@ -1202,7 +1202,7 @@ internal static class MethodHeaderConverter
                                         }
                                     }
                                 }
-                                else if (!_g1432._g1439(parameter, "Optional "))
+                                else if (!StringUtils.StartsWithOrdinal(parameter, "Optional "))
                                 {
                                     modified = true;
                                     parameter = "Optional " + parameter + " = " + defaults[index];
@@ -1215,7 +1215,7 @@ internal static class MethodHeaderConverter
                             }
 
                             if (changed)
-                                line = _g1432._g1437(line, openParen + 1, closeParen - openParen - 1, result);
+                                line = StringUtils.ReplaceRange(line, openParen + 1, closeParen - openParen - 1, result);
                         }
                     }
                 }

@@ -67,7 +67,7 @@ internal sealed partial class ClassScope : Copyright_LorriVik_g1416 {
                 handlerAssignments.TryAdd(handlerName, [eventReference]);
 
             if (eventReference.IndexOf('.') > -1) {
-                string variableName = _g947.Copyright_LorriVik_g956(eventReference, 0);
+                string variableName = IdentifierHelper.ParseIdentifierAt(eventReference, 0);
 
                 if (eventSourceVariables.Contains(variableName) == false) {
                     eventSourceVariables.Add(variableName);

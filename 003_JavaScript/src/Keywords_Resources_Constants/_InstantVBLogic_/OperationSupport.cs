@@ -12,7 +12,7 @@ public sealed partial class OperationSupport : ObjectSupport
 }
     internal bool IsStaticMethod(string inDottedStaticMethod)
 {
-string dottedGenericBase = StringFunctions.RemoveGenericArguments(inDottedStaticMethod);
+string dottedGenericBase = GenericsHelper.RemoveGenericArguments(inDottedStaticMethod);
 foreach (StaticKeywordSupport instance in CoreKeywordSupport.Instances)
 {
 if (instance.IsStaticMethod(inDottedStaticMethod, dottedGenericBase))
@@ -31,7 +31,7 @@ return false;
 }
     internal bool TryMatchGenericMethod(string inDottedStaticMethod, string inDottedGenericMethod, out string outMatchedName)
 {
-string dottedGenericBase = StringFunctions.RemoveGenericArguments(inDottedGenericMethod);
+string dottedGenericBase = GenericsHelper.RemoveGenericArguments(inDottedGenericMethod);
 foreach (StaticKeywordSupport instance in RootKeywordSupport.Instances)
 {
 if (instance.TryMatchGenericMethod(inDottedStaticMethod, dottedGenericBase, out outMatchedName))
@@ -75,7 +75,7 @@ return false;
 }
     internal bool IsGenericMethod(string inDottedGenericMethod, int inParameterCount)
 {
-string dottedGenericBase = StringFunctions.RemoveGenericArguments(inDottedGenericMethod);
+string dottedGenericBase = GenericsHelper.RemoveGenericArguments(inDottedGenericMethod);
 foreach (StaticKeywordSupport instance in CoreKeywordSupport.Instances)
 {
 if (instance.IsGenericMethod(inDottedGenericMethod, dottedGenericBase, inParameterCount))
@@ -394,7 +394,7 @@ return false;
     internal bool ContainsStaticMemberCall(string inDottedName, string dottedMethodName)
 {
 int dottedIndex = -1;
-while ((dottedIndex = InstantVBHelpers.IndexOf(inDottedName, '.', dottedIndex + 1)) > -1)
+while ((dottedIndex = CodeText.IndexOfOutsideLiterals(inDottedName, '.', dottedIndex + 1)) > -1)
 {
 if (AppCore.ForceQuit)
 {
@@ -405,12 +405,12 @@ if (dottedIndex == inDottedName.Length - 1)
 break;
 }
 int methodStart = dottedIndex + 1;
-string methodName = StringUtilities.ParseIdentifier(inDottedName, methodStart);
+string methodName = IdentifierHelper.ParseIdentifier(inDottedName, methodStart);
 if (methodName.Length == 0)
 {
 continue;
 }
-string typePart = StringFunctions.LTrimSubExpression(inDottedName, dottedIndex, SubExpressionOptions.None);
+string typePart = _g1536.GetOperandBefore(inDottedName, dottedIndex, OperandOptions.None);
 if (typePart.Length == 0)
 {
 continue;
@@ -510,36 +510,36 @@ return false;
     internal void ConvertConstructorCalls(ref string line, List<string> argsFound, int lineStartsNewStatement, StringBuilder lineReuse, StaticOperatorsData staticOperatorsData, MethodBlock methodCollection)
 {
 int dottedIndex = -1;
-while ((dottedIndex = InstantVBHelpers.IndexOf(line, '(', dottedIndex + 1)) > -1)
+while ((dottedIndex = CodeText.IndexOfOutsideLiterals(line, '(', dottedIndex + 1)) > -1)
 {
 if (AppCore.ForceQuit)
 {
 return;
 }
-string methodName = StringUtilities.ParseIdentifierBefore(line, dottedIndex - 1);
+string methodName = IdentifierHelper.ParseIdentifierBefore(line, dottedIndex - 1);
 if (methodName.Length == 0)
 {
 continue;
 }
-int methodNameStart = IdentifierFunctions.GetIdentifierStart(line, methodName, dottedIndex);
-if (InstantVBHelpers.IsWordBefore(line, methodNameStart - 1, "New", true, true))
+int methodNameStart = IdentifierHelper.GetIdentifierStart(line, methodName, dottedIndex);
+if (CodeText.EndsWithAtIndex(line, methodNameStart - 1, "New", true, true))
 {
-if (InstantVBHelpers.IsTextAt(line, dottedIndex, "(Of ", false, true))
+if (CodeText.StartsWithAtIndex(line, dottedIndex, "(Of ", false, true))
 {
-int ofClosingParen = BracketFunctions.GetClosingParen(line, dottedIndex);
+int ofClosingParen = Brackets.FindClosingBracket(line, dottedIndex);
 if (ofClosingParen == -1)
 {
 break;
 }
-if (ofClosingParen >= line.Length - 1 || InstantVBHelpers.CharAt(line, ofClosingParen + 1) != '(')
+if (ofClosingParen >= line.Length - 1 || CodeText.NextNonWhitespaceChar(line, ofClosingParen + 1) != '(')
 {
 continue;
 }
 dottedIndex = line.IndexOf('(', ofClosingParen + 1);
 }
-if (dottedIndex + 1 >= line.Length || InstantVBHelpers.CharAt(line, dottedIndex + 1) != ')')
+if (dottedIndex + 1 >= line.Length || CodeText.NextNonWhitespaceChar(line, dottedIndex + 1) != ')')
 {
-string methodNameLower = StringFunctions.RemoveGenericArguments(methodName);
+string methodNameLower = GenericsHelper.RemoveGenericArguments(methodName);
 bool foundCoreable = false;
 foreach (StaticKeywordSupport instance in CoreKeywordSupport.Instances)
 {
@@ -566,27 +566,27 @@ break;
     internal void ConvertStaticMethodCalls(ref string line, bool lineStartsNewStatement, string instanceType, StringBuilder lineReuse, List<string> argsFound, int lastMatchedUsageType, StaticOperatorsData staticOperatorsData, MethodBlock methodCollection)
 {
 int dottedIndex = -1;
-while ((dottedIndex = InstantVBHelpers.IndexOf(line, '.', dottedIndex + 1)) > -1)
+while ((dottedIndex = CodeText.IndexOfOutsideLiterals(line, '.', dottedIndex + 1)) > -1)
 {
 if (AppCore.ForceQuit)
 {
 return;
 }
 int methodStartIndex = dottedIndex + 1;
-string methodName = StringUtilities.ParseIdentifier(line, methodStartIndex);
+string methodName = IdentifierHelper.ParseIdentifier(line, methodStartIndex);
 if (methodName.Length == 0)
 {
 continue;
 }
 int methodEndIndex = methodStartIndex + methodName.Length;
-if (methodEndIndex == line.Length || InstantVBHelpers.CharAt(line, methodEndIndex) != '(')
+if (methodEndIndex == line.Length || CodeText.NextNonWhitespaceChar(line, methodEndIndex) != '(')
 {
 continue;
 }
 int methodEndParens = line.IndexOf('(', methodEndIndex);
-if (methodEndParens + 1 >= line.Length || InstantVBHelpers.CharAt(line, methodEndParens + 1) != ')')
+if (methodEndParens + 1 >= line.Length || CodeText.NextNonWhitespaceChar(line, methodEndParens + 1) != ')')
 {
-string typePart = StringFunctions.LTrimSubExpression(line, dottedIndex, SubExpressionOptions.None);
+string typePart = _g1536.GetOperandBefore(line, dottedIndex, OperandOptions.None);
 if (typePart.Length == 0)
 {
 continue;
@@ -631,24 +631,24 @@ if (line.IndexOf('.') == -1)
 return;
 }
 int dottedIndex = -1;
-while ((dottedIndex = InstantVBHelpers.IndexOf(line, ".get_", dottedIndex + 1, true)) > -1)
+while ((dottedIndex = CodeText.IndexOfOutsideLiterals(line, ".get_", dottedIndex + 1, true)) > -1)
 {
 if (AppCore.ForceQuit)
 {
 return;
 }
 int methodStartIndex = dottedIndex + 1;
-string methodName = StringUtilities.ParseIdentifier(line, methodStartIndex);
+string methodName = IdentifierHelper.ParseIdentifier(line, methodStartIndex);
 if (methodName.Length == 0)
 {
 continue;
 }
 int methodEndIndex = methodStartIndex + methodName.Length;
-if (methodEndIndex == line.Length || InstantVBHelpers.CharAt(line, methodEndIndex) != '(')
+if (methodEndIndex == line.Length || CodeText.NextNonWhitespaceChar(line, methodEndIndex) != '(')
 {
 continue;
 }
-string typePart = StringFunctions.LTrimSubExpression(line, dottedIndex, SubExpressionOptions.None);
+string typePart = _g1536.GetOperandBefore(line, dottedIndex, OperandOptions.None);
 if (typePart.Length == 0)
 {
 continue;
@@ -679,24 +679,24 @@ break;
 }
 }
 dottedIndex = -1;
-while ((dottedIndex = InstantVBHelpers.IndexOf(line, ".set_", dottedIndex + 1, true)) > -1)
+while ((dottedIndex = CodeText.IndexOfOutsideLiterals(line, ".set_", dottedIndex + 1, true)) > -1)
 {
 if (AppCore.ForceQuit)
 {
 return;
 }
 int methodStartIndex = dottedIndex + 1;
-string methodName = StringUtilities.ParseIdentifier(line, methodStartIndex);
+string methodName = IdentifierHelper.ParseIdentifier(line, methodStartIndex);
 if (methodName.Length == 0)
 {
 continue;
 }
 int methodEndIndex = methodStartIndex + methodName.Length;
-if (methodEndIndex == line.Length || InstantVBHelpers.CharAt(line, methodEndIndex) != '(')
+if (methodEndIndex == line.Length || CodeText.NextNonWhitespaceChar(line, methodEndIndex) != '(')
 {
 continue;
 }
-string typePart = StringFunctions.LTrimSubExpression(line, dottedIndex, SubExpressionOptions.None);
+string typePart = _g1536.GetOperandBefore(line, dottedIndex, OperandOptions.None);
 if (typePart.Length == 0)
 {
 continue;
@@ -730,19 +730,19 @@ break;
     internal void ConvertStaticFieldReferences(ref string line, bool lineStartsNewStatement, List<string> argsFound, int lastMatchedUsageType)
 {
 int dottedIndex = -1;
-while ((dottedIndex = InstantVBHelpers.IndexOf(line, '.', dottedIndex + 1)) > -1)
+while ((dottedIndex = CodeText.IndexOfOutsideLiterals(line, '.', dottedIndex + 1)) > -1)
 {
 if (AppCore.ForceQuit)
 {
 return;
 }
 int methodStartIndex = dottedIndex + 1;
-string methodName = StringUtilities.ParseIdentifier(line, methodStartIndex);
+string methodName = IdentifierHelper.ParseIdentifier(line, methodStartIndex);
 if (methodName.Length == 0)
 {
 continue;
 }
-string typePart = StringFunctions.LTrimSubExpression(line, dottedIndex, SubExpressionOptions.None);
+string typePart = _g1536.GetOperandBefore(line, dottedIndex, OperandOptions.None);
 if (typePart.Length == 0)
 {
 continue;
@@ -776,21 +776,21 @@ break;
     internal void ConvertStaticMemberReferences(ref string line, string lhs, bool lineStartsNewStatement)
 {
 int dottedIndex = line.Length;
-while ((dottedIndex = InstantVBHelpers.LastIndexOf(line, '.', dottedIndex - 1)) > -1)
+while ((dottedIndex = CodeText.LastIndexOfOutsideLiterals(line, '.', dottedIndex - 1)) > -1)
 {
 if (AppCore.ForceQuit)
 {
 return;
 }
 int methodStartIndex = dottedIndex + 1;
-string methodName = StringUtilities.ParseIdentifier(line, methodStartIndex);
+string methodName = IdentifierHelper.ParseIdentifier(line, methodStartIndex);
 if (methodName.Length == 0)
 {
 continue;
 }
 int methodEndIndex = methodStartIndex + methodName.Length;
-bool methodIsInvoked = methodEndIndex < line.Length && InstantVBHelpers.CharAt(line, methodEndIndex) == '(';
-string typePart = StringFunctions.LTrimSubExpression(line, dottedIndex, SubExpressionOptions.None);
+bool methodIsInvoked = methodEndIndex < line.Length && CodeText.NextNonWhitespaceChar(line, methodEndIndex) == '(';
+string typePart = _g1536.GetOperandBefore(line, dottedIndex, OperandOptions.None);
 if (typePart.Length == 0)
 {
 continue;

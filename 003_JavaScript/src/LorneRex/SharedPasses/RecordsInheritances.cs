@@ -7,7 +7,7 @@ public static class SourceInfoAcquisition
     {
         bool timingEnabled = TimingLog.IsEnabled;
         int startTicks = Environment.TickCount;
-        List<string> lines = StringHelper.SplitLines(code);
+        List<string> lines = CodeText.SplitLines(code);
         ConversionScope.Instance.Reset(true, fileName);
 
         bool inInitializeComponent = false;
@@ -46,12 +46,12 @@ public static class SourceInfoAcquisition
                         TimingLog.TraceLine(line, "AcquireSourceInfoPass(" + pass.ToString() + ")", fileName, false);
                     }
                     line = line.TrimEnd(';', ' ');
-                    if (String.IsNullOrWhiteSpace(line) || StringHelper.MatchesAt(line, 0, CommentSupport.DocCommentPrefix, true, true))
+                    if (String.IsNullOrWhiteSpace(line) || CodeText.StartsWithAtIndex(line, 0, Comments.DocCommentPrefix, true, true))
                         continue;
 
                     LineState.Reset();
                     string comment;
-                    CommentSupport.SplitTrailingComment(ref line, out comment);
+                    Comments.SplitTrailingComment(ref line, out comment);
                     CurrentLine.Text = line;
 
                     string trimmed = line.Trim();
@@ -76,21 +76,21 @@ public static class SourceInfoAcquisition
                     }
                     else if (trimmed.StartsWith('#'))
                     {
-                        if (SourceSettings.IsVisualBasic && TextHelper.StartsWith(trimmed, "#If") || !SourceSettings.IsVisualBasic && TextHelper.StartsWith(trimmed, "#if"))
+                        if (SourceSettings.IsVisualBasic && StringUtils.StartsWithOrdinal(trimmed, "#If") || !SourceSettings.IsVisualBasic && StringUtils.StartsWithOrdinal(trimmed, "#if"))
                         {
                             if (CodeHelper.HasAlternativeBranch(lines, index + 1))
                                 conditionalStack.Push(ConversionScope.Instance.Snapshot);
                             else
                                 conditionalStack.Push(null);
                         }
-                        else if (SourceSettings.IsVisualBasic && TextHelper.StartsWith(trimmed, "#Else") || !SourceSettings.IsVisualBasic && (TextHelper.StartsWith(trimmed, "#else") || TextHelper.StartsWith(trimmed, "#elif")))
+                        else if (SourceSettings.IsVisualBasic && StringUtils.StartsWithOrdinal(trimmed, "#Else") || !SourceSettings.IsVisualBasic && (StringUtils.StartsWithOrdinal(trimmed, "#else") || StringUtils.StartsWithOrdinal(trimmed, "#elif")))
                         {
                             if (conditionalStack.Count > 0 && conditionalStack.Peek() != null)
                             {
                                 ConversionScope.RestoreFrom(conditionalStack);
                             }
                         }
-                        else if (SourceSettings.IsVisualBasic && TextHelper.StartsWith(trimmed, "#End If") || !SourceSettings.IsVisualBasic && TextHelper.StartsWith(trimmed, "#endif"))
+                        else if (SourceSettings.IsVisualBasic && StringUtils.StartsWithOrdinal(trimmed, "#End If") || !SourceSettings.IsVisualBasic && StringUtils.StartsWithOrdinal(trimmed, "#endif"))
                         {
                             if (conditionalStack.Count > 0)
                             {
@@ -168,7 +168,7 @@ public static class SourceInfoAcquisition
                         {
                             bool hadAttributes;
                             LinePreprocessor.StripEnumAttributes(ref line, out hadAttributes);
-                            List<string> enumMembers = StringHelper.SplitOutside(line.TrimEnd(',', ' '), ',', false);
+                            List<string> enumMembers = CodeText.SplitAtTopLevel(line.TrimEnd(',', ' '), ',', false);
                             for (int memberIndex = 0; memberIndex < enumMembers.Count; memberIndex++)
                             {
                                 string member = enumMembers[memberIndex].Trim();
@@ -285,7 +285,7 @@ public static class SourceInfoAcquisition
                     {
                         category = LineCategory.EventDeclaration;
                     }
-                    else if (isSingleLine && TextHelper.Contains(line, "=>"))
+                    else if (isSingleLine && StringUtils.Contains(line, "=>"))
                     {
                         if (DeclarationParser.IsEventMember(line))
                             category = LineCategory.EventDeclaration;
@@ -305,7 +305,7 @@ public static class SourceInfoAcquisition
                         isReadonlyProperty = category == LineCategory.PropertyMethodHeader && !DeclarationParser.IsBodiless(line) && !inInterface && DeclarationParser.IsReadonlyMember(line);
                         if (isReadonlyProperty)
                         {
-                            line = StringHelper.ReplaceWord(line, "readonly ", "", false, true);
+                            line = CodeText.ReplaceWordOutsideLiterals(line, "readonly ", "", false, true);
                         }
                     }
 
@@ -333,7 +333,7 @@ public static class SourceInfoAcquisition
                             methodBraceDepth = 0;
                             if (pass == SourceInfoPassKind.Members)
                             {
-                                if (StringHelper.IndexOfWord(line, Keywords.Static, 0, true) <= -1)
+                                if (CodeText.IndexOfWordOutsideLiterals(line, CSharpKeywords.Static, 0, true) <= -1)
                                 {
                                     SymbolTable.Instance.AddConstructor(line);
                                 }
@@ -352,7 +352,7 @@ public static class SourceInfoAcquisition
                                 if (pass == SourceInfoPassKind.Members)
                                 {
                                     TypeSymbol operatorOwner = SymbolTable.Instance.CurrentType;
-                                    if (operatorOwner != null && StringHelper.IndexOfWord(line, Keywords.Operator + " ==", 0, true) > -1)
+                                    if (operatorOwner != null && CodeText.IndexOfWordOutsideLiterals(line, CSharpKeywords.Operator + " ==", 0, true) > -1)
                                     {
                                         operatorOwner.MarkEqualityOperator();
                                     }
@@ -373,7 +373,7 @@ public static class SourceInfoAcquisition
                                     ConversionScope.Instance.BeginMember(line);
                                     if (DeclarationParser.ShouldSkipMethod(line, isSingleLine))
                                         { ConversionScope.Instance.EndMember(); break; }
-                                    if (StringHelper.MatchesAt(line, 0, '~', true))
+                                    if (CodeText.StartsWithAtIndex(line, 0, '~', true))
                                     {
                                         inMethodBody = true;
                                         ConversionScope.Instance.EndMember(); break;
@@ -381,7 +381,7 @@ public static class SourceInfoAcquisition
                                 }
                                 else if (category == LineCategory.APIDeclaration)
                                 {
-                                    line = StringHelper.ReplaceWord(line, Keywords.Extern + " ", "", false, true);
+                                    line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Extern + " ", "", false, true);
                                 }
 
                                 if (DeclarationParser.IsUnsupportedMember(line) || DeclarationParser.IsLocalFunction(line))
@@ -389,7 +389,7 @@ public static class SourceInfoAcquisition
                                     if (isSingleLine)
                                         BlockHelper.SkipBlock(ref line, lines, index);
                                     else
-                                        line = CommentSupport.StripBlock(line);
+                                        line = Comments.StripBlock(line);
                                 }
                                 else
                                 {
@@ -410,11 +410,11 @@ public static class SourceInfoAcquisition
                                                 if (DeclarationParser.IsIndexer(line))
                                                 {
                                                     int closingBracket = line.LastIndexOf(']');
-                                                    if (closingBracket > -1 && BracketHelper.FindOpening(line, closingBracket) > -1)
+                                                    if (closingBracket > -1 && Brackets.FindOpeningBracket(line, closingBracket) > -1)
                                                     {
                                                         if (SourceSettings.IsJava || SourceSettings.IsCpp)
                                                         {
-                                                            if (memberName == Keywords.This)
+                                                            if (memberName == CSharpKeywords.This)
                                                                 memberName = "Item";
                                                         }
                                                         int minParameters, maxParameters;
@@ -426,7 +426,7 @@ public static class SourceInfoAcquisition
                                             }
                                         }
 
-                                        if (StringHelper.IndexOfWord(line, Keywords.Static, 0, true) > -1)
+                                        if (CodeText.IndexOfWordOutsideLiterals(line, CSharpKeywords.Static, 0, true) > -1)
                                         {
                                             TypeSymbol memberOwner = SymbolTable.Instance.CurrentType;
                                             if (memberOwner != null)
@@ -448,7 +448,7 @@ public static class SourceInfoAcquisition
                                     else if (pass == SourceInfoPassKind.Members)
                                     {
                                         SymbolTable.Instance.ProcessMember(line, category, lines, index, interfaceName, inInterface, isBodiless, isReadonlyProperty, ConversionScope.Instance.MethodTypeParameters);
-                                        if (!isBodiless && !inInterface && category == LineCategory.StandardMethodHeader && TextHelper.Contains(trimmed, "void InitializeComponent()"))
+                                        if (!isBodiless && !inInterface && category == LineCategory.StandardMethodHeader && StringUtils.Contains(trimmed, "void InitializeComponent()"))
                                         {
                                             inInitializeComponent = true;
                                         }
@@ -488,7 +488,7 @@ public static class SourceInfoAcquisition
 
                                     if (baseName.Length > 0)
                                     {
-                                        int baseArity = GenericsHelper.CountArguments(baseTypeArguments);
+                                        int baseArity = GenericsHelper.CountTypeArguments(baseTypeArguments);
                                         ConversionScope.Instance.SetBaseTypeArity(baseName, baseArity);
                                         string qualifiedBaseName = CodeHelper.QualifyTypeName(baseName);
                                         if (pass == SourceInfoPassKind.UserBaseClassMembers)
@@ -526,8 +526,8 @@ public static class SourceInfoAcquisition
                                     if (pass == SourceInfoPassKind.Types)
                                     {
                                         TypeSymbol classType = SymbolTable.Instance.CurrentType;
-                                        bool isPartial = StringHelper.IndexOfWord(line, "partial ", 0, true) > -1;
-                                        bool isStatic = StringHelper.IndexOfWord(line, Keywords.Static + " ", 0, true) > -1;
+                                        bool isPartial = CodeText.IndexOfWordOutsideLiterals(line, "partial ", 0, true) > -1;
+                                        bool isStatic = CodeText.IndexOfWordOutsideLiterals(line, CSharpKeywords.Static + " ", 0, true) > -1;
                                         string access = DeclarationParser.GetAccessModifier(line);
                                         bool hasPartner;
                                         string partnerBase = "";
@@ -579,11 +579,11 @@ public static class SourceInfoAcquisition
                                             }
                                         }
                                     }
-                                    else if (pass == SourceInfoPassKind.Members && !(StringHelper.IndexOfWord(line, Keywords.Static, 0, true) > -1))
+                                    else if (pass == SourceInfoPassKind.Members && !(CodeText.IndexOfWordOutsideLiterals(line, CSharpKeywords.Static, 0, true) > -1))
                                     {
-                                        SymbolTable.Instance.AddMember(MemberNames.Me, true, className, className, false, false, "", "", false, false);
+                                        SymbolTable.Instance.AddMember(VBKeywords.Me, true, className, className, false, false, "", "", false, false);
                                         if (baseName.Length > 0)
-                                            SymbolTable.Instance.AddMember(MemberNames.MyBase, true, className, baseName, false, false, "", "", false, false);
+                                            SymbolTable.Instance.AddMember(VBKeywords.MyBase, true, className, baseName, false, false, "", "", false, false);
                                     }
                                 }
                             }
@@ -612,8 +612,8 @@ public static class SourceInfoAcquisition
                                         TypeSymbol structType = SymbolTable.Instance.FindType(fullStructName, arity);
                                         if (structType == null)
                                         {
-                                            bool isPartial = StringHelper.IndexOfWord(line, "partial ", 0, true) > -1;
-                                            bool isStatic = StringHelper.IndexOfWord(line, Keywords.Static + " ", 0, true) > -1;
+                                            bool isPartial = CodeText.IndexOfWordOutsideLiterals(line, "partial ", 0, true) > -1;
+                                            bool isStatic = CodeText.IndexOfWordOutsideLiterals(line, CSharpKeywords.Static + " ", 0, true) > -1;
                                             structType = new TypeSymbol(structName, fullStructName, TypeCategory.DotNetStructType, isPartial, DeclarationParser.GetAccessModifier(line), isStatic, DeclarationParser.GetTypeModifiers(line));
                                             SymbolTable.Instance.AddType(structName, structType);
                                         }
@@ -630,7 +630,7 @@ public static class SourceInfoAcquisition
                                         ConversionScope.Instance.AddInterfaces(interfaceNames);
                                     if (pass == SourceInfoPassKind.Members)
                                     {
-                                        SymbolTable.Instance.AddMember(MemberNames.Me, false, structName, structName, false, false, "", "", false, false);
+                                        SymbolTable.Instance.AddMember(VBKeywords.Me, false, structName, structName, false, false, "", "", false, false);
                                     }
                                     else if (pass == SourceInfoPassKind.BaseClasses)
                                     {
@@ -717,7 +717,7 @@ public static class SourceInfoAcquisition
                             if (isSingleLine)
                                 BlockHelper.SkipBlock(ref line, lines, index);
                             else
-                                line = CommentSupport.StripBlock(line);
+                                line = Comments.StripBlock(line);
                             break;
                         case LineCategory.EnumHeader:
                             {
@@ -760,7 +760,7 @@ public static class SourceInfoAcquisition
                                     if (eventHandlerType.Length > 0)
                                     {
                                         string access = DeclarationParser.GetAccessModifier(line);
-                                        SymbolTable.Instance.AddEvent(line, eventName, eventHandlerType, access, StringHelper.IndexOfWord(line, Keywords.Static, 0, true) > -1, DeclarationParser.IsExplicitImplementation(line), category == LineCategory.CustomEventHeader);
+                                        SymbolTable.Instance.AddEvent(line, eventName, eventHandlerType, access, CodeText.IndexOfWordOutsideLiterals(line, CSharpKeywords.Static, 0, true) > -1, DeclarationParser.IsExplicitImplementation(line), category == LineCategory.CustomEventHeader);
                                     }
                                 }
                             }
@@ -818,7 +818,7 @@ public static class SourceInfoAcquisition
 
     public static bool IsStatementsOnly(string code)
     {
-        List<string> lines = StringHelper.SplitLines(code);
+        List<string> lines = CodeText.SplitLines(code);
         for (int index = 0; index < lines.Count; index++)
         {
             string line = lines[index].Trim();
@@ -828,38 +828,38 @@ public static class SourceInfoAcquisition
                 {
                     if (SourceSettings.IsVisualBasic)
                     {
-                        if (TextHelper.StartsWith(line, "#Const"))
+                        if (StringUtils.StartsWithOrdinal(line, "#Const"))
                             return false;
                     }
-                    else if (TextHelper.StartsWith(line, "#define"))
+                    else if (StringUtils.StartsWithOrdinal(line, "#define"))
                         return false;
                 }
                 else if (line[0] == '[')
                 {
                     return false;
                 }
-                else if (!TextHelper.StartsWith(line, CommentSupport.LineCommentPrefix))
+                else if (!StringUtils.StartsWithOrdinal(line, Comments.CSharpCommentToken))
                 {
                     if (DeclarationParser.IsTypeDeclaration(line))
                         return false;
                     else if (DeclarationParser.IsLocalDeclaration(line))
                         return true;
-                    else if (TextHelper.StartsWith(line, "var "))
+                    else if (StringUtils.StartsWithOrdinal(line, "var "))
                         return true;
                     else
                     {
                         string comment;
-                        CommentSupport.SplitTrailingComment(ref line, out comment);
+                        Comments.SplitTrailingComment(ref line, out comment);
                         LineCategory category;
                         bool categorizeFlag;
                         category = DeclarationParser.Categorize(line, BlockHelper.IsSingleLine(line, lines, index), "", false, out categorizeFlag);
                         if (category == LineCategory.FieldDeclaration)
                         {
-                            if (StringHelper.IndexOfWord(line, Keywords.Static, 0, true) > -1)
+                            if (CodeText.IndexOfWordOutsideLiterals(line, CSharpKeywords.Static, 0, true) > -1)
                                 return false;
-                            else if (StringHelper.IndexOfWord(line, Keywords.Readonly, 0, true) > -1 && StringHelper.IndexOfWord(line, Keywords.Private + " " + Keywords.Readonly, 0, true) == -1)
+                            else if (CodeText.IndexOfWordOutsideLiterals(line, CSharpKeywords.Readonly, 0, true) > -1 && CodeText.IndexOfWordOutsideLiterals(line, CSharpKeywords.Private + " " + CSharpKeywords.Readonly, 0, true) == -1)
                                 return false;
-                            else if (StringHelper.IndexOfWord(line, "volatile", 0, true) > -1)
+                            else if (CodeText.IndexOfWordOutsideLiterals(line, "volatile", 0, true) > -1)
                                 return false;
                         }
                         else if (category != LineCategory.None)
@@ -882,16 +882,16 @@ public static class SourceInfoAcquisition
             string propertyName = DeclarationParser.GetPropertyName(line);
 
             string typeName, typeArguments, arraySuffix;
-            CodeHelper.SplitTypeName(DeclarationParser.GetReturnType(line), out typeName, out typeArguments, out arraySuffix);
+            _g1536.SplitTypeName(DeclarationParser.GetReturnType(line), out typeName, out typeArguments, out arraySuffix);
 
             bool isStatic;
-            if (StringHelper.IndexOfWord(line, "static", 0, true) > -1)
+            if (CodeText.IndexOfWordOutsideLiterals(line, "static", 0, true) > -1)
                 isStatic = true;
             else
                 isStatic = false;
 
             string convertedTypeName = TypeNameConverter.Convert(typeName);
-            string convertedTypeArguments = GenericsHelper.ConvertArguments(typeArguments);
+            string convertedTypeArguments = GenericsHelper.ConvertGenericArguments(typeArguments);
 
             SymbolTable.Instance.AddMember(propertyName, true, ConversionScope.Instance.GetCurrentTypeName(), convertedTypeName, false, isStatic, convertedTypeArguments, arraySuffix, false, false);
         }

@@ -20,7 +20,7 @@ internal sealed partial class _g2323
             LineInfo.OriginalLine = Line;
         }
         if (!ConvertIndividualLine || proc)
-            TextUtil.CurrentIndent = TextUtil.Indent(Line);
+            CodeText.CurrentIndent = CodeText.GetLeadingWhitespace(Line);
 
         string trailingComment = "";
         bool isUnchecked = false;
@@ -41,28 +41,28 @@ internal sealed partial class _g2323
 
         try
         {
-            if (!TextUtil.StartsWith(Line, 0, "Dim ", true, true))
+            if (!CodeText.StartsWithAtIndex(Line, 0, "Dim ", true, true))
             {
                 LineRewriter.Prepare(ref Line);
                 if (!LineInfo.IsSnippet && Options.Current.IndentFileScopedNamespace && Namespaces.Instance.FileScopedNamespace.Length > 0)
                 {
                     if (closingFileScopedNamespace)
                     {
-                        if (Types.Instance.CurrentNamespace == Namespaces.Instance.FileScopedNamespace && Ordinal.StartsWith(Line, Formatting.IndentUnit))
-                            Line = Line.Substring(Formatting.IndentUnit.Length);
+                        if (Types.Instance.CurrentNamespace == Namespaces.Instance.FileScopedNamespace && StringUtils.StartsWithOrdinal(Line, Formatting.IndentString))
+                            Line = Line.Substring(Formatting.IndentString.Length);
                     }
-                    else if (Line.Length > 0 && inFileScopedNamespace && !TextUtil.StartsWith(Line, 0, "namespace ", true, true))
+                    else if (Line.Length > 0 && inFileScopedNamespace && !CodeText.StartsWithAtIndex(Line, 0, "namespace ", true, true))
                     {
-                        Line = Formatting.IndentUnit + Line;
+                        Line = Formatting.IndentString + Line;
                     }
                 }
                 pendingLines.Clear();
-                if (!TextUtil.StartsWith(Line, 0, Comments.Marker, true, true))
+                if (!CodeText.StartsWithAtIndex(Line, 0, Comments.VBCommentToken, true, true))
                 {
-                    if (Line.IndexOf('#') > -1 && TextUtil.StartsWith(Line, 0, '#', true))
+                    if (Line.IndexOf('#') > -1 && CodeText.StartsWithAtIndex(Line, 0, '#', true))
                     {
                         converter.HandleDirective(Line);
-                        if (TextUtil.StartsWith(Line, 0, "#Region", true, true) || TextUtil.StartsWith(Line, 0, "#End Region", true, true))
+                        if (CodeText.StartsWithAtIndex(Line, 0, "#Region", true, true) || CodeText.StartsWithAtIndex(Line, 0, "#End Region", true, true))
                         {
                             //regions are not allowed inside method bodies
                             if (inMethodBody)
@@ -73,18 +73,18 @@ internal sealed partial class _g2323
                     }
                     else if (!string.IsNullOrWhiteSpace(Line))
                     {
-                        if (Line.IndexOf('(') > -1 && Ordinal.StartsWith(Ordinal.RemoveWhitespace(Line), "fixed("))
+                        if (Line.IndexOf('(') > -1 && StringUtils.StartsWithOrdinal(StringUtils.RemoveWhitespace(Line), "fixed("))
                         {
                             inMethodBody = true;
-                            blocks.Push(new Block(BlockType.FixedBlock, TextUtil.Indent(Line), null));
+                            blocks.Push(new Block(BlockType.FixedBlock, CodeText.GetLeadingWhitespace(Line), null));
                             Issues.Add(IssueType.FixedBlock);
                             Line = Comments.CommentOut(Line);
                         }
-                        else if (TextUtil.StartsWith(Line, 0, "extern alias", true, true))
+                        else if (CodeText.StartsWithAtIndex(Line, 0, "extern alias", true, true))
                             Issues.Add(IssueType.ExternAlias);
                         else
                         {
-                            Comments.ExtractTrailing(ref Line, out trailingComment);
+                            Comments.SplitTrailingComment(ref Line, out trailingComment);
                             LineFlags.Reset();
                             if (Options.Current.KeepOriginalLines)
                                 Options.Current.RecordOriginal(Line, Lines, LineNumber, ref originalLineNumber);
@@ -101,16 +101,16 @@ internal sealed partial class _g2323
                             {
                                 //the laid-out lines take the place of the line and are converted one by one; its comments go on a line before them
                                 Lines.RemoveAt(LineNumber);
-                                Lines.InsertRange(LineNumber, TextUtil.SplitLines(Line));
+                                Lines.InsertRange(LineNumber, CodeText.SplitLines(Line));
                                 string comments = (string.Join(" ", protectedComments) + trailingComment).Trim();
                                 if (comments.Length > 0)
-                                    Lines.Insert(LineNumber, TextUtil.Indent(Line) + Comments.LineCommentMarker + " " + comments);
+                                    Lines.Insert(LineNumber, CodeText.GetLeadingWhitespace(Line) + Comments.CSharpCommentToken + " " + comments);
                                 LineNumber = LineNumber - 1;
                                 return;
                             }
 
                             bool attributeLineDone = false;
-                            if (Line.IndexOf('[') > -1 && TextUtil.StartsWith(Line, 0, '[', true))
+                            if (Line.IndexOf('[') > -1 && CodeText.StartsWithAtIndex(Line, 0, '[', true))
                             {
                                 LineInfo.CurrentLine = Line;
                                 _g2360(ref Line, Lines, LineNumber, out hasAttributes, out attributes, out returnAttributes, out attributeLineDone, out originalAttributes);
@@ -162,9 +162,9 @@ internal sealed partial class _g2323
                                                      !StatementTypes.IsBodyless(Line))
                                             {
                                                 BlockLines.CommentOutBlock(ref Line, Lines, LineNumber);
-                                                if (TextUtil.IndexOfWord(Line, CSharpKeywords.Static, 0, true) > -1)
+                                                if (CodeText.IndexOfWordOutsideLiterals(Line, CSharpKeywords.Static, 0, true) > -1)
                                                     Issues.Add(IssueType.StaticInterfaceMethod);
-                                                else if (TextUtil.IndexOfWord(Line, CSharpKeywords.Private, 0, true) > -1)
+                                                else if (CodeText.IndexOfWordOutsideLiterals(Line, CSharpKeywords.Private, 0, true) > -1)
                                                     Issues.Add(IssueType.NoEquivalentToInterfacePrivateMethods);
                                                 else
                                                     Issues.Add(IssueType.NoEquivalentToInterfaceDefaultMethods);
@@ -192,7 +192,7 @@ internal sealed partial class _g2323
                                                 }
                                                 else
                                                 {
-                                                    Types.Instance.SetNextLine(TextUtil.NextLine(Lines, LineNumber));
+                                                    Types.Instance.SetNextLine(CodeText.NextLine(Lines, LineNumber));
                                                     bool skipMember;
                                                     LineConversions.CheckInterfaceMember(ref Line, out skipMember);
                                                     if (skipMember)
@@ -250,7 +250,7 @@ internal sealed partial class _g2323
                                                 case StatementType.APIDeclaration:
                                                     if (StatementTypes.IsUnconvertible(Line))
                                                     {
-                                                        Line = Comments.CommentOut(TextUtil.Indent(Line) + originalAttributes + " " + Line.TrimStart() + ";");
+                                                        Line = Comments.CommentOut(CodeText.GetLeadingWhitespace(Line) + originalAttributes + " " + Line.TrimStart() + ";");
                                                         hasAttributes = false;
                                                         attributes = "";
                                                         done = true;
@@ -274,7 +274,7 @@ internal sealed partial class _g2323
                                                     done = true;
                                                     break;
                                                 case StatementType.ConstructorMethodHeader:
-                                                    int partialIndex = TextUtil.IndexOfWord(Line, "partial ", 0, true);
+                                                    int partialIndex = CodeText.IndexOfWordOutsideLiterals(Line, "partial ", 0, true);
                                                     if (partialIndex > -1 && Line.LastIndexOf('(', partialIndex) == -1)
                                                     {
                                                         Line = Line.Remove(partialIndex, "partial ".Length);
@@ -345,7 +345,7 @@ internal sealed partial class _g2323
                                                     }
                                                     if (statementType == StatementType.StandardMethodHeader && StatementTypes.IsPartialMember(Line, isFollowedByBlock))
                                                     {
-                                                        if (TextUtil.IndexOfWord(Line, "get;", 0, true) > -1 || TextUtil.IndexOfWord(Line, "set;", 0, true) > -1)
+                                                        if (CodeText.IndexOfWordOutsideLiterals(Line, "get;", 0, true) > -1 || CodeText.IndexOfWordOutsideLiterals(Line, "set;", 0, true) > -1)
                                                         {
                                                             Issues.Add(IssueType.PartialProperty);
                                                             Line = Comments.CommentOut(Line);
@@ -429,7 +429,7 @@ internal sealed partial class _g2323
                                                     inEnum = true;
                                                     _g2338 = DeclarationParser.GetEnumName(Line);
                                                     Enums.ConvertHeader(ref Line);
-                                                    blocks.Push(new Block(BlockType.EnumBlock, TextUtil.Indent(Line), null));
+                                                    blocks.Push(new Block(BlockType.EnumBlock, CodeText.GetLeadingWhitespace(Line), null));
                                                     break;
                                                 case StatementType.EventDeclaration:
                                                     if (StatementTypes.IsPartialEvent(Line, isFollowedByBlock))
@@ -454,13 +454,13 @@ internal sealed partial class _g2323
                                                     if (hasAttributes && attributes.Contains("NonSerialized"))
                                                     {
                                                         Issues.AddTo(block, IssueType.NonSerializedAttributeOnEvents);
-                                                        block.Append("\r\n" + Comments.CommentOut(TextUtil.Indent(Line) + originalAttributes));
+                                                        block.Append("\r\n" + Comments.CommentOut(CodeText.GetLeadingWhitespace(Line) + originalAttributes));
                                                         hasAttributes = false;
                                                         attributes = "";
                                                     }
                                                     break;
                                                 case StatementType.CustomEventHeader:
-                                                    int partialIndex1 = TextUtil.IndexOfWord(Line, "partial ", 0, true);
+                                                    int partialIndex1 = CodeText.IndexOfWordOutsideLiterals(Line, "partial ", 0, true);
                                                     if (partialIndex1 > -1 && Line.LastIndexOf('(', partialIndex1) == -1)
                                                     {
                                                         Line = Line.Remove(partialIndex1, "partial ".Length);
@@ -476,7 +476,7 @@ internal sealed partial class _g2323
                                                     accessorCount = 0;
                                                     caseCount = 0;
                                                     _g2404(ref Line, false, true, Lines, LineNumber);
-                                                    blocks.Push(new Block(BlockType.CustomEventBlock, TextUtil.Indent(Line), null));
+                                                    blocks.Push(new Block(BlockType.CustomEventBlock, CodeText.GetLeadingWhitespace(Line), null));
                                                     break;
                                                 case StatementType.FieldDeclaration:
                                                     if (StatementTypes.IsUnconvertible(Line))
@@ -485,7 +485,7 @@ internal sealed partial class _g2323
                                                         done = true;
                                                         break;
                                                     }
-                                                    if (TextUtil.IndexOfWord(Line, "fixed", 0, true) > -1 && Line.TrimEnd(';', ' ').EndsWith(']'))
+                                                    if (CodeText.IndexOfWordOutsideLiterals(Line, "fixed", 0, true) > -1 && Line.TrimEnd(';', ' ').EndsWith(']'))
                                                     {
                                                         Issues.Add(IssueType.FixedSizeBuffers);
                                                         Line = Comments.CommentOut(Line);
@@ -524,7 +524,7 @@ internal sealed partial class _g2323
                                         if (statementType == StatementType.None)
                                         {
                                             LineConversions.PrepareStatement(ref Line);
-                                            if (TextUtil.IndexOfWord(Line, "@with {", 0, true) > -1 || TextUtil.IndexOfWord(Line, "@with{", 0, true) > -1)
+                                            if (CodeText.IndexOfWordOutsideLiterals(Line, "@with {", 0, true) > -1 || CodeText.IndexOfWordOutsideLiterals(Line, "@with{", 0, true) > -1)
                                             {
                                                 Issues.Add(IssueType.WithExpressions);
                                                 Line = Line.Replace("@with", "with");
@@ -559,28 +559,28 @@ internal sealed partial class _g2323
                                             else if (ControlFlow.IsIf(Line))
                                             {
                                                 BlockLines.RemoveOpeningBrace(Lines, LineNumber);
-                                                Line = TextUtil.ReplaceToken(Line, CSharpKeywords.If + " (", VbKeywords.If + " ", false, true);
-                                                Line = TextUtil.ReplaceToken(Line, CSharpKeywords.If + "(", VbKeywords.If + " ", false, true);
+                                                Line = CodeText.ReplaceWordOutsideLiterals(Line, CSharpKeywords.If + " (", VBKeywords.If + " ", false, true);
+                                                Line = CodeText.ReplaceWordOutsideLiterals(Line, CSharpKeywords.If + "(", VBKeywords.If + " ", false, true);
                                                 Line = Line.Remove(Line.Length - 1, 1);
-                                                Line = Line + " " + VbKeywords.Then;
+                                                Line = Line + " " + VBKeywords.Then;
                                                 int previousLine = CodeLines.PreviousCodeLine(Lines, LineNumber - 1);
-                                                if (previousLine > -1 && TextUtil.StartsWith(Lines[previousLine], 0, "#Else", true, true))
-                                                    blocks.Push(new Block(BlockType.IfBlock, TextUtil.Indent(Line), null));
+                                                if (previousLine > -1 && CodeText.StartsWithAtIndex(Lines[previousLine], 0, "#Else", true, true))
+                                                    blocks.Push(new Block(BlockType.IfBlock, CodeText.GetLeadingWhitespace(Line), null));
                                                 else
-                                                    blocks.Push(new Block(BlockType.IfBlock, TextUtil.Indent(Line), converter));
+                                                    blocks.Push(new Block(BlockType.IfBlock, CodeText.GetLeadingWhitespace(Line), converter));
                                             }
                                             else if (ControlFlow.IsElseIf(Line))
                                             {
                                                 BlockLines.RemoveOpeningBrace(Lines, LineNumber);
-                                                Line = TextUtil.ReplaceToken(Line, CSharpKeywords.ElseIf + " (", VbKeywords.ElseIf + " ", false, true);
-                                                Line = TextUtil.ReplaceToken(Line, CSharpKeywords.ElseIf + "(", VbKeywords.ElseIf + " ", false, true);
+                                                Line = CodeText.ReplaceWordOutsideLiterals(Line, CSharpKeywords.ElseIf + " (", VBKeywords.ElseIf + " ", false, true);
+                                                Line = CodeText.ReplaceWordOutsideLiterals(Line, CSharpKeywords.ElseIf + "(", VBKeywords.ElseIf + " ", false, true);
                                                 Line = Line.Remove(Line.Length - 1, 1);
-                                                Line = Line + " " + VbKeywords.Then;
+                                                Line = Line + " " + VBKeywords.Then;
                                                 int previousLine = CodeLines.PreviousCodeLine(Lines, LineNumber - 1);
-                                                if (previousLine > -1 && TextUtil.StartsWith(Lines[previousLine], 0, "#If ", true, true))
-                                                    blocks.Push(new Block(BlockType.ElseIfBlock, TextUtil.Indent(Line), null));
+                                                if (previousLine > -1 && CodeText.StartsWithAtIndex(Lines[previousLine], 0, "#If ", true, true))
+                                                    blocks.Push(new Block(BlockType.ElseIfBlock, CodeText.GetLeadingWhitespace(Line), null));
                                                 else
-                                                    blocks.Push(new Block(BlockType.ElseIfBlock, TextUtil.Indent(Line), converter));
+                                                    blocks.Push(new Block(BlockType.ElseIfBlock, CodeText.GetLeadingWhitespace(Line), converter));
                                             }
                                             else if (ControlFlow.IsFor(Line))
                                             {
@@ -594,17 +594,17 @@ internal sealed partial class _g2323
                                                 {
                                                     if (isAwaitForEach)
                                                     {
-                                                        Line = TextUtil.ReplaceWord(Line, "await ", "", false, true);
+                                                        Line = CodeText.ReplaceWordOutsideLiterals(Line, "await ", "", false, true);
                                                         Issues.Add(IssueType.NoEquivalentToAwaitForEach);
                                                     }
                                                     BlockLines.RemoveOpeningBrace(Lines, LineNumber);
                                                     string loopVariable, loopType;
                                                     Loops.ConvertForEach(ref Line, blocks.Count, scopeVariables, iteratorName.Length > 0, out loopVariable, out loopType);
-                                                    Block forEachBlock = new Block(BlockType.ForEachBlock, TextUtil.Indent(Line), null);
+                                                    Block forEachBlock = new Block(BlockType.ForEachBlock, CodeText.GetLeadingWhitespace(Line), null);
                                                     forEachBlock.SetForEachEnd(loopType, loopVariable);
                                                     blocks.Push(forEachBlock);
                                                     if (isAwaitForEach)
-                                                        Line = TextUtil.Indent(Line) + "await " + Line.TrimStart();
+                                                        Line = CodeText.GetLeadingWhitespace(Line) + "await " + Line.TrimStart();
                                                 }
                                                 else
                                                 {
@@ -615,15 +615,15 @@ internal sealed partial class _g2323
                                                         {
                                                             if (endsWithSemicolon)
                                                             {
-                                                                Lines.Insert(LineNumber + 1, TextUtil.Indent(Line) + Formatting.IndentUnit + ";");
+                                                                Lines.Insert(LineNumber + 1, CodeText.GetLeadingWhitespace(Line) + Formatting.IndentString + ";");
                                                                 endsWithSemicolon = false;
                                                             }
                                                             BlockLines.RemoveOpeningBrace(Lines, LineNumber);
-                                                            string whileStart = VbKeywords.While + " ";
-                                                            Line = TextUtil.ReplaceToken(Line, CSharpKeywords.While + " (", whileStart, false, true);
-                                                            Line = TextUtil.ReplaceToken(Line, CSharpKeywords.While + "(", whileStart, false, true);
+                                                            string whileStart = VBKeywords.DoWhile + " ";
+                                                            Line = CodeText.ReplaceWordOutsideLiterals(Line, CSharpKeywords.While + " (", whileStart, false, true);
+                                                            Line = CodeText.ReplaceWordOutsideLiterals(Line, CSharpKeywords.While + "(", whileStart, false, true);
                                                             Line = Line.Remove(Line.Length - 1, 1);
-                                                            Block whileBlock = new Block(BlockType.WhileBlock, TextUtil.Indent(Line), null);
+                                                            Block whileBlock = new Block(BlockType.WhileBlock, CodeText.GetLeadingWhitespace(Line), null);
                                                             blocks.Push(whileBlock);
                                                         }
                                                         else if (isDoWhileEnd && blocks.Count > 0)
@@ -632,43 +632,43 @@ internal sealed partial class _g2323
                                                             if (currentBlock.BlockType == BlockType.DoWhileBlock)
                                                             {
                                                                 closedDoWhile = true;
-                                                                Loops.ConvertDoWhileEnd(ref Line, Ordinal.StartsWith(Ordinal.RemoveWhitespace(Line.TrimStart()), "}while"), currentBlock.Indent, block);
+                                                                Loops.ConvertDoWhileEnd(ref Line, StringUtils.StartsWithOrdinal(StringUtils.RemoveWhitespace(Line.TrimStart()), "}while"), currentBlock.Indent, block);
                                                             }
                                                         }
                                                     }
-                                                    else if (TextUtil.StartsWith(Line, 0, VbKeywords.Return, true, true))
+                                                    else if (CodeText.StartsWithAtIndex(Line, 0, VBKeywords.Return, true, true))
                                                     {
                                                         if (returnConverter != null)
                                                         {
-                                                            int returnIndex = Ordinal.IndexOf(Line, VbKeywords.Return);
+                                                            int returnIndex = StringUtils.IndexOfOrdinal(Line, VBKeywords.Return);
                                                             if (returnIndex > -1)
                                                             {
-                                                                string returnValue = Line.Substring(returnIndex + VbKeywords.Return.Length).TrimStart().TrimEnd(';', ' ');
+                                                                string returnValue = Line.Substring(returnIndex + VBKeywords.Return.Length).TrimStart().TrimEnd(';', ' ');
                                                                 if (returnConverter.TryConvertValue(ref returnValue))
-                                                                    Line = TextUtil.Indent(Line) + VbKeywords.Return + " " + returnValue;
+                                                                    Line = CodeText.GetLeadingWhitespace(Line) + VBKeywords.Return + " " + returnValue;
                                                             }
                                                         }
                                                     }
-                                                    else if (TextUtil.StartsWith(Line, 0, CSharpKeywords.Catch, true, true))
+                                                    else if (CodeText.StartsWithAtIndex(Line, 0, CSharpKeywords.Catch, true, true))
                                                     {
                                                         Copyright_LorriVik_g2411(ref Line, Lines, LineNumber);
-                                                        blocks.Push(new Block(BlockType.CatchBlock, TextUtil.Indent(Line), null));
+                                                        blocks.Push(new Block(BlockType.CatchBlock, CodeText.GetLeadingWhitespace(Line), null));
                                                     }
-                                                    else if (TextUtil.StartsWith(Line, 0, CSharpKeywords.Throw, true, true))
+                                                    else if (CodeText.StartsWithAtIndex(Line, 0, CSharpKeywords.Throw, true, true))
                                                     {
-                                                        Line = TextUtil.ReplaceToken(Line, CSharpKeywords.Throw, VbKeywords.Throw, false, true);
+                                                        Line = CodeText.ReplaceWordOutsideLiterals(Line, CSharpKeywords.Throw, VBKeywords.Throw, false, true);
                                                     }
-                                                    else if (TextUtil.StartsWith(Line, 0, CSharpKeywords.Case, true, true))
+                                                    else if (CodeText.StartsWithAtIndex(Line, 0, CSharpKeywords.Case, true, true))
                                                     {
                                                         bool stopAfterCase;
                                                         _g2374(ref Line, Lines, LineNumber, out stopAfterCase);
                                                         if (stopAfterCase)
                                                             return;
                                                     }
-                                                    else if (TextUtil.StartsWith(Line, 0, CSharpKeywords.Switch, true, true))
+                                                    else if (CodeText.StartsWithAtIndex(Line, 0, CSharpKeywords.Switch, true, true))
                                                     {
                                                         int openParen = Line.IndexOf('(');
-                                                        if (TextUtil.SplitTopLevel(Parentheses.Contents(Line, openParen), ',', false).Count > 1)
+                                                        if (CodeText.SplitAtTopLevel(Brackets.GetContents(Line, openParen), ',', false).Count > 1)
                                                         {
                                                             Issues.Add(IssueType.SwitchOnTuplePattern);
                                                             Line = Comments.CommentOut(LineInfo.CurrentLine);
@@ -678,11 +678,11 @@ internal sealed partial class _g2323
                                                         else
                                                         {
                                                             _g2389(ref Line);
-                                                            blocks.Push(new Block(BlockType.SwitchBlock, TextUtil.Indent(Line), null));
+                                                            blocks.Push(new Block(BlockType.SwitchBlock, CodeText.GetLeadingWhitespace(Line), null));
                                                             LineConversions.CountCases(Lines, LineNumber, ref caseCount);
                                                         }
                                                     }
-                                                    else if (Ordinal.RemoveWhitespace(Line) == CSharpKeywords.Default + ":")
+                                                    else if (StringUtils.RemoveWhitespace(Line) == CSharpKeywords.Default + ":")
                                                     {
                                                         Copyright_LorriVik_g2391(Lines, LineNumber);
                                                         if (_g2390(Lines, LineNumber))
@@ -690,27 +690,27 @@ internal sealed partial class _g2323
                                                             LineNumber = LineNumber - 1;
                                                             return;
                                                         }
-                                                        Line = TextUtil.ReplaceToken(Line, CSharpKeywords.Default, VbKeywords.CaseElse, false, true);
+                                                        Line = CodeText.ReplaceWordOutsideLiterals(Line, CSharpKeywords.Default, VBKeywords.CaseElse, false, true);
                                                         Line = Line.TrimEnd(':');
                                                         _g2669.Copyright_LorriVik_g2136._g723(blocks.Count);
                                                     }
-                                                    else if (TextUtil.StartsWith(Line, 0, "yield", true, true))
+                                                    else if (CodeText.StartsWithAtIndex(Line, 0, "yield", true, true))
                                                     {
-                                                        Line = TextUtil.ReplaceWord(Line, "yield Return", VbKeywords.Yield, false, true);
-                                                        Line = TextUtil.ReplaceWord(Line, "yield break", VbKeywords.Return, false, true);
+                                                        Line = CodeText.ReplaceWordOutsideLiterals(Line, "yield Return", VBKeywords.Yield, false, true);
+                                                        Line = CodeText.ReplaceWordOutsideLiterals(Line, "yield break", VBKeywords.Return, false, true);
                                                     }
-                                                    else if (TextUtil.StartsWith(Line, 0, "lock", true, true))
+                                                    else if (CodeText.StartsWithAtIndex(Line, 0, "lock", true, true))
                                                     {
                                                         BlockLines.RemoveOpeningBrace(Lines, LineNumber);
                                                         ConvertLockStatement(ref Line);
-                                                        blocks.Push(new Block(BlockType.LockBlock, TextUtil.Indent(Line), null));
+                                                        blocks.Push(new Block(BlockType.LockBlock, CodeText.GetLeadingWhitespace(Line), null));
                                                     }
-                                                    else if (TextUtil.StartsWith(Line, 0, CSharpKeywords.Using, true, true))
+                                                    else if (CodeText.StartsWithAtIndex(Line, 0, CSharpKeywords.Using, true, true))
                                                     {
                                                         LineConversions.JoinUsingStatement(ref Line, Lines, LineNumber);
                                                         bool usingNothing = false;
                                                         BlockLines.RemoveOpeningBrace(Lines, LineNumber);
-                                                        if (Ordinal.RemoveWhitespace(Line) == "using(Nothing)")
+                                                        if (StringUtils.RemoveWhitespace(Line) == "using(Nothing)")
                                                         {
                                                             if (BlockLines.IsFollowedByBlock(Line, Lines, LineNumber))
                                                             {
@@ -730,7 +730,7 @@ internal sealed partial class _g2323
                                                             _g2387(ref Line, out usingPrefix);
                                                             if (usingPrefix.Length > 0)
                                                                 block.Append(usingPrefix);
-                                                            Block usingBlock = new Block(BlockType.UsingBlock, TextUtil.Indent(Line), null);
+                                                            Block usingBlock = new Block(BlockType.UsingBlock, CodeText.GetLeadingWhitespace(Line), null);
                                                             blocks.Push(usingBlock);
                                                         }
                                                         if (usingNothing)
@@ -753,12 +753,12 @@ internal sealed partial class _g2323
                                             if (!done)
                                             {
                                                 ConvertIncrementAndDecrement(ref Line, Lines, LineNumber, block, converter);
-                                                QualifyUnqualifiedCalls(ref Line, VbKeywords.End + "(", VbKeywords.Me);
-                                                QualifyUnqualifiedCalls(ref Line, VbKeywords.Error + "(", VbKeywords.Me);
-                                                QualifyUnqualifiedCalls(ref Line, VbKeywords.Erase + "(", VbKeywords.Me);
-                                                QualifyUnqualifiedCalls(ref Line, "Stop(", VbKeywords.MyClass);
+                                                QualifyUnqualifiedCalls(ref Line, VBKeywords.End + "(", VBKeywords.Me);
+                                                QualifyUnqualifiedCalls(ref Line, VBKeywords.Error + "(", VBKeywords.Me);
+                                                QualifyUnqualifiedCalls(ref Line, VBKeywords.Erase + "(", VBKeywords.Me);
+                                                QualifyUnqualifiedCalls(ref Line, "Stop(", VBKeywords.MyClass);
                                                 if (!keepGetItem)
-                                                    Line = TextUtil.ReplaceToken(Line, "get_Item", "Item", true, true);
+                                                    Line = CodeText.ReplaceWordOutsideLiterals(Line, "get_Item", "Item", true, true);
                                                 ConvertIndexers(ref Line);
                                                 _g2388(ref Line);
                                                 if (EventHandlers.IsStatement(Line, HandlerStatement.AddHandlerStatement, trackHandlers, block))
@@ -802,9 +802,9 @@ internal sealed partial class _g2323
                                                 Tuples.ConvertDeconstruction(ref Line);
 
                                             _g2420(ref Line);
-                                            if (TextUtil.IndexOfText(Line, "Assembly.GetManifestResourceNames", 0, true) > -1)
+                                            if (CodeText.IndexOfOutsideLiterals(Line, "Assembly.GetManifestResourceNames", 0, true) > -1)
                                                 Issues.Add(IssueType.DifferentFormatsForEmbeddedResourceNames);
-                                            if (TextUtil.IndexOfWord(Line, "stackalloc", 0, true) > -1)
+                                            if (CodeText.IndexOfWordOutsideLiterals(Line, "stackalloc", 0, true) > -1)
                                                 Issues.Add(IssueType.StackAlloc);
 
                                             if (statementType == StatementType.None)
@@ -824,11 +824,11 @@ internal sealed partial class _g2323
                                             if (statementType == StatementType.None || statementType == StatementType.FieldDeclaration)
                                             {
                                                 ConvertNameOf(ref Line);
-                                                QualifyUnqualifiedCalls(ref Line, "GetType()", VbKeywords.Me);
+                                                QualifyUnqualifiedCalls(ref Line, "GetType()", VBKeywords.Me);
                                                 _g2425(ref Line, block, Lines, LineNumber, converter);
                                                 _g2424(ref Line);
                                                 string typeName = Types.Instance.GetCurrentTypeName();
-                                                if (Ordinal.IndexOf(Line, "==") > -1 || Ordinal.IndexOf(Line, "!=") > -1)
+                                                if (StringUtils.IndexOfOrdinal(Line, "==") > -1 || StringUtils.IndexOfOrdinal(Line, "!=") > -1)
                                                     ConvertEqualityChecks(ref Line, typeName);
                                                 CastConversion.ConvertAsOperators(ref Line);
                                                 Casts.Convert(ref Line, false);
@@ -874,10 +874,10 @@ internal sealed partial class _g2323
                                             if (statementType != StatementType.None)
                                             {
                                                 if (Types.Instance.InModule || LineInfo.IsSnippet && isExtensionMethod)
-                                                    Line = TextUtil.ReplaceWord(Line, VbKeywords.Shared + " ", "", false, true);
+                                                    Line = CodeText.ReplaceWordOutsideLiterals(Line, VBKeywords.Shared + " ", "", false, true);
                                             }
 
-                                            if (!Ordinal.StartsWith(Line, "foo = New "))
+                                            if (!StringUtils.StartsWithOrdinal(Line, "foo = New "))
                                             {
                                                 if (statementType != StatementType.StandardMethodHeader &&
                                                     statementType != StatementType.PropertyMethodHeader &&
@@ -889,8 +889,8 @@ internal sealed partial class _g2323
                                                     if (Line == "ignore")
                                                         return;
                                                 }
-                                                Line = TextUtil.ReplaceToken(Line, "!=", "<>", true, true);
-                                                Line = TextUtil.ReplaceToken(Line, "==", "=", true, true);
+                                                Line = CodeText.ReplaceWordOutsideLiterals(Line, "!=", "<>", true, true);
+                                                Line = CodeText.ReplaceWordOutsideLiterals(Line, "==", "=", true, true);
                                             }
 
                                             LineRewriter.ConvertOperators(ref Line);
@@ -929,10 +929,10 @@ internal sealed partial class _g2323
                                                 LineConversions.FinishStatement(ref Line);
                                             }
 
-                                            if (TextUtil.IndexOfWord(Line, underscorePlaceholder, 0, true) > -1)
+                                            if (CodeText.IndexOfWordOutsideLiterals(Line, underscorePlaceholder, 0, true) > -1)
                                             {
-                                                LineInfo.CurrentLine = TextUtil.ReplaceWord(LineInfo.CurrentLine, underscorePlaceholder, "_", true, true);
-                                                Line = TextUtil.ReplaceWord(Line, underscorePlaceholder, "underscore", true, true);
+                                                LineInfo.CurrentLine = CodeText.ReplaceWordOutsideLiterals(LineInfo.CurrentLine, underscorePlaceholder, "_", true, true);
+                                                Line = CodeText.ReplaceWordOutsideLiterals(Line, underscorePlaceholder, "underscore", true, true);
                                                 if (Scopes.Instance.IsLocalVariable(underscorePlaceholder) || Scopes.Instance.IsParameter(underscorePlaceholder))
                                                     Issues.Add(IssueType.UnderscoreIdentifier);
                                                 else if (statementType == StatementType.None)
@@ -964,8 +964,8 @@ internal sealed partial class _g2323
                 //static classes get a private constructor to prevent instantiation
                 if (Types.Instance.IsStaticClass && !Types.Instance.InModule)
                 {
-                    string memberIndent = Types.Instance.TypeIndent + Formatting.IndentUnit;
-                    block.Append("\r\n\r\n" + memberIndent + VbKeywords.Private + " " + VbKeywords.Sub + " " + VbKeywords.New + "()\r\n" + memberIndent + VbKeywords.EndSub);
+                    string memberIndent = Types.Instance.TypeIndent + Formatting.IndentString;
+                    block.Append("\r\n\r\n" + memberIndent + VBKeywords.Private + " " + VBKeywords.Sub + " " + VBKeywords.New + "()\r\n" + memberIndent + VBKeywords.EndSub);
                     if (LineNumber + 1 < Lines.Count && !string.IsNullOrWhiteSpace(Lines[LineNumber + 1]))
                         block.Append("\r\n");
                 }
@@ -978,21 +978,21 @@ internal sealed partial class _g2323
             if (hasAttributes)
             {
                 if (isLocalFunction)
-                    block.Append("\r\n" + Comments.CommentOut(TextUtil.Indent(LineInfo.CurrentLine) + originalAttributes));
+                    block.Append("\r\n" + Comments.CommentOut(CodeText.GetLeadingWhitespace(LineInfo.CurrentLine) + originalAttributes));
                 else
                 {
                     foreach (string attributeLine in Copyright_LorriVik_g2381(attributes))
                     {
                         if (Options.Current.ImplicitLineContinuation)
-                            block.Append((block.Length == 0 ? "" : "\r\n") + TextUtil.Indent(Line) + attributeLine);
+                            block.Append((block.Length == 0 ? "" : "\r\n") + CodeText.GetLeadingWhitespace(Line) + attributeLine);
                         else
-                            block.Append((block.Length == 0 ? "" : "\r\n") + TextUtil.Indent(Line) + attributeLine + " _");
+                            block.Append((block.Length == 0 ? "" : "\r\n") + CodeText.GetLeadingWhitespace(Line) + attributeLine + " _");
                     }
                 }
             }
 
             if (isExtensionMethod)
-                block.Append((block.Length == 0 ? "" : "\r\n") + TextUtil.Indent(Line) + "<System.Runtime.CompilerServices.Extension> _");
+                block.Append((block.Length == 0 ? "" : "\r\n") + CodeText.GetLeadingWhitespace(Line) + "<System.Runtime.CompilerServices.Extension> _");
 
             if (!LambdaConverter.OutputLambdaMultiline(ref Line, block, this))
             {
@@ -1003,7 +1003,7 @@ internal sealed partial class _g2323
             }
 
             if (trailingComment.Length > 0)
-                block.Append(" " + _g358._g360 + trailingComment);
+                block.Append(" " + Comments.VBCommentToken + trailingComment);
 
             if (apiDeclarationSuffix.Length > 0)
                 block.Append(apiDeclarationSuffix);
@@ -1019,7 +1019,7 @@ internal sealed partial class _g2323
             if (typeHeaderSuffix.Length > 0)
             {
                 bool memberFollows = false;
-                if (LineNumber + 2 < Lines.Count && TextUtil.StartsWith(Lines[LineNumber + 1], 0, '{', true) && !string.IsNullOrWhiteSpace(Lines[LineNumber + 2]))
+                if (LineNumber + 2 < Lines.Count && CodeText.StartsWithAtIndex(Lines[LineNumber + 1], 0, '{', true) && !string.IsNullOrWhiteSpace(Lines[LineNumber + 2]))
                     memberFollows = true;
                 if (memberFollows)
                     block.Append(typeHeaderSuffix + "\r\n");

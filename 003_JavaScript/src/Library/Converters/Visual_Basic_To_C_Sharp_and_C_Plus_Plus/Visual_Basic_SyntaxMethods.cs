@@ -42,20 +42,20 @@ internal sealed partial class _g2323
                 if (_g2343.Count > 0 && currentBlock.Copyright_LorriVik_g2226 != _g683.WaitingForClosingBrace)
                     currentBlock._g2228();
                 else if ((!Copyright_LorriVik_g2351 || _g2343.Count > 0 && currentBlock._g2225 == _g2218.SwitchBlock))
-                    _g2343.Push(new _g2219(_g2218.UnknownBlock, _g683.WaitingForClosingBrace, _g1465.Copyright_LorriVik_g1476(line)));
+                    _g2343.Push(new _g2219(_g2218.UnknownBlock, _g683.WaitingForClosingBrace, CodeText.GetLeadingWhitespace(line)));
                 else if (Copyright_LorriVik_g2351)
                 {
-                    string indent = _g1465.Copyright_LorriVik_g1476(line);
+                    string indent = CodeText.GetLeadingWhitespace(line);
 
                     _g2343.Push(new _g2219(_g2218.IfBlock, _g683.WaitingForClosingBrace, indent));
-                    output.Append("\r\n" + indent + _g1962._g762 + " True " + _g1962._g2048);
+                    output.Append("\r\n" + indent + VBKeywords.If + " True " + VBKeywords.Then);
                 }
                 else if (currentBlock.Copyright_LorriVik_g2226 == _g683.WaitingForClosingBrace)
                     currentBlock._g2228();
 
                 if (trailingComment.Length > 0)
                 {
-                    output.Append(" " + _g358._g360 + trailingComment);
+                    output.Append(" " + Comments.VBCommentToken + trailingComment);
                     trailingComment = "";
                 }
 
@@ -77,10 +77,10 @@ internal sealed partial class _g2323
                         {
                             string parameters;
                             string typeArguments;
-                            int ofIndex = _g1465._g1504(_g2340, "(Of ", 0, true);
+                            int ofIndex = CodeText.IndexOfOutsideLiterals(_g2340, "(Of ", 0, true);
                             if (ofIndex > -1)
                             {
-                                parameters = _g2148(_g2340.Substring(0, ofIndex), Copyright_LorriVik_g921._g930(_g2340.Substring(ofIndex)));
+                                parameters = _g2148(_g2340.Substring(0, ofIndex), GenericsHelper.CountTypeArguments(_g2340.Substring(ofIndex)));
                                 typeArguments = _g2340.Substring(ofIndex);
                             }
                             else
@@ -88,7 +88,7 @@ internal sealed partial class _g2323
                                 parameters = _g2148(_g2340, 0);
                                 typeArguments = "";
                             }
-                            string bodyIndent = _g1465.Copyright_LorriVik_g1476(line) + _g1892._g1907;
+                            string bodyIndent = CodeText.GetLeadingWhitespace(line) + _g1892.IndentString;
 
 
                             if (parameters is null)
@@ -96,10 +96,10 @@ internal sealed partial class _g2323
                             else
                             {
                                 bool replacedType = false;
-                                if (typeArguments.Length > 0 && _g1432.Copyright_LorriVik_g1441(typeArguments, "Args)"))
+                                if (typeArguments.Length > 0 && StringUtils.EndsWithOrdinal(typeArguments, "Args)"))
                                 {
-                                    string argsType = _g947._g954(typeArguments.Substring(0, typeArguments.Length - 1), -1);
-                                    int asIndex = _g1432._g1448(parameters, " As ");
+                                    string argsType = IdentifierHelper.ParseQualifiedNameBefore(typeArguments.Substring(0, typeArguments.Length - 1), -1);
+                                    int asIndex = StringUtils.LastIndexOfOrdinal(parameters, " As ");
                                     if (asIndex > -1)
                                     {
                                         replacedType = true;
@@ -110,11 +110,11 @@ internal sealed partial class _g2323
                                     parameters += typeArguments;
                             }
 
-                            output.Append("\r\n" + bodyIndent + _g1962._g2037 + "(" + parameters + ")");
+                            output.Append("\r\n" + bodyIndent + VBKeywords.RaiseEvent + "(" + parameters + ")");
 
                             if (Copyright_LorriVik_g2341.Length > 0 || _g2342.Length > 0)
                             {
-                                List<string> parameterList = _g1465.Copyright_LorriVik_g1501(parameters, ',');
+                                List<string> parameterList = CodeText.SplitAtTopLevel(parameters, ',');
 
                                 string argumentNames = "";
                                 string forwardedArguments = "";
@@ -125,10 +125,10 @@ internal sealed partial class _g2323
                                     if (paramIndex > 1)
                                         forwardedArguments += ", ";
 
-                                    int asPosition = _g1432._g1443(parameterList[paramIndex], " As ");
+                                    int asPosition = StringUtils.IndexOfOrdinal(parameterList[paramIndex], " As ");
                                     if (asPosition > -1)
                                     {
-                                        string paramName = _g947._g953(parameterList[paramIndex].Substring(0, asPosition), -1);
+                                        string paramName = IdentifierHelper.ParseIdentifierBefore(parameterList[paramIndex].Substring(0, asPosition), -1);
                                         argumentNames += paramName;
 
                                         if (paramIndex > 0)
@@ -138,23 +138,23 @@ internal sealed partial class _g2323
 
                                 if (Copyright_LorriVik_g2341.Length > 0)
                                 {
-                                    if (_g1432._g1439(Copyright_LorriVik_g2341, _g1962._g2025 + "."))
+                                    if (StringUtils.StartsWithOrdinal(Copyright_LorriVik_g2341, VBKeywords.MyBase + "."))
                                     {
                                         int dotIndex = Copyright_LorriVik_g2341.IndexOf('.');
-                                        string onMethodName = _g1962._g2025 + ".On" + Copyright_LorriVik_g2341.Substring(dotIndex + 1);
+                                        string onMethodName = VBKeywords.MyBase + ".On" + Copyright_LorriVik_g2341.Substring(dotIndex + 1);
 
-                                        output.Append("\r\n" + bodyIndent + _g1892._g1907 + onMethodName + "(" + forwardedArguments + ")");
+                                        output.Append("\r\n" + bodyIndent + _g1892.IndentString + onMethodName + "(" + forwardedArguments + ")");
                                     }
-                                    else if (Copyright_LorriVik_g2341.IndexOf('.') == -1 || _g1432._g1439(Copyright_LorriVik_g2341, _g1962.Copyright_LorriVik_g2021 + "."))
+                                    else if (Copyright_LorriVik_g2341.IndexOf('.') == -1 || StringUtils.StartsWithOrdinal(Copyright_LorriVik_g2341, VBKeywords.Me + "."))
                                     {
-                                        string handlerName = _g947._g953(Copyright_LorriVik_g2341, -1);
+                                        string handlerName = IdentifierHelper.ParseIdentifierBefore(Copyright_LorriVik_g2341, -1);
 
-                                        output.Append("\r\n" + bodyIndent + _g1892._g1907 + _g1962._g2037 + " " + handlerName + "(" + argumentNames + ")");
+                                        output.Append("\r\n" + bodyIndent + _g1892.IndentString + VBKeywords.RaiseEvent + " " + handlerName + "(" + argumentNames + ")");
                                     }
                                 }
                                 else if (_g2342.Length > 0)
                                 {
-                                    string memberName = _g947._g953(_g2342, -1);
+                                    string memberName = IdentifierHelper.ParseIdentifierBefore(_g2342, -1);
                                     _g2668 memberKind;
                                     _g2669.Copyright_LorriVik_g2136._g2733(true, memberName, true, Copyright_LorriVik_g2346, false, 0, out memberKind);
                                     string invokeTarget;
@@ -169,13 +169,13 @@ internal sealed partial class _g2323
                                     else
                                         invokeTarget = _g2342;
 
-                                    output.Append("\r\n" + bodyIndent + _g1892._g1907 + "If " + invokeTarget + " IsNot Nothing Then");
-                                    output.Append("\r\n" + bodyIndent + _g1892._g1907 + _g1892._g1907 + invokeTarget + ".Invoke(" + argumentNames + ")");
-                                    output.Append("\r\n" + bodyIndent + _g1892._g1907 + "End If");
+                                    output.Append("\r\n" + bodyIndent + _g1892.IndentString + "If " + invokeTarget + " IsNot Nothing Then");
+                                    output.Append("\r\n" + bodyIndent + _g1892.IndentString + _g1892.IndentString + invokeTarget + ".Invoke(" + argumentNames + ")");
+                                    output.Append("\r\n" + bodyIndent + _g1892.IndentString + "End If");
                                 }
                             }
 
-                            output.Append("\r\n" + bodyIndent + "End " + _g1962._g2037);
+                            output.Append("\r\n" + bodyIndent + "End " + VBKeywords.RaiseEvent);
 
                             _g2340 = "";
                             Copyright_LorriVik_g2341 = "";
@@ -195,7 +195,7 @@ internal sealed partial class _g2323
                         _g2614.Copyright_LorriVik_g2136._g1239();
 
                     if (closedClass || closedStruct || closedModule)
-                        _g353._g125();
+                        _g1892.ResetTempNames();
                     else if (namespaceClosed && _g2614.Copyright_LorriVik_g2136._g1240 > 0)
                     {
                         string poppedNamespace = _g2614.Copyright_LorriVik_g2136._g1242();
@@ -236,15 +236,15 @@ internal sealed partial class _g2323
                     _g2219 pendingBlock = _g2427();
 
                     if (pendingBlock is not null && pendingBlock._g2227.Length > 0)
-                        output.Append("\r\n" + _g1465.Copyright_LorriVik_g1476(line) + pendingBlock._g2227.TrimStart());
+                        output.Append("\r\n" + CodeText.GetLeadingWhitespace(line) + pendingBlock._g2227.TrimStart());
                 }
 
                 if (isBreak)
                 {
-                    int nextIndex = Copyright_LorriVik_g1536.Copyright_LorriVik_g1591(lines, index + 1);
+                    int nextIndex = Copyright_LorriVik_g1536.NextCodeLine(lines, index + 1);
                     if (nextIndex > -1)
                     {
-                        if (_g1465.Copyright_LorriVik_g1481(lines[nextIndex], 0, _g738._g743, true) || _g1465.Copyright_LorriVik_g1481(lines[nextIndex], 0, _g738._g748, true))
+                        if (CodeText.StartsWithAtIndex(lines[nextIndex], 0, CSharpKeywords.Case, true) || CodeText.StartsWithAtIndex(lines[nextIndex], 0, CSharpKeywords.Default, true))
                         {
                             handled = true;
                             return;
@@ -259,18 +259,18 @@ internal sealed partial class _g2323
                             else
                                 outerBlock = null;
 
-                            if (innerBlock._g2225 == _g2218.SwitchBlock && innerBlock.Copyright_LorriVik_g2226 == _g683.WaitingForClosingBrace && _g1465.Copyright_LorriVik_g1481(lines[nextIndex], 0, '}', true))
+                            if (innerBlock._g2225 == _g2218.SwitchBlock && innerBlock.Copyright_LorriVik_g2226 == _g683.WaitingForClosingBrace && CodeText.StartsWithAtIndex(lines[nextIndex], 0, '}', true))
                             {
                                 handled = true;
                                 return;
                             }
-                            else if (!(outerBlock is null) && outerBlock._g2225 == _g2218.SwitchBlock && outerBlock.Copyright_LorriVik_g2226 == _g683.WaitingForClosingBrace && innerBlock._g2225 == _g2218.UnknownBlock && innerBlock.Copyright_LorriVik_g2226 == _g683.WaitingForClosingBrace && _g1465.Copyright_LorriVik_g1481(lines[nextIndex], 0, '}', true))
+                            else if (!(outerBlock is null) && outerBlock._g2225 == _g2218.SwitchBlock && outerBlock.Copyright_LorriVik_g2226 == _g683.WaitingForClosingBrace && innerBlock._g2225 == _g2218.UnknownBlock && innerBlock.Copyright_LorriVik_g2226 == _g683.WaitingForClosingBrace && CodeText.StartsWithAtIndex(lines[nextIndex], 0, '}', true))
                             {
                                 handled = true;
                                 return;
                             }
                             else
-                                line = _g1465._g1500(line, _g738._g742, _g1962.Copyright_LorriVik_g2006);
+                                line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Break, VBKeywords.ExitSelect);
                         }
                     }
                 }
@@ -279,40 +279,40 @@ internal sealed partial class _g2323
             if (isElse)
             {
                 BlockLines.RemoveOpeningBrace(lines, index);
-                int previousIndex = Copyright_LorriVik_g1536._g1592(lines, index - 1);
+                int previousIndex = Copyright_LorriVik_g1536.PreviousCodeLine(lines, index - 1);
 
-                if (previousIndex > -1 && _g1465.Copyright_LorriVik_g1481(lines[previousIndex], 0, "#If ", true))
-                    _g2343.Push(new _g2219(_g2218.ElseBlock, _g1465.Copyright_LorriVik_g1476(line)));
+                if (previousIndex > -1 && CodeText.StartsWithAtIndex(lines[previousIndex], 0, "#If ", true))
+                    _g2343.Push(new _g2219(_g2218.ElseBlock, CodeText.GetLeadingWhitespace(line)));
                 else
-                    _g2343.Push(new _g2219(_g2218.ElseBlock, _g1465.Copyright_LorriVik_g1476(line), blockContext));
+                    _g2343.Push(new _g2219(_g2218.ElseBlock, CodeText.GetLeadingWhitespace(line), blockContext));
             }
             else if (isTry)
             {
                 Copyright_LorriVik_g2351 = true;
 
-                _g2343.Push(new _g2219(_g2218.TryBlock, _g1465.Copyright_LorriVik_g1476(line)));
+                _g2343.Push(new _g2219(_g2218.TryBlock, CodeText.GetLeadingWhitespace(line)));
             }
             else if (isCatch)
-                _g2343.Push(new _g2219(_g2218.CatchBlock, _g1465.Copyright_LorriVik_g1476(line)));
+                _g2343.Push(new _g2219(_g2218.CatchBlock, CodeText.GetLeadingWhitespace(line)));
             else if (isFinally)
-                _g2343.Push(new _g2219(_g2218.FinallyBlock, _g1465.Copyright_LorriVik_g1476(line)));
+                _g2343.Push(new _g2219(_g2218.FinallyBlock, CodeText.GetLeadingWhitespace(line)));
             else if (isGet)
             {
                 Copyright_LorriVik_g2351 = true;
 
-                _g2343.Push(new _g2219(_g2218.GetBlock, _g1465.Copyright_LorriVik_g1476(line)));
+                _g2343.Push(new _g2219(_g2218.GetBlock, CodeText.GetLeadingWhitespace(line)));
             }
             else if (isSet)
             {
                 Copyright_LorriVik_g2351 = true;
 
-                _g2343.Push(new _g2219(_g2218.SetBlock, _g1465.Copyright_LorriVik_g1476(line)));
+                _g2343.Push(new _g2219(_g2218.SetBlock, CodeText.GetLeadingWhitespace(line)));
 
                 string valueType;
                 string arraySuffix = "";
                 if (_g2348.EndsWith(']'))
                 {
-                    int bracketStart = _g327._g338(_g2348, _g2348.Length - 1);
+                    int bracketStart = Brackets.FindArrayBracketsStart(_g2348, _g2348.Length - 1);
                     if (bracketStart > -1)
                     {
                         arraySuffix = _g2348.Substring(bracketStart);
@@ -326,13 +326,13 @@ internal sealed partial class _g2323
 
                 string baseType;
                 string typeArgs;
-                int ofPosition = _g1432._g1443(valueType, "(Of ");
+                int ofPosition = StringUtils.IndexOfOrdinal(valueType, "(Of ");
                 if (ofPosition > -1)
                 {
                     baseType = valueType.Substring(0, ofPosition).TrimEnd();
                     typeArgs = "";
 
-                    int closeParen = _g327._g332(valueType, ofPosition);
+                    int closeParen = Brackets.FindClosingBracket(valueType, ofPosition);
                     if (closeParen > -1)
                         typeArgs = valueType.Substring(ofPosition, 1 + closeParen - ofPosition);
                 }
@@ -342,14 +342,14 @@ internal sealed partial class _g2323
                     typeArgs = "";
                 }
 
-                _g2669.Copyright_LorriVik_g2136._g2687(_g738._g790, true, baseType, _g2343.Count, false, typeArgs, arraySuffix, false, "", false);
+                _g2669.Copyright_LorriVik_g2136._g2687(CSharpKeywords.Value, true, baseType, _g2343.Count, false, typeArgs, arraySuffix, false, "", false);
 
                 if (_g2348.Length > 0)
                 {
                     if (Options._g2552._g2557)
-                        line = line + "(" + _g738._g790 + " " + _g1962._g1965 + " " + _g2348 + ")";
+                        line = line + "(" + CSharpKeywords.Value + " " + VBKeywords.As + " " + _g2348 + ")";
                     else
-                        line = line + "(" + _g1962.Copyright_LorriVik_g1966 + " " + _g738._g790 + " " + _g1962._g1965 + " " + _g2348 + ")";
+                        line = line + "(" + VBKeywords.ByVal + " " + CSharpKeywords.Value + " " + VBKeywords.As + " " + _g2348 + ")";
                 }
             }
             else if (isDoWhile)
@@ -358,25 +358,25 @@ internal sealed partial class _g2323
 
                 _g722._g737(lines, index);
 
-                _g2343.Push(new _g2219(_g2218.DoWhileBlock, _g1465.Copyright_LorriVik_g1476(line)));
+                _g2343.Push(new _g2219(_g2218.DoWhileBlock, CodeText.GetLeadingWhitespace(line)));
             }
             else if (isChecked)
             {
                 Copyright_LorriVik_g2351 = true;
 
-                _g2343.Push(new _g2219(_g2218.CheckedBlock, _g1465.Copyright_LorriVik_g1476(line)));
+                _g2343.Push(new _g2219(_g2218.CheckedBlock, CodeText.GetLeadingWhitespace(line)));
 
                 Copyright_LorriVik_g1041._g1063(_g507.CheckedBlock);
-                line = _g358._g369(line);
+                line = Comments.CommentOut(line);
             }
             else if (isUnchecked)
             {
                 Copyright_LorriVik_g2351 = true;
 
-                _g2343.Push(new _g2219(_g2218.UncheckedBlock, _g1465.Copyright_LorriVik_g1476(line)));
+                _g2343.Push(new _g2219(_g2218.UncheckedBlock, CodeText.GetLeadingWhitespace(line)));
 
                 Copyright_LorriVik_g1041._g1063(_g507.UncheckedBlock);
-                line = _g358._g369(line);
+                line = Comments.CommentOut(line);
             }
             else if (isUnsafe)
             {
@@ -393,26 +393,26 @@ internal sealed partial class _g2323
                 if (_g2340.Length > 0)
                 {
                     if (Options._g2552._g2557)
-                        valueParameter = "(" + _g738._g790 + " " + _g1962._g1965 + " " + _g2340 + ")";
+                        valueParameter = "(" + CSharpKeywords.Value + " " + VBKeywords.As + " " + _g2340 + ")";
                     else
-                        valueParameter = "(" + _g1962.Copyright_LorriVik_g1966 + " " + _g738._g790 + " " + _g1962._g1965 + " " + _g2340 + ")";
+                        valueParameter = "(" + VBKeywords.ByVal + " " + CSharpKeywords.Value + " " + VBKeywords.As + " " + _g2340 + ")";
 
-                    _g2669.Copyright_LorriVik_g2136._g2687(_g738._g790, true, _g2340, 0, false, "", "", false, "", false);
+                    _g2669.Copyright_LorriVik_g2136._g2687(CSharpKeywords.Value, true, _g2340, 0, false, "", "", false, "", false);
                 }
                 else
                     valueParameter = "";
 
                 if (isAddAccessor)
                 {
-                    line = _g1465._g1498(line, "add", _g1962._g1963 + valueParameter, false);
+                    line = CodeText.ReplaceWordOutsideLiterals(line, "add", VBKeywords.AddHandler + valueParameter, false);
 
-                    _g2343.Push(new _g2219(_g2218.EventAddHandlerBlock, _g1465.Copyright_LorriVik_g1476(line)));
+                    _g2343.Push(new _g2219(_g2218.EventAddHandlerBlock, CodeText.GetLeadingWhitespace(line)));
                 }
                 else if (isRemoveAccessor)
                 {
-                    line = _g1465._g1498(line, "remove", _g1962._g2040 + valueParameter, false);
+                    line = CodeText.ReplaceWordOutsideLiterals(line, "remove", VBKeywords.RemoveHandler + valueParameter, false);
 
-                    _g2343.Push(new _g2219(_g2218.EventRemoveHandlerBlock, _g1465.Copyright_LorriVik_g1476(line)));
+                    _g2343.Push(new _g2219(_g2218.EventRemoveHandlerBlock, CodeText.GetLeadingWhitespace(line)));
                 }
             }
         }
@@ -435,12 +435,12 @@ internal sealed partial class _g2323
 
         _g2339 = true;
 
-        line = _g1465._g1498(line, "namespace", "Namespace", false);
+        line = CodeText.ReplaceWordOutsideLiterals(line, "namespace", "Namespace", false);
 
         _g2329 = line.Trim().Substring("namespace".Length).Trim();
 
         _g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g1241(_g2329);
-        _g2343.Push(new _g2219(_g2218.NamespaceBlock, _g1465.Copyright_LorriVik_g1476(line)));
+        _g2343.Push(new _g2219(_g2218.NamespaceBlock, CodeText.GetLeadingWhitespace(line)));
 
         if (!_g18._g27 && _g2352 && Options._g2552._g2582 && _g2629.Copyright_LorriVik_g2136._g2633.Length > 0)
             output.Append("\r\nEnd Namespace\r\n");
@@ -456,12 +456,12 @@ internal sealed partial class _g2323
                 if (Options._g2552._g2582)
                     skipLine = true;
             }
-            else if (_g1432._g1439(_g2614.Copyright_LorriVik_g2136._g1250, _g2629.Copyright_LorriVik_g2136._g2633 + ".") && _g2329 == _g2614.Copyright_LorriVik_g2136._g1250)
+            else if (StringUtils.StartsWithOrdinal(_g2614.Copyright_LorriVik_g2136._g1250, _g2629.Copyright_LorriVik_g2136._g2633 + ".") && _g2329 == _g2614.Copyright_LorriVik_g2136._g1250)
             {
                 _g2332 = true;
 
                 if (Options._g2552._g2582)
-                    line = _g1465._g1500(line, _g2629.Copyright_LorriVik_g2136._g2633 + ".", "", false);
+                    line = CodeText.ReplaceWordOutsideLiterals(line, _g2629.Copyright_LorriVik_g2136._g2633 + ".", "", false);
             }
         }
     }
@@ -522,7 +522,7 @@ internal sealed partial class _g2323
 
                         if (_g665._g678(qualified))
                         {
-                            line = _g1465._g1500(line, importedName, qualified, false);
+                            line = CodeText.ReplaceWordOutsideLiterals(line, importedName, qualified, false);
                             _g665._g680(importedName);
                             _g665._g672(qualified);
 
@@ -539,7 +539,7 @@ internal sealed partial class _g2323
                     }
                 }
 
-                if (_g1465.Copyright_LorriVik_g1481(output.ToString(), 0, "Imports ", true))
+                if (CodeText.StartsWithAtIndex(output.ToString(), 0, "Imports ", true))
                     output.Insert(0, line.TrimStart() + "\r\n");
                 else
                     output.Insert(0, line.TrimStart() + "\r\n\r\n");
@@ -558,7 +558,7 @@ internal sealed partial class _g2323
     {
         _g2339 = true;
 
-        Copyright_LorriVik_g586._g659(Copyright_LorriVik_g921._g935(line), out List<string> typeParameters, out Dictionary<string, List<string>> constraints);
+        Copyright_LorriVik_g586._g659(GenericsHelper.ConvertOfToAngleBrackets(line), out List<string> typeParameters, out Dictionary<string, List<string>> constraints);
 
         _g2333 = Copyright_LorriVik_g586._g628(line);
 
@@ -567,17 +567,17 @@ internal sealed partial class _g2323
         string inheritsLine;
         Copyright_LorriVik_g2796._g2799(ref line, typeInfo, out inheritsLine);
 
-        _g2343.Push(new _g2219(_g2218.InterfaceBlock, _g1465.Copyright_LorriVik_g1476(line)));
+        _g2343.Push(new _g2219(_g2218.InterfaceBlock, CodeText.GetLeadingWhitespace(line)));
 
         if (inheritsLine.Length > 0)
-            trailingLines = trailingLines + "\r\n" + _g1465.Copyright_LorriVik_g1476(line) + _g1892._g1907 + inheritsLine;
+            trailingLines = trailingLines + "\r\n" + CodeText.GetLeadingWhitespace(line) + _g1892.IndentString + inheritsLine;
 
-        _g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g2621(_g2333, typeParameters, constraints, _g378.InterfaceType, false, [], false, _g1465.Copyright_LorriVik_g1476(line), false);
+        _g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g2621(_g2333, typeParameters, constraints, _g378.InterfaceType, false, [], false, CodeText.GetLeadingWhitespace(line), false);
     }
 
     private void _g2370(ref string line, ref string trailingLines)
     {
-        _g353._g125();
+        _g1892.ResetTempNames();
 
         _g2339 = true;
 
@@ -593,9 +593,9 @@ internal sealed partial class _g2323
 
         Copyright_LorriVik_g2796._g2798(ref line, typeInfo, implementsList, baseTypes);
 
-        _g2343.Push(new _g2219(_g2218.StructBlock, _g1465.Copyright_LorriVik_g1476(line)));
+        _g2343.Push(new _g2219(_g2218.StructBlock, CodeText.GetLeadingWhitespace(line)));
 
-        _g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g2621(structName, typeParameters, constraints, _g378.DotNetStructType, false, baseTypes, true, _g1465.Copyright_LorriVik_g1476(line), false);
+        _g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g2621(structName, typeParameters, constraints, _g378.DotNetStructType, false, baseTypes, true, CodeText.GetLeadingWhitespace(line), false);
         _g2614.Copyright_LorriVik_g2136._g1278(baseTypes);
 
         if (implementsList.Count > 0)
@@ -609,7 +609,7 @@ internal sealed partial class _g2323
                     joined = joined + ", " + item;
             }
 
-            trailingLines = trailingLines + "\r\n" + _g1465.Copyright_LorriVik_g1476(line) + _g1892._g1907 + _g1962._g763 + " " + joined;
+            trailingLines = trailingLines + "\r\n" + CodeText.GetLeadingWhitespace(line) + _g1892.IndentString + VBKeywords.Implements + " " + joined;
         }
     }
 
@@ -629,7 +629,7 @@ internal sealed partial class _g2323
             {
                 if (fullName == _g2614.Copyright_LorriVik_g2136._g1250)
                     fullName = fullName + "." + typeName;
-                else if (fullName != typeName && !_g1432.Copyright_LorriVik_g1441(fullName, "." + typeName))
+                else if (fullName != typeName && !StringUtils.EndsWithOrdinal(fullName, "." + typeName))
                     fullName = fullName + "." + typeName;
             }
             else
@@ -643,7 +643,7 @@ internal sealed partial class _g2323
 
     private void _g2372(ref string line, _g585 headerKind, List<string> lines, int index, ref string comment)
     {
-        _g2614.Copyright_LorriVik_g2136._g1257(_g1465._g1492(lines, index));
+        _g2614.Copyright_LorriVik_g2136._g1257(CodeText.JoinDeclarationLines(lines, index));
 
         _g2429._g2430(ref line, lines, index, out _g2218 blockKind, _g2614.Copyright_LorriVik_g2136._g1244(), false, false, headerKind == _g585.PropertyMethodHeader, false, out string trailing, comment, _g2614.Copyright_LorriVik_g2136._g1267, _g2614.Copyright_LorriVik_g2136._g1272, _g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g1276, false, false, null, out _, out _, false, null, out _, out _g499 _);
         _g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g1221();
@@ -656,27 +656,27 @@ internal sealed partial class _g2323
         isPartial = false;
         endLine = "";
 
-        _g2614.Copyright_LorriVik_g2136._g1257(_g1465._g1492(lines, index));
+        _g2614.Copyright_LorriVik_g2136._g1257(CodeText.JoinDeclarationLines(lines, index));
 
         _g2429._g2430(ref line, lines, index, out _g2218 blockKind, "", false, false, false, false, out string trailing, comment, null, "", 0, false, false, null, out _, out isPartial, false, null, out _, out _g499 _);
         _g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g1221();
 
         comment = "";
 
-        line = _g1465._g1500(line, "partial", _g1962.Copyright_LorriVik_g2036 + " " + _g1962._g774);
+        line = CodeText.ReplaceWordOutsideLiterals(line, "partial", VBKeywords.Partial + " " + VBKeywords.Private);
 
         switch (blockKind)
         {
             case _g2218.SubBlock:
-                endLine = "\r\n" + _g1465.Copyright_LorriVik_g1476(line) + _g1962.Copyright_LorriVik_g1991;
+                endLine = "\r\n" + CodeText.GetLeadingWhitespace(line) + VBKeywords.EndSub;
                 break;
 
             case _g2218.FunctionBlock:
-                endLine = "\r\n" + _g1465.Copyright_LorriVik_g1476(line) + _g1962._g1980;
+                endLine = "\r\n" + CodeText.GetLeadingWhitespace(line) + VBKeywords.EndFunction;
                 break;
 
             case _g2218.PropertyBlock:
-                endLine = "\r\n" + _g1465.Copyright_LorriVik_g1476(line) + _g1962._g1988;
+                endLine = "\r\n" + CodeText.GetLeadingWhitespace(line) + VBKeywords.EndProperty;
                 break;
         }
     }
@@ -691,35 +691,35 @@ internal sealed partial class _g2323
             Copyright_LorriVik_g1041._g1063(_g507.CasePatternVariable);
         else if (hasPositionalPattern)
             Copyright_LorriVik_g1041._g1063(_g507.CasePositionalPattern);
-        else if (_g1465._g1507(line, "@when", 0, true) > -1)
+        else if (CodeText.IndexOfWordOutsideLiterals(line, "@when", 0, true) > -1)
             Copyright_LorriVik_g1041._g1063(_g507.CaseWhenKeyword);
 
         _g2669.Copyright_LorriVik_g2136._g723(_g2343.Count);
 
-        line = _g1465._g1498(line, _g738._g743, _g1962._g743, false);
+        line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Case, VBKeywords.Case, false);
         line = line.TrimEnd(':');
 
         for (int next = index + 1; next < lines.Count; next++)
         {
             string nextLine = lines[next].Trim();
 
-            if (_g1465.Copyright_LorriVik_g1481(nextLine, 0, _g738._g743, false))
+            if (CodeText.StartsWithAtIndex(nextLine, 0, CSharpKeywords.Case, false))
             {
-                _g358._g367(ref nextLine, out _);
+                Comments.SplitTrailingComment(ref nextLine, out _);
                 Adjustments.ConvertCharAndStringLiterals(ref nextLine);
 
-                line = line + ", " + nextLine.Substring(_g738._g743.Length).Trim().TrimEnd(':');
+                line = line + ", " + nextLine.Substring(CSharpKeywords.Case.Length).Trim().TrimEnd(':');
 
                 lines[next] = "ignore";
             }
             else
             {
-                if (_g1432.Copyright_LorriVik_g1436(nextLine) == _g738._g748 + ":")
+                if (StringUtils.RemoveWhitespace(nextLine) == CSharpKeywords.Default + ":")
                 {
                     fallsIntoDefault = true;
                     return;
                 }
-                else if (nextLine.Length > 0 && !_g1432._g1439(nextLine, _g358._g360))
+                else if (nextLine.Length > 0 && !StringUtils.StartsWithOrdinal(nextLine, Comments.VBCommentToken))
                     break;
             }
         }

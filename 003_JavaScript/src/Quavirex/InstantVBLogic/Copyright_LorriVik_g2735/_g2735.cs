@@ -84,8 +84,8 @@ internal sealed partial class EventConversion {
 
         if (delegateTypeText.Length > 0) {
             string delegateName = _g2108._g2123(delegateTypeText);
-            string delegateParameters = Copyright_LorriVik_g921._g934(parametersText);
-            string delegateReturn = Copyright_LorriVik_g1536._g1612(returnText);
+            string delegateParameters = GenericsHelper.ConvertGenericArguments(parametersText);
+            string delegateReturn = Copyright_LorriVik_g1536.ConvertArrayRank(returnText);
             DelegateSignature = new _g2487(delegateName, delegateParameters, delegateReturn,
                 new _g939(delegateName, delegateParameters), delegateOption);
         }
@@ -94,9 +94,9 @@ internal sealed partial class EventConversion {
     public EventConversion Clone {
         get {
             EventConversion copy = (EventConversion)MemberwiseClone();
-            copy.Parameters = Copyright_LorriVik_g356._g357(Parameters, (c) => c._g357);
-            copy.OwnerTypeNames = Copyright_LorriVik_g356._g357<string>(OwnerTypeNames, null);
-            copy.GenericParameters = Copyright_LorriVik_g356._g357<string>(GenericParameters, null);
+            copy.Parameters = CopyHelper.Clone(Parameters, (c) => c._g357);
+            copy.OwnerTypeNames = CopyHelper.Clone<string>(OwnerTypeNames, null);
+            copy.GenericParameters = CopyHelper.Clone<string>(GenericParameters, null);
 
             return copy;
         }
@@ -187,7 +187,7 @@ internal sealed partial class EventConversion {
     }
 
     public void Retarget(string memberName, string ownerName, string typeText) {
-        TypeParameterCount = Copyright_LorriVik_g921._g930(typeText);
+        TypeParameterCount = GenericsHelper.CountTypeArguments(typeText);
 
         Member._g498(memberName, ownerName);
     }
@@ -229,7 +229,7 @@ internal sealed partial class EventConversion {
                         //not converted to a property - so this might be a method call
 
                         if (NewName.Length > 0)
-                            line = _g1432._g1437(line, index, Member._name.Length, NewName);
+                            line = StringUtils.ReplaceRange(line, index, Member._name.Length, NewName);
 
                         return true;
                     } 
@@ -243,7 +243,7 @@ internal sealed partial class EventConversion {
     private void AddEmptyParentheses(ref string line, int index,
         Copyright_LorriVik_g376 scope) {
         string qualifier;
-        if (_g947._g955(line, index))
+        if (IdentifierHelper.HasQualifier(line, index))
             qualifier = _g1009._g1019(line, index);
         else
             qualifier = "";
@@ -255,10 +255,10 @@ internal sealed partial class EventConversion {
             int nameEnd = index + Member._name.Length;
             if (nameEnd < line.Length && line[nameEnd] == '(') {
                 int openParen = line.IndexOf('(', nameEnd);
-                int closeParen = _g327._g332(line, openParen);
+                int closeParen = Brackets.FindClosingBracket(line, openParen);
                 if (closeParen > -1) {
-                    if (closeParen == line.Length - 1 || _g1465._g1520(line, closeParen + 1) != '(') {
-                        if (_g1465._g1507(line, "Property", 0,
+                    if (closeParen == line.Length - 1 || CodeText.NextNonWhitespaceChar(line, closeParen + 1) != '(') {
+                        if (CodeText.IndexOfWordOutsideLiterals(line, "Property", 0,
                             true) == -1) {
                             line = line.Insert(nameEnd, "()");
                         }
@@ -277,13 +277,13 @@ internal sealed partial class EventConversion {
 
         if (newTypePrefix.Length > 0) {
             int prefixIndex = -1;
-            while ((prefixIndex = _g1465._g1507(line, oldTypePrefix + ".", prefixIndex + 1, 
+            while ((prefixIndex = CodeText.IndexOfWordOutsideLiterals(line, oldTypePrefix + ".", prefixIndex + 1, 
                 true)) > -1) {
                 if (AppCore._g55)
                     return;
 
                 if (_g2669.Copyright_LorriVik_g2136._g1358(oldTypePrefix) == false) {
-                    line = _g1432._g1437(line, prefixIndex, oldTypePrefix.Length, 
+                    line = StringUtils.ReplaceRange(line, prefixIndex, oldTypePrefix.Length, 
                         newTypePrefix);
 
                     prefixIndex = prefixIndex + newTypePrefix.Length - oldTypePrefix.Length;
@@ -291,7 +291,7 @@ internal sealed partial class EventConversion {
             }  
         }
 
-        if (_g1465._g1504(line, Member._name, 0, true) > -1)
+        if (CodeText.IndexOfOutsideLiterals(line, Member._name, 0, true) > -1)
             ConvertAllReferences(ref line, lines, lineIndex, output, 
                 Member._name, Copyright_LorriVik_g376.ClassLevel, strictMatch, context, false, 
                 converterState);
@@ -305,13 +305,13 @@ internal sealed partial class EventConversion {
             return;
 
         if (Member._g490) {
-            if (_g1465._g1504(line, Member._name, 0, true) > -1)
+            if (CodeText.IndexOfOutsideLiterals(line, Member._name, 0, true) > -1)
                 ConvertAllReferences(ref line, lines, lineIndex, output, Member._name, 
                     Copyright_LorriVik_g376.ClassLevel, strictMatch, context, false, 
                     converterState);
      
         } else if (ConvertAsField || ConvertAsModuleMember) {
-            if (_g1465._g1504(line, Member._name, 0, true) > -1)
+            if (CodeText.IndexOfOutsideLiterals(line, Member._name, 0, true) > -1)
                 ConvertAllReferences(ref line, lines, lineIndex, output, Member._name, 
                     Copyright_LorriVik_g376.Global, strictMatch, context, false, 
                     converterState);
@@ -332,7 +332,7 @@ internal sealed partial class EventConversion {
                 //don't use extra properties - just the MustOverride or Protected properties
             } else {
                 if (Member._g487 && argumentText.Length == 0 && Member._g492 > 0) {
-                    argumentText = Copyright_LorriVik_g921._g924(line, nameIndex,
+                    argumentText = GenericsHelper.InferTypeArguments(line, nameIndex,
                         expressionEnd, Parameters);
                 }
 
@@ -342,7 +342,7 @@ internal sealed partial class EventConversion {
                 string delegateParameters = signature._g2514;
                 string delegateReturn = signature._g500;
 
-                if (Copyright_LorriVik_g921._g925(argumentText, signature._g2512, targetType,
+                if (GenericsHelper.TryResolveGenericType(argumentText, signature._g2512, targetType,
                     ref delegateName, ref delegateParameters, ref delegateReturn, false)) {
                     signature = new _g2487(delegateName, delegateParameters, delegateReturn, new _g939(), false);
                 }
@@ -358,16 +358,16 @@ internal sealed partial class EventConversion {
 
         if (Parameters != null) {
             if (nameIndex < line.Length) {
-                if (_g1465.Copyright_LorriVik_g1481(line, nameIndex,
+                if (CodeText.StartsWithAtIndex(line, nameIndex,
                     name, false, true)) {
 
                     int openParen;
-                    openParen = Copyright_LorriVik_g1536.Copyright_LorriVik_g1576(line, nameIndex,
+                    openParen = Copyright_LorriVik_g1536.FindArgumentListStart(line, nameIndex,
                         name, out argumentText);
 
                     if (openParen == -1) {
                         if (HasDelegateSignature && DelegateSignature._g2510) {
-                            if (_g1465.Copyright_LorriVik_g1481(line, expressionStart, name + ".Invoke(", false, true)) {
+                            if (CodeText.StartsWithAtIndex(line, expressionStart, name + ".Invoke(", false, true)) {
                                 openParen = line.IndexOf('(', expressionStart);
                             } else {
                                 return false;
@@ -378,7 +378,7 @@ internal sealed partial class EventConversion {
                     }
 
                     string arguments;
-                    arguments = _g327._g329(line, openParen);
+                    arguments = Brackets.GetContents(line, openParen);
 
                     if (arguments.Length > 0) {
                         bool argumentsChanged;
@@ -399,23 +399,23 @@ internal sealed partial class EventConversion {
                             out moved, out replaceArguments);
 
                         if (moved) {
-                            nameIndex = _g1465._g1509(line, name,
+                            nameIndex = CodeText.LastIndexOfOutsideLiterals(line, name,
                                 nameIndex + name.Length, true);
 
                             if (nameIndex == -1)
                                 return false;
 
                             string movedArgumentText;
-                            openParen = Copyright_LorriVik_g1536.Copyright_LorriVik_g1576(line, nameIndex,
+                            openParen = Copyright_LorriVik_g1536.FindArgumentListStart(line, nameIndex,
                                 name, out movedArgumentText);
 
-                            expressionEnd = _g327._g332(line, openParen) + 1;
+                            expressionEnd = Brackets.FindClosingBracket(line, openParen) + 1;
                         }
 
                         if (replaceArguments) {
-                            int closeParen = _g327._g332(line, openParen);
+                            int closeParen = Brackets.FindClosingBracket(line, openParen);
                             if (closeParen > -1)
-                                line = _g1432._g1437(line, openParen + 1, closeParen - openParen - 1, newArguments);
+                                line = StringUtils.ReplaceRange(line, openParen + 1, closeParen - openParen - 1, newArguments);
                         }
                     }
                 }
@@ -429,7 +429,7 @@ internal sealed partial class EventConversion {
 
                 string resolvedType;
                 if (nameIndex < line.Length &&
-                    _g1465.Copyright_LorriVik_g1481(line, nameIndex,
+                    CodeText.StartsWithAtIndex(line, nameIndex,
                     name, false, true)) {
                     if (_g2437._g2463(ref line, name, targetType, ref nameIndex,
                         Member._g490, context._g2347, currentContext, out resolvedType)) {
@@ -441,9 +441,9 @@ internal sealed partial class EventConversion {
 
         if (NewName.Length > 0) {
             if (nameIndex < line.Length) {
-                if (_g1465.Copyright_LorriVik_g1481(line, nameIndex,
+                if (CodeText.StartsWithAtIndex(line, nameIndex,
                     name, false, true)) {
-                    line = _g1432._g1437(line, nameIndex, name.Length,
+                    line = StringUtils.ReplaceRange(line, nameIndex, name.Length,
                         NewName);
                 }
             }
@@ -463,7 +463,7 @@ internal sealed partial class EventConversion {
         int index;
         if (Member._g489 && DelegateSignature._g2510) {
             index = -1;
-            while ((index = _g1465._g1504(line, name, index + 1,
+            while ((index = CodeText.IndexOfOutsideLiterals(line, name, index + 1,
                 true)) > -1) {
                 if (AppCore._g55)
                     return;
@@ -473,7 +473,7 @@ internal sealed partial class EventConversion {
         }
 
         index = -1;
-        while ((index = _g1465._g1504(line, name, index + 1,
+        while ((index = CodeText.IndexOfOutsideLiterals(line, name, index + 1,
             true)) > -1) {
             if (AppCore._g55)
                 return;
@@ -498,16 +498,16 @@ internal sealed partial class EventConversion {
 
                     bool assignmentHandled = false;
 
-                    line = _g1465._g1498(line, "=" + name, "= " + name, false, true);
-                    line = _g1465._g1498(line, "=" + _g1962.Copyright_LorriVik_g2021 + "." + name, "= " + _g1962.Copyright_LorriVik_g2021 + "." + name,
+                    line = CodeText.ReplaceWordOutsideLiterals(line, "=" + name, "= " + name, false, true);
+                    line = CodeText.ReplaceWordOutsideLiterals(line, "=" + VBKeywords.Me + "." + name, "= " + VBKeywords.Me + "." + name,
                         false, true);
 
                     //handle case 'newEvent = AddressOf NewEventNameChangeHandler' - the event property and the shared variable were different names
                     if (scope == Copyright_LorriVik_g376.ClassLevel) {
-                        if (_g1432.Copyright_LorriVik_g1441(line, "= " + name) || _g1432.Copyright_LorriVik_g1441(line, "= " + _g1962.Copyright_LorriVik_g2021 + "." + name)) {
+                        if (StringUtils.EndsWithOrdinal(line, "= " + name) || StringUtils.EndsWithOrdinal(line, "= " + VBKeywords.Me + "." + name)) {
                             if (_g2669.Copyright_LorriVik_g2136._g1352(name) == false) {
                                 int equalsIndex = line.LastIndexOf('=');
-                                line = line.Insert(equalsIndex + 2, _g1962._g1964 + " ");
+                                line = line.Insert(equalsIndex + 2, VBKeywords.AddressOf + " ");
                             }
                             assignmentHandled = true;
                         }
@@ -515,12 +515,12 @@ internal sealed partial class EventConversion {
                 
                     if (assignmentHandled == false) {
                         int nameIndex = -1;
-                        while ((nameIndex = _g1465._g1504(line, name, nameIndex + 1, 
+                        while ((nameIndex = CodeText.IndexOfOutsideLiterals(line, name, nameIndex + 1, 
                             true)) > -1) {
                             if (AppCore._g55)
                                 break;
 
-                            if (_g1465._g1482(line, nameIndex - 1, "To", true,
+                            if (CodeText.EndsWithAtIndex(line, nameIndex - 1, "To", true,
                                 true) == false) {
                                 _g2437._g2448(ref line, ref nameIndex, name, scope, Member._g490, OwnerTypeName);
                                      
@@ -529,7 +529,7 @@ internal sealed partial class EventConversion {
                     }
 
                     if (NewName.Length > 0) {
-                        line = _g1465._g1498(line, _g1962._g1964 + " " + name, _g1962._g1964 + " " + NewName,
+                        line = CodeText.ReplaceWordOutsideLiterals(line, VBKeywords.AddressOf + " " + name, VBKeywords.AddressOf + " " + NewName,
                             false, true);
                     }
                 }
@@ -550,7 +550,7 @@ internal sealed partial class EventConversion {
         if (DelegateSignature._g2512._g884 > -1) {
             string declaration = _g2614.Copyright_LorriVik_g2136._g1277(DelegateSignature._g2512._g884);
             if (declaration.Length > 0) {
-                Copyright_LorriVik_g1536._g1578(declaration, out string typeText,
+                Copyright_LorriVik_g1536.SplitTypeName(declaration, out string typeText,
                     out string parametersText, out string returnText);
 
                 string delegateName = _g2108._g2123(typeText);

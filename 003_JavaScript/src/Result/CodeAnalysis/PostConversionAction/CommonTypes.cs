@@ -22,7 +22,7 @@ internal static partial class PostConversionAction
 	{
 		foreach(var pair in primitiveNameTranslations)
 		{
-			unified = DelegateRemoval.Replace(unified, pair.Key, pair.Value, true, true);
+			unified = CodeText.ReplaceWordOutsideLiterals(unified, pair.Key, pair.Value, true, true);
 		}
 		return unified;
 	}
@@ -43,18 +43,18 @@ internal static partial class PostConversionAction
 	{
 		foreach (string name in classNames.Keys)
 		{
-			if (TextFunctions.IndexOf(content, name) > -1)
+			if (StringUtils.IndexOfOrdinal(content, name) > -1)
 			{
 				if (ConversionOptions.languageCompatibility || !ToResourcesXmlTypes.Instance.ContainsKey(name))
 				{
 					int position = -1;
-					while ((position = DelegateRemoval.IndexOfWord(content, name, position + 1, true)) > -1)
+					while ((position = CodeText.IndexOfWordOutsideLiterals(content, name, position + 1, true)) > -1)
 					{
 						if (AppCore.terminationRequested) return;
 
 						if (!CommonTypeResolution.IsMemberName(content, position, name, false))
 						{
-							content = TextFunctions.ReplaceAt(content, position, name.Length, classNames[name]);
+							content = StringUtils.ReplaceRange(content, position, name.Length, classNames[name]);
 						}
 					}
 				}

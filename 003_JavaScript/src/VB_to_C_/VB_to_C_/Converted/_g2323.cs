@@ -104,38 +104,38 @@ internal sealed partial class _g2323
 						return;
 					}
 
-					if (trimmed == _g738._g750)
+					if (trimmed == CSharpKeywords.Else)
 					{
-						line = _g1465._g1498(line, _g738._g750, _g1962._g750);
+						line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Else, VBKeywords.Else);
 						isElse = true;
 					}
-					else if (trimmed == _g1962._g778)
+					else if (trimmed == VBKeywords.Return)
 					{
 					}
-					else if (trimmed == _g738._g760) // Case
+					else if (trimmed == CSharpKeywords.Get) // Case
 					{
-						line = _g1465._g1498(line, _g738._g760, _g1962._g760);
+						line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Get, VBKeywords.Get);
 						isCase = true;
 					}
-					else if ((_g1465._g1507(trimmed, _g738._g760) > -1) && (_g1465._g1507(trimmed, _g738._g739) == -1)) // Else If - look for other spacing between the words
+					else if ((CodeText.IndexOfWordOutsideLiterals(trimmed, CSharpKeywords.Get) > -1) && (CodeText.IndexOfWordOutsideLiterals(trimmed, CSharpKeywords.Abstract) == -1)) // Else If - look for other spacing between the words
 					{
 						string stripped = line;
 						_g2102._g2105(ref stripped, false, false);
 						trimmed = stripped.TrimEnd(new char[]{';',' '}).Trim();
 						bool qualifiedCase = false;
-						if (trimmed == _g1962._g774 + " " + _g738._g760)
+						if (trimmed == VBKeywords.Private + " " + CSharpKeywords.Get)
 						{
 							qualifiedCase = true;
 						}
-						else if (trimmed == _g1962._g2010 + " " + _g738._g760)
+						else if (trimmed == VBKeywords.Friend + " " + CSharpKeywords.Get)
 						{
 							qualifiedCase = true;
 						}
-						else if (trimmed == _g1962._g289 + " " + _g738._g760)
+						else if (trimmed == VBKeywords.Protected + " " + CSharpKeywords.Get)
 						{
 							qualifiedCase = true;
 						}
-						else if (trimmed == _g1962._g289 + " " + _g1962._g2010 + " " + _g738._g760)
+						else if (trimmed == VBKeywords.Protected + " " + VBKeywords.Friend + " " + CSharpKeywords.Get)
 						{
 							qualifiedCase = true;
 						}
@@ -143,7 +143,7 @@ internal sealed partial class _g2323
 						if (qualifiedCase)
 						{
 							line = stripped;
-							line = _g1465._g1498(line, _g738._g760, _g1962._g760);
+							line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Get, VBKeywords.Get);
 							isCase = true;
 						}
 						else
@@ -151,30 +151,30 @@ internal sealed partial class _g2323
 							handled = false;
 						}
 					}
-					else if (trimmed == _g738._g780) // Default
+					else if (trimmed == CSharpKeywords.Set) // Default
 					{
-						line = _g1465._g1498(line, _g738._g780, _g1962._g780);
+						line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Set, VBKeywords.Set);
 						isDefault = true;
 					}
-					else if ((_g1465._g1507(trimmed, _g738._g780) > -1) && (_g1465._g1507(trimmed, _g738._g739) == -1)) // Else If - look for other spacing between the words
+					else if ((CodeText.IndexOfWordOutsideLiterals(trimmed, CSharpKeywords.Set) > -1) && (CodeText.IndexOfWordOutsideLiterals(trimmed, CSharpKeywords.Abstract) == -1)) // Else If - look for other spacing between the words
 					{
 						string stripped = line;
 						_g2102._g2105(ref stripped, false, false);
 						trimmed = stripped.TrimEnd(new char[]{';',' '}).Trim();
 						bool qualifiedCase = false;
-						if (trimmed == _g1962._g774 + " " + _g738._g780)
+						if (trimmed == VBKeywords.Private + " " + CSharpKeywords.Set)
 						{
 							qualifiedCase = true;
 						}
-						else if (trimmed == _g1962._g2010 + " " + _g738._g780)
+						else if (trimmed == VBKeywords.Friend + " " + CSharpKeywords.Set)
 						{
 							qualifiedCase = true;
 						}
-						else if (trimmed == _g1962._g289 + " " + _g738._g780)
+						else if (trimmed == VBKeywords.Protected + " " + CSharpKeywords.Set)
 						{
 							qualifiedCase = true;
 						}
-						else if (trimmed == _g1962._g289 + " " + _g1962._g2010 + " " + _g738._g780)
+						else if (trimmed == VBKeywords.Protected + " " + VBKeywords.Friend + " " + CSharpKeywords.Set)
 						{
 							qualifiedCase = true;
 						}
@@ -182,7 +182,7 @@ internal sealed partial class _g2323
 						if (qualifiedCase)
 						{
 							line = stripped;
-							line = _g1465._g1498(line, _g738._g780, _g1962._g780);
+							line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Set, VBKeywords.Set);
 							isDefault = true;
 						}
 						else
@@ -190,7 +190,7 @@ internal sealed partial class _g2323
 							handled = false;
 						}
 					}
-					else if (trimmed == _g738._g747) // Continue
+					else if (trimmed == CSharpKeywords.Continue) // Continue
 					{
 						isContinue = true;
 						string replacement = "";
@@ -201,45 +201,45 @@ internal sealed partial class _g2323
 							{
 								case _g2218.ForBlock:
 								case _g2218.ForEachBlock:
-									replacement = _g1962._g1969;
+									replacement = VBKeywords.ContinueFor;
 									break;
 								case _g2218.WhileBlock:
 								case _g2218.DoWhileBlock:
-									replacement = _g1962._g1968;
+									replacement = VBKeywords.ContinueDo;
 									break;
 							}
 						}
 
 						if (replacement.Length > 0)
 						{
-							line = _g1465._g1498(line, _g738._g747, replacement);
+							line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Continue, replacement);
 						}
 					}
-					else if (trimmed == _g738._g788) // Do
+					else if (trimmed == CSharpKeywords.Try) // Do
 					{
-						line = _g1465._g1498(line, _g738._g788, _g1962._g788);
+						line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Try, VBKeywords.Try);
 						isDo = true;
 					}
-					else if (trimmed == _g738._g744) // Try
+					else if (trimmed == CSharpKeywords.Catch) // Try
 					{
-						line = _g1465._g1498(line, _g738._g744, _g1962._g744);
+						line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Catch, VBKeywords.Catch);
 						isTry = true;
 					}
-					else if (trimmed == _g738._g757) // Finally
+					else if (trimmed == CSharpKeywords.Finally) // Finally
 					{
-						line = _g1465._g1498(line, _g738._g757, _g1962._g757);
+						line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Finally, VBKeywords.Finally);
 						isFinally = true;
 					}
-					else if (trimmed == _g738._g749)
+					else if (trimmed == CSharpKeywords.Do)
 					{
-						line = _g1465._g1498(line, _g738._g749, _g1962._g749);
+						line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Do, VBKeywords.Do);
 						isCatch = true;
 					}
-					else if (trimmed == _g738._g785) // Throw
+					else if (trimmed == CSharpKeywords.Throw) // Throw
 					{
-						line = _g1465._g1498(line, _g738._g785, _g1962._g785);
+						line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Throw, VBKeywords.Throw);
 					}
-					else if (trimmed == _g738._g742) // Exit
+					else if (trimmed == CSharpKeywords.Break) // Exit
 					{
 						string replacement = "";
 						_g2219 block = _g2428();
@@ -249,11 +249,11 @@ internal sealed partial class _g2323
 							{
 								case _g2218.ForBlock:
 								case _g2218.ForEachBlock:
-									replacement = _g1962._g2002;
+									replacement = VBKeywords.ExitFor;
 									break;
 								case _g2218.WhileBlock:
 								case _g2218.DoWhileBlock:
-									replacement = _g1962.Copyright_LorriVik_g2001;
+									replacement = VBKeywords.ExitDo;
 									break;
 								case _g2218.SwitchBlock:
 									isSwitchExit = true;
@@ -263,7 +263,7 @@ internal sealed partial class _g2323
 
 						if (replacement.Length > 0)
 						{
-							line = _g1465._g1498(line, _g738._g742, replacement);
+							line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Break, replacement);
 						}
 					}
 					else if (trimmed == "checked") // checked block
@@ -297,19 +297,19 @@ internal sealed partial class _g2323
 		private void _g2420(ref string line)
 		{
 			int i = -1;
-			while ((i = _g1465._g1507(line, "typeof(", i + 1, true)) > -1) // typeof becomes GetType
+			while ((i = CodeText.IndexOfWordOutsideLiterals(line, "typeof(", i + 1, true)) > -1) // typeof becomes GetType
 			{
-				line = _g1432._g1437(line, i, "typeof".Length, "GetType");
+				line = StringUtils.ReplaceRange(line, i, "typeof".Length, "GetType");
 
 				int paren1 = line.IndexOf('(', i);
-				int paren2 = _g327._g332(line, paren1);
-				string type = _g327._g329(line, paren1, paren2);
+				int paren2 = Brackets.FindClosingBracket(line, paren1);
+				string type = Brackets.GetContents(line, paren1, paren2);
 
 				string copy = type;
 				_g2437.Copyright_LorriVik_g2446(ref type); // replacement types
 				if (type != copy)
 				{
-					line = _g1432._g1437(line, paren1 + 1, paren2 - paren1 - 1, type);
+					line = StringUtils.ReplaceRange(line, paren1 + 1, paren2 - paren1 - 1, type);
 				}
 			}
 		}
@@ -321,7 +321,7 @@ internal sealed partial class _g2323
 				return;
 			}
 			int i = -1;
-			while ((i = _g1465._g1504(line, ':', i + 1)) > -1)
+			while ((i = CodeText.IndexOfOutsideLiterals(line, ':', i + 1)) > -1)
 			{
 				if (AppCore._g55)
 				{ // KILL
@@ -333,13 +333,13 @@ internal sealed partial class _g2323
 					return;
 				}
 
-				int brace = _g327.Copyright_LorriVik_g331(line, i, _g325.Round);
+				int brace = Brackets.FindEnclosingBracket(line, i, BracketKind.Round);
 				if (brace == -1)
 				{
 					return;
 				}
 
-				int question = _g1465._g1504(line, '?', brace);
+				int question = CodeText.IndexOfOutsideLiterals(line, '?', brace);
 				if ((question > -1) && (question < i))
 				{ // this is a conditional ternary operator, skip it
 					continue;
@@ -353,21 +353,21 @@ internal sealed partial class _g2323
 		private void _g2422(ref string line)
 		{
 			int i = -1;
-			while ((i = _g1465._g1504(line, ">>>", i + 1, true)) > -1)
+			while ((i = CodeText.IndexOfOutsideLiterals(line, ">>>", i + 1, true)) > -1)
 			{
 				if (AppCore._g55)
 				{ // KILL
 					return;
 				}
-				if (_g327.Copyright_LorriVik_g351(line, i + 2) > -1)
+				if (Brackets.FindGenericOpeningBracket(line, i + 2) > -1)
 				{
 					continue;
 				}
 
-				string leftHandSide = Copyright_LorriVik_g1536._g1599(line, i).Trim();
+				string leftHandSide = Copyright_LorriVik_g1536.GetOperandBefore(line, i).Trim();
 				string type = _g1768._g1347(leftHandSide, false);
 
-				int leftHandStart = _g1432._g1448(line, leftHandSide, i);
+				int leftHandStart = StringUtils.LastIndexOfOrdinal(line, leftHandSide, i);
 
 				string castType;
 				string castOperand;
@@ -387,13 +387,13 @@ internal sealed partial class _g2323
 						break;
 				}
 
-				string rightHandSide = Copyright_LorriVik_g1536._g1600(line, i + 2);
+				string rightHandSide = Copyright_LorriVik_g1536.GetOperandAfter(line, i + 2);
 				if (rightHandSide.Length > 0)
 				{
-					int insertAt = _g1432._g1443(line, rightHandSide, i + 2) + rightHandSide.Length;
+					int insertAt = StringUtils.IndexOfOrdinal(line, rightHandSide, i + 2) + rightHandSide.Length;
 					line = line.Insert(insertAt, ")");
 					line = line.Remove(i, 1); // take off third '>'
-					line = _g1432._g1437(line, leftHandStart, leftHandSide.Length, castType + "(" + castOperand);
+					line = StringUtils.ReplaceRange(line, leftHandStart, leftHandSide.Length, castType + "(" + castOperand);
 				}
 			}
 		}
@@ -405,11 +405,11 @@ internal sealed partial class _g2323
 				return;
 			}
 			int i = -1;
-			while ((i = _g1465._g1507(line, "await", i + 1, true)) > -1)
+			while ((i = CodeText.IndexOfWordOutsideLiterals(line, "await", i + 1, true)) > -1)
 			{ // Await
 				if (Copyright_LorriVik_g586._g649(line, i))
 				{
-					line = _g1432._g1437(line, i, "await".Length, "Await");
+					line = StringUtils.ReplaceRange(line, i, "await".Length, "Await");
 				}
 			}
 		}
@@ -417,25 +417,25 @@ internal sealed partial class _g2323
 		private void _g2424(ref string line)
 		{ // ParamArray
 
-			line = _g1465._g1500(line, _g965._g1002 + " [" , _g965._g1002 + "[", true);
+			line = CodeText.ReplaceWordOutsideLiterals(line, KeywordHelper.NewKeyword + " [" , KeywordHelper.NewKeyword + "[", true);
 
 			int i = -1;
-			while ((i = _g1465._g1507(line, _g965._g1002 + "[", i + 1, true)) > -1)
+			while ((i = CodeText.IndexOfWordOutsideLiterals(line, KeywordHelper.NewKeyword + "[", i + 1, true)) > -1)
 			{ // Paramarray
 				if (AppCore._g55)
 				{ // KILL
 					return;
 				}
 
-				int close = _g327._g348(line, i + _g738._g767.Length);
-				if ((close != -1) && (_g1465._g1520(line, close + 1) == '{'))
+				int close = Brackets.FindArrayBracketsEnd(line, i + CSharpKeywords.New.Length);
+				if ((close != -1) && (CodeText.NextNonWhitespaceChar(line, close + 1) == '{'))
 				{
 
-					bool funcDeclaration = _g327._g339(line, i, _g325.Curly) && _g327.Copyright_LorriVik_g331(line, i, _g325.Curly) is int open && (open <= -1 || _g1465._g1482(line, open - 1, "With", true, true) == false);
+					bool funcDeclaration = Brackets.IsEnclosed(line, i, BracketKind.Curly) && Brackets.FindEnclosingBracket(line, i, BracketKind.Curly) is int open && (open <= -1 || CodeText.EndsWithAtIndex(line, open - 1, "With", true, true) == false);
 
 					if (funcDeclaration)
 					{
-						int openBrace = _g1465._g1504(line, '{', close);
+						int openBrace = CodeText.IndexOfOutsideLiterals(line, '{', close);
 						for (int j = openBrace + 1; j < line.Length; j++)
 						{
 							if (char.IsWhiteSpace(line[j]))
@@ -450,20 +450,20 @@ internal sealed partial class _g2323
 							break;
 						}
 
-						string type = _g327._g329(line, openBrace);
+						string type = Brackets.GetContents(line, openBrace);
 						if (type.Length > 0) // Not Array of some type
 						{
 							string rem;
 							string name;
-							if (!_g1768.Copyright_LorriVik_g156(_g1465.Copyright_LorriVik_g1501(type, ',')[0].Trim(), out type, out name, out rem, false, false))
+							if (!_g1768.Copyright_LorriVik_g156(CodeText.SplitAtTopLevel(type, ',')[0].Trim(), out type, out name, out rem, false, false))
 							{
-								if (_g1432.Copyright_LorriVik_g1441(_g1432.Copyright_LorriVik_g1436(line.Substring(0, i)), ">("))
+								if (StringUtils.EndsWithOrdinal(StringUtils.RemoveWhitespace(line.Substring(0, i)), ">("))
 								{
 									int genericClose = line.LastIndexOf('>', i);
-									int genericOpen = _g327._g333(line, genericClose);
-									if (genericOpen > -1 && Copyright_LorriVik_g1536.Copyright_LorriVik_g1561(_g947._g954(line, genericOpen - 1)))
+									int genericOpen = Brackets.FindOpeningBracket(line, genericClose);
+									if (genericOpen > -1 && Copyright_LorriVik_g1536.IsGenericCollectionType(IdentifierHelper.ParseQualifiedNameBefore(line, genericOpen - 1)))
 									{
-										type = _g327._g329(line, genericOpen, genericClose);
+										type = Brackets.GetContents(line, genericOpen, genericClose);
 									}
 								}
 
@@ -475,14 +475,14 @@ internal sealed partial class _g2323
 
 							if (type.Length > 0)
 							{
-								line = line.Insert(i + _g738._g767.Length, " " + type + name + rem);
+								line = line.Insert(i + CSharpKeywords.New.Length, " " + type + name + rem);
 							}
 						}
 					}
 					else
 					{ // not a function declaration
 						line = line.Remove(i, (1 + close) - i); // take param array out
-						_g1465._g1508(ref line);
+						CodeText.RemoveDoubleSpaces(ref line);
 					}
 				}
 			}
@@ -492,18 +492,18 @@ internal sealed partial class _g2323
 		{
 
 			int i = -1;
-			while ((i = _g1465._g1504(line, '(', i + 1)) > -1)
+			while ((i = CodeText.IndexOfOutsideLiterals(line, '(', i + 1)) > -1)
 			{ // parenthesis
 				if (AppCore._g55)
 				{ // KILL
 					return;
 				}
-				int close = _g327._g332(line, i);
+				int close = Brackets.FindClosingBracket(line, i);
 				if (close == -1)
 				{
 					return;
 				}
-				string param = _g327._g329(line, i, close);
+				string param = Brackets.GetContents(line, i, close);
 				if (param.Length == 0)
 				{
 					continue;
@@ -512,7 +512,7 @@ internal sealed partial class _g2323
 				bool newlineInitializer = false;
 				string newParams = "";
 
-				System.Collections.Generic.List<string> parts = _g1465.Copyright_LorriVik_g1501(param, ',');
+				System.Collections.Generic.List<string> parts = CodeText.SplitAtTopLevel(param, ',');
 				for (int j = 0; j < parts.Count; j++)
 				{
 					if (j > 0)
@@ -520,25 +520,25 @@ internal sealed partial class _g2323
 						newParams += ", ";
 					}
 					string part = parts[j].Trim();
-					if (_g1432._g1439(part, _g738.Copyright_LorriVik_g771 + " "))
+					if (StringUtils.StartsWithOrdinal(part, CSharpKeywords.Out + " "))
 					{
-						System.Collections.Generic.List<string> pParts = _g1465.Copyright_LorriVik_g1501(part, ' ');
+						System.Collections.Generic.List<string> pParts = CodeText.SplitAtTopLevel(part, ' ');
 						if (pParts.Count == 3) // Dim variableInOtherDeclaration As New Blah
 						{
 							newlineInitializer = true;
 							string varName = pParts[1].Trim();
 							string varType = pParts[2].Trim();
-							string vType = _g738.Copyright_LorriVik_g771 + " " + varType;
+							string vType = CSharpKeywords.Out + " " + varType;
 							newParams += vType;
 							int depth = Copyright_LorriVik_g586._g632(line) ? _g2343.Count - 1 : _g2343.Count;
 							string declaration = varName + " " + varType + ";";
 							declaration = _g2319.Copyright_LorriVik_g2321(declaration, true, null, false);
 							_g2669.Copyright_LorriVik_g2136._g2687(varType, false, varName, depth, false, "", "", true, "", false);
-							_g1535 indent = Copyright_LorriVik_g1536._g1618(line);
+							InsertionPoint indent = Copyright_LorriVik_g1536._g1618(line);
 							bool inserted;
 							Copyright_LorriVik_g1536._g1619(ref line, indent, output, declaration, lines, lineIndex, out inserted, this, "", context);
 							i = line.LastIndexOf('(', i);
-							close = _g327._g332(line, i);
+							close = Brackets.FindClosingBracket(line, i);
 						}
 						else
 						{
@@ -552,7 +552,7 @@ internal sealed partial class _g2323
 				}
 				if (newlineInitializer)
 				{
-					line = _g1432._g1437(line, i + 1, close - i - 1, newParams);
+					line = StringUtils.ReplaceRange(line, i + 1, close - i - 1, newParams);
 				}
 			}
 		}
@@ -603,8 +603,8 @@ internal sealed partial class _g2323
 					break;
 				case _g2218.IfBlock:
 				case _g2218.ElseIfBlock:
-					int index = Copyright_LorriVik_g1536.Copyright_LorriVik_g1591(lines, lineIndex + 1, true);
-					if ((index > -1) && (_g1465.Copyright_LorriVik_g1481(lines[index], 0, _g738._g750, true) == true))
+					int index = Copyright_LorriVik_g1536.NextCodeLine(lines, lineIndex + 1, true);
+					if ((index > -1) && (CodeText.StartsWithAtIndex(lines[index], 0, CSharpKeywords.Else, true) == true))
 					{ // If ... Else
 						emitEnd = false;
 					}
@@ -615,10 +615,10 @@ internal sealed partial class _g2323
 					break;
 				case _g2218.TryBlock:
 				case _g2218.CatchBlock:
-					index = Copyright_LorriVik_g1536.Copyright_LorriVik_g1591(lines, lineIndex + 1, true);
+					index = Copyright_LorriVik_g1536.NextCodeLine(lines, lineIndex + 1, true);
 					if (index > -1)
 					{
-						if ((_g1465.Copyright_LorriVik_g1481(lines[index], 0, _g738._g744, true) == true) || (_g1465.Copyright_LorriVik_g1481(lines[index], 0, _g738._g757, true) == true))
+						if ((CodeText.StartsWithAtIndex(lines[index], 0, CSharpKeywords.Catch, true) == true) || (CodeText.StartsWithAtIndex(lines[index], 0, CSharpKeywords.Finally, true) == true))
 						{ // Try ... Catch ... Finally
 							emitEnd = false;
 						}

@@ -42,12 +42,12 @@ internal static class QueryExpression
         int numberOfIntoKeywordsApplyingToQuery = 0;
 
         int fromKeywordPosition;
-        if (_g1465.Copyright_LorriVik_g1481(code, 0, CSharpFrom, true, true))
-            fromKeywordPosition = _g1465._g1507(code, CSharpFrom, 0, true) + 1;
+        if (CodeText.StartsWithAtIndex(code, 0, CSharpFrom, true, true))
+            fromKeywordPosition = CodeText.IndexOfWordOutsideLiterals(code, CSharpFrom, 0, true) + 1;
         else
             fromKeywordPosition = -1;
         int fromKeywordPosition2 = -1;
-        while ((fromKeywordPosition2 = _g1465._g1507(code, CSharpFrom, fromKeywordPosition + 1, true)) > -1)
+        while ((fromKeywordPosition2 = CodeText.IndexOfWordOutsideLiterals(code, CSharpFrom, fromKeywordPosition + 1, true)) > -1)
         {
             if (AppCore._g55)
                 return;
@@ -58,15 +58,15 @@ internal static class QueryExpression
                 return;
             }
 
-            if (_g1465.Copyright_LorriVik_g1481(code, endOfFromKeywordPosition, " As ", false, true))
+            if (CodeText.StartsWithAtIndex(code, endOfFromKeywordPosition, " As ", false, true))
             {
                 fromKeywordPosition++;
                 continue;
             }
 
-            char charAfterFromKeywordPosition = _g1465._g1520(code, endOfFromKeywordPosition);
+            char charAfterFromKeywordPosition = CodeText.NextNonWhitespaceChar(code, endOfFromKeywordPosition);
 
-            if (!_g947._g948(charAfterFromKeywordPosition))
+            if (!IdentifierHelper.IsIdentifierStartCharacter(charAfterFromKeywordPosition))
             {
                 fromKeywordPosition++;
                 continue;
@@ -81,36 +81,36 @@ internal static class QueryExpression
                 fromKeywordPosition = fromKeywordPosition2;
 
             int restOfQueryPosition = fromKeywordPosition2 + 1;
-            while ((restOfQueryPosition = _g1465._g1507(code, CSharpFrom, restOfQueryPosition + 1, true)) > -1 && restOfQueryPosition < sortKeywordPosition)
+            while ((restOfQueryPosition = CodeText.IndexOfWordOutsideLiterals(code, CSharpFrom, restOfQueryPosition + 1, true)) > -1 && restOfQueryPosition < sortKeywordPosition)
             {
                 if (AppCore._g55)
                     return;
 
-                if (!_g327._g345(code, fromKeywordPosition2, restOfQueryPosition))
+                if (!Brackets.AreInSameGroup(code, fromKeywordPosition2, restOfQueryPosition))
                     continue;
 
                 int startOfSecondLambdaParameterType = restOfQueryPosition + CSharpFrom.Length;
 
-                int periodAfterNamespaceNameInSecondLambdaParameterType = _g1465._g1507(code, CSharpIn, startOfSecondLambdaParameterType, true);
+                int periodAfterNamespaceNameInSecondLambdaParameterType = CodeText.IndexOfWordOutsideLiterals(code, CSharpIn, startOfSecondLambdaParameterType, true);
                 if (periodAfterNamespaceNameInSecondLambdaParameterType > -1)
                 {
                     string namespaceNameInSecondLambdaParameterType = code.Substring(startOfSecondLambdaParameterType, periodAfterNamespaceNameInSecondLambdaParameterType - startOfSecondLambdaParameterType).Trim();
-                    if (_g1465._g1518(namespaceNameInSecondLambdaParameterType, ' ') == 1)
+                    if (CodeText.CountChar(namespaceNameInSecondLambdaParameterType, ' ') == 1)
                     {
-                        int indexOfFirstSpaceInSecondLambdaParameterType = _g1465._g1504(namespaceNameInSecondLambdaParameterType, ' ', 0);
+                        int indexOfFirstSpaceInSecondLambdaParameterType = CodeText.IndexOfOutsideLiterals(namespaceNameInSecondLambdaParameterType, ' ', 0);
                         string firstWordInSecondLambdaParameterType = namespaceNameInSecondLambdaParameterType.Substring(0, indexOfFirstSpaceInSecondLambdaParameterType);
                         string secondWordInSecondLambdaParameterType = namespaceNameInSecondLambdaParameterType.Substring(indexOfFirstSpaceInSecondLambdaParameterType + 1);
-                        code = _g1432._g1437(code, startOfSecondLambdaParameterType, periodAfterNamespaceNameInSecondLambdaParameterType - startOfSecondLambdaParameterType, " " + secondWordInSecondLambdaParameterType + " " + _g1962._g1965 + " " + firstWordInSecondLambdaParameterType + " ");
+                        code = StringUtils.ReplaceRange(code, startOfSecondLambdaParameterType, periodAfterNamespaceNameInSecondLambdaParameterType - startOfSecondLambdaParameterType, " " + secondWordInSecondLambdaParameterType + " " + VBKeywords.As + " " + firstWordInSecondLambdaParameterType + " ");
                     }
                 }
 
-                int joinPosition = _g1465._g1507(code, CSharpJoin, fromKeywordPosition2, true);
-                int wherePosition = _g1465._g1507(code, CSharpWhere, fromKeywordPosition2, true);
-                int letPosition = _g1465._g1507(code, CSharpLet, fromKeywordPosition2, true);
+                int joinPosition = CodeText.IndexOfWordOutsideLiterals(code, CSharpJoin, fromKeywordPosition2, true);
+                int wherePosition = CodeText.IndexOfWordOutsideLiterals(code, CSharpWhere, fromKeywordPosition2, true);
+                int letPosition = CodeText.IndexOfWordOutsideLiterals(code, CSharpLet, fromKeywordPosition2, true);
 
-                if ((joinPosition == -1 || joinPosition > restOfQueryPosition) && ((wherePosition == -1 || wherePosition > restOfQueryPosition) && ((letPosition == -1 || letPosition > restOfQueryPosition) && _g1465._g1522(code, restOfQueryPosition - 1) != '(')))
+                if ((joinPosition == -1 || joinPosition > restOfQueryPosition) && ((wherePosition == -1 || wherePosition > restOfQueryPosition) && ((letPosition == -1 || letPosition > restOfQueryPosition) && CodeText.PreviousNonWhitespaceChar(code, restOfQueryPosition - 1) != '(')))
                 {
-                    code = _g1432._g1437(code, restOfQueryPosition, CSharpFrom.Length, ",");
+                    code = StringUtils.ReplaceRange(code, restOfQueryPosition, CSharpFrom.Length, ",");
                     if (code[restOfQueryPosition - 1] == ' ')
                     {
                         code = code.Remove(restOfQueryPosition - 1, 1);
@@ -124,25 +124,25 @@ internal static class QueryExpression
             {
                 int insertedGroupPosition = -1;
                 int intoKeywordPosition = fromKeywordPosition2;
-                while ((intoKeywordPosition = _g1465._g1507(code, CSharpInto, intoKeywordPosition + 1, true)) > -1 && intoKeywordPosition < sortKeywordPosition)
+                while ((intoKeywordPosition = CodeText.IndexOfWordOutsideLiterals(code, CSharpInto, intoKeywordPosition + 1, true)) > -1 && intoKeywordPosition < sortKeywordPosition)
                 {
                     if (AppCore._g55)
                         return;
 
-                    if (!_g327._g345(code, fromKeywordPosition2, intoKeywordPosition))
+                    if (!Brackets.AreInSameGroup(code, fromKeywordPosition2, intoKeywordPosition))
                         continue;
 
-                    string queryVariable = _g947._g957(code, intoKeywordPosition + CSharpInto.Length);
-                    code = _g1465._g1500(code, queryVariable, queryVariable + " = Group", false, true);
-                    code = _g1465._g1500(code, "Group = Group", "Group", false, true);
+                    string queryVariable = IdentifierHelper.ParseQualifiedNameAt(code, intoKeywordPosition + CSharpInto.Length);
+                    code = CodeText.ReplaceWordOutsideLiterals(code, queryVariable, queryVariable + " = Group", false, true);
+                    code = CodeText.ReplaceWordOutsideLiterals(code, "Group = Group", "Group", false, true);
 
                     string originalGroupKeyVariableName = "";
                     string newGroupKeyVariableName = "";
-                    int byPosition = _g1465._g1510(code, CSharpBy, intoKeywordPosition, true);
+                    int byPosition = CodeText.LastIndexOfWordOutsideLiterals(code, CSharpBy, intoKeywordPosition, true);
                     if (byPosition > fromKeywordPosition2)
                     {
                         int positionAfterBy = byPosition + CSharpBy.Length;
-                        if (!_g947._g952(code.Substring(positionAfterBy, intoKeywordPosition - positionAfterBy).Trim()))
+                        if (!IdentifierHelper.IsValidQualifiedName(code.Substring(positionAfterBy, intoKeywordPosition - positionAfterBy).Trim()))
                         {
                             numberOfIntoKeywordsApplyingToQuery++;
                             if (numberOfIntoKeywordsApplyingToQuery == 1)
@@ -162,17 +162,17 @@ internal static class QueryExpression
 
                     if (originalGroupKeyVariableName.Length == 0)
                     {
-                        originalGroupKeyVariableName = _g947._g954(code, intoKeywordPosition - 1);
-                        newGroupKeyVariableName = _g947._g953(originalGroupKeyVariableName, -1);
+                        originalGroupKeyVariableName = IdentifierHelper.ParseQualifiedNameBefore(code, intoKeywordPosition - 1);
+                        newGroupKeyVariableName = IdentifierHelper.ParseIdentifierBefore(originalGroupKeyVariableName, -1);
                     }
                     string groupKeyReference = queryVariable + ".Key";
-                    code = _g1465._g1500(code, groupKeyReference, newGroupKeyVariableName, true, true);
-                    code = _g1465._g1500(code, "let " + newGroupKeyVariableName + " = " + newGroupKeyVariableName + " ", "", true, true);
+                    code = CodeText.ReplaceWordOutsideLiterals(code, groupKeyReference, newGroupKeyVariableName, true, true);
+                    code = CodeText.ReplaceWordOutsideLiterals(code, "let " + newGroupKeyVariableName + " = " + newGroupKeyVariableName + " ", "", true, true);
 
-                    int positionOfEarlierJoinKeyword = _g1465._g1510(code, CSharpJoin, intoKeywordPosition, true);
+                    int positionOfEarlierJoinKeyword = CodeText.LastIndexOfWordOutsideLiterals(code, CSharpJoin, intoKeywordPosition, true);
                     if (positionOfEarlierJoinKeyword > -1 && positionOfEarlierJoinKeyword > insertedGroupPosition)
                     {
-                        int positionOfGroupKeyword = _g1465._g1507(code, CSharpGroup, positionOfEarlierJoinKeyword, true);
+                        int positionOfGroupKeyword = CodeText.IndexOfWordOutsideLiterals(code, CSharpGroup, positionOfEarlierJoinKeyword, true);
                         if (positionOfGroupKeyword == -1 || positionOfGroupKeyword > intoKeywordPosition)
                         {
                             insertedGroupPosition = positionOfEarlierJoinKeyword;
@@ -186,12 +186,12 @@ internal static class QueryExpression
 
             int positionOfInterveningInKeyword = -1;
             int restOfTheQueryPosition = fromKeywordPosition2;
-            while ((restOfTheQueryPosition = _g1465._g1507(code, CSharpIn, restOfTheQueryPosition + 1, true)) > -1)
+            while ((restOfTheQueryPosition = CodeText.IndexOfWordOutsideLiterals(code, CSharpIn, restOfTheQueryPosition + 1, true)) > -1)
             {
                 if (AppCore._g55)
                     return;
 
-                if (!_g327._g345(code, fromKeywordPosition2, restOfTheQueryPosition))
+                if (!Brackets.AreInSameGroup(code, fromKeywordPosition2, restOfTheQueryPosition))
                     continue;
 
                 positionOfInterveningInKeyword = restOfTheQueryPosition;
@@ -204,12 +204,12 @@ internal static class QueryExpression
                 {
                     int positionOfInterveningGroupKeyword = -1;
                     int positionOfGroupKeyword = positionOfInterveningInKeyword;
-                    while ((positionOfGroupKeyword = _g1465._g1507(code, CSharpGroup, positionOfGroupKeyword + 1, true)) > -1)
+                    while ((positionOfGroupKeyword = CodeText.IndexOfWordOutsideLiterals(code, CSharpGroup, positionOfGroupKeyword + 1, true)) > -1)
                     {
                         if (AppCore._g55)
                             return;
 
-                        if (!_g327._g345(code, fromKeywordPosition2, positionOfGroupKeyword))
+                        if (!Brackets.AreInSameGroup(code, fromKeywordPosition2, positionOfGroupKeyword))
                             continue;
 
                         positionOfInterveningGroupKeyword = positionOfGroupKeyword;
@@ -218,14 +218,14 @@ internal static class QueryExpression
 
                     if (positionOfInterveningGroupKeyword > -1)
                     {
-                        int positionOfInterveningByKeyword = _g1465._g1507(code, CSharpBy, positionOfInterveningGroupKeyword, true);
+                        int positionOfInterveningByKeyword = CodeText.IndexOfWordOutsideLiterals(code, CSharpBy, positionOfInterveningGroupKeyword, true);
                         if (positionOfInterveningByKeyword > -1)
                         {
                             int firstWordAfterByKeyword = positionOfInterveningByKeyword + CSharpBy.Length;
-                            string bindingVariableAfterByKeyword = _g947._g957(code, firstWordAfterByKeyword);
+                            string bindingVariableAfterByKeyword = IdentifierHelper.ParseQualifiedNameAt(code, firstWordAfterByKeyword);
                             if (bindingVariableAfterByKeyword.Length > 0)
                             {
-                                int startOfBindingVariableAfterByKeyword = _g1432._g1443(code, bindingVariableAfterByKeyword, firstWordAfterByKeyword);
+                                int startOfBindingVariableAfterByKeyword = StringUtils.IndexOfOrdinal(code, bindingVariableAfterByKeyword, firstWordAfterByKeyword);
                                 if (code.Substring(startOfBindingVariableAfterByKeyword) == bindingVariableAfterByKeyword)
                                 {
                                     code = code.TrimEnd(';', ' ') + " Into Group";
@@ -238,45 +238,45 @@ internal static class QueryExpression
                 int fromKeywordEnd = fromKeywordPosition2 + CSharpFrom.Length;
 
                 string iEnumerableExpression = code.Substring(fromKeywordEnd, positionOfInterveningInKeyword - fromKeywordEnd).Trim();
-                if (_g1465._g1518(iEnumerableExpression, ' ') == 1)
+                if (CodeText.CountChar(iEnumerableExpression, ' ') == 1)
                 {
-                    int indexOfSpace = _g1465._g1504(iEnumerableExpression, ' ', 0);
+                    int indexOfSpace = CodeText.IndexOfOutsideLiterals(iEnumerableExpression, ' ', 0);
                     string variableType = iEnumerableExpression.Substring(0, indexOfSpace);
                     string variable = iEnumerableExpression.Substring(indexOfSpace + 1);
 
-                    code = _g1432._g1437(code, fromKeywordEnd, positionOfInterveningInKeyword - fromKeywordEnd, " " + variable + " " + _g1962._g1965 + " " + variableType + " ");
+                    code = StringUtils.ReplaceRange(code, fromKeywordEnd, positionOfInterveningInKeyword - fromKeywordEnd, " " + variable + " " + VBKeywords.As + " " + variableType + " ");
                 }
             }
         }
 
         if (replacedLanguageKeywords)
         {
-            code = _g1465._g1500(code, CSharpAscending, VBAscending, true, true);
-            code = _g1465._g1500(code, CSharpBy, VBBy, true, true);
-            code = _g1465._g1500(code, CSharpDescending, VBDescending, true, true);
-            code = _g1465._g1500(code, CSharpEquals, VBEquals, true, true);
-            code = _g1465._g1500(code, CSharpFrom, VBFrom, true, true);
-            code = _g1465._g1500(code, CSharpGroup, VBGroup, true, true);
-            code = _g1465._g1500(code, CSharpIn, VBIn, true, true);
-            code = _g1465._g1500(code, CSharpInto, VBInto, true, true);
-            code = _g1465._g1500(code, CSharpJoin, VBJoin, true, true);
-            code = _g1465._g1500(code, CSharpLet, VBLet, true, true);
-            code = _g1465._g1500(code, CSharpOn, VBOn, true, true);
-            code = _g1465._g1500(code, CSharpOrderBy, VBOrderBy, true, true);
-            code = _g1465._g1500(code, CSharpSelect, VBSelect, true, true);
-            code = _g1465._g1500(code, CSharpWhere, VBWhere, true, true);
+            code = CodeText.ReplaceWordOutsideLiterals(code, CSharpAscending, VBAscending, true, true);
+            code = CodeText.ReplaceWordOutsideLiterals(code, CSharpBy, VBBy, true, true);
+            code = CodeText.ReplaceWordOutsideLiterals(code, CSharpDescending, VBDescending, true, true);
+            code = CodeText.ReplaceWordOutsideLiterals(code, CSharpEquals, VBEquals, true, true);
+            code = CodeText.ReplaceWordOutsideLiterals(code, CSharpFrom, VBFrom, true, true);
+            code = CodeText.ReplaceWordOutsideLiterals(code, CSharpGroup, VBGroup, true, true);
+            code = CodeText.ReplaceWordOutsideLiterals(code, CSharpIn, VBIn, true, true);
+            code = CodeText.ReplaceWordOutsideLiterals(code, CSharpInto, VBInto, true, true);
+            code = CodeText.ReplaceWordOutsideLiterals(code, CSharpJoin, VBJoin, true, true);
+            code = CodeText.ReplaceWordOutsideLiterals(code, CSharpLet, VBLet, true, true);
+            code = CodeText.ReplaceWordOutsideLiterals(code, CSharpOn, VBOn, true, true);
+            code = CodeText.ReplaceWordOutsideLiterals(code, CSharpOrderBy, VBOrderBy, true, true);
+            code = CodeText.ReplaceWordOutsideLiterals(code, CSharpSelect, VBSelect, true, true);
+            code = CodeText.ReplaceWordOutsideLiterals(code, CSharpWhere, VBWhere, true, true);
         }
     }
 
     private static int FindSelectKeyword(string code, int fromKeywordPosition)
     {
         int selectPosition = fromKeywordPosition;
-        while ((selectPosition = _g1465._g1507(code, CSharpSelect, selectPosition + 1, true)) > -1)
+        while ((selectPosition = CodeText.IndexOfWordOutsideLiterals(code, CSharpSelect, selectPosition + 1, true)) > -1)
         {
             if (AppCore._g55)
                 return -1;
 
-            if (_g327._g345(code, fromKeywordPosition, selectPosition))
+            if (Brackets.AreInSameGroup(code, fromKeywordPosition, selectPosition))
                 return selectPosition;
         }
         return -1;
@@ -287,31 +287,31 @@ internal static class QueryExpression
         bool putBeforeKeyword = Options._g2552.Copyright_LorriVik_g2561;
         bool styleThatIndentsTheMethodChain = Options._g2552._g2594;
         string keyword = "";
-        int indexOfMethodChainKeyword = _g1465._g1507(code, "From", 0, true);
+        int indexOfMethodChainKeyword = CodeText.IndexOfWordOutsideLiterals(code, "From", 0, true);
         if (indexOfMethodChainKeyword > -1)
             keyword = "From";
         else
         {
-            indexOfMethodChainKeyword = _g1465._g1507(code, "Aggregate", 0, true);
+            indexOfMethodChainKeyword = CodeText.IndexOfWordOutsideLiterals(code, "Aggregate", 0, true);
             if (indexOfMethodChainKeyword > -1)
                 keyword = "Aggregate";
         }
-        if (indexOfMethodChainKeyword > -1 && !_g1465.Copyright_LorriVik_g1481(code, 0, keyword, true, true))
+        if (indexOfMethodChainKeyword > -1 && !CodeText.StartsWithAtIndex(code, 0, keyword, true, true))
         {
             string original = code;
             try
             {
-                string continuationIndentString = _g1465.Copyright_LorriVik_g1476(code);
-                int startOfMethodChain = _g327._g343(code, indexOfMethodChainKeyword);
+                string continuationIndentString = CodeText.GetLeadingWhitespace(code);
+                int startOfMethodChain = Brackets.GetDepth(code, indexOfMethodChainKeyword);
 
-                char charBeforeFromKeyword = _g1465._g1522(code, indexOfMethodChainKeyword - 1);
+                char charBeforeFromKeyword = CodeText.PreviousNonWhitespaceChar(code, indexOfMethodChainKeyword - 1);
 
                 if (styleThatIndentsTheMethodChain || charBeforeFromKeyword != '=')
                 {
-                    if (!_g1465.Copyright_LorriVik_g1481(code, 0, "Return " + keyword, true, true))
+                    if (!CodeText.StartsWithAtIndex(code, 0, "Return " + keyword, true, true))
                     {
-                        code = code.Substring(0, indexOfMethodChainKeyword).TrimEnd() + ((putBeforeKeyword && charBeforeFromKeyword != ')') ? "" : " _") + "\r\n" + continuationIndentString + _g1892._g1907 + code.Substring(indexOfMethodChainKeyword);
-                        indexOfMethodChainKeyword = _g1465._g1507(code, keyword, 0, true);
+                        code = code.Substring(0, indexOfMethodChainKeyword).TrimEnd() + ((putBeforeKeyword && charBeforeFromKeyword != ')') ? "" : " _") + "\r\n" + continuationIndentString + _g1892.IndentString + code.Substring(indexOfMethodChainKeyword);
+                        indexOfMethodChainKeyword = CodeText.IndexOfWordOutsideLiterals(code, keyword, 0, true);
                     }
                 }
 
@@ -319,7 +319,7 @@ internal static class QueryExpression
                 foreach (string methodChainKeyword in LineBreakKeywords)
                 {
                     int indexOfMethodChainSuffix = indexOfMethodChainKeyword;
-                    while ((indexOfMethodChainSuffix = _g1465._g1507(code, methodChainKeyword, indexOfMethodChainSuffix + 1, true)) > -1)
+                    while ((indexOfMethodChainSuffix = CodeText.IndexOfWordOutsideLiterals(code, methodChainKeyword, indexOfMethodChainSuffix + 1, true)) > -1)
                     {
                         if (AppCore._g55)
                             return;
@@ -331,40 +331,40 @@ internal static class QueryExpression
                             if (methodChainKeyword == "From")
                             {
                                 int positionAfterKeyword = indexOfMethodChainSuffix + methodChainKeyword.Length;
-                                if (positionAfterKeyword < code.Length && _g1465._g1520(code, positionAfterKeyword) == '{')
+                                if (positionAfterKeyword < code.Length && CodeText.NextNonWhitespaceChar(code, positionAfterKeyword) == '{')
                                     continue;
                             }
                             else if (methodChainKeyword == "Group")
                             {
-                                if (_g1465._g1522(code, indexOfMethodChainSuffix - 1) == '=')
+                                if (CodeText.PreviousNonWhitespaceChar(code, indexOfMethodChainSuffix - 1) == '=')
                                 {
                                     indexOfMethodChainSuffix++;
                                     continue;
                                 }
 
                                 string codeBeforeMethodChainSuffix = code.Substring(0, indexOfMethodChainSuffix).TrimEnd();
-                                if (_g1465._g1482(codeBeforeMethodChainSuffix, codeBeforeMethodChainSuffix.Length - 1, CSharpInto, false, false) ||
-                                    _g1465._g1482(codeBeforeMethodChainSuffix, codeBeforeMethodChainSuffix.Length - 1, "Key", false, false) ||
-                                    _g1465._g1482(codeBeforeMethodChainSuffix, codeBeforeMethodChainSuffix.Length - 1, CSharpSelect, false, false) ||
-                                    _g1465._g1482(codeBeforeMethodChainSuffix, codeBeforeMethodChainSuffix.Length - 1, CSharpLet, false, false) ||
-                                    _g1465._g1482(codeBeforeMethodChainSuffix, codeBeforeMethodChainSuffix.Length - 1, CSharpIn, false, false))
+                                if (CodeText.EndsWithAtIndex(codeBeforeMethodChainSuffix, codeBeforeMethodChainSuffix.Length - 1, CSharpInto, false, false) ||
+                                    CodeText.EndsWithAtIndex(codeBeforeMethodChainSuffix, codeBeforeMethodChainSuffix.Length - 1, "Key", false, false) ||
+                                    CodeText.EndsWithAtIndex(codeBeforeMethodChainSuffix, codeBeforeMethodChainSuffix.Length - 1, CSharpSelect, false, false) ||
+                                    CodeText.EndsWithAtIndex(codeBeforeMethodChainSuffix, codeBeforeMethodChainSuffix.Length - 1, CSharpLet, false, false) ||
+                                    CodeText.EndsWithAtIndex(codeBeforeMethodChainSuffix, codeBeforeMethodChainSuffix.Length - 1, CSharpIn, false, false))
                                 {
                                     indexOfMethodChainSuffix++;
                                     continue;
                                 }
                             }
-                            else if (methodChainKeyword == "Join" && indexOfMethodChainSuffix - "Group ".Length > 0 && _g1465.Copyright_LorriVik_g1481(code, indexOfMethodChainSuffix - "Group ".Length, "Group Join", true, true))
+                            else if (methodChainKeyword == "Join" && indexOfMethodChainSuffix - "Group ".Length > 0 && CodeText.StartsWithAtIndex(code, indexOfMethodChainSuffix - "Group ".Length, "Group Join", true, true))
                             {
                                 indexOfMethodChainSuffix++;
                                 continue;
                             }
 
-                            int methodChainStartLineIndex = _g327._g343(code, indexOfMethodChainSuffix);
+                            int methodChainStartLineIndex = Brackets.GetDepth(code, indexOfMethodChainSuffix);
                             string continuationIndent;
                             if (styleThatIndentsTheMethodChain)
-                                continuationIndent = _g1465.Copyright_LorriVik_g1526(methodChainStartLineIndex + 1 - startOfMethodChain, _g1892._g1907);
+                                continuationIndent = CodeText.Repeat(methodChainStartLineIndex + 1 - startOfMethodChain, _g1892.IndentString);
                             else
-                                continuationIndent = _g1892._g1907 + _g1465.Copyright_LorriVik_g1526(methodChainStartLineIndex - startOfMethodChain, _g1892._g1907);
+                                continuationIndent = _g1892.IndentString + CodeText.Repeat(methodChainStartLineIndex - startOfMethodChain, _g1892.IndentString);
 
                             code = code.Substring(0, indexOfMethodChainSuffix).TrimEnd() + (putBeforeKeyword ? "" : " _") + "\r\n" + continuationIndentString + continuationIndent + code.Substring(indexOfMethodChainSuffix);
                             indexOfMethodChainSuffix += methodChainKeyword.Length + (putBeforeKeyword ? 0 : 2) + "\r\n".Length + continuationIndentString.Length + continuationIndent.Length;
@@ -374,7 +374,7 @@ internal static class QueryExpression
                 if (replacedWord)
                 {
                     int lastLineOfMethodChainIndex = code.Length;
-                    while ((lastLineOfMethodChainIndex = _g1465._g1509(code, "\r\n", lastLineOfMethodChainIndex - 1, true)) > -1)
+                    while ((lastLineOfMethodChainIndex = CodeText.LastIndexOfOutsideLiterals(code, "\r\n", lastLineOfMethodChainIndex - 1, true)) > -1)
                     {
                         if (AppCore._g55)
                             return;
@@ -396,36 +396,36 @@ internal static class QueryExpression
     private static void ConvertSelectInto(ref string code)
     {
         int indexOfSelectKeyword = -1;
-        while ((indexOfSelectKeyword = _g1465._g1507(code, CSharpSelect, indexOfSelectKeyword + 1, true)) > -1)
+        while ((indexOfSelectKeyword = CodeText.IndexOfWordOutsideLiterals(code, CSharpSelect, indexOfSelectKeyword + 1, true)) > -1)
         {
             if (AppCore._g55)
                 return;
 
             int endOfSelectKeyword = indexOfSelectKeyword + CSharpSelect.Length;
-            string expression = Copyright_LorriVik_g1536._g1600(code, endOfSelectKeyword, _g1534.None);
+            string expression = Copyright_LorriVik_g1536.GetOperandAfter(code, endOfSelectKeyword, OperandOptions.None);
             if (expression.Length > 0)
             {
-                int startOfSelectedExpression = _g1432._g1443(code, expression, endOfSelectKeyword);
-                if (_g1465.Copyright_LorriVik_g1481(expression, 0, "New With {", true, true))
+                int startOfSelectedExpression = StringUtils.IndexOfOrdinal(code, expression, endOfSelectKeyword);
+                if (CodeText.StartsWithAtIndex(expression, 0, "New With {", true, true))
                 {
                     int indexOfBrace = expression.IndexOf('{');
-                    int indexOfMatchingBrace = _g327._g332(expression, indexOfBrace);
+                    int indexOfMatchingBrace = Brackets.FindClosingBracket(expression, indexOfBrace);
                     if (indexOfMatchingBrace < expression.Length - 1)
                         expression = expression.Substring(0, indexOfMatchingBrace + 1);
                 }
 
                 int positionAfterExpression = startOfSelectedExpression + expression.Length;
 
-                if (positionAfterExpression < code.Length && _g1465.Copyright_LorriVik_g1481(code, positionAfterExpression, " " + CSharpInto + " ", false, true))
+                if (positionAfterExpression < code.Length && CodeText.StartsWithAtIndex(code, positionAfterExpression, " " + CSharpInto + " ", false, true))
                 {
-                    int endOfIntoKeyword = _g1432._g1443(code, CSharpInto, positionAfterExpression) + CSharpInto.Length;
+                    int endOfIntoKeyword = StringUtils.IndexOfOrdinal(code, CSharpInto, positionAfterExpression) + CSharpInto.Length;
                     if (endOfIntoKeyword < code.Length)
                     {
-                        string resultName = Copyright_LorriVik_g1536._g1600(code, endOfIntoKeyword, _g1534.None);
+                        string resultName = Copyright_LorriVik_g1536.GetOperandAfter(code, endOfIntoKeyword, OperandOptions.None);
                         if (resultName.Length > 0)
                         {
-                            int endOfResultName = _g1432._g1443(code, resultName, endOfIntoKeyword) + resultName.Length;
-                            code = _g1432._g1437(code, startOfSelectedExpression, endOfResultName - startOfSelectedExpression, resultName + " = " + expression);
+                            int endOfResultName = StringUtils.IndexOfOrdinal(code, resultName, endOfIntoKeyword) + resultName.Length;
+                            code = StringUtils.ReplaceRange(code, startOfSelectedExpression, endOfResultName - startOfSelectedExpression, resultName + " = " + expression);
                         }
                     }
                 }

@@ -32,7 +32,7 @@ internal static class Adjustments
         declarationAdded = false;
         argumentsChanged = false;
         string result = "";
-        List<string> arguments = CodeText.SplitTopLevel(argumentText, ',', false);
+        List<string> arguments = CodeText.SplitAtTopLevel(argumentText, ',', false);
         for (int i = 0; i < arguments.Count; i++)
         {
             if (i > 0)
@@ -60,14 +60,14 @@ internal static class Adjustments
             dataType = parameters[i].DataType;
             genericArguments = parameters[i].GenericArguments;
             arraySuffix = parameters[i].ArraySuffix;
-            if (GenericResolution.Resolve(methodName, parameters[i].GenericParameterName, typeArguments, ref dataType, ref genericArguments, ref arraySuffix, false))
+            if (GenericsHelper.Resolve(methodName, parameters[i].GenericParameterName, typeArguments, ref dataType, ref genericArguments, ref arraySuffix, false))
                 converter = new ArgumentConverter(dataType, genericArguments, arraySuffix);
             else
                 converter = parameters[i].Converter;
 
-            if (declarations != null && TextFunctions.StartsWithText(argument, CSharpKeywords.Out + " "))
+            if (declarations != null && StringUtils.StartsWithOrdinal(argument, CSharpKeywords.Out + " "))
             {
-                List<string> parts = CodeText.SplitTopLevel(argument, ' ', false);
+                List<string> parts = CodeText.SplitAtTopLevel(argument, ' ', false);
                 if (parts.Count == 3)
                 {
                     argumentsChanged = true;
@@ -101,7 +101,7 @@ internal static class Adjustments
                     SymbolTable.Instance.AddVariable(variableName, false, baseType, blockDepth, false, typeArgs, suffix, true, context.MethodName, context.OuterMethodName.Length > 0);
                 }
             }
-            if (TextFunctions.StartsWithText(argument, "in "))
+            if (StringUtils.StartsWithOrdinal(argument, "in "))
             {
                 argument = argument.Substring("in ".Length);
                 argumentsChanged = true;
@@ -113,7 +113,7 @@ internal static class Adjustments
 
         if (useNamedArguments && argumentMapping != null)
         {
-            List<string> convertedArguments = CodeText.SplitTopLevel(result, ',', false);
+            List<string> convertedArguments = CodeText.SplitAtTopLevel(result, ',', false);
             result = "";
             for (int position = 0; position < argumentMapping.Count; position++)
             {
@@ -132,16 +132,16 @@ internal static class Adjustments
 
     public static void ConvertDocComment(ref string line)
     {
-        line = CodeText.ReplaceInCode(line, "///", "'''", false, true);
-        int crefIndex = TextFunctions.IndexOfText(line, "cref=\"");
+        line = CodeText.ReplaceWordOutsideLiterals(line, "///", "'''", false, true);
+        int crefIndex = StringUtils.IndexOfOrdinal(line, "cref=\"");
         if (crefIndex > -1)
         {
-            int openQuote = TextFunctions.IndexOfText(line, "\"", crefIndex);
+            int openQuote = StringUtils.IndexOfOrdinal(line, "\"", crefIndex);
             int closeQuote = CodeText.ClosingQuoteIndex(line, openQuote);
             if (closeQuote > -1)
             {
                 string reference = line.Substring(openQuote + 1, closeQuote - openQuote - 1);
-                line = TextFunctions.ReplaceRange(line, openQuote + 1, reference.Length, reference.Replace("&lt;", "{").Replace("&gt;", "}"));
+                line = StringUtils.ReplaceRange(line, openQuote + 1, reference.Length, reference.Replace("&lt;", "{").Replace("&gt;", "}"));
             }
         }
     }
@@ -152,7 +152,7 @@ internal static class Adjustments
         replacementNamespace = "";
         int equalsIndex = line.IndexOf('=');
         bool isAlias = equalsIndex > -1;
-        bool isStatic = CodeText.StartsWithAt(line, 0, "using static ", true, true);
+        bool isStatic = CodeText.StartsWithAtIndex(line, 0, "using static ", true, true);
         bool isRecognized, isSystem, hasEquivalent;
         string equivalent;
         if (isAlias)
@@ -184,7 +184,7 @@ internal static class Adjustments
         }
         if (isRecognized)
         {
-            line = CodeText.ReplaceWholeWord(line, namespaceName, equivalent, false, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, namespaceName, equivalent, false, true);
             namespaceName = equivalent;
         }
 
@@ -195,7 +195,7 @@ internal static class Adjustments
             bool hasTypeArguments;
             string typeArgumentText;
             string targetName = GenericNames.Split(aliasTarget, out hasTypeArguments, out typeArgumentText);
-            int arity = GenericResolution.CountTypeArguments(typeArgumentText);
+            int arity = GenericsHelper.CountTypeArguments(typeArgumentText);
             if (CodeAnalysis.IsInterface(targetName, arity))
             {
                 ConversionNotes.Add(ConversionIssue.VBDoesNotAllowAliasingInterfaces);
@@ -208,108 +208,108 @@ internal static class Adjustments
 
         if (isStatic)
         {
-            line = CodeText.ReplaceWholeWord(line, CSharpKeywords.Using + " " + CSharpKeywords.Static, VBKeywords.Imports, false, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Using + " " + CSharpKeywords.Static, VBKeywords.Imports, false, true);
             return;
         }
-        line = CodeText.ReplaceWholeWord(line, CSharpKeywords.Using, VBKeywords.Imports, false, true);
+        line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Using, VBKeywords.Imports, false, true);
     }
 
     public static void ConvertPreprocessorDirective(ref string line)
     {
         line = LineFunctions.TrimDirective(line);
         string trimmed = line.TrimStart();
-        if (CodeText.StartsWithAt(trimmed, 0, "#if", false, true))
+        if (CodeText.StartsWithAtIndex(trimmed, 0, "#if", false, true))
         {
-            line = CodeText.ReplaceInCode(line, "#if", "#If", false, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, "#if", "#If", false, true);
             line = line.TrimEnd() + " " + VBKeywords.Then;
             return;
         }
-        if (CodeText.StartsWithAt(trimmed, 0, "#elif", false, true))
+        if (CodeText.StartsWithAtIndex(trimmed, 0, "#elif", false, true))
         {
-            line = CodeText.ReplaceInCode(line, "#elif", "#ElseIf", false, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, "#elif", "#ElseIf", false, true);
             line = line.TrimEnd() + " " + VBKeywords.Then;
             return;
         }
-        if (CodeText.StartsWithAt(trimmed, 0, "#else", false, true))
+        if (CodeText.StartsWithAtIndex(trimmed, 0, "#else", false, true))
         {
-            line = CodeText.ReplaceInCode(line, "#else", "#Else", false, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, "#else", "#Else", false, true);
             return;
         }
-        if (CodeText.StartsWithAt(trimmed, 0, "#endif", false, true))
+        if (CodeText.StartsWithAtIndex(trimmed, 0, "#endif", false, true))
         {
-            line = CodeText.ReplaceInCode(line, "#endif", "#End If", false, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, "#endif", "#End If", false, true);
             return;
         }
-        if (CodeText.StartsWithAt(trimmed, 0, "#define", false, true))
+        if (CodeText.StartsWithAtIndex(trimmed, 0, "#define", false, true))
         {
-            line = CodeText.ReplaceInCode(line, "#define", "#Const", false, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, "#define", "#Const", false, true);
             line = line.TrimEnd() + " = True";
             return;
         }
-        if (CodeText.StartsWithAt(trimmed, 0, "#undef", false, true))
+        if (CodeText.StartsWithAtIndex(trimmed, 0, "#undef", false, true))
         {
-            line = CodeText.ReplaceInCode(line, "#undef", "#Const", false, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, "#undef", "#Const", false, true);
             line = line.TrimEnd() + " = " + VBKeywords.Nothing;
             return;
         }
-        if (CodeText.StartsWithAt(trimmed, 0, "#error", false, true))
+        if (CodeText.StartsWithAtIndex(trimmed, 0, "#error", false, true))
         {
             ConversionNotes.Add(ConversionIssue.NoEquivalentToPreprocessorError);
             line = Comments.CommentOut(line);
             return;
         }
-        if (CodeText.StartsWithAt(trimmed, 0, "#warning", false, true))
+        if (CodeText.StartsWithAtIndex(trimmed, 0, "#warning", false, true))
         {
             ConversionNotes.Add(ConversionIssue.NoEquivalentToPreprocessorWarning);
             line = Comments.CommentOut(line);
             return;
         }
-        if (CodeText.StartsWithAt(trimmed, 0, "#nullable", false, true))
+        if (CodeText.StartsWithAtIndex(trimmed, 0, "#nullable", false, true))
         {
             ConversionNotes.Add(ConversionIssue.NoEquivalentToPreprocessorNullable);
             line = Comments.CommentOut(line);
             return;
         }
-        if (CodeText.StartsWithAt(trimmed, 0, "#line", false, true))
+        if (CodeText.StartsWithAtIndex(trimmed, 0, "#line", false, true))
         {
             ConversionNotes.Add(ConversionIssue.NoEquivalentToPreprocessorLine);
             line = Comments.CommentOut(line);
             return;
         }
-        if (CodeText.StartsWithAt(trimmed, 0, "#region", false, true))
+        if (CodeText.StartsWithAtIndex(trimmed, 0, "#region", false, true))
         {
             line = line.TrimEnd(';');
-            if (CodeText.IndexOfInCode(line, "\"", 0, true) == -1)
+            if (CodeText.IndexOfOutsideLiterals(line, "\"", 0, true) == -1)
             {
                 if (line.Trim() == "#region")
                 {
-                    line = CodeText.ReplaceInCode(line, "#region", "#Region \"\"", false, true);
+                    line = CodeText.ReplaceWordOutsideLiterals(line, "#region", "#Region \"\"", false, true);
                     return;
                 }
-                line = CodeText.ReplaceInCode(line, "#region ", "#Region \"", false, true);
+                line = CodeText.ReplaceWordOutsideLiterals(line, "#region ", "#Region \"", false, true);
                 line = line + "\"";
             }
             return;
         }
-        if (CodeText.StartsWithAt(trimmed, 0, "#endregion", false, true))
+        if (CodeText.StartsWithAtIndex(trimmed, 0, "#endregion", false, true))
         {
             if (line.Trim().Length > "#endregion".Length)
             {
-                int endRegionIndex = CodeText.IndexOfInCode(line, "#endregion", 0, true);
+                int endRegionIndex = CodeText.IndexOfOutsideLiterals(line, "#endregion", 0, true);
                 line = line.Insert(endRegionIndex + "#endregion".Length, " '");
             }
-            line = CodeText.ReplaceInCode(line, "#endregion", "#End Region", false, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, "#endregion", "#End Region", false, true);
             return;
         }
-        if (CodeText.StartsWithAt(trimmed, 0, "#pragma warning", false, true))
+        if (CodeText.StartsWithAtIndex(trimmed, 0, "#pragma warning", false, true))
         {
-            line = CodeText.ReplaceInCode(line, "#pragma warning disable", "#Disable Warning", false, true);
-            line = CodeText.ReplaceInCode(line, "#pragma warning restore", "#Enable Warning", false, true);
-            int codesIndex = TextFunctions.IndexOfText(line, "Warning") + "Warning".Length;
+            line = CodeText.ReplaceWordOutsideLiterals(line, "#pragma warning disable", "#Disable Warning", false, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, "#pragma warning restore", "#Enable Warning", false, true);
+            int codesIndex = StringUtils.IndexOfOrdinal(line, "Warning") + "Warning".Length;
             if (codesIndex < line.Length)
             {
                 string codesText = line.Substring(codesIndex).Trim();
-                List<string> codes = CodeText.SplitTopLevel(codesText, ',', false);
+                List<string> codes = CodeText.SplitAtTopLevel(codesText, ',', false);
                 string convertedCodes = "";
                 for (int codeIndex = 0; codeIndex < codes.Count; codeIndex++)
                 {
@@ -321,8 +321,8 @@ internal static class Adjustments
                     else
                         convertedCodes += code;
                 }
-                int replaceIndex = TextFunctions.IndexOfText(line, codesText, codesIndex);
-                line = TextFunctions.ReplaceRange(line, replaceIndex, codesText.Length, convertedCodes);
+                int replaceIndex = StringUtils.IndexOfOrdinal(line, codesText, codesIndex);
+                line = StringUtils.ReplaceRange(line, replaceIndex, codesText.Length, convertedCodes);
             }
         }
     }
@@ -354,38 +354,38 @@ internal static class Adjustments
             startIndex = index;
         }
 
-        if (CodeText.EndsWithAt(line, startIndex - 1, VBKeywords.AddHandler, true, true) || CodeText.EndsWithAt(line, startIndex - 1, VBKeywords.RemoveHandler, true, true) || CodeText.EndsWithAt(line, startIndex - 1, VBKeywords.RaiseEvent, true, true))
+        if (CodeText.EndsWithAtIndex(line, startIndex - 1, VBKeywords.AddHandler, true, true) || CodeText.EndsWithAtIndex(line, startIndex - 1, VBKeywords.RemoveHandler, true, true) || CodeText.EndsWithAtIndex(line, startIndex - 1, VBKeywords.RaiseEvent, true, true))
             return;
 
-        if (CodeText.StartsWithAt(line, startIndex, qualifiedName + " +=", true, true))
+        if (CodeText.StartsWithAtIndex(line, startIndex, qualifiedName + " +=", true, true))
         {
-            int operatorIndex = CodeText.IndexOfInCode(line, "+=", index, true);
+            int operatorIndex = CodeText.IndexOfOutsideLiterals(line, "+=", index, true);
             line = line.Substring(0, startIndex) + VBKeywords.AddHandler + " " + qualifiedName + ", " + line.Substring(operatorIndex + 2).Trim();
             converted = true;
             return;
         }
-        if (CodeText.StartsWithAt(line, startIndex, qualifiedName + " -=", true, true))
+        if (CodeText.StartsWithAtIndex(line, startIndex, qualifiedName + " -=", true, true))
         {
-            int operatorIndex = CodeText.IndexOfInCode(line, "-=", index, true);
+            int operatorIndex = CodeText.IndexOfOutsideLiterals(line, "-=", index, true);
             line = line.Substring(0, startIndex) + VBKeywords.RemoveHandler + " " + qualifiedName + ", " + line.Substring(operatorIndex + 2).Trim();
             converted = true;
             return;
         }
-        if (CodeText.StartsWithAt(line, index + eventName.Length, "As", true, true))
+        if (CodeText.StartsWithAtIndex(line, index + eventName.Length, "As", true, true))
             return;
 
-        if (line.IndexOf('!') > -1 && TextFunctions.IndexOfText(line, "!=") > -1 && TextFunctions.IndexOfText(line, "Nothing") > -1)
+        if (line.IndexOf('!') > -1 && StringUtils.IndexOfOrdinal(line, "!=") > -1 && StringUtils.IndexOfOrdinal(line, "Nothing") > -1)
         {
-            line = CodeText.ReplaceWholeWord(line, "Nothing != " + qualifiedName, qualifiedName + " != Nothing", true, true);
-            line = CodeText.ReplaceWholeWord(line, "Nothing!=" + qualifiedName, qualifiedName + " != Nothing", true, true);
-            line = CodeText.ReplaceWholeWord(line, "Nothing!= " + qualifiedName, qualifiedName + " != Nothing", true, true);
-            line = CodeText.ReplaceWholeWord(line, "Nothing !=" + qualifiedName, qualifiedName + " != Nothing", true, true);
-            line = CodeText.ReplaceWholeWord(line, "If(", "If (", true, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, "Nothing != " + qualifiedName, qualifiedName + " != Nothing", true, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, "Nothing!=" + qualifiedName, qualifiedName + " != Nothing", true, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, "Nothing!= " + qualifiedName, qualifiedName + " != Nothing", true, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, "Nothing !=" + qualifiedName, qualifiedName + " != Nothing", true, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, "If(", "If (", true, true);
             bool isNullCheckOnly = false;
             bool hasTrailingCheck = false;
             bool hasLeadingCheck = false;
             string trimmed = line.TrimStart();
-            if (TextFunctions.StartsWithText(trimmed, "If") || TextFunctions.StartsWithText(trimmed, "If ("))
+            if (StringUtils.StartsWithOrdinal(trimmed, "If") || StringUtils.StartsWithOrdinal(trimmed, "If ("))
             {
                 isNullCheckOnly = trimmed == "If " + qualifiedName + " != Nothing Then" || trimmed == "If (" + qualifiedName + " != Nothing) Then";
                 if (!isNullCheckOnly)
@@ -403,17 +403,17 @@ internal static class Adjustments
                 if (bodyLine > -1)
                 {
                     bool followedByElse = false;
-                    if (CodeText.StartsWithAt(lines[bodyLine], 0, '{', true))
+                    if (CodeText.StartsWithAtIndex(lines[bodyLine], 0, '{', true))
                     {
                         openBraceLine = bodyLine;
                         bodyLine = LineFunctions.NextCodeLine(lines, bodyLine + 1);
                         if (bodyLine > -1)
                         {
                             closeBraceLine = LineFunctions.NextCodeLine(lines, bodyLine + 1);
-                            if (closeBraceLine > -1 && CodeText.StartsWithAt(lines[closeBraceLine], 0, '}', true))
+                            if (closeBraceLine > -1 && CodeText.StartsWithAtIndex(lines[closeBraceLine], 0, '}', true))
                             {
                                 int afterLine = LineFunctions.NextCodeLine(lines, closeBraceLine + 1);
-                                if (afterLine > -1 && (CodeText.StartsWithAt(lines[afterLine], 0, CSharpKeywords.Else, true, true) || CodeText.StartsWithAt(lines[afterLine], 0, CSharpKeywords.ElseIf, true, true)))
+                                if (afterLine > -1 && (CodeText.StartsWithAtIndex(lines[afterLine], 0, CSharpKeywords.Else, true, true) || CodeText.StartsWithAtIndex(lines[afterLine], 0, CSharpKeywords.ElseIf, true, true)))
                                     followedByElse = true;
                                 hasBraces = true;
                             }
@@ -430,18 +430,18 @@ internal static class Adjustments
                     else
                     {
                         int afterLine = LineFunctions.NextCodeLine(lines, bodyLine + 1);
-                        if (afterLine > -1 && (CodeText.StartsWithAt(lines[afterLine], 0, CSharpKeywords.Else, true, true) || CodeText.StartsWithAt(lines[afterLine], 0, CSharpKeywords.ElseIf, true, true)))
+                        if (afterLine > -1 && (CodeText.StartsWithAtIndex(lines[afterLine], 0, CSharpKeywords.Else, true, true) || CodeText.StartsWithAtIndex(lines[afterLine], 0, CSharpKeywords.ElseIf, true, true)))
                             followedByElse = true;
                     }
 
                     if (!followedByElse)
                     {
-                        if (CodeText.StartsWithAt(lines[bodyLine], 0, handlerName + "(", true, true) || CodeText.StartsWithAt(lines[bodyLine], 0, handlerName + ".Invoke(", true, true) || CodeText.StartsWithAt(lines[bodyLine], 0, qualifiedName + "(", true, true) || CodeText.StartsWithAt(lines[bodyLine], 0, qualifiedName + ".Invoke(", true, true) || TextFunctions.RemoveWhitespace(lines[bodyLine]).Contains("=" + handlerName + "(") || TextFunctions.RemoveWhitespace(lines[bodyLine]).Contains("=" + qualifiedName + "("))
+                        if (CodeText.StartsWithAtIndex(lines[bodyLine], 0, handlerName + "(", true, true) || CodeText.StartsWithAtIndex(lines[bodyLine], 0, handlerName + ".Invoke(", true, true) || CodeText.StartsWithAtIndex(lines[bodyLine], 0, qualifiedName + "(", true, true) || CodeText.StartsWithAtIndex(lines[bodyLine], 0, qualifiedName + ".Invoke(", true, true) || StringUtils.RemoveWhitespace(lines[bodyLine]).Contains("=" + handlerName + "(") || StringUtils.RemoveWhitespace(lines[bodyLine]).Contains("=" + qualifiedName + "("))
                         {
                             if (isNullCheckOnly)
                             {
                                 line = "ignore";
-                                if (TextFunctions.StartsWithText(lines[bodyLine], LineMarkers.Pending))
+                                if (StringUtils.StartsWithOrdinal(lines[bodyLine], LineMarkers.Pending))
                                     lines[bodyLine] = lines[bodyLine].Substring(LineMarkers.Pending.Length);
                                 if (hasBraces)
                                 {
@@ -466,26 +466,26 @@ internal static class Adjustments
         }
 
         string fieldName = eventName + VBKeywords.EventSuffix;
-        line = TextFunctions.ReplaceRange(line, index, eventName.Length, fieldName);
-        if (Brackets.IsEnclosed(line, index, BracketType.Round))
+        line = StringUtils.ReplaceRange(line, index, eventName.Length, fieldName);
+        if (Brackets.IsEnclosed(line, index, BracketKind.Round))
         {
-            int openIndex = Brackets.EnclosingOpenIndex(line, index, BracketType.Round);
+            int openIndex = Brackets.FindEnclosingBracket(line, index, BracketKind.Round);
             if (openIndex == -1)
                 return;
-            int closeIndex = Brackets.CloseIndex(line, openIndex);
+            int closeIndex = Brackets.FindClosingBracket(line, openIndex);
             if (closeIndex == -1)
                 return;
-            if (Brackets.Contents(line, openIndex, closeIndex) == fieldName)
+            if (Brackets.GetContents(line, openIndex, closeIndex) == fieldName)
             {
-                string priorWord = WordFunctions.PriorWord(line, openIndex - 1);
+                string priorWord = IdentifierHelper.ParseIdentifierBefore(line, openIndex - 1);
                 if (priorWord.Length > 0)
                 {
-                    int priorIndex = TextFunctions.LastIndexOfText(line, priorWord, openIndex);
-                    if (CodeText.EndsWithAt(line, priorIndex - 1, "New", true, true))
+                    int priorIndex = StringUtils.LastIndexOfOrdinal(line, priorWord, openIndex);
+                    if (CodeText.EndsWithAtIndex(line, priorIndex - 1, "New", true, true))
                     {
-                        int newIndex = TextFunctions.LastIndexOfText(line, "New", priorIndex);
+                        int newIndex = StringUtils.LastIndexOfOrdinal(line, "New", priorIndex);
                         index = newIndex;
-                        line = TextFunctions.ReplaceRange(line, newIndex, 1 + closeIndex - newIndex, fieldName);
+                        line = StringUtils.ReplaceRange(line, newIndex, 1 + closeIndex - newIndex, fieldName);
                     }
                 }
             }
@@ -494,36 +494,36 @@ internal static class Adjustments
 
     public static bool InsertAddressOf(ref string line, ref int index, string methodName, VariableScope scope, bool matchQualifier, string qualifierType)
     {
-        char next = CodeText.NextNonSpaceChar(line, index + methodName.Length);
+        char next = CodeText.NextNonWhitespaceChar(line, index + methodName.Length);
         if (next == '[' || next == '.' || LineFunctions.IsOperatorChar(next))
             return false;
         if (index > 0)
         {
-            char prior = CodeText.PriorNonSpaceChar(line, index - 1);
+            char prior = CodeText.PreviousNonWhitespaceChar(line, index - 1);
             if (LineFunctions.IsOperatorChar(prior) && prior != '=')
                 return false;
         }
         if (next == '(')
         {
             int openIndex = line.IndexOf('(', index + methodName.Length);
-            if (!CodeText.StartsWithAt(line, openIndex, "(Of ", false, true))
+            if (!CodeText.StartsWithAtIndex(line, openIndex, "(Of ", false, true))
                 return false;
-            int closeIndex = Brackets.CloseIndex(line, openIndex);
+            int closeIndex = Brackets.FindClosingBracket(line, openIndex);
             if (closeIndex == -1)
                 return false;
             if (closeIndex + 1 < line.Length)
             {
-                char afterTypeArguments = CodeText.NextNonSpaceChar(line, closeIndex + 1);
+                char afterTypeArguments = CodeText.NextNonWhitespaceChar(line, closeIndex + 1);
                 if (afterTypeArguments == '(')
                     return false;
                 if (afterTypeArguments == ')')
                 {
                     int outerClose = line.IndexOf(')', closeIndex + 1);
-                    int outerOpen = Brackets.OpenIndex(line, outerClose);
+                    int outerOpen = Brackets.FindOpeningBracket(line, outerClose);
                     if (outerOpen > 0)
                     {
                         string beforeOpen = line.Substring(0, outerOpen).TrimEnd();
-                        if (CodeText.EndsWithAt(beforeOpen, beforeOpen.Length - 1, "CType", false, true) || CodeText.EndsWithAt(beforeOpen, beforeOpen.Length - 1, "DirectCast", false, true) || CodeText.EndsWithAt(beforeOpen, beforeOpen.Length - 1, "TryCast", false, true) || CodeText.EndsWithAt(beforeOpen, beforeOpen.Length - 1, "CTypeDynamic", false, true))
+                        if (CodeText.EndsWithAtIndex(beforeOpen, beforeOpen.Length - 1, "CType", false, true) || CodeText.EndsWithAtIndex(beforeOpen, beforeOpen.Length - 1, "DirectCast", false, true) || CodeText.EndsWithAtIndex(beforeOpen, beforeOpen.Length - 1, "TryCast", false, true) || CodeText.EndsWithAtIndex(beforeOpen, beforeOpen.Length - 1, "CTypeDynamic", false, true))
                             return false;
                     }
                 }
@@ -531,7 +531,7 @@ internal static class Adjustments
         }
 
         int insertIndex = index;
-        bool isMemberAccess = WordFunctions.IsMemberAccess(line, index);
+        bool isMemberAccess = IdentifierHelper.HasQualifier(line, index);
         if (scope == VariableScope.Global && !isMemberAccess)
             return false;
         if (scope == VariableScope.Local && isMemberAccess)
@@ -539,7 +539,7 @@ internal static class Adjustments
 
         if (isMemberAccess)
         {
-            string qualifier = WordFunctions.PriorWord(line, index - 2);
+            string qualifier = IdentifierHelper.ParseIdentifierBefore(line, index - 2);
             if (qualifier.Length > 0)
             {
                 if (matchQualifier && (qualifier == qualifierType || TypeNameParser.AreEquivalent(qualifier, qualifierType)))
@@ -561,24 +561,24 @@ internal static class Adjustments
             }
             else if (line[index - 2] == ')' && !matchQualifier)
             {
-                int castOpen = Brackets.OpenIndex(line, index - 2);
+                int castOpen = Brackets.FindOpeningBracket(line, index - 2);
                 if (castOpen > 0)
                 {
                     string beforeCast = line.Substring(0, castOpen);
-                    if (CodeText.EndsWithAt(beforeCast, beforeCast.Length - 1, "CType", false, true))
+                    if (CodeText.EndsWithAtIndex(beforeCast, beforeCast.Length - 1, "CType", false, true))
                         insertIndex = castOpen - "CType".Length;
-                    else if (CodeText.EndsWithAt(beforeCast, beforeCast.Length - 1, "DirectCast", false, true))
+                    else if (CodeText.EndsWithAtIndex(beforeCast, beforeCast.Length - 1, "DirectCast", false, true))
                         insertIndex = castOpen - "DirectCast".Length;
-                    else if (CodeText.EndsWithAt(beforeCast, beforeCast.Length - 1, "TryCast", false, true))
+                    else if (CodeText.EndsWithAtIndex(beforeCast, beforeCast.Length - 1, "TryCast", false, true))
                         insertIndex = castOpen - "TryCast".Length;
-                    else if (CodeText.EndsWithAt(beforeCast, beforeCast.Length - 1, "CTypeDynamic", false, true))
+                    else if (CodeText.EndsWithAtIndex(beforeCast, beforeCast.Length - 1, "CTypeDynamic", false, true))
                         insertIndex = castOpen - "CTypeDynamic".Length;
                     else
                         return false;
 
                     if (insertIndex > -1)
                     {
-                        List<string> castArguments = CodeText.SplitTopLevel(Brackets.Contents(line, castOpen), ',', false);
+                        List<string> castArguments = CodeText.SplitAtTopLevel(Brackets.GetContents(line, castOpen), ',', false);
                         if (castArguments.Count == 2)
                         {
                             if (castArguments[1].Trim() != qualifierType && !TypeNameParser.AreEquivalent(castArguments[1].Trim(), qualifierType))
@@ -600,14 +600,14 @@ internal static class Adjustments
                 return false;
             }
 
-            if (CodeText.StartsWithAt(line, 0, qualifier + "." + methodName, true, true))
+            if (CodeText.StartsWithAtIndex(line, 0, qualifier + "." + methodName, true, true))
                 return false;
         }
         else
         {
-            if (CodeText.StartsWithAt(line, 0, methodName, true, true))
+            if (CodeText.StartsWithAtIndex(line, 0, methodName, true, true))
                 return false;
-            if (next != ')' && next != ',' && Keywords.IsCSharpKeyword(methodName))
+            if (next != ')' && next != ',' && KeywordHelper.IsCSharpKeyword(methodName))
                 return false;
             if (SymbolTable.Instance.IsLocalVariable(methodName))
                 return false;
@@ -616,7 +616,7 @@ internal static class Adjustments
         if (insertIndex - 1 > 0)
         {
             string before = line.Substring(0, insertIndex).TrimEnd();
-            if (!CodeText.EndsWithAt(before, before.Length - 1, VBKeywords.AddressOf, false, true) && !CodeText.EndsWithAt(before, before.Length - 1, "New", false, true) && !TextFunctions.EndsWithText(before, "(Of") && !TextFunctions.EndsWithText(before, " As") && !CodeText.StartsWithAt(line, index + methodName.Length, " As", false, true) && !TextFunctions.EndsWithText(before, "Private") && !TextFunctions.EndsWithText(before, "Public") && !TextFunctions.EndsWithText(before, "Friend") && !TextFunctions.EndsWithText(before, "Protected") && !CodeText.EndsWithAt(before, before.Length - 1, "NameOf(", false, true))
+            if (!CodeText.EndsWithAtIndex(before, before.Length - 1, VBKeywords.AddressOf, false, true) && !CodeText.EndsWithAtIndex(before, before.Length - 1, "New", false, true) && !StringUtils.EndsWithOrdinal(before, "(Of") && !StringUtils.EndsWithOrdinal(before, " As") && !CodeText.StartsWithAtIndex(line, index + methodName.Length, " As", false, true) && !StringUtils.EndsWithOrdinal(before, "Private") && !StringUtils.EndsWithOrdinal(before, "Public") && !StringUtils.EndsWithOrdinal(before, "Friend") && !StringUtils.EndsWithOrdinal(before, "Protected") && !CodeText.EndsWithAtIndex(before, before.Length - 1, "NameOf(", false, true))
             {
                 line = line.Insert(insertIndex, VBKeywords.AddressOf + " ");
                 index += VBKeywords.AddressOf.Length + 1;
@@ -630,7 +630,7 @@ internal static class Adjustments
     {
         foreach (string keyword in KeywordMap.Keys)
         {
-            line = CodeText.ReplaceWholeWord(line, keyword, KeywordMap[keyword], true, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, keyword, KeywordMap[keyword], true, true);
         }
     }
 
@@ -638,13 +638,13 @@ internal static class Adjustments
     {
         foreach (KeyValuePair<string, string> pair in KeywordMap)
         {
-            line = CodeText.ReplaceWholeWord(line, pair.Value, pair.Key, true, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, pair.Value, pair.Key, true, true);
         }
     }
 
     public static void ConvertRawStringLiteral(ref string line, List<string> lines, int lineIndex)
     {
-        int quoteIndex = CodeText.IndexOfInCode(line, "\"\"\"", 0, true);
+        int quoteIndex = CodeText.IndexOfOutsideLiterals(line, "\"\"\"", 0, true);
         if (quoteIndex == -1)
             return;
 
@@ -663,7 +663,7 @@ internal static class Adjustments
                 {
                     if (dollarCount <= 1)
                         break;
-                    line = TextFunctions.ReplaceRange(line, firstDollar, dollarCount, "$");
+                    line = StringUtils.ReplaceRange(line, firstDollar, dollarCount, "$");
                     quoteIndex -= dollarCount - 1;
                     break;
                 }
@@ -689,14 +689,14 @@ internal static class Adjustments
             delimiter = CodeText.Repeat(quoteCount, "\"");
             if (contentStart != line.Length)
             {
-                int closeIndex = TextFunctions.IndexOfText(line, delimiter, contentStart);
+                int closeIndex = StringUtils.IndexOfOrdinal(line, delimiter, contentStart);
                 if (closeIndex > -1)
                 {
                     if (closeIndex + delimiter.Length < line.Length)
                     {
                         for (int charIndex = closeIndex + delimiter.Length; charIndex < line.Length; charIndex++)
                         {
-                            if (line[charIndex] != '"' || !TextFunctions.StartsWithText(line.Substring(closeIndex + 1), delimiter))
+                            if (line[charIndex] != '"' || !StringUtils.StartsWithOrdinal(line.Substring(closeIndex + 1), delimiter))
                                 break;
                             closeIndex++;
                         }
@@ -720,10 +720,10 @@ internal static class Adjustments
         for (int searchIndex = lineIndex + 1; searchIndex < lines.Count; searchIndex++)
         {
             string text = lines[searchIndex].TrimEnd();
-            if (TextFunctions.StartsWithText(text.TrimStart(), delimiter))
+            if (StringUtils.StartsWithOrdinal(text.TrimStart(), delimiter))
             {
                 closeLineIndex = searchIndex;
-                indentLength = CodeText.LeadingWhitespace(text).Length;
+                indentLength = CodeText.GetLeadingWhitespace(text).Length;
                 trailing = text.TrimStart().Substring(delimiter.Length);
                 break;
             }
@@ -731,7 +731,7 @@ internal static class Adjustments
         if (closeLineIndex == -1)
             return;
 
-        line = TextFunctions.ReplaceRange(line, quoteIndex, quoteCount, "\"DorbevoTempVerbatimOpenTag");
+        line = StringUtils.ReplaceRange(line, quoteIndex, quoteCount, "\"DorbevoTempVerbatimOpenTag");
         for (int contentIndex = lineIndex + 1; contentIndex < closeLineIndex; contentIndex++)
         {
             string text = lines[contentIndex].TrimEnd();
@@ -744,13 +744,13 @@ internal static class Adjustments
                 int braceIndex = -1;
                 while ((braceIndex = text.IndexOf('{', braceIndex + 1)) > -1)
                 {
-                    if (CodeText.StartsWithAt(text, braceIndex, openDelimiter, false, true) && (braceIndex + openDelimiter.Length >= text.Length || text[braceIndex + openDelimiter.Length] != '{'))
+                    if (CodeText.StartsWithAtIndex(text, braceIndex, openDelimiter, false, true) && (braceIndex + openDelimiter.Length >= text.Length || text[braceIndex + openDelimiter.Length] != '{'))
                     {
-                        int closeBrace = TextFunctions.IndexOfText(text, closeDelimiter, braceIndex + 1);
+                        int closeBrace = StringUtils.IndexOfOrdinal(text, closeDelimiter, braceIndex + 1);
                         if (closeBrace > -1)
                         {
-                            text = TextFunctions.ReplaceRange(text, closeBrace, closeDelimiter.Length, "tempdelimclose");
-                            text = TextFunctions.ReplaceRange(text, braceIndex, openDelimiter.Length, "tempdelimopen");
+                            text = StringUtils.ReplaceRange(text, closeBrace, closeDelimiter.Length, "tempdelimclose");
+                            text = StringUtils.ReplaceRange(text, braceIndex, openDelimiter.Length, "tempdelimopen");
                         }
                         else if (contentIndex + 1 < closeLineIndex)
                         {
@@ -766,7 +766,7 @@ internal static class Adjustments
                 text = text.Replace("tempdelimopen", "{");
                 text = text.Replace("tempdelimclose", "}");
             }
-            if (CodeText.LeadingWhitespace(text).Length >= indentLength)
+            if (CodeText.GetLeadingWhitespace(text).Length >= indentLength)
                 text = text.Substring(indentLength);
             else if (text.Length > 0)
                 text = text.TrimStart();
@@ -774,15 +774,15 @@ internal static class Adjustments
             int backslashIndex = -2;
             while (backslashIndex + 2 < text.Length && (backslashIndex = text.IndexOf('\\', backslashIndex + 2)) > -1)
             {
-                text = TextFunctions.ReplaceCharAt(text, backslashIndex, "\\\\");
+                text = StringUtils.ReplaceCharAt(text, backslashIndex, "\\\\");
             }
-            if (!CodeText.EndsWithAt(line, line.Length - 1, "DorbevoTempVerbatimOpenTag", false, true))
+            if (!CodeText.EndsWithAtIndex(line, line.Length - 1, "DorbevoTempVerbatimOpenTag", false, true))
                 line = line + "DorbevoTempVerbatimStringLiteralLineJoin";
             line = line + text;
         }
         line = line + "DorbevoTempVerbatimCloseTag\"";
         line = line + trailing;
-        line = CodeText.ReplaceInCode(line, "+ DorbevoTempVerbatimDoubleQuoteDorbevoTempVerbatimDoubleQuote +", "+", true, true);
+        line = CodeText.ReplaceWordOutsideLiterals(line, "+ DorbevoTempVerbatimDoubleQuoteDorbevoTempVerbatimDoubleQuote +", "+", true, true);
         lines[closeLineIndex] = "ignore";
     }
 
@@ -790,15 +790,15 @@ internal static class Adjustments
     {
         if (expression.EndsWith(')'))
         {
-            int openIndex = Brackets.OpenIndex(expression, expression.Length - 1);
+            int openIndex = Brackets.FindOpeningBracket(expression, expression.Length - 1);
             if (openIndex > -1)
             {
-                string callName = WordFunctions.PriorQualifiedName(expression, openIndex - 1);
+                string callName = IdentifierHelper.ParseQualifiedNameBefore(expression, openIndex - 1);
                 if (callName.Length == 0)
                     return false;
-                if (TextFunctions.StartsWithText(callName, "Set") || TextFunctions.StartsWithText(callName, "set"))
+                if (StringUtils.StartsWithOrdinal(callName, "Set") || StringUtils.StartsWithOrdinal(callName, "set"))
                     return true;
-                string argumentText = Brackets.ArgumentText(expression, openIndex);
+                string argumentText = Brackets.GetContents(expression, openIndex);
                 if (argumentText.Contains("sender") && argumentText.Contains("args"))
                     return true;
                 switch (callName)
@@ -897,8 +897,8 @@ internal static class Adjustments
 
     public static void ConvertCharAndStringLiterals(ref string line)
     {
-        line = CodeText.ReplaceInCode(line, "'\\\"'", "\"\"\"\"c", true, true);
-        line = CodeText.ReplaceInCode(line, "'\"'", "\"\"\"\"c", true, true);
+        line = CodeText.ReplaceWordOutsideLiterals(line, "'\\\"'", "\"\"\"\"c", true, true);
+        line = CodeText.ReplaceWordOutsideLiterals(line, "'\"'", "\"\"\"\"c", true, true);
         ConvertStringEscapes(ref line);
         ConvertCharLiterals(ref line);
     }
@@ -906,11 +906,11 @@ internal static class Adjustments
     private static void ConvertCharLiterals(ref string line)
     {
         int quoteIndex = -1;
-        while ((quoteIndex = CodeText.FindInCode(line, "'", quoteIndex + 1, true)) > -1)
+        while ((quoteIndex = CodeText.IndexOfOutsideLiterals(line, "'", quoteIndex + 1, true)) > -1)
         {
             if (AppCore.CancelRequested)
                 return;
-            int commentIndex = CodeText.IndexOfInCode(line, Comments.Marker, 0, true);
+            int commentIndex = CodeText.IndexOfOutsideLiterals(line, Comments.VBCommentToken, 0, true);
             if (commentIndex > -1 && quoteIndex > commentIndex)
                 return;
             if (quoteIndex == line.Length - 1)
@@ -923,17 +923,17 @@ internal static class Adjustments
                     char escaped = line[quoteIndex + 2];
                     if (escaped == '\\')
                     {
-                        line = TextFunctions.ReplaceRange(line, quoteIndex, 4, "\"\\\"c");
+                        line = StringUtils.ReplaceRange(line, quoteIndex, 4, "\"\\\"c");
                         quoteIndex += 4;
                     }
                     else if (escaped == '\'')
                     {
-                        line = TextFunctions.ReplaceRange(line, quoteIndex, 4, "\"'\"c");
+                        line = StringUtils.ReplaceRange(line, quoteIndex, 4, "\"'\"c");
                         quoteIndex += 4;
                     }
                     else if (escaped == '"')
                     {
-                        line = TextFunctions.ReplaceRange(line, quoteIndex, 4, "\"\"\"\"c");
+                        line = StringUtils.ReplaceRange(line, quoteIndex, 4, "\"\"\"\"c");
                         quoteIndex += 5;
                     }
                     else
@@ -941,7 +941,7 @@ internal static class Adjustments
                         string constant = GetControlCharacter(escaped, false);
                         if (constant.Length > 0)
                         {
-                            line = TextFunctions.ReplaceRange(line, quoteIndex, 4, constant);
+                            line = StringUtils.ReplaceRange(line, quoteIndex, 4, constant);
                             quoteIndex += constant.Length;
                         }
                     }
@@ -955,25 +955,25 @@ internal static class Adjustments
                         string constant = GetControlCharacter(GetEscapeLetter(line.Substring(quoteIndex + 3, 4)), false);
                         if (constant.Length > 0)
                         {
-                            line = TextFunctions.ReplaceRange(line, quoteIndex, 8, constant);
+                            line = StringUtils.ReplaceRange(line, quoteIndex, 8, constant);
                             replaced = true;
                         }
                     }
                     if (!replaced)
-                        line = TextFunctions.ReplaceRange(line, quoteIndex, 4 + hexDigits.Length, "ChrW(&H" + hexDigits + ")");
+                        line = StringUtils.ReplaceRange(line, quoteIndex, 4 + hexDigits.Length, "ChrW(&H" + hexDigits + ")");
                 }
             }
             else if (line.Length > quoteIndex + 2 && line[quoteIndex + 2] == '\'')
             {
                 if (line[quoteIndex + 1] == '"')
                 {
-                    line = TextFunctions.ReplaceRange(line, quoteIndex, 3, "\"\"\"\"c");
+                    line = StringUtils.ReplaceRange(line, quoteIndex, 3, "\"\"\"\"c");
                     quoteIndex += 5;
                 }
                 else
                 {
-                    line = TextFunctions.ReplaceRange(line, quoteIndex, 1, "\"");
-                    line = TextFunctions.ReplaceRange(line, quoteIndex + 2, 1, "\"c");
+                    line = StringUtils.ReplaceRange(line, quoteIndex, 1, "\"");
+                    line = StringUtils.ReplaceRange(line, quoteIndex + 2, 1, "\"c");
                     quoteIndex += 4;
                 }
             }
@@ -1007,7 +1007,7 @@ internal static class Adjustments
                         char escapeLetter = GetEscapeLetter(line.Substring(backslashIndex + 2, 4));
                         if (escapeLetter != 0)
                         {
-                            line = TextFunctions.ReplaceRange(line, backslashIndex + 1, 5, escapeLetter.ToString());
+                            line = StringUtils.ReplaceRange(line, backslashIndex + 1, 5, escapeLetter.ToString());
                             backslashIndex--;
                             replaced = true;
                         }
@@ -1021,15 +1021,15 @@ internal static class Adjustments
                 char escaped = line[backslashIndex + 1];
                 if (escaped == '\\')
                 {
-                    line = TextFunctions.ReplaceRange(line, backslashIndex, 2, TempBackslash);
+                    line = StringUtils.ReplaceRange(line, backslashIndex, 2, TempBackslash);
                 }
                 else if (escaped == '\'')
                 {
-                    line = TextFunctions.ReplaceRange(line, backslashIndex, 2, "'");
+                    line = StringUtils.ReplaceRange(line, backslashIndex, 2, "'");
                 }
                 else if (escaped == '"')
                 {
-                    line = TextFunctions.ReplaceRange(line, backslashIndex, 2, TempDoubleQuote);
+                    line = StringUtils.ReplaceRange(line, backslashIndex, 2, TempDoubleQuote);
                 }
                 else
                 {
@@ -1064,7 +1064,7 @@ internal static class Adjustments
             else
                 suffix = " + \"";
         }
-        line = TextFunctions.ReplaceRange(line, index, length, prefix + expression + suffix);
+        line = StringUtils.ReplaceRange(line, index, length, prefix + expression + suffix);
     }
 
     private static string ReadHexDigits(string text, int startIndex)
@@ -1084,15 +1084,15 @@ internal static class Adjustments
 
     public static void ConvertCharArithmetic(ref string line, string variableName, ref int startIndex, ref int endIndex)
     {
-        string compactLine = TextFunctions.RemoveWhitespace(line);
-        if (compactLine == TextFunctions.RemoveWhitespace(variableName) + "+=1")
+        string compactLine = StringUtils.RemoveWhitespace(line);
+        if (compactLine == StringUtils.RemoveWhitespace(variableName) + "+=1")
         {
-            line = CodeText.LeadingWhitespace(line) + variableName + " = ChrW(AscW(" + variableName + ") + 1)";
+            line = CodeText.GetLeadingWhitespace(line) + variableName + " = ChrW(AscW(" + variableName + ") + 1)";
             return;
         }
-        if (compactLine == TextFunctions.RemoveWhitespace(variableName) + "-=1")
+        if (compactLine == StringUtils.RemoveWhitespace(variableName) + "-=1")
         {
-            line = CodeText.LeadingWhitespace(line) + variableName + " = ChrW(AscW(" + variableName + ") - 1)";
+            line = CodeText.GetLeadingWhitespace(line) + variableName + " = ChrW(AscW(" + variableName + ") - 1)";
             return;
         }
 
@@ -1100,14 +1100,14 @@ internal static class Adjustments
         if (startIndex > 0)
         {
             bool isComparison = false;
-            if (CodeText.StartsWithAt(line, 0, "For ", true, true) && CodeText.EndsWithAt(line, startIndex - 1, " To", true, true))
+            if (CodeText.StartsWithAtIndex(line, 0, "For ", true, true) && CodeText.EndsWithAtIndex(line, startIndex - 1, " To", true, true))
             {
                 needsAscW = true;
             }
             else
             {
                 int operatorIndex;
-                char prior = CodeText.PriorNonSpaceChar(line, startIndex - 1);
+                char prior = CodeText.PreviousNonWhitespaceChar(line, startIndex - 1);
                 switch (prior)
                 {
                     case '=':
@@ -1118,7 +1118,7 @@ internal static class Adjustments
                             if (line[operatorIndex - 1] == '=' || line[operatorIndex - 1] == '!')
                             {
                                 isComparison = true;
-                                string leftOperand = LineFunctions.LeftOperand(line, operatorIndex - 1, OperandFlags.None);
+                                string leftOperand = LineFunctions.GetOperandBefore(line, operatorIndex - 1, OperandOptions.None);
                                 string baseType, genericPart, arraySuffix;
                                 if (TypeNameParser.IsNumericLiteral(leftOperand))
                                     needsAscW = true;
@@ -1129,7 +1129,7 @@ internal static class Adjustments
                             switch (line[operatorIndex - 1])
                             {
                                 case '+':
-                                    if (endIndex < line.Length && CodeText.StartsWithAt(line, endIndex, '.', true))
+                                    if (endIndex < line.Length && CodeText.StartsWithAtIndex(line, endIndex, '.', true))
                                         break;
                                     operatorIndex = line.LastIndexOf('+', startIndex);
                                     string assignedText = line.Substring(0, operatorIndex).Trim();
@@ -1137,7 +1137,7 @@ internal static class Adjustments
                                         needsAscW = true;
                                     break;
                                 case '-':
-                                    if (endIndex < line.Length && CodeText.StartsWithAt(line, endIndex, '.', true))
+                                    if (endIndex < line.Length && CodeText.StartsWithAtIndex(line, endIndex, '.', true))
                                         break;
                                     needsAscW = true;
                                     break;
@@ -1160,23 +1160,23 @@ internal static class Adjustments
                         }
                     case '+':
                         {
-                            if (endIndex < line.Length && CodeText.StartsWithAt(line, endIndex, '.', true))
+                            if (endIndex < line.Length && CodeText.StartsWithAtIndex(line, endIndex, '.', true))
                                 break;
                             operatorIndex = line.LastIndexOf(prior, startIndex);
-                            string leftOperand = LineFunctions.LeftOperand(line, operatorIndex, OperandFlags.None).Trim();
+                            string leftOperand = LineFunctions.GetOperandBefore(line, operatorIndex, OperandOptions.None).Trim();
                             if (leftOperand.Length > 0 && TypeNameParser.GetLiteralKind(leftOperand) != LiteralKind.String)
                                 needsAscW = true;
                             break;
                         }
                     case '-':
-                        if (endIndex < line.Length && CodeText.StartsWithAt(line, endIndex, '.', true))
+                        if (endIndex < line.Length && CodeText.StartsWithAtIndex(line, endIndex, '.', true))
                             break;
                         needsAscW = true;
                         break;
                     case '&':
                         {
                             operatorIndex = line.LastIndexOf('&', startIndex);
-                            char following = CodeText.NextNonSpaceChar(line, endIndex);
+                            char following = CodeText.NextNonWhitespaceChar(line, endIndex);
                             int followingIndex = line.IndexOf(following, endIndex);
                             bool followedByComparison = false;
                             if (followingIndex + 1 < line.Length)
@@ -1184,7 +1184,7 @@ internal static class Adjustments
                                 if (following == '<' || following == '>')
                                     followedByComparison = true;
                                 else if (following == '=' || following == '!')
-                                    followedByComparison = CodeText.NextNonSpaceChar(line, followingIndex + 1) == '=';
+                                    followedByComparison = CodeText.NextNonWhitespaceChar(line, followingIndex + 1) == '=';
                             }
                             if (!followedByComparison && operatorIndex > 0 && line[operatorIndex - 1] != '&')
                                 needsAscW = true;
@@ -1193,7 +1193,7 @@ internal static class Adjustments
                     case '|':
                         {
                             operatorIndex = line.LastIndexOf('|', startIndex);
-                            char following = CodeText.NextNonSpaceChar(line, endIndex);
+                            char following = CodeText.NextNonWhitespaceChar(line, endIndex);
                             int followingIndex = line.IndexOf(following, endIndex);
                             bool followedByComparison = false;
                             if (followingIndex + 1 < line.Length)
@@ -1201,7 +1201,7 @@ internal static class Adjustments
                                 if (following == '<' || following == '>')
                                     followedByComparison = true;
                                 else if (following == '=' || following == '!')
-                                    followedByComparison = CodeText.NextNonSpaceChar(line, followingIndex + 1) == '=';
+                                    followedByComparison = CodeText.NextNonWhitespaceChar(line, followingIndex + 1) == '=';
                             }
                             if (!followedByComparison && operatorIndex > 0 && line[operatorIndex - 1] != '|')
                                 needsAscW = true;
@@ -1219,7 +1219,7 @@ internal static class Adjustments
                                 needsAscW = true;
                                 break;
                             }
-                            string leftOperand = LineFunctions.LeftOperand(line, operatorIndex, OperandFlags.None);
+                            string leftOperand = LineFunctions.GetOperandBefore(line, operatorIndex, OperandOptions.None);
                             string baseType, genericPart, arraySuffix;
                             if (TypeNameParser.IsNumericLiteral(leftOperand))
                                 needsAscW = true;
@@ -1234,14 +1234,14 @@ internal static class Adjustments
 
             if (!needsAscW && endIndex < line.Length)
             {
-                if (CodeText.StartsWithAt(line, 0, "For ", true, true) && CodeText.StartsWithAt(line, endIndex, "To ", true, true))
+                if (CodeText.StartsWithAtIndex(line, 0, "For ", true, true) && CodeText.StartsWithAtIndex(line, endIndex, "To ", true, true))
                 {
                     needsAscW = true;
                 }
                 else
                 {
                     int operatorIndex;
-                    char following = CodeText.NextNonSpaceChar(line, endIndex);
+                    char following = CodeText.NextNonWhitespaceChar(line, endIndex);
                     switch (following)
                     {
                         case '!':
@@ -1250,13 +1250,13 @@ internal static class Adjustments
                                 operatorIndex = line.IndexOf(following, startIndex);
                                 if (operatorIndex >= line.Length - 1 || line[operatorIndex + 1] != '=')
                                     break;
-                                char afterOperator = CodeText.NextNonSpaceChar(line, operatorIndex + 2);
+                                char afterOperator = CodeText.NextNonWhitespaceChar(line, operatorIndex + 2);
                                 if (afterOperator == '&' || char.IsDigit(afterOperator))
                                 {
                                     needsAscW = true;
                                     break;
                                 }
-                                string rightOperand = LineFunctions.RightOperand(line, operatorIndex + 1, OperandFlags.None);
+                                string rightOperand = LineFunctions.GetOperandAfter(line, operatorIndex + 1, OperandOptions.None);
                                 if (rightOperand.Length <= 0)
                                     break;
                                 string baseType, genericPart, arraySuffix;
@@ -1269,7 +1269,7 @@ internal static class Adjustments
                         case '+':
                             {
                                 operatorIndex = line.IndexOf(following, startIndex);
-                                string rightOperand = LineFunctions.RightOperand(line, operatorIndex, OperandFlags.None).Trim();
+                                string rightOperand = LineFunctions.GetOperandAfter(line, operatorIndex, OperandOptions.None).Trim();
                                 if (rightOperand.Length > 0 && TypeNameParser.GetLiteralKind(rightOperand) != LiteralKind.String)
                                     needsAscW = true;
                                 break;
@@ -1299,7 +1299,7 @@ internal static class Adjustments
                                     needsAscW = true;
                                     break;
                                 }
-                                char afterOperator = CodeText.NextNonSpaceChar(line, operatorIndex + 1);
+                                char afterOperator = CodeText.NextNonWhitespaceChar(line, operatorIndex + 1);
                                 if (afterOperator == '&' || char.IsDigit(afterOperator))
                                 {
                                     needsAscW = true;
@@ -1310,7 +1310,7 @@ internal static class Adjustments
                                     operatorLength = 2;
                                 else
                                     operatorLength = 1;
-                                string rightOperand = LineFunctions.RightOperand(line, operatorIndex + (operatorLength - 1), OperandFlags.None);
+                                string rightOperand = LineFunctions.GetOperandAfter(line, operatorIndex + (operatorLength - 1), OperandOptions.None);
                                 if (rightOperand.Length <= 0)
                                     break;
                                 string baseType, genericPart, arraySuffix;
@@ -1346,9 +1346,9 @@ internal static class Adjustments
         int originalEnd = endIndex;
         try
         {
-            if (endIndex < line.Length && CodeText.StartsWithAt(line, endIndex, csOperator, true, true))
+            if (endIndex < line.Length && CodeText.StartsWithAtIndex(line, endIndex, csOperator, true, true))
             {
-                int operatorIndex = TextFunctions.IndexOfText(line, csOperator, endIndex);
+                int operatorIndex = StringUtils.IndexOfOrdinal(line, csOperator, endIndex);
                 if (line[operatorIndex - 1] != ' ')
                 {
                     line = line.Insert(operatorIndex, " ");
@@ -1357,7 +1357,7 @@ internal static class Adjustments
                 if (operatorIndex < line.Length - operatorLength && line[operatorIndex + operatorLength] != ' ')
                     line = line.Insert(operatorIndex + operatorLength, " ");
 
-                string rightOperand = LineFunctions.RightOperand(line, operatorIndex + operatorLength - 1, OperandFlags.None).Trim();
+                string rightOperand = LineFunctions.GetOperandAfter(line, operatorIndex + operatorLength - 1, OperandOptions.None).Trim();
                 if (rightOperand.Length == 0)
                     return;
                 string baseType, genericPart, arraySuffix;
@@ -1365,7 +1365,7 @@ internal static class Adjustments
                     return;
                 if (startIndex > 0)
                 {
-                    char prior = CodeText.PriorNonSpaceChar(line, startIndex - 1);
+                    char prior = CodeText.PreviousNonWhitespaceChar(line, startIndex - 1);
                     if (PrefixOperatorChars.Contains(prior))
                         return;
                 }
@@ -1376,30 +1376,30 @@ internal static class Adjustments
                 changed = true;
                 if (vbOperator.Length > 0)
                 {
-                    line = TextFunctions.ReplaceRange(line, operatorIndex, operatorLength, vbOperator);
+                    line = StringUtils.ReplaceRange(line, operatorIndex, operatorLength, vbOperator);
                 }
                 else if (methodName.Length > 0)
                 {
-                    int rightIndex = TextFunctions.IndexOfText(line, rightOperand, operatorIndex);
-                    line = TextFunctions.ReplaceRange(line, rightIndex, rightOperand.Length, rightOperand + ")");
-                    line = TextFunctions.ReplaceRange(line, operatorIndex - 1, 4, "." + methodName + "(");
+                    int rightIndex = StringUtils.IndexOfOrdinal(line, rightOperand, operatorIndex);
+                    line = StringUtils.ReplaceRange(line, rightIndex, rightOperand.Length, rightOperand + ")");
+                    line = StringUtils.ReplaceRange(line, operatorIndex - 1, 4, "." + methodName + "(");
                 }
                 if (csOperator == "!=" && vbOperator != VBKeywords.IsNot)
                 {
                     string negated = "Not " + operand;
                     int shift = "Not".Length + 1;
-                    line = TextFunctions.ReplaceRange(line, startIndex, operand.Length, negated);
+                    line = StringUtils.ReplaceRange(line, startIndex, operand.Length, negated);
                     startIndex = startIndex + shift;
                     endIndex = endIndex + shift;
                 }
             }
 
-            if (CodeText.EndsWithAt(line, startIndex - 1, csOperator, true, true))
+            if (CodeText.EndsWithAtIndex(line, startIndex - 1, csOperator, true, true))
             {
-                int operatorIndex = TextFunctions.LastIndexOfText(line, csOperator, startIndex);
+                int operatorIndex = StringUtils.LastIndexOfOrdinal(line, csOperator, startIndex);
                 if (endIndex < line.Length)
                 {
-                    char following = CodeText.NextNonSpaceChar(line, endIndex);
+                    char following = CodeText.NextNonWhitespaceChar(line, endIndex);
                     if (following == '.' || following == '[')
                         return;
                 }
@@ -1410,13 +1410,13 @@ internal static class Adjustments
                     startIndex = startIndex + 1;
                     endIndex = endIndex + 1;
                 }
-                string leftOperand = LineFunctions.LeftOperand(line, operatorIndex - 1, OperandFlags.None).Trim();
+                string leftOperand = LineFunctions.GetOperandBefore(line, operatorIndex - 1, OperandOptions.None).Trim();
                 string baseType, genericPart, arraySuffix;
                 if (TypeNameParser.TryParse(leftOperand, out baseType, out genericPart, out arraySuffix, false, false) && genericPart.Length == 0 && arraySuffix.Length == 0 && TypeNames.IsValueTypeName(baseType))
                     return;
                 int castEnd;
                 string castType, castExpression;
-                if (leftOperand.StartsWith('(') && CastParser.TryParse(ref leftOperand, 0, out castEnd, out castType, out castExpression) && TypeNames.IsValueTypeName(TypeNames.ToVB(castType)))
+                if (leftOperand.StartsWith('(') && StatementParsers.TryParseCast(ref leftOperand, 0, out castEnd, out castType, out castExpression) && TypeNames.IsValueTypeName(TypeNames.ToVB(castType)))
                     return;
                 if (operand != VBKeywords.Nothing && leftOperand.Length > 0 && leftOperand.IndexOf('.') > -1 && methodName != "Equals" && ValueTypeAnalysis.Instance.IsValueTypeMember(leftOperand, typeName))
                     return;
@@ -1430,7 +1430,7 @@ internal static class Adjustments
                 changed = true;
                 if (vbOperator.Length > 0)
                 {
-                    line = TextFunctions.ReplaceRange(line, operatorIndex, operatorLength, vbOperator);
+                    line = StringUtils.ReplaceRange(line, operatorIndex, operatorLength, vbOperator);
                     int shift;
                     if (vbOperator.Length > operatorLength)
                         shift = vbOperator.Length - operatorLength;
@@ -1441,11 +1441,11 @@ internal static class Adjustments
                 }
                 else if (methodName.Length > 0)
                 {
-                    int operandIndex = TextFunctions.IndexOfText(line, operand, operatorIndex);
-                    line = TextFunctions.ReplaceRange(line, operandIndex, operand.Length, operand + ")");
+                    int operandIndex = StringUtils.IndexOfOrdinal(line, operand, operatorIndex);
+                    line = StringUtils.ReplaceRange(line, operandIndex, operand.Length, operand + ")");
                     startIndex = startIndex + 1;
                     endIndex = endIndex + 1;
-                    line = TextFunctions.ReplaceRange(line, operatorIndex - 1, 4, "." + methodName + "(");
+                    line = StringUtils.ReplaceRange(line, operatorIndex - 1, 4, "." + methodName + "(");
                     int shift = methodName.Length - 2;
                     startIndex = startIndex + shift;
                     endIndex = endIndex + shift;
@@ -1460,8 +1460,8 @@ internal static class Adjustments
                     }
                     if (vbOperator != VBKeywords.IsNot)
                     {
-                        int leftIndex = CodeText.LastIndexOfInCode(line, leftOperand, operatorIndex, true);
-                        line = TextFunctions.ReplaceRange(line, leftIndex, leftOperand.Length, "Not " + leftOperand);
+                        int leftIndex = CodeText.LastIndexOfOutsideLiterals(line, leftOperand, operatorIndex, true);
+                        line = StringUtils.ReplaceRange(line, leftIndex, leftOperand.Length, "Not " + leftOperand);
                         int shift = "Not".Length + 1;
                         startIndex = startIndex + shift;
                         endIndex = endIndex + shift;
@@ -1482,7 +1482,7 @@ internal static class Adjustments
 
     public static void ConvertNullComparisons(ref string line, string operand, string typeName, ref int startIndex, ref int endIndex)
     {
-        if (TextFunctions.IndexOfText(line, "==") == -1 && TextFunctions.IndexOfText(line, "!=") == -1)
+        if (StringUtils.IndexOfOrdinal(line, "==") == -1 && StringUtils.IndexOfOrdinal(line, "!=") == -1)
             return;
         ConvertEqualityOperator(ref line, operand, "==", VBKeywords.Is, "", typeName, ref startIndex, ref endIndex);
         ConvertEqualityOperator(ref line, operand, "!=", VBKeywords.IsNot, "", typeName, ref startIndex, ref endIndex);
@@ -1491,7 +1491,7 @@ internal static class Adjustments
     public static void ConvertHexLiterals(ref string line)
     {
         int prefixIndex = -1;
-        while ((prefixIndex = CodeText.FindInCode(line, "0X", prefixIndex + 1, false)) > -1)
+        while ((prefixIndex = CodeText.IndexOfOutsideLiterals(line, "0X", prefixIndex + 1, false)) > -1)
         {
             if (AppCore.CancelRequested)
                 return;
@@ -1499,14 +1499,14 @@ internal static class Adjustments
                 continue;
             if (prefixIndex + 1 == line.Length - 1)
                 return;
-            if (!WordFunctions.IsLetter(line[prefixIndex - 1]) && !char.IsDigit(line[prefixIndex - 1]) && line[prefixIndex - 1] != '_')
+            if (!IdentifierHelper.IsLetter(line[prefixIndex - 1]) && !char.IsDigit(line[prefixIndex - 1]) && line[prefixIndex - 1] != '_')
             {
-                line = TextFunctions.ReplaceRange(line, prefixIndex, 2, "&H");
+                line = StringUtils.ReplaceRange(line, prefixIndex, 2, "&H");
                 for (int digitIndex = prefixIndex + 2; digitIndex < line.Length; digitIndex++)
                 {
                     if (line[digitIndex] != '0')
                         break;
-                    if (digitIndex + 1 < line.Length && (WordFunctions.IsLetter(line[digitIndex + 1]) || char.IsDigit(line[digitIndex + 1])))
+                    if (digitIndex + 1 < line.Length && (IdentifierHelper.IsLetter(line[digitIndex + 1]) || char.IsDigit(line[digitIndex + 1])))
                     {
                         char suffix = char.ToUpper(line[digitIndex + 1]);
                         if (suffix == 'I' || suffix == 'L' || suffix == 'S' || suffix == 'U')
@@ -1524,7 +1524,7 @@ internal static class Adjustments
     public static void ConvertBinaryLiterals(ref string line)
     {
         int prefixIndex = -1;
-        while ((prefixIndex = CodeText.FindInCode(line, "0b", prefixIndex + 1, false)) > -1)
+        while ((prefixIndex = CodeText.IndexOfOutsideLiterals(line, "0b", prefixIndex + 1, false)) > -1)
         {
             if (AppCore.CancelRequested)
                 return;
@@ -1532,9 +1532,9 @@ internal static class Adjustments
                 continue;
             if (prefixIndex + 1 == line.Length - 1)
                 return;
-            if (!WordFunctions.IsLetter(line[prefixIndex - 1]) && !char.IsDigit(line[prefixIndex - 1]) && line[prefixIndex - 1] != '_')
+            if (!IdentifierHelper.IsLetter(line[prefixIndex - 1]) && !char.IsDigit(line[prefixIndex - 1]) && line[prefixIndex - 1] != '_')
             {
-                line = TextFunctions.ReplaceRange(line, prefixIndex, 2, "&B");
+                line = StringUtils.ReplaceRange(line, prefixIndex, 2, "&B");
                 if (prefixIndex > 0 && line[prefixIndex - 1] == '&')
                     line = line.Insert(prefixIndex, " ");
             }
@@ -1583,40 +1583,40 @@ internal static class Adjustments
     public static void ConvertLogicalOperators(ref string line)
     {
         int caretIndex = -1;
-        while ((caretIndex = CodeText.IndexOfInCode(line, '^', caretIndex + 1)) > -1)
+        while ((caretIndex = CodeText.IndexOfOutsideLiterals(line, '^', caretIndex + 1)) > -1)
         {
             if (AppCore.CancelRequested)
                 return;
             if (caretIndex > 0)
             {
-                char prior = CodeText.PriorNonSpaceChar(line, caretIndex - 1);
+                char prior = CodeText.PreviousNonWhitespaceChar(line, caretIndex - 1);
                 if (prior == '.' || prior == '[')
                     continue;
             }
             if (caretIndex + 1 < line.Length && line[caretIndex + 1] == '=')
             {
-                string target = LineFunctions.LeftOperand(line, caretIndex, OperandFlags.None).Trim();
-                line = TextFunctions.ReplaceRange(line, caretIndex, "^=".Length, " = " + target + " Xor ");
-                CodeText.NormalizeSpaces(ref line);
+                string target = LineFunctions.GetOperandBefore(line, caretIndex, OperandOptions.None).Trim();
+                line = StringUtils.ReplaceRange(line, caretIndex, "^=".Length, " = " + target + " Xor ");
+                CodeText.RemoveDoubleSpaces(ref line);
             }
             else
             {
-                if (CodeText.LastIndexOfWord(line, "Operator", caretIndex, true) == -1)
+                if (CodeText.LastIndexOfWordOutsideLiterals(line, "Operator", caretIndex, true) == -1)
                 {
-                    string leftOperand = LineFunctions.LeftOperand(line, caretIndex, OperandFlags.None).Trim();
+                    string leftOperand = LineFunctions.GetOperandBefore(line, caretIndex, OperandOptions.None).Trim();
                     if (leftOperand.Length > 0)
                     {
-                        int leftIndex = TextFunctions.LastIndexOfText(line, leftOperand, caretIndex);
+                        int leftIndex = StringUtils.LastIndexOfOrdinal(line, leftOperand, caretIndex);
                         if (leftIndex > 0)
                         {
                             string before = line.Substring(0, leftIndex).TrimEnd();
-                            bool needsParentheses = TextFunctions.EndsWithText(before, "&&") || TextFunctions.EndsWithText(before, "||") || before.EndsWith('|');
-                            string rightOperand = LineFunctions.RightOperand(line, caretIndex, OperandFlags.None).Trim();
-                            int rightEnd = TextFunctions.IndexOfText(line, rightOperand, caretIndex) + rightOperand.Length;
+                            bool needsParentheses = StringUtils.EndsWithOrdinal(before, "&&") || StringUtils.EndsWithOrdinal(before, "||") || before.EndsWith('|');
+                            string rightOperand = LineFunctions.GetOperandAfter(line, caretIndex, OperandOptions.None).Trim();
+                            int rightEnd = StringUtils.IndexOfOrdinal(line, rightOperand, caretIndex) + rightOperand.Length;
                             if (!needsParentheses && rightEnd < line.Length)
                             {
                                 string after = line.Substring(rightEnd).TrimStart();
-                                needsParentheses = TextFunctions.StartsWithText(after, "&&") || TextFunctions.StartsWithText(after, "||") || after.StartsWith('|');
+                                needsParentheses = StringUtils.StartsWithOrdinal(after, "&&") || StringUtils.StartsWithOrdinal(after, "||") || after.StartsWith('|');
                             }
                             if (needsParentheses)
                             {
@@ -1627,80 +1627,80 @@ internal static class Adjustments
                         }
                     }
                 }
-                line = TextFunctions.ReplaceCharAt(line, caretIndex, " Xor ");
+                line = StringUtils.ReplaceCharAt(line, caretIndex, " Xor ");
             }
         }
 
-        line = CodeText.ReplaceInCode(line, "&&", " AndAlso ", true, true);
-        line = CodeText.ReplaceInCode(line, "||", " OrElse ", true, true);
+        line = CodeText.ReplaceWordOutsideLiterals(line, "&&", " AndAlso ", true, true);
+        line = CodeText.ReplaceWordOutsideLiterals(line, "||", " OrElse ", true, true);
 
         int ampersandIndex = -1;
-        while ((ampersandIndex = CodeText.IndexOfInCode(line, '&', ampersandIndex + 1)) > -1)
+        while ((ampersandIndex = CodeText.IndexOfOutsideLiterals(line, '&', ampersandIndex + 1)) > -1)
         {
             if (AppCore.CancelRequested)
                 return;
             if (ampersandIndex > 0)
             {
-                char prior = CodeText.PriorNonSpaceChar(line, ampersandIndex - 1);
-                if (!WordFunctions.IsLetter(prior) && !char.IsDigit(prior) && prior != '_' && prior != ')' && prior != ']' && prior != '"')
+                char prior = CodeText.PreviousNonWhitespaceChar(line, ampersandIndex - 1);
+                if (!IdentifierHelper.IsLetter(prior) && !char.IsDigit(prior) && prior != '_' && prior != ')' && prior != ']' && prior != '"')
                     continue;
             }
             if (ampersandIndex + 1 >= line.Length || line[ampersandIndex + 1] != 'H')
             {
                 if (ampersandIndex + 1 < line.Length && line[ampersandIndex + 1] == '=')
                 {
-                    string target = LineFunctions.LeftOperand(line, ampersandIndex, OperandFlags.None);
-                    if (CodeText.LastIndexOfInCode(line, target, ampersandIndex, true) > -1)
+                    string target = LineFunctions.GetOperandBefore(line, ampersandIndex, OperandOptions.None);
+                    if (CodeText.LastIndexOfOutsideLiterals(line, target, ampersandIndex, true) > -1)
                     {
                         string spacer;
                         if (line[ampersandIndex + 2] != ' ')
                             spacer = " ";
                         else
                             spacer = "";
-                        line = TextFunctions.ReplaceRange(line, ampersandIndex, 2, "= " + target + " And" + spacer);
+                        line = StringUtils.ReplaceRange(line, ampersandIndex, 2, "= " + target + " And" + spacer);
                     }
                 }
                 else
                 {
-                    line = TextFunctions.ReplaceCharAt(line, ampersandIndex, " And ");
+                    line = StringUtils.ReplaceCharAt(line, ampersandIndex, " And ");
                 }
             }
         }
         line = line.Replace("ConverterTempAmpersand", "&");
 
         int pipeIndex = -1;
-        while ((pipeIndex = CodeText.IndexOfInCode(line, '|', pipeIndex + 1)) > -1)
+        while ((pipeIndex = CodeText.IndexOfOutsideLiterals(line, '|', pipeIndex + 1)) > -1)
         {
             if (AppCore.CancelRequested)
                 return;
             if (pipeIndex + 1 < line.Length && line[pipeIndex + 1] == '=')
             {
-                string target = LineFunctions.LeftOperand(line, pipeIndex, OperandFlags.None);
-                if (CodeText.LastIndexOfInCode(line, target, pipeIndex, true) > -1)
+                string target = LineFunctions.GetOperandBefore(line, pipeIndex, OperandOptions.None);
+                if (CodeText.LastIndexOfOutsideLiterals(line, target, pipeIndex, true) > -1)
                 {
                     string spacer;
                     if (line[pipeIndex + 2] != ' ')
                         spacer = " ";
                     else
                         spacer = "";
-                    line = TextFunctions.ReplaceRange(line, pipeIndex, 2, "= " + target + " Or" + spacer);
+                    line = StringUtils.ReplaceRange(line, pipeIndex, 2, "= " + target + " Or" + spacer);
                 }
             }
             else
             {
-                if (CodeText.LastIndexOfWord(line, "Operator", pipeIndex, true) == -1)
+                if (CodeText.LastIndexOfWordOutsideLiterals(line, "Operator", pipeIndex, true) == -1)
                 {
-                    string leftOperand = LineFunctions.LeftOperand(line, pipeIndex, OperandFlags.None).Trim();
+                    string leftOperand = LineFunctions.GetOperandBefore(line, pipeIndex, OperandOptions.None).Trim();
                     if (leftOperand.Length > 0)
                     {
-                        int leftIndex = TextFunctions.LastIndexOfText(line, leftOperand, pipeIndex);
+                        int leftIndex = StringUtils.LastIndexOfOrdinal(line, leftOperand, pipeIndex);
                         if (leftIndex > 0)
                         {
-                            bool needsParentheses = TextFunctions.EndsWithText(line.Substring(0, leftIndex).TrimEnd(), "AndAlso");
-                            string rightOperand = LineFunctions.RightOperand(line, pipeIndex, OperandFlags.None).Trim();
-                            int rightEnd = TextFunctions.IndexOfText(line, rightOperand, pipeIndex) + rightOperand.Length;
+                            bool needsParentheses = StringUtils.EndsWithOrdinal(line.Substring(0, leftIndex).TrimEnd(), "AndAlso");
+                            string rightOperand = LineFunctions.GetOperandAfter(line, pipeIndex, OperandOptions.None).Trim();
+                            int rightEnd = StringUtils.IndexOfOrdinal(line, rightOperand, pipeIndex) + rightOperand.Length;
                             if (!needsParentheses && rightEnd < line.Length)
-                                needsParentheses = TextFunctions.StartsWithText(line.Substring(rightEnd).TrimStart(), "AndAlso");
+                                needsParentheses = StringUtils.StartsWithOrdinal(line.Substring(rightEnd).TrimStart(), "AndAlso");
                             if (needsParentheses)
                             {
                                 line = line.Insert(rightEnd, ")");
@@ -1710,32 +1710,32 @@ internal static class Adjustments
                         }
                     }
                 }
-                line = TextFunctions.ReplaceCharAt(line, pipeIndex, " Or ");
+                line = StringUtils.ReplaceCharAt(line, pipeIndex, " Or ");
             }
         }
 
         foreach (string notOperator in new string[] { "!", "~" })
         {
-            line = CodeText.ReplaceInCode(line, notOperator + " ", notOperator, true, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, notOperator + " ", notOperator, true, true);
             int notIndex = -1;
             while ((notIndex = CodeText.IndexOfUnaryOperator(line, notOperator, notIndex + 1, true)) > -1)
             {
                 if (AppCore.CancelRequested)
                     return;
-                if (CodeText.LastIndexOfWord(line, "Operator", notIndex, true) > -1)
+                if (CodeText.LastIndexOfWordOutsideLiterals(line, "Operator", notIndex, true) > -1)
                 {
-                    line = TextFunctions.ReplaceCharAt(line, notIndex, "Not");
+                    line = StringUtils.ReplaceCharAt(line, notIndex, "Not");
                     return;
                 }
-                string operand = LineFunctions.RightOperand(line, notIndex, OperandFlags.None);
+                string operand = LineFunctions.GetOperandAfter(line, notIndex, OperandOptions.None);
                 if (operand.Length == 0)
                     continue;
 
-                int operandEnd = TextFunctions.IndexOfText(line, operand, notIndex + 1) + operand.Length;
+                int operandEnd = StringUtils.IndexOfOrdinal(line, operand, notIndex + 1) + operand.Length;
                 bool parenthesizeForLeft = true;
                 if (notIndex > 0)
                 {
-                    char prior = CodeText.PriorNonSpaceChar(line, notIndex - 1);
+                    char prior = CodeText.PreviousNonWhitespaceChar(line, notIndex - 1);
                     if (prior == '(' || prior == '[' || prior == ',' || prior == '{')
                     {
                         parenthesizeForLeft = false;
@@ -1747,13 +1747,13 @@ internal static class Adjustments
                     else if (prior == '=')
                     {
                         int equalsIndex = line.LastIndexOf('=', notIndex - 1);
-                        char beforeEquals = CodeText.PriorNonSpaceChar(line, equalsIndex - 1);
+                        char beforeEquals = CodeText.PreviousNonWhitespaceChar(line, equalsIndex - 1);
                         if (beforeEquals != '=' && beforeEquals != '!')
                             parenthesizeForLeft = false;
                     }
                     else
                     {
-                        string priorWord = WordFunctions.PriorWord(line, notIndex - 1);
+                        string priorWord = IdentifierHelper.ParseIdentifierBefore(line, notIndex - 1);
                         if (priorWord.Length > 0)
                         {
                             switch (priorWord)
@@ -1770,7 +1770,7 @@ internal static class Adjustments
                                     parenthesizeForLeft = false;
                                     break;
                                 default:
-                                    if (Keywords.IsVBKeyword(priorWord))
+                                    if (KeywordHelper.IsVBKeyword(priorWord))
                                         parenthesizeForLeft = false;
                                     break;
                             }
@@ -1781,7 +1781,7 @@ internal static class Adjustments
                 bool parenthesizeForRight = true;
                 if (!parenthesizeForLeft)
                 {
-                    if (CodeText.NextNonSpaceChar(line, notIndex + 1) == '(')
+                    if (CodeText.NextNonWhitespaceChar(line, notIndex + 1) == '(')
                     {
                         parenthesizeForRight = false;
                     }
@@ -1793,19 +1793,19 @@ internal static class Adjustments
                         }
                         else
                         {
-                            char following = CodeText.NextNonSpaceChar(line, operandEnd);
+                            char following = CodeText.NextNonWhitespaceChar(line, operandEnd);
                             if (following == ')' || following == ']' || following == ',' || following == '}')
                             {
                                 parenthesizeForRight = false;
                             }
                             else
                             {
-                                string nextWord = WordFunctions.NextWord(line, operandEnd);
+                                string nextWord = IdentifierHelper.NextWord(line, operandEnd);
                                 if (nextWord.Length > 0)
                                 {
                                     if (nextWord == "AndAlso" || nextWord == "OrElse" || nextWord == "And" || nextWord == "Or" || nextWord == "Xor" || nextWord == "Then")
                                         parenthesizeForRight = false;
-                                    else if (Keywords.IsVBKeyword(nextWord))
+                                    else if (KeywordHelper.IsVBKeyword(nextWord))
                                         parenthesizeForRight = false;
                                 }
                             }
@@ -1816,17 +1816,17 @@ internal static class Adjustments
                 if (parenthesizeForLeft || parenthesizeForRight)
                 {
                     if (operandEnd > 0 && operand.Length > 0)
-                        line = TextFunctions.ReplaceRange(line, notIndex, operandEnd - notIndex, "(Not " + operand.Trim() + ")");
+                        line = StringUtils.ReplaceRange(line, notIndex, operandEnd - notIndex, "(Not " + operand.Trim() + ")");
                     else
-                        line = TextFunctions.ReplaceCharAt(line, notIndex, "Not ");
+                        line = StringUtils.ReplaceCharAt(line, notIndex, "Not ");
                 }
                 else
                 {
-                    line = TextFunctions.ReplaceCharAt(line, notIndex, "Not ");
+                    line = StringUtils.ReplaceCharAt(line, notIndex, "Not ");
                 }
             }
         }
-        CodeText.NormalizeSpaces(ref line);
+        CodeText.RemoveDoubleSpaces(ref line);
     }
 
     private static readonly HashSet<char> PrefixOperatorChars = new HashSet<char>() { '+', '-', '!', '~', '*', '/', '%', '<', '>' };

@@ -14,7 +14,7 @@ internal static partial class PostConversionAction
 			{
 				return false;
 			}
-			checkedName = TypeArgumentParser.GetTypeArgument(typeArguments, 0);
+			checkedName = GenericsHelper.GetTypeArgument(typeArguments, 0);
 		}
 		else
 		{
@@ -32,7 +32,7 @@ internal static partial class PostConversionAction
 			{
 				return false;
 			}
-			checkedName = TypeArgumentParser.GetTypeArgument(typeArguments, 0);
+			checkedName = GenericsHelper.GetTypeArgument(typeArguments, 0);
 		}
 		else
 		{
@@ -118,10 +118,10 @@ internal static partial class PostConversionAction
 			if (!string.IsNullOrWhiteSpace(typeArguments))
 			{
 				simpleTypeArguments=new List<string>();
-				foreach (string typeArgument in DelegateRemoval.Split(typeArguments, ',', false))
+				foreach (string typeArgument in CodeText.SplitAtTopLevel(typeArguments, ',', false))
 				{
 					string baseName, genericPart, suffix;
-					TypeNameParsing.SplitGenericName(typeArgument.Trim(), out baseName, out genericPart, out suffix);
+					TypeNameParsing.SplitTypeName(typeArgument.Trim(), out baseName, out genericPart, out suffix);
 					simpleTypeArguments.Add(TypeAliases.GetSimpleName(baseName) + (genericPart.Length > 0 ? "`" : ""));
 				}
 			}
@@ -141,7 +141,7 @@ internal static partial class PostConversionAction
 					{
 						if (simpleTypeArguments[index]!="T")
 						{
-							substitutedKey=DelegateRemoval.ReplaceIdentifier(substitutedKey, "T"+index.ToString(), simpleTypeArguments[index], true, true);
+							substitutedKey=CodeText.ReplaceWordOutsideLiterals(substitutedKey, "T"+index.ToString(), simpleTypeArguments[index], true, true);
 						}
 					}
 					if (searchString==substitutedKey)
@@ -182,10 +182,10 @@ internal static partial class PostConversionAction
 					int openPosition=baseTypeArguments.IndexOf('<');
 					if (openPosition>-1)
 					{
-						int closePosition=BracketMatching.FindClosingBracket(baseTypeArguments, openPosition);
+						int closePosition=Brackets.FindClosingBracket(baseTypeArguments, openPosition);
 						if (closePosition>-1)
 						{
-							baseTypeArguments=TextFunctions.ReplaceSubstring(baseTypeArguments, openPosition+1, closePosition-openPosition-1, typeArguments);
+							baseTypeArguments=StringUtils.ReplaceRange(baseTypeArguments, openPosition+1, closePosition-openPosition-1, typeArguments);
 						}
 					}
 					else if (baseTypeArguments.StartsWith('T'))
@@ -209,10 +209,10 @@ internal static partial class PostConversionAction
 					int openPosition=possibleConversionToTypeName.IndexOf('<');
 					if (openPosition>-1)
 					{
-						int closePosition=BracketMatching.FindClosingBracket(possibleConversionToTypeName, openPosition);
+						int closePosition=Brackets.FindClosingBracket(possibleConversionToTypeName, openPosition);
 						if (closePosition>-1)
 						{
-							possibleConversionToTypeName=TextFunctions.ReplaceSubstring(possibleConversionToTypeName, openPosition+1, closePosition-openPosition-1, typeArguments);
+							possibleConversionToTypeName=StringUtils.ReplaceRange(possibleConversionToTypeName, openPosition+1, closePosition-openPosition-1, typeArguments);
 						}
 					}
 					else if (possibleConversionToTypeName.StartsWith('T') && baseType.ParameterCount==parameterCount)

@@ -30,12 +30,12 @@ internal sealed partial class _g2323
         get
         {
             _g2323 e = (_g2323) MemberwiseClone();
-            e._g2344 = Copyright_LorriVik_g356._g357<string, string>(_g2344);
-            e._g2345 = Copyright_LorriVik_g356._g357<string, string>(_g2345);
-            e._g2343 = Copyright_LorriVik_g356._g357<_g2219>(_g2343, (_g2219 c) => {return c._g357;});
-            e._g2350 = Copyright_LorriVik_g356._g357<string, string>(_g2350);
-            e._g2330 = Copyright_LorriVik_g356._g357<string>(_g2330, null);
-            e._g2335 = Copyright_LorriVik_g356._g357<string>(_g2335, null);
+            e._g2344 = CopyHelper.Clone<string, string>(_g2344);
+            e._g2345 = CopyHelper.Clone<string, string>(_g2345);
+            e._g2343 = CopyHelper.Clone<_g2219>(_g2343, (_g2219 c) => {return c._g357;});
+            e._g2350 = CopyHelper.Clone<string, string>(_g2350);
+            e._g2330 = CopyHelper.Clone<string>(_g2330, null);
+            e._g2335 = CopyHelper.Clone<string>(_g2335, null);
             return e;
         }
     }

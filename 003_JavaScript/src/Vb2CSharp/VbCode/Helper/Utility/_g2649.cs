@@ -48,7 +48,7 @@ internal sealed class CallConverter
 
     public bool ConvertMethodCall(ref string code, string callName, int startIndex, List<string> lines, int lineIndex, StringBuilder output, bool option, _g2323 context, _g1288 state)
     {
-        var position = _g1432._g1443(code, callName, startIndex);
+        var position = StringUtils.IndexOfOrdinal(code, callName, startIndex);
         var fullyQualifiedMatch = _g1009.ElvaLin_g1016(code, callName, position, out var qualifier, out _, out var rightParenthesis, option, Member, Parameters, _flag, false);
 
         return fullyQualifiedMatch &&
@@ -59,10 +59,10 @@ internal sealed class CallConverter
     private bool ConvertCall(ref string code, string callName, string qualifier, _g2323 context, List<string> lines, int lineIndex, 
                                 StringBuilder output, ref int position, ref int end, _g1288 state)
     {
-        if (Parameters != null && position < code.Length && _g1465.ElvaLin_g1481(code, position, callName, false, true))
+        if (Parameters != null && position < code.Length && CodeText.StartsWithAtIndex(code, position, callName, false, true))
         {
-            var methodcallParenthesesEnd = ElvaLin_g1536.ElvaLin_g1576(code, position, callName, out var arguments);
-            var argumentsList = _g327._g329(code, methodcallParenthesesEnd);
+            var methodcallParenthesesEnd = ElvaLin_g1536.FindArgumentListStart(code, position, callName, out var arguments);
+            var argumentsList = Brackets.GetContents(code, methodcallParenthesesEnd);
 
             if (argumentsList.Length > 0)
             {
@@ -77,22 +77,22 @@ internal sealed class CallConverter
 
                 if (repositionNeeded)
                 {
-                    position = _g1465._g1509(code, callName, position + callName.Length, true);
+                    position = CodeText.LastIndexOfOutsideLiterals(code, callName, position + callName.Length, true);
                     if (position == -1)
                     {
                         return false;
                     }
 
-                    methodcallParenthesesEnd = ElvaLin_g1536.ElvaLin_g1576(code, position, callName, out _);
-                    end = _g327._g332(code, methodcallParenthesesEnd) + 1;
+                    methodcallParenthesesEnd = ElvaLin_g1536.FindArgumentListStart(code, position, callName, out _);
+                    end = Brackets.FindClosingBracket(code, methodcallParenthesesEnd) + 1;
                 }
 
                 if (insertStatements)
                 {
-                    var endPosition = _g327._g332(code, methodcallParenthesesEnd);
+                    var endPosition = Brackets.FindClosingBracket(code, methodcallParenthesesEnd);
                     if (endPosition > -1)
                     {
-                        code = _g1432._g1437(code, methodcallParenthesesEnd + 1, endPosition - methodcallParenthesesEnd - 1, startControlMethodCall);
+                        code = StringUtils.ReplaceRange(code, methodcallParenthesesEnd + 1, endPosition - methodcallParenthesesEnd - 1, startControlMethodCall);
                     }
                 }
             }

@@ -39,8 +39,8 @@ internal sealed partial class EventStub
         {
             var copy = (EventStub) MemberwiseClone();
 
-            copy.RaiseMethodLines = ElvaLin_g356._g357(RaiseMethodLines);
-            copy.ContainerNames = ElvaLin_g356._g357(ContainerNames);
+            copy.RaiseMethodLines = CopyHelper.Clone(RaiseMethodLines);
+            copy.ContainerNames = CopyHelper.Clone(ContainerNames);
 
             return copy;
         }
@@ -85,10 +85,10 @@ internal sealed partial class EventStub
     public void BuildRaiseMethod(string code, int position, string eventName, string methodName)
     {
         var newCode = "(";
-        var parameterList = _g327._g329(code, position);
+        var parameterList = Brackets.GetContents(code, position);
         if (parameterList.Length > 0)
         {
-            var parameters = _g1465.ElvaLin_g1501(parameterList, ',', false);
+            var parameters = CodeText.SplitAtTopLevel(parameterList, ',', false);
             for (var index = 0; index < parameters.Count; index++)
             {
                 if (index > 0)
@@ -115,10 +115,10 @@ internal sealed partial class EventStub
 
         RaiseMethodLines =
         [
-            $"{_g1892._g1907}'This method was added to allow the '{eventName}' event to be raised from the nested class:",
-            $"{_g1892._g1907}Private Sub {methodName}{newCode}",
-            $"{_g1892._g1907}{_g1892._g1907}RaiseEvent {eventName}({parameterList})",
-            $"{_g1892._g1907}End Sub"
+            $"{_g1892.IndentString}'This method was added to allow the '{eventName}' event to be raised from the nested class:",
+            $"{_g1892.IndentString}Private Sub {methodName}{newCode}",
+            $"{_g1892.IndentString}{_g1892.IndentString}RaiseEvent {eventName}({parameterList})",
+            $"{_g1892.IndentString}End Sub"
         ];
 
         HasRaiseMethod = true;

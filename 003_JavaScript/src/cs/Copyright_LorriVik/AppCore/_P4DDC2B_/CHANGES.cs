@@ -27,22 +27,22 @@ internal static class DeclarationConverter
 		line = line.Trim();
 		_g2263._g2265(ref line);
 
-		if (_g1465._g1507(line, _g738.Copyright_LorriVik_g746, 0, true) > -1)
+		if (CodeText.IndexOfWordOutsideLiterals(line, CSharpKeywords.Const, 0, true) > -1)
 		{
-			line = _g1465._g1500(line, _g738.Copyright_LorriVik_g746, _g1962.Copyright_LorriVik_g746, false, true);
+			line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Const, VBKeywords.Const, false, true);
 		}
 
 		if (parseModifiers)
 		{
 			int spacePos;
-			while ((spacePos = _g1465._g1504(line, ' ', 0)) > -1)
+			while ((spacePos = CodeText.IndexOfOutsideLiterals(line, ' ', 0)) > -1)
 			{
 
 				if (AppCore._g55)
 					return false;
 
 				string word = line.Substring(0, spacePos);
-				if (word == _g1962._g775 || word == _g1962._g774 || word == _g1962._g2010 || word == _g1962._g289 || word == _g1962.Copyright_LorriVik_g776 || word == _g1962.Copyright_LorriVik_g746 || word == _g1962._g2043 || word == _g1962._g2042 || word == _g1962._g1974)
+				if (word == VBKeywords.Public || word == VBKeywords.Private || word == VBKeywords.Friend || word == VBKeywords.Protected || word == VBKeywords.ReadOnly || word == VBKeywords.Const || word == VBKeywords.Shared || word == VBKeywords.Shadows || word == VBKeywords.Dim)
 				{
 					if (modifiers.Length == 0)
 						modifiers = word;
@@ -62,14 +62,14 @@ internal static class DeclarationConverter
 		else
 		{
 			int spacePos;
-			while ((spacePos = _g1465._g1504(line, ' ', 0)) > -1)
+			while ((spacePos = CodeText.IndexOfOutsideLiterals(line, ' ', 0)) > -1)
 			{
 
 				if (AppCore._g55)
 					return false;
 
 				string word = line.Substring(0, spacePos);
-				if (word == _g1962.Copyright_LorriVik_g746)
+				if (word == VBKeywords.Const)
 				{
 					if (modifiers.Length == 0)
 						modifiers = word;
@@ -87,22 +87,22 @@ internal static class DeclarationConverter
 			}
 		}
 
-		string typeWord = _g947._g957(line, 0);
+		string typeWord = IdentifierHelper.ParseQualifiedNameAt(line, 0);
 		if (typeWord.Length == 0)
 			return false;
 
 		string rest = line.Substring(typeWord.Length);
-		if (_g1432._g1439(_g1432.Copyright_LorriVik_g1436(rest), "(Of"))
+		if (StringUtils.StartsWithOrdinal(StringUtils.RemoveWhitespace(rest), "(Of"))
 		{
-			int ofPos = _g1465._g1504(rest, "(Of ", 0, true);
+			int ofPos = CodeText.IndexOfOutsideLiterals(rest, "(Of ", 0, true);
 			if (ofPos > -1)
 			{
-				int closePos = _g327._g332(rest, ofPos);
-				typeArguments = "(" + _g327._g328(rest, ofPos, closePos) + ")";
+				int closePos = Brackets.FindClosingBracket(rest, ofPos);
+				typeArguments = "(" + Brackets.GetRawContents(rest, ofPos, closePos) + ")";
 				hasTypeArguments = true;
 				if (rest.Length > closePos + 1 && rest[closePos + 1] == '.')
 				{
-					string memberAccess = Copyright_LorriVik_g1536._g1600(rest, closePos + 1, _g1534.UnaryOps);
+					string memberAccess = Copyright_LorriVik_g1536.GetOperandAfter(rest, closePos + 1, OperandOptions.UnaryOps);
 					typeArguments = typeArguments + "." + memberAccess;
 					rest = rest.Remove(closePos + 1, memberAccess.Length + 1);
 				}
@@ -111,10 +111,10 @@ internal static class DeclarationConverter
 			else
 				typeArguments = "";
 		}
-		if (_g1465.Copyright_LorriVik_g1481(rest, 0, '[', true))
+		if (CodeText.StartsWithAtIndex(rest, 0, '[', true))
 		{
 			int openBracketPos = rest.IndexOf('[');
-			int closePos = _g327._g348(rest, openBracketPos);
+			int closePos = Brackets.FindArrayBracketsEnd(rest, openBracketPos);
 			if (closePos > -1)
 			{
 				arrayRank = rest.Substring(openBracketPos, 1 + closePos - openBracketPos);
@@ -127,21 +127,21 @@ internal static class DeclarationConverter
 		typeName = _g2108._g2123(typeWord);
 
 		System.Collections.Generic.List<string> declarators;
-		if (typeName == _g738.Copyright_LorriVik_g791)
+		if (typeName == CSharpKeywords.Var)
 			declarators = new System.Collections.Generic.List<string>(1) { rest };
 		else
-			declarators = _g1465.Copyright_LorriVik_g1501(rest, ',', false);
+			declarators = CodeText.SplitAtTopLevel(rest, ',', false);
 		for (int i = 0; i < declarators.Count; i++)
 		{
 			string declarator = declarators[i].Trim();
-			string name = _g947.Copyright_LorriVik_g956(declarator, 0);
+			string name = IdentifierHelper.ParseIdentifierAt(declarator, 0);
 			if (name.Length == 0)
 				return false;
 
 			names.Add(name);
 
 			string afterName = declarator.Trim().Substring(name.Length);
-			if (_g1465.Copyright_LorriVik_g1481(afterName, 0, '=', true))
+			if (CodeText.StartsWithAtIndex(afterName, 0, '=', true))
 			{
 				int equalsPos = afterName.IndexOf('=');
 
@@ -162,21 +162,21 @@ internal static class DeclarationConverter
 		_g557._g567(ref line);
 		_g2102._g2105(ref line, false, true);
 
-		int keywordPos = _g1465._g1507(line, _g1962._g767, 0, true);
+		int keywordPos = CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.New, 0, true);
 		if (keywordPos > -1)
 		{
 			int equalsPos = line.IndexOf('=');
 			if (equalsPos == -1 || keywordPos < equalsPos)
-				line = _g1432._g1437(line, keywordPos, _g1962._g767.Length, _g1962._g2042);
+				line = StringUtils.ReplaceRange(line, keywordPos, VBKeywords.New.Length, VBKeywords.Shadows);
 		}
 
-		if (_g1465._g1507(line, _g738.Copyright_LorriVik_g776, 0, true) > -1 && !_g1465._g1482(line, line.Length - 1, _g738.Copyright_LorriVik_g776, false, true))
-			line = _g1465._g1500(line, _g738.Copyright_LorriVik_g776, _g1962.Copyright_LorriVik_g776, false, true);
+		if (CodeText.IndexOfWordOutsideLiterals(line, CSharpKeywords.Readonly, 0, true) > -1 && !CodeText.EndsWithAtIndex(line, line.Length - 1, CSharpKeywords.Readonly, false, true))
+			line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Readonly, VBKeywords.ReadOnly, false, true);
 
-		if (_g1465._g1507(line, _g738._g490, 0, true) > -1 && !_g1465._g1482(line, line.Length - 1, _g738._g490, false, true))
-			line = _g1465._g1500(line, _g738._g490, _g1962._g2043, false, true);
+		if (CodeText.IndexOfWordOutsideLiterals(line, CSharpKeywords.Static, 0, true) > -1 && !CodeText.EndsWithAtIndex(line, line.Length - 1, CSharpKeywords.Static, false, true))
+			line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Static, VBKeywords.Shared, false, true);
 
-		bool isConstant = _g1465._g1507(line, _g1962._g2043, 0, true) > -1;
+		bool isConstant = CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.Shared, 0, true) > -1;
 
 		string modifiers;
 		string typeName;
@@ -188,22 +188,22 @@ internal static class DeclarationConverter
 		string typeArguments;
 		if (ParseDeclaration(line, true, out modifiers, out typeName, out arrayRank, out names, out hasInitializer, out initializers, out hasTypeArguments, out typeArguments))
 		{
-			line = _g1465.Copyright_LorriVik_g1476(line) + modifiers;
+			line = CodeText.GetLeadingWhitespace(line) + modifiers;
 
 			for (int i = 0; i < names.Count; i++)
 			{
 				_g2760 tracker = _g2669.Copyright_LorriVik_g2136._g1332;
 				if (tracker != null && isClassLevel == false && tracker._g2773(names[i]))
 				{
-					line = line + " " + _g1962._g2052;
+					line = line + " " + VBKeywords.WithEvents;
 					tracker._g2774(names[i]);
 				}
 				if (hasInitializer || hasTypeArguments)
 				{
 					if (Options._g2552._g2559)
-						line = line + " " + names[i] + " " + _g1962._g1965 + " " + typeName + typeArguments + arrayRank;
+						line = line + " " + names[i] + " " + VBKeywords.As + " " + typeName + typeArguments + arrayRank;
 					else
-						line = line + " " + names[i] + arrayRank + " " + _g1962._g1965 + " " + typeName + typeArguments;
+						line = line + " " + names[i] + arrayRank + " " + VBKeywords.As + " " + typeName + typeArguments;
 
 					if (initializers[i].Length > 0)
 					{
@@ -226,13 +226,13 @@ internal static class DeclarationConverter
 
 				if (isClassLevel)
 				{
-					bool isShared = _g1465._g1507(line, _g1962._g774 + " ", 0, true) > -1;
+					bool isShared = CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.Private + " ", 0, true) > -1;
 					bool needsInstanceCheck;
 					if (isShared == true)
 						needsInstanceCheck = false;
 					else
-						needsInstanceCheck = _g1465._g1507(line, _g1962._g289, 0, true) > -1 && _g1465._g1507(line, _g1962._g2010, 0, true) == -1;
-					_g2669.Copyright_LorriVik_g2136._g2688(names[i], isShared, currentMember, typeName, (_g1465._g1507(modifiers, _g1962.Copyright_LorriVik_g746, 0, true) > -1), isConstant, typeArguments, arrayRank, true, needsInstanceCheck);
+						needsInstanceCheck = CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.Protected, 0, true) > -1 && CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.Friend, 0, true) == -1;
+					_g2669.Copyright_LorriVik_g2136._g2688(names[i], isShared, currentMember, typeName, (CodeText.IndexOfWordOutsideLiterals(modifiers, VBKeywords.Const, 0, true) > -1), isConstant, typeArguments, arrayRank, true, needsInstanceCheck);
 					if (isConstant && tracker != null)
 						tracker._g1415(names[i], (arrayRank.Length > 0), _g374.UserCode, isShared);
 				}
@@ -246,7 +246,7 @@ internal static class DeclarationConverter
 			}
 			if (hasInitializer == false && hasTypeArguments == false)
 			{
-				line = line + " " + _g1962._g1965 + " " + typeName;
+				line = line + " " + VBKeywords.As + " " + typeName;
 				if (Options._g2552._g2559)
 					line = line + arrayRank;
 			}
@@ -267,20 +267,20 @@ internal static class DeclarationConverter
 		{
 			if (modifiers.Length > 0)
 			{
-				if (_g1465.Copyright_LorriVik_g1481(modifiers, 0, _g1962.Copyright_LorriVik_g746, false, true))
-					line = _g1465.Copyright_LorriVik_g1476(line) + modifiers;
+				if (CodeText.StartsWithAtIndex(modifiers, 0, VBKeywords.Const, false, true))
+					line = CodeText.GetLeadingWhitespace(line) + modifiers;
 				else
-					line = _g1465.Copyright_LorriVik_g1476(line) + _g1962._g1974 + " " + modifiers;
+					line = CodeText.GetLeadingWhitespace(line) + VBKeywords.Dim + " " + modifiers;
 			}
 			else
-				line = _g1465.Copyright_LorriVik_g1476(line) + _g1962._g1974;
+				line = CodeText.GetLeadingWhitespace(line) + VBKeywords.Dim;
 
 			for (int i = 0; i < names.Count; i++)
 			{
 				int foundIndex;
 				if (initializers[i].Length == 0)
 				{
-					if (_g722._g729(lines, _g738.Copyright_LorriVik_g771 + " " + names[i], lineIndex, false, false, out foundIndex, "", false))
+					if (_g722._g729(lines, CSharpKeywords.Out + " " + names[i], lineIndex, false, false, out foundIndex, "", false))
 					{
 						hasInitializer = true;
 						for (int j = 0; j < names.Count; j++)
@@ -302,18 +302,18 @@ internal static class DeclarationConverter
 				{
 					if (hasInitializer)
 					{
-						if (_g1432._g1439(initializers[i], "Function(") && _g2108._g2122(typeName, Copyright_LorriVik_g921._g930(typeArguments)))
-							initializers[i] = _g1465._g1500(initializers[i], _g1962._g487, _g1962.Copyright_LorriVik_g2046, false, true);
+						if (StringUtils.StartsWithOrdinal(initializers[i], "Function(") && _g2108._g2122(typeName, GenericsHelper.CountTypeArguments(typeArguments)))
+							initializers[i] = CodeText.ReplaceWordOutsideLiterals(initializers[i], VBKeywords.Function, VBKeywords.Sub, false, true);
 
-						if (typeName == _g738.Copyright_LorriVik_g791)
+						if (typeName == CSharpKeywords.Var)
 						{
-							if (_g1432._g1439(initializers[i], "new{"))
+							if (StringUtils.StartsWithOrdinal(initializers[i], "new{"))
 							{
 								int bracePos = initializers[i].IndexOf('{');
-								int closeBracePos = _g327._g332(initializers[i], bracePos);
+								int closeBracePos = Brackets.FindClosingBracket(initializers[i], bracePos);
 								if (closeBracePos > -1)
 								{
-									System.Collections.Generic.List<string> members = _g1465.Copyright_LorriVik_g1501(_g327._g329(initializers[i], bracePos, closeBracePos), ',', false);
+									System.Collections.Generic.List<string> members = CodeText.SplitAtTopLevel(Brackets.GetContents(initializers[i], bracePos, closeBracePos), ',', false);
 									foreach (string member in members)
 									{
 										int equalsPos = member.IndexOf('=');
@@ -338,16 +338,16 @@ internal static class DeclarationConverter
 						}
 					}
 
-					if (initializers[i].Length > 0 && typeName == _g738.Copyright_LorriVik_g791)
+					if (initializers[i].Length > 0 && typeName == CSharpKeywords.Var)
 					{
 						line = line + " " + names[i];
-						int namePos = _g1465._g1507(initializers[i], names[i], 0, false);
-						if (namePos > -1 && inferredType.Length > 0 && _g947._g955(initializers[i], namePos) == false)
+						int namePos = CodeText.IndexOfWordOutsideLiterals(initializers[i], names[i], 0, false);
+						if (namePos > -1 && inferredType.Length > 0 && IdentifierHelper.HasQualifier(initializers[i], namePos) == false)
 						{
 							if (Options._g2552._g2559)
-								line = line + " " + _g1962._g1965 + " " + inferredType + inferredTypeArguments + inferredArrayRank;
+								line = line + " " + VBKeywords.As + " " + inferredType + inferredTypeArguments + inferredArrayRank;
 							else
-								line = line + inferredArrayRank + " " + _g1962._g1965 + " " + inferredType + inferredTypeArguments;
+								line = line + inferredArrayRank + " " + VBKeywords.As + " " + inferredType + inferredTypeArguments;
 						}
 						else
 							OptionProcessor.ProcessIntegerSlashIntegerIssue = true;
@@ -356,9 +356,9 @@ internal static class DeclarationConverter
 					else
 					{
 						if (Options._g2552._g2559)
-							line = line + " " + names[i] + " " + _g1962._g1965 + " " + typeName + typeArguments + arrayRank;
+							line = line + " " + names[i] + " " + VBKeywords.As + " " + typeName + typeArguments + arrayRank;
 						else
-							line = line + " " + names[i] + arrayRank + " " + _g1962._g1965 + " " + typeName + typeArguments;
+							line = line + " " + names[i] + arrayRank + " " + VBKeywords.As + " " + typeName + typeArguments;
 						if (initializers[i].Length > 0)
 						{
 							string initializer = initializers[i];
@@ -399,22 +399,22 @@ internal static class DeclarationConverter
 				else
 					recordedArrayRank = arrayRank;
 
-				bool hasModifier = _g1465._g1507(modifiers, _g1962.Copyright_LorriVik_g746, 0, true) > -1;
+				bool hasModifier = CodeText.IndexOfWordOutsideLiterals(modifiers, VBKeywords.Const, 0, true) > -1;
 				_g2669.Copyright_LorriVik_g2136._g2687(names[i], false, recordedType, method._g2343.Count, hasModifier, recordedTypeArguments, recordedArrayRank, true, method.Copyright_LorriVik_g2346, (method._g2348.Length > 0));
 			}
 
 			if (hasInitializer == false && hasTypeArguments == false)
 			{
-				line = line + " " + _g1962._g1965 + " " + typeName;
+				line = line + " " + VBKeywords.As + " " + typeName;
 				if (Options._g2552._g2559)
 					line = line + arrayRank;
 			}
 
 			int assignPos = line.IndexOf('=');
-			if (arrayRank.Length > 0 && assignPos > -1 && _g1465._g1520(line, assignPos + 1) == '{')
+			if (arrayRank.Length > 0 && assignPos > -1 && CodeText.NextNonWhitespaceChar(line, assignPos + 1) == '{')
 			{
 				int bracePos = line.IndexOf('{', assignPos + 1);
-				int closeBracePos = _g327._g332(line, bracePos);
+				int closeBracePos = Brackets.FindClosingBracket(line, bracePos);
 				_g557.Copyright_LorriVik_g581(ref line, typeName, _g373.ArrayType, bracePos, ref closeBracePos);
 			}
 		}
@@ -428,21 +428,21 @@ internal static class DeclarationConverter
 			string accessModifier = Copyright_LorriVik_g586.Copyright_LorriVik_g621(line);
 			if (accessModifier.Length > 0)
 			{
-				int accessPos = _g1465._g1507(line, accessModifier, 0, true);
+				int accessPos = CodeText.IndexOfWordOutsideLiterals(line, accessModifier, 0, true);
 				line = line.Remove(accessPos, (accessModifier + " ").Length);
 				modifierPrefix = modifierPrefix + _g2102._g2104(accessModifier) + " ";
 			}
 			else
 				modifierPrefix += "Private ";
 
-			int staticPos = _g1465._g1507(line, "static ", 0, true);
+			int staticPos = CodeText.IndexOfWordOutsideLiterals(line, "static ", 0, true);
 			if (staticPos > -1)
 			{
 				line = line.Remove(staticPos, "static ".Length);
 				modifierPrefix += "Shared ";
 			}
 
-			int readonlyPos = _g1465._g1507(line, "readonly ", 0, true);
+			int readonlyPos = CodeText.IndexOfWordOutsideLiterals(line, "readonly ", 0, true);
 			if (readonlyPos > -1)
 			{
 				line = line.Remove(readonlyPos, "readonly ".Length);
@@ -450,18 +450,18 @@ internal static class DeclarationConverter
 			}
 		}
 
-		if (_g1465.Copyright_LorriVik_g1481(line, 0, '(', true))
+		if (CodeText.StartsWithAtIndex(line, 0, '(', true))
 		{
 			int openParenPos = line.IndexOf('(');
-			int closeParenPos = _g327._g332(line, openParenPos);
+			int closeParenPos = Brackets.FindClosingBracket(line, openParenPos);
 			if (closeParenPos > -1 && closeParenPos + 1 < line.Length)
 			{
 				int nameStart;
 				string arrayRank;
-				if (_g1465._g1520(line, closeParenPos + 1) == '[')
+				if (CodeText.NextNonWhitespaceChar(line, closeParenPos + 1) == '[')
 				{
 					int openBracketPos = line.IndexOf('[', closeParenPos + 1);
-					int closeBracketPos = _g327._g348(line, openBracketPos);
+					int closeBracketPos = Brackets.FindArrayBracketsEnd(line, openBracketPos);
 					if (closeBracketPos == -1)
 						return;
 					arrayRank = line.Substring(openBracketPos, 1 + closeBracketPos - openBracketPos);
@@ -473,14 +473,14 @@ internal static class DeclarationConverter
 					nameStart = closeParenPos + 1;
 				}
 
-				string name = _g947._g957(line, nameStart);
+				string name = IdentifierHelper.ParseQualifiedNameAt(line, nameStart);
 				if (name.Length > 0)
 				{
-					int nameEnd = _g1432._g1443(line, name, nameStart) + name.Length;
-					char nextChar = _g1465._g1520(line, nameEnd);
+					int nameEnd = StringUtils.IndexOfOrdinal(line, name, nameStart) + name.Length;
+					char nextChar = CodeText.NextNonWhitespaceChar(line, nameEnd);
 					if (nameEnd == line.Length || nextChar == '=')
 					{
-						string tupleTypes = _g2429.Copyright_LorriVik_g2431(_g327._g329(line, openParenPos, closeParenPos), true, null, out System.Collections.Generic.List<string> tupleNames, out int tupleCount, "", false, false, false, -1, true);
+						string tupleTypes = _g2429.Copyright_LorriVik_g2431(Brackets.GetContents(line, openParenPos, closeParenPos), true, null, out System.Collections.Generic.List<string> tupleNames, out int tupleCount, "", false, false, false, -1, true);
 
 						string initializer;
 						if (nextChar == '=')
@@ -489,9 +489,9 @@ internal static class DeclarationConverter
 							initializer = "";
 
 						if (isClassLevel)
-							line = _g1465.Copyright_LorriVik_g1476(line) + modifierPrefix + name + " As (" + tupleTypes + ")" + arrayRank + initializer;
+							line = CodeText.GetLeadingWhitespace(line) + modifierPrefix + name + " As (" + tupleTypes + ")" + arrayRank + initializer;
 						else
-							line = _g1465.Copyright_LorriVik_g1476(line) + "Dim " + name + " As (" + tupleTypes + ")" + arrayRank + initializer;
+							line = CodeText.GetLeadingWhitespace(line) + "Dim " + name + " As (" + tupleTypes + ")" + arrayRank + initializer;
 					}
 				}
 			}

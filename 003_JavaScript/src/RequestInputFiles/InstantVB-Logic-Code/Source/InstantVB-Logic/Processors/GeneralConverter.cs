@@ -84,7 +84,7 @@ public sealed partial class GeneralConverter : Converter
 
     public void AddXamlClass(string code)
     {
-        int Index = StringHelper.Find(code, ":Class=\"");
+        int Index = StringUtils.IndexOfOrdinal(code, ":Class=\"");
         if (Index > -1)
         {
             int s1 = code.IndexOf('"', Index);
@@ -94,7 +94,7 @@ public sealed partial class GeneralConverter : Converter
                 string qualifiedClassName = code.Substring(s1 + 1, s2 - s1 - 1);
 
                 string modifier = "";
-                int modifierIndex = StringHelper.Find(code, ":ClassModifier=\"");
+                int modifierIndex = StringUtils.IndexOfOrdinal(code, ":ClassModifier=\"");
                 if (modifierIndex > -1)
                 {
                     int modifierStart = code.IndexOf('"', modifierIndex);
@@ -111,14 +111,14 @@ public sealed partial class GeneralConverter : Converter
                     tagIndex = code.IndexOf('<', tagIndex + 1);
                     if (tagIndex == -1)
                         break;
-                    if (tagIndex + 1 < code.Length && CharacterHelper.IsIdentifierStart(code[tagIndex + 1]))
+                    if (tagIndex + 1 < code.Length && IdentifierHelper.IsIdentifierStartCharacter(code[tagIndex + 1]))
                         leftIndex = tagIndex;
                 }
 
                 if (leftIndex > -1)
                 {
                     string typeName;
-                    string rootElementName = CharacterHelper.GetFirstIdentifier(code[(leftIndex + 1)..], 0);
+                    string rootElementName = IdentifierHelper.GetFirstIdentifier(code[(leftIndex + 1)..], 0);
                     if (rootElementName.Length > 0)
                     {
                         if (IsWpfProject)
@@ -214,7 +214,7 @@ public sealed partial class GeneralConverter : Converter
                 }
                 else
                 {
-                    if (InExtendedList && StringHelper.TrimWhitespace(Line).Contains("</ItemGroup>"))
+                    if (InExtendedList && StringUtils.TrimWhitespace(Line).Contains("</ItemGroup>"))
                         break;
                 }
             }
@@ -228,13 +228,13 @@ public sealed partial class GeneralConverter : Converter
         bool ProperGroupTagFound = false;
 
         int PropertyGroup = -1;
-        while ((PropertyGroup = StringHelper.IndexOf(output, "<PropertyGroup", PropertyGroup + 1)) > -1)
+        while ((PropertyGroup = StringUtils.IndexOfOrdinal(output, "<PropertyGroup", PropertyGroup + 1)) > -1)
         {
             int Start = PropertyGroup + "<PropertyGroup".Length;
             bool NoConditionCheck = output[Start] == '>';
             bool NoConditionHasDefineConstants =
                 !NoConditionCheck &&
-                CodeAndMarkupHelper.MatchesAt(output, Start, " Condition", false, false);
+                CodeText.StartsWithAtIndex(output, Start, " Condition", false, false);
 
             if (NoConditionHasDefineConstants)
                 DefineConstantsTagFound = true;
@@ -248,12 +248,12 @@ public sealed partial class GeneralConverter : Converter
 
             if (NoConditionCheck || NoConditionHasDefineConstants)
             {
-                int Terminate = StringHelper.IndexOf(output, "</PropertyGroup>", PropertyGroup);
+                int Terminate = StringUtils.IndexOfOrdinal(output, "</PropertyGroup>", PropertyGroup);
                 if (Terminate == -1)
                     return;
 
                 bool OverflowIsTrue = false;
-                int FoundIndex = StringHelper.IndexOf(output, "<CheckForOverflowUnderflow>", PropertyGroup);
+                int FoundIndex = StringUtils.IndexOfOrdinal(output, "<CheckForOverflowUnderflow>", PropertyGroup);
                 int E1 = -1;
                 if (FoundIndex > -1)
                 {
@@ -261,7 +261,7 @@ public sealed partial class GeneralConverter : Converter
                         FoundIndex = -1;
                     else
                     {
-                        E1 = StringHelper.IndexOf(output, "</CheckForOverflowUnderflow>", FoundIndex);
+                        E1 = StringUtils.IndexOfOrdinal(output, "</CheckForOverflowUnderflow>", FoundIndex);
                         if (E1 > -1 && E1 < Terminate)
                         {
                             int s2 = FoundIndex + "<CheckForOverflowUnderflow>".Length;
@@ -287,7 +287,7 @@ public sealed partial class GeneralConverter : Converter
                     int s1 = FoundIndex;
                     int l1 = 1 + E2 - FoundIndex;
                     string s2 = InsertText;
-                    output = StringHelper.ReplaceSubstring(output, s1, l1, s2);
+                    output = StringUtils.ReplaceRange(output, s1, l1, s2);
                 }
                 else if (NoConditionHasDefineConstants)
                     output = output.Insert(Terminate, "  " + InsertText + "\r\n  ");
@@ -296,14 +296,14 @@ public sealed partial class GeneralConverter : Converter
 
         if (!DefineConstantsTagFound)
         {
-            int FirstPropertyGroup = StringHelper.IndexOf(output, "<PropertyGroup>", 0);
+            int FirstPropertyGroup = StringUtils.IndexOfOrdinal(output, "<PropertyGroup>", 0);
             if (FirstPropertyGroup > -1)
             {
-                int FirstPropertyGroupClosingTag = StringHelper.IndexOf(output, "</PropertyGroup>", FirstPropertyGroup);
+                int FirstPropertyGroupClosingTag = StringUtils.IndexOfOrdinal(output, "</PropertyGroup>", FirstPropertyGroup);
                 if (FirstPropertyGroupClosingTag == -1)
                     return;
 
-                int RemoveIntegerChecksTag = StringHelper.IndexOf(output, "RemoveIntegerChecks", FirstPropertyGroup);
+                int RemoveIntegerChecksTag = StringUtils.IndexOfOrdinal(output, "RemoveIntegerChecks", FirstPropertyGroup);
                 if (RemoveIntegerChecksTag == -1 || RemoveIntegerChecksTag > FirstPropertyGroupClosingTag)
                 {
                     if (Options.Instance.RemoveIntegerChecks)
@@ -326,10 +326,10 @@ public sealed partial class GeneralConverter : Converter
         bool FoundStartOfCompile = false;
 
         string SpacesLeftOfTag = "";
-        bool FileDefinedRootNamespace = StringHelper.Find(output, "<RootNamespace") > -1;
+        bool FileDefinedRootNamespace = StringUtils.IndexOfOrdinal(output, "<RootNamespace") > -1;
 
         StringBuilder builder = new();
-        List<string> Lines = CodeAndMarkupHelper.SplitCodeIntoLines(output);
+        List<string> Lines = CodeText.SplitLines(output);
         for (int i = 0; i < Lines.Count; i++)
         {
             string OriginalLine = Lines[i].TrimEnd();
@@ -339,25 +339,25 @@ public sealed partial class GeneralConverter : Converter
             string Line = OriginalLine;
             try
             {
-                if (StringHelper.IsAtTrimmedStart(OriginalLine.TrimStart(), "</DefineConstants>"))
+                if (CodeText.IsAtTrimmedStart(OriginalLine.TrimStart(), "</DefineConstants>"))
                     continue;
-                if (StringHelper.IsAtTrimmedStart(OriginalLine.TrimStart(), "</RootNamespace>"))
+                if (CodeText.IsAtTrimmedStart(OriginalLine.TrimStart(), "</RootNamespace>"))
                     continue;
-                if (StringHelper.IsAtTrimmedStart(OriginalLine.TrimStart(), "</StartupObject>"))
+                if (CodeText.IsAtTrimmedStart(OriginalLine.TrimStart(), "</StartupObject>"))
                     continue;
 
-                Line = CodeAndMarkupHelper.ReplaceText(Line, "ResXFileCodeGenerator", "VbMyResourcesResXFileCodeGenerator", false, false);
+                Line = CodeText.ReplaceText(Line, "ResXFileCodeGenerator", "VbMyResourcesResXFileCodeGenerator", false, false);
 
-                if (StringHelper.IsAtTrimmedStart(Line.TrimStart(), "<Compile Include"))
+                if (CodeText.IsAtTrimmedStart(Line.TrimStart(), "<Compile Include"))
                 {
-                    if (StringHelper.IndexOf(Line, "Properties\\Resources.Designer.cs") > -1 ||
-                        StringHelper.IndexOf(Line, "Properties/Resources.Designer.cs") > -1)
+                    if (StringUtils.IndexOfOrdinal(Line, "Properties\\Resources.Designer.cs") > -1 ||
+                        StringUtils.IndexOfOrdinal(Line, "Properties/Resources.Designer.cs") > -1)
                     {
-                        if (!StringHelper.EndsWith(Line, "/>"))
+                        if (!StringUtils.EndsWithOrdinal(Line, "/>"))
                         {
                             for (int j = i + 1; j < Lines.Count; j++)
                             {
-                                if (StringHelper.IsAtTrimmedStart(Lines[j].Trim(), "</Compile>"))
+                                if (CodeText.IsAtTrimmedStart(Lines[j].Trim(), "</Compile>"))
                                 {
                                     i = j;
                                     break;
@@ -368,14 +368,14 @@ public sealed partial class GeneralConverter : Converter
                         continue;
                     }
 
-                    if (StringHelper.IndexOf(Line, "Properties\\Settings.Designer.cs") > -1 ||
-                        StringHelper.IndexOf(Line, "Properties/Settings.Designer.cs") > -1)
+                    if (StringUtils.IndexOfOrdinal(Line, "Properties\\Settings.Designer.cs") > -1 ||
+                        StringUtils.IndexOfOrdinal(Line, "Properties/Settings.Designer.cs") > -1)
                     {
-                        if (!StringHelper.EndsWith(Line, "/>"))
+                        if (!StringUtils.EndsWithOrdinal(Line, "/>"))
                         {
                             for (int j = i + 1; j < Lines.Count; j++)
                             {
-                                if (StringHelper.IsAtTrimmedStart(Lines[j].Trim(), "</Compile>"))
+                                if (CodeText.IsAtTrimmedStart(Lines[j].Trim(), "</Compile>"))
                                 {
                                     i = j;
                                     break;
@@ -386,44 +386,44 @@ public sealed partial class GeneralConverter : Converter
                         continue;
                     }
                 }
-                else if (Line.Contains("<EmbeddedResource") && !StringHelper.EndsWith(Line, "/>"))
+                else if (Line.Contains("<EmbeddedResource") && !StringUtils.EndsWithOrdinal(Line, "/>"))
                 {
                     if (Line.Contains("Properties\\Resources.resx") || Line.Contains("Properties/Resources.resx"))
                         InResxItemGroup = true;
                 }
                 else if (InResxItemGroup && Line.Contains("</EmbeddedResource>"))
                 {
-                    builder.Append("\r\n" + CodeAndMarkupHelper.GetSpacesLeftOfTag(Line) + "  <CustomToolNamespace>My.Resources</CustomToolNamespace>");
+                    builder.Append("\r\n" + CodeText.GetLeadingWhitespace(Line) + "  <CustomToolNamespace>My.Resources</CustomToolNamespace>");
                     InResxItemGroup = false;
                 }
-                else if (Line.Contains("<None Include") && !StringHelper.EndsWith(Line, "/>"))
+                else if (Line.Contains("<None Include") && !StringUtils.EndsWithOrdinal(Line, "/>"))
                 {
                     if (Line.Contains("Properties\\Settings.settings") || Line.Contains("Properties/Settings.settings"))
                         InSettingsItemGroup = true;
                 }
                 else if (InSettingsItemGroup && Line.Contains("</None>"))
                 {
-                    builder.Append("\r\n" + CodeAndMarkupHelper.GetSpacesLeftOfTag(Line) + "  <CustomToolNamespace>My</CustomToolNamespace>");
+                    builder.Append("\r\n" + CodeText.GetLeadingWhitespace(Line) + "  <CustomToolNamespace>My</CustomToolNamespace>");
                     InSettingsItemGroup = false;
                 }
 
-                string TrimmedLine = StringHelper.TrimWhitespace(Line);
+                string TrimmedLine = StringUtils.TrimWhitespace(Line);
 
-                if (StringHelper.StartsWith(Line.TrimStart(), "<Using Include=") && StringHelper.EndsWith(TrimmedLine, "/>"))
+                if (StringUtils.StartsWithOrdinal(Line.TrimStart(), "<Using Include=") && StringUtils.EndsWithOrdinal(TrimmedLine, "/>"))
                     continue;
 
                 if (TrimmedLine == "<ImplicitUsings>enable</ImplicitUsings>" || TrimmedLine == "<ImplicitUsings>true</ImplicitUsings>")
                     continue;
 
-                if (StringHelper.IsAtTrimmedStart(Line.TrimStart(), "<LangVersion>") && CodeAndMarkupHelper.MatchesEndingAt(Line, Line.Length - 1, "</LangVersion>", true, true))
-                    Line = CodeAndMarkupHelper.GetSpacesLeftOfTag(Line) + "<LangVersion>latest</LangVersion>";
+                if (CodeText.IsAtTrimmedStart(Line.TrimStart(), "<LangVersion>") && CodeText.EndsWithAtIndex(Line, Line.Length - 1, "</LangVersion>", true, true))
+                    Line = CodeText.GetLeadingWhitespace(Line) + "<LangVersion>latest</LangVersion>";
 
                 if (ProjectNeedsImports)
                 {
                     if (TrimmedLine.Contains("<ItemGroup>") || TrimmedLine.Contains("</Project>"))
                     {
                         ProjectNeedsImports = false;
-                        string spaces = CodeAndMarkupHelper.GetSpacesLeftOfTag(Line);
+                        string spaces = CodeText.GetLeadingWhitespace(Line);
                         builder.Append("\r\n" + spaces + "<ItemGroup>");
                         if (IsVBInput)
                             foreach (Import Item in CodeConverter.GlobalImports)
@@ -441,31 +441,31 @@ public sealed partial class GeneralConverter : Converter
                     }
                 }
 
-                if (StringHelper.IsAtTrimmedStart(Line.TrimStart(), "<WarningLevel>") || StringHelper.IsAtTrimmedStart(Line.TrimStart(), "</WarningLevel>"))
+                if (CodeText.IsAtTrimmedStart(Line.TrimStart(), "<WarningLevel>") || CodeText.IsAtTrimmedStart(Line.TrimStart(), "</WarningLevel>"))
                     continue;
 
-                if (StringHelper.IsAtTrimmedStart(Line.TrimStart(), "<AppDesignerFolder>") || StringHelper.IsAtTrimmedStart(Line.TrimStart(), "</AppDesignerFolder>"))
+                if (CodeText.IsAtTrimmedStart(Line.TrimStart(), "<AppDesignerFolder>") || CodeText.IsAtTrimmedStart(Line.TrimStart(), "</AppDesignerFolder>"))
                     continue;
 
-                int s = StringHelper.IndexOf(Line, "<DefineConstants>", 0);
+                int s = StringUtils.IndexOfOrdinal(Line, "<DefineConstants>", 0);
                 if (s > -1)
                 {
-                    int e = StringHelper.IndexOf(Line, "</DefineConstants>", s);
+                    int e = StringUtils.IndexOfOrdinal(Line, "</DefineConstants>", s);
                     if (e == -1)
                     {
-                        if (i + 1 < Lines.Count && StringHelper.IndexOf(Lines[i + 1], "</DefineConstants>") > -1)
+                        if (i + 1 < Lines.Count && StringUtils.IndexOfOrdinal(Lines[i + 1], "</DefineConstants>") > -1)
                         {
                             Line += Lines[i + 1].Trim();
                             Lines[i + 1] = "ignore";
-                            e = StringHelper.IndexOf(Line, "</DefineConstants>", s);
+                            e = StringUtils.IndexOfOrdinal(Line, "</DefineConstants>", s);
                         }
-                        else if (i + 2 < Lines.Count && StringHelper.IndexOf(Lines[i + 2], "</DefineConstants>") > -1)
+                        else if (i + 2 < Lines.Count && StringUtils.IndexOfOrdinal(Lines[i + 2], "</DefineConstants>") > -1)
                         {
                             Line += Lines[i + 1].Trim();
                             Line += Lines[i + 2].Trim();
                             Lines[i + 1] = "ignore";
                             Lines[i + 2] = "ignore";
-                            e = StringHelper.IndexOf(Line, "</DefineConstants>", s);
+                            e = StringUtils.IndexOfOrdinal(Line, "</DefineConstants>", s);
                         }
                     }
 
@@ -488,11 +488,11 @@ public sealed partial class GeneralConverter : Converter
                         else
                             t = "false";
 
-                        builder.Append("\r\n" + CodeAndMarkupHelper.GetSpacesLeftOfTag(Line) + "<DefineDebug>" + d + "</DefineDebug>");
-                        builder.Append("\r\n" + CodeAndMarkupHelper.GetSpacesLeftOfTag(Line) + "<DefineTrace>" + t + "</DefineTrace>");
+                        builder.Append("\r\n" + CodeText.GetLeadingWhitespace(Line) + "<DefineDebug>" + d + "</DefineDebug>");
+                        builder.Append("\r\n" + CodeText.GetLeadingWhitespace(Line) + "<DefineTrace>" + t + "</DefineTrace>");
 
                         if (hasConstants)
-                            Line = StringHelper.ReplaceSubstring(Line, s2, length, converted);
+                            Line = StringUtils.ReplaceRange(Line, s2, length, converted);
                         else
                             continue;
                     }
@@ -500,25 +500,25 @@ public sealed partial class GeneralConverter : Converter
 
                 if (FileDefinedRootNamespace)
                 {
-                    int s1 = StringHelper.IndexOf(Line, "<RootNamespace>", 0);
+                    int s1 = StringUtils.IndexOfOrdinal(Line, "<RootNamespace>", 0);
                     if (s1 > -1)
                     {
-                        int e = StringHelper.IndexOf(Line, "</RootNamespace>", s1);
+                        int e = StringUtils.IndexOfOrdinal(Line, "</RootNamespace>", s1);
                         if (e == -1)
                         {
-                            if (i + 1 < Lines.Count && StringHelper.IndexOf(Lines[i + 1], "</RootNamespace>") > -1)
+                            if (i + 1 < Lines.Count && StringUtils.IndexOfOrdinal(Lines[i + 1], "</RootNamespace>") > -1)
                             {
                                 Line += Lines[i + 1].Trim();
                                 Lines[i + 1] = "ignore";
-                                e = StringHelper.IndexOf(Line, "</RootNamespace>", s1);
+                                e = StringUtils.IndexOfOrdinal(Line, "</RootNamespace>", s1);
                             }
-                            else if (i + 2 < Lines.Count && StringHelper.IndexOf(Lines[i + 2], "</RootNamespace>") > -1)
+                            else if (i + 2 < Lines.Count && StringUtils.IndexOfOrdinal(Lines[i + 2], "</RootNamespace>") > -1)
                             {
                                 Line += Lines[i + 1].Trim();
                                 Line += Lines[i + 2].Trim();
                                 Lines[i + 1] = "ignore";
                                 Lines[i + 2] = "ignore";
-                                e = StringHelper.IndexOf(Line, "</RootNamespace>", s1);
+                                e = StringUtils.IndexOfOrdinal(Line, "</RootNamespace>", s1);
                             }
                         }
 
@@ -531,27 +531,27 @@ public sealed partial class GeneralConverter : Converter
                     }
                 }
 
-                if (StringHelper.IsAtTrimmedStart(Line.TrimStart(), "<ProjectTypeGuids>"))
+                if (CodeText.IsAtTrimmedStart(Line.TrimStart(), "<ProjectTypeGuids>"))
                     GeneralConstants.ConvertProjectType(ref Line);
 
-                if (StringHelper.IsAtTrimmedStart(TrimmedLine, "<DocumentationFile>$(SolutionDir)"))
+                if (CodeText.IsAtTrimmedStart(TrimmedLine, "<DocumentationFile>$(SolutionDir)"))
                 {
-                    int e = StringHelper.IndexOf(Line, "</DocumentationFile>", 0);
+                    int e = StringUtils.IndexOfOrdinal(Line, "</DocumentationFile>", 0);
                     if (e == -1)
                     {
-                        if (i + 1 < Lines.Count && StringHelper.IndexOf(Lines[i + 1], "</DocumentationFile>") > -1)
+                        if (i + 1 < Lines.Count && StringUtils.IndexOfOrdinal(Lines[i + 1], "</DocumentationFile>") > -1)
                         {
                             Line += Lines[i + 1].Trim();
                             Lines[i + 1] = "ignore";
-                            e = StringHelper.IndexOf(Line, "</DocumentationFile>", 0);
+                            e = StringUtils.IndexOfOrdinal(Line, "</DocumentationFile>", 0);
                         }
-                        else if (i + 2 < Lines.Count && StringHelper.IndexOf(Lines[i + 2], "</DocumentationFile>") > -1)
+                        else if (i + 2 < Lines.Count && StringUtils.IndexOfOrdinal(Lines[i + 2], "</DocumentationFile>") > -1)
                         {
                             Line += Lines[i + 1].Trim();
                             Line += Lines[i + 2].Trim();
                             Lines[i + 1] = "ignore";
                             Lines[i + 2] = "ignore";
-                            e = StringHelper.IndexOf(Line, "</DocumentationFile>", 0);
+                            e = StringUtils.IndexOfOrdinal(Line, "</DocumentationFile>", 0);
                         }
                     }
 
@@ -563,36 +563,36 @@ public sealed partial class GeneralConverter : Converter
                         if (rightIndex > -1)
                         {
                             string converted;
-                            int dash = StringHelper.HasReverseIndexOf(text, -1);
+                            int dash = StringUtils.LastIndexOfPathSeparator(text, -1);
                             if (dash == -1)
                                 converted = text[(rightIndex + 1)..].Trim();
                             else
                                 converted = text[(dash + 1)..].Trim();
 
-                            Line = StringHelper.ReplaceSubstring(Line, s1, e - s1, converted);
+                            Line = StringUtils.ReplaceRange(Line, s1, e - s1, converted);
                         }
                     }
                 }
 
-                int s3 = StringHelper.IndexOf(Line, "<StartupObject>", 0);
+                int s3 = StringUtils.IndexOfOrdinal(Line, "<StartupObject>", 0);
                 if (s3 > -1)
                 {
-                    int e = StringHelper.IndexOf(Line, "</StartupObject>", s3);
+                    int e = StringUtils.IndexOfOrdinal(Line, "</StartupObject>", s3);
                     if (e == -1)
                     {
-                        if (i + 1 < Lines.Count && StringHelper.IndexOf(Lines[i + 1], "</StartupObject>") > -1)
+                        if (i + 1 < Lines.Count && StringUtils.IndexOfOrdinal(Lines[i + 1], "</StartupObject>") > -1)
                         {
                             Line += Lines[i + 1].Trim();
                             Lines[i + 1] = "ignore";
-                            e = StringHelper.IndexOf(Line, "</StartupObject>", s3);
+                            e = StringUtils.IndexOfOrdinal(Line, "</StartupObject>", s3);
                         }
-                        else if (i + 2 < Lines.Count && StringHelper.IndexOf(Lines[i + 2], "</StartupObject>") > -1)
+                        else if (i + 2 < Lines.Count && StringUtils.IndexOfOrdinal(Lines[i + 2], "</StartupObject>") > -1)
                         {
                             Line += Lines[i + 1].Trim();
                             Line += Lines[i + 2].Trim();
                             Lines[i + 1] = "ignore";
                             Lines[i + 2] = "ignore";
-                            e = StringHelper.IndexOf(Line, "</StartupObject>", s3);
+                            e = StringUtils.IndexOfOrdinal(Line, "</StartupObject>", s3);
                         }
                     }
 
@@ -602,8 +602,8 @@ public sealed partial class GeneralConverter : Converter
                         string startupObject = Line[s1..e].Trim();
                         if (startupObject.Length == 0)
                             Line = Line.Insert(s1, "Sub Main");
-                        else if (StringHelper.EqualsIgnoreCase(startupObject, "Not Set"))
-                            Line = StringHelper.ReplaceSubstring(Line, s1, startupObject.Length, "Sub Main");
+                        else if (StringUtils.EqualsIgnoreCase(startupObject, "Not Set"))
+                            Line = StringUtils.ReplaceRange(Line, s1, startupObject.Length, "Sub Main");
                     }
                 }
 
@@ -629,14 +629,14 @@ public sealed partial class GeneralConverter : Converter
                     GeneralConstants.ConvertMultipleLines(input, ref Line, apiConversionDefinitions, Options.Instance.TypeApiConversions, apiConversionExclusions);
 
                 int k = -1;
-                while ((k = StringHelper.IndexOf(Line, VBNames.MyPrefix, k + 1)) > -1)
+                while ((k = StringUtils.IndexOfOrdinal(Line, VBNames.MyPrefix, k + 1)) > -1)
                 {
                     int l = VBNames.MyPrefix.Length;
-                    if (Line.Length <= k + l || (Line[k + l] != '-' && Line[k + l] != '.' && !CharacterHelper.IsIdentifierStart(Line[k + l]) && !char.IsDigit(Line[k + l])))
-                        Line = StringHelper.ReplaceSubstring(Line, k, l, VBNames.MyReplacement);
+                    if (Line.Length <= k + l || (Line[k + l] != '-' && Line[k + l] != '.' && !IdentifierHelper.IsIdentifierStartCharacter(Line[k + l]) && !char.IsDigit(Line[k + l])))
+                        Line = StringUtils.ReplaceRange(Line, k, l, VBNames.MyReplacement);
                 }
 
-                if (!FoundStartOfCompile && StringHelper.IndexOf(Line, "</PropertyGroup>", 0) > -1)
+                if (!FoundStartOfCompile && StringUtils.IndexOfOrdinal(Line, "</PropertyGroup>", 0) > -1)
                 {
                     FoundStartOfCompile = true;
                     if (!IsVBInput)
@@ -649,7 +649,7 @@ public sealed partial class GeneralConverter : Converter
                     builder.Append(Line);
                 else
                     builder.Append("\r\n" + Line);
-                SpacesLeftOfTag = CodeAndMarkupHelper.GetSpacesLeftOfTag(Line);
+                SpacesLeftOfTag = CodeText.GetLeadingWhitespace(Line);
             }
             catch
             {
@@ -665,10 +665,10 @@ public sealed partial class GeneralConverter : Converter
         debug = false;
         trace = false;
 
-        if (StringHelper.StartsWith(input, "\""))
+        if (StringUtils.StartsWithOrdinal(input, "\""))
         {
             input = input[1..];
-            if (StringHelper.EndsWith(input, "\""))
+            if (StringUtils.EndsWithOrdinal(input, "\""))
                 input = input[..^1];
         }
 
@@ -678,20 +678,20 @@ public sealed partial class GeneralConverter : Converter
         else
         {
             converted = "";
-            List<string> constituents = CodeAndMarkupHelper.Split(input, ';', false);
+            List<string> constituents = CodeText.SplitAtTopLevel(input, ';', false);
             for (int i = 0; i < constituents.Count; i++)
             {
                 string value = constituents[i].Trim();
                 if (value.Length == 0)
                     continue;
 
-                if (StringHelper.EqualsIgnoreCase(value, "Debug"))
+                if (StringUtils.EqualsIgnoreCase(value, "Debug"))
                     debug = true;
-                else if (StringHelper.EqualsIgnoreCase(value, "Trace"))
+                else if (StringUtils.EqualsIgnoreCase(value, "Trace"))
                     trace = true;
                 else
                 {
-                    if (StringHelper.IsAtTrimmedStart(value, "/define:"))
+                    if (CodeText.IsAtTrimmedStart(value, "/define:"))
                         value = value["/define:".Length..];
 
                     if (hasConstants)
@@ -714,7 +714,7 @@ public sealed partial class GeneralConverter : Converter
         if (Options.Instance.CodeNamespaceComment && ClassNamespaceDifference.Length > 0)
             markup = markup.Replace(":Class=\"" + ClassNamespaceDifference + ".", ":Class=\"");
 
-        if (StringHelper.EqualsIgnoreCase(filename, "App.xaml"))
+        if (StringUtils.EqualsIgnoreCase(filename, "App.xaml"))
         {
             string OldFilename = filename;
             filename = "Application.xaml";
@@ -722,11 +722,11 @@ public sealed partial class GeneralConverter : Converter
         }
 
         StringBuilder builder = new();
-        List<string> Lines = CodeAndMarkupHelper.SplitCodeIntoLines(markup);
+        List<string> Lines = CodeText.SplitLines(markup);
         for (int i = 0; i < Lines.Count; i++)
         {
             string Line = Lines[i];
-            if (StringHelper.Find(Line, "Modifier=") > -1)
+            if (StringUtils.IndexOfOrdinal(Line, "Modifier=") > -1)
             {
                 Line = Line.Replace("Modifier=\"public\"", "Modifier=\"Public\"");
                 Line = Line.Replace("Modifier=\"private\"", "Modifier=\"Private\"");

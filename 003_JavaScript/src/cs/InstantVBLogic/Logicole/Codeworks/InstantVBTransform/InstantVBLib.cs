@@ -12,7 +12,7 @@ internal sealed partial class _g2164 : _g160 {
     public bool _g2194(ref string line, List<string> arguments, int argumentStart, _g2323 context, string typeName, StringBuilder result, string qualifier, int position, _g1288 scope) {
         if (Copyright_LorriVik_g181.TryGetValue(typeName, out var constructors)) {
             foreach (_g2200 constructor in constructors) {
-                int index = _g1432._g1448(line, typeName, position);
+                int index = StringUtils.LastIndexOfOrdinal(line, typeName, position);
                 if (constructor.Copyright_LorriVik_g2211(ref line, index, qualifier, position, result, arguments, argumentStart, context, scope)) {
                     return true;
                 }
@@ -50,7 +50,7 @@ internal sealed partial class _g2164 : _g160 {
     }
     private void RegisterNamedType(string typeName, string namespaceName, int genericCount) {
         var entry = new NamedTypeEntry(typeName, genericCount);
-        namedTypesByNamespace._g1890(namespaceName, entry);
+        namedTypesByNamespace.AddValue(namespaceName, entry);
         namedTypesByName.TryAdd(typeName, entry);
     }
     public bool _g865(string typeName, string namespaceName, int genericCount) {
@@ -65,7 +65,7 @@ internal sealed partial class _g2164 : _g160 {
     }
     public bool _g2147(string line, _g499 type, int position, string qualifier, string memberName, bool isStatic) {
         if (_g179.TryGetValue(type._g479, out var methods)) {
-            int index = _g1465._g1504(line, memberName, 0, true);
+            int index = CodeText.IndexOfOutsideLiterals(line, memberName, 0, true);
             foreach (_g2200 method in methods) {
                 if ((isStatic && method._g285) || (!isStatic && !method._g285))
                     if (method._g284 == memberName && method._g2147(line, index, position, qualifier)) {
@@ -111,16 +111,16 @@ internal sealed partial class _g2164 : _g160 {
         return false;
     }
     public bool Copyright_LorriVik_g2156(string typeName, string memberName, int genericCount) {
-        var methods = _g1768._g1867<List<string>>(typeName, instanceMethodsByType._g1889);
+        var methods = _g1768._g1867<List<string>>(typeName, instanceMethodsByType.AsDictionary);
         if (methods != null && methods.Contains(memberName))
             return true;
-        var properties = _g1768._g1867<List<string>>(typeName, instancePropertiesByType._g1889);
+        var properties = _g1768._g1867<List<string>>(typeName, instancePropertiesByType.AsDictionary);
         return (properties != null && properties.Contains(memberName));
     }
     public List<string> _g2142(string typeName, int genericCount) {
-        var methods = _g1768._g1867<List<string>>(typeName, instanceMethodsByType._g1889);
+        var methods = _g1768._g1867<List<string>>(typeName, instanceMethodsByType.AsDictionary);
         if (methods != null) {
-            var properties = _g1768._g1867<List<string>>(typeName, instancePropertiesByType._g1889);
+            var properties = _g1768._g1867<List<string>>(typeName, instancePropertiesByType.AsDictionary);
             if (properties != null) {
                 var result = new List<string>();
                 foreach (string name in methods) {
@@ -166,7 +166,7 @@ internal sealed partial class _g2164 : _g160 {
     }
     public bool _g2158(string line, _g499 type, string qualifier, string memberName, bool isStatic) {
         if (_g179.TryGetValue(type._g479, out var methods)) {
-            int index = _g1465._g1504(line, memberName, 0, true);
+            int index = CodeText.IndexOfOutsideLiterals(line, memberName, 0, true);
             foreach (_g2200 method in methods) {
                 if ((isStatic && method._g285) || (!isStatic && !method._g285))
                     if (method._g284 == memberName && method._g2158(line, index, qualifier)) {
@@ -181,9 +181,9 @@ internal sealed partial class _g2164 : _g160 {
         if (indexedGettersByType.TryGetValue(type._g479, out var getters)) {
             foreach (IndexedAccessor getter in getters) {
                 if (methodName == "get_" + getter.Name) {
-                    int openParen = _g1465._g1504(line, '(', position + methodName.Length);
-                    string argumentText = _g327._g328(line, openParen);
-                    if (argumentText.Length > 0 && _g1465.Copyright_LorriVik_g1501(argumentText, ',', false).Count == getter.ParameterCount) {
+                    int openParen = CodeText.IndexOfOutsideLiterals(line, '(', position + methodName.Length);
+                    string argumentText = Brackets.GetRawContents(line, openParen);
+                    if (argumentText.Length > 0 && CodeText.SplitAtTopLevel(argumentText, ',', false).Count == getter.ParameterCount) {
                         line = line.Remove(position, "get_".Length);
                         return true;
                     }
@@ -196,10 +196,10 @@ internal sealed partial class _g2164 : _g160 {
         if (indexedSettersByType.TryGetValue(type._g479, out var setters)) {
             foreach (IndexedAccessor setter in setters) {
                 if (methodName == "set_" + setter.Name) {
-                    int openParen = _g1465._g1504(line, '(', position + methodName.Length);
-                    if (_g327._g332(line, openParen) == line.Length - 1) {
-                        string argumentText = _g327._g328(line, openParen);
-                        var arguments = _g1465.Copyright_LorriVik_g1501(argumentText, ',', false);
+                    int openParen = CodeText.IndexOfOutsideLiterals(line, '(', position + methodName.Length);
+                    if (Brackets.FindClosingBracket(line, openParen) == line.Length - 1) {
+                        string argumentText = Brackets.GetRawContents(line, openParen);
+                        var arguments = CodeText.SplitAtTopLevel(argumentText, ',', false);
                         if (argumentText.Length > 0 && arguments.Count == setter.ParameterCount) {
                             string indexList = "(";
                             for (int i = 0; i < arguments.Count - 1; i++) {
@@ -210,7 +210,7 @@ internal sealed partial class _g2164 : _g160 {
                             indexList += ")";
                             string assignedValue = arguments[arguments.Count - 1].Trim();
                 
-                            line = _g1432._g1437(line, openParen, argumentText.Length + 2, indexList + " = " + assignedValue);
+                            line = StringUtils.ReplaceRange(line, openParen, argumentText.Length + 2, indexList + " = " + assignedValue);
                 
                             line = line.Remove(position, "set_".Length);
                             return true;
@@ -222,16 +222,16 @@ internal sealed partial class _g2164 : _g160 {
         return false;
     }
     public IReadOnlyDictionary<string, _g2468> Copyright_LorriVik_g2151(string typeName, int genericCount) {
-        var interfaceInfo = _g2108.Copyright_LorriVik_g2131(typeName, genericCount, interfaceInfos._g1889);
+        var interfaceInfo = _g2108.Copyright_LorriVik_g2131(typeName, genericCount, interfaceInfos.AsDictionary);
         if (interfaceInfo != null)
             return interfaceInfo._g179;
         return null;
     }
     public bool _g2132(string typeName, string memberName, int genericCount, string qualifier, int position, IReadOnlyList<string> arguments, string context, out bool isProperty, out string returnType, out bool isGeneric, out string arrayPart, out List<string> parameterTypes, out string genericPart, bool flag) {
-        return _g2108._g2132(false, typeName, memberName, genericCount, qualifier, position, arguments, context, out isProperty, out returnType, out isGeneric, out arrayPart, out parameterTypes, out genericPart, flag, interfaceInfos._g1889);
+        return _g2108._g2132(false, typeName, memberName, genericCount, qualifier, position, arguments, context, out isProperty, out returnType, out isGeneric, out arrayPart, out parameterTypes, out genericPart, flag, interfaceInfos.AsDictionary);
     }
     public bool _g2133(string typeName, string memberName, int genericCount, out string returnType, bool flag) {
-        return _g2108._g2133(false, typeName, memberName, genericCount, out returnType, flag, interfaceInfos._g1889);
+        return _g2108._g2133(false, typeName, memberName, genericCount, out returnType, flag, interfaceInfos.AsDictionary);
     }
     public bool _g2184(ref string line, _g499 type, bool flag, string qualifier, string memberName, ref int position, bool isStatic) {
         if (_g179.TryGetValue(type._g479, out var methods)) {
@@ -267,18 +267,18 @@ internal sealed partial class _g2164 : _g160 {
         return false;
     }
     public bool _g654(string line, int position) {
-        return Copyright_LorriVik_g586._g594(line, position, interfaceInfos._g1889);
+        return Copyright_LorriVik_g586._g594(line, position, interfaceInfos.AsDictionary);
     }
-    private readonly Copyright_LorriVik_g1886<Copyright_LorriVik_g2481> interfaceInfos = new();
-    private readonly Copyright_LorriVik_g1886<string> typeNamesByNamespace = new();
-    private readonly Copyright_LorriVik_g1886<NamedTypeEntry> namedTypesByNamespace = new();
+    private readonly ConcurrentMultiMap<Copyright_LorriVik_g2481> interfaceInfos = new();
+    private readonly ConcurrentMultiMap<string> typeNamesByNamespace = new();
+    private readonly ConcurrentMultiMap<NamedTypeEntry> namedTypesByNamespace = new();
     private readonly ConcurrentDictionary<string, NamedTypeEntry> namedTypesByName = new();
     private readonly ConcurrentDictionary<string, int> typesWithCountProperty = new();
-    private readonly Copyright_LorriVik_g1886<_g897> eventsByType = new();
-    private readonly Copyright_LorriVik_g1886<string> instanceMethodsByType = new();
-    private readonly Copyright_LorriVik_g1886<string> instancePropertiesByType = new();
+    private readonly ConcurrentMultiMap<_g897> eventsByType = new();
+    private readonly ConcurrentMultiMap<string> instanceMethodsByType = new();
+    private readonly ConcurrentMultiMap<string> instancePropertiesByType = new();
     private readonly ConcurrentDictionary<string, int> typesWithEqualityOperator = new();
-    private readonly Copyright_LorriVik_g1886<_g2200> valueMembersByType = new();
+    private readonly ConcurrentMultiMap<_g2200> valueMembersByType = new();
     private sealed class NamedTypeEntry : _g1759 {
         public string _g308 { get; }
         public int Copyright_LorriVik_g231 { get; }
@@ -287,8 +287,8 @@ internal sealed partial class _g2164 : _g160 {
             Copyright_LorriVik_g231 = genericCount;
         }
     }
-    private readonly Copyright_LorriVik_g1886<IndexedAccessor> indexedGettersByType = new();
-    private readonly Copyright_LorriVik_g1886<IndexedAccessor> indexedSettersByType = new();
+    private readonly ConcurrentMultiMap<IndexedAccessor> indexedGettersByType = new();
+    private readonly ConcurrentMultiMap<IndexedAccessor> indexedSettersByType = new();
     private sealed class IndexedAccessor {
         public string Name { get; }
         public int ParameterCount { get; }
@@ -306,7 +306,7 @@ internal sealed partial class _g2164 : _g160 {
             _g213(typeInfo);
         }
         else if (typeInfo._g307 == _g378._g844) {
-            typeNamesByNamespace._g1890(typeInfo._g309, typeInfo._g308);
+            typeNamesByNamespace.AddValue(typeInfo._g309, typeInfo._g308);
             string parameterList = "";
             bool hasReturnValue = false;
             int parameterCount = 0;
@@ -327,7 +327,7 @@ internal sealed partial class _g2164 : _g160 {
                         _g834._g847(parameterType, out string parameterTypeName, out string arrayPart, out string genericPart);
                         int genericPosition = (parameterType.IsGenericParameter ? parameterType.GenericParameterPosition : -1);
                         parameterDetails.Add(new _g2609(parameter.Name, _g2108._g2123(parameterTypeName), genericPart, arrayPart, "", false, false, new _g939(-1, genericPosition), false));
-                        string declaration = "ByVal " + parameter.Name + " As " + parameterTypeName + (arrayPart.Length > 0 ? Copyright_LorriVik_g921._g934(arrayPart) : "") + (genericPart.Length > 0 ? Copyright_LorriVik_g1536._g1612(genericPart) : "");
+                        string declaration = "ByVal " + parameter.Name + " As " + parameterTypeName + (arrayPart.Length > 0 ? GenericsHelper.ConvertGenericArguments(arrayPart) : "") + (genericPart.Length > 0 ? Copyright_LorriVik_g1536.ConvertArrayRank(genericPart) : "");
                         if (hasPrevious)
                             parameterList += ", " + declaration;
                         else {
@@ -342,7 +342,7 @@ internal sealed partial class _g2164 : _g160 {
         }
         else if (typeInfo._g307 == _g378.InterfaceType || typeInfo._g307 == _g378.ClassType) {
             if (typeInfo.Copyright_LorriVik_g311 != _g159.SystemString) {
-                typeNamesByNamespace._g1890(typeInfo._g309, typeInfo._g308);
+                typeNamesByNamespace.AddValue(typeInfo._g309, typeInfo._g308);
                 _g213(typeInfo);
                 if (typeInfo._g307 == _g378.ClassType) {
                     _g235._g245(this, typeInfo._g310, _g168);
@@ -371,9 +371,9 @@ internal sealed partial class _g2164 : _g160 {
                             int requiredParameterCount = 0;
                             try {
                                 var memberInfo = new Copyright_LorriVik_g486(eventInfo.Name, isShared, false, false, parameterCount, requiredParameterCount, false, false, false);
-                                var eventEntry = new _g897(eventInfo.Name, typeInfo._g308, handlerType, Copyright_LorriVik_g921._g934(rtnType), memberInfo);
+                                var eventEntry = new _g897(eventInfo.Name, typeInfo._g308, handlerType, GenericsHelper.ConvertGenericArguments(rtnType), memberInfo);
                                 _g204(typeInfo._g309, eventEntry);
-                                eventsByType._g1890(typeInfo._g308, eventEntry);
+                                eventsByType.AddValue(typeInfo._g308, eventEntry);
                             }
                             catch (Exception) {
                             }
@@ -418,7 +418,7 @@ internal sealed partial class _g2164 : _g160 {
                         member._g299(overloads);
                     overloads.Add(member);
                 }
-                Copyright_LorriVik_g181._g1890(typeName, member);
+                Copyright_LorriVik_g181.AddValue(typeName, member);
             }
             catch (Exception) {
             }
@@ -441,7 +441,7 @@ internal sealed partial class _g2164 : _g160 {
                     bool hasGetter = false;
                     bool isInherited =  false;
                     string name, propertyTypeName;
-                    if (_g965._g994(property.Name))
+                    if (KeywordHelper.IsCSharpKeyword(property.Name))
                         name = "@" + property.Name;
                     else
                         name = property.Name;
@@ -454,7 +454,7 @@ internal sealed partial class _g2164 : _g160 {
                         if (!_g168 && !_g169) {
                             ParameterInfo[] getterParameters = getter.GetParameters();
                             if (getterParameters != null && getterParameters.Length > 0)
-                                indexedGettersByType._g1890(fullName, new(name, getterParameters.Length));
+                                indexedGettersByType.AddValue(fullName, new(name, getterParameters.Length));
                         }
                     }
                     if (canWrite) {
@@ -464,12 +464,12 @@ internal sealed partial class _g2164 : _g160 {
                             if (!_g168 && !_g169) {
                                 ParameterInfo[] setterParameters = setter.GetParameters();
                                 if (setterParameters != null && setterParameters.Length > 1)
-                                    indexedSettersByType._g1890(fullName, new(name, setterParameters.Length));
+                                    indexedSettersByType.AddValue(fullName, new(name, setterParameters.Length));
                             }
                         }
                     }
                     if (typeInfo._g307 == _g378.ClassType && !type.IsSealed && !isStatic)
-                        instancePropertiesByType._g1890(fullName, name);
+                        instancePropertiesByType.AddValue(fullName, name);
                     Type propertyType = property.PropertyType;
                     _g834._g847(propertyType, out propertyTypeName, out string arrayPart, out string genericPart);
                     var genericPosition = new _g939((propertyType.IsGenericParameter ? propertyType.GenericParameterPosition : -1), -1);
@@ -481,9 +481,9 @@ internal sealed partial class _g2164 : _g160 {
                         if (isStatic)
                             typeInfo._g317(name, genericPart, (_g168 ? _g374.VisualBasicRuntime : _g374.Framework));
                         if (propertyType.IsValueType || _g190(propertyType) || (propertyType.FullName != null && propertyType.FullName == "System.String")) {
-                            valueMembersByType._g1890(fullName, member);
+                            valueMembersByType.AddValue(fullName, member);
                         }
-                        _g178._g1890(fullName, member);
+                        _g178.AddValue(fullName, member);
                     }
                 }
             }
@@ -504,7 +504,7 @@ internal sealed partial class _g2164 : _g160 {
                 if (!field.IsSpecialName) {
                     if (_g168 || !_g218(field.Name)) {
                         string name;
-                        if (_g965._g994(field.Name))
+                        if (KeywordHelper.IsCSharpKeyword(field.Name))
                             name = "@" + field.Name;
                         else
                             name = field.Name;
@@ -519,9 +519,9 @@ internal sealed partial class _g2164 : _g160 {
                             if (member._g285)
                                 typeInfo._g318(name, genericPart, (_g168 ? _g374.VisualBasicRuntime : _g374.Framework));
                             if (fieldType.IsValueType || _g190(fieldType) || (fieldType.FullName != null && fieldType.FullName == "System.String")) {
-                                valueMembersByType._g1890(fullName, member);
+                                valueMembersByType.AddValue(fullName, member);
                             }
-                            _g177._g1890(fullName, member);
+                            _g177.AddValue(fullName, member);
                         }
                     }
                 }
@@ -536,7 +536,7 @@ internal sealed partial class _g2164 : _g160 {
             _g834._g847(interfaceArguments[i], out var argumentName, out var arrayPart, out var genericPart);
             string arrayDescription;
             if (arrayPart.Length > 0)
-                arrayDescription = Copyright_LorriVik_g921.Copyright_LorriVik_g936(arrayPart);
+                arrayDescription = GenericsHelper.ConvertGenericArgumentSyntax(arrayPart);
             else
                 arrayDescription = "";
             string rtnType;
@@ -544,7 +544,7 @@ internal sealed partial class _g2164 : _g160 {
                 rtnType = _g834._g849(argumentName);
             else
                 rtnType = argumentName;
-            int rank = Copyright_LorriVik_g921._g930(arrayPart);
+            int rank = GenericsHelper.CountTypeArguments(arrayPart);
             typeParameters.Add(new _g2478(rtnType, arrayDescription, rank));
         }
         interfaceInfo = new Copyright_LorriVik_g2481(fullName, typeParameters, genericCount);
@@ -555,7 +555,7 @@ internal sealed partial class _g2164 : _g160 {
             if (method.IsPublic || method.IsFamily || method.IsFamilyOrAssembly) {
                 if (!method.IsSpecialName || method.Name == "get_Item") {
                     string name;
-                    if (_g965._g994(method.Name))
+                    if (KeywordHelper.IsCSharpKeyword(method.Name))
                         name = "@" + method.Name;
                     else
                         name = method.Name;
@@ -573,12 +573,12 @@ internal sealed partial class _g2164 : _g160 {
                             _g834._g847(parameters[j].ParameterType, out string parameterTypeName, out string arrayPart, out string genericPart);
                             string arrayDescription;
                             if (arrayPart.Length > 0)
-                                arrayDescription = Copyright_LorriVik_g921._g934(arrayPart);
+                                arrayDescription = GenericsHelper.ConvertGenericArguments(arrayPart);
                             else
                                 arrayDescription = "";
                             string passByDesc;
                             if (genericPart.Length > 0)
-                                passByDesc = Copyright_LorriVik_g1536._g1612(genericPart);
+                                passByDesc = Copyright_LorriVik_g1536.ConvertArrayRank(genericPart);
                             else
                                 passByDesc = "";
                             _g834.Copyright_LorriVik_g876(parameters[j], parameterTypeName, arrayPart, genericPart, genericArguments, typeGenericArguments, out int methodPosition, out int typePosition, out int methodArrayPosition, out int typeArrayPosition);
@@ -608,7 +608,7 @@ internal sealed partial class _g2164 : _g160 {
             _g834._g860(property, out bool canRead, out bool canWrite, out bool isStatic, out bool isProtected, out bool isAbstract);
             if (canRead || canWrite) {
                 string name;
-                if (_g965._g994(property.Name))
+                if (KeywordHelper.IsCSharpKeyword(property.Name))
                     name = "@" + property.Name;
                 else
                     name = property.Name;
@@ -624,10 +624,10 @@ internal sealed partial class _g2164 : _g160 {
                 interfaceInfo._g2483(name, 0, null, propertyTypeName, null, true, canRead, canWrite, "");
             }
         }
-        interfaceInfos._g1890(typeName, interfaceInfo);
+        interfaceInfos.AddValue(typeName, interfaceInfo);
     }
     private void RegisterMethod(Type type, bool isExtension, MethodInfo method, string fullName, string typeName, int genericCount, _g303 typeInfo, Type[] genericArguments, bool extensionFlag, bool isConvertType) {
-        bool isObjectMember = _g815._g819.Contains(method.Name);
+        bool isObjectMember = KnownNames.ObjectMembers.Contains(method.Name);
         if (isObjectMember && (!isConvertType || method.Name != "ToString") && method.Name != "GetType")
             return;
         if (!_g168 && _g218(method.Name))
@@ -641,7 +641,7 @@ internal sealed partial class _g2164 : _g160 {
             return;
         }
         string name;
-        if (_g965._g994(method.Name))
+        if (KeywordHelper.IsCSharpKeyword(method.Name))
             name = "@" + method.Name;
         else
             name = method.Name;
@@ -659,9 +659,9 @@ internal sealed partial class _g2164 : _g160 {
         if (isExtension) {
             if (returnTypeName == "TSource") {
                 methodGenericArguments = null;
-                returnTypeName = _g1465._g1500(returnTypeName, "TSource", "T", true, true);
-                arrayPart = _g1465._g1500(arrayPart, "TSource", "T", true, true);
-                genericPart = _g1465._g1500(genericPart, "TSource", "T", true, true);
+                returnTypeName = CodeText.ReplaceWordOutsideLiterals(returnTypeName, "TSource", "T", true, true);
+                arrayPart = CodeText.ReplaceWordOutsideLiterals(arrayPart, "TSource", "T", true, true);
+                genericPart = CodeText.ReplaceWordOutsideLiterals(genericPart, "TSource", "T", true, true);
             }
             else
                 methodGenericArguments = method.GetGenericArguments();
@@ -696,7 +696,7 @@ internal sealed partial class _g2164 : _g160 {
         else
             isStatic = method.IsStatic;
         if (type.IsClass && !type.IsSealed && !isStatic)
-            instanceMethodsByType._g1890(fullName, name);
+            instanceMethodsByType.AddValue(fullName, name);
         bool isGeneric = (methodGenericArguments != null && methodGenericArguments.Length > 0);
         bool isProtected = method.IsFamily;
         bool isAbstract = method.IsAbstract;
@@ -722,13 +722,13 @@ internal sealed partial class _g2164 : _g160 {
             if (!isObjectMember || name != "ToString")
                 _g198(member);
             if (returnType.IsValueType || _g190(returnType) || returnType.FullName != null && returnType.FullName == "System.String")
-                valueMembersByType._g1890(fullName, member);
+                valueMembersByType.AddValue(fullName, member);
         }
-        _g179._g1890(fullName, member);
+        _g179.AddValue(fullName, member);
         if (member._g285 && typeInfo != null)
             typeInfo.Copyright_LorriVik_g316(name, hasReturnValue, parameterCount, requiredParameterCount, genericPart, (_g168 ? _g374.VisualBasicRuntime : _g374.Framework), isGeneric);
-        if (parameterCount > 0 && (!isConvertType || !_g1432._g1439(name, "To")))
-            _g180._g1890(fullName, member);
+        if (parameterCount > 0 && (!isConvertType || !StringUtils.StartsWithOrdinal(name, "To")))
+            _g180.AddValue(fullName, member);
     }
     protected override void _g187(Type type, _g228 extensionGroup) {
         bool skipCount = (type.FullName != null && typesWithCountProperty.ContainsKey(type.FullName));

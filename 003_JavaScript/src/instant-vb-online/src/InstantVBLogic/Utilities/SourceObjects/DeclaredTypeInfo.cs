@@ -49,7 +49,7 @@ internal sealed class DeclaredTypeInfo
 
         if (_isNullable)
         {
-            var underlyingType = GenericArguments.UnderlyingType(_typeArguments);
+            var underlyingType = GenericsHelper.GetFirstGenericArgument(_typeArguments);
 
             Kind = TypeHelper.GetKnownType(underlyingType);
 
@@ -62,7 +62,7 @@ internal sealed class DeclaredTypeInfo
 
         if (_arraySuffix.Length > 0)
         {
-            _arrayRank = TextHelper.Count(_arraySuffix, '(');
+            _arrayRank = CodeText.CountChar(_arraySuffix, '(');
         }
         else if (Kind == KnownType.None)
         {
@@ -99,9 +99,9 @@ internal sealed class DeclaredTypeInfo
             return true;
         }
 
-        if (value == Keyword.New + "()")
+        if (value == VBKeywords.New + "()")
         {
-            value = $"{Keyword.New} {_typeName}{_typeArguments}{_arraySuffix}()";
+            value = $"{VBKeywords.New} {_typeName}{_typeArguments}{_arraySuffix}()";
 
             return true;
         }
@@ -116,7 +116,7 @@ internal sealed class DeclaredTypeInfo
                 }
                 else
                 {
-                    value = $"New {_typeName}{_typeArguments}() From {{ {Brackets.Contents(value, 0)} }}";
+                    value = $"New {_typeName}{_typeArguments}() From {{ {Brackets.GetContents(value, 0)} }}";
                 }
 
                 return true;
@@ -133,9 +133,9 @@ internal sealed class DeclaredTypeInfo
             }
             else if (_isEnumerable || _isSpan)
             {
-                var elementType = GenericArguments.ElementType(_typeArguments);
+                var elementType = GenericsHelper.GetFirstGenericArgument(_typeArguments);
 
-                value = $"New {elementType}[] {{ {Brackets.Contents(value, 0)} }}";
+                value = $"New {elementType}[] {{ {Brackets.GetContents(value, 0)} }}";
 
                 return true;
             }
@@ -143,8 +143,8 @@ internal sealed class DeclaredTypeInfo
             {
                 if (_arrayRank == 1)
                 {
-                    value = TextHelper.ReplaceOutsideStrings(value, "[", "{", true, true);
-                    value = TextHelper.ReplaceOutsideStrings(value, "]", "}", true, true);
+                    value = CodeText.ReplaceWordOutsideLiterals(value, "[", "{", true, true);
+                    value = CodeText.ReplaceWordOutsideLiterals(value, "]", "}", true, true);
 
                     return true;
                 }
@@ -162,11 +162,11 @@ internal sealed class DeclaredTypeInfo
                     var text = value;
                     var openPosition = -1;
 
-                    while ((openPosition = TextHelper.IndexOfOutsideStrings(text, "[", openPosition + 1, true)) > -1)
+                    while ((openPosition = CodeText.IndexOfOutsideLiterals(text, "[", openPosition + 1, true)) > -1)
                     {
-                        if (TextHelper.NextNonWhitespaceChar(text, openPosition + 1) != ']')
+                        if (CodeText.NextNonWhitespaceChar(text, openPosition + 1) != ']')
                         {
-                            var closePosition = Brackets.MatchingClose(text, openPosition);
+                            var closePosition = Brackets.FindClosingBracket(text, openPosition);
 
                             if (closePosition > -1)
                             {
@@ -180,8 +180,8 @@ internal sealed class DeclaredTypeInfo
                                     depth++;
                                 }
 
-                                text = StringExtensions.ReplaceCharAt(text, closePosition, "}");
-                                text = StringExtensions.ReplaceRange(text, openPosition, 1, $"New {_typeName}{_typeArguments}{TextHelper.Repeat(depth, "[]")} {{");
+                                text = StringUtils.ReplaceCharAt(text, closePosition, "}");
+                                text = StringUtils.ReplaceRange(text, openPosition, 1, $"New {_typeName}{_typeArguments}{CodeText.Repeat(depth, "[]")} {{");
                             }
                         }
                     }
@@ -196,13 +196,13 @@ internal sealed class DeclaredTypeInfo
             }
         }
 
-        if (value == CSharpKeyword.Default)
+        if (value == CSharpKeywords.Default)
         {
             string defaultValue;
 
             if (_isNullable)
             {
-                defaultValue = Keyword.Nothing;
+                defaultValue = VBKeywords.Nothing;
             }
             else
             {
@@ -231,7 +231,7 @@ internal sealed class DeclaredTypeInfo
                 return true;
             }
         }
-        else if (Kind == KnownType.Object && StringExtensions.StartsWithOrdinal(value, "JsonConvert.DeserializeObject(") && !StringExtensions.StartsWithOrdinal(value, "JsonConvert.DeserializeObject(Of "))
+        else if (Kind == KnownType.Object && StringUtils.StartsWithOrdinal(value, "JsonConvert.DeserializeObject(") && !StringUtils.StartsWithOrdinal(value, "JsonConvert.DeserializeObject(Of "))
         {
             var openParenthesis = value.IndexOf('(');
 
@@ -286,7 +286,7 @@ internal sealed class DeclaredTypeInfo
                 if (TryConvertValue(ref whenFalse))
                 {
                     whenFalseConverted = true;
-                    value = StringExtensions.ReplaceRange(value, whenFalsePosition, originalLength, whenFalse);
+                    value = StringUtils.ReplaceRange(value, whenFalsePosition, originalLength, whenFalse);
                 }
             }
 
@@ -299,7 +299,7 @@ internal sealed class DeclaredTypeInfo
                 if (TryConvertValue(ref whenTrue))
                 {
                     whenTrueConverted = true;
-                    value = StringExtensions.ReplaceRange(value, whenTruePosition, originalLength, whenTrue);
+                    value = StringUtils.ReplaceRange(value, whenTruePosition, originalLength, whenTrue);
                 }
             }
 
@@ -308,18 +308,18 @@ internal sealed class DeclaredTypeInfo
                 return true;
             }
         }
-        else if (StringExtensions.StartsWithOrdinal(value, "If(") || StringExtensions.StartsWithOrdinal(value, "IIf("))
+        else if (StringUtils.StartsWithOrdinal(value, "If(") || StringUtils.StartsWithOrdinal(value, "IIf("))
         {
             var openParenthesis = value.IndexOf('(');
-            var closeParenthesis = Brackets.MatchingClose(value, openParenthesis);
+            var closeParenthesis = Brackets.FindClosingBracket(value, openParenthesis);
 
             if (closeParenthesis > -1 && closeParenthesis == value.Length - 1)
             {
-                var arguments = Brackets.Contents(value, openParenthesis, closeParenthesis);
+                var arguments = Brackets.GetContents(value, openParenthesis, closeParenthesis);
 
                 if (arguments.Length > 0)
                 {
-                    var parts = TextHelper.SplitTopLevel(arguments, ',', false);
+                    var parts = CodeText.SplitAtTopLevel(arguments, ',', false);
 
                     if (parts.Count == 2)
                     {
@@ -331,7 +331,7 @@ internal sealed class DeclaredTypeInfo
 
                         if (whenTrueConverted || whenFalseConverted)
                         {
-                            value = StringExtensions.ReplaceRange(value, openParenthesis + 1, closeParenthesis - openParenthesis - 1, whenTrue + ", " + whenFalse);
+                            value = StringUtils.ReplaceRange(value, openParenthesis + 1, closeParenthesis - openParenthesis - 1, whenTrue + ", " + whenFalse);
 
                             return true;
                         }
@@ -347,7 +347,7 @@ internal sealed class DeclaredTypeInfo
 
                         if (whenTrueConverted || whenFalseConverted)
                         {
-                            value = StringExtensions.ReplaceRange(value, openParenthesis + 1, closeParenthesis - openParenthesis - 1, condition + ", " + whenTrue + ", " + whenFalse);
+                            value = StringUtils.ReplaceRange(value, openParenthesis + 1, closeParenthesis - openParenthesis - 1, condition + ", " + whenTrue + ", " + whenFalse);
 
                             return true;
                         }
@@ -361,7 +361,7 @@ internal sealed class DeclaredTypeInfo
 
     public void ConvertAdjacentOperand(ref string text, ref int start, ref int end)
     {
-        if (start > 0 && TextHelper.PreviousNonWhitespaceChar(text, start - 1) == ')')
+        if (start > 0 && CodeText.PreviousNonWhitespaceChar(text, start - 1) == ')')
         {
             return;
         }
@@ -372,8 +372,8 @@ internal sealed class DeclaredTypeInfo
 
             if (followingOperator.Length > 0)
             {
-                var operandStart = StringExtensions.IndexOfOrdinal(text, followingOperator, end) + followingOperator.Length;
-                var operand = CodeParser.OperandAfter(text, operandStart - 1, OperandOptions.None).Trim();
+                var operandStart = StringUtils.IndexOfOrdinal(text, followingOperator, end) + followingOperator.Length;
+                var operand = CodeParser.GetOperandAfter(text, operandStart - 1, OperandOptions.None).Trim();
                 var originalLength = operand.Length;
 
                 if (originalLength == 0)
@@ -381,11 +381,11 @@ internal sealed class DeclaredTypeInfo
                     return;
                 }
 
-                var operandPosition = StringExtensions.IndexOfOrdinal(text, operand, operandStart);
+                var operandPosition = StringUtils.IndexOfOrdinal(text, operand, operandStart);
 
                 if (TryConvertValue(ref operand))
                 {
-                    text = StringExtensions.ReplaceRange(text, operandPosition, originalLength, operand);
+                    text = StringUtils.ReplaceRange(text, operandPosition, originalLength, operand);
                 }
 
                 return;
@@ -394,7 +394,7 @@ internal sealed class DeclaredTypeInfo
 
         if (start > 0)
         {
-            if (end < text.Length && TextHelper.NextNonWhitespaceChar(text, end) == '.')
+            if (end < text.Length && CodeText.NextNonWhitespaceChar(text, end) == '.')
             {
                 return;
             }
@@ -403,8 +403,8 @@ internal sealed class DeclaredTypeInfo
 
             if (precedingOperator.Length > 0)
             {
-                var operatorPosition = StringExtensions.LastIndexOfOrdinal(text, precedingOperator, start - 1);
-                var operand = CodeParser.OperandBefore(text, operatorPosition, OperandOptions.None).Trim();
+                var operatorPosition = StringUtils.LastIndexOfOrdinal(text, precedingOperator, start - 1);
+                var operand = CodeParser.GetOperandBefore(text, operatorPosition, OperandOptions.None).Trim();
                 var originalLength = operand.Length;
 
                 if (originalLength == 0)
@@ -412,11 +412,11 @@ internal sealed class DeclaredTypeInfo
                     return;
                 }
 
-                var operandPosition = StringExtensions.LastIndexOfOrdinal(text, operand, operatorPosition);
+                var operandPosition = StringUtils.LastIndexOfOrdinal(text, operand, operatorPosition);
 
                 if (TryConvertValue(ref operand))
                 {
-                    text = StringExtensions.ReplaceRange(text, operandPosition, originalLength, operand);
+                    text = StringUtils.ReplaceRange(text, operandPosition, originalLength, operand);
                     start += operand.Length - originalLength;
                     end += operand.Length - originalLength;
                 }
@@ -426,7 +426,7 @@ internal sealed class DeclaredTypeInfo
 
     public static bool TryConvertCharLiteral(ref string value)
     {
-        if (value.Length > 0 && TypeHelper.IsCharLiteral(value))
+        if (value.Length > 0 && CodeText.IsCharLiteral(value))
         {
             value = $"AscW({value})";
 

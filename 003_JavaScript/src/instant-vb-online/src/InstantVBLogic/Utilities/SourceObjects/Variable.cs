@@ -21,7 +21,7 @@ internal sealed class Variable
         }
         else
         {
-            var typeArgumentCount = typeArguments.Length > 0 ? GenericArguments.Count(typeArguments) : 0;
+            var typeArgumentCount = typeArguments.Length > 0 ? GenericsHelper.CountTypeArguments(typeArguments) : 0;
 
             if (TypeMappings.Current.TryGetMapping(typeName, typeArgumentCount, out var mapping))
             {
@@ -100,7 +100,7 @@ internal sealed class Variable
             {
                 Number.Discard();
 
-                CodeParser.SplitType(variableType, out var typeName, out var typeArguments, out var arraySuffix);
+                CodeParser.SplitTypeName(variableType, out var typeName, out var typeArguments, out var arraySuffix);
 
                 TypeName = typeName;
                 TypeArguments = typeArguments;
