@@ -19,24 +19,24 @@ namespace Dorbevo
 				return;
 
 			Title = "Miscellaneous Options";
-			this.txtConflictRenamingTag.Text = Options.Misc.ConflictRenamingTag;
+			this.txtConflictRenamingTag.Text = Options.MiscOptions.ConflictRenamingTag;
 			this.txtConflictRenamingTag.SelectionStart = 0;
-			if (Options.Misc.ConflictRenamingIsSuffix)
+			if (Options.MiscOptions.ConflictRenamingIsSuffix)
 				this.optConflictRenamingSuffix.IsChecked = true;
 			else
 				this.optConflictRenamingPrefix.IsChecked = true;
 
-            this.chkTrimMethodsToVBFunctions.IsChecked = Options.CSharpToVBConversion.TrimMethodsToVBFunctions;
-			this.chkToLowerToUpperToVBFunctions.IsChecked = Options.CSharpToVBConversion.ToLowerToUpperToVBFunctions;
-			this.chkToStringToCStr.IsChecked = Options.CSharpToVBConversion.ToStringToCStr;
-			this.chkLengthToLen.IsChecked = Options.CSharpToVBConversion.LengthToLen;
-			this.chkConvertSystemConvertMethodCalls.IsChecked = Options.CSharpToVBConversion.ConvertSystemConvertMethodCallsToVBCasts;
-			this.chkConvertParseMethodCalls.IsChecked = Options.CSharpToVBConversion.ConvertParseMethodCallsToVBCasts;
-			this.chkConvertStaticClassesToModules.IsChecked = Options.CSharpToVBConversion.ConvertStaticClassesToModules;
-			this.chkKeepConsoleOpenForCommandLineConversions.IsChecked = Options.Misc.KeepConsoleOpenForCommandLineConversions;
-			this.chkConvertInitializeComponentEventHandlerWireupsToUseHandles.IsChecked = Options.CSharpToVBConversion.ConvertInitializeComponentEventHandlerWireupsToUseHandles;
-			if (Options.CSharpToVBConversion.ConvertInitializeComponentEventHandlerWireupsToUseHandles)
-				this.chkCheckForControlHandleCreation.IsChecked = Options.CSharpToVBConversion.CheckForControlHandleCreationInWinFormsEventMethods;
+            this.chkTrimMethodsToVBFunctions.IsChecked = Options.CSharpConversionOptions.ConvertTrimMethodsToVBFunctions;
+			this.chkToLowerToUpperToVBFunctions.IsChecked = Options.CSharpConversionOptions.ConvertToUpperAndToLowerMethodsToVBFunctions;
+			this.chkToStringToCStr.IsChecked = Options.CSharpConversionOptions.ConvertToStringMethodToVBCStrCast;
+			this.chkLengthToLen.IsChecked = Options.CSharpConversionOptions.ConvertStringLengthToVBLen;
+			this.chkConvertSystemConvertMethodCalls.IsChecked = Options.CSharpConversionOptions.ConvertSystemConvertMethods;
+			this.chkConvertParseMethodCalls.IsChecked = Options.CSharpConversionOptions.ConvertParseMethods;
+			this.chkConvertStaticClassesToModules.IsChecked = Options.CSharpConversionOptions.ConvertStaticClassesToModules;
+			this.chkKeepConsoleOpenForCommandLineConversions.IsChecked = Options.MiscOptions.KeepConsoleOpenForCommandLineConversions;
+			this.chkConvertInitializeComponentEventHandlerWireupsToUseHandles.IsChecked = Options.CSharpConversionOptions.ConvertInitializeComponentEventWireupsToHandles;
+			if (Options.CSharpConversionOptions.ConvertInitializeComponentEventWireupsToHandles)
+				this.chkCheckForControlHandleCreation.IsChecked = Options.CSharpConversionOptions.TestForWinformsHandleCreationInEventMethods;
 			else
 				this.chkCheckForControlHandleCreation.IsEnabled = false;
 		}
@@ -46,26 +46,26 @@ namespace Dorbevo
         }
         private async void cmdOK_Click(object sS, RoutedEventArgs e)
         {
-            if (!Options.Misc.ConflictRenamingTagIsValid(this.txtConflictRenamingTag.Text.Trim()))
+            if (!Options.MiscOptions.ConflictRenamingTagIsValid(this.txtConflictRenamingTag.Text.Trim()))
             {
 				await MyMethods.ShowErrorMessageBox(this, "Enter a renaming tag identifier.");
 				this.txtConflictRenamingTag.Focus();
 				return;
 			}
-			Options.Misc.ConflictRenamingTag = this.txtConflictRenamingTag.Text.Trim();
-			Options.Misc.ConflictRenamingIsSuffix = (bool)this.optConflictRenamingSuffix.IsChecked;
+			Options.MiscOptions.ConflictRenamingTag = this.txtConflictRenamingTag.Text.Trim();
+			Options.MiscOptions.ConflictRenamingIsSuffix = (bool)this.optConflictRenamingSuffix.IsChecked;
 
-			Options.CSharpToVBConversion.TrimMethodsToVBFunctions = (bool)this.chkTrimMethodsToVBFunctions.IsChecked;
-			Options.CSharpToVBConversion.ToLowerToUpperToVBFunctions = (bool)this.chkToLowerToUpperToVBFunctions.IsChecked;
-			Options.CSharpToVBConversion.ToStringToCStr = (bool)this.chkToStringToCStr.IsChecked;
-			Options.CSharpToVBConversion.LengthToLen = (bool)this.chkLengthToLen.IsChecked;
-			Options.CSharpToVBConversion.ConvertSystemConvertMethodCallsToVBCasts = (bool)this.chkConvertSystemConvertMethodCalls.IsChecked;
-			Options.CSharpToVBConversion.ConvertParseMethodCallsToVBCasts = (bool)this.chkConvertParseMethodCalls.IsChecked;
-			Options.CSharpToVBConversion.ConvertStaticClassesToModules = (bool)this.chkConvertStaticClassesToModules.IsChecked;
-			Options.Misc.KeepConsoleOpenForCommandLineConversions = (bool)this.chkKeepConsoleOpenForCommandLineConversions.IsChecked;
-			Options.CSharpToVBConversion.ConvertInitializeComponentEventHandlerWireupsToUseHandles = (bool)this.chkConvertInitializeComponentEventHandlerWireupsToUseHandles.IsChecked;
+			Options.CSharpConversionOptions.ConvertTrimMethodsToVBFunctions = (bool)this.chkTrimMethodsToVBFunctions.IsChecked;
+			Options.CSharpConversionOptions.ConvertToUpperAndToLowerMethodsToVBFunctions = (bool)this.chkToLowerToUpperToVBFunctions.IsChecked;
+			Options.CSharpConversionOptions.ConvertToStringMethodToVBCStrCast = (bool)this.chkToStringToCStr.IsChecked;
+			Options.CSharpConversionOptions.ConvertStringLengthToVBLen = (bool)this.chkLengthToLen.IsChecked;
+			Options.CSharpConversionOptions.ConvertSystemConvertMethods = (bool)this.chkConvertSystemConvertMethodCalls.IsChecked;
+			Options.CSharpConversionOptions.ConvertParseMethods = (bool)this.chkConvertParseMethodCalls.IsChecked;
+			Options.CSharpConversionOptions.ConvertStaticClassesToModules = (bool)this.chkConvertStaticClassesToModules.IsChecked;
+			Options.MiscOptions.KeepConsoleOpenForCommandLineConversions = (bool)this.chkKeepConsoleOpenForCommandLineConversions.IsChecked;
+			Options.CSharpConversionOptions.ConvertInitializeComponentEventWireupsToHandles = (bool)this.chkConvertInitializeComponentEventHandlerWireupsToUseHandles.IsChecked;
 			if ((bool)this.chkConvertInitializeComponentEventHandlerWireupsToUseHandles.IsChecked)
-				Options.CSharpToVBConversion.CheckForControlHandleCreationInWinFormsEventMethods = (bool)this.chkCheckForControlHandleCreation.IsChecked;
+				Options.CSharpConversionOptions.TestForWinformsHandleCreationInEventMethods = (bool)this.chkCheckForControlHandleCreation.IsChecked;
 
 			Outcome = WinOutcome.OK;
             Close();

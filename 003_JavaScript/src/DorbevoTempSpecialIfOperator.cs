@@ -8,19 +8,19 @@ public static class DorbevoTempSpecialIfOperator
     {
         int startTime = System.Environment.TickCount;
         System.Text.StringBuilder codeBuilder = new System.Text.StringBuilder(inputCode.Length);
-        NamespaceContext namespaceContext = new NamespaceContext();
+        ImportsOptimizer namespaceContext = new ImportsOptimizer();
         System.Collections.Generic.Stack<string> namespaceStack = new System.Collections.Generic.Stack<string>();
         System.Collections.Generic.List<string> lines = CodeText.SplitLines(inputCode);
         int multilineTranslationCommentEndIndex = -1;
         string codeComment = "";
         int patternRuleMatchCount = 0;
-        bool convertVariableDebug = GlobalContext.ConvertVariableDebug;
+        bool convertVariableDebug = GlobalContext.IsEnabled;
         _g1288 regionTokens = new _g1288();
 
         int lineIndex = -1;
         while (lineIndex < lines.Count - 1)
         {
-            if (AppCore.IsCancelled)
+            if (AppCore.CancelRequested)
                 return "";
 
             ++lineIndex;
@@ -32,9 +32,9 @@ public static class DorbevoTempSpecialIfOperator
                 continue;
 
             if (convertVariableDebug)
-                GlobalContext.AddVariableDebugComment(code, "FinalPass.Execute", dorbevoTranslationCommentStartBlock, false);
+                GlobalContext.TraceLine(code, "FinalPass.Execute", dorbevoTranslationCommentStartBlock, false);
 
-            InlineConditional.AddTupleCustomTypeNames();
+            ConversionNotes.Clear();
 
             string lineComment = "";
             try
@@ -46,12 +46,12 @@ public static class DorbevoTempSpecialIfOperator
                         handled = true;
                     else
                     {
-                        SpecialIfOperatorsContext.CSCode = code;
+                        ConversionState.VBCode = code;
                         int codeLength = code.Length;
                         int startIndex, endIndex;
                         while (codeLength > 0 && (codeLength = CodeText.LastIndexOfWordOutsideLiterals(code, "DorbevoTempSpecialIfOperator(", codeLength - 1, true)) > -1)
                         {
-                            if (AppCore.IsCancelled)
+                            if (AppCore.CancelRequested)
                                 return "";
 
                             startIndex = code.IndexOf('(', codeLength);
@@ -89,7 +89,7 @@ public static class DorbevoTempSpecialIfOperator
                             }
                         }
 
-                        if (!isSubconversion && SpecialIfOperatorsContext.IsDemo)
+                        if (!isSubconversion && ConversionState.IsDemo)
                         {
                             if (AppCore.CancelOrDebugExit(++patternRuleMatchCount))
                             {
@@ -98,7 +98,7 @@ public static class DorbevoTempSpecialIfOperator
                             }
                         }
 
-                        if (Options.Settings.PropertyWithParamsReplacePattern && CodeText.IndexOfWordOutsideLiterals(code, "Property", 0, true) > -1)
+                        if (Options.CSharpConversionOptions.OmitParenthesesOnPropertyDeclarations && CodeText.IndexOfWordOutsideLiterals(code, "Property", 0, true) > -1)
                         {
                             string paramsWithAs = "() As ";
                             int paramsIndex = CodeText.IndexOfOutsideLiterals(code, paramsWithAs, 0, true);
@@ -107,9 +107,9 @@ public static class DorbevoTempSpecialIfOperator
                         }
 
                         Comments.SplitTrailingComment(ref code, out lineComment);
-                        SpecialIfOperatorsContext.CSLine = code;
+                        ConversionState.VBLine = code;
 
-                        namespaceContext.Process(ref code);
+                        namespaceContext.RemoveQualifiers(ref code);
                         AliasProcessor.ProcessAlias(ref code);
                         QueryExpression.SplitQueryIntoLines(ref code, lines, lineIndex);
                         ObjectInitializerParser.ProcessMembers(ref code, lines, lineIndex);
@@ -213,19 +213,19 @@ public static class DorbevoTempSpecialIfOperator
                         code = CodeText.ReplaceWordOutsideLiterals(code, " As var =", " =", true, true);
                         code = CodeText.ReplaceWordOutsideLiterals(code, " As var=", " =", true, true);
 
-                        if (Options.Settings.ConvertNullable && !StringUtils.StartsWithOrdinal(code, "Imports "))
+                        if (Options.CSharpConversionOptions.NullableShortSyntax && !StringUtils.StartsWithOrdinal(code, "Imports "))
                             ProcessNullable(ref code);
 
-                        if (Options.Settings.ReplaceConvertMethods)
+                        if (Options.CSharpConversionOptions.ConvertSystemConvertMethods)
                             ProcessConvertIntrinsicTypeMethodCall(ref code);
 
-                        if (Options.Settings.ReplaceParseMethods)
+                        if (Options.CSharpConversionOptions.ConvertParseMethods)
                             ProcessParseMethodCall(ref code);
 
-                        if (Options.Settings.RemoveEmptyNewParentheses)
+                        if (Options.CSharpConversionOptions.OmitParenthesesOnDefaultConstructorCalls)
                             RemoveEmptyNewParentheses(ref code);
 
-                        if (Options.Settings.CombineSingleLineIfs && multilineTranslationCommentEndIndex == -1)
+                        if (Options.CSharpConversionOptions.SingleLineIfStatements && multilineTranslationCommentEndIndex == -1)
                             ProcessSingleLineIf(code, lines, lineIndex, ref multilineTranslationCommentEndIndex, ref lineComment, out codeComment);
 
                         KeywordHelper.Process(ref code);
@@ -259,7 +259,7 @@ public static class DorbevoTempSpecialIfOperator
                         code = CodeText.ReplaceWordOutsideLiterals(code, "System.Char", "Char", true, true);
                         code = CodeText.ReplaceWordOutsideLiterals(code, "System.Object", "Object", true, true);
 
-                        InlineConditional.AppendPendingLines(codeBuilder);
+                        ConversionNotes.Flush(codeBuilder);
                     }
                 }
 
@@ -268,7 +268,7 @@ public static class DorbevoTempSpecialIfOperator
                 if (handled)
                 {
                     code = code.Replace(", DorbevoStringInterpolationMarker", "");
-                    code = Options.Settings.PostProcess(code);
+                    code = Options.CSharpConversionOptions.AddSpaceIfNeeded(code);
                 }
 
                 if (code.IndexOf('.') > -1 && code.Length > "DorbevoGlobalScope".Length)
@@ -306,7 +306,7 @@ public static class DorbevoTempSpecialIfOperator
                 }
 
                 if (lineComment.Length > 0)
-                    codeBuilder.Append(' ' + Options.Settings.PostProcess(Comments.VBCommentToken + lineComment));
+                    codeBuilder.Append(' ' + Options.CSharpConversionOptions.AddSpaceIfNeeded(Comments.VBCommentToken + lineComment));
             }
             catch
             {
@@ -321,11 +321,11 @@ public static class DorbevoTempSpecialIfOperator
 
         string commentedCode = codeBuilder.ToString();
 
-        if (!SpecialIfOperatorsContext.IsFullConversion && !StringUtils.EndsWithOrdinal(commentedCode, "\r\n"))
+        if (!ConversionState.IsFullConversion && !StringUtils.EndsWithOrdinal(commentedCode, "\r\n"))
             commentedCode += "\r\n";
 
         string usingStatementsToPrepend = "";
-        foreach (string usingName in namespaceContext.Names)
+        foreach (string usingName in namespaceContext.NamespacesToImport)
         {
             string usingCode = "Imports " + usingName;
             if (CodeText.IndexOfOutsideLiterals(commentedCode, usingCode + "\r\n", 0, true) == -1)
@@ -344,14 +344,14 @@ public static class DorbevoTempSpecialIfOperator
 
         TrailingDirectiveCommentParser.RemoveDirectiveSpace(ref commentedCode);
 
-        if (SpecialIfOperatorsContext.IsFullConversion)
+        if (ConversionState.IsFullConversion)
         {
             string optionCode = "";
             if (OptionProcessor.ProcessIntegerSlashIntegerIssue)
                 optionCode += "Option Infer On\r\n";
             if (OptionProcessor.ProcessIntegerSlashIntegerIssueOverride)
             {
-                InlineConditional.AddComment(ref optionCode, MessageType.OptionStrictOffForDynamicTyping);
+                InlineConditional.AddComment(ref optionCode, WarningKind.OptionStrictOffForDynamicTyping);
                 optionCode += "\r\nOption Strict Off\r\n";
             }
 
@@ -359,12 +359,12 @@ public static class DorbevoTempSpecialIfOperator
                 commentedCode = optionCode + "\r\n" + commentedCode;
         }
 
-        SpecialIfOperatorsContext.CSCode = "";
+        ConversionState.VBCode = "";
 
         if (convertVariableDebug)
-            GlobalContext.EndVariableDebugComment(dorbevoTranslationCommentStartBlock, System.Environment.TickCount - startTime, "FP");
+            GlobalContext.RecordTiming(dorbevoTranslationCommentStartBlock, System.Environment.TickCount - startTime, "FP");
 
-        if (SpecialIfOperatorsContext.IsDemo && !SpecialIfOperatorsContext.IsFullConversion)
+        if (ConversionState.IsDemo && !ConversionState.IsFullConversion)
             return AppCore.DemoPrefix + commentedCode;
         else
             return commentedCode;
@@ -375,7 +375,7 @@ public static class DorbevoTempSpecialIfOperator
         int newIndex = -1;
         while ((newIndex = CodeText.IndexOfWordOutsideLiterals(code, "New ", newIndex + 1, true)) > -1)
         {
-            if (AppCore.IsCancelled)
+            if (AppCore.CancelRequested)
                 return;
 
             string newArg = code.Substring(newIndex + "New".Length + 1);
@@ -464,7 +464,7 @@ public static class DorbevoTempSpecialIfOperator
                         code = code.Remove(argParenIndex + 1, args.Length);
                 }
 
-                if ((hasInitializedArrayBrackets || hasEmptyArrayBrackets) && Options.Settings.NewInitializerPattern && CodeText.IndexOfWordOutsideLiterals(code, VBKeywords.Sub, 0, true) == -1)
+                if ((hasInitializedArrayBrackets || hasEmptyArrayBrackets) && Options.CSharpConversionOptions.UseImplicitArrayCreation && CodeText.IndexOfWordOutsideLiterals(code, VBKeywords.Sub, 0, true) == -1)
                 {
                     string trimmedNewName = IdentifierHelper.ParseName(code, 0);
                     if (trimmedNewName == VBKeywords.Dim || trimmedNewName == VBKeywords.Private || ArrayParser.HasFunctionName(code))
@@ -478,7 +478,7 @@ public static class DorbevoTempSpecialIfOperator
                                 if (openCurlyIndex > -1)
                                     code = code.Remove(equalIndex + 1, openCurlyIndex - equalIndex - 1).Insert(equalIndex + 1, " ");
                             }
-                            else if (hasInitializedArrayBrackets && !Options.Settings.NewInitializerPatternOnlyWithEmptyLength)
+                            else if (hasInitializedArrayBrackets && !Options.CSharpConversionOptions.ImplicitArrayCreationOnlyWithEmptyLength)
                             {
                                 int originalOpenBracketIndex = code.IndexOf('[');
                                 if (originalOpenBracketIndex > -1 && originalOpenBracketIndex < newIndex)
@@ -562,7 +562,7 @@ public static class DorbevoTempSpecialIfOperator
         int codeIndex = -1;
         while ((codeIndex = CodeText.IndexOfOutsideLiterals(code, "+ (\"", codeIndex + 1, true)) > -1)
         {
-            if (AppCore.IsCancelled)
+            if (AppCore.CancelRequested)
                 return;
 
             int openParensIndex = code.IndexOf('(', codeIndex);
@@ -588,7 +588,7 @@ public static class DorbevoTempSpecialIfOperator
         int parensIndex = -1;
         while ((parensIndex = CodeText.IndexOfOutsideLiterals(code, "+ \"", parensIndex + 1, true)) > -1)
         {
-            if (AppCore.IsCancelled)
+            if (AppCore.CancelRequested)
                 return;
 
             code = StringUtils.ReplaceCharAt(code, parensIndex, '&');
@@ -606,7 +606,7 @@ public static class DorbevoTempSpecialIfOperator
         parensIndex = -1;
         while ((parensIndex = CodeText.IndexOfOutsideLiterals(code, "+\"", parensIndex + 1, true)) > -1)
         {
-            if (AppCore.IsCancelled)
+            if (AppCore.CancelRequested)
                 return;
 
             code = StringUtils.ReplaceCharAt(code, parensIndex, "& ");
@@ -677,7 +677,7 @@ public static class DorbevoTempSpecialIfOperator
         int variableIndex = -1;
         while ((variableIndex = CodeText.IndexOfOutsideLiterals(code, "Nullable(Of ", variableIndex + 1, false)) > -1)
         {
-            if (AppCore.IsCancelled)
+            if (AppCore.CancelRequested)
                 return;
 
             int openParenIndex = code.IndexOf('(', variableIndex);
@@ -694,7 +694,7 @@ public static class DorbevoTempSpecialIfOperator
                         asIndex = -1;
                     bool isMemberSignature = CodeText.IndexOfWordOutsideLiterals(code, VBKeywords.Function, 0, true) > -1 || CodeText.IndexOfWordOutsideLiterals(code, VBKeywords.Sub, 0, true) > -1 || CodeText.IndexOfWordOutsideLiterals(code, CSharpKeywords.Operator, 0, true) > -1 || CodeText.IndexOfWordOutsideLiterals(code, "delegate", 0, true) > -1;
 
-                    if (asIndex == -1 || Options.Settings.NullableConversion || isMemberSignature && !Brackets.IsEnclosed(code, asIndex, BracketKind.Round))
+                    if (asIndex == -1 || Options.CSharpConversionOptions.NullableTokenAfterType || isMemberSignature && !Brackets.IsEnclosed(code, asIndex, BracketKind.Round))
                         code = StringUtils.ReplaceRange(code, variableIndex, 1 + closeParenIndex - variableIndex, nullableVariable + "?");
                     else if (CodeText.NextNonWhitespaceChar(code, closeParenIndex + 1) == '(')
                         code = StringUtils.ReplaceRange(code, variableIndex, 1 + closeParenIndex - variableIndex, nullableVariable + "?");
@@ -781,12 +781,12 @@ public static class DorbevoTempSpecialIfOperator
 
     private static void ProcessAsNew(ref string code)
     {
-        if (Options.Settings.UseAsNew)
+        if (Options.CSharpConversionOptions.UseAsNew)
         {
             int newIndex = -1;
             while ((newIndex = CodeText.IndexOfOutsideLiterals(code, "= New", newIndex + 1, true)) > -1)
             {
-                if (AppCore.IsCancelled)
+                if (AppCore.CancelRequested)
                     return;
 
                 int typeStartIndex = newIndex + "= ".Length + "New".Length;
@@ -843,7 +843,7 @@ public static class DorbevoTempSpecialIfOperator
                         typeEndIndex = typeNameEndIndex;
                     }
 
-                    if (!Options.Settings.NewInitializerPattern && typeEndIndex < code.Length && CodeText.NextNonWhitespaceChar(code, typeEndIndex) == '(')
+                    if (!Options.CSharpConversionOptions.UseImplicitArrayCreation && typeEndIndex < code.Length && CodeText.NextNonWhitespaceChar(code, typeEndIndex) == '(')
                     {
                         int argsOpenIndex = code.IndexOf('(', typeEndIndex);
                         int argsCloseIndex = Brackets.FindClosingBracket(code, argsOpenIndex);
@@ -859,7 +859,7 @@ public static class DorbevoTempSpecialIfOperator
                             int asIndex = newIndex;
                             while ((asIndex = CodeText.LastIndexOfWordOutsideLiterals(code, VBKeywords.As, asIndex - 1, true)) > -1)
                             {
-                                if (AppCore.IsCancelled)
+                                if (AppCore.CancelRequested)
                                     return;
 
                                 if (Brackets.GetDepth(code, asIndex) == depth)
@@ -920,7 +920,7 @@ public static class DorbevoTempSpecialIfOperator
         int openTagIndex = -1;
         while ((openTagIndex = StringUtils.IndexOfOrdinal(code, "\"DorbevoTempVerbatimOpenTag", openTagIndex + 1)) > -1)
         {
-            if (AppCore.IsCancelled)
+            if (AppCore.CancelRequested)
                 return;
 
             int closeTagIndex = StringUtils.IndexOfOrdinal(code, "DorbevoTempVerbatimCloseTag", openTagIndex + "DorbevoTempVerbatimOpenTag".Length);
@@ -951,7 +951,7 @@ public static class DorbevoTempSpecialIfOperator
         int newIndex = -1;
         while ((newIndex = CodeText.IndexOfWordOutsideLiterals(code, VBKeywords.New, newIndex + 1, true)) > -1)
         {
-            if (AppCore.IsCancelled)
+            if (AppCore.CancelRequested)
                 return;
 
             if (CodeText.EndsWithAtIndex(code, newIndex - 1, VBKeywords.Of, true, true))

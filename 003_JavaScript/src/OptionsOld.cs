@@ -118,17 +118,17 @@ namespace Options
 
                 internal static string UpdateImportsForPropertyConversion(string imports)
                 {
-                    if (VbNetConversionOptions.UniquifyVbMemberMethodNames)
+                    if (MiscOptions.ConflictRenamingIsSuffix)
                     {
-                        return imports + VbNetConversionOptions.UniquifyingStandardSuffix + "Property";
+                        return imports + MiscOptions.ConflictRenamingTag + "Property";
                     }
                     else if (imports.StartsWith('@'))
                     {
-                        return VbNetConversionOptions.UniquifyingStandardSuffix + "Property" + imports.Substring(1);
+                        return MiscOptions.ConflictRenamingTag + "Property" + imports.Substring(1);
                     }
                     else
                     {
-                        return VbNetConversionOptions.UniquifyingStandardSuffix + "Property" + imports;
+                        return MiscOptions.ConflictRenamingTag + "Property" + imports;
                     }
                 }
 

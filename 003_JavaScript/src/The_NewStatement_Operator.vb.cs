@@ -61,7 +61,7 @@ internal static class AttributeConverter
 							int resourcesIndex = -1;
 							while ((resourcesIndex = StringUtils.IndexOfOrdinal(attribute, "Properties.Resources")) > -1)
 							{
-								if (AppCore.CancellationPending)
+								if (AppCore.CancelRequested)
 								{
 									return;
 								}

@@ -13,7 +13,7 @@ internal static class LambdaConverter {
     public static void ConvertLambda(ref string line, bool checkLineStart, _g2323 context) {
         int arrowPos = -1;
         while ((arrowPos = CodeText.IndexOfWordOutsideLiterals(line, "=>", arrowPos + 1, true)) > -1) {
-            if (AppCore._g55) {
+            if (AppCore.CancelRequested) {
                 return;
             }
             int bodyStart = arrowPos + "=>".Length;
@@ -275,7 +275,7 @@ internal static class LambdaConverter {
         string arrow = "=>";
         int arrowPos = -1;
         while ((arrowPos = CodeText.IndexOfOutsideLiterals(line, arrow, arrowPos + 1, true)) > -1) {
-            if (AppCore._g55) {
+            if (AppCore.CancelRequested) {
                 return;
             }
             int bodyStart = arrowPos + arrow.Length;
@@ -324,7 +324,7 @@ internal static class LambdaConverter {
                             Comments.SplitTrailingComment(ref nextLine, out comment);
                             _g557._g582(ref nextLine, context._g2344);
                             _g557._g582(ref nextLine, context._g2345);
-                            if (AppCore._g55) {
+                            if (AppCore.CancelRequested) {
                                 return;
                             }
                             ConvertLambdaMultiline(ref nextLine, lines, nextIndex, ref lineOffset, context, output);
@@ -356,7 +356,7 @@ internal static class LambdaConverter {
                                         string followComment = "";
                                         if (followLine.Length > 0 && !CodeText.StartsWithAtIndex(followLine, 0, Comments.CSharpCommentToken, true, true) && followLine.TrimStart()[0] != '#' && followLine != "ignore") {
                                             Comments.SplitTrailingComment(ref followLine, out followComment);
-                                            if (AppCore._g55) {
+                                            if (AppCore.CancelRequested) {
                                                 return;
                                             }
                                             ConvertLambdaMultiline(ref followLine, lines, followIndex, ref lineOffset, context, output);
@@ -418,7 +418,7 @@ internal static class LambdaConverter {
         System.Collections.Generic.Stack<System.Collections.Generic.List<string>> pending = null;
         int tokenPos;
         while ((tokenPos = StringUtils.LastIndexOfOrdinal(line, LambdaTokenPrefix, line.Length - 1)) > -1) {
-            if (AppCore._g55) {
+            if (AppCore.CancelRequested) {
                 return false;
             }
             string token = IdentifierHelper.ParseIdentifierAt(line, tokenPos);
@@ -478,7 +478,7 @@ internal static class LambdaConverter {
             }
             text += lambdaLine;
         }
-        ElvaLin_g1041._g1055();
+        ConversionNotes.Clear();
         text = _g2319._g2322(text, context, isFunction, indent).TrimEnd().TrimStart(new char[]{'\n', '\r'});
         lines.Clear();
         lines.AddRange(CodeText.SplitLines(text));

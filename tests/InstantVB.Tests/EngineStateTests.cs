@@ -27,16 +27,16 @@ public class EngineStateTests
     [Fact]
     public void EveryMessageKindHasItsTextAndADisabledKindIsNotRecorded()
     {
-        Assert.All(Enum.GetValues<WarningKind>(), kind => Assert.False(string.IsNullOrWhiteSpace(_g1041._g1052[kind].ToString())));
+        Assert.All(Enum.GetValues<WarningKind>(), kind => Assert.False(string.IsNullOrWhiteSpace(ConversionNotes.Messages[kind].ToString())));
         try
         {
-            _g1041.SetEnabled(WarningKind.CheckedBlock, false);
+            ConversionNotes.SetEnabled(WarningKind.CheckedBlock, false);
 
-            Assert.False(_g1041._g1060(WarningKind.CheckedBlock));
+            Assert.False(ConversionNotes.IsEnabled(WarningKind.CheckedBlock));
         }
         finally
         {
-            _g1041.SetEnabled(WarningKind.CheckedBlock, true);
+            ConversionNotes.SetEnabled(WarningKind.CheckedBlock, true);
         }
     }
 

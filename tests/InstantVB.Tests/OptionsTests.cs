@@ -90,8 +90,8 @@ public class OptionsTests : IDisposable
             Assert.Contains("Enter a renaming tag identifier.", message);
             Assert.True(options.IsVisible);
             Assert.False(File.Exists(Path.Combine(OptionsHelper.SettingsFolder, "Settings.txt")));
-            Assert.Equal("_Renamed", Options.Misc.ConflictRenamingTag);
-            Assert.True(Options.CSharpToVBConversion.ConvertStaticClassesToModules);
+            Assert.Equal("_Renamed", Options.MiscOptions.ConflictRenamingTag);
+            Assert.True(Options.CSharpConversionOptions.ConvertStaticClassesToModules);
         });
     }
 

@@ -37,7 +37,7 @@ public partial class MainWindow
 
     private async void mnuLicenseAgreement_Click(object sender, RoutedEventArgs e)
     {
-        await new winHelp(EUAText.SectionTitles[0], EUAText.LicenseText(fCase.SourceLanguage, fCase.TargetLanguage)).ShowDialog(this);
+        await new winHelp(EUAText.SectionTitles[0], EUAText.LicenseText(InstantVBGlobals.SourceLanguage, InstantVBGlobals.TargetLanguage)).ShowDialog(this);
     }
 
     private async void mnuHomePage_Click(object sender, RoutedEventArgs e)

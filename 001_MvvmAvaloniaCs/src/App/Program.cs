@@ -6,9 +6,6 @@ namespace Dorbevo;
 internal static class Program
 {
     // Conversion direction, as the dialogs shared with the other Dorbevo converters ask for it: this program converts C# to VB only.
-    internal static bool CSharp_To_VB => InstantVBGlobals.cSharpToVB;
-    internal static bool VB_To_CSharp => InstantVBGlobals.vbToCSharp;
-    internal static bool VB_To_Python => InstantVBGlobals._g85;
     internal static bool VB_To_Java => false;
     internal static bool VB_To_Rust => false;
     internal static bool VB_To_CPP => false;

@@ -22,11 +22,11 @@ internal static class fSnippetConversion
 
         if (convertedCode.Contains("\r\n"))
         {
-            fText.WriteAllText(filePath, convertedCode.Trim(), new UTF8Encoding(fFiles.EmitUtf8Bom));
+            FileSystemIO.WriteAllText(filePath, convertedCode.Trim(), new UTF8Encoding(FileSystemIO.EmitUtf8Bom));
         }
         else
         {
-            fText.WriteAllText(filePath, convertedCode.Trim().Replace("\n", "\r\n"), new UTF8Encoding(fFiles.EmitUtf8Bom));
+            FileSystemIO.WriteAllText(filePath, convertedCode.Trim().Replace("\n", "\r\n"), new UTF8Encoding(FileSystemIO.EmitUtf8Bom));
         }
     }
 
@@ -38,14 +38,14 @@ internal static class fSnippetConversion
 
         if (((App)AppHost.Current).Sandbox.IsLimitReached)
         {
-            eLicensing.UpdateFreeEditionMessage();
+            Licensing.UpdateFreeEditionMessage();
 
             // Give a small delay for the code conversion result to display.
             await MainWindow.ShortDelay();
 
-            if (eLicensing.FreeEditionMessage.Length > 0)
+            if (Licensing.FreeEditionMessage.Length > 0)
             {
-                await MainWindow.ShowMessage(eLicensing.FreeEditionMessage);
+                await MainWindow.ShowMessage(Licensing.FreeEditionMessage);
             }
         }
     }
@@ -53,9 +53,9 @@ internal static class fSnippetConversion
     // Converts a sample code snippet.
     public static async Task ConvertSample(Sample sample, bool quiet = false)
     {
-        if (ConversionInfo.IsConverting)
+        if (ConversionState.IsConverting)
         {
-            await MainWindow.ShowMessage(dMessages.ConversionInProgress);
+            await MainWindow.ShowMessage(ConversionMessages.ConversionInProgress);
             return;
         }
 
@@ -72,9 +72,9 @@ internal static class fSnippetConversion
     // Converts a code snippet.
     public static async Task<ConversionResult> ConvertSnippet(String sourceCode, String targetCode, bool quiet = false)
     {
-        if (ConversionInfo.IsConverting)
+        if (ConversionState.IsConverting)
         {
-            await MainWindow.ShowMessage(dMessages.ConversionInProgress);
+            await MainWindow.ShowMessage(ConversionMessages.ConversionInProgress);
             return null;
         }
 
@@ -82,7 +82,7 @@ internal static class fSnippetConversion
         {
             if (!quiet)
             {
-                await MainWindow.ShowMessage($"Enter some {fCase.SourceLanguage} code to convert.");
+                await MainWindow.ShowMessage($"Enter some {InstantVBGlobals.SourceLanguage} code to convert.");
                 MainWindow.Instance.FocusOnSnippetSource();
             }
 
@@ -123,7 +123,7 @@ internal static class fSnippetConversion
                 }
             }
 
-            ConversionInfo.IsSnippetConversion = true;
+            ConversionState.IsSnippet = true;
 
             try
             {
@@ -131,7 +131,7 @@ internal static class fSnippetConversion
 
                 if (sourceCode == SampleSnippets.LicensedOnlySampleA() || sourceCode == SampleSnippets.LicensedOnlySampleB())
                 {
-                    fLicensing.RegisterLicensedOnlySample();
+                    Licensing.RegisterLicensedOnlySample();
 
                     result.ConvertedCode = SampleSnippets.UnavailableResult();
                     MainWindow.Instance.RevertToFreeEdition();
@@ -144,7 +144,7 @@ internal static class fSnippetConversion
                     return result;
                 }
 
-                if (fLicensing.IsConversionBlocked)
+                if (Licensing.IsConversionBlocked)
                 {
                     result.ConvertedCode = SampleSnippets.UnavailableResult();
                     return result;
@@ -167,9 +167,9 @@ internal static class fSnippetConversion
                 {
                     await new Dorbevo.winWait($"Converting...", "", true, RunConversion).ShowDialog(MainWindow.Instance);
 
-                    if (AppCore.IsConversionCancelled)
+                    if (AppCore.CancelRequested)
                     {
-                        result.Message = dMessages.ConversionCancelled;
+                        result.Message = ConversionMessages.CancelledMessage;
                         return result;
                     }
                 }
@@ -178,7 +178,7 @@ internal static class fSnippetConversion
             }
             finally
             {
-                ConversionInfo.IsSnippetConversion = false;
+                ConversionState.IsSnippet = false;
             }
 
             return result;
@@ -206,9 +206,9 @@ internal static class fSnippetConversion
             MainWindow.Instance.OutputCode = "";
         }
 
-        if (ConversionInfo.IsConvertAttempted && ConversionInfo.ShowFreeEditionLimitNag)
+        if (ConversionState.IsConvertAttempted && ConversionState.ShowFreeEditionLimitNag)
         {
-            ConversionInfo.ShowFreeEditionLimitNag = false;
+            ConversionState.ShowFreeEditionLimitNag = false;
             var nag = new Dorbevo.winFreeEditionNag();
             await nag.ShowDialog(MainWindow.Instance);
         }

@@ -14,7 +14,7 @@ internal sealed class Sandbox
     // clears the flags a conversion sets, before the next one starts
     public void ClearFlags()
     {
-        AppCore.IsConversionCancelled = false;
+        AppCore.CancelRequested = false;
         AppCore.ConversionIncomplete = false;
     }
 

@@ -43,7 +43,7 @@ internal static class InstantVBConvertProject
 		ProjConversion.ConversionResult result = new ProjConversion.ConversionResult();
 		InstantVBGlobals.targetStartDir = targetDir;
 		InstantVBGlobals.sourceStartDir = sourceDir;
-		ConversionReport.Reset();
+		ConversionHistory.Reset();
 		SymbolTable.Instance.Reset();
 		ProjectConversionContext.Current.ResetProjectState();
 
@@ -134,7 +134,7 @@ internal static class InstantVBConvertProject
 				}
 			}
 
-			if (Options.Current.UseProjectSettings && !ProjectConversionContext.Current.ProjectSettingsLoaded)
+			if (Options.CSharpConversionOptions.UseProjectSettings && !ProjectConversionContext.Current.ProjectSettingsLoaded)
 			{
 				ProjectConversionContext.Current.LoadProjectSettings(projectSettings);
 			}
@@ -159,7 +159,7 @@ internal static class InstantVBConvertProject
 				ProjectCodeConverter conversionLogic = new ProjectCodeConverter(sourceFiles, sourceDir, targetDir, sourceFileDirs, false);
 				await new winWait("Converting...", "", true, async () => await Task.Run(() => conversionLogic.ConvertAsync())).ShowDialog(AppUI.MainWindow);
 
-				if (AppCore.ExitRequested)
+				if (AppCore.CancelRequested)
 				{
 					return result;
 				}
@@ -225,7 +225,7 @@ internal static class InstantVBConvertProject
 				}
 			}
 
-			ConversionReport.ProjectConverted(targetProjectPath);
+			ConversionHistory.ProjectConverted(targetProjectPath);
 		}
 		finally
 		{
@@ -300,7 +300,7 @@ internal static class InstantVBConvertProject
 
 			int startTicks = Environment.TickCount;
 			int convertedCount = 0;
-			ConversionStatistics.Reset();
+			ConversionNotes.ResetTotals();
 			for (int i = 0; i < projectPaths.Count; i++)
 			{
 				string sourceProjectPath = Path.Combine(solutionDir, projectPaths[i]);
@@ -338,9 +338,9 @@ internal static class InstantVBConvertProject
 						return false;
 					}
 					convertedCount += convResult.ConvertedCount;
-					if (AppCore.ExitRequested)
+					if (AppCore.CancelRequested)
 					{
-						await AppUI.ShowMessage(ConversionMessages.AbortedMessage);
+						await AppUI.ShowMessage(ConversionMessages.CancelledMessage);
 						return false;
 					}
 					if (AppCore.ConversionIncomplete)
@@ -368,8 +368,8 @@ internal static class InstantVBConvertProject
 			int firstTotal = 0;
 			int secondTotal = 0;
 			int thirdTotal = 0;
-			ConversionStatistics.GetTotals(ref firstTotal, ref secondTotal, ref thirdTotal);
-			ConversionReport.SolutionConverted(solutionFilePath, targetDir, firstTotal, secondTotal, thirdTotal);
+			ConversionNotes.GetTotals(ref firstTotal, ref secondTotal, ref thirdTotal);
+			ConversionHistory.AddHistoryRow(solutionFilePath, targetDir, firstTotal, secondTotal, thirdTotal);
 		}
 		finally
 		{
@@ -642,7 +642,7 @@ internal static class InstantVBConvertProject
 						}
 						if (parentPos > -1)
 						{
-							if (!Options.Current.ConvertExternalProjects)
+							if (!Options.CSharpConversionOptions.IncludeProjectsOutsideOfSolutionFolder)
 							{
 								newContent.Append("\r\n" + line);
 								continue;

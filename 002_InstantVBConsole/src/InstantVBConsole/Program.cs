@@ -61,7 +61,7 @@ internal static class Program
         string target = args.Length > 1 ? Path.GetFullPath(args[1]) : folder;
 
         Convert(SourceFiles(source, folder), folder, target);
-        if (Options.Misc.KeepConsoleOpenForCommandLineConversions && !Console.IsInputRedirected)
+        if (Options.MiscOptions.KeepConsoleOpenForCommandLineConversions && !Console.IsInputRedirected)
         {
             Console.WriteLine("Press any key to close.");
             Console.ReadKey(true);
@@ -82,10 +82,10 @@ internal static class Program
         {
             Console.WriteLine(file.Key + " -> " + file.Value);
         }
-        Console.WriteLine(_g2874.CompletedMessage(startTicks, converter.ConvertedCount));
+        Console.WriteLine(ConversionMessages.CompletedMessage(startTicks, converter.ConvertedCount));
         if (AppCore.ConversionIncomplete)
         {
-            Console.WriteLine(_g2874.IncompleteMessage);
+            Console.WriteLine(ConversionMessages.IncompleteMessage);
         }
     }
 
@@ -100,7 +100,7 @@ internal static class Program
         }
         foreach (string file in Directory.GetFiles(folder, "*" + InstantVBGlobals.SourceFileExt, SearchOption.AllDirectories))
         {
-            if (!_g2880.IsExcludedFile(Path.GetRelativePath(folder, file)))
+            if (!FileSystemIO.IsExcludedFile(Path.GetRelativePath(folder, file)))
             {
                 entries.Add(new SourceFileEntry(file, true));
             }

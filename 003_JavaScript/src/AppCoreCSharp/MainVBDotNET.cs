@@ -439,7 +439,7 @@ namespace InstantVBLogic
 
             if (StringUtils.StartsWithOrdinal(collection, "from "))
             {
-                collection = CodeText.ReplaceWordOutsideLiterals(collection, loopVariable, Options._g380.Copyright_LorriVik_g411(loopVariable, _g379.None), true);
+                collection = CodeText.ReplaceWordOutsideLiterals(collection, loopVariable, Options.MiscOptions.Rename(loopVariable, RenameStyle.None), true);
                 line = line.Substring(0, collectionStart) + " " + collection;
             }
 
@@ -562,7 +562,7 @@ namespace InstantVBLogic
                 output.Append(pendingText);
             }
 
-            if (Options._g2552._g2565)
+            if (Options.CSharpConversionOptions.UseGenerousLineSpacing)
             {
                 output.Append("\r\n");
             }

@@ -2,10 +2,10 @@ using System.Collections.Generic;
 
 // Converts a C# snippet (Run), or one file of a project (ProjectCodeConverter: Start, AcquireSourceInfo over all files, Convert per file), to VB:
 //   1. lines that the Additions and Omissions tokens leave out become "ignore", and interpolated strings outside sections
-//      copied unconverted are written as String.Format calls (_g1288.LeavesOutOrCopies, ElvaLin_g906._g908),
+//      copied unconverted are written as String.Format calls (_g1288.LeavesOutOrCopies, StringInterpolation.ReplaceWithFormatCalls),
 //   2. the source-info passes record the code's types and members (SourceInfoAcquisition),
 //   3. the main pass converts line by line (VBHelper.Execute),
-//   4. String.Format calls made from interpolated strings become $"..." again where VB allows (ElvaLin_g906.ElvaLin_g911),
+//   4. String.Format calls made from interpolated strings become $"..." again where VB allows (StringInterpolation.RestoreInterpolatedStrings),
 //   5. the final pass tidies the VB text and adds the Imports it needs (DorbevoTempSpecialIfOperator.Convert).
 // The result has "\r\n" line breaks.
 public sealed class ConvertCode
@@ -30,10 +30,10 @@ public sealed class ConvertCode
     // Converts the code as a snippet.
     public void Run()
     {
-        bool wasSnippet = _g18._g27;
-        _g18._g27 = true;
-        _g18.IsConverting = true;
-        _g18.IsConvertAttempted = true;
+        bool wasSnippet = ConversionState.IsSnippet;
+        ConversionState.IsSnippet = true;
+        ConversionState.IsConverting = true;
+        ConversionState.IsConvertAttempted = true;
         try
         {
             Start();
@@ -42,15 +42,15 @@ public sealed class ConvertCode
         }
         finally
         {
-            _g18._g27 = wasSnippet;
-            _g18.IsConverting = false;
+            ConversionState.IsSnippet = wasSnippet;
+            ConversionState.IsConverting = false;
         }
     }
 
     // Start of a conversion run: cancel and incomplete flags, converter state and symbol table start afresh.
     internal static void Start()
     {
-        _g353._g12();
+        StateReset.ResetForConversionRun();
         _g2669.Copyright_LorriVik_g2136.Reset();
     }
 
@@ -68,7 +68,7 @@ public sealed class ConvertCode
                 if (line == "ignore")
                     continue;
                 if (!regionTokens.LeavesOutOrCopies(ref line, null))
-                    ElvaLin_g906._g908(ref line, lines, index);
+                    StringInterpolation.ReplaceWithFormatCalls(ref line, lines, index);
                 lines[index] = line;
             }
             conversion._code = string.Join("\r\n", lines);
@@ -89,11 +89,11 @@ public sealed class ConvertCode
         for (int index = 0; index < vbLines.Count; index++)
         {
             string line = vbLines[index];
-            ElvaLin_g906.ElvaLin_g911(ref line);
+            StringInterpolation.RestoreInterpolatedStrings(ref line);
             vbLines[index] = line;
         }
 
-        if (AppCore._g55)
+        if (AppCore.CancelRequested)
             return;
 
         ConvertedCode = DorbevoTempSpecialIfOperator.Convert(string.Join("\r\n", vbLines), _fileName, _isSubconversion);

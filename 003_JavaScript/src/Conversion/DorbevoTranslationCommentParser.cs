@@ -12,7 +12,7 @@ internal static class DorbevoTranslationCommentParser
     // Applies the user's custom string replacements (text to find, replacement) to the converted line.
     public static void ProcessPatternRuleMatch(ref string code)
     {
-        foreach (_g482 replacement in _g1632.Copyright_LorriVik_g1451)
+        foreach (StringReplacement replacement in _g1632.CustomStringReplacements)
         {
             if (replacement._find.Length > 0)
                 code = code.Replace(replacement._find, replacement._replacement);

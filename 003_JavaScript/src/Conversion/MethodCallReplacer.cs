@@ -11,7 +11,7 @@ internal static class MethodCallReplacer
         int index = -1;
         while ((index = CodeText.IndexOfOutsideLiterals(code, qualifiedName + "(", index + 1)) > -1)
         {
-            if (AppCore._g55)
+            if (AppCore.CancelRequested)
                 return;
 
             if (index > 0 && (IdentifierHelper.IsIdentifierCharacter(code[index - 1]) || code[index - 1] == '.'))

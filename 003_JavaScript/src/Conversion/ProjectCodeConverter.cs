@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 // Converts the code files of a project (or folder) to VB files. The source-info passes go over all files
 // first, so the types and members of each file are known in the others; then each file is converted and
 // written to the target folder, in its relative folder there, with the encoding of its source.
-// A cancelled conversion (AppCore._g55) stops between files.
+// A cancelled conversion (AppCore.CancelRequested) stops between files.
 public sealed class ProjectCodeConverter
 {
     private readonly List<string> _sourceFiles;
@@ -38,20 +38,20 @@ public sealed class ProjectCodeConverter
         List<Encoding> encodings = [];
         foreach (string sourceFile in _sourceFiles)
         {
-            _g2880.ReadAllText(sourceFile, out string code, out Encoding encoding);
+            FileSystemIO.ReadAllText(sourceFile, out string code, out Encoding encoding);
             conversions.Add(new ConvertCode(code, _isSubconversion, Path.GetFileNameWithoutExtension(sourceFile)));
             encodings.Add(encoding);
         }
         ConvertCode.AcquireSourceInfo(conversions);
 
-        for (int index = 0; index < conversions.Count && !AppCore._g55; index++)
+        for (int index = 0; index < conversions.Count && !AppCore.CancelRequested; index++)
         {
             conversions[index].Convert();
-            if (AppCore._g55)
+            if (AppCore.CancelRequested)
                 return;
 
             string targetPath = Path.GetFullPath(Path.Combine(_targetDir, _sourceFileDirs[index], Path.GetFileNameWithoutExtension(_sourceFiles[index]) + InstantVBGlobals.TargetFileExt));
-            _g2880.WriteAllText(targetPath, conversions[index].ConvertedCode, encodings[index]);
+            FileSystemIO.WriteAllText(targetPath, conversions[index].ConvertedCode, encodings[index]);
             FileMapping[_sourceFiles[index]] = targetPath;
             ConvertedCount++;
         }

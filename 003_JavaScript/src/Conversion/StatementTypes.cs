@@ -39,7 +39,7 @@ internal static class StatementTypes
             return CodeText.IndexOfWordOutsideLiterals(line, "abstract", 0, true) > -1 || CodeText.IndexOfWordOutsideLiterals(line, "extern", 0, true) > -1;
         if (DeclarationParser.IsBodiless(line))
             return true;
-        string original = LineInfo.OriginalLine ?? "";
+        string original = ConversionState.OriginalLine ?? "";
         Comments.SplitTrailingComment(ref original, out _);
         original = original.TrimEnd();
         return original.EndsWith(';') && CodeText.IndexOfOutsideLiterals(original, "{", 0, true) == -1;
@@ -172,9 +172,9 @@ internal static class StatementTypes
     {
         int switchIndex = CodeText.IndexOfWordOutsideLiterals(line, "switch", 0, true);
         if (switchIndex > 0 && !StartsWithWord(line.TrimStart(), "switch"))
-            Issues.Add(IssueType.UnsupportedFeature);
+            ConversionNotes.Add(WarningKind.UnsupportedFeature);
         else if (CodeText.IndexOfOutsideLiterals(line, "= ref ", 0, true) > -1 || StartsWithWord(line.TrimStart(), "ref"))
-            Issues.Add(IssueType.UnsupportedFeature);
+            ConversionNotes.Add(WarningKind.UnsupportedFeature);
     }
 
     private static bool IsPointerDeclaration(string line)

@@ -36,12 +36,12 @@ internal static class _g2243
     public static void _g2245(ref string statement, _g2323 context, StringBuilder output, out bool handled)
     {
         _g2247(statement, _g584.AddHandlerStatement, out _, out string handlerName, out bool isExcluded, out _, out _);
-        handled = context != null && context._g2349 && Options._g2552._g2575 && handlerName.Length > 0 && !isExcluded;
+        handled = context != null && context._g2349 && Options.CSharpConversionOptions.ConvertInitializeComponentEventWireupsToHandles && handlerName.Length > 0 && !isExcluded;
         if (handled)
         {
-            _g1041._g1063(WarningKind.InitializeComponentEventWireupsConvertedToHandles);
+            ConversionNotes.Add(WarningKind.InitializeComponentEventWireupsConvertedToHandles);
             if (output != null)
-                _g1041.Copyright_LorriVik_g1056(output);
+                ConversionNotes.Flush(output);
             return;
         }
 

@@ -17,7 +17,7 @@ internal static class _g557
             {
                 line = line.Remove(index, modifier.Length + 1);
                 if (modifier == "required")
-                    _g1041._g1063(WarningKind.NoEquivalentToWord, modifier);
+                    ConversionNotes.Add(WarningKind.NoEquivalentToWord, modifier);
             }
         }
     }

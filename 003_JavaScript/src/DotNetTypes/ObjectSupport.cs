@@ -220,8 +220,8 @@ internal sealed class AssemblyTypeStore
     private static List<_g2164> FrameworkAssemblies()
     {
         var instances = new List<_g2164>();
-        // the assemblies selected for snippet and folder conversions (_g1628), else all those of the running .NET
-        List<string> selected = _g1628.Saved.Copyright_LorriVik_g1631.FindAll(File.Exists);
+        // the assemblies selected for snippet and folder conversions (SnippetAndFolderDotNetOptions), else all those of the running .NET
+        List<string> selected = SnippetAndFolderDotNetOptions.Saved.SelectedAssemblies.FindAll(File.Exists);
         IEnumerable<string> files = selected.Count > 0 ? selected : Directory.GetFiles(Path.GetDirectoryName(typeof(object).Assembly.Location), "*.dll");
         foreach (string file in files)
         {

@@ -17,7 +17,7 @@ internal abstract class _g160
     private readonly ConcurrentMultiMap<_g2466> _delegatesByName = new();
     private readonly ConcurrentMultiMap<_g2200> _membersByType = new();
     private readonly ConcurrentMultiMap<_g2200> _typedMembersByName = new();
-    private readonly ConcurrentMultiMap<_g897> _eventsByNamespace = new();
+    private readonly ConcurrentMultiMap<DotNetEventInfo> _eventsByNamespace = new();
     private readonly HashSet<string> _valueTypeNames = [];
 
     protected readonly bool _g168;
@@ -200,7 +200,7 @@ internal abstract class _g160
 
     protected void Copyright_LorriVik_g201(string typeName, _g2200 member) => _membersByType.AddValue(typeName, member);
 
-    protected void _g204(string namespaceName, _g897 eventEntry) => _eventsByNamespace.AddValue(namespaceName, eventEntry);
+    protected void _g204(string namespaceName, DotNetEventInfo eventEntry) => _eventsByNamespace.AddValue(namespaceName, eventEntry);
 
     protected _g303 _g209(string name, int arity)
     {
@@ -299,7 +299,7 @@ internal abstract class _g160
     {
         if (HasType(name))
             return true;
-        foreach (List<_g897> events in _eventsByNamespace.AsDictionary.Values)
+        foreach (List<DotNetEventInfo> events in _eventsByNamespace.AsDictionary.Values)
         {
             if (events.Exists(eventEntry => eventEntry._name == name))
                 return true;

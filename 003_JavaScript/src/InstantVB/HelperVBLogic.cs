@@ -91,7 +91,7 @@ public static class VBHelper
 
             state._g2354();
 
-            _g353._g354();
+            StateReset.ResetForFile();
             _g1892.ResetTempNames();
             _g1892.ResetTempNames();
 
@@ -109,13 +109,13 @@ public static class VBHelper
             }
         }
 
-        logLines = _g795.Copyright_LorriVik_g806;
+        logLines = GlobalContext.IsEnabled;
 
         var lineIndex = -1;
 
         while (lineIndex < lines.Count - 1)
         {
-            if (AppCore._g55)
+            if (AppCore.CancelRequested)
             {
                 return "";
             }
@@ -132,7 +132,7 @@ public static class VBHelper
 
             if (logLines)
             {
-                _g795._g810(line, "MainPass.Execute", fileName, isFragment);
+                GlobalContext.TraceLine(line, "MainPass.Execute", fileName, isFragment);
             }
 
             if (lineContext.LeavesOutOrCopies(ref line, output))
@@ -151,16 +151,16 @@ public static class VBHelper
 
         if (!isFragment)
         {
-            _g18.Copyright_LorriVik_g21 = "";
+            ConversionState.CurrentLine = "";
         }
 
         if (logLines)
         {
-            _g795._g809(fileName, System.Environment.TickCount - startTicks, "MP");
+            GlobalContext.RecordTiming(fileName, System.Environment.TickCount - startTicks, "MP");
         }
 
         // close the namespace that was opened for the converted code
-        if (!_g18._g27 && state._g2352 && Options._g2552._g2582 && _g2629.Copyright_LorriVik_g2136._g2633.Length > 0)
+        if (!ConversionState.IsSnippet && state._g2352 && Options.CSharpConversionOptions.UseCSharpDefaultNamespaceAsVBRootNamespace && _g2629.Copyright_LorriVik_g2136._g2633.Length > 0)
         {
             output.Append("\r\nEnd Namespace");
         }

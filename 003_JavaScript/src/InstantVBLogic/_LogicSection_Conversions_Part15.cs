@@ -9,7 +9,7 @@ internal sealed partial class _g2323
 
 			//To automatically add the Global namespace around a Partial Module only file:
 
-			if (!_g18._g27 && Options._g2552._g2582 && _g2629.Copyright_LorriVik_g2136._g2633.Length > 0)
+			if (!ConversionState.IsSnippet && Options.CSharpConversionOptions.UseCSharpDefaultNamespaceAsVBRootNamespace && _g2629.Copyright_LorriVik_g2136._g2633.Length > 0)
 			{
 				if (output.Length == 0)
 				{
@@ -31,7 +31,7 @@ internal sealed partial class _g2323
 
 		if (CodeText.IndexOfOutsideLiterals(line, "=>", 0, true) > -1)
 		{
-			Copyright_LorriVik_g1041._g1063(_g507.LambdaExpressionsNotConvertedIfLocalsReferenced);
+			ConversionNotes.Add(WarningKind.LambdaExpressionsNotConvertedIfLocalsReferenced);
 			return true;
 		}
 
@@ -68,7 +68,7 @@ internal sealed partial class _g2323
 
 			while ((wIndex = CodeText.IndexOfWordOutsideLiterals(line, word, wIndex + 1, true)) > -1)
 			{
-				if (AppCore._g55)
+				if (AppCore.CancelRequested)
 				{
 					return;
 				}
@@ -106,7 +106,7 @@ internal sealed partial class _g2323
 
 		for (int otIndex; (prevOTIndex = line.IndexOf('<', prevOTIndex + 1)) > -1; prevOTIndex = otIndex)
 		{
-			if (AppCore._g55)
+			if (AppCore.CancelRequested)
 			{
 				return null;
 			}
@@ -185,13 +185,13 @@ internal sealed partial class _g2323
 		}
 
 		bool wasTernaryOp = false;
-		string originalLine = _g18._g20;
+		string originalLine = ConversionState.OriginalLine;
 
 		int i = line.Length;
 
 		while (i > 0 && (i = CodeText.LastIndexOfOutsideLiterals(line, '?', i - 1)) > -1)
 		{
-			if (AppCore._g55)
+			if (AppCore.CancelRequested)
 			{
 				return;
 			}
@@ -254,7 +254,7 @@ internal sealed partial class _g2323
 
 			while (i > 0 && (i = CodeText.LastIndexOfOutsideLiterals(originalLine, '?', i - 1)) > -1)
 			{
-				if (AppCore._g55)
+				if (AppCore.CancelRequested)
 				{
 					return;
 				}
@@ -339,7 +339,7 @@ internal sealed partial class _g2323
 
 		while ((slashIndex = CodeText.IndexOfOutsideLiterals(line, '/', slashIndex + 1)) > -1)
 		{
-			if (AppCore._g55)
+			if (AppCore.CancelRequested)
 			{
 				return;
 			}
@@ -354,7 +354,7 @@ internal sealed partial class _g2323
 			string leftType;
 			if (!_g1768.Copyright_LorriVik_g156(leftSide, out leftType, out _, out _, false, false))
 			{
-				Copyright_LorriVik_g1041._g1063(_g507.PossibleIntegerDivision);
+				ConversionNotes.Add(WarningKind.PossibleIntegerDivision);
 				continue;
 			}
 
@@ -382,7 +382,7 @@ internal sealed partial class _g2323
 			string rightType;
 			if (!_g1768.Copyright_LorriVik_g156(rightSide, out rightType, out _, out _, false, false))
 			{
-				Copyright_LorriVik_g1041._g1063(_g507.PossibleIntegerDivision);
+				ConversionNotes.Add(WarningKind.PossibleIntegerDivision);
 				continue;
 			}
 
@@ -403,7 +403,7 @@ internal sealed partial class _g2323
 
 		while ((quoteIndex = CodeText.IndexOfOutsideLiterals(line, "\"", quoteIndex + 1, true)) > -1)
 		{
-			if (AppCore._g55)
+			if (AppCore.CancelRequested)
 			{
 				return;
 			}
@@ -438,7 +438,7 @@ internal sealed partial class _g2323
 
 		while ((sqIndex = CodeText.IndexOfOutsideLiterals(line, '[', sqIndex + 1)) > -1)
 		{
-			if (AppCore._g55)
+			if (AppCore.CancelRequested)
 			{
 				return;
 			}
@@ -804,7 +804,7 @@ internal sealed partial class _g2323
 
 							line = CodeText.GetLeadingWhitespace(line) + val + line.Substring(paramsEndIndex + 1);
 
-							Copyright_LorriVik_g1041._g1063(_g507.ExtractedAssignmentWithinExpression);
+							ConversionNotes.Add(WarningKind.ExtractedAssignmentWithinExpression);
 
 							return;
 						}
@@ -820,7 +820,7 @@ internal sealed partial class _g2323
 
 		while (findex > 0 && (findex = CodeText.LastIndexOfOutsideLiterals(line, '=', findex - 1)) > -1)
 		{
-			if (AppCore._g55)
+			if (AppCore.CancelRequested)
 			{
 				return;
 			}
@@ -1024,14 +1024,14 @@ internal sealed partial class _g2323
 									Copyright_LorriVik_g1536._g1619(ref line, statementParams, output, split, lines, lineIndex, out skipIf, this, newline, context);
 								}
 
-								if (AppCore._g55)
+								if (AppCore.CancelRequested)
 								{
 									return;
 								}
 
 								_g2392(ref line, output, lines, ref lineIndex, context);
 
-								Copyright_LorriVik_g1041._g1063(_g507.ExtractedAssignmentWithinExpression);
+								ConversionNotes.Add(WarningKind.ExtractedAssignmentWithinExpression);
 
 								return;
 							}
@@ -1061,7 +1061,7 @@ internal sealed partial class _g2323
 
 						line = CodeText.GetLeadingWhitespace(line) + "Select Case " + varPart;
 
-						Copyright_LorriVik_g1041._g1063(_g507.ExtractedAssignmentWithinExpression);
+						ConversionNotes.Add(WarningKind.ExtractedAssignmentWithinExpression);
 
 						return;
 					}
@@ -1109,7 +1109,7 @@ internal sealed partial class _g2323
 									Copyright_LorriVik_g1536._g1620(ref line, statementParams, lines, lineIndex, firstPart, ref skipIf, true);
 								}
 
-								Copyright_LorriVik_g1041._g1063(_g507.ExtractedAssignmentWithinExpression);
+								ConversionNotes.Add(WarningKind.ExtractedAssignmentWithinExpression);
 
 								return;
 							}
@@ -1160,7 +1160,7 @@ internal sealed partial class _g2323
 		}
 		else if (ifCond)
 		{
-			Copyright_LorriVik_g1041._g1063(_g507.AssignmentsWithinExpressions);
+			ConversionNotes.Add(WarningKind.AssignmentsWithinExpressions);
 		}
 
 	}

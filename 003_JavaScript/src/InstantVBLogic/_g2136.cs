@@ -315,7 +315,7 @@ internal sealed partial class SymbolTable : SymbolTableBase
         }
         if (HasFieldDifferingInCase(name, out VariableSymbol? conflictingField))
         {
-            conflictingField.SetRename(RenameReason.FieldSameNameAsOtherClassMember, Options.Renaming.Rename(conflictingField._name, RenameStyle.None));
+            conflictingField.SetRename(RenameReason.FieldSameNameAsOtherClassMember, Options.MiscOptions.Rename(conflictingField._name, RenameStyle.None));
         }
         int qualifiedIndex = StringUtils.IndexOfOrdinal(declaration, "." + name);
         string interfaceName;
@@ -396,7 +396,7 @@ internal sealed partial class SymbolTable : SymbolTableBase
         DetermineRenameReason(checkConflicts, name, false, enclosingMethodName, checkEnclosingMethod, blockLevel, out renameReason);
         if (renameReason != RenameReason.None)
         {
-            newName = Options.Renaming.Rename(name, RenameStyle.None);
+            newName = Options.MiscOptions.Rename(name, RenameStyle.None);
             AddRenameNote(name, false, isParameter, renameReason);
         }
         string arraySuffix = _g1536.ConvertArrayRank(arraySuffixText);
@@ -422,7 +422,7 @@ internal sealed partial class SymbolTable : SymbolTableBase
         DetermineRenameReason(checkConflicts, name, true, "", false, 0, out renameReason);
         if (renameReason != RenameReason.None)
         {
-            newName = Options.Renaming.Rename(name, RenameStyle.None);
+            newName = Options.MiscOptions.Rename(name, RenameStyle.None);
         }
         string arraySuffix = _g1536.ConvertArrayRank(arraySuffixText);
         string matchingTypeName;
@@ -480,7 +480,7 @@ internal sealed partial class SymbolTable : SymbolTableBase
                 if (DiffersOnlyInCase(member._name, name))
                 {
                     renameReason = RenameReason.FieldSameNameAsOtherClassMember;
-                    newName = Options.Renaming.Rename(name, RenameStyle.None);
+                    newName = Options.MiscOptions.Rename(name, RenameStyle.None);
                     break;
                 }
             }
@@ -704,11 +704,11 @@ internal sealed partial class SymbolTable : SymbolTableBase
         EventSymbol.ResolveNameConflicts(name, _events);
         if (HasFieldDifferingInCase(name, out VariableSymbol? conflictingField))
         {
-            conflictingField.SetRename(RenameReason.FieldSameNameAsOtherClassMember, Options.Renaming.Rename(conflictingField._name, RenameStyle.None));
+            conflictingField.SetRename(RenameReason.FieldSameNameAsOtherClassMember, Options.MiscOptions.Rename(conflictingField._name, RenameStyle.None));
         }
         if (HasMethodDifferingInCase(name, parameterCount))
         {
-            method.SetRename(RenameReason.SameSignatureMethods, Options.Renaming.Rename(method.Signature._name, RenameStyle.None));
+            method.SetRename(RenameReason.SameSignatureMethods, Options.MiscOptions.Rename(method.Signature._name, RenameStyle.None));
         }
         if (ConversionContext.Instance.CurrentTypeName.Length > 0)
         {

@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Concurrent;
 
-internal static class ElvaLin_g906
+internal static class StringInterpolation
 {
 
-    public const string _g907 = @"DorbevoStringInterpolationMarker";
+    public const string InterpolationMarker = @"DorbevoStringInterpolationMarker";
 
-    public static void _g908(ref string line, List<string> lines, int lineIndex)
+    public static void ReplaceWithFormatCalls(ref string line, List<string> lines, int lineIndex)
     {
         if (line.IndexOf('$') == -1)
             return;
@@ -16,13 +16,13 @@ internal static class ElvaLin_g906
         int start = -1;
         while ((start = CodeText.IndexOfOutsideLiterals(line, "$\"", start + 1, true)) > -1)
         {
-            if (AppCore._g55)
+            if (AppCore.CancelRequested)
                 return;
             int quote = start + 1;
             int current = lineIndex;
             while (FindClosingQuote(line, quote) == -1)
             {
-                if (AppCore._g55)
+                if (AppCore.CancelRequested)
                     return;
                 if (current + 1 >= lines.Count)
                     return;
@@ -34,7 +34,7 @@ internal static class ElvaLin_g906
             List<string> expressions = new List<string>();
             for (int brace = start; (brace = line.IndexOf('{', brace + 1)) > -1 && brace < FindClosingQuote(line, quote); )
             {
-                if (AppCore._g55)
+                if (AppCore.CancelRequested)
                     return;
                 if (line[brace + 1] == '{')
                 {
@@ -42,7 +42,7 @@ internal static class ElvaLin_g906
                 }
                 else
                 {
-                    int closeBrace = _g910(line, brace);
+                    int closeBrace = FindClosingBrace(line, brace);
                     if (closeBrace == -1)
                         return;
                     argumentNumber++;
@@ -70,7 +70,7 @@ internal static class ElvaLin_g906
                         placeholder = argumentNumber.ToString() + content.Substring(expression.Length).TrimStart();
                     }
                     line = StringUtils.ReplaceRange(line, brace + 1, closeBrace - brace - 1, placeholder);
-                    closeBrace = _g910(line, brace);
+                    closeBrace = FindClosingBrace(line, brace);
                     brace = closeBrace;
                     expressions.Add(expression);
                 }
@@ -78,11 +78,11 @@ internal static class ElvaLin_g906
             string arguments = "";
             foreach (string item in expressions)
                 arguments += ", " + item;
-            if (_g65.ElvaLin_g66 || _g65._g67)
-                arguments += (", " + _g907);
+            if (InstantVBGlobals.TargetIsCSharp || InstantVBGlobals.TargetIsVB)
+                arguments += (", " + InterpolationMarker);
             int endQuote = FindClosingQuote(line, quote);
             line = line.Insert(endQuote + 1, arguments + ")");
-            if (_g65._g80)
+            if (InstantVBGlobals.SourceIsCSharp)
                 line = line.Insert(quote, @"string.Format(");
             else
                 line = line.Insert(quote, @"String.Format(");
@@ -95,7 +95,7 @@ internal static class ElvaLin_g906
         int c = start;
         for (; (c = text.IndexOfAny(new char[] {'"', '{'}, c + 1)) > -1; )
         {
-            if (AppCore._g55)
+            if (AppCore.CancelRequested)
                 return -1;
             if (text[c] == '{')
             {
@@ -115,14 +115,14 @@ internal static class ElvaLin_g906
             }
             else if (text[c] == '"')
             {
-                if (_g65._g77)
+                if (InstantVBGlobals.SourceIsVB)
                 {
                     if (c < text.Length - 1 && text[c + 1] == '"')
                         c++;
                     else
                         return c;
                 }
-                else if (_g65._g80)
+                else if (InstantVBGlobals.SourceIsCSharp)
                 {
                     if (!CodeText.IsEscaped(text, c))
                         return c;
@@ -132,12 +132,12 @@ internal static class ElvaLin_g906
         return -1;
     }
 
-    public static int _g910(string text, int start)
+    public static int FindClosingBrace(string text, int start)
     {
         int c = start;
         while ((c = text.IndexOfAny(new char[] {'{', '}'}, c + 1)) > -1)
         {
-            if (AppCore._g55)
+            if (AppCore.CancelRequested)
                 return -1;
             if (text[c] == '{')
             {
@@ -159,19 +159,19 @@ internal static class ElvaLin_g906
         return -1;
     }
 
-    public static void ElvaLin_g911(ref string line)
+    public static void RestoreInterpolatedStrings(ref string line)
     {
         string formatCall;
-        if (_g65.ElvaLin_g66)
+        if (InstantVBGlobals.TargetIsCSharp)
             formatCall = @"string.Format";
-        else if (_g65._g67)
+        else if (InstantVBGlobals.TargetIsVB)
             formatCall = @"String.Format";
         else
             return;
         int index = -1;
         while ((index = StringUtils.IndexOfOrdinal(line, formatCall, index + 1)) > -1)
         {
-            if (AppCore._g55)
+            if (AppCore.CancelRequested)
                 return;
             if (CodeText.NextNonWhitespaceChar(line, index + formatCall.Length) == '(' && (index <= 0 || line[index - 1] != '.'))
             {
@@ -183,10 +183,10 @@ internal static class ElvaLin_g906
                 if (!string.IsNullOrWhiteSpace(argumentText))
                 {
                     List<string> arguments = CodeText.SplitAtTopLevel(argumentText, ',', false);
-                    if (arguments.Count > 1 && arguments[arguments.Count - 1].Trim() == _g907)
+                    if (arguments.Count > 1 && arguments[arguments.Count - 1].Trim() == InterpolationMarker)
                     {
                         string format = arguments[0].Trim();
-                        if (_g65._g67 && !CodeText.IsStringLiteral(format))
+                        if (InstantVBGlobals.TargetIsVB && !CodeText.IsStringLiteral(format))
                         {
                             string rebuilt = "";
                             for (int k = 0; k < arguments.Count - 1; k++)
@@ -202,7 +202,7 @@ internal static class ElvaLin_g906
                             int braceIndex = -1;
                             while ((braceIndex = format.IndexOf('{', braceIndex + 1)) > -1)
                             {
-                                if (AppCore._g55)
+                                if (AppCore.CancelRequested)
                                     return;
                                 if (format[braceIndex + 1] == '{')
                                     braceIndex++;

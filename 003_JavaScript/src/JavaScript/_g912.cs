@@ -1,15 +1,10 @@
-global using NamespaceContext = _g912;
 using System;
 using System.Collections.Generic;
 using System.Collections.Concurrent;
 using System.Linq;
 
-internal sealed class _g912
+internal sealed class ImportsOptimizer
 {
-    // the final pass (DorbevoTempSpecialIfOperator.Convert) uses the readable names
-    public void Process(ref string line) => _g918(ref line);
-    public IReadOnlyList<string> Names => _g920;
-
     private sealed class NamespaceEntry
     {
         public string _name {get;}
@@ -32,7 +27,7 @@ internal sealed class _g912
 
     private static bool _usesLinq;
     private readonly List<NamespaceEntry> _namespaces = new List<NamespaceEntry>();
-    public _g912()
+    public ImportsOptimizer()
     {
         _usesLinq = false;
         _namespaces.Add(new NamespaceEntry(@"Microsoft.VisualBasic", new string[] {@"Constants", @"ControlChars", @"Strings"}));
@@ -40,20 +35,20 @@ internal sealed class _g912
         _namespaces.Add(new NamespaceEntry(@"System.Runtime.CompilerServices", new string[] {@"Extension"}));
         _namespaces.Add(new NamespaceEntry(@"System.Runtime.InteropServices", new string[] {@"Out"}));
     }
-    public _g912 _g357
+    public ImportsOptimizer Clone
     {
         get
         {
-            return (_g912)MemberwiseClone();
+            return (ImportsOptimizer)MemberwiseClone();
         }
     }
-    public static void _g917()
+    public static void MarkLinqUsed()
     {
         _usesLinq = true;
     }
-    public void _g918(ref string line)
+    public void RemoveQualifiers(ref string line)
     {
-        if (_g65.ElvaLin_g81)
+        if (InstantVBGlobals.cSharpToVB)
         {
             if (StringUtils.StartsWithOrdinal(line, @"Imports "))
                 return;
@@ -72,7 +67,7 @@ internal sealed class _g912
         int index = -1;
         while ((index = CodeText.IndexOfWordOutsideLiterals(line, entry._name, index + 1, true)) > -1)
         {
-            if (AppCore._g55)
+            if (AppCore.CancelRequested)
                 return false;
             if (index > 0 && (line[index - 1] == '.' || line[index - 1] == ':'))
                 continue;
@@ -133,14 +128,14 @@ internal sealed class _g912
                         line = line.Remove(index, (entry._name + "." + memberName).Length + 1);
                     else
                         line = line.Remove(index, entry._name.Length + 1);
-                    if (!(Options._g2552.ElvaLin_g2586 && isNullable) || isOtherType)
+                    if (!(Options.CSharpConversionOptions.NullableShortSyntax && isNullable) || isOtherType)
                         changed = true;
                 }
             }
         }
         return changed;
     }
-    public IReadOnlyList<string> _g920
+    public IReadOnlyList<string> NamespacesToImport
     {
         get
         {
@@ -149,7 +144,7 @@ internal sealed class _g912
             {
                 if (entry._active)
                 {
-                    if (_g18._g27 || _g2629.ElvaLin_g2136._g1304 || !Options._g2552._g2590 || !ElvaLin_g2056._g2058.Contains(entry._name) && (!_g2629.ElvaLin_g2136._g1307 || !ElvaLin_g2056.ElvaLin_g2061.Contains(entry._name)))
+                    if (ConversionState.IsSnippet || _g2629.ElvaLin_g2136._g1304 || !Options.CSharpConversionOptions.AddProjectLevelImports || !ElvaLin_g2056._g2058.Contains(entry._name) && (!_g2629.ElvaLin_g2136._g1307 || !ElvaLin_g2056.ElvaLin_g2061.Contains(entry._name)))
                         result.Add(entry._name);
                 }
             }

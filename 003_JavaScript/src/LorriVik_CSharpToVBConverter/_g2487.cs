@@ -1311,7 +1311,7 @@ internal sealed class MemberTypeInfo
             {
                 int nullIndex = StringUtils.IndexOfOrdinal(expression, "Nothing", endIndex) + "Nothing".Length;
                 expression = StringUtils.ReplaceRange(expression, startIndex, nullIndex - startIndex, "False");
-                ConversionWarnings.Add(ConversionWarning.ValueTypeComparedWithNull);
+                ConversionNotes.Add(WarningKind.ValueTypeComparedWithNull);
 
                 return true;
             }
@@ -1320,7 +1320,7 @@ internal sealed class MemberTypeInfo
             {
                 int nullIndex = StringUtils.IndexOfOrdinal(expression, "Nothing", endIndex) + "Nothing".Length;
                 expression = StringUtils.ReplaceRange(expression, startIndex, nullIndex - startIndex, "True");
-                ConversionWarnings.Add(ConversionWarning.ValueTypeComparedWithNull);
+                ConversionNotes.Add(WarningKind.ValueTypeComparedWithNull);
 
                 return true;
             }

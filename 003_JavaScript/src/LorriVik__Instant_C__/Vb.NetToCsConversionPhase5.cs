@@ -10,7 +10,7 @@ using ClassTranslator;
 			int ndx = line.Length;
 			while (ndx > 0 && (ndx = CodeText.LastIndexOfWholeWord(line, "is", ndx - 1, true)) > -1)
 			{
-				if (AppCore.move_on_flag)
+				if (AppCore.CancelRequested)
 					return;
 
 				int afterKeywordIndex = ndx + "is".Length;
@@ -112,7 +112,7 @@ using ClassTranslator;
 							}
 						}
 						if (!operatorPatternVariableHandled)
-							ConversionNotes.Append(LanguageConversion.IsOperatorPatternVariable);
+							ConversionNotes.Add(WarningKind.IsOperatorPatternVariable);
 					}
 				}
 
@@ -134,7 +134,7 @@ using ClassTranslator;
 
 				if (appendPrefix)
 				{
-					if (Options.Instance.RemoveExcessVbLineContinuations)
+					if (Options.CSharpConversionOptions.ImplicitLineContinuations)
 						output.Append("\r\n" + ws + prefix);
 					else
 						output.Append("\r\n" + ws + prefix + " _");
@@ -187,7 +187,7 @@ using ClassTranslator;
 						dim = CodeText.ReplaceWordOutsideLiterals(dim, array, "@" + array, false, true);
 
 					if (attributeInfo.Length > 0)
-						output.Append("\r\n" + ws + attributeInfo + (Options.Instance.RemoveExcessVbLineContinuations ? "" : " _"));
+						output.Append("\r\n" + ws + attributeInfo + (Options.CSharpConversionOptions.ImplicitLineContinuations ? "" : " _"));
 
 					output.Append("\r\n" + ws + dim);
 				}
@@ -209,7 +209,7 @@ using ClassTranslator;
 				int ndx = -1;
 				while ((ndx = CodeText.IndexOfOutsideLiterals(line, oper + "=", ndx + 1, true)) > -1)
 				{
-					if (AppCore.move_on_flag)
+					if (AppCore.CancelRequested)
 						return;
 
 					int nextOpOrAssignIndex = ndx + (oper + "=").Length;
@@ -239,7 +239,7 @@ using ClassTranslator;
 			int ndx2 = -1;
 			while ((ndx2 = CodeText.IndexOfOutsideLiterals(line, "++", ndx2 + 1, true)) > -1)
 			{
-				if (AppCore.move_on_flag)
+				if (AppCore.CancelRequested)
 					return;
 
 				ClassifyIncrementOperator(line, ndx2, out var isPrefixIncrement, out var isPostfixIncrement);
@@ -257,7 +257,7 @@ using ClassTranslator;
 			ndx2 = -1;
 			while ((ndx2 = CodeText.IndexOfOutsideLiterals(line, "--", ndx2 + 1, true)) > -1)
 			{
-				if (AppCore.move_on_flag)
+				if (AppCore.CancelRequested)
 					return;
 
 				ClassifyIncrementOperator(line, ndx2, out var isPrefixDecrement, out var isPostfixDecrement);
@@ -310,14 +310,14 @@ using ClassTranslator;
 				string preceding = line[..index].TrimEnd();
 				if (preceding.Contains("&&") || preceding.Contains("||"))
 				{
-					ConversionNotes.Append(LanguageConversion.AssignmentsWithinExpressions);
+					ConversionNotes.Add(WarningKind.AssignmentsWithinExpressions);
 					return;
 				}
 				else
 				{
 					if (CodeText.EndsWithAtIndex(preceding, preceding.Length - 1, "select", true, true))
 					{
-						ConversionNotes.Append(LanguageConversion.AssignmentsWithinExpressions);
+						ConversionNotes.Add(WarningKind.AssignmentsWithinExpressions);
 						return;
 					}
 				}
@@ -361,7 +361,7 @@ using ClassTranslator;
 							}
 							else
 							{
-								ConversionNotes.Append(LanguageConversion.AssignmentsWithinExpressions);
+								ConversionNotes.Add(WarningKind.AssignmentsWithinExpressions);
 							}
 						}
 					}
@@ -376,10 +376,10 @@ using ClassTranslator;
 						if (!inserted) // nothing can go before an else-if or the condition ending a do loop: the operator stays
 						{
 							line = line.Insert(index, expr);
-							ConversionNotes.Append(LanguageConversion.AssignmentsWithinExpressions);
+							ConversionNotes.Add(WarningKind.AssignmentsWithinExpressions);
 							return;
 						}
-						ConversionNotes.Append(LanguageConversion.ExtractedAssignmentWithinExpression);
+						ConversionNotes.Add(WarningKind.ExtractedAssignmentWithinExpression);
 					}
 				}
 			}
@@ -392,7 +392,7 @@ using ClassTranslator;
 				string preceding = line[..index].TrimEnd();
 				if (preceding.Contains("&&") || preceding.Contains("||"))
 				{
-					ConversionNotes.Append(LanguageConversion.AssignmentsWithinExpressions);
+					ConversionNotes.Add(WarningKind.AssignmentsWithinExpressions);
 					return;
 				}
 			}
@@ -403,7 +403,7 @@ using ClassTranslator;
 				int lValIndex = CodeText.LastIndexOfWholeWord(line, lVal, index, true);
 				if (CodeText.EndsWithAtIndex(line, lValIndex - 1, "select", true, true))
 				{
-					ConversionNotes.Append(LanguageConversion.AssignmentsWithinExpressions);
+					ConversionNotes.Add(WarningKind.AssignmentsWithinExpressions);
 					return;
 				}
 
@@ -430,14 +430,14 @@ using ClassTranslator;
 					}
 					else if (CodeText.StartsWithAtIndex(rValString, 0, VBKeywords.DoWhile, false, true) || CodeText.StartsWithAtIndex(rValString, 0, VBKeywords.If, false, true))
 					{
-						ConversionNotes.Append(LanguageConversion.AssignmentsWithinExpressions);
+						ConversionNotes.Add(WarningKind.AssignmentsWithinExpressions);
 					}
 					else if (lValIndex > -1)
 					{
 						if (CodeText.IndexOfWordOutsideLiterals(line, lVal, lValIndex + lVal.Length, true) == -1)
 							isOkay = true;
 						else
-							ConversionNotes.Append(LanguageConversion.AssignmentsWithinExpressions);
+							ConversionNotes.Add(WarningKind.AssignmentsWithinExpressions);
 					}
 
 					if (isOkay)
@@ -446,7 +446,7 @@ using ClassTranslator;
 						bool declAdded = false;
 						var lineCat = Methods.IdentifyLineCategory(line);
 						Methods.AddDeclarationStatement(ref line, lineCat, lines, lineIndex, lVal + " " + op + "= 1;", ref declAdded, true);
-						ConversionNotes.Append(LanguageConversion.ExtractedAssignmentWithinExpression);
+						ConversionNotes.Add(WarningKind.ExtractedAssignmentWithinExpression);
 					}
 				}
 			}
@@ -458,7 +458,7 @@ using ClassTranslator;
 			int ndx = -1;
 			while ((ndx = CodeText.IndexOfOutsideLiterals(line, "&H", ndx + 1, false)) > -1)
 			{
-				if (AppCore.move_on_flag)
+				if (AppCore.CancelRequested)
 					return;
 
 				if (ndx + 2 < line.Length)
@@ -516,7 +516,7 @@ using ClassTranslator;
 			int ndx = -1;
 			while ((ndx = CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.OuterThis, ndx + 1, true)) > -1)
 			{
-				if (AppCore.move_on_flag)
+				if (AppCore.CancelRequested)
 					return;
 
 				int beyondInd = ndx + VBKeywords.OuterThis.Length;
@@ -529,7 +529,7 @@ using ClassTranslator;
 				ndx = -1;
 				while ((ndx = CodeText.IndexOfWordOutsideLiterals(line, "Me", ndx + 1, true)) > -1)
 				{
-					if (AppCore.move_on_flag)
+					if (AppCore.CancelRequested)
 						return;
 					int beyondInd = ndx + "Me".Length;
 					ConversionMethods.UpdateWithVariableRefactoring(ref line, "Me", variableName, ref ndx, ref beyondInd);
@@ -539,7 +539,7 @@ using ClassTranslator;
 			ndx = -1;
 			while ((ndx = CodeText.IndexOfWordOutsideLiterals(line, "DBNull.Value", ndx + 1, true)) > -1)
 			{
-				if (AppCore.move_on_flag)
+				if (AppCore.CancelRequested)
 					return;
 				int beyondInd = ndx + "DBNull.Value".Length;
 				ConversionMethods.UpdateWithVariableRefactoring(ref line, "DBNull.Value", variableName, ref ndx, ref beyondInd);
@@ -548,7 +548,7 @@ using ClassTranslator;
 			ndx = -1;
 			while ((ndx = CodeText.IndexOfOutsideLiterals(line, "GetType(", ndx + 1, true)) > -1)
 			{
-				if (AppCore.move_on_flag)
+				if (AppCore.CancelRequested)
 					return;
 				int parenIndex = line.IndexOf('(', ndx);
 				int matchingCloseParenIndex = Brackets.FindClosingBracket(line, parenIndex);
@@ -572,7 +572,7 @@ using ClassTranslator;
 			ndx = -1;
 			while ((ndx = CodeText.IndexOfOutsideLiterals(line, "Cursor", ndx + 1, true)) > -1)
 			{
-				if (AppCore.move_on_flag)
+				if (AppCore.CancelRequested)
 					return;
 				int beyondInd = ndx + "Cursor".Length;
 				int startIndex;
@@ -615,7 +615,7 @@ using ClassTranslator;
 			int ndx = -2;
 			while ((ndx = CodeText.IndexOfOutsideLiterals(line, "??", ndx + 2, true)) > -1)
 			{
-				if (AppCore.move_on_flag)
+				if (AppCore.CancelRequested)
 					return;
 
 				string lValString = Methods.GetOperandBefore(line, ndx, OperandOptions.None).Trim();
@@ -718,7 +718,7 @@ using ClassTranslator;
 					}
 				}
 
-				ConversionNotes.Append(LanguageConversion.CoalesceOperator);
+				ConversionNotes.Add(WarningKind.CoalesceOperator);
 				return;
 			}
 		}

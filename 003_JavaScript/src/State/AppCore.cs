@@ -15,16 +15,7 @@ internal static class AppCore
     internal const int FreeEditionLineLimit = 100;
 
     // set by the user interface to stop a running conversion; every loop of the engine tests it
-    internal static volatile bool _g55;
-    internal static bool CancelRequested { get => _g55; set => _g55 = value; }
-    internal static bool IsCancelled { get => _g55; set => _g55 = value; }
-    internal static bool ForceQuit { get => _g55; set => _g55 = value; }
-    internal static bool move_on_flag { get => _g55; set => _g55 = value; }
-    internal static bool terminationRequested { get => _g55; set => _g55 = value; }
-    internal static bool CancellationPending { get => _g55; set => _g55 = value; }
-    internal static bool ConversionAborted { get => _g55; set => _g55 = value; }
-    internal static bool ExitRequested { get => _g55; set => _g55 = value; }
-    internal static bool IsConversionCancelled { get => _g55; set => _g55 = value; }
+    internal static volatile bool CancelRequested;
 
     // the conversion stopped at the Free Edition line limit
     internal static bool Copyright_LorriVik_g56;
@@ -38,7 +29,7 @@ internal static class AppCore
     {
         if (lineCount > FreeEditionLineLimit)
             Copyright_LorriVik_g56 = true;
-        return _g55 || lineCount > FreeEditionLineLimit;
+        return CancelRequested || lineCount > FreeEditionLineLimit;
     }
 
     // marks where a conversion stopped at the limit

@@ -1,12 +1,5 @@
 using System.Collections.Generic;
 
-// Renaming of VB members that would clash: the conflict-renaming tag of the options dialog.
-internal static class VbNetConversionOptions
-{
-    internal static bool UniquifyVbMemberMethodNames => Options._g380.ConflictRenamingIsSuffix;
-    internal static string UniquifyingStandardSuffix => Options._g380.ConflictRenamingTag;
-}
-
 // Further persisted converter options.
 internal sealed class ConverterOptions
 {
@@ -54,7 +47,7 @@ internal static class TypeSettings
     ];
 }
 
-// Option statements the converted file needs at its top (reset per file by _g353._g354).
+// Option statements the converted file needs at its top (reset per file by StateReset.ResetForFile).
 internal static class OptionProcessor
 {
     // "Option Infer On": the file uses type inference (var, anonymous types, LINQ)

@@ -1,6 +1,3 @@
-global using _g795 = GlobalContext;
-global using TimingLog = GlobalContext;
-
 using System;
 using System.IO;
 
@@ -10,21 +7,13 @@ internal static class GlobalContext
 {
     private static readonly object Sync = new();
 
-    internal static bool Copyright_LorriVik_g806 => OptionsHelper.GetValue("debug_trace", false);
-    internal static bool IsEnabled => Copyright_LorriVik_g806;
-    internal static bool ConvertVariableDebug => Copyright_LorriVik_g806;
+    internal static bool IsEnabled => OptionsHelper.GetValue("debug_trace", false);
 
-    internal static void _g810(string line, string passName, string fileName, bool isFragment) =>
+    internal static void TraceLine(string line, string passName, string fileName, bool isFragment) =>
         Write(passName + (isFragment ? " (fragment) " : " ") + fileName + ": " + line);
 
-    internal static void TraceLine(string line, string passName, string fileName, bool isFragment) => _g810(line, passName, fileName, isFragment);
-    internal static void AddVariableDebugComment(string line, string passName, string fileName, bool isFragment) => _g810(line, passName, fileName, isFragment);
-
-    internal static void _g809(string fileName, int elapsedMilliseconds, string passTag) =>
+    internal static void RecordTiming(string fileName, int elapsedMilliseconds, string passTag) =>
         Write(passTag + " " + fileName + ": " + elapsedMilliseconds + " ms");
-
-    internal static void Record(string fileName, int elapsedMilliseconds, string passTag) => _g809(fileName, elapsedMilliseconds, passTag);
-    internal static void EndVariableDebugComment(string fileName, int elapsedMilliseconds, string passTag) => _g809(fileName, elapsedMilliseconds, passTag);
 
     private static void Write(string text)
     {

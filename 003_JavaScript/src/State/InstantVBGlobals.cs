@@ -1,5 +1,3 @@
-global using SourceSettings = InstantVBGlobals;
-
 // Conversion direction and its languages, file and project extensions. This engine converts C# to VB only.
 internal static class InstantVBGlobals
 {
@@ -23,17 +21,9 @@ internal static class InstantVBGlobals
     internal static string targetStartDir = "";
 
     // numbered names
-    internal static readonly bool ElvaLin_g66 = false;     // target is C#
-    internal static bool Copyright_LorriVik_g66 => ElvaLin_g66;
-    internal static readonly bool _g67 = true;             // target is VB
-    internal static readonly bool _g77 = false;            // source is VB
-    internal static readonly bool _g80 = true;             // source is C#
-    internal static bool ElvaLin_g81 => cSharpToVB;
-    internal static bool Copyright_LorriVik_g81 => cSharpToVB;
-    internal static readonly bool _g85 = false;            // target is Python ('#' comments)
-    internal const string _g92 = SourceLanguage;
-    internal const string _g93 = TargetLanguage;
-    internal const string _g94 = SourceFileExt;
-    internal const string Copyright_LorriVik_g96 = SourceProjectFileExt;
-    internal const string _g97 = TargetProjectFileExt;
+    internal static readonly bool TargetIsCSharp = false;     // target is C#
+    internal static readonly bool TargetIsVB = true;             // target is VB
+    internal static readonly bool SourceIsVB = false;            // source is VB
+    internal static readonly bool SourceIsCSharp = true;             // source is C#
+    internal static readonly bool TargetIsPython = false;            // target is Python ('#' comments)
 }

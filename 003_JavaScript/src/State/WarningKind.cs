@@ -1,11 +1,3 @@
-global using IssueType = WarningKind;
-global using ConversionIssue = WarningKind;
-global using ConversionWarning = WarningKind;
-global using LanguageConversion = WarningKind;
-global using ConversionLossType = WarningKind;
-global using SubstituteFileKind = WarningKind;
-global using MessageType = WarningKind;
-
 // Kinds of the notes the converter writes into converted code (texts: WarningMessages, CommonWarningMessages,
 // SharedWarningMessages). Public: the message-activation dialog of the desktop program lists them.
 public enum WarningKind

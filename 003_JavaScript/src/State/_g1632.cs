@@ -9,18 +9,18 @@ internal static partial class _g1632
 {
     private static string ReplacementsFile => Path.Combine(OptionsHelper.SettingsFolder, "StringReplacements.txt");
 
-    internal static IEnumerable<_g482> Copyright_LorriVik_g1451
+    internal static IEnumerable<StringReplacement> CustomStringReplacements
     {
         get
         {
-            List<_g482> replacements = [];
+            List<StringReplacement> replacements = [];
             if (File.Exists(ReplacementsFile))
             {
                 foreach (string line in File.ReadAllLines(ReplacementsFile))
                 {
                     int tabIndex = line.IndexOf('\t');
                     if (tabIndex > 0)
-                        replacements.Add(new _g482 { _find = line.Substring(0, tabIndex), _replacement = line.Substring(tabIndex + 1) });
+                        replacements.Add(new StringReplacement { _find = line.Substring(0, tabIndex), _replacement = line.Substring(tabIndex + 1) });
                 }
             }
             return replacements;
@@ -28,10 +28,10 @@ internal static partial class _g1632
     }
 
     // saves the list of the replacements dialog (a replacement without text to find is dropped)
-    internal static void SaveReplacements(IEnumerable<_g482> replacements)
+    internal static void SaveReplacements(IEnumerable<StringReplacement> replacements)
     {
         List<string> lines = [];
-        foreach (_g482 replacement in replacements)
+        foreach (StringReplacement replacement in replacements)
         {
             if (!string.IsNullOrEmpty(replacement._find))
                 lines.Add(replacement._find + "\t" + replacement._replacement);
@@ -42,7 +42,7 @@ internal static partial class _g1632
 }
 
 // A custom string replacement (bound by the replacements dialog).
-public sealed class _g482
+public sealed class StringReplacement
 {
     public string _find { get; set; } = "";
     public string _replacement { get; set; } = "";
@@ -50,19 +50,19 @@ public sealed class _g482
 
 // Options of a snippet or folder conversion targeting .NET (Core): the .NET version and the reference assemblies the user selected
 // (saved by the selected-assemblies dialog; no selection means all assemblies of the running .NET).
-public sealed class _g1628
+public sealed class SnippetAndFolderDotNetOptions
 {
     private const string SelectedAssembliesKey = "snippet_and_folder_selected_assemblies";
 
-    public string _g1629 { get; set; } = "";
-    public List<string> Copyright_LorriVik_g1631 { get; } = [];
+    public string DotNetVersion { get; set; } = "";
+    public List<string> SelectedAssemblies { get; } = [];
 
-    internal static _g1628 Saved
+    internal static SnippetAndFolderDotNetOptions Saved
     {
         get
         {
-            _g1628 options = new();
-            options.Copyright_LorriVik_g1631.AddRange(OptionsHelper.GetValue(SelectedAssembliesKey, "").Split('\n', StringSplitOptions.RemoveEmptyEntries));
+            SnippetAndFolderDotNetOptions options = new();
+            options.SelectedAssemblies.AddRange(OptionsHelper.GetValue(SelectedAssembliesKey, "").Split('\n', StringSplitOptions.RemoveEmptyEntries));
             return options;
         }
     }
@@ -70,7 +70,7 @@ public sealed class _g1628
     // the next conversion knows the .NET types of the selected assemblies
     internal void Save()
     {
-        OptionsHelper.SetValue(SelectedAssembliesKey, string.Join('\n', Copyright_LorriVik_g1631));
+        OptionsHelper.SetValue(SelectedAssembliesKey, string.Join('\n', SelectedAssemblies));
         InstantVBLogic.OperationSupport.Instance._g128.Reload();
     }
 }

@@ -4,7 +4,7 @@ using System.IO;
 using System.Text;
 
 // File system helpers of file, folder and project conversions.
-internal static class _g2880
+internal static class FileSystemIO
 {
     // write converted files with a UTF-8 byte order mark
     internal static bool EmitUtf8Bom
@@ -14,7 +14,7 @@ internal static class _g2880
     }
 
     // false with a message if the target folder can't receive the converted files of sourceFolder
-    internal static bool Copyright_LorriVik_g2886(string targetFolder, string sourceFolder, out string message)
+    internal static bool ValidateTargetDirectory(string targetFolder, string sourceFolder, out string message)
     {
         message = "";
         if (string.IsNullOrWhiteSpace(targetFolder))
@@ -37,11 +37,7 @@ internal static class _g2880
         return message.Length == 0;
     }
 
-    internal static bool ValidateTargetDirectory(string targetFolder, string sourceFolder, out string message) => Copyright_LorriVik_g2886(targetFolder, sourceFolder, out message);
-
     // read a text file; the encoding is that of its byte order mark, else UTF-8 without one
-    internal static void _g2889(string path, out string text) => ReadAllText(path, out text, out _);
-
     internal static void ReadAllText(string path, out string text) => ReadAllText(path, out text, out _);
 
     internal static void ReadAllText(string path, out string text, out Encoding encoding)
@@ -59,38 +55,36 @@ internal static class _g2880
     }
 
     // add the files matching pattern under folder (and its subfolders unless topFolderOnly) to files
-    internal static void _g2894(string folder, string pattern, List<string> files, bool topFolderOnly)
+    internal static void FindFiles(string folder, string pattern, List<string> files, bool topFolderOnly)
     {
         if (Directory.Exists(folder))
             files.AddRange(Directory.GetFiles(folder, pattern, topFolderOnly ? SearchOption.TopDirectoryOnly : SearchOption.AllDirectories));
     }
 
-    internal static void FindFiles(string folder, string pattern, List<string> files, bool topFolderOnly) => _g2894(folder, pattern, files, topFolderOnly);
-
     internal static bool FilesExist(string folder, string pattern)
     {
         List<string> files = [];
-        _g2894(folder, pattern, files, false);
+        FindFiles(folder, pattern, files, false);
         return files.Count > 0;
     }
 
     // find fileName in folder or its subfolders
-    internal static bool _g2895(string folder, string fileName, out string path)
+    internal static bool FindFile(string folder, string fileName, out string path)
     {
         List<string> files = [];
-        _g2894(folder, fileName, files, false);
+        FindFiles(folder, fileName, files, false);
         path = files.Count > 0 ? files[0] : "";
         return files.Count > 0;
     }
 
     // path relative to baseFolder (a relative path is taken as relative to baseFolder already)
-    internal static string _g2899(string baseFolder, string path) => Path.GetRelativePath(baseFolder, Path.Combine(baseFolder, ToLocalSeparators(path)));
+    internal static string GetRelativePath(string baseFolder, string path) => Path.GetRelativePath(baseFolder, Path.Combine(baseFolder, ToLocalSeparators(path)));
 
     // full path of a path relative to baseFolder, as project files write them ("..\Shared\File.cs")
-    internal static string Copyright_LorriVik_g2901(string baseFolder, string relativePath) => Path.GetFullPath(Path.Combine(baseFolder, ToLocalSeparators(relativePath)));
+    internal static string GetFullPath(string baseFolder, string relativePath) => Path.GetFullPath(Path.Combine(baseFolder, ToLocalSeparators(relativePath)));
 
     // true if one folder is inside the other (or they are the same)
-    internal static bool _g2905(string sourceFolder, string targetFolder)
+    internal static bool FoldersOverlap(string sourceFolder, string targetFolder)
     {
         string source = Path.GetFullPath(sourceFolder).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
         string target = Path.GetFullPath(targetFolder).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;

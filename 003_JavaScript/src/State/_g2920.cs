@@ -4,7 +4,7 @@ using System.IO;
 
 // Conversion history (History.txt in the settings folder: one conversion a line, 4 tab-separated fields:
 // source, target, date, messages), the projects converted in the current solution run, and stored settings.
-internal static class _g2920
+internal static class ConversionHistory
 {
     private static readonly List<string> convertedProjects = [];
 
@@ -14,7 +14,7 @@ internal static class _g2920
     private static string HistoryFile => Path.Combine(OptionsHelper.SettingsFolder, "History.txt");
 
     // history rows, latest first: source location, target location, date converted, messages
-    internal static IEnumerable<string[]> _g2993
+    internal static IEnumerable<string[]> HistoryRows
     {
         get
         {
@@ -43,7 +43,7 @@ internal static class _g2920
     internal static void ProjectConverted(string targetProjectPath) => convertedProjects.Add(targetProjectPath);
 
     // add a history row for a converted project or solution
-    internal static void _g2990(string sourcePath, string targetPath, int lineCount, int reusableLineCount, int linesLeft)
+    internal static void AddHistoryRow(string sourcePath, string targetPath, int lineCount, int reusableLineCount, int linesLeft)
     {
         string messages = lineCount + " lines converted: " + reusableLineCount + " complete, " + linesLeft + " with TODO tasks";
         if (convertedProjects.Count > 0)
@@ -53,16 +53,10 @@ internal static class _g2920
         runReported = true;
     }
 
-    internal static void SolutionConverted(string sourcePath, string targetPath, int lineCount, int reusableLineCount, int linesLeft) => _g2990(sourcePath, targetPath, lineCount, reusableLineCount, linesLeft);
-
     // assembly path the user located for a reference of the project ("" if none); stored with _g1672 under this key
-    internal static string Copyright_LorriVik_g2971(string projectFolder, string projectName) => _g1668(ResolvedAssemblyKey(projectFolder, projectName), "");
+    internal static string GetResolvedAssembly(string projectFolder, string projectName) => OptionsHelper.GetValue(ResolvedAssemblyKey(projectFolder, projectName), "");
 
-    internal static void SetResolvedAssembly(string projectFolder, string projectName, string assemblyPath) => _g1672(ResolvedAssemblyKey(projectFolder, projectName), assemblyPath);
+    internal static void SetResolvedAssembly(string projectFolder, string projectName, string assemblyPath) => OptionsHelper.SetValue(ResolvedAssemblyKey(projectFolder, projectName), assemblyPath);
 
     private static string ResolvedAssemblyKey(string projectFolder, string projectName) => "resolved_assembly:" + Path.Combine(projectFolder, projectName);
-
-    internal static string _g1668(string key, string defaultValue) => OptionsHelper.GetValue(key, defaultValue);
-
-    internal static void _g1672(string key, string value) => OptionsHelper.SetValue(key, value);
 }

@@ -26,7 +26,7 @@ internal sealed partial class ClassScope
     public bool _g2784(string name) => IsFlaggedMember(name);
 
     /// <summary>The (static) class is converted to a VB Module.</summary>
-    public bool IsModule => SupportsSpecialMembers && (Options._g2552._g2608 && !IsInheritable || UsesSpecialMembers);
+    public bool IsModule => SupportsSpecialMembers && (Options.CSharpConversionOptions.ConvertStaticClassesToModules && !IsInheritable || UsesSpecialMembers);
 
     /// <summary>The type declares operator ==.</summary>
     public bool HasEqualityOperator => IsMarked;

@@ -352,7 +352,7 @@ internal static class DeclarationParser
 
     private static bool OriginalLineEndsDeclaration(string memberName)
     {
-        string original = _g18._g20;
+        string original = ConversionState.OriginalLine;
         Comments.SplitTrailingComment(ref original, out _);
         original = original.TrimEnd();
         return memberName.Length > 0 && original.EndsWith(';') && CodeText.IndexOfWordOutsideLiterals(original, memberName, 0, true) > -1;
@@ -661,7 +661,7 @@ internal static class DeclarationParser
         }
         if (after.StartsWith('('))
         {
-            Copyright_LorriVik_g1041._g1063(WarningKind.UnsupportedFeature);
+            ConversionNotes.Add(WarningKind.UnsupportedFeature);
         }
     }
 
@@ -800,7 +800,7 @@ internal static class DeclarationParser
         hasInParameter = items.Exists(item => LeadingWord(StripAttributes(item)) == "in");
         if (hasInParameter)
         {
-            Copyright_LorriVik_g1041._g1063(WarningKind.InParameter);
+            ConversionNotes.Add(WarningKind.InParameter);
         }
     }
 

@@ -273,7 +273,7 @@ internal sealed partial class SymbolTable
             default:
                 return;
         }
-        Copyright_LorriVik_g1041._g1063(kind, name);
+        ConversionNotes.Add(kind, name);
     }
 
     private void AddRenameNote(string name, bool isField, bool isParameter, RenameReason renameReason) => _g2732(name, isField, isParameter, renameReason);

@@ -429,7 +429,7 @@ internal static class _g1768
         VariableSymbol variable = SymbolTable.Instance.FindVariable(expression.Substring(startIndex, endIndex - startIndex).Trim());
         if (variable != null && (IsNullable(variable.TypeText) || variable.ArraySuffix == "?"))
         {
-            Copyright_LorriVik_g1041._g1063(WarningKind.ComparisonInvolvingNullableTypeInstances);
+            ConversionNotes.Add(WarningKind.ComparisonInvolvingNullableTypeInstances);
         }
     }
 

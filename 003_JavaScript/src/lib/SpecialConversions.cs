@@ -90,7 +90,7 @@ internal sealed partial class _g2323
 
         foreach (string s in lstParamNames)
         {
-            sbXMLCode.Replace(("param name=\"" + (s + "\"")), ("param name=\"" + (Options._g380.Copyright_LorriVik_g411(s, _g379.None) + "\"")));
+            sbXMLCode.Replace(("param name=\"" + (s + "\"")), ("param name=\"" + (Options.MiscOptions.Rename(s, RenameStyle.None) + "\"")));
         }
 
         // flag when the line ends with InitializeComponent()
@@ -137,7 +137,7 @@ internal sealed partial class _g2323
 
         foreach (string s in lstParamNames)
         {
-            sbXMLCode.Replace(("param name=\"" + (s + "\"")), ("param name=\"" + (Options._g380.Copyright_LorriVik_g411(s, _g379.None) + "\"")));
+            sbXMLCode.Replace(("param name=\"" + (s + "\"")), ("param name=\"" + (Options.MiscOptions.Rename(s, RenameStyle.None) + "\"")));
         }
 
         _g2343.Push(new _g2219(vbTypeEx, CodeText.GetLeadingWhitespace(sLine), null));
@@ -183,7 +183,7 @@ internal sealed partial class _g2323
 
         foreach (string s in lstParamNames)
         {
-            sbXMLCode.Replace(("param name=\"" + (s + "\"")), ("param name=\"" + (Options._g380.Copyright_LorriVik_g411(s, _g379.None) + "\"")));
+            sbXMLCode.Replace(("param name=\"" + (s + "\"")), ("param name=\"" + (Options.MiscOptions.Rename(s, RenameStyle.None) + "\"")));
         }
 
         sPendingText = "";
@@ -220,7 +220,7 @@ internal sealed partial class _g2323
                 if ((((pNextNonBlankLine > -1))
                             && ((CodeText.StartsWithAtIndex(arrLines[pNextNonBlankLine], 0, "#", true, true) && (!CodeText.StartsWithAtIndex(arrLines[pNextNonBlankLine], 0, "#Region", true, false))))))
                 {
-                    sLine = strSubOrFunctionOrPropertyLine + (Options._g2552.Copyright_LorriVik_g2561 ? "" : " _");
+                    sLine = strSubOrFunctionOrPropertyLine + (Options.CSharpConversionOptions.ImplicitLineContinuations ? "" : " _");
                 }
             }
 
@@ -376,7 +376,7 @@ internal sealed partial class _g2323
 
             if ((bHasPrecedingLine))
             {
-                if ((Options._g2552.Copyright_LorriVik_g2561))
+                if ((Options.CSharpConversionOptions.ImplicitLineContinuations))
                 {
                     sbCode.Append(("\r\n" + (sTabs + sPrecedingLine)));
                 }
@@ -443,7 +443,7 @@ internal sealed partial class _g2323
 
         if (((_g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g1236 == 0) && (pInterfaceCount == 0)))
         {
-            if (((((Options._g2552._g2608) && ((classInfo != null) && ((classInfo._g2765 && (!classInfo.Copyright_LorriVik_g2766))))))
+            if (((((Options.CSharpConversionOptions.ConvertStaticClassesToModules) && ((classInfo != null) && ((classInfo._g2765 && (!classInfo.Copyright_LorriVik_g2766))))))
                         || ((classInfo != null) && classInfo._g2783)))
             {
                 sLine = CodeText.ReplaceWordOutsideLiterals(sLine, VBKeywords.NotInheritable + " " + VBKeywords.Class, VBKeywords.Module, false, true);
@@ -483,7 +483,7 @@ internal sealed partial class _g2323
 
         if ((sAttributesClass.Length > 0))
         {
-            if ((_g18._g20.IndexOf(':') > -1))
+            if ((ConversionState.OriginalLine.IndexOf(':') > -1))
             {
                 sbClassBlock = sbClassBlock + "\r\n" + CodeText.GetLeadingWhitespace(sLine) + _g1892.IndentString + VBKeywords.Inherits + " " + sAttributesClass + sModifierClass;
             }
@@ -659,7 +659,7 @@ internal sealed partial class _g2323
                 }
             }
         }
-        if ((lstImplements.Count > 0 && _g18._g20.IndexOf(':') > -1))
+        if ((lstImplements.Count > 0 && ConversionState.OriginalLine.IndexOf(':') > -1))
         {
             string strInterfaces = "";
             foreach (string strCurInterf in lstImplements)

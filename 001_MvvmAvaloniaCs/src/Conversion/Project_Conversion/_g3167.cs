@@ -37,7 +37,7 @@ internal sealed class _g2851
 
     internal bool IsComReference { get; }
 
-    // the name its location is stored under (_g2920.Copyright_LorriVik_g2971)
+    // the name its location is stored under (ConversionHistory.GetResolvedAssembly)
     internal string Name => ProjectName.Length > 0 ? ProjectName : AssemblyName;
 
     // adds the reference to the list unless it is there already

@@ -12,21 +12,21 @@ internal static class ProjectConversion
 
 	public static async Task<bool> ConvertProjectAsync(string projectSourcePath, string targetFolder, bool partOfProjectGroup)
 	{
-		if (_g18.Copyright_LorriVik_g26)
+		if (ConversionState.Copyright_LorriVik_g26)
 		{
-			await _g2812._g2818(_g2874._g2875);
+			await _g2812._g2818(ConversionMessages.NotAvailableMessage);
 			return false;
 		}
 
 		if (projectSourcePath.Length == 0)
 		{
-			await _g2812._g2818("Select a " + _g65._g92 + " project to convert.");
+			await _g2812._g2818("Select a " + InstantVBGlobals.SourceLanguage + " project to convert.");
 			_g2812.Copyright_LorriVik_g2816.FocusOnProjectSource();
 			return false;
 		}
 		else if (File.Exists(projectSourcePath) == false)
 		{
-			await _g2812._g2818("The " + _g65._g92 + " project specified does not exist.");
+			await _g2812._g2818("The " + InstantVBGlobals.SourceLanguage + " project specified does not exist.");
 			_g2812.Copyright_LorriVik_g2816.FocusOnProjectSource();
 			return false;
 		}
@@ -34,16 +34,16 @@ internal static class ProjectConversion
 		var projectFile = new FileInfo(projectSourcePath);
 		string projectFolder = projectFile.DirectoryName;
 
-		if (_g2880.Copyright_LorriVik_g2886(targetFolder, projectFolder, out string s) == false)
+		if (FileSystemIO.ValidateTargetDirectory(targetFolder, projectFolder, out string s) == false)
 		{
 			await _g2812._g2818(s);
 			_g2812.Copyright_LorriVik_g2816.FocusOnTarget();
 			return false;
 		}
 
-		string fileName = CodeText.ReplaceWordOutsideLiterals(projectFile.Name, _g65.Copyright_LorriVik_g96, _g65._g97, false, false);
+		string fileName = CodeText.ReplaceWordOutsideLiterals(projectFile.Name, InstantVBGlobals.SourceProjectFileExt, InstantVBGlobals.TargetProjectFileExt, false, false);
 
-		if (_g65.Copyright_LorriVik_g81)
+		if (InstantVBGlobals.cSharpToVB)
 			fileName = CodeText.ReplaceWordOutsideLiterals(fileName, ".csdproj", ".vbdproj", false, false);
 		else
 			fileName = CodeText.ReplaceWordOutsideLiterals(fileName, ".vbdproj", ".csdproj", false, false);
@@ -52,18 +52,18 @@ internal static class ProjectConversion
 
 		if (partOfProjectGroup == false && File.Exists(projectFilePath))
 		{
-			if (await _g2812.Copyright_LorriVik_g2821("The converted " + _g65._g93 + " project has already been written to the target directory. Overwrite these files with a new conversion?") == false)
+			if (await _g2812.Copyright_LorriVik_g2821("The converted " + InstantVBGlobals.TargetLanguage + " project has already been written to the target directory. Overwrite these files with a new conversion?") == false)
 				return false;
 		}
 
 		_g2812.Copyright_LorriVik_g2816.ProjectConversionEnabled = false;
 
-		_g353._g12();
+		StateReset.ResetForConversionRun();
 
 		try
 		{
 			int startTickCount = Environment.TickCount;
-			Copyright_LorriVik_g1041._g1054();
+			ConversionNotes.ResetTotals();
 
 			ConversionResult conversionResultInfo = await InstantVBConvertProject.ConvertProject(projectFolder, projectSourcePath, targetFolder, projectFilePath, false, partOfProjectGroup);
 
@@ -72,29 +72,29 @@ internal static class ProjectConversion
 				await _g2812._g2818(ProjectConversion.LegacyProjectMessage);
 				return false;
 			}
-			else if (AppCore._g55)
+			else if (AppCore.CancelRequested)
 			{
-				await _g2812._g2818(_g2874.Copyright_LorriVik_g2876);
+				await _g2812._g2818(ConversionMessages.CancelledMessage);
 				return false;
 			}
 			else if (AppCore.Copyright_LorriVik_g56)
 			{
-				await _g2812._g2818(_g2874._g2878);
+				await _g2812._g2818(ConversionMessages.IncompleteMessage);
 			}
 
 			if (!partOfProjectGroup)
-				await _g2812._g2818(_g2874._g2877(startTickCount, conversionResultInfo.ConvertedFileCount));
+				await _g2812._g2818(ConversionMessages.CompletedMessage(startTickCount, conversionResultInfo.ConvertedFileCount));
 
 			int lineCount = 0;
 			int reusableLineCount = 0;
 			int linesLeft = 0;
-			Copyright_LorriVik_g1041.Copyright_LorriVik_g1051(ref lineCount, ref reusableLineCount, ref linesLeft);
+			ConversionNotes.GetTotals(ref lineCount, ref reusableLineCount, ref linesLeft);
 
-			_g2920._g2990(projectSourcePath, targetFolder, lineCount, reusableLineCount, linesLeft);
+			ConversionHistory.AddHistoryRow(projectSourcePath, targetFolder, lineCount, reusableLineCount, linesLeft);
 
-			if (conversionResultInfo.ConvertedFileCount > 0 && _g18._g23 && _g18._g28)
+			if (conversionResultInfo.ConvertedFileCount > 0 && ConversionState._g23 && ConversionState._g28)
 			{
-				_g18._g28 = false;
+				ConversionState._g28 = false;
 				await new Dorbevo.winFreeEditionNag().ShowDialog(_g2812.Copyright_LorriVik_g2816);
 			}
 			return true;
@@ -130,20 +130,20 @@ internal static class ProjectConversion
 
 			await ConvertProjectAsync(projectPath, targetPath, true);
 
-			if (AppCore._g55)
+			if (AppCore.CancelRequested)
 			{
-				await _g2812._g2818(_g2874.Copyright_LorriVik_g2876);
+				await _g2812._g2818(ConversionMessages.CancelledMessage);
 				return;
 			}
 			else if (AppCore.Copyright_LorriVik_g56)
 			{
-				await _g2812._g2818(_g2874._g2878);
+				await _g2812._g2818(ConversionMessages.IncompleteMessage);
 			}
 		}
 
-		if (_g18._g23 && _g18._g28)
+		if (ConversionState._g23 && ConversionState._g28)
 		{
-			_g18._g28 = false;
+			ConversionState._g28 = false;
 			await new Dorbevo.winFreeEditionNag().ShowDialog(_g2812.Copyright_LorriVik_g2816);
 		}
 
@@ -171,7 +171,7 @@ internal static class ProjectConversion
 					return false;
 				}
 
-				if (_g2880._g2905(sourceFolder, targetFolder))
+				if (FileSystemIO.FoldersOverlap(sourceFolder, targetFolder))
 				{
 					await _g2812._g2818("The target folder cannot have any path in common with the source project folder when the source project has linked files.");
 					return false;
@@ -231,7 +231,7 @@ internal static class ProjectConversion
 			if (_g2629.Copyright_LorriVik_g2136._g1303 == false)
 				_g2629.Copyright_LorriVik_g2136._g1302.Add("System.Core"); // Always required for LINQ methods
 
-			if (assembliesForUserToFind.Count > 0 && silent == false && Options._g894.Copyright_LorriVik_g896 == false)
+			if (assembliesForUserToFind.Count > 0 && silent == false && Options.AssemblyResolutionOptions.NeverShowAssemblyResolution == false)
 			{
 				if (_g3205._g1657.Length == 0) // .NET installation folder not found
 				{
@@ -324,7 +324,7 @@ internal static class ProjectConversion
 				string assemblyFolder = fi.Directory.FullName;
 
 				var assemblies = new List<string>();
-				_g2880._g2894(assemblyFolder, "*.dll", assemblies, false);
+				FileSystemIO.FindFiles(assemblyFolder, "*.dll", assemblies, false);
 
 				var uniqueAssemblyNames = new HashSet<string>();
 
@@ -388,7 +388,7 @@ internal static class ProjectConversion
 					{
 						// Find the path for this type of file: <PackageReference Include="DocumentFormat.OpenXml" Version="3.1.0" />
 
-						_g2880._g2889(filePath, out string assetsJson);
+						FileSystemIO.ReadAllText(filePath, out string assetsJson);
 
 						int libraries = StringUtils.IndexOfOrdinal(assetsJson, "\"libraries\":");
 
@@ -632,13 +632,13 @@ internal static class ProjectConversion
 							string left = projectPath.Substring(0, lastBackslash);
 							string right = projectPath.Substring(lastBackslash + 1);
 
-							projectPath = _g2880.Copyright_LorriVik_g2901(projectFolder, left) + Path.DirectorySeparatorChar + right;
+							projectPath = FileSystemIO.GetFullPath(projectFolder, left) + Path.DirectorySeparatorChar + right;
 						}
 					}
 
 					if (File.Exists(projectPath))
 					{
-						_g2880._g2889(projectPath, out string projectData);
+						FileSystemIO.ReadAllText(projectPath, out string projectData);
 
 						int an = StringUtils.IndexOfOrdinal(projectData, "<AssemblyName>");
 						if (an > -1)
@@ -705,9 +705,9 @@ internal static class ProjectConversion
 		string text2 = asmName1 + ".dll";
 		string assemblyFilenameForExe = asmName1+ ".exe";
 
-		if (_g2880._g2895(projectFolder + (projectFolder.Contains("/", StringComparison.Ordinal) ? '/' : '\\') + "bin", text2, out string result1) == false)
+		if (FileSystemIO.FindFile(projectFolder + (projectFolder.Contains("/", StringComparison.Ordinal) ? '/' : '\\') + "bin", text2, out string result1) == false)
 		{
-			if (_g2629.Copyright_LorriVik_g2136._g1303 || _g2880._g2895(projectFolder + (projectFolder.Contains("/", StringComparison.Ordinal) ? '/' : '\\') + "bin", assemblyFilenameForExe, out result1) == false)
+			if (_g2629.Copyright_LorriVik_g2136._g1303 || FileSystemIO.FindFile(projectFolder + (projectFolder.Contains("/", StringComparison.Ordinal) ? '/' : '\\') + "bin", assemblyFilenameForExe, out result1) == false)
 			{
 				return;
 			}
@@ -887,7 +887,7 @@ internal static class ProjectConversion
 			if (hintPath.Length > 0 && StringUtils.EndsWithIgnoreCase(hintPath, ".dll"))
 			{
 				if (hintPath.Contains(".."))
-					hintPath = _g2880.Copyright_LorriVik_g2901(projectFolder, hintPath);
+					hintPath = FileSystemIO.GetFullPath(projectFolder, hintPath);
 
 				if (File.Exists(hintPath))
 				{
@@ -901,7 +901,7 @@ internal static class ProjectConversion
 					string assemblyFolder = projectFolder + Path.DirectorySeparatorChar + "bin" + Path.DirectorySeparatorChar + "Debug"; // assumes Debug for now
 
 					var fi = new FileInfo(hintPath);
-					if (_g2880._g2895(assemblyFolder, fi.Name, out string result2))
+					if (FileSystemIO.FindFile(assemblyFolder, fi.Name, out string result2))
 					{
 						resolvedPath = result2;
 						return;
@@ -972,7 +972,7 @@ internal static class ProjectConversion
 	{
 		assemblyPath = "";
 
-		string result = _g2920.Copyright_LorriVik_g2971(projectFolder, projectName);
+		string result = ConversionHistory.GetResolvedAssembly(projectFolder, projectName);
 
 		if (result.Length > 0 && File.Exists(result))
 		{
@@ -1011,11 +1011,11 @@ internal static class ProjectConversion
 	{
 		get
 		{
-			return _g2920._g1668(LastAssemblyResolutionFolderKey, "");
+			return OptionsHelper.GetValue(LastAssemblyResolutionFolderKey, "");
 		}
 		set
 		{
-			_g2920._g1672(LastAssemblyResolutionFolderKey, value);
+			OptionsHelper.SetValue(LastAssemblyResolutionFolderKey, value);
 		}
 	}
 
@@ -1029,7 +1029,7 @@ internal static class ProjectConversion
 
 			var folders = new List<string>();
 
-			_g2880._g2894(projectFolder + Path.DirectorySeparatorChar + "obj", fileName, folders, false);
+			FileSystemIO.FindFiles(projectFolder + Path.DirectorySeparatorChar + "obj", fileName, folders, false);
 
 			foreach (string file in folders)
 			{
@@ -1041,7 +1041,7 @@ internal static class ProjectConversion
 
 			var folders2 = new List<string>();
 
-			_g2880._g2894(projectFolder + Path.DirectorySeparatorChar + "bin", fileName, folders2, false);
+			FileSystemIO.FindFiles(projectFolder + Path.DirectorySeparatorChar + "bin", fileName, folders2, false);
 
 			foreach (string file in folders2)
 			{
@@ -1086,7 +1086,7 @@ internal static class ProjectConversion
 	{
 		try
 		{
-			_g2880._g2889(referencePathFile, out string projectFileData);
+			FileSystemIO.ReadAllText(referencePathFile, out string projectFileData);
 
 			int i = StringUtils.IndexOfOrdinal(projectFileData, "<ReferencePath>");
 
@@ -1132,7 +1132,7 @@ internal static class ProjectConversion
 
 		while ((i = StringUtils.IndexOfIgnoreCase(resolvedProjectFileData, "<Import Project=", i + 1)) > -1)
 		{
-			if (AppCore._g55)
+			if (AppCore.CancelRequested)
 				break;
 
 			string path = _g2629.Copyright_LorriVik_g2136.Copyright_LorriVik_g1311(resolvedProjectFileData, "<Import Project", i); // e.g. "$(MSBuildExtensionsPath)\$(MSBuildToolsVersion)\Bin\Microsoft.CodeAnalysis.VisualBasic.targets"
@@ -1163,11 +1163,11 @@ internal static class ProjectConversion
 
 			if (end > -1)
 			{
-				string filePath = _g2880.Copyright_LorriVik_g2901(projectFolder, path);
+				string filePath = FileSystemIO.GetFullPath(projectFolder, path);
 
 				if (File.Exists(filePath))
 				{
-					_g2880._g2889(filePath, out string data);
+					FileSystemIO.ReadAllText(filePath, out string data);
 
 					int end3 = end + endLength;
 
@@ -1239,7 +1239,7 @@ internal static class ProjectConversion
 
 				if (File.Exists(path))
 				{
-					_g2880._g2889(path, out string projectItemsData);
+					FileSystemIO.ReadAllText(path, out string projectItemsData);
 					NormalizeAttributeSpacing(ref projectItemsData, "Include");
 
 					string path3;
@@ -1269,7 +1269,7 @@ internal static class ProjectConversion
 					string path2;
 
 					if (StringUtils.LastIndexOfPathSeparator(path, -1) > -1)
-						path2 = _g2880._g2899(projectFolder, Path.GetDirectoryName(path)).TrimEnd(Path.DirectorySeparatorChar);
+						path2 = FileSystemIO.GetRelativePath(projectFolder, Path.GetDirectoryName(path)).TrimEnd(Path.DirectorySeparatorChar);
 					else
 						path2 = "";
 
@@ -1307,7 +1307,7 @@ internal static class ProjectConversion
 					{
 						string path2 = Path.GetDirectoryName(path);
 
-						path2 = _g2880._g2899(projectFolder, path2).TrimEnd(Path.DirectorySeparatorChar);
+						path2 = FileSystemIO.GetRelativePath(projectFolder, path2).TrimEnd(Path.DirectorySeparatorChar);
 
 						otherFiles.Add(path);
 						otherFolders.Add(path2);
@@ -1330,7 +1330,7 @@ internal static class ProjectConversion
 					{
 						string path2 = Path.GetDirectoryName(path);
 
-						path2 = _g2880._g2899(projectFolder, path2).TrimEnd(Path.DirectorySeparatorChar);
+						path2 = FileSystemIO.GetRelativePath(projectFolder, path2).TrimEnd(Path.DirectorySeparatorChar);
 
 						otherFiles.Add(path);
 						otherFolders.Add(path2);
@@ -1358,7 +1358,7 @@ internal static class ProjectConversion
 
 				foreach (string path in paths)
 				{
-					string includedFile2 = _g2880.ToLocalSeparators(path.Trim()); // e.g. ..\Common\File.cs on Unix
+					string includedFile2 = FileSystemIO.ToLocalSeparators(path.Trim()); // e.g. ..\Common\File.cs on Unix
 
 					if (StringUtils.StartsWithOrdinal(includedFile2, "$(MSBuildThisFileDirectory)"))
 						includedFile2 = includedFile2.Substring("$(MSBuildThisFileDirectory)".Length);
@@ -1387,7 +1387,7 @@ internal static class ProjectConversion
 
 					if (StringUtils.EndsWithOrdinal(folder, @"\**") || StringUtils.EndsWithOrdinal(folder, @"/**"))
 					{
-						_g2880._g2894(folder.Substring(0, folder.Length - @"\**".Length), fileName, files, false); // C:\Projects\Name\Form1.cs;C:\Projects\Name\Form2.cs
+						FileSystemIO.FindFiles(folder.Substring(0, folder.Length - @"\**".Length), fileName, files, false); // C:\Projects\Name\Form1.cs;C:\Projects\Name\Form2.cs
 
 						for (int i2 = 0; i2 < files.Count; i2++)
 						{
@@ -1455,12 +1455,12 @@ internal static class ProjectConversion
 							if (StringUtils.LastIndexOfPathSeparator(fullPath, -1) > -1)
 							{
 								string dir = Path.GetDirectoryName(fullPath);
-								path2 = _g2880._g2899(projectFolder, dir).TrimEnd(Path.DirectorySeparatorChar);
+								path2 = FileSystemIO.GetRelativePath(projectFolder, dir).TrimEnd(Path.DirectorySeparatorChar);
 							}
 							else
 								path2 = "";
 
-							if (_g65.Copyright_LorriVik_g66)
+							if (InstantVBGlobals.TargetIsCSharp)
 							{
 								// Property file in VB, but Properties folder in C#
 
@@ -1471,7 +1471,7 @@ internal static class ProjectConversion
 								else
 									path2 = path2.Replace(Path.DirectorySeparatorChar + "My Project" + Path.DirectorySeparatorChar, Path.DirectorySeparatorChar + "Properties" + Path.DirectorySeparatorChar);
 							}
-							else if (_g65._g67)
+							else if (InstantVBGlobals.TargetIsVB)
 							{
 								if (path2 == "Properties")
 									path2 = "My Project";
@@ -1485,7 +1485,7 @@ internal static class ProjectConversion
 							{
 								string filename = Path.GetFileName(fullPath);
 
-								if (StringUtils.EndsWithIgnoreCase(filename, _g65._g94))
+								if (StringUtils.EndsWithIgnoreCase(filename, InstantVBGlobals.SourceFileExt))
 								{
 									if (!codeFiles.Contains(fullPath))
 									{
@@ -1493,12 +1493,12 @@ internal static class ProjectConversion
 
 										bool shouldProcessDesignerFile = false; // unless determined otherwise below
 
-										if (StringUtils.EndsWithIgnoreCase(fullPath, ".Designer" + _g65._g94))
+										if (StringUtils.EndsWithIgnoreCase(fullPath, ".Designer" + InstantVBGlobals.SourceFileExt))
 										{
 											string designerFilenameWithoutExtension = Path.GetFileNameWithoutExtension(fullPath);
 											designerFilenameWithoutExtension = designerFilenameWithoutExtension.Substring(0, designerFilenameWithoutExtension.Length - ".Designer".Length); // remove .Designer
 
-											if (_g65._g77 || StringUtils.StartsWithIgnoreCase(designerFilenameWithoutExtension, "Resource"))
+											if (InstantVBGlobals.SourceIsVB || StringUtils.StartsWithIgnoreCase(designerFilenameWithoutExtension, "Resource"))
 											{
 												string resxPath = Path.Combine(Path.GetDirectoryName(fullPath), designerFilenameWithoutExtension + ".resx");
 												if (File.Exists(resxPath))

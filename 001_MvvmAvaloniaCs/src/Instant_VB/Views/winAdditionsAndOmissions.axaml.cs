@@ -32,12 +32,12 @@ namespace Dorbevo
                 lblAddToTopOfFiles.Content = "Add to the top of converted files (below 'package')";
                 lblAddToTopExample.Content = "(e.g., 'import' statements or comments)";
             }
-            else if (Program.VB_To_CSharp)
+            else if (InstantVBGlobals.vbToCSharp)
             {
                 lblAddToTopOfFiles.Content = "Add to the top of converted files";
                 lblAddToTopExample.Content = "(e.g., 'using' directives or comments)";
             }
-            else if (Program.VB_To_Python)
+            else if (InstantVBGlobals.TargetIsPython)
             {
                 lblAddToTopOfFiles.Content = "Add to the top of converted files";
                 lblAddToTopExample.Content = "(e.g., 'Imports' directives or comments)";
@@ -74,7 +74,7 @@ namespace Dorbevo
                               $"added to the top of every converted file. This option does not apply to code snippet conversions.";
             }
 
-            if (Program.CSharp_To_VB)
+            if (InstantVBGlobals.cSharpToVB)
             {
                 helpMessage += "\n\n• Omit code regions for these preprocessor tokens: the converter will remove regions of code from the conversion output which are in preprocessor blocks positively conditional on any of these tokens (e.g., #If OMIT Then).\n\n• Copy code unconverted for these preprocessor tokens: the converter will leave regions of code unconverted which are in preprocessor blocks positively conditional on any of these tokens (e.g., #If COPY Then). Any #ElseIf or #Else blocks following the #If section are removed from the conversion output.";
             }

@@ -64,7 +64,7 @@ namespace Dorbevo
                 string path = (_paths[i].Text ?? "").Trim();
                 if (File.Exists(path))
                 {
-                    _g2920.SetResolvedAssembly(_projectFolder, _references[i].Name, path);
+                    ConversionHistory.SetResolvedAssembly(_projectFolder, _references[i].Name, path);
                     ProjectConversion.LastAssemblyResolutionFolder = Path.GetDirectoryName(path);
                     located.Add(new _g3167(path, _references[i].IsComReference));
                 }

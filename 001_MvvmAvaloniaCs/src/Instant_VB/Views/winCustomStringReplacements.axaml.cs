@@ -17,12 +17,12 @@ namespace Dorbevo
 
         private void cmdAdd_Click(object sender, RoutedEventArgs e)
         {
-            _viewModel._stringReplacementList.Add(new _g482());
+            _viewModel._stringReplacementList.Add(new StringReplacement());
         }
 
         private void cmdRemove_Click(object sender, RoutedEventArgs e)
         {
-            _viewModel._stringReplacementList.Remove((_g482)((Control)sender).DataContext);
+            _viewModel._stringReplacementList.Remove((StringReplacement)((Control)sender).DataContext);
         }
 
         private void cmdOK_Click(object sender, RoutedEventArgs e)

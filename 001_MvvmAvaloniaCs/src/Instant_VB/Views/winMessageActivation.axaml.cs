@@ -19,8 +19,8 @@ namespace Dorbevo
         {
             foreach (SingleMessage message in _viewModel._messages)
             {
-                if (message._selected != _g1041._g1060(message._messageEnum))
-                    _g1041.SetEnabled(message._messageEnum, message._selected);
+                if (message._selected != ConversionNotes.IsEnabled(message._messageEnum))
+                    ConversionNotes.SetEnabled(message._messageEnum, message._selected);
             }
             Close();
         }

@@ -7,26 +7,26 @@ namespace Dorbevo
     // The assemblies of the .NET version of snippet and folder conversions, checked if the converter reads their types; OK saves the checked ones.
     internal partial class winSelectedAssemblies : Window
     {
-        private readonly _g1628 _options = _g1628.Saved;
+        private readonly SnippetAndFolderDotNetOptions _options = SnippetAndFolderDotNetOptions.Saved;
         private readonly SnippetAndFolderDotNetCoreSelectedAssembliesViewModel _viewModel;
 
         public winSelectedAssemblies()
         {
             InitializeComponent();
             // without a saved selection every assembly is read
-            if (_options.Copyright_LorriVik_g1631.Count == 0)
-                _options.Copyright_LorriVik_g1631.AddRange(_g3205.Copyright_LorriVik_g3221(_options._g1629) ?? []);
+            if (_options.SelectedAssemblies.Count == 0)
+                _options.SelectedAssemblies.AddRange(_g3205.Copyright_LorriVik_g3221(_options.DotNetVersion) ?? []);
             _viewModel = new SnippetAndFolderDotNetCoreSelectedAssembliesViewModel(_options);
             DataContext = _viewModel;
         }
 
         private void cmdOK_Click(object sender, RoutedEventArgs e)
         {
-            _options.Copyright_LorriVik_g1631.Clear();
+            _options.SelectedAssemblies.Clear();
             foreach (NETAssembly assembly in _viewModel._assemblies)
             {
                 if (assembly._selected)
-                    _options.Copyright_LorriVik_g1631.Add(assembly._name);
+                    _options.SelectedAssemblies.Add(assembly._name);
             }
             _options.Save();
             Close();

@@ -24,7 +24,7 @@ namespace Dorbevo
             lblDetail.Text = detail;
             lblDetail.IsVisible = detail.Length > 0;
             cmdCancel.IsVisible = allowCancel;
-            AppCore.IsConversionCancelled = false;
+            AppCore.CancelRequested = false;
             Opened += async (_, _) =>
             {
                 try
@@ -40,7 +40,7 @@ namespace Dorbevo
 
         private void cmdCancel_Click(object sender, RoutedEventArgs e)
         {
-            AppCore.IsConversionCancelled = true;
+            AppCore.CancelRequested = true;
             cmdCancel.IsEnabled = false;
             lblDetail.Text = "Cancelling...";
             lblDetail.IsVisible = true;

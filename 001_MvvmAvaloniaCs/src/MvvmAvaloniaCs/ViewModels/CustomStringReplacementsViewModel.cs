@@ -4,11 +4,11 @@ namespace AvaloniaMVVM.ViewModels;
 
 public class CustomStringReplacementsViewModel : ViewModelBase
 {
-	public ObservableCollection<_g482> _stringReplacementList { get; }
+	public ObservableCollection<StringReplacement> _stringReplacementList { get; }
 
 	public CustomStringReplacementsViewModel()
 	{
-		_stringReplacementList = new ObservableCollection<_g482>(_g1632.Copyright_LorriVik_g1451);
+		_stringReplacementList = new ObservableCollection<StringReplacement>(_g1632.CustomStringReplacements);
 	}
 
 } // class CustomStringReplacementsViewModel

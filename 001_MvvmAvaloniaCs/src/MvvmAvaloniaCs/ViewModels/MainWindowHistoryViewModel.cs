@@ -12,7 +12,7 @@ public class MainWindowHistoryViewModel : ViewModelBase
 	{
 		_historyItemList = new ObservableCollection<HistoryItem>();
 
-		foreach (string[] item in _g2920._g2993)
+		foreach (string[] item in ConversionHistory.HistoryRows)
 		{
 			var historyItem = new HistoryItem(item[0], item[1], item[2], item[3]);
 			_historyItemList.Add(historyItem);

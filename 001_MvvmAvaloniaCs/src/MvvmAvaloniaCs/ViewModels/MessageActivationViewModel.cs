@@ -13,8 +13,8 @@ public class MessageActivationViewModel : ViewModelBase
 	{
 		List<SingleMessage> collection = new List<SingleMessage>();
 
-		foreach (KeyValuePair<_g507, _g508> pair in Copyright_LorriVik_g1041._g1052)
-			collection.Add(new SingleMessage(pair.Key, pair.Value.ToString(), Copyright_LorriVik_g1041._g1060(pair.Key)));
+		foreach (KeyValuePair<WarningKind, WarningMessage> pair in ConversionNotes.Messages)
+			collection.Add(new SingleMessage(pair.Key, pair.Value.ToString(), ConversionNotes.IsEnabled(pair.Key)));
 
 		collection.Sort((x, y) => x._text.CompareTo(y._text));
 
@@ -25,11 +25,11 @@ public class MessageActivationViewModel : ViewModelBase
 
 public class SingleMessage
 {
-	public _g507 _messageEnum { get; }
+	public WarningKind _messageEnum { get; }
 	public string _text { get; }
 	public bool _selected { get; set; }
 
-	public SingleMessage(_g507 messageEnum, string text, bool selected)
+	public SingleMessage(WarningKind messageEnum, string text, bool selected)
 	{
 		_messageEnum = messageEnum;
 		_text = text;

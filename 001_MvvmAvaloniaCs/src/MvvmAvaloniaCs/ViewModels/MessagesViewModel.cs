@@ -15,28 +15,28 @@ public class MessagesViewModel : ViewModelBase
 
 		for (int x = 0; x < files.Count; x++)
 		{
-			_g2880._g2889(files[x], out string text);
+			FileSystemIO.ReadAllText(files[x], out string text);
 
 			List<string> lines = CodeText.SplitLines(text);
 
 			// Collect the Notes, Warnings, and Task messages.
 			for (int y = 0; y < lines.Count; y++)
 			{
-				string commentChars = _g65._g85 ? "#" : Comments.VBCommentToken;
+				string commentChars = InstantVBGlobals.TargetIsPython ? "#" : Comments.VBCommentToken;
 
 				if (CodeText.StartsWithAtIndex(lines[y], 0, commentChars, true, true))
 				{
-					if (StringUtils.IndexOfOrdinal(lines[y], Options._g380._g399) > -1 || StringUtils.IndexOfOrdinal(lines[y], Options._g380._g397) > -1 || StringUtils.IndexOfOrdinal(lines[y], Options._g380.Copyright_LorriVik_g401) > -1)
+					if (StringUtils.IndexOfOrdinal(lines[y], Options.MiscOptions.WarningTag) > -1 || StringUtils.IndexOfOrdinal(lines[y], Options.MiscOptions.NoteTag) > -1 || StringUtils.IndexOfOrdinal(lines[y], Options.MiscOptions.TodoTaskTag) > -1)
 					{
 						int lineNumber = y + 1;
 						string messageText = lines[y].Trim().Substring(commentChars.Length).TrimStart().TrimEnd(':');
 
-						if (StringUtils.StartsWithOrdinal(messageText, Options._g380._g397))
-							messageText = "Note: " + messageText.Substring(Options._g380._g397.Length);
-						else if (StringUtils.StartsWithOrdinal(messageText, Options._g380._g399))
-							messageText = "Warning: " + messageText.Substring(Options._g380._g399.Length);
-						else if (StringUtils.StartsWithOrdinal(messageText, Options._g380.Copyright_LorriVik_g401))
-							messageText = "Task: " + messageText.Substring(Options._g380.Copyright_LorriVik_g401.Length);
+						if (StringUtils.StartsWithOrdinal(messageText, Options.MiscOptions.NoteTag))
+							messageText = "Note: " + messageText.Substring(Options.MiscOptions.NoteTag.Length);
+						else if (StringUtils.StartsWithOrdinal(messageText, Options.MiscOptions.WarningTag))
+							messageText = "Warning: " + messageText.Substring(Options.MiscOptions.WarningTag.Length);
+						else if (StringUtils.StartsWithOrdinal(messageText, Options.MiscOptions.TodoTaskTag))
+							messageText = "Task: " + messageText.Substring(Options.MiscOptions.TodoTaskTag.Length);
 
 						_messageList.Add(new Message(files[x], lineNumber, messageText));
 					}

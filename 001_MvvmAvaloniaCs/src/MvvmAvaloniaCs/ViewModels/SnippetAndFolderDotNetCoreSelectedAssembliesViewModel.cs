@@ -9,16 +9,16 @@ public class SnippetAndFolderDotNetCoreSelectedAssembliesViewModel : ViewModelBa
 	public ObservableCollection<NETAssembly> _assemblies { get; }
 
 	[DynamicDependency(DynamicallyAccessedMemberTypes.All, typeof(NETAssembly))] // So XAML binding sees all properties and fields.
-	public SnippetAndFolderDotNetCoreSelectedAssembliesViewModel(_g1628 options)
+	public SnippetAndFolderDotNetCoreSelectedAssembliesViewModel(SnippetAndFolderDotNetOptions options)
 	{
 		_assemblies = new ObservableCollection<NETAssembly>();
 
-		IReadOnlyList<string> assemblyLocations = _g3205.Copyright_LorriVik_g3221(options._g1629);
+		IReadOnlyList<string> assemblyLocations = _g3205.Copyright_LorriVik_g3221(options.DotNetVersion);
 		if (assemblyLocations == null)
 			return;
 
 		foreach (string path in assemblyLocations)
-			_assemblies.Add(new NETAssembly(path, options.Copyright_LorriVik_g1631.Contains(path)));
+			_assemblies.Add(new NETAssembly(path, options.SelectedAssemblies.Contains(path)));
 	}
 
 } // class SnippetAndFolderDotNetCoreSelectedAssembliesViewModel

@@ -8,7 +8,7 @@ internal sealed partial class _g2323
         int pos = -1;
         while ((pos = CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.New, pos + 1, true)) > -1)
         {
-            if (AppCore._g55)
+            if (AppCore.CancelRequested)
                 return;
             int braceIndex = Copyright_LorriVik_g1536.FindInitializerBrace(line, pos);
             if (braceIndex != -1)
@@ -150,7 +150,7 @@ internal sealed partial class _g2323
     private void _g2404(ref string line, bool skipModifierConversion, bool isCustomEvent, List<string> lines, int lineIndex)
     {
         if (isCustomEvent && _g557._g577(ref line))
-            Copyright_LorriVik_g1041._g1063(_g507.NoEquivalentToReadOnlyStructMembers);
+            ConversionNotes.Add(WarningKind.NoEquivalentToReadOnlyStructMembers);
         if (!skipModifierConversion)
             _g2102._g2105(ref line, false, _g2614.Copyright_LorriVik_g2136._g1244().Length > 0);
         line = CodeText.ReplaceWordOutsideLiterals(line, VBKeywords.New, VBKeywords.Shadows, false, true);
@@ -171,7 +171,7 @@ internal sealed partial class _g2323
             if (StringUtils.EndsWithOrdinal(line, "= Nothing"))
                 line = line.Substring(0, equalsIndex).TrimEnd();
             else
-                Copyright_LorriVik_g1041._g1063(_g507.CannotAssignToEventsInEventDeclaration);
+                ConversionNotes.Add(WarningKind.CannotAssignToEventsInEventDeclaration);
         }
         else
             nameIndex = CodeText.LastIndexOfOutsideLiterals(line, eventName, -1, true);
@@ -191,7 +191,7 @@ internal sealed partial class _g2323
         {
             delegateType = Copyright_LorriVik_g1536.GetOperandBefore(line, spaceIndex, OperandOptions.None);
             if (_g2669.Copyright_LorriVik_g2136._g2729(delegateType, 0))
-                Copyright_LorriVik_g1041._g1063(_g507.EventWithNonVoidDelegateType);
+                ConversionNotes.Add(WarningKind.EventWithNonVoidDelegateType);
             if (isCustomEvent)
                 line = CodeText.ReplaceWordOutsideLiterals(line, "event", VBKeywords.CustomEvent, false, true);
             else
@@ -299,7 +299,7 @@ internal sealed partial class _g2323
             int pos = -1;
             while (pos + 1 < line.Length && (pos = CodeText.IndexOfOutsideLiterals(line, callText, pos + 1, true)) > -1)
             {
-                if (AppCore._g55)
+                if (AppCore.CancelRequested)
                     return;
                 string target = Copyright_LorriVik_g1536.GetOperandBefore(line, pos, OperandOptions.None);
                 int targetIndex = CodeText.LastIndexOfOutsideLiterals(line, target, pos, true);
@@ -317,7 +317,7 @@ internal sealed partial class _g2323
             int pos = -1;
             while (pos + 1 < line.Length && (pos = CodeText.IndexOfOutsideLiterals(line, callText, pos + 1, true)) > -1)
             {
-                if (AppCore._g55)
+                if (AppCore.CancelRequested)
                     return;
                 string target = Copyright_LorriVik_g1536.GetOperandBefore(line, pos, OperandOptions.None);
                 int targetIndex = CodeText.LastIndexOfOutsideLiterals(line, target, pos, true);
@@ -333,7 +333,7 @@ internal sealed partial class _g2323
         int pos = -1;
         while (pos + 1 < line.Length && (pos = CodeText.IndexOfOutsideLiterals(line, toStringCall, pos + 1, true)) > -1)
         {
-            if (AppCore._g55)
+            if (AppCore.CancelRequested)
                 return;
             string target = Copyright_LorriVik_g1536.GetOperandBefore(line, pos, OperandOptions.None);
             int targetIndex = CodeText.LastIndexOfOutsideLiterals(line, target, pos, true);
@@ -346,7 +346,7 @@ internal sealed partial class _g2323
         int pos = -1;
         while (pos + 1 < line.Length && (pos = CodeText.IndexOfOutsideLiterals(line, ".Length", pos + 1, true)) > -1)
         {
-            if (AppCore._g55)
+            if (AppCore.CancelRequested)
                 return;
             char nextChar = CodeText.NextNonWhitespaceChar(line, pos + ".Length".Length);
             switch (nextChar)
@@ -445,7 +445,7 @@ internal sealed partial class _g2323
         int pos = -1;
         while ((pos = CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.New, pos + 1, true)) > -1)
         {
-            if (AppCore._g55)
+            if (AppCore.CancelRequested)
                 return;
             int afterNew = pos + VBKeywords.New.Length;
             if (afterNew != line.Length)
@@ -499,7 +499,7 @@ internal sealed partial class _g2323
         int pos = -1;
         while ((pos = CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.New, pos + 1, true)) > -1)
         {
-            if (AppCore._g55)
+            if (AppCore.CancelRequested)
                 return;
             int openParen = CodeText.IndexOfOutsideLiterals(line, '(', pos);
             if (openParen == -1)
@@ -555,7 +555,7 @@ internal sealed partial class _g2323
             int addressOfIndex = -1;
             while ((addressOfIndex = CodeText.IndexOfOutsideLiterals(line, "((AddressOf", addressOfIndex + 1, true)) > -1)
             {
-                if (AppCore._g55)
+                if (AppCore.CancelRequested)
                     return;
                 int closeIndex = Brackets.FindClosingBracket(line, addressOfIndex);
                 if (line.Substring(closeIndex - 1, 2) == "))")
@@ -573,7 +573,7 @@ internal sealed partial class _g2323
         int pos = -1;
         while ((pos = CodeText.IndexOfOutsideLiterals(line, ".ToString()[", pos + 1, true)) > -1)
         {
-            if (AppCore._g55)
+            if (AppCore.CancelRequested)
                 return;
             int bracketIndex = pos + ".ToString()".Length;
             if (Brackets.FindClosingBracket(line, bracketIndex) > -1)
@@ -586,7 +586,7 @@ internal sealed partial class _g2323
         int pos = -1;
         while ((pos = CodeText.IndexOfWordOutsideLiterals(line, "sizeof(", pos + 1, true)) > -1)
         {
-            if (AppCore._g55)
+            if (AppCore.CancelRequested)
                 return;
             bool unsupported = true;
             int openParen = line.IndexOf('(', pos), closeParen = Brackets.FindClosingBracket(line, openParen);
@@ -604,7 +604,7 @@ internal sealed partial class _g2323
                 }
             }
             if (unsupported)
-                Copyright_LorriVik_g1041._g1063(_g507.NoEquivalentToSizeOf);
+                ConversionNotes.Add(WarningKind.NoEquivalentToSizeOf);
         }
     }
 
@@ -639,7 +639,7 @@ internal sealed partial class _g2323
                                             newArgs = newArgs + ", " + argList[index].Trim();
                                         line = StringUtils.ReplaceRange(line, openParen + 1, closeParen - openParen - 1, newArgs);
                                     }
-                                    Copyright_LorriVik_g1041._g1063(_g507.ResourceManagerConstructor);
+                                    ConversionNotes.Add(WarningKind.ResourceManagerConstructor);
                                 }
                             }
                         }

@@ -50,7 +50,7 @@ internal static class GenericsVB
         int genericsIndex = -1;
         while ((genericsIndex = CodeText.IndexOfOutsideLiterals(code, '<', genericsIndex + 1)) > -1)
         {
-            if (AppCore.ConversionAborted)
+            if (AppCore.CancelRequested)
                 return;
             if (genericsIndex + 1 == code.Length)
                 break;
@@ -194,7 +194,7 @@ internal static class GenericsVB
                     foreach (string constraint in constraints)
                     {
                         if (constraint.Trim() == "allows ref struct")
-                            Converter.AddUnconvertedCodeComment(ConversionLossType.UnconvertedConstraint);
+                            ConversionNotes.Add(WarningKind.UnconvertedConstraint);
                         else
                         {
                             if (constraintsWithoutUnconvertable.Length > 0)

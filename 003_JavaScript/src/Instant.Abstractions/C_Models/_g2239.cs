@@ -14,7 +14,7 @@ internal static class CastConversion
 		int i = -1;
 		while ((i = CodeText.IndexOfOutsideLiterals(line, '(', i + 1)) > -1)
 		{
-			if (AppCore._g55)
+			if (AppCore.CancelRequested)
 				return;
 			int closeParenIndex;
 			string newCast, newTypeName;
@@ -383,7 +383,7 @@ internal static class CastConversion
 		int index = -1;
 		while ((index = CodeText.IndexOfWordOutsideLiterals(line, "as", index + 1, true)) > -1)
 		{
-			if (AppCore._g55)
+			if (AppCore.CancelRequested)
 				return;
 
 			string leftExpression = Copyright_LorriVik_g1536.GetOperandBefore(line, index, OperandOptions.None).Trim();
@@ -426,7 +426,7 @@ internal static class CastConversion
             int i = -1;
             while ((i = CodeText.IndexOfWordOutsideLiterals(line, primitiveType + "(", i + 1, true)) > -1)
             {
-				if (AppCore._g55)
+				if (AppCore.CancelRequested)
 					return;
 
                 // check for parentheses around lone type name
@@ -486,7 +486,7 @@ internal static class CastConversion
             int i = -1;
             while ((i = CodeText.IndexOfWordOutsideLiterals(line, typeCast, i + 1, true)) > -1)
             {
-            	if (AppCore._g55)
+            	if (AppCore.CancelRequested)
             		return;
 
                 if (CodeText.NextNonWhitespaceChar(line, i + typeCast.Length) == '(')

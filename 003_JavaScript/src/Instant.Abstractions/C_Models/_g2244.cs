@@ -154,7 +154,7 @@ internal sealed partial class BlockHeader
 		    return;
 		}
 
-		if (Options._g2552._g2563)
+		if (Options.CSharpConversionOptions.IncludeNextTags)
 		{
 		    if (loopVariable.Length > 0)
 		        customEndText = VBKeywords.Next + " " + loopVariable;
@@ -167,7 +167,7 @@ internal sealed partial class BlockHeader
 
 	public void SetForEachEnd(string loopVariable, string alternateVariable)
 	{
-		if (Options._g2552._g2563)
+		if (Options.CSharpConversionOptions.IncludeNextTags)
 		{
 		    if (loopVariable.Length > 0)
 		        customEndText = VBKeywords.Next + " " + loopVariable;
@@ -200,7 +200,7 @@ internal sealed partial class BlockHeader
 
 		if (writesEndLine && endLine.Length > 0)
 		{
-		    if (Options._g2552._g2565)
+		    if (Options.CSharpConversionOptions.UseGenerousLineSpacing)
 		        output.Append("\r\n");
 		    var end = context is not null
 					&& preprocessorContext is not null
@@ -263,7 +263,7 @@ internal sealed partial class BlockHeader
 		int n = 1;
 		for (; i > -1; i--)
 		{
-			if (AppCore._g55)
+			if (AppCore.CancelRequested)
 				return -1;
 			if (lines[i].IndexOf('{') > -1 && CodeText.StartsWithAtIndex(lines[i], 0, '{', true))
 				n--;

@@ -19,7 +19,7 @@ internal static class MethodHeaderConverter
         returnTypeInfo = null;
 
         if (_g557._g577(ref line))
-            Copyright_LorriVik_g1041._g1063(_g507.NoEquivalentToReadOnlyStructMembers);
+            ConversionNotes.Add(WarningKind.NoEquivalentToReadOnlyStructMembers);
 
         int parameterCount = 0;
         string sourceReturnType;
@@ -198,7 +198,7 @@ internal static class MethodHeaderConverter
             if (isConstructor)
             {
                 if (className.Length == 0)
-                    Copyright_LorriVik_g1041._g1063(_g507.ConstructorDeclaredOutsideOfClass);
+                    ConversionNotes.Add(WarningKind.ConstructorDeclaredOutsideOfClass);
 
                 string constructorName = VBKeywords.New;
                 line = CodeText.ReplaceWordOutsideLiterals(line, methodName, constructorName, false, true);
@@ -217,11 +217,11 @@ internal static class MethodHeaderConverter
                 string compact = StringUtils.RemoveWhitespace(line);
                 if (compact.Contains("operator++"))
                 {
-                    Copyright_LorriVik_g1041._g1063(_g507.OverloadingIncrementOperator);
+                    ConversionNotes.Add(WarningKind.OverloadingIncrementOperator);
                 }
                 else if (compact.Contains("operator--"))
                 {
-                    Copyright_LorriVik_g1041._g1063(_g507.OverloadingDecrementOperator);
+                    ConversionNotes.Add(WarningKind.OverloadingDecrementOperator);
                 }
 
                 modifiersAndType = modifiersAndType.Substring(0, modifiersAndType.Length - CSharpKeywords.Operator.Length).Trim();
@@ -279,10 +279,10 @@ internal static class MethodHeaderConverter
                     parameterText = parameterText.Substring(VBKeywords.Me.Length + 1);
                 parameters = ConvertParameterList(parameterText, renameParameters, renamedParameters, out parameterTypes, out parameterCount, methodName, !isConstructor && sourceReturnType != CSharpKeywords.Void, line.Contains("Public ") || line.Contains("Protected "), false, -1, false);
                 if (isDelegate && CodeText.IndexOfWordOutsideLiterals(parameters, "Optional", 0, true) > -1)
-                    Copyright_LorriVik_g1041._g1063(_g507.DelegateOptionalParameter);
+                    ConversionNotes.Add(WarningKind.DelegateOptionalParameter);
 
                 if (_g2669.Copyright_LorriVik_g2136._g2695(methodName, parameterCount))
-                    Copyright_LorriVik_g1041._g1063(_g507.MethodHasOverloadWhichDiffersOnlyInParameterByRef);
+                    ConversionNotes.Add(WarningKind.MethodHasOverloadWhichDiffersOnlyInParameterByRef);
             }
 
             if (isConstructor ||
@@ -334,7 +334,7 @@ internal static class MethodHeaderConverter
                         methodName = "IsFalse";
 
                     if (typeParameters.Length > 0)
-                        Copyright_LorriVik_g1041._g1063(_g507.GenericOperators);
+                        ConversionNotes.Add(WarningKind.GenericOperators);
 
                     line = indent + (modifiers.Length > 0 ? modifiers + ' ' : "") + VBKeywords.Operator + ' ' + methodName + '(' + parameters + ") " + VBKeywords.As + ' ' + (returnTypeAttributes.Length > 0 ? returnTypeAttributes + ' ' : "") + returnTypeText;
                 }
@@ -371,7 +371,7 @@ internal static class MethodHeaderConverter
                     }
 
                     if (typeParameters.Length > 0)
-                        Copyright_LorriVik_g1041._g1063(_g507.GenericIndexers);
+                        ConversionNotes.Add(WarningKind.GenericIndexers);
 
                     line = indent + VBKeywords.Default + ' ' + (modifiers.Length > 0 ? modifiers + ' ' : "") + VBKeywords.Property + " Item(" + parameters + ") " + VBKeywords.As + ' ' + (returnTypeAttributes.Length > 0 ? returnTypeAttributes + ' ' : "") + returnTypeText;
                 }
@@ -494,7 +494,7 @@ internal static class MethodHeaderConverter
             }
 
             if (typeParameters.Length > 0)
-                Copyright_LorriVik_g1041._g1063(_g507.GenericProperties);
+                ConversionNotes.Add(WarningKind.GenericProperties);
 
             line = indent + (modifiers.Length > 0 ? modifiers + ' ' : "") + VBKeywords.Property + ' ' + methodName + "() " + VBKeywords.As + ' ' + (returnTypeAttributes.Length > 0 ? returnTypeAttributes + ' ' : "") + propertyTypeText;
         }
@@ -548,7 +548,7 @@ internal static class MethodHeaderConverter
         }
 
         _g2760 eventHandlers = _g2669.Copyright_LorriVik_g2136._g1332;
-        if (eventHandlers != null && Options._g2552._g2575 && eventHandlers._g2770(methodName))
+        if (eventHandlers != null && Options.CSharpConversionOptions.ConvertInitializeComponentEventWireupsToHandles && eventHandlers._g2770(methodName))
         {
             IReadOnlyList<string> handledEvents = eventHandlers.Copyright_LorriVik_g2771(methodName);
             if (handledEvents.Count > 0)
@@ -574,7 +574,7 @@ internal static class MethodHeaderConverter
                         handlesClause = handlesClause + ", " + handledEvents[eventIndex];
                     }
 
-                    if (Options._g2552._g2584 && bodyStartIndex > -1)
+                    if (Options.CSharpConversionOptions.TestForWinformsHandleCreationInEventMethods && bodyStartIndex > -1)
                     {
                         string controlName;
                         int lastDot = handledEvents[eventIndex].LastIndexOf('.');
@@ -882,7 +882,7 @@ internal static class MethodHeaderConverter
         }
 
         if (blockType == _g2218.PropertyBlock && _g2669.Copyright_LorriVik_g2136._g2734(methodName, parameterCount))
-            line = CodeText.ReplaceWordOutsideLiterals(line, methodName + '(', Options._g2552._g2578(methodName) + '(', false, true);
+            line = CodeText.ReplaceWordOutsideLiterals(line, methodName + '(', Options.CSharpConversionOptions.UpdateImportsForPropertyConversion(methodName) + '(', false, true);
 
         if ((blockType == _g2218.PropertyBlock && !isAutoProperty) ||
             blockType == _g2218.FunctionBlock)
@@ -920,11 +920,11 @@ internal static class MethodHeaderConverter
 
             Copyright_LorriVik_g586.Copyright_LorriVik_g591(parts[index], isLambda, out name, out typeArguments, out typeName, out arraySuffix, out modifiers, out isVoidPointer, out defaultValue, out isArglist, out unusedFlag);
             if (isVoidPointer)
-                Copyright_LorriVik_g1041._g1063(_g507.NoEquivalentToVoidPointerType);
+                ConversionNotes.Add(WarningKind.NoEquivalentToVoidPointerType);
 
             if (isArglist)
             {
-                Copyright_LorriVik_g1041._g1063(_g507.NoEquivalentToArglistKeyword);
+                ConversionNotes.Add(WarningKind.NoEquivalentToArglistKeyword);
                 return "__arglist";
             }
 
@@ -955,7 +955,7 @@ internal static class MethodHeaderConverter
             }
             else
             {
-                if (Options._g2552._g2557 |
+                if (Options.CSharpConversionOptions.OmitByVal |
                     isTupleType)
                     modifiers = modifiers.Length > 0 ? modifiers + ' ' : "";
                 else
@@ -1005,7 +1005,7 @@ internal static class MethodHeaderConverter
 
             if (isTupleType && name.Length == 0)
                 converted = convertedType + typeArguments + arraySuffix;
-            else if (Options._g2552._g2559)
+            else if (Options.CSharpConversionOptions.UseArraySpecifierAfterType)
                 converted = (modifiers.Length > 0 ? modifiers + ' ' : "") + name + ' ' + VBKeywords.As + ' ' + convertedType + typeArguments + arraySuffix;
             else
                 converted = (modifiers.Length > 0 ? modifiers + ' ' : "") + name + arraySuffix + ' ' + VBKeywords.As + ' ' + convertedType + typeArguments;
@@ -1038,7 +1038,7 @@ internal static class MethodHeaderConverter
         }
 
         if (isLambda & hasOptional)
-            Copyright_LorriVik_g1041._g1063(_g507.LambdaDefaultParameterValue);
+            ConversionNotes.Add(WarningKind.LambdaDefaultParameterValue);
 
         return result;
     }
@@ -1054,7 +1054,7 @@ internal static class MethodHeaderConverter
         bool needsOverloads = false;
 
         if (KnownNames.IsObjectMember(methodName) ||
-            (_g18._g27 && baseClassName.Length > 0))
+            (ConversionState.IsSnippet && baseClassName.Length > 0))
         {
             foreach (_g2735 member in _g2669.Copyright_LorriVik_g2136._g2694(methodName))
             {
@@ -1234,7 +1234,7 @@ internal static class MethodHeaderConverter
             if (typeInfo._g308 == "System.Windows.Forms.Control")
                 return true;
 
-            if (AppCore._g55)
+            if (AppCore.CancelRequested)
                 return false;
 
             if (typeInfo._g312 == null)

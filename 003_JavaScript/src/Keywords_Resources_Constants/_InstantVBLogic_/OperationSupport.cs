@@ -396,7 +396,7 @@ return false;
 int dottedIndex = -1;
 while ((dottedIndex = CodeText.IndexOfOutsideLiterals(inDottedName, '.', dottedIndex + 1)) > -1)
 {
-if (AppCore.ForceQuit)
+if (AppCore.CancelRequested)
 {
 return false;
 }
@@ -512,7 +512,7 @@ return false;
 int dottedIndex = -1;
 while ((dottedIndex = CodeText.IndexOfOutsideLiterals(line, '(', dottedIndex + 1)) > -1)
 {
-if (AppCore.ForceQuit)
+if (AppCore.CancelRequested)
 {
 return;
 }
@@ -568,7 +568,7 @@ break;
 int dottedIndex = -1;
 while ((dottedIndex = CodeText.IndexOfOutsideLiterals(line, '.', dottedIndex + 1)) > -1)
 {
-if (AppCore.ForceQuit)
+if (AppCore.CancelRequested)
 {
 return;
 }
@@ -633,7 +633,7 @@ return;
 int dottedIndex = -1;
 while ((dottedIndex = CodeText.IndexOfOutsideLiterals(line, ".get_", dottedIndex + 1, true)) > -1)
 {
-if (AppCore.ForceQuit)
+if (AppCore.CancelRequested)
 {
 return;
 }
@@ -681,7 +681,7 @@ break;
 dottedIndex = -1;
 while ((dottedIndex = CodeText.IndexOfOutsideLiterals(line, ".set_", dottedIndex + 1, true)) > -1)
 {
-if (AppCore.ForceQuit)
+if (AppCore.CancelRequested)
 {
 return;
 }
@@ -732,7 +732,7 @@ break;
 int dottedIndex = -1;
 while ((dottedIndex = CodeText.IndexOfOutsideLiterals(line, '.', dottedIndex + 1)) > -1)
 {
-if (AppCore.ForceQuit)
+if (AppCore.CancelRequested)
 {
 return;
 }
@@ -778,7 +778,7 @@ break;
 int dottedIndex = line.Length;
 while ((dottedIndex = CodeText.LastIndexOfOutsideLiterals(line, '.', dottedIndex - 1)) > -1)
 {
-if (AppCore.ForceQuit)
+if (AppCore.CancelRequested)
 {
 return;
 }

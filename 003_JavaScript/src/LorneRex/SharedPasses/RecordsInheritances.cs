@@ -5,7 +5,7 @@ public static class SourceInfoAcquisition
 {
     public static void AcquireSourceInfoPass(string code, SourceInfoPassKind pass, bool startInMethodBody, string fileName)
     {
-        bool timingEnabled = TimingLog.IsEnabled;
+        bool timingEnabled = GlobalContext.IsEnabled;
         int startTicks = Environment.TickCount;
         List<string> lines = CodeText.SplitLines(code);
         ConversionScope.Instance.Reset(true, fileName);
@@ -40,23 +40,23 @@ public static class SourceInfoAcquisition
                 {
                     if (line == "ignore")
                         continue;
-                    CurrentLine.Original = line;
+                    ConversionState.OriginalLine = line;
                     if (timingEnabled)
                     {
-                        TimingLog.TraceLine(line, "AcquireSourceInfoPass(" + pass.ToString() + ")", fileName, false);
+                        GlobalContext.TraceLine(line, "AcquireSourceInfoPass(" + pass.ToString() + ")", fileName, false);
                     }
                     line = line.TrimEnd(';', ' ');
                     if (String.IsNullOrWhiteSpace(line) || CodeText.StartsWithAtIndex(line, 0, Comments.DocCommentPrefix, true, true))
                         continue;
 
-                    LineState.Reset();
+                    ConversionNotes.Clear();
                     string comment;
                     Comments.SplitTrailingComment(ref line, out comment);
-                    CurrentLine.Text = line;
+                    ConversionState.CurrentLine = line;
 
                     string trimmed = line.Trim();
 
-                    if (SourceSettings.IsVisualBasic)
+                    if (InstantVBGlobals.IsVisualBasic)
                     {
                         if (trimmed.Trim(')').Length == 0)
                             continue;
@@ -76,21 +76,21 @@ public static class SourceInfoAcquisition
                     }
                     else if (trimmed.StartsWith('#'))
                     {
-                        if (SourceSettings.IsVisualBasic && StringUtils.StartsWithOrdinal(trimmed, "#If") || !SourceSettings.IsVisualBasic && StringUtils.StartsWithOrdinal(trimmed, "#if"))
+                        if (InstantVBGlobals.IsVisualBasic && StringUtils.StartsWithOrdinal(trimmed, "#If") || !InstantVBGlobals.IsVisualBasic && StringUtils.StartsWithOrdinal(trimmed, "#if"))
                         {
                             if (CodeHelper.HasAlternativeBranch(lines, index + 1))
                                 conditionalStack.Push(ConversionScope.Instance.Snapshot);
                             else
                                 conditionalStack.Push(null);
                         }
-                        else if (SourceSettings.IsVisualBasic && StringUtils.StartsWithOrdinal(trimmed, "#Else") || !SourceSettings.IsVisualBasic && (StringUtils.StartsWithOrdinal(trimmed, "#else") || StringUtils.StartsWithOrdinal(trimmed, "#elif")))
+                        else if (InstantVBGlobals.IsVisualBasic && StringUtils.StartsWithOrdinal(trimmed, "#Else") || !InstantVBGlobals.IsVisualBasic && (StringUtils.StartsWithOrdinal(trimmed, "#else") || StringUtils.StartsWithOrdinal(trimmed, "#elif")))
                         {
                             if (conditionalStack.Count > 0 && conditionalStack.Peek() != null)
                             {
                                 ConversionScope.RestoreFrom(conditionalStack);
                             }
                         }
-                        else if (SourceSettings.IsVisualBasic && StringUtils.StartsWithOrdinal(trimmed, "#End If") || !SourceSettings.IsVisualBasic && StringUtils.StartsWithOrdinal(trimmed, "#endif"))
+                        else if (InstantVBGlobals.IsVisualBasic && StringUtils.StartsWithOrdinal(trimmed, "#End If") || !InstantVBGlobals.IsVisualBasic && StringUtils.StartsWithOrdinal(trimmed, "#endif"))
                         {
                             if (conditionalStack.Count > 0)
                             {
@@ -158,7 +158,7 @@ public static class SourceInfoAcquisition
 
                     LinePreprocessor.NormalizeLine(ref line);
                     LinePreprocessor.ApplyAliases(ref line, typeAliases);
-                    if (SourceSettings.IsVisualBasic || SourceSettings.IsJava || SourceSettings.IsCpp)
+                    if (InstantVBGlobals.IsVisualBasic || InstantVBGlobals.IsJava || InstantVBGlobals.IsCpp)
                         LinePreprocessor.ApplyAliases(ref line, namespaceAliases);
                     LinePreprocessor.JoinContinuedLines(ref line, lines, index, ref comment);
 
@@ -185,7 +185,7 @@ public static class SourceInfoAcquisition
 
                                     if (ConversionScope.Instance.QualifiedTypeName.Length > 0)
                                         qualifiedEnumName = ConversionScope.Instance.QualifiedTypeName + "." + enumName;else qualifiedEnumName = enumName;
-                                    if (SourceSettings.IsJava)
+                                    if (InstantVBGlobals.IsJava)
                                     {
                                         string memberValue;
                                         int equalsIndex = member.IndexOf('=');
@@ -412,7 +412,7 @@ public static class SourceInfoAcquisition
                                                     int closingBracket = line.LastIndexOf(']');
                                                     if (closingBracket > -1 && Brackets.FindOpeningBracket(line, closingBracket) > -1)
                                                     {
-                                                        if (SourceSettings.IsJava || SourceSettings.IsCpp)
+                                                        if (InstantVBGlobals.IsJava || InstantVBGlobals.IsCpp)
                                                         {
                                                             if (memberName == CSharpKeywords.This)
                                                                 memberName = "Item";
@@ -808,10 +808,10 @@ public static class SourceInfoAcquisition
         }
         finally
         {
-            CurrentLine.Original = "";
+            ConversionState.OriginalLine = "";
             if (timingEnabled)
             {
-                TimingLog.Record(fileName, Environment.TickCount - startTicks, "ASIP");
+                GlobalContext.RecordTiming(fileName, Environment.TickCount - startTicks, "ASIP");
             }
         }
     }
@@ -826,7 +826,7 @@ public static class SourceInfoAcquisition
             {
                 if (line[0] == '#')
                 {
-                    if (SourceSettings.IsVisualBasic)
+                    if (InstantVBGlobals.IsVisualBasic)
                     {
                         if (StringUtils.StartsWithOrdinal(line, "#Const"))
                             return false;

@@ -15,9 +15,9 @@ internal sealed partial class _g2323
         int originalLineNumber = LineNumber;
         if (!ConvertIndividualLine)
         {
-            Issues.StartLine();
-            LineInfo.CurrentLine = Line;
-            LineInfo.OriginalLine = Line;
+            ConversionNotes.StartLine();
+            ConversionState.CurrentLine = Line;
+            ConversionState.OriginalLine = Line;
         }
         if (!ConvertIndividualLine || proc)
             CodeText.CurrentIndent = CodeText.GetLeadingWhitespace(Line);
@@ -44,7 +44,7 @@ internal sealed partial class _g2323
             if (!CodeText.StartsWithAtIndex(Line, 0, "Dim ", true, true))
             {
                 LineRewriter.Prepare(ref Line);
-                if (!LineInfo.IsSnippet && Options.Current.IndentFileScopedNamespace && Namespaces.Instance.FileScopedNamespace.Length > 0)
+                if (!ConversionState.IsSnippet && Options.CSharpConversionOptions.IndentFileScopedNamespace && Namespaces.Instance.FileScopedNamespace.Length > 0)
                 {
                     if (closingFileScopedNamespace)
                     {
@@ -77,17 +77,17 @@ internal sealed partial class _g2323
                         {
                             inMethodBody = true;
                             blocks.Push(new Block(BlockType.FixedBlock, CodeText.GetLeadingWhitespace(Line), null));
-                            Issues.Add(IssueType.FixedBlock);
+                            ConversionNotes.Add(WarningKind.FixedBlock);
                             Line = Comments.CommentOut(Line);
                         }
                         else if (CodeText.StartsWithAtIndex(Line, 0, "extern alias", true, true))
-                            Issues.Add(IssueType.ExternAlias);
+                            ConversionNotes.Add(WarningKind.ExternAlias);
                         else
                         {
                             Comments.SplitTrailingComment(ref Line, out trailingComment);
-                            LineFlags.Reset();
-                            if (Options.Current.KeepOriginalLines)
-                                Options.Current.RecordOriginal(Line, Lines, LineNumber, ref originalLineNumber);
+                            ConversionNotes.Clear();
+                            if (Options.CSharpConversionOptions.KeepOriginalLines)
+                                Options.CSharpConversionOptions.RecordOriginal(Line, Lines, LineNumber, ref originalLineNumber);
                             PrepareStringLiterals(ref Line);
                             Adjustments.ConvertCharAndStringLiterals(ref Line);
                             LineConversions.Protect(ref Line, protectedComments);
@@ -112,14 +112,14 @@ internal sealed partial class _g2323
                             bool attributeLineDone = false;
                             if (Line.IndexOf('[') > -1 && CodeText.StartsWithAtIndex(Line, 0, '[', true))
                             {
-                                LineInfo.CurrentLine = Line;
+                                ConversionState.CurrentLine = Line;
                                 _g2360(ref Line, Lines, LineNumber, out hasAttributes, out attributes, out returnAttributes, out attributeLineDone, out originalAttributes);
                             }
 
                             if (!attributeLineDone)
                             {
                                 if (!ConvertIndividualLine)
-                                    LineInfo.CurrentLine = Line;
+                                    ConversionState.CurrentLine = Line;
                                 LineConversions.PrepareLine(ref Line);
 
                                 bool isBlockLine, stopConversion;
@@ -154,7 +154,7 @@ internal sealed partial class _g2323
                                             if (preliminaryType == StatementType.FieldDeclaration)
                                             {
                                                 Line = Comments.CommentOut(Line);
-                                                Issues.Add(IssueType.NoEquivalentToInterfaceFields);
+                                                ConversionNotes.Add(WarningKind.NoEquivalentToInterfaceFields);
                                                 done = true;
                                             }
                                             else if ((preliminaryType == StatementType.StandardMethodHeader ||
@@ -163,11 +163,11 @@ internal sealed partial class _g2323
                                             {
                                                 BlockLines.CommentOutBlock(ref Line, Lines, LineNumber);
                                                 if (CodeText.IndexOfWordOutsideLiterals(Line, CSharpKeywords.Static, 0, true) > -1)
-                                                    Issues.Add(IssueType.StaticInterfaceMethod);
+                                                    ConversionNotes.Add(WarningKind.StaticInterfaceMethod);
                                                 else if (CodeText.IndexOfWordOutsideLiterals(Line, CSharpKeywords.Private, 0, true) > -1)
-                                                    Issues.Add(IssueType.NoEquivalentToInterfacePrivateMethods);
+                                                    ConversionNotes.Add(WarningKind.NoEquivalentToInterfacePrivateMethods);
                                                 else
-                                                    Issues.Add(IssueType.NoEquivalentToInterfaceDefaultMethods);
+                                                    ConversionNotes.Add(WarningKind.NoEquivalentToInterfaceDefaultMethods);
                                                 done = true;
                                             }
                                             else if (StatementTypes.IsUnconvertible(Line))
@@ -186,7 +186,7 @@ internal sealed partial class _g2323
                                             {
                                                 if (StatementTypes.UsesUnsupportedFeature(Line))
                                                 {
-                                                    Issues.Add(IssueType.UnsupportedFeature);
+                                                    ConversionNotes.Add(WarningKind.UnsupportedFeature);
                                                     Line = Comments.CommentOut(Line);
                                                     done = true;
                                                 }
@@ -242,9 +242,9 @@ internal sealed partial class _g2323
                                             switch (statementType)
                                             {
                                                 case StatementType.ExtensionBlock:
-                                                    Line = LineInfo.OriginalLine;
+                                                    Line = ConversionState.OriginalLine;
                                                     BlockLines.CommentOutBlock(ref Line, Lines, LineNumber);
-                                                    Issues.Add(IssueType.ExtensionBlock);
+                                                    ConversionNotes.Add(WarningKind.ExtensionBlock);
                                                     done = true;
                                                     break;
                                                 case StatementType.APIDeclaration:
@@ -269,7 +269,7 @@ internal sealed partial class _g2323
                                                     Copyright_LorriVik_g2361(ref Line, Lines, LineNumber, ref returnAttributes);
                                                     break;
                                                 case StatementType.PartialConstructorDefinition:
-                                                    Issues.Add(IssueType.PartialConstructors);
+                                                    ConversionNotes.Add(WarningKind.PartialConstructors);
                                                     Line = Comments.CommentOut(Line);
                                                     done = true;
                                                     break;
@@ -278,7 +278,7 @@ internal sealed partial class _g2323
                                                     if (partialIndex > -1 && Line.LastIndexOf('(', partialIndex) == -1)
                                                     {
                                                         Line = Line.Remove(partialIndex, "partial ".Length);
-                                                        Issues.Add(IssueType.PartialConstructors);
+                                                        ConversionNotes.Add(WarningKind.PartialConstructors);
                                                     }
                                                     if (StatementTypes.IsUnconvertible(Line))
                                                     {
@@ -292,14 +292,14 @@ internal sealed partial class _g2323
                                                     if (StatementTypes.IsCompoundAssignmentOperator(Line))
                                                     {
                                                         BlockLines.CommentOutBlock(ref Line, Lines, LineNumber);
-                                                        Issues.Add(IssueType.CompoundAssignmentOperator);
+                                                        ConversionNotes.Add(WarningKind.CompoundAssignmentOperator);
                                                         done = true;
                                                         break;
                                                     }
                                                     if (StatementTypes.IsInstanceIncrementOrDecrementOperator(Line))
                                                     {
                                                         BlockLines.CommentOutBlock(ref Line, Lines, LineNumber);
-                                                        Issues.Add(IssueType.NonStaticIncrementOrDecrementOperator);
+                                                        ConversionNotes.Add(WarningKind.NonStaticIncrementOrDecrementOperator);
                                                         done = true;
                                                         break;
                                                     }
@@ -312,7 +312,7 @@ internal sealed partial class _g2323
                                                     if (StatementTypes.UsesUnsupportedFeature(Line))
                                                     {
                                                         BlockLines.CommentOutBlock(ref Line, Lines, LineNumber);
-                                                        Issues.Add(IssueType.UnsupportedFeature);
+                                                        ConversionNotes.Add(WarningKind.UnsupportedFeature);
                                                         done = true;
                                                         break;
                                                     }
@@ -340,21 +340,21 @@ internal sealed partial class _g2323
                                                         _g2363(ref Line, block, Lines, LineNumber, hasAttributes, attributes, ref returnAttributes, out autoPropertyDone, converter);
                                                         if (!autoPropertyDone)
                                                             break;
-                                                        Issues.Flush(block);
+                                                        ConversionNotes.Flush(block);
                                                         return;
                                                     }
                                                     if (statementType == StatementType.StandardMethodHeader && StatementTypes.IsPartialMember(Line, isFollowedByBlock))
                                                     {
                                                         if (CodeText.IndexOfWordOutsideLiterals(Line, "get;", 0, true) > -1 || CodeText.IndexOfWordOutsideLiterals(Line, "set;", 0, true) > -1)
                                                         {
-                                                            Issues.Add(IssueType.PartialProperty);
+                                                            ConversionNotes.Add(WarningKind.PartialProperty);
                                                             Line = Comments.CommentOut(Line);
                                                             done = true;
                                                             break;
                                                         }
                                                         if (StatementTypes.UsesUnsupportedFeature(Line))
                                                         {
-                                                            Issues.Add(IssueType.UnsupportedFeature);
+                                                            ConversionNotes.Add(WarningKind.UnsupportedFeature);
                                                             Line = Comments.CommentOut(Line);
                                                             done = true;
                                                             break;
@@ -365,7 +365,7 @@ internal sealed partial class _g2323
                                                     {
                                                         if (StatementTypes.UsesUnsupportedFeature(Line))
                                                         {
-                                                            Issues.Add(IssueType.UnsupportedFeature);
+                                                            ConversionNotes.Add(WarningKind.UnsupportedFeature);
                                                             Line = Comments.CommentOut(Line);
                                                             done = true;
                                                             break;
@@ -377,7 +377,7 @@ internal sealed partial class _g2323
                                                         if (StatementTypes.UsesUnsupportedFeature(Line))
                                                         {
                                                             BlockLines.CommentOutBlock(ref Line, Lines, LineNumber);
-                                                            Issues.Add(IssueType.UnsupportedFeature);
+                                                            ConversionNotes.Add(WarningKind.UnsupportedFeature);
                                                             done = true;
                                                             break;
                                                         }
@@ -416,7 +416,7 @@ internal sealed partial class _g2323
                                                     _g2369(ref Line, ref typeHeaderSuffix);
                                                     break;
                                                 case StatementType.RecordHeader:
-                                                    Issues.Add(IssueType.RecordsNotConverted);
+                                                    ConversionNotes.Add(WarningKind.RecordsNotConverted);
                                                     if (isFollowedByBlock)
                                                         BlockLines.CommentOutBlock(ref Line, Lines, LineNumber);
                                                     else
@@ -434,7 +434,7 @@ internal sealed partial class _g2323
                                                 case StatementType.EventDeclaration:
                                                     if (StatementTypes.IsPartialEvent(Line, isFollowedByBlock))
                                                     {
-                                                        Issues.Add(IssueType.PartialEvents);
+                                                        ConversionNotes.Add(WarningKind.PartialEvents);
                                                         Line = Comments.CommentOut(Line);
                                                         done = true;
                                                         break;
@@ -453,7 +453,7 @@ internal sealed partial class _g2323
                                                     isDeclaration = true;
                                                     if (hasAttributes && attributes.Contains("NonSerialized"))
                                                     {
-                                                        Issues.AddTo(block, IssueType.NonSerializedAttributeOnEvents);
+                                                        ConversionNotes.AddTo(block, WarningKind.NonSerializedAttributeOnEvents);
                                                         block.Append("\r\n" + Comments.CommentOut(CodeText.GetLeadingWhitespace(Line) + originalAttributes));
                                                         hasAttributes = false;
                                                         attributes = "";
@@ -464,7 +464,7 @@ internal sealed partial class _g2323
                                                     if (partialIndex1 > -1 && Line.LastIndexOf('(', partialIndex1) == -1)
                                                     {
                                                         Line = Line.Remove(partialIndex1, "partial ".Length);
-                                                        Issues.Add(IssueType.PartialEvents);
+                                                        ConversionNotes.Add(WarningKind.PartialEvents);
                                                     }
                                                     if (StatementTypes.IsUnconvertible(Line))
                                                     {
@@ -487,7 +487,7 @@ internal sealed partial class _g2323
                                                     }
                                                     if (CodeText.IndexOfWordOutsideLiterals(Line, "fixed", 0, true) > -1 && Line.TrimEnd(';', ' ').EndsWith(']'))
                                                     {
-                                                        Issues.Add(IssueType.FixedSizeBuffers);
+                                                        ConversionNotes.Add(WarningKind.FixedSizeBuffers);
                                                         Line = Comments.CommentOut(Line);
                                                         done = true;
                                                         break;
@@ -526,7 +526,7 @@ internal sealed partial class _g2323
                                             LineConversions.PrepareStatement(ref Line);
                                             if (CodeText.IndexOfWordOutsideLiterals(Line, "@with {", 0, true) > -1 || CodeText.IndexOfWordOutsideLiterals(Line, "@with{", 0, true) > -1)
                                             {
-                                                Issues.Add(IssueType.WithExpressions);
+                                                ConversionNotes.Add(WarningKind.WithExpressions);
                                                 Line = Line.Replace("@with", "with");
                                                 Line = Comments.CommentOut(Line);
                                                 done = true;
@@ -595,7 +595,7 @@ internal sealed partial class _g2323
                                                     if (isAwaitForEach)
                                                     {
                                                         Line = CodeText.ReplaceWordOutsideLiterals(Line, "await ", "", false, true);
-                                                        Issues.Add(IssueType.NoEquivalentToAwaitForEach);
+                                                        ConversionNotes.Add(WarningKind.NoEquivalentToAwaitForEach);
                                                     }
                                                     BlockLines.RemoveOpeningBrace(Lines, LineNumber);
                                                     string loopVariable, loopType;
@@ -670,8 +670,8 @@ internal sealed partial class _g2323
                                                         int openParen = Line.IndexOf('(');
                                                         if (CodeText.SplitAtTopLevel(Brackets.GetContents(Line, openParen), ',', false).Count > 1)
                                                         {
-                                                            Issues.Add(IssueType.SwitchOnTuplePattern);
-                                                            Line = Comments.CommentOut(LineInfo.CurrentLine);
+                                                            ConversionNotes.Add(WarningKind.SwitchOnTuplePattern);
+                                                            Line = Comments.CommentOut(ConversionState.CurrentLine);
                                                             BlockLines.CommentOutFollowingBlock(Lines, LineNumber);
                                                             done = true;
                                                         }
@@ -739,7 +739,7 @@ internal sealed partial class _g2323
                                                     }
                                                     else if (BlockLines.IsFollowedByBlock(Line, Lines, LineNumber) && StatementTypes.IsLocalFunction(Line, "", out _, out _, out _))
                                                     {
-                                                        Issues.Add(IssueType.LocalFunction);
+                                                        ConversionNotes.Add(WarningKind.LocalFunction);
                                                         BlockLines.CommentOutBlock(ref Line, Lines, LineNumber);
                                                         isLocalFunction = true;
                                                         done = true;
@@ -803,9 +803,9 @@ internal sealed partial class _g2323
 
                                             _g2420(ref Line);
                                             if (CodeText.IndexOfOutsideLiterals(Line, "Assembly.GetManifestResourceNames", 0, true) > -1)
-                                                Issues.Add(IssueType.DifferentFormatsForEmbeddedResourceNames);
+                                                ConversionNotes.Add(WarningKind.DifferentFormatsForEmbeddedResourceNames);
                                             if (CodeText.IndexOfWordOutsideLiterals(Line, "stackalloc", 0, true) > -1)
-                                                Issues.Add(IssueType.StackAlloc);
+                                                ConversionNotes.Add(WarningKind.StackAlloc);
 
                                             if (statementType == StatementType.None)
                                                 Expressions.Instance.ConvertStatementExpressions(ref Line, isDeclaration || isLocalDeclaration, Lines, LineNumber);
@@ -873,7 +873,7 @@ internal sealed partial class _g2323
 
                                             if (statementType != StatementType.None)
                                             {
-                                                if (Types.Instance.InModule || LineInfo.IsSnippet && isExtensionMethod)
+                                                if (Types.Instance.InModule || ConversionState.IsSnippet && isExtensionMethod)
                                                     Line = CodeText.ReplaceWordOutsideLiterals(Line, VBKeywords.Shared + " ", "", false, true);
                                             }
 
@@ -931,12 +931,12 @@ internal sealed partial class _g2323
 
                                             if (CodeText.IndexOfWordOutsideLiterals(Line, underscorePlaceholder, 0, true) > -1)
                                             {
-                                                LineInfo.CurrentLine = CodeText.ReplaceWordOutsideLiterals(LineInfo.CurrentLine, underscorePlaceholder, "_", true, true);
+                                                ConversionState.CurrentLine = CodeText.ReplaceWordOutsideLiterals(ConversionState.CurrentLine, underscorePlaceholder, "_", true, true);
                                                 Line = CodeText.ReplaceWordOutsideLiterals(Line, underscorePlaceholder, "underscore", true, true);
                                                 if (Scopes.Instance.IsLocalVariable(underscorePlaceholder) || Scopes.Instance.IsParameter(underscorePlaceholder))
-                                                    Issues.Add(IssueType.UnderscoreIdentifier);
+                                                    ConversionNotes.Add(WarningKind.UnderscoreIdentifier);
                                                 else if (statementType == StatementType.None)
-                                                    Issues.Add(IssueType.UnderscoreDiscard);
+                                                    ConversionNotes.Add(WarningKind.UnderscoreDiscard);
                                             }
 
                                             ConvertIdentifiers(ref Line);
@@ -973,17 +973,17 @@ internal sealed partial class _g2323
             }
 
             if (!ConvertIndividualLine)
-                Issues.Flush(block);
+                ConversionNotes.Flush(block);
 
             if (hasAttributes)
             {
                 if (isLocalFunction)
-                    block.Append("\r\n" + Comments.CommentOut(CodeText.GetLeadingWhitespace(LineInfo.CurrentLine) + originalAttributes));
+                    block.Append("\r\n" + Comments.CommentOut(CodeText.GetLeadingWhitespace(ConversionState.CurrentLine) + originalAttributes));
                 else
                 {
                     foreach (string attributeLine in Copyright_LorriVik_g2381(attributes))
                     {
-                        if (Options.Current.ImplicitLineContinuation)
+                        if (Options.CSharpConversionOptions.ImplicitLineContinuations)
                             block.Append((block.Length == 0 ? "" : "\r\n") + CodeText.GetLeadingWhitespace(Line) + attributeLine);
                         else
                             block.Append((block.Length == 0 ? "" : "\r\n") + CodeText.GetLeadingWhitespace(Line) + attributeLine + " _");
@@ -1037,7 +1037,7 @@ internal sealed partial class _g2323
         }
         catch (Exception ex)
         {
-            Issues.HandleError(block, ConvertIndividualLine, ex);
+            ConversionNotes.HandleError(block, ConvertIndividualLine, ex);
         }
     }
 }

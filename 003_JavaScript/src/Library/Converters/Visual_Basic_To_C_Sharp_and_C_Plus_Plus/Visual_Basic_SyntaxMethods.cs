@@ -162,9 +162,9 @@ internal sealed partial class _g2323
                                     {
                                         int lastDot = _g2342.LastIndexOf('.');
                                         if (lastDot > -1)
-                                            invokeTarget = _g2342.Substring(0, lastDot) + "." + Options._g380.Copyright_LorriVik_g411(memberName, _g379.None);
+                                            invokeTarget = _g2342.Substring(0, lastDot) + "." + Options.MiscOptions.Rename(memberName, RenameStyle.None);
                                         else
-                                            invokeTarget = Options._g380.Copyright_LorriVik_g411(memberName, _g379.None);
+                                            invokeTarget = Options.MiscOptions.Rename(memberName, RenameStyle.None);
                                     }
                                     else
                                         invokeTarget = _g2342;
@@ -199,10 +199,10 @@ internal sealed partial class _g2323
                     else if (namespaceClosed && _g2614.Copyright_LorriVik_g2136._g1240 > 0)
                     {
                         string poppedNamespace = _g2614.Copyright_LorriVik_g2136._g1242();
-                        if (!_g18._g27 && _g2614.Copyright_LorriVik_g2136._g1250.Length == 0 && _g2332)
+                        if (!ConversionState.IsSnippet && _g2614.Copyright_LorriVik_g2136._g1250.Length == 0 && _g2332)
                         {
                             _g2332 = false;
-                            if (poppedNamespace == _g2629.Copyright_LorriVik_g2136._g2633 && Options._g2552._g2582)
+                            if (poppedNamespace == _g2629.Copyright_LorriVik_g2136._g2633 && Options.CSharpConversionOptions.UseCSharpDefaultNamespaceAsVBRootNamespace)
                             {
                                 handled = true;
                                 return;
@@ -211,7 +211,7 @@ internal sealed partial class _g2323
                     }
 
                     if (!suppressFlush)
-                        Copyright_LorriVik_g1041.Copyright_LorriVik_g1056(output);
+                        ConversionNotes.Flush(output);
 
                     if (closedBlock is not null)
                         closedBlock._g2234(lines, index, output, blockContext, ref trailingComment);
@@ -346,7 +346,7 @@ internal sealed partial class _g2323
 
                 if (_g2348.Length > 0)
                 {
-                    if (Options._g2552._g2557)
+                    if (Options.CSharpConversionOptions.OmitByVal)
                         line = line + "(" + CSharpKeywords.Value + " " + VBKeywords.As + " " + _g2348 + ")";
                     else
                         line = line + "(" + VBKeywords.ByVal + " " + CSharpKeywords.Value + " " + VBKeywords.As + " " + _g2348 + ")";
@@ -366,7 +366,7 @@ internal sealed partial class _g2323
 
                 _g2343.Push(new _g2219(_g2218.CheckedBlock, CodeText.GetLeadingWhitespace(line)));
 
-                Copyright_LorriVik_g1041._g1063(_g507.CheckedBlock);
+                ConversionNotes.Add(WarningKind.CheckedBlock);
                 line = Comments.CommentOut(line);
             }
             else if (isUnchecked)
@@ -375,14 +375,14 @@ internal sealed partial class _g2323
 
                 _g2343.Push(new _g2219(_g2218.UncheckedBlock, CodeText.GetLeadingWhitespace(line)));
 
-                Copyright_LorriVik_g1041._g1063(_g507.UncheckedBlock);
+                ConversionNotes.Add(WarningKind.UncheckedBlock);
                 line = Comments.CommentOut(line);
             }
             else if (isUnsafe)
             {
                 Copyright_LorriVik_g2351 = true;
 
-                Copyright_LorriVik_g1041._g1063(_g507.CSharpUnsafeCode);
+                ConversionNotes.Add(WarningKind.CSharpUnsafeCode);
                 _g722._g725(ref line, lines, index);
             }
             else if (isAddAccessor || isRemoveAccessor)
@@ -392,7 +392,7 @@ internal sealed partial class _g2323
                 string valueParameter;
                 if (_g2340.Length > 0)
                 {
-                    if (Options._g2552._g2557)
+                    if (Options.CSharpConversionOptions.OmitByVal)
                         valueParameter = "(" + CSharpKeywords.Value + " " + VBKeywords.As + " " + _g2340 + ")";
                     else
                         valueParameter = "(" + VBKeywords.ByVal + " " + CSharpKeywords.Value + " " + VBKeywords.As + " " + _g2340 + ")";
@@ -442,25 +442,25 @@ internal sealed partial class _g2323
         _g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g1241(_g2329);
         _g2343.Push(new _g2219(_g2218.NamespaceBlock, CodeText.GetLeadingWhitespace(line)));
 
-        if (!_g18._g27 && _g2352 && Options._g2552._g2582 && _g2629.Copyright_LorriVik_g2136._g2633.Length > 0)
+        if (!ConversionState.IsSnippet && _g2352 && Options.CSharpConversionOptions.UseCSharpDefaultNamespaceAsVBRootNamespace && _g2629.Copyright_LorriVik_g2136._g2633.Length > 0)
             output.Append("\r\nEnd Namespace\r\n");
 
         _g2352 = false;
 
-        if (!_g18._g27 && _g2629.Copyright_LorriVik_g2136._g2633.Length > 0)
+        if (!ConversionState.IsSnippet && _g2629.Copyright_LorriVik_g2136._g2633.Length > 0)
         {
             if (_g2614.Copyright_LorriVik_g2136._g1250 == _g2629.Copyright_LorriVik_g2136._g2633)
             {
                 _g2332 = true;
 
-                if (Options._g2552._g2582)
+                if (Options.CSharpConversionOptions.UseCSharpDefaultNamespaceAsVBRootNamespace)
                     skipLine = true;
             }
             else if (StringUtils.StartsWithOrdinal(_g2614.Copyright_LorriVik_g2136._g1250, _g2629.Copyright_LorriVik_g2136._g2633 + ".") && _g2329 == _g2614.Copyright_LorriVik_g2136._g1250)
             {
                 _g2332 = true;
 
-                if (Options._g2552._g2582)
+                if (Options.CSharpConversionOptions.UseCSharpDefaultNamespaceAsVBRootNamespace)
                     line = CodeText.ReplaceWordOutsideLiterals(line, _g2629.Copyright_LorriVik_g2136._g2633 + ".", "", false);
             }
         }
@@ -501,7 +501,7 @@ internal sealed partial class _g2323
 
         if (_g2339)
         {
-            Copyright_LorriVik_g1041.Copyright_LorriVik_g1056(output);
+            ConversionNotes.Flush(output);
 
             if (addedAlias)
                 output.Append("\r\n" + line);
@@ -515,7 +515,7 @@ internal sealed partial class _g2323
 
                     while (!found)
                     {
-                        if (AppCore._g55)
+                        if (AppCore.CancelRequested)
                             return;
 
                         string qualified = prefix + "." + importedName;
@@ -688,11 +688,11 @@ internal sealed partial class _g2323
         Copyright_LorriVik_g586.Copyright_LorriVik_g596(line, out bool hasPatternVariable, out bool hasPositionalPattern);
 
         if (hasPatternVariable)
-            Copyright_LorriVik_g1041._g1063(_g507.CasePatternVariable);
+            ConversionNotes.Add(WarningKind.CasePatternVariable);
         else if (hasPositionalPattern)
-            Copyright_LorriVik_g1041._g1063(_g507.CasePositionalPattern);
+            ConversionNotes.Add(WarningKind.CasePositionalPattern);
         else if (CodeText.IndexOfWordOutsideLiterals(line, "@when", 0, true) > -1)
-            Copyright_LorriVik_g1041._g1063(_g507.CaseWhenKeyword);
+            ConversionNotes.Add(WarningKind.CaseWhenKeyword);
 
         _g2669.Copyright_LorriVik_g2136._g723(_g2343.Count);
 

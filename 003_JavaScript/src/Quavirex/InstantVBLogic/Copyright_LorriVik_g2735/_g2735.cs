@@ -57,7 +57,7 @@ internal sealed partial class EventConversion {
         Parameters = parameters;
         Member = new Copyright_LorriVik_g486(memberName, hasSignature, false, hasPropertyExtension, position,
             length, memberOptionA, memberOptionB, memberOptionC);
-        LeadingText = omitLeadingText ? "" : _g18.Copyright_LorriVik_g21.Trim();
+        LeadingText = omitLeadingText ? "" : ConversionState.CurrentLine.Trim();
         ConvertAsField = convertAsField;
         ConvertAsModuleMember = convertAsModuleMember;
         TypeParameterCount = _g2614.Copyright_LorriVik_g2136._g1235;
@@ -279,7 +279,7 @@ internal sealed partial class EventConversion {
             int prefixIndex = -1;
             while ((prefixIndex = CodeText.IndexOfWordOutsideLiterals(line, oldTypePrefix + ".", prefixIndex + 1, 
                 true)) > -1) {
-                if (AppCore._g55)
+                if (AppCore.CancelRequested)
                     return;
 
                 if (_g2669.Copyright_LorriVik_g2136._g1358(oldTypePrefix) == false) {
@@ -465,7 +465,7 @@ internal sealed partial class EventConversion {
             index = -1;
             while ((index = CodeText.IndexOfOutsideLiterals(line, name, index + 1,
                 true)) > -1) {
-                if (AppCore._g55)
+                if (AppCore.CancelRequested)
                     return;
 
                 AddEmptyParentheses(ref line, index, scope);
@@ -475,7 +475,7 @@ internal sealed partial class EventConversion {
         index = -1;
         while ((index = CodeText.IndexOfOutsideLiterals(line, name, index + 1,
             true)) > -1) {
-            if (AppCore._g55)
+            if (AppCore.CancelRequested)
                 return;
 
             if (_g1009.Copyright_LorriVik_g1021(line,
@@ -517,7 +517,7 @@ internal sealed partial class EventConversion {
                         int nameIndex = -1;
                         while ((nameIndex = CodeText.IndexOfOutsideLiterals(line, name, nameIndex + 1, 
                             true)) > -1) {
-                            if (AppCore._g55)
+                            if (AppCore.CancelRequested)
                                 break;
 
                             if (CodeText.EndsWithAtIndex(line, nameIndex - 1, "To", true,

@@ -9,7 +9,7 @@ internal static partial class PostConversionAction
 	public static void SetDynamicStandardSubstitution()
 	{
 		usesMyForm = true;
-		SubstituteFiles.Request(SubstituteFileKind.SubstitutedObjectForDynamic);
+		ConversionNotes.Request(WarningKind.SubstitutedObjectForDynamic);
 	}
 
 	public static void RevertSubstitutions()
@@ -50,7 +50,7 @@ internal static partial class PostConversionAction
 					int position = -1;
 					while ((position = CodeText.IndexOfWordOutsideLiterals(content, name, position + 1, true)) > -1)
 					{
-						if (AppCore.terminationRequested) return;
+						if (AppCore.CancelRequested) return;
 
 						if (!CommonTypeResolution.IsMemberName(content, position, name, false))
 						{

@@ -323,7 +323,7 @@ internal sealed partial class _g2323
 			int i = -1;
 			while ((i = CodeText.IndexOfOutsideLiterals(line, ':', i + 1)) > -1)
 			{
-				if (AppCore._g55)
+				if (AppCore.CancelRequested)
 				{ // KILL
 					return;
 				}
@@ -355,7 +355,7 @@ internal sealed partial class _g2323
 			int i = -1;
 			while ((i = CodeText.IndexOfOutsideLiterals(line, ">>>", i + 1, true)) > -1)
 			{
-				if (AppCore._g55)
+				if (AppCore.CancelRequested)
 				{ // KILL
 					return;
 				}
@@ -422,7 +422,7 @@ internal sealed partial class _g2323
 			int i = -1;
 			while ((i = CodeText.IndexOfWordOutsideLiterals(line, KeywordHelper.NewKeyword + "[", i + 1, true)) > -1)
 			{ // Paramarray
-				if (AppCore._g55)
+				if (AppCore.CancelRequested)
 				{ // KILL
 					return;
 				}
@@ -494,7 +494,7 @@ internal sealed partial class _g2323
 			int i = -1;
 			while ((i = CodeText.IndexOfOutsideLiterals(line, '(', i + 1)) > -1)
 			{ // parenthesis
-				if (AppCore._g55)
+				if (AppCore.CancelRequested)
 				{ // KILL
 					return;
 				}
@@ -590,15 +590,15 @@ internal sealed partial class _g2323
 					}
 					break;
 				case _g2218.CheckedBlock:
-					Copyright_LorriVik_g1041._g1063(_g507.EndOfCheckedBlock);
+					ConversionNotes.Add(WarningKind.EndOfCheckedBlock);
 					emitEnd = false;
 					break;
 				case _g2218.UncheckedBlock:
-					Copyright_LorriVik_g1041._g1063(_g507.EndOfUnCheckedBlock);
+					ConversionNotes.Add(WarningKind.EndOfUnCheckedBlock);
 					emitEnd = false;
 					break;
 				case _g2218.FixedBlock:
-					Copyright_LorriVik_g1041._g1063(_g507.EndOfFixedBlock);
+					ConversionNotes.Add(WarningKind.EndOfFixedBlock);
 					emitEnd = false;
 					break;
 				case _g2218.IfBlock:

@@ -49,7 +49,7 @@ internal static class QueryExpression
         int fromKeywordPosition2 = -1;
         while ((fromKeywordPosition2 = CodeText.IndexOfWordOutsideLiterals(code, CSharpFrom, fromKeywordPosition + 1, true)) > -1)
         {
-            if (AppCore._g55)
+            if (AppCore.CancelRequested)
                 return;
 
             int endOfFromKeywordPosition = fromKeywordPosition2 + CSharpFrom.Length;
@@ -83,7 +83,7 @@ internal static class QueryExpression
             int restOfQueryPosition = fromKeywordPosition2 + 1;
             while ((restOfQueryPosition = CodeText.IndexOfWordOutsideLiterals(code, CSharpFrom, restOfQueryPosition + 1, true)) > -1 && restOfQueryPosition < sortKeywordPosition)
             {
-                if (AppCore._g55)
+                if (AppCore.CancelRequested)
                     return;
 
                 if (!Brackets.AreInSameGroup(code, fromKeywordPosition2, restOfQueryPosition))
@@ -126,7 +126,7 @@ internal static class QueryExpression
                 int intoKeywordPosition = fromKeywordPosition2;
                 while ((intoKeywordPosition = CodeText.IndexOfWordOutsideLiterals(code, CSharpInto, intoKeywordPosition + 1, true)) > -1 && intoKeywordPosition < sortKeywordPosition)
                 {
-                    if (AppCore._g55)
+                    if (AppCore.CancelRequested)
                         return;
 
                     if (!Brackets.AreInSameGroup(code, fromKeywordPosition2, intoKeywordPosition))
@@ -188,7 +188,7 @@ internal static class QueryExpression
             int restOfTheQueryPosition = fromKeywordPosition2;
             while ((restOfTheQueryPosition = CodeText.IndexOfWordOutsideLiterals(code, CSharpIn, restOfTheQueryPosition + 1, true)) > -1)
             {
-                if (AppCore._g55)
+                if (AppCore.CancelRequested)
                     return;
 
                 if (!Brackets.AreInSameGroup(code, fromKeywordPosition2, restOfTheQueryPosition))
@@ -206,7 +206,7 @@ internal static class QueryExpression
                     int positionOfGroupKeyword = positionOfInterveningInKeyword;
                     while ((positionOfGroupKeyword = CodeText.IndexOfWordOutsideLiterals(code, CSharpGroup, positionOfGroupKeyword + 1, true)) > -1)
                     {
-                        if (AppCore._g55)
+                        if (AppCore.CancelRequested)
                             return;
 
                         if (!Brackets.AreInSameGroup(code, fromKeywordPosition2, positionOfGroupKeyword))
@@ -273,7 +273,7 @@ internal static class QueryExpression
         int selectPosition = fromKeywordPosition;
         while ((selectPosition = CodeText.IndexOfWordOutsideLiterals(code, CSharpSelect, selectPosition + 1, true)) > -1)
         {
-            if (AppCore._g55)
+            if (AppCore.CancelRequested)
                 return -1;
 
             if (Brackets.AreInSameGroup(code, fromKeywordPosition, selectPosition))
@@ -284,8 +284,8 @@ internal static class QueryExpression
 
     public static void SplitQueryIntoLines(ref string code, List<string> lines, int lineIndex)
     {
-        bool putBeforeKeyword = Options._g2552.Copyright_LorriVik_g2561;
-        bool styleThatIndentsTheMethodChain = Options._g2552._g2594;
+        bool putBeforeKeyword = Options.CSharpConversionOptions.ImplicitLineContinuations;
+        bool styleThatIndentsTheMethodChain = Options.CSharpConversionOptions.StartLinqQueriesOnNewLine;
         string keyword = "";
         int indexOfMethodChainKeyword = CodeText.IndexOfWordOutsideLiterals(code, "From", 0, true);
         if (indexOfMethodChainKeyword > -1)
@@ -321,12 +321,12 @@ internal static class QueryExpression
                     int indexOfMethodChainSuffix = indexOfMethodChainKeyword;
                     while ((indexOfMethodChainSuffix = CodeText.IndexOfWordOutsideLiterals(code, methodChainKeyword, indexOfMethodChainSuffix + 1, true)) > -1)
                     {
-                        if (AppCore._g55)
+                        if (AppCore.CancelRequested)
                             return;
 
                         replacedWord = true;
 
-                        if (Options._g2552.Copyright_LorriVik_g2596)
+                        if (Options.CSharpConversionOptions.BreakLinqQueriesOnKeywords)
                         {
                             if (methodChainKeyword == "From")
                             {
@@ -376,7 +376,7 @@ internal static class QueryExpression
                     int lastLineOfMethodChainIndex = code.Length;
                     while ((lastLineOfMethodChainIndex = CodeText.LastIndexOfOutsideLiterals(code, "\r\n", lastLineOfMethodChainIndex - 1, true)) > -1)
                     {
-                        if (AppCore._g55)
+                        if (AppCore.CancelRequested)
                             return;
 
                         lines.Insert(lineIndex + 1, code.Substring(lastLineOfMethodChainIndex + "\r\n".Length));
@@ -398,7 +398,7 @@ internal static class QueryExpression
         int indexOfSelectKeyword = -1;
         while ((indexOfSelectKeyword = CodeText.IndexOfWordOutsideLiterals(code, CSharpSelect, indexOfSelectKeyword + 1, true)) > -1)
         {
-            if (AppCore._g55)
+            if (AppCore.CancelRequested)
                 return;
 
             int endOfSelectKeyword = indexOfSelectKeyword + CSharpSelect.Length;

@@ -198,7 +198,7 @@ internal static class Adjustments
             int arity = GenericsHelper.CountTypeArguments(typeArgumentText);
             if (CodeAnalysis.IsInterface(targetName, arity))
             {
-                ConversionNotes.Add(ConversionIssue.VBDoesNotAllowAliasingInterfaces);
+                ConversionNotes.Add(WarningKind.VBDoesNotAllowAliasingInterfaces);
                 line = Comments.CommentOut(line);
                 interfaceAliases.TryAdd(aliasName, aliasTarget);
                 return;
@@ -254,25 +254,25 @@ internal static class Adjustments
         }
         if (CodeText.StartsWithAtIndex(trimmed, 0, "#error", false, true))
         {
-            ConversionNotes.Add(ConversionIssue.NoEquivalentToPreprocessorError);
+            ConversionNotes.Add(WarningKind.NoEquivalentToPreprocessorError);
             line = Comments.CommentOut(line);
             return;
         }
         if (CodeText.StartsWithAtIndex(trimmed, 0, "#warning", false, true))
         {
-            ConversionNotes.Add(ConversionIssue.NoEquivalentToPreprocessorWarning);
+            ConversionNotes.Add(WarningKind.NoEquivalentToPreprocessorWarning);
             line = Comments.CommentOut(line);
             return;
         }
         if (CodeText.StartsWithAtIndex(trimmed, 0, "#nullable", false, true))
         {
-            ConversionNotes.Add(ConversionIssue.NoEquivalentToPreprocessorNullable);
+            ConversionNotes.Add(WarningKind.NoEquivalentToPreprocessorNullable);
             line = Comments.CommentOut(line);
             return;
         }
         if (CodeText.StartsWithAtIndex(trimmed, 0, "#line", false, true))
         {
-            ConversionNotes.Add(ConversionIssue.NoEquivalentToPreprocessorLine);
+            ConversionNotes.Add(WarningKind.NoEquivalentToPreprocessorLine);
             line = Comments.CommentOut(line);
             return;
         }

@@ -164,7 +164,7 @@ internal static partial class PostConversionAction
 
 		foreach (BaseTypeData baseType in found.BaseTypes)
 		{
-			if (AppCore.terminationRequested)
+			if (AppCore.CancelRequested)
 			{
 				break;
 			}
@@ -246,7 +246,7 @@ internal static partial class PostConversionAction
 
 		foreach (BaseTypeData baseType in found.BaseTypes)
 		{
-			if (AppCore.terminationRequested)
+			if (AppCore.CancelRequested)
 			{
 				break;
 			}

@@ -56,11 +56,11 @@ internal sealed partial class EventStub
         return copy;
     }
 
-    public static EventStub FromDeclaration(_g897 declaration)
+    public static EventStub FromDeclaration(DotNetEventInfo declaration)
     {
-        return new(declaration._name, declaration._g899, false, _g2614.ElvaLin_g2136._g1253, false, "", false, false, declaration.ElvaLin_g901)
+        return new(declaration._name, declaration.HandlerTypeName, false, _g2614.ElvaLin_g2136._g1253, false, "", false, false, declaration.Member)
         {
-            ContainerNames = { declaration._g898 }
+            ContainerNames = { declaration.DeclaringTypeName }
         };
     }
 

@@ -38,7 +38,7 @@ internal static class DeclarationConverter
 			while ((spacePos = CodeText.IndexOfOutsideLiterals(line, ' ', 0)) > -1)
 			{
 
-				if (AppCore._g55)
+				if (AppCore.CancelRequested)
 					return false;
 
 				string word = line.Substring(0, spacePos);
@@ -52,7 +52,7 @@ internal static class DeclarationConverter
 				}
 				else if (IsUnsupportedModifier(word))
 				{
-					Copyright_LorriVik_g1041._g1063(_g507.NoEquivalentToWord, word);
+					ConversionNotes.Add(WarningKind.NoEquivalentToWord, word);
 					line = line.Substring(word.Length + 1);
 				}
 				else
@@ -65,7 +65,7 @@ internal static class DeclarationConverter
 			while ((spacePos = CodeText.IndexOfOutsideLiterals(line, ' ', 0)) > -1)
 			{
 
-				if (AppCore._g55)
+				if (AppCore.CancelRequested)
 					return false;
 
 				string word = line.Substring(0, spacePos);
@@ -79,7 +79,7 @@ internal static class DeclarationConverter
 				}
 				else if (IsUnsupportedModifier(word))
 				{
-					Copyright_LorriVik_g1041._g1063(_g507.NoEquivalentToWord, word);
+					ConversionNotes.Add(WarningKind.NoEquivalentToWord, word);
 					line = line.Substring(word.Length + 1);
 				}
 				else
@@ -200,7 +200,7 @@ internal static class DeclarationConverter
 				}
 				if (hasInitializer || hasTypeArguments)
 				{
-					if (Options._g2552._g2559)
+					if (Options.CSharpConversionOptions.UseArraySpecifierAfterType)
 						line = line + " " + names[i] + " " + VBKeywords.As + " " + typeName + typeArguments + arrayRank;
 					else
 						line = line + " " + names[i] + arrayRank + " " + VBKeywords.As + " " + typeName + typeArguments;
@@ -218,7 +218,7 @@ internal static class DeclarationConverter
 				else
 				{
 					line = line + " " + names[i];
-					if (Options._g2552._g2559 == false)
+					if (Options.CSharpConversionOptions.UseArraySpecifierAfterType == false)
 						line = line + arrayRank;
 				}
 				if ((i < names.Count - 1))
@@ -247,7 +247,7 @@ internal static class DeclarationConverter
 			if (hasInitializer == false && hasTypeArguments == false)
 			{
 				line = line + " " + VBKeywords.As + " " + typeName;
-				if (Options._g2552._g2559)
+				if (Options.CSharpConversionOptions.UseArraySpecifierAfterType)
 					line = line + arrayRank;
 			}
 		}
@@ -344,7 +344,7 @@ internal static class DeclarationConverter
 						int namePos = CodeText.IndexOfWordOutsideLiterals(initializers[i], names[i], 0, false);
 						if (namePos > -1 && inferredType.Length > 0 && IdentifierHelper.HasQualifier(initializers[i], namePos) == false)
 						{
-							if (Options._g2552._g2559)
+							if (Options.CSharpConversionOptions.UseArraySpecifierAfterType)
 								line = line + " " + VBKeywords.As + " " + inferredType + inferredTypeArguments + inferredArrayRank;
 							else
 								line = line + inferredArrayRank + " " + VBKeywords.As + " " + inferredType + inferredTypeArguments;
@@ -355,7 +355,7 @@ internal static class DeclarationConverter
 					}
 					else
 					{
-						if (Options._g2552._g2559)
+						if (Options.CSharpConversionOptions.UseArraySpecifierAfterType)
 							line = line + " " + names[i] + " " + VBKeywords.As + " " + typeName + typeArguments + arrayRank;
 						else
 							line = line + " " + names[i] + arrayRank + " " + VBKeywords.As + " " + typeName + typeArguments;
@@ -373,7 +373,7 @@ internal static class DeclarationConverter
 				else
 				{
 					line = line + " " + names[i];
-					if (Options._g2552._g2559 == false)
+					if (Options.CSharpConversionOptions.UseArraySpecifierAfterType == false)
 						line = line + arrayRank;
 				}
 				if ((i < names.Count - 1))
@@ -406,7 +406,7 @@ internal static class DeclarationConverter
 			if (hasInitializer == false && hasTypeArguments == false)
 			{
 				line = line + " " + VBKeywords.As + " " + typeName;
-				if (Options._g2552._g2559)
+				if (Options.CSharpConversionOptions.UseArraySpecifierAfterType)
 					line = line + arrayRank;
 			}
 

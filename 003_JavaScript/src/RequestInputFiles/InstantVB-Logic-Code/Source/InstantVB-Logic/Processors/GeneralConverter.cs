@@ -36,7 +36,7 @@ public sealed partial class GeneralConverter : Converter
 
     public override void Clear()
     {
-        if (Options.Instance.AutoGenerateImports && !IsVBInput)
+        if (Options.CSharpConversionOptions.AddProjectLevelImports && !IsVBInput)
             foreach (string Key in ImportDefaults.Keys)
                 ImportDefaults[Key] = false;
 
@@ -320,7 +320,7 @@ public sealed partial class GeneralConverter : Converter
         ClassNamespaceDifference = newRootNamespace;
         SetDefaultConstantsIfNonePresent(ref output);
 
-        bool ProjectNeedsImports = IsVBInput && CodeConverter.HasGlobalImports || !IsVBInput && Options.Instance.AutoGenerateImports;
+        bool ProjectNeedsImports = IsVBInput && CodeConverter.HasGlobalImports || !IsVBInput && Options.CSharpConversionOptions.AddProjectLevelImports;
         bool InResxItemGroup = false;
         bool InSettingsItemGroup = false;
         bool FoundStartOfCompile = false;
@@ -431,7 +431,7 @@ public sealed partial class GeneralConverter : Converter
                                     builder.Append("\r\n" + spaces + "  <Import Include=\"" + Item.Alias + " = " + Item.Namespace + "\" />");
                                 else
                                     builder.Append("\r\n" + spaces + "  <Import Include=\"" + Item.Namespace + "\" />");
-                        else if (Options.Instance.AutoGenerateImports)
+                        else if (Options.CSharpConversionOptions.AddProjectLevelImports)
                             foreach (string Name in ImportDefaults.Keys)
                                 if (ImportDefaults[Name])
                                     builder.Append("\r\n" + spaces + "  <Import Include=\"" + Name + "\" />");
@@ -525,7 +525,7 @@ public sealed partial class GeneralConverter : Converter
                         if (e > -1)
                         {
                             int s2 = s1 + "<RootNamespace>".Length;
-                            if (newRootNamespace.Length > 0 && !Options.Instance.CodeNamespaceComment)
+                            if (newRootNamespace.Length > 0 && !Options.CSharpConversionOptions.UseCSharpDefaultNamespaceAsVBRootNamespace)
                                 Line = Line.Remove(s2, e - s2);
                         }
                     }
@@ -626,7 +626,7 @@ public sealed partial class GeneralConverter : Converter
                 }
 
                 if (useApiDefinitions)
-                    GeneralConstants.ConvertMultipleLines(input, ref Line, apiConversionDefinitions, Options.Instance.TypeApiConversions, apiConversionExclusions);
+                    GeneralConstants.ConvertMultipleLines(input, ref Line, apiConversionDefinitions, Options.CSharpConversionOptions.TypeApiConversions, apiConversionExclusions);
 
                 int k = -1;
                 while ((k = StringUtils.IndexOfOrdinal(Line, VBNames.MyPrefix, k + 1)) > -1)
@@ -711,7 +711,7 @@ public sealed partial class GeneralConverter : Converter
 
     public void ConvertXaml(ref string markup, ref string filename, ref string pathAndFilename)
     {
-        if (Options.Instance.CodeNamespaceComment && ClassNamespaceDifference.Length > 0)
+        if (Options.CSharpConversionOptions.UseCSharpDefaultNamespaceAsVBRootNamespace && ClassNamespaceDifference.Length > 0)
             markup = markup.Replace(":Class=\"" + ClassNamespaceDifference + ".", ":Class=\"");
 
         if (StringUtils.EqualsIgnoreCase(filename, "App.xaml"))

@@ -33,10 +33,10 @@ internal sealed partial class _g2164 : _g160 {
     }
     public bool Copyright_LorriVik_g2196(ref string line, _g499 type, bool flag, List<string> arguments, int argumentStart, string eventName, int position, bool isStatic) {
         if (eventsByType.TryGetValue(type._g479, out var events)) {
-            foreach (_g897 eventEntry in events) {
-                if ((isStatic && eventEntry.ElvaLin_g901._g490) || (!isStatic && !eventEntry.ElvaLin_g901._g490))
+            foreach (DotNetEventInfo eventEntry in events) {
+                if ((isStatic && eventEntry.Member._g490) || (!isStatic && !eventEntry.Member._g490))
                     if (eventEntry._name == eventName) {
-                        if (_g1009._g1022(line, eventName, position, Copyright_LorriVik_g376.Global, false, eventEntry._g898, 0, null, out string handler, out int start, out int end, true, _g2614.Copyright_LorriVik_g2136._g1244(), flag, _g168 ? _g374.VisualBasicRuntime : _g374.Framework, false)) {
+                        if (_g1009._g1022(line, eventName, position, Copyright_LorriVik_g376.Global, false, eventEntry.DeclaringTypeName, 0, null, out string handler, out int start, out int end, true, _g2614.Copyright_LorriVik_g2136._g1244(), flag, _g168 ? _g374.VisualBasicRuntime : _g374.Framework, false)) {
                             _g2437._g2447(ref line, eventName, eventName, handler, ref position, arguments, argumentStart, out _);
                             return true;
                         }
@@ -157,9 +157,9 @@ internal sealed partial class _g2164 : _g160 {
             }
         }
         if (events != null) {
-            foreach (_g897 eventEntry in events) {
+            foreach (DotNetEventInfo eventEntry in events) {
                 if (eventEntry._name == eventName)
-                    return (eventEntry._g899 + eventEntry._g900);
+                    return (eventEntry.HandlerTypeName + eventEntry.HandlerGenericPart);
             }
         }
         return "";
@@ -274,7 +274,7 @@ internal sealed partial class _g2164 : _g160 {
     private readonly ConcurrentMultiMap<NamedTypeEntry> namedTypesByNamespace = new();
     private readonly ConcurrentDictionary<string, NamedTypeEntry> namedTypesByName = new();
     private readonly ConcurrentDictionary<string, int> typesWithCountProperty = new();
-    private readonly ConcurrentMultiMap<_g897> eventsByType = new();
+    private readonly ConcurrentMultiMap<DotNetEventInfo> eventsByType = new();
     private readonly ConcurrentMultiMap<string> instanceMethodsByType = new();
     private readonly ConcurrentMultiMap<string> instancePropertiesByType = new();
     private readonly ConcurrentDictionary<string, int> typesWithEqualityOperator = new();
@@ -371,7 +371,7 @@ internal sealed partial class _g2164 : _g160 {
                             int requiredParameterCount = 0;
                             try {
                                 var memberInfo = new Copyright_LorriVik_g486(eventInfo.Name, isShared, false, false, parameterCount, requiredParameterCount, false, false, false);
-                                var eventEntry = new _g897(eventInfo.Name, typeInfo._g308, handlerType, GenericsHelper.ConvertGenericArguments(rtnType), memberInfo);
+                                var eventEntry = new DotNetEventInfo(eventInfo.Name, typeInfo._g308, handlerType, GenericsHelper.ConvertGenericArguments(rtnType), memberInfo);
                                 _g204(typeInfo._g309, eventEntry);
                                 eventsByType.AddValue(typeInfo._g308, eventEntry);
                             }
@@ -733,7 +733,7 @@ internal sealed partial class _g2164 : _g160 {
     protected override void _g187(Type type, _g228 extensionGroup) {
         bool skipCount = (type.FullName != null && typesWithCountProperty.ContainsKey(type.FullName));
         for(int i = 0; i < extensionGroup._g234.Length; i++) {
-            if (AppCore._g55)
+            if (AppCore.CancelRequested)
                 return;
             var method = extensionGroup._g234[i];
             if (skipCount && method.Name == "Count")
