@@ -180,7 +180,7 @@ internal sealed partial class KnownMethodMember : KnownMember
 		if (arguments.Length > 0)
 		{
 			int argumentCount = CodeText.SplitAtTopLevel(arguments, ',', false).Count;
-			if (argumentCount <= Signature.MaxArgumentCount && !(argumentCount < Signature.MinArgumentCount) && DeclarationParser.IsMatchingType(objectType, OwnerType) && ConvertArguments(ref code, "", true, position, declarations, addedLines, lineIndex, context, settings))
+			if (argumentCount <= Signature.MaxArgumentCount && !(argumentCount < Signature.MinArgumentCount) && TypeAnalysis.AreEquivalent(objectType, OwnerType) && ConvertArguments(ref code, "", true, position, declarations, addedLines, lineIndex, context, settings))
 			{
 				return true;
 			}
@@ -279,7 +279,7 @@ internal sealed partial class KnownMethodMember : KnownMember
 							else
 							{
 								string declaredName, declaredType, declaredSuffix;
-								if (Parameters[argumentIndex].Context.IsGenericParameter && DeclarationParser.TryParseDeclaration(target, out declaredName, out declaredType, out declaredSuffix, false, false) && declaredType.Length > 0)
+								if (Parameters[argumentIndex].Context.IsGenericParameter && TypeAnalysis.TryGetExpressionType(target, out declaredName, out declaredType, out declaredSuffix, false, false) && declaredType.Length > 0)
 								{
 									string typeArgument = GenericsHelper.GetTypeArgument(declaredType, Parameters[argumentIndex].Context.Name);
 									if (typeArgument.Length > 0)
@@ -321,13 +321,13 @@ internal sealed partial class KnownMethodMember : KnownMember
 							argumentsStart = TypeNameHelper.FindArgumentListStart(code, position, name);
 							arguments = Brackets.GetContents(code, argumentsStart);
 						}
-						LocalVariableTable.Instance.Add(variableName, false, baseType, context.BlockStack.Count, false, genericPart, arraySuffix, true, context.MethodName, (context.PropertyName.Length > 0));
+						SymbolTable.Instance.AddVariable(variableName, false, baseType, context.BlockStack.Count, false, genericPart, arraySuffix, true, context.MethodName, (context.PropertyName.Length > 0));
 					}
 				}
 			}
 			for (int index = 0; index < argumentList.Count; index++)
 			{
-				ArgumentConverter converter;
+				InstantVBLogic.Utilities.SourceObjects.DeclaredTypeInfo converter;
 				string parameterType;
 				string parameterGenericPart;
 				string parameterArraySuffix;
@@ -337,7 +337,7 @@ internal sealed partial class KnownMethodMember : KnownMember
 					string parsedName;
 					string parsedType;
 					string parsedSuffix;
-					if (index == Signature.MinArgumentCount && index == argumentList.Count - 1 && DeclarationParser.TryParseDeclaration(argumentList[index], out parsedName, out parsedType, out parsedSuffix, false, false) && parsedSuffix.Length > 0)
+					if (index == Signature.MinArgumentCount && index == argumentList.Count - 1 && TypeAnalysis.TryGetExpressionType(argumentList[index], out parsedName, out parsedType, out parsedSuffix, false, false) && parsedSuffix.Length > 0)
 					{
 						passesArray = true;
 					}
@@ -347,9 +347,9 @@ internal sealed partial class KnownMethodMember : KnownMember
 						{
 							continue;
 						}
-						ArgumentConverter paramArrayConverter = new ArgumentConverter(Parameters[Signature.MinArgumentCount].TypeName, Parameters[Signature.MinArgumentCount].GenericPart, "");
+						InstantVBLogic.Utilities.SourceObjects.DeclaredTypeInfo paramArrayConverter = new InstantVBLogic.Utilities.SourceObjects.DeclaredTypeInfo(Parameters[Signature.MinArgumentCount].TypeName, Parameters[Signature.MinArgumentCount].GenericPart, "");
 						string paramArrayArgument = argumentList[index];
-						if (!paramArrayConverter.TryConvert(ref paramArrayArgument))
+						if (!paramArrayConverter.TryConvertValue(ref paramArrayArgument))
 						{
 							continue;
 						}
@@ -363,7 +363,7 @@ internal sealed partial class KnownMethodMember : KnownMember
 				parameterArraySuffix = Parameters[index].ArraySuffix;
 				if (GenericsHelper.TryResolveGenericType(explicitTypeArguments, Parameters[index].Context, target, ref parameterType, ref parameterGenericPart, ref parameterArraySuffix, false))
 				{
-					converter = new ArgumentConverter(parameterType, parameterGenericPart, parameterArraySuffix);
+					converter = new InstantVBLogic.Utilities.SourceObjects.DeclaredTypeInfo(parameterType, parameterGenericPart, parameterArraySuffix);
 				}
 				else
 				{
@@ -372,7 +372,7 @@ internal sealed partial class KnownMethodMember : KnownMember
 				if (converter != null && argumentList[index] != null && !Parameters[index].IsByReference)
 				{
 					string argument = argumentList[index];
-					if (converter.TryConvert(ref argument))
+					if (converter.TryConvertValue(ref argument))
 					{
 						changed = true;
 						argumentList[index] = argument;

@@ -68,7 +68,7 @@ internal static class LambdaConverter {
                                         break;
                                     }
                                 }
-                                if (argumentIndex != -1 && (_g2669.ElvaLin_g2136._g2147(callee, argumentIndex) || _g2135.ElvaLin_g2136._g2147(callee, argumentIndex, _g2614.ElvaLin_g2136._g1244()))) {
+                                if (argumentIndex != -1 && (SymbolTable.Instance.IsSubDelegateParameter(callee, argumentIndex) || _g2135.ElvaLin_g2136._g2147(callee, argumentIndex, ConversionScope.Instance.GetCurrentTypeShortName()))) {
                                     keyword = VBKeywords.Sub;
                                 }
                             }
@@ -123,7 +123,7 @@ internal static class LambdaConverter {
                             int closeParenPos = Brackets.FindClosingBracket(firstBodyWord, parenPos);
                             if (closeParenPos > -1 && closeParenPos < firstBodyWord.Length - 1 && firstBodyWord[closeParenPos + 1] == '.') {
                                 string memberName = firstBodyWord.Substring(closeParenPos + 2);
-                                if (_g2669.ElvaLin_g2136._g1394(memberName)) {
+                                if (SymbolTable.Instance.IsSubMethod(memberName)) {
                                     keyword = VBKeywords.Sub;
                                 } else if (_g2437.ElvaLin_g2451(memberName)) {
                                     keyword = VBKeywords.Sub;
@@ -137,7 +137,7 @@ internal static class LambdaConverter {
                             int awaitEnd = StringUtils.IndexOfOrdinal(firstBodyWord, "await") + "await".Length;
                             firstBodyWord = ElvaLin_g1536.GetOperandAfter(firstBodyWord, awaitEnd, OperandOptions.None).Trim();
                         }
-                        if (IsSubCall(firstBodyWord, _g2614.ElvaLin_g2136._g1244())) {
+                        if (IsSubCall(firstBodyWord, ConversionScope.Instance.GetCurrentTypeShortName())) {
                             keyword = VBKeywords.Sub;
                         }
                     }
@@ -156,7 +156,7 @@ internal static class LambdaConverter {
                             int callParen = firstBodyWord.IndexOf('(');
                             if (callParen > -1) {
                                 string calledName, calledTypeArgs, calledRest;
-                                if (_g1768.ElvaLin_g156(firstBodyWord.Substring(0, callParen).TrimEnd(), out calledName, out calledTypeArgs, out calledRest, false, false)) {
+                                if (TypeAnalysis.TryGetExpressionType(firstBodyWord.Substring(0, callParen).TrimEnd(), out calledName, out calledTypeArgs, out calledRest, false, false)) {
                                     if (_g2108._g2122(calledName, GenericsHelper.CountTypeArguments(calledTypeArgs))) {
                                         keyword = VBKeywords.Sub;
                                     } else {
@@ -174,7 +174,7 @@ internal static class LambdaConverter {
                                         if (StringUtils.StartsWithOrdinal(restOfBody, "+=")) {
                                             string handlerStatement = body.TrimEnd(')');
                                             string originalHandlerStatement = handlerStatement;
-                                            if (_g2243._g597(handlerStatement, _g584.AddHandlerStatement, context != null && context._g2349, null)) {
+                                            if (_g2243._g597(handlerStatement, HandlerStatement.AddHandlerStatement, context != null && context._g2349, null)) {
                                                 bool handled;
                                                 _g2243._g2245(ref handlerStatement, context, null, out handled);
                                                 line = CodeText.ReplaceWordOutsideLiterals(line, originalHandlerStatement, handlerStatement, false, true);
@@ -183,7 +183,7 @@ internal static class LambdaConverter {
                                         } else if (StringUtils.StartsWithOrdinal(restOfBody, "-=")) {
                                             string removeStatement = body.TrimEnd(')');
                                             string originalRemoveStatement = removeStatement;
-                                            if (_g2243._g597(removeStatement, _g584.RemoveHandlerStatement, context != null && context._g2349, null)) {
+                                            if (_g2243._g597(removeStatement, HandlerStatement.RemoveHandlerStatement, context != null && context._g2349, null)) {
                                                 _g2243._g2244(ref removeStatement);
                                                 line = CodeText.ReplaceWordOutsideLiterals(line, originalRemoveStatement, removeStatement, false, true);
                                             }
@@ -350,7 +350,7 @@ internal static class LambdaConverter {
                                 } else {
                                     line = line + " " + token;
                                 }
-                                if (!ElvaLin_g586._g632(line) && !line.EndsWith(';')) {
+                                if (!DeclarationParser.OpensBlock(line) && !line.EndsWith(';')) {
                                     for (int followIndex = nextIndex + 1; followIndex < lines.Count; followIndex--, followIndex++) {
                                         string followLine = lines[followIndex].TrimEnd();
                                         string followComment = "";
@@ -393,7 +393,7 @@ internal static class LambdaConverter {
                                     }
                                 } else if (CodeText.StartsWithAtIndex(nextLine, 0, "await ", true, false)) {
                                     int awaitEnd = StringUtils.IndexOfOrdinal(nextLine, "await") + "await".Length;
-                                    if (IsSubCall(ElvaLin_g1536.GetOperandAfter(nextLine, awaitEnd, OperandOptions.None).Trim(), _g2614.ElvaLin_g2136._g1244())) {
+                                    if (IsSubCall(ElvaLin_g1536.GetOperandAfter(nextLine, awaitEnd, OperandOptions.None).Trim(), ConversionScope.Instance.GetCurrentTypeShortName())) {
                                         isSub = true;
                                     } else {
                                         awaitsValue = true;
@@ -528,7 +528,7 @@ internal static class LambdaConverter {
         return false;
     }
     private static bool IsSubCall(string expression, string scope) {
-        return _g2669.ElvaLin_g2136._g2158(expression) || _g2437.ElvaLin_g2451(expression) || _g2135.ElvaLin_g2136._g2158(expression, scope);
+        return SymbolTable.Instance.IsSubCall(expression) || _g2437.ElvaLin_g2451(expression) || _g2135.ElvaLin_g2136._g2158(expression, scope);
     }
     #endregion
 

@@ -49,17 +49,17 @@ public class EngineStateTests
             "        public void Resize(int width, int height)\r\n        {\r\n            count = width * height;\r\n        }\r\n    }\r\n}\r\n";
         ConvertCode.Start();
         ConvertCode.AcquireSourceInfo([new ConvertCode(code, false, "Widget.cs")]);
-        var scope = InstantVBLogic.Conversion._g2614.Instance;
+        var scope = InstantVBLogic.Conversion.ConversionScope.Instance;
         scope.Reset(false, "Widget.cs");
         scope.EnterNamespace("Demo");
-        scope.EnterType("Widget", null, null, _g378.ClassType, null);
+        scope.EnterType("Widget", null, null, TypeKind.ClassType, null);
         var symbols = InstantVBLogic.Symbols.SymbolTable.Instance;
 
         Assert.True(symbols.IsProperty("Name"));
         Assert.True(symbols.IsField("count"));
-        Assert.Equal(2, symbols._g2694("Resize").Count);
-        Assert.True(symbols._g2673("Changed"));
-        Assert.False(symbols._g2673("Resize"));
+        Assert.Equal(2, symbols.FindMethods("Resize").Count);
+        Assert.True(symbols.IsEventInCurrentType("Changed"));
+        Assert.False(symbols.IsEventInCurrentType("Resize"));
     }
 
     [Fact]

@@ -56,7 +56,7 @@ namespace InstantVBLogic
                         declaredType = typeName;
                     }
 
-                    if (declaredType.Length > 0 && _g2669.Copyright_LorriVik_g2136._g1352(name))
+                    if (declaredType.Length > 0 && SymbolTable.Instance.IsLocalVariable(name))
                     {
                         declarations += "\r\n" + indent + name + " = " + value + ";";
                     }
@@ -74,7 +74,7 @@ namespace InstantVBLogic
                             }
 
                             var vbType = _g2108._g2123(baseType);
-                            _g2669.Copyright_LorriVik_g2136._g2687(name, false, vbType, blockState._g2343.Count, false, genericPart, "", true, blockState.Copyright_LorriVik_g2346, blockState._g2348.Length > 0);
+                            SymbolTable.Instance.AddVariable(name, false, vbType, blockState._g2343.Count, false, genericPart, "", true, blockState.Copyright_LorriVik_g2346, blockState._g2348.Length > 0);
                         }
 
                         if (declaredType.Length > 0 && index > 0)
@@ -250,7 +250,7 @@ namespace InstantVBLogic
 
             StatementParsers.SplitDeclarator(initializer, true, out loopVariable, out var typeName, out var startValue);
 
-            if (_g1768.Copyright_LorriVik_g1831(typeName) == _g377.Date)
+            if (TypeAnalysis.GetPrimitiveType(typeName) == PrimitiveType.Date)
             {
                 keepAsWhile = true;
 
@@ -352,7 +352,7 @@ namespace InstantVBLogic
                 return;
             }
 
-            if (step.StartsWith('-') && _g1768._g1827(typeName))
+            if (step.StartsWith('-') && TypeAnalysis.IsUnsigned(typeName))
             {
                 keepAsWhile = true;
                 return;
@@ -366,12 +366,12 @@ namespace InstantVBLogic
 
                 var vbType = _g2108._g2123(baseType);
 
-                if (!_g2669.Copyright_LorriVik_g2136._g1352(loopVariable))
+                if (!SymbolTable.Instance.IsLocalVariable(loopVariable))
                 {
-                    var declaration = _g2669.Copyright_LorriVik_g2136._g2687(loopVariable, false, vbType, blockDepth + 1, false, genericPart, typeSuffix, true, scopeName, scopeFlag);
-                    if (declaration != null && declaration._g2747.Length > 0)
+                    var declaration = SymbolTable.Instance.AddVariable(loopVariable, false, vbType, blockDepth + 1, false, genericPart, typeSuffix, true, scopeName, scopeFlag);
+                    if (declaration != null && declaration.NewName.Length > 0)
                     {
-                        extraStatement = declaration._g2747;
+                        extraStatement = declaration.NewName;
                     }
                 }
 
@@ -415,7 +415,7 @@ namespace InstantVBLogic
 
             var declaration = line.Substring(declarationStart, inIndex - declarationStart).Trim();
 
-            if (Copyright_LorriVik_g586._g598(declaration + "=foo;"))
+            if (DeclarationParser.DeclaresNoVariable(declaration + "=foo;"))
             {
                 // variable(s) not declared so regular ForEach is applicable
 
@@ -446,8 +446,8 @@ namespace InstantVBLogic
             var isImplicitlyTyped = typeName == CSharpKeywords.Var;
 
             // get the type
-            if (!isImplicitlyTyped && typeSuffix.Length == 0 && genericPart.Length == 0 && _g1768.Copyright_LorriVik_g1831(typeName) == _g377.Char
-                && _g1768.Copyright_LorriVik_g156(collection, out var collectionType, out var collectionGeneric, out var collectionSuffix, false, false))
+            if (!isImplicitlyTyped && typeSuffix.Length == 0 && genericPart.Length == 0 && TypeAnalysis.GetPrimitiveType(typeName) == PrimitiveType.Char
+                && TypeAnalysis.TryGetExpressionType(collection, out var collectionType, out var collectionGeneric, out var collectionSuffix, false, false))
             {
                 if (collectionGeneric.Length > 0)
                 {
@@ -456,15 +456,15 @@ namespace InstantVBLogic
                         typeName = "Byte";
                     }
                 }
-                else if (collectionSuffix.Length > 0 && _g1768.Copyright_LorriVik_g1831(collectionType) == _g377.Byte)
+                else if (collectionSuffix.Length > 0 && TypeAnalysis.GetPrimitiveType(collectionType) == PrimitiveType.Byte)
                 {
                     typeName = "Byte";
                 }
             }
 
-            if (!_g2669.Copyright_LorriVik_g2136._g1352(loopVariable))
+            if (!SymbolTable.Instance.IsLocalVariable(loopVariable))
             {
-                if (isImplicitlyTyped && _g1768.Copyright_LorriVik_g156(collection, out var sourceType, out var sourceGeneric, out var sourceSuffix, false, false))
+                if (isImplicitlyTyped && TypeAnalysis.TryGetExpressionType(collection, out var sourceType, out var sourceGeneric, out var sourceSuffix, false, false))
                 {
                     if (sourceSuffix.Length > 0)
                     {
@@ -490,11 +490,11 @@ namespace InstantVBLogic
                             }
                         }
                     }
-                    else if (_g1768.Copyright_LorriVik_g1831(sourceType) == _g377.String)
+                    else if (TypeAnalysis.GetPrimitiveType(sourceType) == PrimitiveType.String)
                     {
                         typeName = "Char";
                     }
-                    else if (_g1768.Copyright_LorriVik_g156(collection + "[0]", out var itemType, out var itemGeneric, out var itemSuffix, false, false))
+                    else if (TypeAnalysis.TryGetExpressionType(collection + "[0]", out var itemType, out var itemGeneric, out var itemSuffix, false, false))
                     {
                         typeName = itemType;
                         genericPart = itemGeneric;
@@ -502,17 +502,17 @@ namespace InstantVBLogic
                     }
                 }
 
-                var declarationResult = _g2669.Copyright_LorriVik_g2136._g2687(loopVariable, false, typeName, blockDepth + 1, false, genericPart, typeSuffix, true, scopeName, scopeFlag);
-                if (declarationResult != null && declarationResult._g2747.Length > 0)
+                var declarationResult = SymbolTable.Instance.AddVariable(loopVariable, false, typeName, blockDepth + 1, false, genericPart, typeSuffix, true, scopeName, scopeFlag);
+                if (declarationResult != null && declarationResult.NewName.Length > 0)
                 {
-                    extraStatement = declarationResult._g2747;
+                    extraStatement = declarationResult.NewName;
                 }
             }
 
             string newDeclaration;
             if (isImplicitlyTyped)
             {
-                var knownNames = _g2614.Copyright_LorriVik_g2136._g1250;
+                var knownNames = ConversionScope.Instance.CurrentNamespace;
                 if (StringUtils.EqualsIgnoreCase(knownNames, loopVariable) || StringUtils.EndsWithIgnoreCase(knownNames, "." + loopVariable) || VisualBasicRuntimeFunctions.Contains(loopVariable))
                 {
                     newDeclaration = loopVariable + " " + VBKeywords.As + " " + _g2108._g2123(typeName) + (appendGeneric ? genericPart : "") + typeSuffix;

@@ -51,7 +51,7 @@ public sealed class ConvertCode
     internal static void Start()
     {
         StateReset.ResetForConversionRun();
-        _g2669.Copyright_LorriVik_g2136.Reset();
+        SymbolTable.Instance.Reset();
     }
 
     // Steps 1 and 2 for all the conversions of a run: each source-info pass goes over all of them

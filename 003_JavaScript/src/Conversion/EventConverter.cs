@@ -8,7 +8,7 @@ internal sealed class EventConverter
 
     public bool TryGetEventLines(string eventName, string typeName, out List<string> lines)
     {
-        EventStub stub = _g2669.Copyright_LorriVik_g2136.Copyright_LorriVik_g2696(typeName, eventName);
+        EventStub stub = SymbolTable.Instance.FindEvent(typeName, eventName);
         if (stub != null && stub.HasRaiseMethod && stub.RaiseMethodLines != null)
         {
             lines = new List<string>(stub.RaiseMethodLines);

@@ -80,7 +80,7 @@ internal static class LineConversions
         string following = nextLine.TrimStart();
         if (following.StartsWith('{')) // after a statement or a variable declaration, not after a header
             return CodeText.IndexOfWordOutsideLiterals(trimmed, "new", 0, true) > -1 && !_g514.IsBlockHeader(trimmed)
-                && DeclarationParser.Categorize(trimmed, true, Types.Instance.GetCurrentTypeName(), false, out _) is StatementType.None or StatementType.FieldDeclaration;
+                && DeclarationParser.Categorize(trimmed, true, ConversionScope.Instance.GetCurrentTypeShortName(), false, out _) is StatementType.None or StatementType.FieldDeclaration;
         // the next line goes on with `.Member` or a binary operator (not a comment, ++ or --)
         if (following.StartsWith('.') || _g1536.OperatorAfter(following, 0, out _).Length > 0 && !(following.StartsWith("//") || following.StartsWith("/*") || following.StartsWith("++") || following.StartsWith("--")))
             return true;

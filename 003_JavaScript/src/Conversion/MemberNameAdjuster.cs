@@ -20,7 +20,7 @@ internal sealed class MemberNameAdjuster
         if (member.Length == 0)
             return;
 
-        string newName = _g2669.Copyright_LorriVik_g2136.GetRenamedMember(_typeName, member);
+        string newName = SymbolTable.Instance.GetRenamedMember(_typeName, member);
         if (newName.Length > 0)
             expression = StringUtils.ReplaceRange(expression, expression.IndexOf(member, memberIndex, System.StringComparison.Ordinal), member.Length, newName);
     }

@@ -21,7 +21,7 @@ internal static class OverloadResolver
             if (parameterType == "Object")
                 continue;
 
-            if (_g1768.Copyright_LorriVik_g156(arguments[index], out string argumentType, out _, out string argumentSuffix, false, false) && argumentType.Length > 0
+            if (TypeAnalysis.TryGetExpressionType(arguments[index], out string argumentType, out _, out string argumentSuffix, false, false) && argumentType.Length > 0
                 && (_g2108._g2123(argumentType) != parameterType || argumentSuffix != parameter.ArraySuffix))
                 return true;
         }

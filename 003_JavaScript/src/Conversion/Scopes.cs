@@ -21,14 +21,14 @@ internal sealed class Scopes
     /// other references to the event (wiring, the null check guarding a raise) go to Adjustments.ConvertEventUsage.
     /// The line becomes "ignore" when it was only a guard around a raise.
     /// </summary>
-    public void ConvertEventWiring(ref string line, _g585 statementType, List<string> lines, int lineIndex)
+    public void ConvertEventWiring(ref string line, StatementType statementType, List<string> lines, int lineIndex)
     {
         string indent = CodeText.GetLeadingWhitespace(line);
         string statement = line.Trim();
         if (statement.StartsWith(VBKeywords.Me + ".", System.StringComparison.Ordinal))
             statement = statement.Substring(VBKeywords.Me.Length + 1);
         string name = IdentifierHelper.ParseIdentifierAt(statement, 0);
-        if (name.Length > 0 && SymbolTable.Instance._g2674(name))
+        if (name.Length > 0 && SymbolTable.Instance.IsEventInTypeHierarchy(name))
         {
             string rest = statement.Substring(name.Length);
             foreach (string invoke in new[] { "?.Invoke(", ".Invoke(", "(" })
@@ -45,7 +45,7 @@ internal sealed class Scopes
         while ((index = FindIdentifier(line, index + 1, out string candidate)) > -1)
         {
             string qualifier = index > 3 && line.Substring(0, index).EndsWith(VBKeywords.Me + ".", System.StringComparison.Ordinal) ? VBKeywords.Me : "";
-            if (qualifier.Length == 0 && index > 0 && line[index - 1] == '.' || !SymbolTable.Instance._g2674(candidate))
+            if (qualifier.Length == 0 && index > 0 && line[index - 1] == '.' || !SymbolTable.Instance.IsEventInTypeHierarchy(candidate))
             {
                 index += candidate.Length - 1;
                 continue;
@@ -93,12 +93,12 @@ internal sealed class Scopes
             bool unqualified = index == 0 || line[index - 1] != '.';
             VariableSymbol local = unqualified && IsLocalVariable(name) ? SymbolTable.Instance.FindVariable(name) : null;
             string memberType = "";
-            if (local != null || unqualified && SymbolTable.Instance._g220(name, _g2614.Instance.CurrentTypeName, out memberType))
+            if (local != null || unqualified && SymbolTable.Instance.TryGetMemberType(name, ConversionScope.Instance.CurrentTypeName, out memberType))
             {
                 _g1536.SplitTypeName(local?.TypeText ?? memberType, out string typeName, out string typeArguments, out string arraySuffix);
                 int tail = line.Length - end;
                 MemberTypeInfo.ConvertMemberExpression(new MemberTypeInfo(typeName, local?.TypeArguments.Length > 0 ? local.TypeArguments : typeArguments,
-                    local?.ArraySuffix.Length > 0 ? local.ArraySuffix : arraySuffix, new _g939(), false), ref line, ref index, ref end, _g2614.Instance._g1244());
+                    local?.ArraySuffix.Length > 0 ? local.ArraySuffix : arraySuffix, new _g939(), false), ref line, ref index, ref end, ConversionScope.Instance.GetCurrentTypeShortName());
                 end = System.Math.Max(end, line.Length - tail); // past what the rules wrote (a whole-line rewrite keeps no index)
             }
             index = end - 1;
@@ -115,10 +115,10 @@ internal sealed class Scopes
         while ((index = FindIdentifier(line, index + 1, out string name)) > -1)
         {
             int open = index + name.Length;
-            MethodSymbol method = (index == 0 || line[index - 1] != '.') && open < line.Length && line[open] == '(' ? SymbolTable.Instance._g2694(name).Find(candidate => candidate.HasDelegateSignature) : null;
+            EventConversion method = (index == 0 || line[index - 1] != '.') && open < line.Length && line[open] == '(' ? SymbolTable.Instance.FindMethods(name).Find(candidate => candidate.HasDelegateSignature) : null;
             int end = method != null ? Brackets.FindClosingBracket(line, open) + 1 : 0;
             if (end > 0)
-                MemberTypeInfo.ConvertMemberExpression(method.DelegateSignature, ref line, ref index, ref end, _g2614.Instance._g1244());
+                MemberTypeInfo.ConvertMemberExpression(method.DelegateSignature, ref line, ref index, ref end, ConversionScope.Instance.GetCurrentTypeShortName());
         }
     }
 
@@ -173,8 +173,8 @@ internal sealed class Scopes
         int index = -1;
         while ((index = FindIdentifier(line, index + 1, out string candidate)) > -1)
         {
-            if (SymbolTable.Instance._g1370(candidate))
-                Adjustments.InsertAddressOf(ref line, ref index, candidate, VariableScope.ClassLevel, true, Types.Instance.GetCurrentTypeName());
+            if (SymbolTable.Instance.IsMethod(candidate))
+                Adjustments.InsertAddressOf(ref line, ref index, candidate, SearchScope.ClassLevel, true, ConversionScope.Instance.GetCurrentTypeShortName());
             index += candidate.Length - 1;
         }
     }

@@ -8,12 +8,6 @@ internal static class StatementTypes
     private static readonly string[] CompoundAssignmentOperators = { "+=", "-=", "*=", "/=", "%=", "&=", "|=", "^=", "<<=", ">>=", ">>>=" };
 
     /// <summary>
-    /// The kind of declaration or header the line starts (StatementType.None for plain statements).
-    /// </summary>
-    public static _g585 GetMatchingStatementType(string line, bool isFollowedByBlock, string typeName, bool isInterface, out bool isConstantField)
-        => DeclarationParser.Categorize(line, isFollowedByBlock, typeName, isInterface, out isConstantField);
-
-    /// <summary>
     /// A property with accessor declarations only: `{ get; set; }`.
     /// </summary>
     public static bool IsAutoProperty(string line)
@@ -35,7 +29,7 @@ internal static class StatementTypes
     public static bool IsBodyless(string line)
     {
         // a class or structure auto-property has accessors (unless abstract or extern)
-        if (IsAutoProperty(line) && Types.Instance.CurrentKind != TypeKind.InterfaceType)
+        if (IsAutoProperty(line) && ConversionScope.Instance.CurrentTypeCategory != TypeKind.InterfaceType)
             return CodeText.IndexOfWordOutsideLiterals(line, "abstract", 0, true) > -1 || CodeText.IndexOfWordOutsideLiterals(line, "extern", 0, true) > -1;
         if (DeclarationParser.IsBodiless(line))
             return true;
@@ -53,8 +47,6 @@ internal static class StatementTypes
         return CodeText.IndexOfWordOutsideLiterals(line, "unsafe", 0, true) > -1 || CodeText.IndexOfOutsideLiterals(line, "delegate*", 0, true) > -1 ||
                CodeText.IndexOfOutsideLiterals(line, "ref struct", 0, true) > -1 || CodeText.IndexOfOutsideLiterals(line, "*", 0, true) > -1 && IsPointerDeclaration(line);
     }
-
-    public static bool UsesUnsupportedFeature(string line) => DeclarationParser.IsUnsupportedMember(line);
 
     /// <summary>
     /// A user-defined compound assignment operator (`operator +=`), which VB has no counterpart for.
@@ -98,16 +90,16 @@ internal static class StatementTypes
     /// Kinds that the general declaration switch converts even inside an interface (nested types);
     /// members (methods, properties, events) are converted by the interface-member path.
     /// </summary>
-    public static bool IsInterfaceMemberType(_g585 type)
+    public static bool IsInterfaceMemberType(StatementType type)
     {
         switch (type)
         {
-            case _g585.ClassHeader:
-            case _g585.StructureHeader:
-            case _g585.InterfaceHeader:
-            case _g585.EnumHeader:
-            case _g585.RecordHeader:
-            case _g585.DelegateDeclaration:
+            case StatementType.ClassHeader:
+            case StatementType.StructureHeader:
+            case StatementType.InterfaceHeader:
+            case StatementType.EnumHeader:
+            case StatementType.RecordHeader:
+            case StatementType.DelegateDeclaration:
                 return true;
             default:
                 return false;

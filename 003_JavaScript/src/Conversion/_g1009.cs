@@ -52,7 +52,7 @@ internal static class _g1009
 
     // A call (requireCall) or reference of the member name at index: target = its qualifier expression,
     // start..end = the whole expression, typeArguments = explicit "(Of ...)" type arguments.
-    public static bool Copyright_LorriVik_g1021(string line, string name, int index, _g376 scope, string ownerTypeName, int ownerTypeParameterCount, List<string> ownerTypeNames, out string target, out int start, out int end, out string typeArguments, bool requireCall, string currentTypeName, _g486 signature, bool strictMatch, _g374 origin, IReadOnlyList<_g2609> parameters, bool isResolved, bool isPending, bool allowUnqualified, bool isExtensionCall)
+    public static bool Copyright_LorriVik_g1021(string line, string name, int index, SearchScope scope, string ownerTypeName, int ownerTypeParameterCount, List<string> ownerTypeNames, out string target, out int start, out int end, out string typeArguments, bool requireCall, string currentTypeName, _g486 signature, bool strictMatch, MemberOrigin origin, IReadOnlyList<_g2609> parameters, bool isResolved, bool isPending, bool allowUnqualified, bool isExtensionCall)
     {
         target = "";
         start = index;
@@ -67,7 +67,7 @@ internal static class _g1009
             if (!isExtensionCall && !_g1039(scope, ownerTypeName, ownerTypeParameterCount, ownerTypeNames, signature != null && signature._g490, target, currentTypeName, origin, null))
                 return false;
         }
-        else if (scope == _g376.Global && !allowUnqualified && !IsOwner(currentTypeName, ownerTypeName))
+        else if (scope == SearchScope.Global && !allowUnqualified && !IsOwner(currentTypeName, ownerTypeName))
             return false;
 
         if (!TryFindArguments(line, index + name.Length, out typeArguments, out int openIndex, out int closeIndex))
@@ -80,11 +80,11 @@ internal static class _g1009
         return signature == null || !strictMatch && isPending || ArgumentCountMatches(line, openIndex, closeIndex, signature);
     }
 
-    public static bool TryMatchMethodCall(string code, string name, int position, _g376 scope, string ownerType, int ownerTypeParameterCount, List<string> ownerTypeNames, out string target, out int start, out int end, out string typeArguments, bool requireCall, string currentTypeName, _g486 signature, bool strictMatch, QualifierMode mode, IReadOnlyList<_g2609> parameters, bool isExtensionMethod, bool isPending, bool allowUnqualified, bool isExtensionCall)
-        => Copyright_LorriVik_g1021(code, name, position, scope, ownerType, ownerTypeParameterCount, ownerTypeNames, out target, out start, out end, out typeArguments, requireCall, currentTypeName, signature, strictMatch, _g374.Framework, parameters, isExtensionMethod, isPending, allowUnqualified, isExtensionCall || isExtensionMethod);
+    public static bool TryMatchMethodCall(string code, string name, int position, SearchScope scope, string ownerType, int ownerTypeParameterCount, List<string> ownerTypeNames, out string target, out int start, out int end, out string typeArguments, bool requireCall, string currentTypeName, _g486 signature, bool strictMatch, QualifierMode mode, IReadOnlyList<_g2609> parameters, bool isExtensionMethod, bool isPending, bool allowUnqualified, bool isExtensionCall)
+        => Copyright_LorriVik_g1021(code, name, position, scope, ownerType, ownerTypeParameterCount, ownerTypeNames, out target, out start, out end, out typeArguments, requireCall, currentTypeName, signature, strictMatch, MemberOrigin.Framework, parameters, isExtensionMethod, isPending, allowUnqualified, isExtensionCall || isExtensionMethod);
 
     // A member access (no call): target = its qualifier, start..end = the expression, memberEnd = end of the name.
-    public static bool _g1022(string line, string name, int index, _g376 scope, bool isStatic, string ownerTypeName, int ownerTypeParameterCount, List<string> ownerTypeNames, out string target, out int start, out int memberEnd, bool allowUnqualified, string currentTypeName, bool strictMatch, _g374 origin, bool isExtensionCall)
+    public static bool _g1022(string line, string name, int index, SearchScope scope, bool isStatic, string ownerTypeName, int ownerTypeParameterCount, List<string> ownerTypeNames, out string target, out int start, out int memberEnd, bool allowUnqualified, string currentTypeName, bool strictMatch, MemberOrigin origin, bool isExtensionCall)
     {
         target = "";
         start = index;
@@ -93,14 +93,14 @@ internal static class _g1009
             return false;
 
         target = QualifierAt(line, index, ref start);
-        if (target.Length > 0 ? !_g1039(scope, ownerTypeName, ownerTypeParameterCount, ownerTypeNames, isStatic, target, currentTypeName, origin, null) : scope == _g376.Global && !allowUnqualified && !IsOwner(currentTypeName, ownerTypeName))
+        if (target.Length > 0 ? !_g1039(scope, ownerTypeName, ownerTypeParameterCount, ownerTypeNames, isStatic, target, currentTypeName, origin, null) : scope == SearchScope.Global && !allowUnqualified && !IsOwner(currentTypeName, ownerTypeName))
             return false;
 
         memberEnd = index + name.Length;
         return !strictMatch || CodeText.NextNonWhitespaceChar(line, memberEnd) != '(';
     }
 
-    public static bool TryMatchMemberAccess(string code, string name, int position, _g376 scope, string qualifier, string ownerType, int ownerTypeParameterCount, List<string> ownerTypeNames, out string target, out int start, out int end, bool allowUnqualified, string currentTypeName, bool isStatement, QualifierMode mode, bool isExtensionCall)
+    public static bool TryMatchMemberAccess(string code, string name, int position, SearchScope scope, string qualifier, string ownerType, int ownerTypeParameterCount, List<string> ownerTypeNames, out string target, out int start, out int end, bool allowUnqualified, string currentTypeName, bool isStatement, QualifierMode mode, bool isExtensionCall)
     {
         target = "";
         start = position;
@@ -109,7 +109,7 @@ internal static class _g1009
             return false;
 
         target = QualifierAt(code, position, ref start);
-        if (target.Length > 0 ? !isExtensionCall && !IsQualifierMatch(scope, ownerType, ownerTypeParameterCount, ownerTypeNames, qualifier, target, null, mode, null) : scope == _g376.Global && !allowUnqualified && !IsOwner(currentTypeName, ownerType))
+        if (target.Length > 0 ? !isExtensionCall && !IsQualifierMatch(scope, ownerType, ownerTypeParameterCount, ownerTypeNames, qualifier, target, null, mode, null) : scope == SearchScope.Global && !allowUnqualified && !IsOwner(currentTypeName, ownerType))
             return false;
 
         end = position + name.Length;
@@ -117,24 +117,24 @@ internal static class _g1009
     }
 
     // Is qualifier an expression of the owner type (or one of ownerTypeNames), the owner type itself, or Me/MyBase?
-    public static bool _g1039(_g376 scope, string ownerTypeName, int ownerTypeParameterCount, List<string> ownerTypeNames, bool isStatic, string qualifier, string currentTypeName, _g374 origin, ICollection<string> otherQualifiers)
+    public static bool _g1039(SearchScope scope, string ownerTypeName, int ownerTypeParameterCount, List<string> ownerTypeNames, bool isStatic, string qualifier, string currentTypeName, MemberOrigin origin, ICollection<string> otherQualifiers)
     {
         if (otherQualifiers != null && otherQualifiers.Contains(qualifier))
             return true;
 
         if (qualifier == "Me" || qualifier == "this" || qualifier == "MyBase" || qualifier == "base" || qualifier == "MyClass")
-            return scope != _g376.Global || origin != _g374.UserCode || IsOwner(currentTypeName, ownerTypeName);
+            return scope != SearchScope.Global || origin != MemberOrigin.UserCode || IsOwner(currentTypeName, ownerTypeName);
 
         if (IsOwner(qualifier, ownerTypeName) || ownerTypeNames != null && ownerTypeNames.Exists(owner => IsOwner(qualifier, owner)))
-            return isStatic || origin != _g374.UserCode;
+            return isStatic || origin != MemberOrigin.UserCode;
 
-        if (!_g1768.Copyright_LorriVik_g156(qualifier, out string typeName, out _, out string arraySuffix, false, false) || typeName.Length == 0 || arraySuffix.Length > 0)
+        if (!TypeAnalysis.TryGetExpressionType(qualifier, out string typeName, out _, out string arraySuffix, false, false) || typeName.Length == 0 || arraySuffix.Length > 0)
             return false;
 
         return IsOwner(typeName, ownerTypeName) || ownerTypeNames != null && ownerTypeNames.Exists(owner => IsOwner(typeName, owner));
     }
 
-    public static bool IsQualifierMatch(_g376 scope, string ownerType, int ownerTypeParameterCount, List<string> ownerTypeNames, string ownerQualifier, string qualifier, ICollection<string> importedNamespaces, QualifierMode mode, ICollection<string> otherQualifiers)
+    public static bool IsQualifierMatch(SearchScope scope, string ownerType, int ownerTypeParameterCount, List<string> ownerTypeNames, string ownerQualifier, string qualifier, ICollection<string> importedNamespaces, QualifierMode mode, ICollection<string> otherQualifiers)
     {
         if (ownerQualifier.Length > 0 && (qualifier == ownerQualifier || mode == QualifierMode.TwoDotsLess && StringUtils.EndsWithOrdinal(ownerQualifier, "." + qualifier)))
             return true;
@@ -142,7 +142,7 @@ internal static class _g1009
         if (importedNamespaces != null && ownerType.IndexOf('.') > -1 && importedNamespaces.Contains(ownerType.Substring(0, ownerType.LastIndexOf('.'))) && qualifier == ownerType.Substring(ownerType.LastIndexOf('.') + 1))
             return true;
 
-        return _g1039(scope, ownerType, ownerTypeParameterCount, ownerTypeNames, false, qualifier, "", _g374.Framework, otherQualifiers);
+        return _g1039(scope, ownerType, ownerTypeParameterCount, ownerTypeNames, false, qualifier, "", MemberOrigin.Framework, otherQualifiers);
     }
 
     // A type name (qualified or not) names the owner type.

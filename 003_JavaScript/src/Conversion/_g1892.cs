@@ -7,14 +7,14 @@ internal static partial class _g1892
     /// #elif/#else branch starts again from the saved state (each branch is converted as if it were the only one);
     /// #endif drops the saved state, so conversion goes on with the state the last branch left.
     /// </summary>
-    public static void Copyright_LorriVik_g1911(string line, List<string> lines, int lineIndex, Stack<_g2323> stateStack, ref _g2323 state, Stack<_g2614> scopeStack)
+    public static void Copyright_LorriVik_g1911(string line, List<string> lines, int lineIndex, Stack<_g2323> stateStack, ref _g2323 state, Stack<ConversionScope> scopeStack)
     {
         string keyword = IdentifierHelper.ParseQualifiedNameAt(line, 1).ToLowerInvariant();
         switch (keyword)
         {
             case "if":
                 stateStack.Push(state._g357);
-                scopeStack.Push(_g2614.Copyright_LorriVik_g2136._g357);
+                scopeStack.Push(ConversionScope.Instance.Snapshot);
                 break;
             case "elif":
             case "elseif":
@@ -22,7 +22,7 @@ internal static partial class _g1892
                 if (stateStack.Count > 0)
                 {
                     state = stateStack.Peek()._g357;
-                    _g2614.RestoreFrom(scopeStack);
+                    ConversionScope.RestoreFrom(scopeStack);
                 }
                 break;
             case "endif":

@@ -9,7 +9,7 @@ using System.Text;
 internal static class _g2243
 {
     // Is the statement an event subscription (+=) or unsubscription (-=) of a handler?
-    public static bool _g597(string statement, _g584 kind, bool inInitializeComponent, StringBuilder output)
+    public static bool _g597(string statement, HandlerStatement kind, bool inInitializeComponent, StringBuilder output)
     {
         _g2247(statement, kind, out string eventReference, out string handlerName, out bool isExcluded, out int start, out _);
         if (start == -1 || !IdentifierHelper.IsValidQualifiedName(eventReference))
@@ -20,14 +20,14 @@ internal static class _g2243
             return true;
 
         // a method group: accepted in designer code, for the class's own methods and for known events
-        return handlerName.Length > 0 && (inInitializeComponent || _g2669.Copyright_LorriVik_g2136._g1370(handlerName) || _g2669.Copyright_LorriVik_g2136._g2674(IdentifierHelper.ParseIdentifierBefore(eventReference, -1)));
+        return handlerName.Length > 0 && (inInitializeComponent || SymbolTable.Instance.IsMethod(handlerName) || SymbolTable.Instance.IsEventInTypeHierarchy(IdentifierHelper.ParseIdentifierBefore(eventReference, -1)));
     }
 
-    public static bool IsStatement(string statement, _g584 kind, bool inInitializeComponent, StringBuilder output) => _g597(statement, kind, inInitializeComponent, output);
-    public static bool Is(string statement, _g584 kind, bool inInitializeComponent, StringBuilder output) => _g597(statement, kind, inInitializeComponent, output);
+    public static bool IsStatement(string statement, HandlerStatement kind, bool inInitializeComponent, StringBuilder output) => _g597(statement, kind, inInitializeComponent, output);
+    public static bool Is(string statement, HandlerStatement kind, bool inInitializeComponent, StringBuilder output) => _g597(statement, kind, inInitializeComponent, output);
 
     // "x.E -= h;" -> "RemoveHandler x.E, AddressOf h"
-    public static void _g2244(ref string statement) => ConvertHandlerStatement(ref statement, _g584.RemoveHandlerStatement);
+    public static void _g2244(ref string statement) => ConvertHandlerStatement(ref statement, HandlerStatement.RemoveHandlerStatement);
 
     public static void ConvertRemoveHandler(ref string statement) => _g2244(ref statement);
 
@@ -35,7 +35,7 @@ internal static class _g2243
     // clause is dropped (handled) and a note with the original line is written to output instead.
     public static void _g2245(ref string statement, _g2323 context, StringBuilder output, out bool handled)
     {
-        _g2247(statement, _g584.AddHandlerStatement, out _, out string handlerName, out bool isExcluded, out _, out _);
+        _g2247(statement, HandlerStatement.AddHandlerStatement, out _, out string handlerName, out bool isExcluded, out _, out _);
         handled = context != null && context._g2349 && Options.CSharpConversionOptions.ConvertInitializeComponentEventWireupsToHandles && handlerName.Length > 0 && !isExcluded;
         if (handled)
         {
@@ -45,7 +45,7 @@ internal static class _g2243
             return;
         }
 
-        ConvertHandlerStatement(ref statement, _g584.AddHandlerStatement);
+        ConvertHandlerStatement(ref statement, HandlerStatement.AddHandlerStatement);
     }
 
     public static void ConvertAddHandler(ref string statement, _g2323 context, StringBuilder output, out bool handled) => _g2245(ref statement, context, output, out handled);
@@ -53,13 +53,13 @@ internal static class _g2243
     // Splits "source.Event += handler;": eventReference = "source.Event" (without this./Me.), handlerName = the
     // method of this class that handles it ("" for a lambda); isExcluded if the handler is not such a method
     // (another object's method). start..end = the handler expression (start -1 if not a subscription).
-    public static void _g2247(string statement, _g584 kind, out string eventReference, out string handlerName, out bool isExcluded, out int start, out int end)
+    public static void _g2247(string statement, HandlerStatement kind, out string eventReference, out string handlerName, out bool isExcluded, out int start, out int end)
     {
         eventReference = "";
         handlerName = "";
         isExcluded = true;
         end = statement.TrimEnd().TrimEnd(';').TrimEnd().Length;
-        int operatorIndex = CodeText.IndexOfOutsideLiterals(statement, kind == _g584.AddHandlerStatement ? "+=" : "-=", 0);
+        int operatorIndex = CodeText.IndexOfOutsideLiterals(statement, kind == HandlerStatement.AddHandlerStatement ? "+=" : "-=", 0);
         start = operatorIndex == -1 ? -1 : operatorIndex + 2;
         if (start == -1)
             return;
@@ -82,9 +82,9 @@ internal static class _g2243
         }
     }
 
-    private static void ConvertHandlerStatement(ref string statement, _g584 kind)
+    private static void ConvertHandlerStatement(ref string statement, HandlerStatement kind)
     {
-        int operatorIndex = CodeText.IndexOfOutsideLiterals(statement, kind == _g584.AddHandlerStatement ? "+=" : "-=", 0);
+        int operatorIndex = CodeText.IndexOfOutsideLiterals(statement, kind == HandlerStatement.AddHandlerStatement ? "+=" : "-=", 0);
         if (operatorIndex == -1)
             return;
 
@@ -100,7 +100,7 @@ internal static class _g2243
         if (!StringUtils.StartsWithOrdinal(handler, "AddressOf ") && CodeText.IndexOfOutsideLiterals(handler, "=>", 0) == -1 && !StringUtils.StartsWithOrdinal(handler, "delegate") && IdentifierHelper.IsValidQualifiedName(handler))
             handler = "AddressOf " + handler;
 
-        string keyword = kind == _g584.AddHandlerStatement ? "AddHandler " : "RemoveHandler ";
+        string keyword = kind == HandlerStatement.AddHandlerStatement ? "AddHandler " : "RemoveHandler ";
         statement = CodeText.GetLeadingWhitespace(statement) + keyword + eventReference + ", " + handler;
     }
 

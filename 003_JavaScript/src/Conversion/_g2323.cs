@@ -30,7 +30,7 @@ internal sealed partial class _g2323
     private List<string> pendingLines => _g2335;
     private string scopeVariables => Copyright_LorriVik_g2346;
     private string iteratorName => _g2348;
-    private _g2539 returnConverter => _g2334;
+    private InstantVBLogic.Utilities.SourceObjects.DeclaredTypeInfo returnConverter => _g2334;
     private string underscorePlaceholder => _g2325;
     private bool trackHandlers => _g2349;
     private bool keepGetItem => Copyright_LorriVik_g2336;
@@ -50,7 +50,7 @@ internal sealed partial class _g2323
     }
 
     // the members of a file-scoped namespace get one indent level more (VB has only block namespaces)
-    private bool inFileScopedNamespace => _g2614.Copyright_LorriVik_g2136._g1250 == _g2614.Copyright_LorriVik_g2136.FileScopedNamespace;
+    private bool inFileScopedNamespace => ConversionScope.Instance.CurrentNamespace == ConversionScope.Instance.FileScopedNamespace;
 
     // names other passes use for the same state (Adjustments: BlockContext; AttributeTranslator; Phase5 members)
     public Stack<_g2219> OpenBlocks => _g2343;
@@ -218,8 +218,8 @@ internal sealed partial class _g2323
             string before = line.Substring(0, index).TrimEnd();
             string after = line.Substring(index + (isCompound ? 2 : 1)).TrimStart();
             string leftOperand = _g1536.GetOperandBefore(line, index);
-            bool stringBefore = (before.EndsWith('"') || line.Substring(0, index - leftOperand.Length).TrimEnd().EndsWith(MemberTypeInfo.TempAmpersand) || _g1768._g1813(leftOperand.Trim())) && !isCompound;
-            bool stringAfter = after.StartsWith('"') || after.StartsWith("$\"", System.StringComparison.Ordinal) || _g1768._g1813(_g1536.GetOperandAfter(line, index + 1).Trim());
+            bool stringBefore = (before.EndsWith('"') || line.Substring(0, index - leftOperand.Length).TrimEnd().EndsWith(MemberTypeInfo.TempAmpersand) || TypeAnalysis.IsStringExpression(leftOperand.Trim())) && !isCompound;
+            bool stringAfter = after.StartsWith('"') || after.StartsWith("$\"", System.StringComparison.Ordinal) || TypeAnalysis.IsStringExpression(_g1536.GetOperandAfter(line, index + 1).Trim());
             if (!stringBefore && !stringAfter)
                 continue;
             if (isCompound)
@@ -275,12 +275,12 @@ internal sealed partial class _g2323
             else if (IdentifierHelper.IsLetterOrUnderscore(line[index]) && (index == 0 || !IdentifierHelper.IsIdentifierCharacter(line[index - 1]) && line[index - 1] != '.'))
             {
                 string name = IdentifierHelper.ParseIdentifier(line, index);
-                VariableSymbol local = _g2669.Copyright_LorriVik_g2136.FindVariable(name);
+                VariableSymbol local = SymbolTable.Instance.FindVariable(name);
                 string newName = local != null && local.NewName.Length > 0 ? local.NewName : name;
                 line = line.Substring(0, index) + newName + line.Substring(index + name.Length);
                 int end = index + name.Length;
                 if (name == VBKeywords.Me)
-                    new MemberNameAdjuster(_g2614.Copyright_LorriVik_g2136.CurrentTypeName, "", "").Adjust(ref line, ref index, ref end);
+                    new MemberNameAdjuster(ConversionScope.Instance.CurrentTypeName, "", "").Adjust(ref line, ref index, ref end);
                 index += newName.Length - 1;
             }
         }

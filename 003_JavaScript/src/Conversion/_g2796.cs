@@ -10,7 +10,7 @@ internal static class _g2796
 {
     // Class header. baseTypeName/baseTypeArguments: the base class ("" if none) and its "(Of ...)" part;
     // the interfaces go to implementsList (VB names) and inheritedInterfaces.
-    public static void _g2797(ref string line, string className, int typeParameterCount, List<string> implementsList, List<_g2484> inheritedInterfaces, _g2760 classInfo, out string baseTypeName, out string baseTypeArguments, out bool implementsInterfaces)
+    public static void _g2797(ref string line, string className, int typeParameterCount, List<string> implementsList, List<BaseTypeReference> inheritedInterfaces, ClassScope classInfo, out string baseTypeName, out string baseTypeArguments, out bool implementsInterfaces)
     {
         baseTypeName = "";
         baseTypeArguments = "";
@@ -36,7 +36,7 @@ internal static class _g2796
     }
 
     // Structure header: its interfaces go to implementsList (VB names) and baseTypes.
-    public static void _g2798(ref string line, _g2760 typeInfo, List<string> implementsList, List<string> baseTypes)
+    public static void _g2798(ref string line, ClassScope typeInfo, List<string> implementsList, List<string> baseTypes)
     {
         ConvertModifiers(ref line, "struct", "Structure");
         foreach (string written in TakeBaseList(ref line))
@@ -48,7 +48,7 @@ internal static class _g2796
     }
 
     // Interface header: inheritsLine = "Inherits I1, I2" ("" if the interface has no base interfaces).
-    public static void _g2799(ref string line, _g2760 typeInfo, out string inheritsLine)
+    public static void _g2799(ref string line, ClassScope typeInfo, out string inheritsLine)
     {
         ConvertModifiers(ref line, "interface", "Interface");
         List<string> baseInterfaces = new List<string>();
@@ -59,7 +59,7 @@ internal static class _g2796
 
     private static void ConvertModifiers(ref string line, string csKeyword, string vbKeyword)
     {
-        AccessModifierHelper.ConvertModifiers(ref line, _g2614.Copyright_LorriVik_g2136._g1244().Length == 0, true);
+        AccessModifierHelper.ConvertModifiers(ref line, ConversionScope.Instance.GetCurrentTypeShortName().Length == 0, true);
         int keywordIndex = CodeText.IndexOfWordOutsideLiterals(line, csKeyword, 0, true);
         if (keywordIndex == -1)
             return;
@@ -159,6 +159,6 @@ internal static class _g2796
     private static bool IsInterfaceName(string name, int arity)
     {
         string simpleName = IdentifierHelper.ParseIdentifierBefore(name, -1);
-        return _g2669.Copyright_LorriVik_g2136._g654(name, arity) || simpleName.Length > 1 && simpleName[0] == 'I' && char.IsUpper(simpleName[1]);
+        return SymbolTable.Instance.IsInterface(name, arity) || simpleName.Length > 1 && simpleName[0] == 'I' && char.IsUpper(simpleName[1]);
     }
 }

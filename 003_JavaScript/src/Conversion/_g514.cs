@@ -192,7 +192,7 @@ internal static class _g514
     {
         return text.Length == 0 || IsControlHeader(text) || System.Array.IndexOf(BlockKeywords, text) > -1 || text.EndsWith("=>") || StringUtils.StartsWithOrdinal(text, "catch")
             || System.Array.IndexOf(AccessorKeywords, text.Substring(text.LastIndexOf(' ') + 1)) > -1
-            || DeclarationParser.Categorize(text, true, Types.Instance.GetCurrentTypeName(), false, out _) is StatementType kind
+            || DeclarationParser.Categorize(text, true, ConversionScope.Instance.GetCurrentTypeShortName(), false, out _) is StatementType kind
                 && (kind is StatementType.ClassHeader or StatementType.StructureHeader or StatementType.InterfaceHeader or StatementType.EnumHeader or StatementType.NamespaceStatement
                     or StatementType.StandardMethodHeader or StatementType.ConstructorMethodHeader or StatementType.OperatorMethodHeader
                     || kind is StatementType.PropertyMethodHeader or StatementType.CustomEventHeader && braces.IndexOf('{') > -1);

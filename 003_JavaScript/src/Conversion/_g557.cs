@@ -33,7 +33,7 @@ internal static class _g557
         int braceIndex = arraySuffix.Length > 0 && value.StartsWith("new ", System.StringComparison.Ordinal) ? _g1536.FindInitializerBrace(value, 0) : -1;
         int closeBraceIndex = braceIndex > -1 ? Brackets.FindClosingBracket(value, braceIndex) : -1;
         if (closeBraceIndex > -1)
-            Copyright_LorriVik_g581(ref value, typeName + typeArguments, _g373.ArrayType, braceIndex, ref closeBraceIndex);
+            Copyright_LorriVik_g581(ref value, typeName + typeArguments, CollectionInitializerKind.ArrayType, braceIndex, ref closeBraceIndex);
         else if (value.Length == 0 || !new DeclaredTypeInfo(typeName, typeArguments, arraySuffix).TryConvertValue(ref value))
             return false;
 
@@ -118,7 +118,7 @@ internal static class _g557
     // Converts the items of a collection initializer {..} (braceIndex..closeBraceIndex) to the element type:
     // list and array items (the rows of a multi-dimensional array in turn), or the values of dictionary entries; C# index initializers "[key] = value"
     // become "{key, value}" entries. The items are separated by ", "; blanks inside the braces stay.
-    public static void Copyright_LorriVik_g581(ref string line, string elementType, _g373 kind, int braceIndex, ref int closeBraceIndex)
+    public static void Copyright_LorriVik_g581(ref string line, string elementType, CollectionInitializerKind kind, int braceIndex, ref int closeBraceIndex)
     {
         string content = line.Substring(braceIndex + 1, closeBraceIndex - braceIndex - 1);
         if (string.IsNullOrWhiteSpace(content))
@@ -130,7 +130,7 @@ internal static class _g557
         for (int index = 0; index < items.Count; index++)
         {
             string item = items[index].Trim();
-            if (kind == _g373.DictionaryType)
+            if (kind == CollectionInitializerKind.DictionaryType)
             {
                 string key, value;
                 int equalsIndex = CodeText.IndexOfOutsideLiterals(item, '=', 0);
@@ -154,7 +154,7 @@ internal static class _g557
             else
             {
                 int rowClose = item.Length - 1;
-                if (kind == _g373.ArrayType && item.StartsWith('{') && Brackets.FindClosingBracket(item, 0) == rowClose)
+                if (kind == CollectionInitializerKind.ArrayType && item.StartsWith('{') && Brackets.FindClosingBracket(item, 0) == rowClose)
                     Copyright_LorriVik_g581(ref item, elementType, kind, 0, ref rowClose);
                 else
                     valueType.TryConvertValue(ref item);

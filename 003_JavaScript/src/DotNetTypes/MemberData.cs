@@ -67,7 +67,7 @@ internal sealed class _g939
 
     private static int CurrentTypeParameterIndex(string typeName)
     {
-        IReadOnlyList<string> typeParameters = _g2614.Copyright_LorriVik_g2136._g1275;
+        IReadOnlyList<string> typeParameters = ConversionScope.Instance.TypeParameters;
         for (int index = 0; typeParameters != null && index < typeParameters.Count; index++)
         {
             if (typeParameters[index] == typeName)

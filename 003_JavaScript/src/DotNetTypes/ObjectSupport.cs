@@ -102,7 +102,7 @@ public abstract class ObjectSupport
     internal _g303 FindTypeByAlias(string typeName, int arity)
     {
         _g303 typeInfo = _g133(typeName, arity);
-        return typeInfo != null && (typeInfo._g308 == typeName || _g1768.Copyright_LorriVik_g1871(typeName, typeInfo._g308)) ? typeInfo : null;
+        return typeInfo != null && (typeInfo._g308 == typeName || TypeAnalysis.AreEquivalent(typeName, typeInfo._g308)) ? typeInfo : null;
     }
 
     internal bool HasEqualityOperator(string typeName, int arity)
@@ -146,7 +146,7 @@ public abstract class ObjectSupport
     internal bool IsKnownType(string typeName)
     {
         _g303 typeInfo = _g133(typeName, -1);
-        return typeInfo != null && typeInfo._g307 != _g378.DotNetStructType && typeInfo._g307 != _g378.EnumType;
+        return typeInfo != null && typeInfo._g307 != TypeKind.DotNetStructType && typeInfo._g307 != TypeKind.EnumType;
     }
 
     internal bool ContainsType(string typeName) => _g133(typeName, -1) != null;

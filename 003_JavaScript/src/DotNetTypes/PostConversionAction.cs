@@ -32,7 +32,7 @@ internal static partial class PostConversionAction
 
     public static bool _g2124(string typeName) => IsArrayList(typeName) || OperationSupport.Instance.ImplementsEnumerable(typeName, 0);
 
-    public static bool _g224(string delegateName, int arity) => _g2669.Copyright_LorriVik_g2136._g2719(delegateName, arity) || OperationSupport.Instance._g224(delegateName, arity);
+    public static bool _g224(string delegateName, int arity) => SymbolTable.Instance.IsDelegate(delegateName, arity) || OperationSupport.Instance._g224(delegateName, arity);
 
     public static bool Copyright_LorriVik_g2126(string typeName, string typeArguments) => IsIntPtrTypeWithArguments(typeName, typeArguments);
 

@@ -93,7 +93,7 @@ internal static class CommonTypeResolution
     internal static bool IsKnownCodeType(string typeName)
     {
         string baseName = _g160.TypeKey(typeName);
-        return _g2669.ElvaLin_g2136.ElvaLin_g1336(baseName, _g834.CountTypeArguments(typeName.Trim().Substring(baseName.Length)));
+        return SymbolTable.Instance.TypeExists(baseName, _g834.CountTypeArguments(typeName.Trim().Substring(baseName.Length)));
     }
 
     internal static bool IsMemberName(string text, int position, string name, bool allowWhitespace)
@@ -133,11 +133,11 @@ internal static class TypeNameValidation
 
 internal static class TypeAliases
 {
-    /// <summary>A type argument as the member keys (DeclarationParser.Copyright_LorriVik_g646) name it: "Integer", or "T1" for a type parameter of the current type.</summary>
+    /// <summary>A type argument as the member keys (DeclarationParser.GetSignatureTypeKey) name it: "Integer", or "T1" for a type parameter of the current type.</summary>
     internal static string GetSimpleName(string typeName)
     {
-        if (GenericsHelper.TryFindTypeParameter(_g2614.Instance._g1234, typeName, "", out int methodIndex, out int typeIndex))
-            return DeclarationParser.Copyright_LorriVik_g646(typeName, "", "", true, methodIndex, typeIndex);
+        if (GenericsHelper.TryFindTypeParameter(ConversionScope.Instance.TypeParametersInScope, typeName, "", out int methodIndex, out int typeIndex))
+            return DeclarationParser.GetSignatureTypeKey(typeName, "", "", true, methodIndex, typeIndex);
         string netName = PostConversionAction.GetDotNetTypeForUnifiedTypeName(typeName);
         return netName.Substring(netName.LastIndexOf('.') + 1);
     }

@@ -13,7 +13,7 @@ internal static class TypeConversionRules
     internal static bool RequiresEqualsComparison(string typeName)
     {
         _g303 typeInfo = OperationSupport.Instance.FindTypeByName(typeName, -1);
-        return typeInfo != null && typeInfo._g307 == _g378.DotNetStructType && typeInfo._g310.GetMember("op_Equality").Length == 0;
+        return typeInfo != null && typeInfo._g307 == TypeKind.DotNetStructType && typeInfo._g310.GetMember("op_Equality").Length == 0;
     }
 
     internal static bool RequiresToStringForConcatenation(string typeName)
@@ -23,9 +23,9 @@ internal static class TypeConversionRules
         {
             // a class or interface of the converted code, or a type parameter of the current type or method
             ClassScope userType = SymbolTable.Instance.FindTypeByName(typeName);
-            return userType != null ? userType.Kind == _g378.ClassType : SymbolTable.Instance._g654(typeName, 0) || GenericsHelper.TryFindTypeParameter(_g2614.Instance._g1234, typeName, "", out _, out _);
+            return userType != null ? userType.Kind == TypeKind.ClassType : SymbolTable.Instance.IsInterface(typeName, 0) || GenericsHelper.TryFindTypeParameter(ConversionScope.Instance.TypeParametersInScope, typeName, "", out _, out _);
         }
-        return (typeInfo._g307 == _g378.ClassType || typeInfo._g307 == _g378.InterfaceType) && typeInfo._g308 != "System.String" && typeInfo._g308 != "System.Object";
+        return (typeInfo._g307 == TypeKind.ClassType || typeInfo._g307 == TypeKind.InterfaceType) && typeInfo._g308 != "System.String" && typeInfo._g308 != "System.Object";
     }
 
     internal static string ToUnconvertedTypeName(string typeName)

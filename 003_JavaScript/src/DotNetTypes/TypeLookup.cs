@@ -48,7 +48,7 @@ internal static class TypeLookup
 
 public partial class ClassInfo
 {
-    internal _g378 Kind { get; init; }
+    internal TypeKind Kind { get; init; }
     internal bool IsModule { get; init; }
     internal _g499 Reference => new(ClassName, "", "");
 }

@@ -151,17 +151,17 @@ internal abstract class _g160
     {
         if (!_typeInfos.TryGetValue(type, out _g303 typeInfo))
         {
-            _g378 kind;
+            TypeKind kind;
             if (type.IsEnum)
-                kind = _g378.EnumType;
+                kind = TypeKind.EnumType;
             else if (type.IsValueType)
-                kind = _g378.DotNetStructType;
+                kind = TypeKind.DotNetStructType;
             else if (type.IsInterface)
-                kind = _g378.InterfaceType;
+                kind = TypeKind.InterfaceType;
             else if (_g834.IsDelegate(type))
-                kind = _g378._g844;
+                kind = TypeKind.DotNetDelegateType;
             else
-                kind = _g378.ClassType;
+                kind = TypeKind.ClassType;
             typeInfo = new _g303(type, kind);
             _typeInfos.Add(type, typeInfo);
             _typesByName.AddValue(typeInfo._g308, typeInfo);

@@ -15,7 +15,7 @@ internal sealed class _g303 : _g1759
 {
     private _g303 _baseType;
 
-    public _g303(Type type, _g378 kind)
+    public _g303(Type type, TypeKind kind)
     {
         _g310 = type;
         _g307 = kind;
@@ -25,26 +25,26 @@ internal sealed class _g303 : _g1759
         Copyright_LorriVik_g311 = _g308 == "System.String" ? _g159.SystemString : _g308 == "System.Convert" ? _g159.SystemConvert : _g159.None;
     }
 
-    public _g378 _g307 { get; }
+    public TypeKind _g307 { get; }
     public string _g308 { get; }
     public string _g309 { get; }
     public Type _g310 { get; }
     public _g159 Copyright_LorriVik_g311 { get; }
     public int Copyright_LorriVik_g231 { get; }
     public List<string> StaticMemberNames { get; } = [];
-    public _g378 Kind => _g307;
+    public TypeKind Kind => _g307;
     public string FullName => _g308;
     public int GenericParameterCount => Copyright_LorriVik_g231;
 
-    public _g303 _g312 => _baseType ??= _g310.BaseType == null ? null : new _g303(_g310.BaseType, _g378.ClassType);
+    public _g303 _g312 => _baseType ??= _g310.BaseType == null ? null : new _g303(_g310.BaseType, TypeKind.ClassType);
 
     public void _g315(string nestedTypeName) => StaticMemberNames.Add(nestedTypeName);
 
-    public void Copyright_LorriVik_g316(string name, bool hasReturnValue, int parameterCount, int requiredParameterCount, string genericPart, _g374 origin, bool isGeneric) => StaticMemberNames.Add(name);
+    public void Copyright_LorriVik_g316(string name, bool hasReturnValue, int parameterCount, int requiredParameterCount, string genericPart, MemberOrigin origin, bool isGeneric) => StaticMemberNames.Add(name);
 
-    public void _g317(string name, string genericPart, _g374 origin) => StaticMemberNames.Add(name);
+    public void _g317(string name, string genericPart, MemberOrigin origin) => StaticMemberNames.Add(name);
 
-    public void _g318(string name, string genericPart, _g374 origin) => StaticMemberNames.Add(name);
+    public void _g318(string name, string genericPart, MemberOrigin origin) => StaticMemberNames.Add(name);
 
     public bool IsModule => _g310.IsAbstract && _g310.IsSealed || _g834.HasAttribute(_g310.CustomAttributes, "Microsoft.VisualBasic.CompilerServices.StandardModuleAttribute");
 
@@ -56,7 +56,7 @@ internal sealed class _g303 : _g1759
             for (_g303 baseType = _g312; baseType != null; baseType = baseType._g312)
                 baseTypes.Add(baseType);
             foreach (Type implemented in _g310.GetInterfaces())
-                baseTypes.Add(new _g303(implemented, _g378.InterfaceType));
+                baseTypes.Add(new _g303(implemented, TypeKind.InterfaceType));
             return baseTypes;
         }
     }

@@ -77,7 +77,7 @@ public static class VBHelper
             state._g2353(stateOption);
         }
         var stateStack = new Stack<_g2323>();
-        var scopeStack = new Stack<_g2614>();
+        var scopeStack = new Stack<ConversionScope>();
 
         var lines = CodeText.SplitLines(code);
 
@@ -87,7 +87,7 @@ public static class VBHelper
 
         if (!isFragment)
         {
-            _g2614.Copyright_LorriVik_g2136._g1268(false, fileName);
+            ConversionScope.Instance.Reset(false, fileName);
 
             state._g2354();
 
@@ -97,15 +97,15 @@ public static class VBHelper
 
             if (_g2629.Copyright_LorriVik_g2136._g1308)
             {
-                foreach (var reference in _g10._g15)
+                foreach (var reference in GlobalUsings.Directives)
                 {
-                    var referenceCode = reference._g9;
+                    var referenceCode = reference.Code;
                     _g2437._g2443(ref referenceCode, state._g2345, state._g2344, out _, out _, out _);
                 }
             }
             else
             {
-                _g10.Copyright_LorriVik_g16(lines);
+                GlobalUsings.Collect(lines);
             }
         }
 

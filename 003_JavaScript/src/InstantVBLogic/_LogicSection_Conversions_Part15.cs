@@ -3,7 +3,7 @@ internal sealed partial class _g2323
 	private void Copyright_LorriVik_g2376(ref string line, System.Text.StringBuilder output)
 	{
 
-		if (_g2614.Copyright_LorriVik_g2136._g1240 == 0)
+		if (ConversionScope.Instance.NamespaceDepth == 0)
 		{
 			_g2352 = true;
 
@@ -42,11 +42,11 @@ internal sealed partial class _g2323
 	private void _g2378(ref string line)
 	{
 
-		string fileName = _g2614.Copyright_LorriVik_g2136._g1274;
+		string fileName = ConversionScope.Instance.SourceFileName;
 
 		if (fileName == "Form" || StringUtils.EndsWithOrdinal(fileName, ".Form"))
 		{
-			if (line.Contains("DialogResult") && !_g2669.Copyright_LorriVik_g2136._g147("DialogResult") && !_g2135.Copyright_LorriVik_g2136._g148("DialogResult"))
+			if (line.Contains("DialogResult") && !SymbolTable.Instance.IsUserType("DialogResult") && !_g2135.Copyright_LorriVik_g2136._g148("DialogResult"))
 			{
 				line = CodeText.ReplaceWordOutsideLiterals(line, "DialogResult.", "System.Windows.Forms.DialogResult.", true, true);
 			}
@@ -86,7 +86,7 @@ internal sealed partial class _g2323
 						string baseType;
 						string typeArgs;
 						string typeSuffix;
-						if (_g1768.Copyright_LorriVik_g156(content, out baseType, out typeArgs, out typeSuffix, false, false) && _g1768.Copyright_LorriVik_g1831(baseType) == _g377.Char && typeSuffix.Length > 0)
+						if (TypeAnalysis.TryGetExpressionType(content, out baseType, out typeArgs, out typeSuffix, false, false) && TypeAnalysis.GetPrimitiveType(baseType) == PrimitiveType.Char && typeSuffix.Length > 0)
 						{
 							line = StringUtils.ReplaceRange(line, wIndex, 1 + crIndex - wIndex, "(" + content + ").ToString()");
 						}
@@ -352,13 +352,13 @@ internal sealed partial class _g2323
 			}
 
 			string leftType;
-			if (!_g1768.Copyright_LorriVik_g156(leftSide, out leftType, out _, out _, false, false))
+			if (!TypeAnalysis.TryGetExpressionType(leftSide, out leftType, out _, out _, false, false))
 			{
 				ConversionNotes.Add(WarningKind.PossibleIntegerDivision);
 				continue;
 			}
 
-			if (!_g1768._g1822(leftType))
+			if (!TypeAnalysis.IsIntegral(leftType))
 			{
 				continue;
 			}
@@ -380,13 +380,13 @@ internal sealed partial class _g2323
 			}
 
 			string rightType;
-			if (!_g1768.Copyright_LorriVik_g156(rightSide, out rightType, out _, out _, false, false))
+			if (!TypeAnalysis.TryGetExpressionType(rightSide, out rightType, out _, out _, false, false))
 			{
 				ConversionNotes.Add(WarningKind.PossibleIntegerDivision);
 				continue;
 			}
 
-			if (!_g1768._g1822(rightType))
+			if (!TypeAnalysis.IsIntegral(rightType))
 			{
 				continue;
 			}
@@ -462,7 +462,7 @@ internal sealed partial class _g2323
 			string baseType;
 			string typeArgs;
 			string typeSuffix;
-			if (_g1768.Copyright_LorriVik_g156(varName, out baseType, out typeArgs, out typeSuffix, false, false) && typeArgs.Length > 0 && (StringUtils.StartsWithOrdinal(typeArgs, "(Of Char") || StringUtils.StartsWithOrdinal(typeArgs, "(Of System.Char")))
+			if (TypeAnalysis.TryGetExpressionType(varName, out baseType, out typeArgs, out typeSuffix, false, false) && typeArgs.Length > 0 && (StringUtils.StartsWithOrdinal(typeArgs, "(Of Char") || StringUtils.StartsWithOrdinal(typeArgs, "(Of System.Char")))
 			{
 				continue;
 			}
@@ -481,7 +481,7 @@ internal sealed partial class _g2323
 
 				string currArg = inArgs[i].Trim();
 
-				if (_g2539.Copyright_LorriVik_g2551(ref currArg))
+				if (InstantVBLogic.Utilities.SourceObjects.DeclaredTypeInfo.TryConvertCharLiteral(ref currArg))
 				{
 					isCharIndex = true;
 				}

@@ -11,7 +11,7 @@ namespace InstantVBLogic.Symbols;
 internal sealed partial class SymbolTable : SymbolTableBase
 {
     private bool _addingFieldToOtherType;
-    private readonly Dictionary<string, List<EventSymbol>> _events = [];
+    private readonly Dictionary<string, List<EventStub>> _events = [];
     private readonly Dictionary<string, List<DelegateSymbol>> _delegates = [];
     private readonly Dictionary<string, List<InterfaceSymbol>> _interfaces = [];
     private SymbolTable()
@@ -37,19 +37,19 @@ internal sealed partial class SymbolTable : SymbolTableBase
     }
     public void CloseBlock(int blockLevel)
     {
-        BlockScopes.CloseBlock(blockLevel, _locals);
+        BlockLines.CloseBlock(blockLevel, _locals);
     }
     public void InheritEvents(string baseTypeName, string namespaceName, string outerTypeName, string typeName)
     {
-        if (_events.TryGetValue(baseTypeName, out List<EventSymbol>? baseEvents))
+        if (_events.TryGetValue(baseTypeName, out List<EventStub>? baseEvents))
         {
-            string currentTypeName = ConversionContext.Instance.CurrentTypeName;
-            foreach (EventSymbol baseEvent in baseEvents)
+            string currentTypeName = ConversionScope.Instance.CurrentTypeName;
+            foreach (EventStub baseEvent in baseEvents)
             {
                 if (!baseEvent.IsPrivate)
                 {
                     string qualifiedName = (namespaceName.Length > 0 ? namespaceName + "." : "") + (outerTypeName.Length > 0 ? outerTypeName + "." : "") + typeName;
-                    EventSymbol inheritedEvent = EventSymbol.CreateInherited(baseEvent, qualifiedName, baseTypeName);
+                    EventStub inheritedEvent = EventStub.CreateInherited(baseEvent, qualifiedName, baseTypeName);
                     _events.TryAdd(currentTypeName, []);
                     if (!_events[currentTypeName].Contains(inheritedEvent))
                     {
@@ -61,10 +61,10 @@ internal sealed partial class SymbolTable : SymbolTableBase
     }
     public bool IsEventInCurrentType(string name)
     {
-        string currentTypeName = ConversionContext.Instance.CurrentTypeName;
+        string currentTypeName = ConversionScope.Instance.CurrentTypeName;
         if (_events.ContainsKey(currentTypeName))
         {
-            IReadOnlyList<EventSymbol> events = _events[currentTypeName];
+            IReadOnlyList<EventStub> events = _events[currentTypeName];
             for (int index = 0; index < events.Count; index++)
             {
                 if (events[index]._name == name)
@@ -77,11 +77,11 @@ internal sealed partial class SymbolTable : SymbolTableBase
     }
     public bool IsEventInTypeHierarchy(string name)
     {
-        foreach (string typeName in ConversionContext.Instance.TypeHierarchy)
+        foreach (string typeName in ConversionScope.Instance.TypeHierarchy)
         {
             if (_events.ContainsKey(typeName))
             {
-                List<EventSymbol> events = _events[typeName];
+                List<EventStub> events = _events[typeName];
                 for (int index = 0; index < events.Count; index++)
                 {
                     if (events[index]._name == name)
@@ -101,7 +101,7 @@ internal sealed partial class SymbolTable : SymbolTableBase
             {
                 foreach (string typeName in _methods.Keys)
                 {
-                    foreach (MethodSymbol method in _methods[typeName])
+                    foreach (EventConversion method in _methods[typeName])
                     {
                         if (method.Signature.IsExternal == false && method.IsPrivate == false && method.Signature._name == "get_Item")
                         {
@@ -115,10 +115,10 @@ internal sealed partial class SymbolTable : SymbolTableBase
     }
     public bool HasImplicitMethod(string name, int parameterCount)
     {
-        string currentTypeName = ConversionContext.Instance.CurrentTypeName;
+        string currentTypeName = ConversionScope.Instance.CurrentTypeName;
         if (_methods.ContainsKey(currentTypeName))
         {
-            List<MethodSymbol> methods = _methods[currentTypeName];
+            List<EventConversion> methods = _methods[currentTypeName];
             for (int index = 0; index < methods.Count; index++)
             {
                 if (methods[index].Signature._name == name && methods[index].IsExplicitImplementation == false && methods[index].Signature.ParameterCount == parameterCount)
@@ -131,10 +131,10 @@ internal sealed partial class SymbolTable : SymbolTableBase
     }
     public bool HasExplicitInterfaceMethod(string name, string interfaceName, string returnType, int parameterCount, List<string> genericParameters)
     {
-        string currentTypeName = ConversionContext.Instance.CurrentTypeName;
+        string currentTypeName = ConversionScope.Instance.CurrentTypeName;
         if (_methods.ContainsKey(currentTypeName))
         {
-            List<MethodSymbol> methods = _methods[currentTypeName];
+            List<EventConversion> methods = _methods[currentTypeName];
             for (int index = 0; index < methods.Count; index++)
             {
                 if (methods[index].Signature._name == name && methods[index].IsExplicitImplementation && methods[index].Signature.ParameterCount == parameterCount && ListComparer.AreEqual<string>(methods[index].GenericParameters, genericParameters))
@@ -153,10 +153,10 @@ internal sealed partial class SymbolTable : SymbolTableBase
     }
     public bool HasExplicitInterfaceEvent(string name, string interfaceName)
     {
-        string currentTypeName = ConversionContext.Instance.CurrentTypeName;
+        string currentTypeName = ConversionScope.Instance.CurrentTypeName;
         if (_events.ContainsKey(currentTypeName))
         {
-            List<EventSymbol> events = _events[currentTypeName];
+            List<EventStub> events = _events[currentTypeName];
             for (int index = 0; index < events.Count; index++)
             {
                 if (events[index]._name == name && events[index].IsExplicitImplementation)
@@ -172,10 +172,10 @@ internal sealed partial class SymbolTable : SymbolTableBase
     }
     public bool HasMethodDifferingInCase(string name)
     {
-        string currentTypeName = ConversionContext.Instance.CurrentTypeName;
+        string currentTypeName = ConversionScope.Instance.CurrentTypeName;
         if (_methods.ContainsKey(currentTypeName))
         {
-            List<MethodSymbol> methods = _methods[currentTypeName];
+            List<EventConversion> methods = _methods[currentTypeName];
             for (int index = 0; index < methods.Count; index++)
             {
                 if (methods[index].Signature.IsExternal == false && DiffersOnlyInCase(methods[index].Signature._name, name))
@@ -192,10 +192,10 @@ internal sealed partial class SymbolTable : SymbolTableBase
     }
     private bool HasMethodDifferingInCase(string name, int parameterCount)
     {
-        string currentTypeName = ConversionContext.Instance.CurrentTypeName;
+        string currentTypeName = ConversionScope.Instance.CurrentTypeName;
         if (_methods.ContainsKey(currentTypeName))
         {
-            List<MethodSymbol> methods = _methods[currentTypeName];
+            List<EventConversion> methods = _methods[currentTypeName];
             for (int index = 0; index < methods.Count; index++)
             {
                 if (methods[index].Signature.IsExternal == false && methods[index].Signature.ParameterCount == parameterCount && DiffersOnlyInCase(methods[index].Signature._name, name))
@@ -208,10 +208,10 @@ internal sealed partial class SymbolTable : SymbolTableBase
     }
     public bool HasPropertyDifferingInCase(string name)
     {
-        string currentTypeName = ConversionContext.Instance.CurrentTypeName;
+        string currentTypeName = ConversionScope.Instance.CurrentTypeName;
         if (_methods.ContainsKey(currentTypeName))
         {
-            List<MethodSymbol> methods = _methods[currentTypeName];
+            List<EventConversion> methods = _methods[currentTypeName];
             for (int index = 0; index < methods.Count; index++)
             {
                 if (methods[index].Signature.IsProperty && DiffersOnlyInCase(methods[index].Signature._name, name))
@@ -224,7 +224,7 @@ internal sealed partial class SymbolTable : SymbolTableBase
     }
     private bool HasFieldDifferingInCase(string name, out VariableSymbol? field)
     {
-        string currentTypeName = ConversionContext.Instance.CurrentTypeName;
+        string currentTypeName = ConversionScope.Instance.CurrentTypeName;
         if (_fields.ContainsKey(currentTypeName))
         {
             List<VariableSymbol> fields = _fields[currentTypeName];
@@ -242,7 +242,7 @@ internal sealed partial class SymbolTable : SymbolTableBase
     }
     public bool HasFieldDifferingInCase(string name)
     {
-        string currentTypeName = ConversionContext.Instance.CurrentTypeName;
+        string currentTypeName = ConversionScope.Instance.CurrentTypeName;
         if (_fields.ContainsKey(currentTypeName))
         {
             List<VariableSymbol> fields = _fields[currentTypeName];
@@ -288,10 +288,10 @@ internal sealed partial class SymbolTable : SymbolTableBase
     }
     public bool HasEventDifferingInCase(string name)
     {
-        string currentTypeName = ConversionContext.Instance.CurrentTypeName;
+        string currentTypeName = ConversionScope.Instance.CurrentTypeName;
         if (_events.ContainsKey(currentTypeName))
         {
-            IReadOnlyList<EventSymbol> events = _events[currentTypeName];
+            IReadOnlyList<EventStub> events = _events[currentTypeName];
             for (int index = 0; index < events.Count; index++)
             {
                 if (DiffersOnlyInCase(events[index]._name, name))
@@ -364,8 +364,8 @@ internal sealed partial class SymbolTable : SymbolTableBase
                 signature = null;
             }
         }
-        EventSymbol eventSymbol = new(name, typeText, needsRename, modifiers, isStatic, interfaceName, isExplicitImplementation, isCustom, signature);
-        string currentTypeName = ConversionContext.Instance.CurrentTypeName;
+        EventStub eventSymbol = new(name, typeText, needsRename, modifiers, isStatic, interfaceName, isExplicitImplementation, isCustom, signature);
+        string currentTypeName = ConversionScope.Instance.CurrentTypeName;
         _events.TryAdd(currentTypeName, []);
         _events[currentTypeName].Add(eventSymbol);
     }
@@ -436,7 +436,7 @@ internal sealed partial class SymbolTable : SymbolTableBase
             upperName = "";
             matchingTypeName = "";
         }
-        VariableSymbol field = new(name, true, declaringTypeName, ConversionContext.Instance.CurrentTypeName, typeText, newName, renameReason, 0, isStatic, isConstant, initialValue, arraySuffix, isWithEvents, isPropertyBacking, false, upperName, matchingTypeName);
+        VariableSymbol field = new(name, true, declaringTypeName, ConversionScope.Instance.CurrentTypeName, typeText, newName, renameReason, 0, isStatic, isConstant, initialValue, arraySuffix, isWithEvents, isPropertyBacking, false, upperName, matchingTypeName);
         int typeArity = 0;
         string ownerTypeName;
         if (_addingFieldToOtherType)
@@ -446,8 +446,8 @@ internal sealed partial class SymbolTable : SymbolTableBase
         }
         else
         {
-            ownerTypeName = ConversionContext.Instance.CurrentTypeName;
-            typeArity = ConversionContext.Instance.CurrentTypeArity;
+            ownerTypeName = ConversionScope.Instance.CurrentTypeName;
+            typeArity = ConversionScope.Instance.CurrentTypeArity;
         }
         if (_fields.TryGetValue(ownerTypeName, out List<VariableSymbol>? fields))
         {
@@ -457,7 +457,7 @@ internal sealed partial class SymbolTable : SymbolTableBase
         {
             _fields.TryAdd(ownerTypeName, [field]);
         }
-        TypeSymbol? ownerType = FindType(ownerTypeName, typeArity);
+        ClassScope? ownerType = FindType(ownerTypeName, typeArity);
         if (ownerType != null)
         {
             ownerType.RegisterField(isConstant, isWithEvents);
@@ -472,7 +472,7 @@ internal sealed partial class SymbolTable : SymbolTableBase
         }
         RenameReason renameReason = RenameReason.None;
         string newName = "";
-        TypeSymbol? enumType = FindTypeExact(enumName, 0);
+        ClassScope? enumType = FindTypeExact(enumName, 0);
         if (enumType != null)
         {
             foreach (MemberSymbol member in enumType.Members)
@@ -484,7 +484,7 @@ internal sealed partial class SymbolTable : SymbolTableBase
                     break;
                 }
             }
-            enumType.AddField(name, false, CodeOrigin.UserCode, false);
+            enumType.AddField(name, false, MemberOrigin.UserCode, false);
         }
         VariableSymbol enumMember = new(name, true, declaringTypeName, enumName, enumName, newName, renameReason, 0, true, true, "", "", false, false, false, "", "");
         if (_fields.TryGetValue(enumName, out List<VariableSymbol>? fields))
@@ -496,10 +496,10 @@ internal sealed partial class SymbolTable : SymbolTableBase
             _fields.TryAdd(enumName, [enumMember]);
         }
     }
-    public MethodSymbol? AddMethod(string header, StatementKind kind, List<string>? lines, int lineIndex, string ownerTypeName, bool isInterfaceMember, bool hasInlineAccessors, bool isPreprocessed, bool isGenerated)
+    public EventConversion? AddMethod(string header, StatementType kind, List<string>? lines, int lineIndex, string ownerTypeName, bool isInterfaceMember, bool hasInlineAccessors, bool isPreprocessed, bool isGenerated)
     {
         DeclarationCleaner.RemoveAttributes(ref header);
-        bool isProperty = kind == StatementKind.PropertyMethodHeader;
+        bool isProperty = kind == StatementType.PropertyMethodHeader;
         if (isProperty && isPreprocessed == false)
         {
             header = CodeText.ReplaceWordOutsideLiterals(header, "." + CSharpKeywords.This, "." + VBKeywords.Me, false, true);
@@ -581,7 +581,7 @@ internal sealed partial class SymbolTable : SymbolTableBase
         }
         else
         {
-            ownerName = ConversionContext.Instance.GetCurrentTypeShortName();
+            ownerName = ConversionScope.Instance.GetCurrentTypeShortName();
         }
         string memberName;
         if (isIndexer)
@@ -642,7 +642,7 @@ internal sealed partial class SymbolTable : SymbolTableBase
         bool hasSetter = false;
         if (isProperty)
         {
-            if (hasInlineAccessors || isPreprocessed || (isInterfaceMember && kind == StatementKind.PropertyMethodHeader && DeclarationParser.HasInlineAccessors(header)))
+            if (hasInlineAccessors || isPreprocessed || (isInterfaceMember && kind == StatementType.PropertyMethodHeader && DeclarationParser.HasInlineAccessors(header)))
             {
                 int openBraceIndex = header.IndexOf('{');
                 int closeBraceIndex = Brackets.FindClosingBracket(header, openBraceIndex);
@@ -654,7 +654,7 @@ internal sealed partial class SymbolTable : SymbolTableBase
                 DeclarationParser.FindAccessors(lines, lineIndex, out hasGetter, out hasSetter, out _, out _);
             }
         }
-        string currentTypeName = ConversionContext.Instance.CurrentTypeName;
+        string currentTypeName = ConversionScope.Instance.CurrentTypeName;
         string renamedName = "";
         bool conflictsWithType = false;
         string upperName;
@@ -681,13 +681,13 @@ internal sealed partial class SymbolTable : SymbolTableBase
         }
         else
         {
-            declaringTypeName = ConversionContext.Instance.CurrentTypeName;
+            declaringTypeName = ConversionScope.Instance.CurrentTypeName;
         }
-        MethodSymbol method = new(memberName, ownerName, declaringTypeName, hasQualifiedName, isAbstract, returnBaseType, returnGenericArguments, returnArraySuffix, hasParameterList, conflictsWithType, isProperty, hasGetter, hasSetter, isIndexer, isStatic, isExplicitImplementation, qualifierName, qualifierTypeArguments, parameterCount, requiredParameterCount, parameterTypes, parameters, hasParamArray, false, isOverride, upperName, matchingTypeName, renamedName, renameReason, isNew, hasInlineAccessors, false, isGenerated);
+        EventConversion method = new(memberName, ownerName, declaringTypeName, hasQualifiedName, isAbstract, returnBaseType, returnGenericArguments, returnArraySuffix, hasParameterList, conflictsWithType, isProperty, hasGetter, hasSetter, isIndexer, isStatic, isExplicitImplementation, qualifierName, qualifierTypeArguments, parameterCount, requiredParameterCount, parameterTypes, parameters, hasParamArray, false, isOverride, upperName, matchingTypeName, renamedName, renameReason, isNew, hasInlineAccessors, false, isGenerated);
         if (isExtensionMethod)
         {
             method.SetExtendedType(extendedTypeName, extendedArraySuffix, extendedGenericArguments);
-            MethodSymbol ownerMethod = new(memberName, ConversionContext.Instance.GetCurrentTypeShortName(), currentTypeName, hasQualifiedName, isAbstract, returnBaseType, returnGenericArguments, returnArraySuffix, hasParameterList, conflictsWithType, isProperty, hasGetter, hasSetter, isIndexer, isStatic, isExplicitImplementation, qualifierName, qualifierTypeArguments, parameterCount + 1, requiredParameterCount + 1, extendedParameterTypes, extendedParameters, hasParamArray, false, isOverride, upperName, matchingTypeName, renamedName, renameReason, isNew, hasInlineAccessors, false, isGenerated);
+            EventConversion ownerMethod = new(memberName, ConversionScope.Instance.GetCurrentTypeShortName(), currentTypeName, hasQualifiedName, isAbstract, returnBaseType, returnGenericArguments, returnArraySuffix, hasParameterList, conflictsWithType, isProperty, hasGetter, hasSetter, isIndexer, isStatic, isExplicitImplementation, qualifierName, qualifierTypeArguments, parameterCount + 1, requiredParameterCount + 1, extendedParameterTypes, extendedParameters, hasParamArray, false, isOverride, upperName, matchingTypeName, renamedName, renameReason, isNew, hasInlineAccessors, false, isGenerated);
             OverloadTracker.RegisterMethod(ownerMethod, _methods, "");
             _methods.TryAdd(currentTypeName, []);
             _methods[currentTypeName].Add(ownerMethod);
@@ -701,7 +701,7 @@ internal sealed partial class SymbolTable : SymbolTableBase
             _methods.TryAdd(currentTypeName, []);
             _methods[currentTypeName].Add(method);
         }
-        EventSymbol.ResolveNameConflicts(name, _events);
+        EventStub.ResolveNameConflicts(name, _events);
         if (HasFieldDifferingInCase(name, out VariableSymbol? conflictingField))
         {
             conflictingField.SetRename(RenameReason.FieldSameNameAsOtherClassMember, Options.MiscOptions.Rename(conflictingField._name, RenameStyle.None));
@@ -710,14 +710,14 @@ internal sealed partial class SymbolTable : SymbolTableBase
         {
             method.SetRename(RenameReason.SameSignatureMethods, Options.MiscOptions.Rename(method.Signature._name, RenameStyle.None));
         }
-        if (ConversionContext.Instance.CurrentTypeName.Length > 0)
+        if (ConversionScope.Instance.CurrentTypeName.Length > 0)
         {
-            TypeSymbol? currentType = CurrentType;
+            ClassScope? currentType = CurrentType;
             if (currentType != null)
             {
-                if (kind == StatementKind.StandardMethodHeader || kind == StatementKind.PropertyMethodHeader)
+                if (kind == StatementType.StandardMethodHeader || kind == StatementType.PropertyMethodHeader)
                 {
-                    bool isExpressionBodied = isInterfaceMember == false && MethodBodyHelper.IsExpressionBodied(header, out _);
+                    bool isExpressionBodied = isInterfaceMember == false && DeclarationParser.IsExpressionBodied(header, out _);
                     currentType.RegisterMethod(name, isStatic, hasQualifiedName, isExpressionBodied, isExtensionMethod);
                 }
             }

@@ -23,7 +23,7 @@ internal sealed class ArgumentRule
             if (parts.Count > _argumentIndex)
                 value = parts[_argumentIndex];
         }
-        _g2669.ElvaLin_g2136._g1408(_code, MinArgumentCount, _name, value, _flag);
+        SymbolTable.Instance.SetParameterDefault(_code, MinArgumentCount, _name, value, _flag);
     }
     public bool HasCode(int code)
     {

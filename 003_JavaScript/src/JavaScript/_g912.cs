@@ -16,7 +16,7 @@ internal sealed class ImportsOptimizer
             _name = name; IsSystem = name == @"System";
             foreach (string typeName in typeNames)
             {
-                if (!_g2669.ElvaLin_g2136.ElvaLin_g1336(typeName, 0))
+                if (!SymbolTable.Instance.TypeExists(typeName, 0))
                 {
                     if (!_g2135.ElvaLin_g2136._g139(typeName, 0))
                         TypeNames.Add(typeName);
@@ -87,19 +87,19 @@ internal sealed class ImportsOptimizer
                         {
                             if (identifier == typeName)
                             {
-                                if (!_g2669.ElvaLin_g2136._g1352(typeName))
+                                if (!SymbolTable.Instance.IsLocalVariable(typeName))
                                 {
-                                    if (!_g2669.ElvaLin_g2136._g1370(typeName))
+                                    if (!SymbolTable.Instance.IsMethod(typeName))
                                     {
-                                        if (!_g2669.ElvaLin_g2136._g1358(typeName))
+                                        if (!SymbolTable.Instance.IsField(typeName))
                                         {
-                                            if (!_g2669.ElvaLin_g2136._g1374(typeName))
+                                            if (!SymbolTable.Instance.IsNestedType(typeName))
                                             {
-                                                if (!_g2669.ElvaLin_g2136._g1362(typeName))
+                                                if (!SymbolTable.Instance.IsProperty(typeName))
                                                 {
-                                                    if (!_g2669.ElvaLin_g2136._g2673(typeName))
+                                                    if (!SymbolTable.Instance.IsEventInCurrentType(typeName))
                                                     {
-                                                        if (!_g2669.ElvaLin_g2136._g2674(typeName))
+                                                        if (!SymbolTable.Instance.IsEventInTypeHierarchy(typeName))
                                                         {
                                                             if (typeName == @"Nullable")
                                                                 isNullable = true;

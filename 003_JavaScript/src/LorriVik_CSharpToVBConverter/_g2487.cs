@@ -101,13 +101,13 @@ internal sealed class MemberTypeInfo
             else if (ArraySuffix.Length > 0 || GenericArguments.Length > 0)
                 type = PrimitiveType.None;
             else if (typeName.Length > 0)
-                type = PrimitiveTypes.GetPrimitiveTypeFromFullName(typeName);
+                type = TypeAnalysis.GetPrimitiveType(typeName);
             else
-                type = PrimitiveTypes.GetPrimitiveType(TypeName);
+                type = TypeAnalysis.GetPrimitiveType(TypeName);
 
             if (type != PrimitiveType.None)
             {
-                _isNumeric = PrimitiveTypes.IsNumeric(type);
+                _isNumeric = TypeAnalysis.IsNumeric(type);
                 switch (type)
                 {
                     case PrimitiveType.Char:
@@ -145,20 +145,20 @@ internal sealed class MemberTypeInfo
             {
                 switch (nameType.Kind)
                 {
-                    case DeclaredTypeKind.ClassType:
+                    case TypeKind.ClassType:
                         _isReferenceType = true;
                         break;
-                    case DeclaredTypeKind.EnumType:
+                    case TypeKind.EnumType:
                         IsEnum = true;
                         break;
-                    case DeclaredTypeKind.DotNetStructType:
+                    case TypeKind.DotNetStructType:
                         typeIsDotNetStructType = true;
                         break;
-                    case DeclaredTypeKind.InterfaceType:
+                    case TypeKind.InterfaceType:
                         _isInterface = true;
                         _isReferenceType = true;
                         break;
-                    case DeclaredTypeKind.DelegateType:
+                    case TypeKind.DelegateType:
                         IsDelegate = true;
                         _isReferenceType = true;
                         break;
@@ -180,20 +180,20 @@ internal sealed class MemberTypeInfo
             {
                 switch (classType.Kind)
                 {
-                    case DeclaredTypeKind.ClassType:
+                    case TypeKind.ClassType:
                         _isReferenceType = true;
                         break;
-                    case DeclaredTypeKind.EnumType:
+                    case TypeKind.EnumType:
                         IsEnum = true;
                         break;
-                    case DeclaredTypeKind.DotNetStructType:
+                    case TypeKind.DotNetStructType:
                         typeIsDotNetStructType = true;
                         break;
-                    case DeclaredTypeKind.InterfaceType:
+                    case TypeKind.InterfaceType:
                         _isInterface = true;
                         _isReferenceType = true;
                         break;
-                    case DeclaredTypeKind.DelegateType:
+                    case TypeKind.DelegateType:
                         IsDelegate = true;
                         _isReferenceType = true;
                         break;
@@ -206,7 +206,7 @@ internal sealed class MemberTypeInfo
             }
             else
             {
-                if (InterfaceTypes.IsInterface(TypeName, _genericParameterCount))
+                if (DeclarationParser.IsInterface(TypeName, _genericParameterCount))
                     _isInterface = true;
                 else if (TypeConversionRules.IsDelegateType(TypeName, _genericParameterCount))
                     IsDelegate = true;
@@ -248,7 +248,7 @@ internal sealed class MemberTypeInfo
                 }
                 else if (classType is not null)
                 {
-                    Indexers = SourceTypeCatalog.Instance.GetIndexers(classType.FullName, _genericParameterCount);
+                    Indexers = SymbolTable.Instance.GetIndexers(classType.FullName, _genericParameterCount);
                 }
 
                 HasIndexer = Indexers is not null && Indexers.Count > 0;
@@ -270,7 +270,7 @@ internal sealed class MemberTypeInfo
         }
     }
 
-    private void ResolveDeclaredType(bool nameIsTypeName, out SourceTypeInfo classType, out DotNetTypeInfo nameType, out string typeName, out string namespaceName)
+    private void ResolveDeclaredType(bool nameIsTypeName, out ClassScope classType, out DotNetTypeInfo nameType, out string typeName, out string namespaceName)
     {
         classType = null;
         nameType = null;
@@ -285,13 +285,13 @@ internal sealed class MemberTypeInfo
         }
         else
         {
-            string possibleTypeName = PrimitiveTypes.GetAliasedTypeName(memberName);
+            string possibleTypeName = TypeAnalysis.GetAliasedTypeName(memberName);
             if (possibleTypeName.Length > 0)
             {
                 typeName = possibleTypeName;
                 nameType = DotNetTypeCatalog.Instance.FindTypeByFullName(typeName, _genericParameterCount);
             }
-            else if (!SourceTypeCatalog.Instance.TryGetType(memberName, _genericParameterCount, out classType))
+            else if (!SymbolTable.Instance.TryGetType(memberName, _genericParameterCount, out classType))
             {
                 nameType = DotNetTypeCatalog.Instance.FindTypeByAlias(memberName, _genericParameterCount);
                 if (nameType is not null)
@@ -352,10 +352,10 @@ internal sealed class MemberTypeInfo
 
             if (!StringUtils.StartsWithOrdinal(definedInUnconvertedType, "System."))
             {
-                if (SourceTypeCatalog.Instance.TryGetType(baseType.Name, baseType.GenericParameterCount, out var baseClass))
+                if (SymbolTable.Instance.TryGetType(baseType.Name, baseType.GenericParameterCount, out var baseClass))
                 {
                     var baseClassTypes = new HashSet<TypeReference>();
-                    SourceTypeCatalog.Instance.CollectBaseTypes(baseClass.FullName, baseClass.GenericParameterCount, baseClassTypes);
+                    SymbolTable.Instance.CollectBaseTypes(baseClass.FullName, baseClass.GenericParameterCount, baseClassTypes);
                     foreach (var baseClassType in baseClassTypes)
                     {
                         string definedInUnconvertedFileBaseClassType = TypeConversionRules.ToUnconvertedTypeName(baseClassType.Name);
@@ -385,7 +385,7 @@ internal sealed class MemberTypeInfo
         if (isSourceType)
         {
             var baseTypeFullNames = new HashSet<TypeReference>();
-            SourceTypeCatalog.Instance.CollectBaseTypesByName(typeName, genericParameterCount, baseTypeFullNames);
+            SymbolTable.Instance.CollectBaseTypesByName(typeName, genericParameterCount, baseTypeFullNames);
             foreach (var baseTypeFullName in baseTypeFullNames)
             {
                 string definedInUnconvertedFileBaseTypeFullName = TypeConversionRules.ToUnconvertedTypeName(baseTypeFullName.Name);
@@ -431,7 +431,7 @@ internal sealed class MemberTypeInfo
         {
             if (sourceTypeFullName.Length > 0)
             {
-                _isEnumerable = SourceTypeCatalog.Instance.ImplementsInterface(sourceTypeFullName, genericParameterCount, "IEnumerable");
+                _isEnumerable = SymbolTable.Instance.ImplementsInterface(sourceTypeFullName, genericParameterCount, "IEnumerable");
                 return;
             }
 
@@ -459,7 +459,7 @@ internal sealed class MemberTypeInfo
         else if ((genericParameterCount == 1 && typeName == "System.Collections.Generic.IEnumerable") || 
             (genericParameterCount == 0 && typeName == "System.Collections.IEnumerable") ||
             (DotNetTypeCatalog.Instance.ImplementsEnumerable(typeName, genericParameterCount)) ||
-            SourceTypeCatalog.Instance.ImplementsInterface(typeName, genericParameterCount, "IEnumerable") ||
+            SymbolTable.Instance.ImplementsInterface(typeName, genericParameterCount, "IEnumerable") ||
             (genericParameterCount < 2 && typeName == "IEnumerable"))
         {
             _isEnumerable = true;
@@ -819,7 +819,7 @@ internal sealed class MemberTypeInfo
                 int stringIndex = expression.LastIndexOf(charBefore, startIndex - 1);
                 string before = ExpressionParser.GetOperandBefore(expression, stringIndex, OperandOptions.None).Trim();
 
-                if (ExpressionTypeInference.TryGetPrimitiveType(before, out PrimitiveType nameType) && nameType == PrimitiveType.Int)
+                if (TypeAnalysis.TryGetPrimitiveType(before, out PrimitiveType nameType) && nameType == PrimitiveType.Int)
                 {
                     // C# automatically casts any int value to uint; VB does not.
 
@@ -846,7 +846,7 @@ internal sealed class MemberTypeInfo
                 {
                     string after = ExpressionParser.GetOperandAfter(expression, stringIndex, OperandOptions.None).Trim();
 
-                    if (ExpressionTypeInference.TryGetPrimitiveType(after, out PrimitiveType nameType) && nameType == PrimitiveType.Int)
+                    if (TypeAnalysis.TryGetPrimitiveType(after, out PrimitiveType nameType) && nameType == PrimitiveType.Int)
                     {
                         // C# automatically casts any int value to uint; VB does not.
 
@@ -876,7 +876,7 @@ internal sealed class MemberTypeInfo
                 int stringIndex = expression.LastIndexOf(charBefore, startIndex - 1);
                 string before = ExpressionParser.GetOperandBefore(expression, stringIndex, OperandOptions.None).Trim();
 
-                if (ExpressionTypeInference.TryGetPrimitiveType(before, out PrimitiveType nameType, out var unconvertedUnsignedType) && 
+                if (TypeAnalysis.TryGetPrimitiveType(before, out PrimitiveType nameType, out var unconvertedUnsignedType) && 
                     (nameType == PrimitiveType.Int || nameType == PrimitiveType.Long || (nameType == PrimitiveType.UnsignedInt && !unconvertedUnsignedType)))
                 {
                     // C# automatically casts any ulong value to uint or int; VB does not.
@@ -904,7 +904,7 @@ internal sealed class MemberTypeInfo
                 {
                     string after = ExpressionParser.GetOperandAfter(expression, stringIndex, OperandOptions.None).Trim();
 
-                    if (ExpressionTypeInference.TryGetPrimitiveType(after, out PrimitiveType nameType, out var unconvertedUnsignedType) &&
+                    if (TypeAnalysis.TryGetPrimitiveType(after, out PrimitiveType nameType, out var unconvertedUnsignedType) &&
                         (nameType == PrimitiveType.Int || nameType == PrimitiveType.Long || (nameType == PrimitiveType.UnsignedInt && !unconvertedUnsignedType)))
                     {
                         // C# automatically casts any ulong value to uint or int; VB does not.
@@ -994,7 +994,7 @@ internal sealed class MemberTypeInfo
 
     private static void ConvertNullableComparison(ref string expression, string memberName, ref int startIndex, ref int endIndex)
     {
-        PrimitiveTypes.CheckNullableUsage(expression, startIndex, endIndex);
+        TypeAnalysis.CheckNullableUsage(expression, startIndex, endIndex);
 
         if (endIndex < expression.Length && CodeText.StartsWithAtIndex(expression, endIndex, "!=", true, true))
         {
@@ -1174,7 +1174,7 @@ internal sealed class MemberTypeInfo
                 isPlusEquals = false;
             }
 
-            if (PrimitiveTypes.IsStringExpression(ExpressionParser.GetOperandAfter(expression, indexOfTextAfterOperator, OperandOptions.None).Trim()))
+            if (TypeAnalysis.IsStringExpression(ExpressionParser.GetOperandAfter(expression, indexOfTextAfterOperator, OperandOptions.None).Trim()))
             {
                 if (isPlusEquals)
                 {
@@ -1195,7 +1195,7 @@ internal sealed class MemberTypeInfo
         {
             int plusIndex = expression.LastIndexOf('+', startIndex);
 
-            if (PrimitiveTypes.IsStringExpression(ExpressionParser.GetOperandBefore(expression, plusIndex, OperandOptions.None).Trim()))
+            if (TypeAnalysis.IsStringExpression(ExpressionParser.GetOperandBefore(expression, plusIndex, OperandOptions.None).Trim()))
             {
                 if (plusIndex > 0 && expression[plusIndex - 1] != ' ')
                 {
@@ -1259,7 +1259,7 @@ internal sealed class MemberTypeInfo
                 indexOfTextAfterOperator = expression.IndexOf('+', plusIndex);
             }
 
-            if (PrimitiveTypes.IsStringExpression(ExpressionParser.GetOperandAfter(expression, indexOfTextAfterOperator, OperandOptions.None).Trim()))
+            if (TypeAnalysis.IsStringExpression(ExpressionParser.GetOperandAfter(expression, indexOfTextAfterOperator, OperandOptions.None).Trim()))
             {
                 expression = expression.Insert(endIndex, ".ToString()");
             }
@@ -1271,7 +1271,7 @@ internal sealed class MemberTypeInfo
             {
                 int plusIndex = expression.LastIndexOf('+', startIndex);
 
-                if (PrimitiveTypes.IsStringExpression(ExpressionParser.GetOperandBefore(expression, plusIndex, OperandOptions.None).Trim()))
+                if (TypeAnalysis.IsStringExpression(ExpressionParser.GetOperandBefore(expression, plusIndex, OperandOptions.None).Trim()))
                 {
                     if (plusIndex > 0 && expression[plusIndex - 1] != ' ')
                     {

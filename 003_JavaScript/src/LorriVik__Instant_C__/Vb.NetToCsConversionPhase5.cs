@@ -103,10 +103,10 @@ using ClassTranslator;
 									line = StringUtils.ReplaceRange(line, ndx1, typeVarEndIndex - ndx1, refVarName);
 
 									Methods.SplitTypeName(type, out string baseType, out string genericArgs, out string dims);
-									string convertedType = Types.ConvertType(baseType);
+									string convertedType = ConversionScope.ConvertType(baseType);
 									string convertedGenericArgs = TypeFormatting.ConvertBracketsAndParensAndSpacing(genericArgs);
 
-									CodeModel.Instance.AddVariable(typeVar, false, convertedType, _localDeclarations.Count, false, convertedGenericArgs, dims, true, _currentScope, _currentMemberName.Length > 0);
+									SymbolTable.Instance.AddVariable(typeVar, false, convertedType, _localDeclarations.Count, false, convertedGenericArgs, dims, true, _currentScope, _currentMemberName.Length > 0);
 									continue;
 								}
 							}
@@ -176,11 +176,11 @@ using ClassTranslator;
 					if (_g2338.Length > 0)
 					{
 						string qualName;
-						if (FileSet.Instance.Namespace.Length > 0)
-							qualName = FileSet.Instance.Namespace + "." + _g2338;
+						if (ConversionScope.Instance.CurrentNamespace.Length > 0)
+							qualName = ConversionScope.Instance.CurrentNamespace + "." + _g2338;
 						else
 							qualName = _g2338;
-						CodeModel.Instance.QualifyIfEnum(ref dim, qualName);
+						SymbolTable.Instance.QualifyIfEnum(ref dim, qualName);
 					}
 
 					if (KeywordHelper.IsVBKeyword(array))
@@ -477,19 +477,19 @@ using ClassTranslator;
 					int theLen = NumericLiteral.HexConstantLength(line[ndx..]);
 					if (theLen >= 10)
 					{
-						BuiltInType typeCode = NumericLiteral.HexIntegerType(line[ndx..(ndx + theLen)], out bool isInvalid);
+						PrimitiveType typeCode = NumericLiteral.HexIntegerType(line[ndx..(ndx + theLen)], out bool isInvalid);
 						if (!isInvalid)
 						{
 							string value = "";
 							switch (typeCode)
 							{
-								case BuiltInType.UnsignedInt:
+								case PrimitiveType.UnsignedInt:
 									value = "U";
 									break;
-								case BuiltInType.Long:
+								case PrimitiveType.Long:
 									value = "L";
 									break;
-								case BuiltInType.UnsignedLong:
+								case PrimitiveType.UnsignedLong:
 									value = "UL";
 									break;
 							}
@@ -523,7 +523,7 @@ using ClassTranslator;
 				ConversionMethods.UpdateWithVariableRefactoring(ref line, VBKeywords.OuterThis, variableName, ref ndx, ref beyondInd);
 			}
 
-			ClassScope currentClass = CodeModel.Instance.CurrentClass;
+			ClassScope currentClass = SymbolTable.Instance.CurrentType;
 			if (currentClass == null || (currentClass.Kind != TypeKind.DotNetStructType && !currentClass.IsModule))
 			{
 				ndx = -1;
@@ -692,7 +692,7 @@ using ClassTranslator;
 							bool needsParens = lValInd > 0 && CodeText.PreviousNonWhitespaceChar(line, lValInd - 1) == ':';
 
 							string csTypeNullable;
-							if (TypeResolver.GetTypeExpressionIsOf(lValString, out string expressionType, out string typeText, out _, false, false) && typeText.Length > 0 && Types.IsClrValueType(expressionType) && TypeResolver.SuitableBuiltInType(expressionType) != BuiltInType.String)
+							if (TypeAnalysis.TryGetExpressionType(lValString, out string expressionType, out string typeText, out _, false, false) && typeText.Length > 0 && ConversionScope.IsClrValueType(expressionType) && TypeAnalysis.GetPrimitiveType(expressionType) != PrimitiveType.String)
 							{
 								if (tempVarName.Length > 0)
 									csTypeNullable = tempVarName + ".HasValue ? " + tempVarName + " : " + rValString;

@@ -1,4 +1,3 @@
-global using _g2484 = BaseTypeReference;
 using System.Collections.Generic;
 
 /// <summary>One entry of a type's base list: `Name`, its qualified name and its type arguments.</summary>
@@ -14,8 +13,7 @@ internal sealed class BaseTypeReference : _g1759
 
     public string _g308 => Name;
     /// <summary>The entry as a VB type, e.g. "IComparable(Of Money)" (the type's base list the members' Implements are looked up in).</summary>
-    public string _g2485 => _g2263.ConvertBracketsAndParensAndSpacing(Name + Arguments);
-    public string Copyright_LorriVik_g2486 => FullName;
+    public string VbTypeName => _g2263.ConvertBracketsAndParensAndSpacing(Name + Arguments);
     public int Copyright_LorriVik_g231 => Arity;
 
     public BaseTypeReference(string fullName, string name, string arguments, List<string> typeArguments)

@@ -1,6 +1,3 @@
-global using _g2760 = ClassScope;
-global using TypeSymbol = ClassScope;
-global using SourceTypeInfo = ClassScope;
 using System.Collections.Generic;
 
 /// <summary>The pre-pass side of a type scope: nested types, base types, equality operator, lazy base loading.</summary>
@@ -15,25 +12,8 @@ internal sealed partial class ClassScope
     public IReadOnlyList<BaseTypeReference> InheritedTypes => _inheritedTypes;
     public IReadOnlyList<string> NestedTypeNames => _nestedTypeNames;
 
-    public bool _g2765 => SupportsSpecialMembers;
-    public bool Copyright_LorriVik_g2766 => IsInheritable;
-    public bool _g2770(string name) => HasHandlers(name);
-    public IReadOnlyList<string> Copyright_LorriVik_g2771(string name) => GetHandlers(name);
-    public void _g2772(string name) => RemoveHandlers(name);
-    public bool _g2773(string name) => HasEventSourceVariable(name);
-    public void _g2774(string name) => RemoveEventSourceVariable(name);
-    public bool _g2783 => UsesSpecialMembers;
-    public bool _g2784(string name) => IsFlaggedMember(name);
-
     /// <summary>The (static) class is converted to a VB Module.</summary>
     public bool IsModule => SupportsSpecialMembers && (Options.CSharpConversionOptions.ConvertStaticClassesToModules && !IsInheritable || UsesSpecialMembers);
-
-    /// <summary>The type declares operator ==.</summary>
-    public bool HasEqualityOperator => IsMarked;
-    public void MarkEqualityOperator() => Mark();
-
-    /// <summary>Access modifier from another part of the type (kept in the slot the constructor fills).</summary>
-    public void UpdateAccess(string access) => SetBaseTypeName(access);
 
     public void RegisterField(bool isConstant, bool isWithEvents) => UpdateInstanceState(!isConstant, false);
 
@@ -42,10 +22,8 @@ internal sealed partial class ClassScope
         AddMember(name, true, isStatic, hasQualifiedName, isExtensionMethod);
     }
 
-    public void AddHandlerStatement(string statement) => RegisterAddHandler(statement);
-
     /// <summary>Static method found in the Types pass (isExplicitImplementation only for the record).</summary>
-    public void AddMethod(string name, bool hasReturnValue, int minParameters, int maxParameters, bool returnsArray, _g374 origin, bool isExplicitImplementation, IReadOnlyList<string> typeParameters)
+    public void AddMethod(string name, bool hasReturnValue, int minParameters, int maxParameters, bool returnsArray, MemberOrigin origin, bool isExplicitImplementation, IReadOnlyList<string> typeParameters)
     {
         AddMethod(name, hasReturnValue, minParameters, maxParameters, returnsArray, origin, true, typeParameters != null && typeParameters.Count > 0);
     }

@@ -1,11 +1,4 @@
 global using DeclarationParser = InstantVBLogic.Parsing.DeclarationParser;
-global using _g586 = InstantVBLogic.Parsing.DeclarationParser;
-global using Copyright_LorriVik_g586 = InstantVBLogic.Parsing.DeclarationParser;
-global using ElvaLin_g586 = InstantVBLogic.Parsing.DeclarationParser;
-global using CodeAnalysis = InstantVBLogic.Parsing.DeclarationParser;
-global using DeclarationUtility = InstantVBLogic.Parsing.DeclarationParser;
-global using InterfaceTypes = InstantVBLogic.Parsing.DeclarationParser;
-global using MethodBodyHelper = InstantVBLogic.Parsing.DeclarationParser;
 using System;
 using System.Collections.Generic;
 
@@ -311,7 +304,7 @@ internal static class DeclarationParser
     }
 
     /// <summary>The statement declares no variable (e.g. "x=foo;" or "return x;" rather than "int x=foo;").</summary>
-    public static bool _g598(string statement)
+    public static bool DeclaresNoVariable(string statement)
     {
         Declaration declaration = Parse(statement);
         return declaration == null || declaration.Name.Length == 0 || declaration.Type is "return" or "throw" || declaration.Type == "await" && declaration.Name != "using";
@@ -327,8 +320,6 @@ internal static class DeclarationParser
         Declaration declaration = Parse(header);
         return declaration != null && declaration.Name.Contains('.');
     }
-
-    public static bool IsExplicitImplementation(string line) => HasQualifiedName(line);
 
     public static bool IsIndexer(string line)
     {
@@ -362,7 +353,7 @@ internal static class DeclarationParser
     public static bool IsLocalFunction(string line)
     {
         Declaration declaration = Parse(line);
-        string memberName = _g2614.Instance._g1260;
+        string memberName = ConversionScope.Instance.MemberName;
         return declaration != null && declaration.Kind.Length == 0 && declaration.Name.Length > 0 && declaration.After.TrimStart().StartsWith('(') && memberName.Length > 0 && memberName != ShortName(declaration.Name);
     }
 
@@ -378,27 +369,20 @@ internal static class DeclarationParser
 
     public static void RecordOperator(string line) => knownOperators.Add(OperatorKey(line));
 
-    private static string OperatorKey(string line) => _g2614.Instance._g1253 + ":" + StringUtils.RemoveWhitespace(StripAttributes(line));
+    private static string OperatorKey(string line) => ConversionScope.Instance.CurrentTypeName + ":" + StringUtils.RemoveWhitespace(StripAttributes(line));
 
     /// <summary>Definition part of a partial method (the implementation part is registered).</summary>
-    public static bool ShouldSkipMethod(string line, bool isFollowedByBlock) => IsPartialDefinition(line, isFollowedByBlock);
-
-    /// <summary>Declaration part of a partial event.</summary>
-    public static bool ShouldSkipEvent(string line, bool isFollowedByBlock) => IsPartialDefinition(line, isFollowedByBlock);
-
-    private static bool IsPartialDefinition(string line, bool isFollowedByBlock)
+    internal static bool IsPartialDefinition(string line, bool isFollowedByBlock)
     {
         Declaration declaration = Parse(line);
         return declaration != null && declaration.Modifiers.Contains("partial") && !isFollowedByBlock && CodeText.IndexOfOutsideLiterals(line, "=>", 0) == -1 && !line.TrimEnd().EndsWith('}');
     }
 
     /// <summary>The header ends with `{` (its block opens on this line).</summary>
-    public static bool _g632(string line) => line.TrimEnd().EndsWith('{');
-
-    public static bool OpensBlock(string line) => _g632(line);
+    public static bool OpensBlock(string line) => line.TrimEnd().EndsWith('{');
 
     /// <summary>`await` at this index is the operator (followed by an operand), not an identifier.</summary>
-    public static bool _g649(string line, int index)
+    public static bool IsAwaitOperator(string line, int index)
     {
         int after = index + "await".Length;
         if (after >= line.Length || !char.IsWhiteSpace(line[after]) || index > 0 && IdentifierHelper.IsIdentifierCharacter(line[index - 1]))
@@ -431,8 +415,6 @@ internal static class DeclarationParser
         return ShortName(declaration.Name);
     }
 
-    public static string GetPropertyName(string line) => GetMemberName(line);
-
     public static string GetDelegateName(string line) => Parse(line)?.Kind == "delegate" ? GetMemberName(line) : "";
 
     /// <summary>Return (or property/field/delegate) type as written.</summary>
@@ -464,12 +446,9 @@ internal static class DeclarationParser
         return rest.Substring(0, NameLength(rest)).TrimStart('@');
     }
 
-    public static string Copyright_LorriVik_g626(string line) => GetTypeName(line, "class", "Class");
-    public static string GetClassName(string line) => Copyright_LorriVik_g626(line);
-    public static string _g627(string line) => GetTypeName(line, "struct", "Structure");
-    public static string GetStructName(string line) => _g627(line);
-    public static string _g628(string line) => GetTypeName(line, "interface", "Interface");
-    public static string GetInterfaceName(string line) => _g628(line);
+    public static string GetClassName(string line) => GetTypeName(line, "class", "Class");
+    public static string GetStructName(string line) => GetTypeName(line, "struct", "Structure");
+    public static string GetInterfaceName(string line) => GetTypeName(line, "interface", "Interface");
     public static string GetEnumName(string line) => GetTypeName(line, "enum", "Enum");
 
     public static string GetNamespaceName(string line)
@@ -486,7 +465,7 @@ internal static class DeclarationParser
         eventName = isEvent ? ShortName(declaration.Name) : "";
     }
 
-    public static string _g625(string line)
+    public static string GetEventName(string line)
     {
         // the converter asks after turning the modifiers into VB ("Private event x y"): the event clause decides
         int eventIndex = CodeText.IndexOfWordOutsideLiterals(line, "event", 0, true);
@@ -495,15 +474,13 @@ internal static class DeclarationParser
     }
 
     /// <summary>Access modifier words in source order ("public", "protected internal"...), or "".</summary>
-    public static string Copyright_LorriVik_g621(string line)
+    public static string GetAccessModifier(string line)
     {
         Declaration declaration = Parse(line);
         return declaration == null ? "" : string.Join(" ", declaration.Modifiers.FindAll(modifier => Array.IndexOf(accessWords, modifier) > -1));
     }
 
-    public static string GetAccessModifier(string line) => Copyright_LorriVik_g621(line);
-
-    public static bool HasAccessModifier(string line) => Copyright_LorriVik_g621(line).Length > 0;
+    public static bool HasAccessModifier(string line) => GetAccessModifier(line).Length > 0;
 
     // type parameters and base lists
 
@@ -524,7 +501,7 @@ internal static class DeclarationParser
     }
 
     /// <summary>Type parameters of a type or method header, and its `where` constraints.</summary>
-    public static void _g659(string line, out List<string> typeParameters, out Dictionary<string, List<string>> constraints)
+    public static void GetTypeParameters(string line, out List<string> typeParameters, out Dictionary<string, List<string>> constraints)
     {
         typeParameters = null;
         constraints = null;
@@ -564,12 +541,10 @@ internal static class DeclarationParser
         }
     }
 
-    public static void GetTypeParameters(string line, out List<string> typeParameters, out Dictionary<string, List<string>> constraints) => _g659(line, out typeParameters, out constraints);
-
     /// <summary>Type parameters of a type header (null when not generic).</summary>
     public static List<string> GetTypeModifiers(string line)
     {
-        _g659(line, out List<string> typeParameters, out _);
+        GetTypeParameters(line, out List<string> typeParameters, out _);
         return typeParameters;
     }
 
@@ -577,7 +552,7 @@ internal static class DeclarationParser
     /// Base list of a type header: the base class (first entry of a class that is not an interface), all entries,
     /// and the interfaces.
     /// </summary>
-    public static void ParseInheritance(string line, _g378 kind, out string baseName, out List<BaseTypeReference> baseTypes, out string baseTypeArguments, out List<string> baseTypeArgumentList, out List<string> interfaceNames)
+    public static void ParseInheritance(string line, TypeKind kind, out string baseName, out List<BaseTypeReference> baseTypes, out string baseTypeArguments, out List<string> baseTypeArgumentList, out List<string> interfaceNames)
     {
         baseName = "";
         baseTypes = null;
@@ -619,7 +594,7 @@ internal static class DeclarationParser
             List<string> arguments = typeArguments.Length > 0 ? [.. GenericsHelper.GetTypeArgumentList(typeArguments)] : [];
             BaseTypeReference reference = new(CodeHelper.QualifyTypeName(name), name, typeArguments, arguments);
             baseTypes.Add(reference);
-            if (kind == _g378.ClassType && baseTypes.Count == 1 && !_g654(name, arguments.Count) && !LooksLikeInterfaceName(name))
+            if (kind == TypeKind.ClassType && baseTypes.Count == 1 && !IsInterface(name, arguments.Count) && !LooksLikeInterfaceName(name))
             {
                 baseName = name;
                 baseTypeArguments = typeArguments;
@@ -639,15 +614,13 @@ internal static class DeclarationParser
     }
 
     /// <summary>A user or .NET interface.</summary>
-    public static bool _g654(string name, int arity) => SymbolTable.Instance._g654(name, arity) || _g2135.Copyright_LorriVik_g2136._g2150(name, arity);
-
-    public static bool IsInterface(string name, int arity) => _g654(name, arity);
+    public static bool IsInterface(string name, int arity) => SymbolTable.Instance.IsInterface(name, arity) || _g2135.Copyright_LorriVik_g2136._g2150(name, arity);
 
     /// <summary>An interface with this name and arity in the given table.</summary>
-    public static bool _g594(string name, int arity, IReadOnlyDictionary<string, List<_g2481>> interfaces) => _g2108.Copyright_LorriVik_g2131(name, arity, interfaces) != null;
+    public static bool ContainsInterface(string name, int arity, IReadOnlyDictionary<string, List<_g2481>> interfaces) => _g2108.Copyright_LorriVik_g2131(name, arity, interfaces) != null;
 
     /// <summary>A type name of the declared type (`class Foo(int x)`): a primary constructor, which VB lacks.</summary>
-    public static void _g592(string line, string typeName)
+    public static void CheckPrimaryConstructor(string line, string typeName)
     {
         int nameIndex = CodeText.IndexOfWordOutsideLiterals(line, typeName, 0, true);
         if (nameIndex == -1)
@@ -668,7 +641,7 @@ internal static class DeclarationParser
     // parameters
 
     /// <summary>Index of the '(' that opens the parameter list (not a tuple type, attribute, `(Of` or after an accessor block), or -1.</summary>
-    public static int _g633(string header)
+    public static int IndexOfParameterList(string header)
     {
         // an operator's parameter list is the first '(' after the operator token ("operator <(", "operator !(")
         int operatorIndex = CodeText.IndexOfWordOutsideLiterals(header, "operator", 0, true);
@@ -706,17 +679,15 @@ internal static class DeclarationParser
         return -1;
     }
 
-    public static int IndexOfParameterList(string header) => _g633(header);
-
     public static int IndexOfMethodEndParen(string header)
     {
-        int openIndex = _g633(header);
+        int openIndex = IndexOfParameterList(header);
         return openIndex == -1 ? -1 : Brackets.FindClosingBracket(header, openIndex);
     }
 
     private static List<string> ParameterItems(string line, bool isIndexer)
     {
-        int openIndex = isIndexer ? line.IndexOf('[', Math.Max(0, CodeText.IndexOfWordOutsideLiterals(line, "this", 0, true))) : _g633(line);
+        int openIndex = isIndexer ? line.IndexOf('[', Math.Max(0, CodeText.IndexOfWordOutsideLiterals(line, "this", 0, true))) : IndexOfParameterList(line);
         int closeIndex = openIndex > -1 ? Brackets.FindClosingBracket(line, openIndex) : -1;
         if (closeIndex <= openIndex + 1)
         {
@@ -728,7 +699,7 @@ internal static class DeclarationParser
     }
 
     /// <summary>Parts of one parameter: modifiers (leading attribute sections, then ref/out/in/params/this), type, name, default value.</summary>
-    public static void Copyright_LorriVik_g591(string parameter, bool isLambda, out string name, out string typeArguments, out string typeName, out string arraySuffix, out string modifiers, out bool isVoidPointer, out string defaultValue, out bool isArglist, out bool isNullable)
+    public static void ParseParameter(string parameter, bool isLambda, out string name, out string typeArguments, out string typeName, out string arraySuffix, out string modifiers, out bool isVoidPointer, out string defaultValue, out bool isArglist, out bool isNullable)
     {
         string text = StripAttributes(parameter);
         defaultValue = "";
@@ -761,7 +732,7 @@ internal static class DeclarationParser
     /// <summary>Parameter record of one C# parameter, or null for an empty item.</summary>
     public static _g2609 ParseParameter(string parameter)
     {
-        Copyright_LorriVik_g591(parameter, false, out string name, out string typeArguments, out string typeName, out string arraySuffix, out string modifiers, out _, out string defaultValue, out _, out _);
+        ParseParameter(parameter, false, out string name, out string typeArguments, out string typeName, out string arraySuffix, out string modifiers, out _, out string defaultValue, out _, out _);
         if (name.Length == 0 && typeName.Length == 0)
         {
             return null;
@@ -786,14 +757,14 @@ internal static class DeclarationParser
     }
 
     /// <summary>Extension method: the parameter list starts with `this`.</summary>
-    public static bool _g618(string header)
+    public static bool IsExtensionMethod(string header)
     {
         List<string> items = ParameterItems(header, false);
         return items.Count > 0 && LeadingWord(StripAttributes(items[0])) == "this";
     }
 
     /// <summary>Check the parameters of a method header (notes `in` parameters, which VB lacks).</summary>
-    public static void _g635(string header, bool isExtensionMethod, out int parameterCount, out bool hasInParameter)
+    public static void CheckParameters(string header, bool isExtensionMethod, out int parameterCount, out bool hasInParameter)
     {
         List<string> items = ParameterItems(header, false);
         parameterCount = isExtensionMethod && items.Count > 0 ? items.Count - 1 : items.Count;
@@ -805,7 +776,7 @@ internal static class DeclarationParser
     }
 
     /// <summary>Key of a parameter or return type for signature comparisons ("T0"/"M0" for type parameters).</summary>
-    public static string Copyright_LorriVik_g646(string typeName, string firstPart, string secondPart, bool isGenericParameter, int methodIndex, int typeIndex)
+    public static string GetSignatureTypeKey(string typeName, string firstPart, string secondPart, bool isGenericParameter, int methodIndex, int typeIndex)
     {
         static bool IsGenericPart(string part) => part.Contains('<') || part.Contains("Of ", StringComparison.Ordinal);
         bool firstIsGeneric = IsGenericPart(firstPart); // callers give (generic, array) or (array, generic)
@@ -822,7 +793,7 @@ internal static class DeclarationParser
     // accessors
 
     /// <summary>Which accessors an accessor block or an expression-bodied property has.</summary>
-    public static void _g637(string accessorText, out bool hasGetter, out bool hasSetter)
+    public static void ParseAccessors(string accessorText, out bool hasGetter, out bool hasSetter)
     {
         hasGetter = false;
         hasSetter = false;
@@ -854,8 +825,6 @@ internal static class DeclarationParser
         }
     }
 
-    public static void ParseAccessors(string accessorText, out bool hasGetter, out bool hasSetter) => _g637(accessorText, out hasGetter, out hasSetter);
-
     public static bool HasInlineAccessors(string header)
     {
         int braceIndex = header.IndexOf('{');
@@ -863,7 +832,7 @@ internal static class DeclarationParser
         {
             return false;
         }
-        _g637(header.Substring(braceIndex), out bool hasGetter, out bool hasSetter);
+        ParseAccessors(header.Substring(braceIndex), out bool hasGetter, out bool hasSetter);
         return hasGetter || hasSetter;
     }
 
@@ -916,19 +885,17 @@ internal static class DeclarationParser
         return true;
     }
 
-    public static void Copyright_LorriVik_g636(List<string> lines, int lineIndex, out bool hasGetter, out bool hasSetter, out int getterLine, out int setterLine)
+    public static void FindAccessors(List<string> lines, int lineIndex, out bool hasGetter, out bool hasSetter, out int getterLine, out int setterLine)
     {
         FindAccessors(lines, lineIndex, out getterLine, out setterLine, out _);
         hasGetter = getterLine > -1;
         hasSetter = setterLine > -1;
     }
 
-    public static void FindAccessors(List<string> lines, int lineIndex, out bool hasGetter, out bool hasSetter, out int getterLine, out int setterLine) => Copyright_LorriVik_g636(lines, lineIndex, out hasGetter, out hasSetter, out getterLine, out setterLine);
-
     // case labels
 
     /// <summary>A case label with a pattern variable (`case Foo f:`) or a positional/property pattern (`case (1, 2):`, `case Point { X: 0 }:`).</summary>
-    public static void Copyright_LorriVik_g596(string line, out bool hasPatternVariable, out bool hasPositionalPattern)
+    public static void CheckCasePattern(string line, out bool hasPatternVariable, out bool hasPositionalPattern)
     {
         hasPatternVariable = false;
         hasPositionalPattern = false;
@@ -951,8 +918,4 @@ internal static class DeclarationParser
     }
 
     // declarations as other callers name them
-
-    public static bool TryParseDeclaration(string expression, out string typeName, out string typeArguments, out string arraySuffix, bool allowMethodCalls, bool isStrict) => _g1768.Copyright_LorriVik_g156(expression, out typeName, out typeArguments, out arraySuffix, allowMethodCalls, isStrict);
-
-    public static bool IsMatchingType(string typeName, string otherTypeName) => _g1768.Copyright_LorriVik_g1871(typeName, otherTypeName);
 }

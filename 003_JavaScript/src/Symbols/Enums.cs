@@ -1,19 +1,3 @@
-global using _g585 = StatementType;
-global using StatementKind = StatementType;
-global using LineCategory = StatementType;
-global using HandlerStatement = _g584;
-global using BuiltInType = _g377;
-global using KnownType = _g377;
-global using PrimitiveType = _g377;
-global using TypeCategory = _g378;
-global using DeclaredTypeKind = _g378;
-global using TypeKind = _g378;
-global using SearchScope = _g376;
-global using VariableScope = _g376;
-global using Copyright_LorriVik_g376 = _g376;
-global using MemberOrigin = _g374;
-global using CodeOrigin = _g374;
-
 /// <summary>Category of a C# source line (declaration headers, fields, method logic...).</summary>
 internal enum StatementType
 {
@@ -40,14 +24,14 @@ internal enum StatementType
 }
 
 /// <summary>Event handler statement kind (`x.E += h` / `x.E -= h`).</summary>
-internal enum _g584
+internal enum HandlerStatement
 {
     AddHandlerStatement,
     RemoveHandlerStatement
 }
 
 /// <summary>Primitive type of an expression or declaration.</summary>
-internal enum _g377
+internal enum PrimitiveType
 {
     None,
     Boolean,
@@ -71,18 +55,18 @@ internal enum _g377
 }
 
 /// <summary>Kind of a declared type.</summary>
-internal enum _g378
+internal enum TypeKind
 {
     ClassType,
     DotNetStructType,
     InterfaceType,
     EnumType,
     DelegateType,
-    _g844 = DelegateType
+    DotNetDelegateType = DelegateType
 }
 
 /// <summary>Scope in which an identifier is looked up.</summary>
-internal enum _g376
+internal enum SearchScope
 {
     Global,
     Local,
@@ -90,7 +74,7 @@ internal enum _g376
 }
 
 /// <summary>Where a member comes from.</summary>
-internal enum _g374
+internal enum MemberOrigin
 {
     UserCode,
     VisualBasicRuntime,
@@ -98,7 +82,7 @@ internal enum _g374
 }
 
 /// <summary>Kind of collection initializer.</summary>
-internal enum _g373
+internal enum CollectionInitializerKind
 {
     ListType,
     DictionaryType,

@@ -1,5 +1,4 @@
 global using RenameReason = InstantVBLogic.Notes.RenameReason;
-global using _g2668 = InstantVBLogic.Notes.RenameReason;
 
 namespace InstantVBLogic.Notes;
 

@@ -193,7 +193,7 @@ internal sealed class InheritanceMap
     public void Add(string baseName, string qualifiedBaseName, string derivedName, int arity)
     {
         _baseTypes.TryAdd(derivedName, []);
-        _baseTypes[derivedName].Add(_g1768.Copyright_LorriVik_g1866(qualifiedBaseName, arity));
+        _baseTypes[derivedName].Add(TypeAnalysis.WithArity(qualifiedBaseName, arity));
     }
 }
 
@@ -217,7 +217,7 @@ internal static class BaseTypeLoader
     /// <summary>Resolve a base class that is not a user type in the loaded assemblies.</summary>
     public static void LoadBaseClass(string name, string typeArguments, int arity)
     {
-        if (SymbolTable.Instance._g1334(name, arity) == null)
+        if (SymbolTable.Instance.FindType(name, arity) == null)
         {
             _g2135.Copyright_LorriVik_g2136.FindTypeByName(name, arity);
         }
@@ -227,7 +227,7 @@ internal static class BaseTypeLoader
     public static void LoadInterface(string name, string fullName, List<string> typeArguments)
     {
         int arity = typeArguments == null ? 0 : typeArguments.Count;
-        if (!SymbolTable.Instance._g654(name, arity))
+        if (!SymbolTable.Instance.IsInterface(name, arity))
         {
             _g2135.Copyright_LorriVik_g2136.FindTypeByFullName(fullName, arity);
         }
@@ -244,7 +244,7 @@ internal sealed class PartialTypeMap
     /// <summary>Access and base class of a partial type already registered from another file.</summary>
     public bool TryGetPartner(string fullName, out string access, out string baseName)
     {
-        ClassScope partner = SymbolTable.Instance.FindTypeExact(fullName, _g2614.Instance._g1235);
+        ClassScope partner = SymbolTable.Instance.FindTypeExact(fullName, ConversionScope.Instance.CurrentTypeArity);
         access = partner == null ? "" : partner.BaseTypeName;
         baseName = partner?.BaseType == null ? "" : partner.BaseType.Name;
         return partner != null && partner.IsInheritable;
@@ -296,7 +296,7 @@ internal static class InitializerHelper
             string name = index == 0 ? DeclarationParser.GetMemberName(declarator) : declarator.Trim();
             if (name.Length > 0)
             {
-                SymbolTable.Instance.AddField(name, false, _g2614.Instance._g1244(), _g2108._g2123(typeName), isStatic, isConstant, vbTypeArguments, _g1536.ConvertArrayRank(arraySuffix), true, false);
+                SymbolTable.Instance.AddField(name, false, ConversionScope.Instance.GetCurrentTypeShortName(), _g2108._g2123(typeName), isStatic, isConstant, vbTypeArguments, _g1536.ConvertArrayRank(arraySuffix), true, false);
             }
         }
     }
@@ -318,16 +318,16 @@ internal static class LocalRegistry
 internal static class OverloadTracker
 {
     /// <summary>Drop an earlier registration of the same member (same name and parameter types) from its type.</summary>
-    public static void RegisterMethod(MethodSymbol method, Dictionary<string, List<MethodSymbol>> methods, string extendedTypeName)
+    public static void RegisterMethod(EventConversion method, Dictionary<string, List<EventConversion>> methods, string extendedTypeName)
     {
-        string typeName = extendedTypeName.Length > 0 ? extendedTypeName : _g2614.Instance.CurrentTypeName;
-        if (methods.TryGetValue(typeName, out List<MethodSymbol> typeMethods))
+        string typeName = extendedTypeName.Length > 0 ? extendedTypeName : ConversionScope.Instance.CurrentTypeName;
+        if (methods.TryGetValue(typeName, out List<EventConversion> typeMethods))
         {
             typeMethods.RemoveAll(existing => existing.Signature._name == method.Signature._name && existing.Signature.IsProperty == method.Signature.IsProperty && SameParameters(existing, method));
         }
     }
 
-    public static bool SameParameters(MethodSymbol first, MethodSymbol second)
+    public static bool SameParameters(EventConversion first, EventConversion second)
     {
         IReadOnlyList<string> firstTypes = first.GenericParameters ?? [];
         IReadOnlyList<string> secondTypes = second.GenericParameters ?? [];

@@ -1,10 +1,4 @@
 global using SymbolTable = InstantVBLogic.Symbols.SymbolTable;
-global using _g2669 = InstantVBLogic.Symbols.SymbolTable;
-global using CodeModel = InstantVBLogic.Symbols.SymbolTable;
-global using LocalVariableTable = InstantVBLogic.Symbols.SymbolTable;
-global using SourceTypeCatalog = InstantVBLogic.Symbols.SymbolTable;
-global using MethodSymbol = EventConversion;
-global using EventSymbol = EventStub;
 global using DelegateSymbol = _g2466;
 global using ParameterSymbol = _g2609;
 global using InterfaceSymbol = _g2481;
@@ -21,19 +15,17 @@ namespace InstantVBLogic.Symbols;
 internal sealed partial class SymbolTable
 {
     public static SymbolTable Instance { get; } = new SymbolTable();
-    public static SymbolTable Copyright_LorriVik_g2136 => Instance;
-    public static SymbolTable ElvaLin_g2136 => Instance;
 
-    private static string CurrentTypeName => ConversionContext.Instance.CurrentTypeName;
+    private static string CurrentTypeName => ConversionScope.Instance.CurrentTypeName;
 
-    private List<MethodSymbol> MethodsOf(string typeName) => _methods.GetValueOrDefault(typeName) ?? [];
+    private List<EventConversion> MethodsOf(string typeName) => _methods.GetValueOrDefault(typeName) ?? [];
 
     private List<VariableSymbol> FieldsOf(string typeName) => _fields.GetValueOrDefault(typeName) ?? [];
 
     // registration (source-info passes)
 
     /// <summary>Register a local or parameter (AddLocal) and remember parameters.</summary>
-    public VariableSymbol _g2687(string name, bool isParameter, string typeText, int blockLevel, bool isConstant, string typeArguments, string arraySuffix, bool checkConflicts, string enclosingMethodName, bool checkEnclosingMethod)
+    public VariableSymbol AddVariable(string name, bool isParameter, string typeText, int blockLevel, bool isConstant, string typeArguments, string arraySuffix, bool checkConflicts, string enclosingMethodName, bool checkEnclosingMethod)
     {
         VariableSymbol local = AddLocal(name, isParameter, typeText, blockLevel, isConstant, typeArguments, arraySuffix, checkConflicts, enclosingMethodName, checkEnclosingMethod);
         if (local != null && isParameter)
@@ -42,16 +34,6 @@ internal sealed partial class SymbolTable
         }
         return local;
     }
-
-    public VariableSymbol AddVariable(string name, bool isParameter, string typeText, int blockLevel, bool isConstant, string typeArguments, string arraySuffix, bool checkConflicts, string enclosingMethodName, bool checkEnclosingMethod) => _g2687(name, isParameter, typeText, blockLevel, isConstant, typeArguments, arraySuffix, checkConflicts, enclosingMethodName, checkEnclosingMethod);
-
-    public VariableSymbol Add(string name, bool isParameter, string typeText, int blockLevel, bool isConstant, string typeArguments, string arraySuffix, bool checkConflicts, string enclosingMethodName, bool checkEnclosingMethod) => _g2687(name, isParameter, typeText, blockLevel, isConstant, typeArguments, arraySuffix, checkConflicts, enclosingMethodName, checkEnclosingMethod);
-
-    public void _g723(int blockLevel) => CloseBlock(blockLevel);
-
-    public VariableSymbol AddMember(string name, bool isWithEvents, string declaringTypeName, string typeText, bool isStatic, bool isConstant, string typeArguments, string arraySuffix, bool checkConflicts, bool isPropertyBacking) => AddField(name, isWithEvents, declaringTypeName, typeText, isStatic, isConstant, typeArguments, arraySuffix, checkConflicts, isPropertyBacking);
-
-    public VariableSymbol _g2688(string name, bool isWithEvents, string declaringTypeName, string typeText, bool isStatic, bool isConstant, string typeArguments, string arraySuffix, bool checkConflicts, bool isPropertyBacking) => AddField(name, isWithEvents, declaringTypeName, typeText, isStatic, isConstant, typeArguments, arraySuffix, checkConflicts, isPropertyBacking);
 
     /// <summary>Register a method, property, indexer or API declaration found in the Members pass.</summary>
     public void ProcessMember(string line, StatementType category, List<string> lines, int lineIndex, string interfaceName, bool inInterface, bool isBodiless, bool isReadonlyProperty, IReadOnlyList<string> methodTypeParameters)
@@ -76,18 +58,18 @@ internal sealed partial class SymbolTable
         string header = line.Trim().TrimEnd(';');
         ParseParameters(header, false, out int parameterCount, out int requiredParameterCount, out _, out List<string> parameterTypes, null, out List<ParameterSymbol> parameters);
         string returnType = DeclarationParser.GetReturnType(header);
-        IReadOnlyList<string> typeParameters = _g2614.Instance.MethodTypeParameters;
+        IReadOnlyList<string> typeParameters = ConversionScope.Instance.MethodTypeParameters;
         List<string> vbParameters = [];
         foreach (ParameterSymbol parameter in parameters ?? [])
         {
             string passing = parameter.IsParamArray ? "ParamArray " : parameter.IsByReference || parameter.IsOut ? "ByRef " : "ByVal ";
             string genericPart = parameter.GenericPart;
             string arraySuffix = parameter.ArraySuffix;
-            _g1929.Copyright_LorriVik_g1936(ref genericPart, ref arraySuffix);
+            VbTypeNames.ConvertTypeParts(ref genericPart, ref arraySuffix);
             vbParameters.Add(passing + parameter._name + " As " + _g2108._g2123(parameter.TypeName) + genericPart + arraySuffix);
         }
         DelegateSymbol delegateSymbol = new(name, returnType != CSharpKeywords.Void, string.Join(", ", vbParameters), typeParameters.Count, parameterCount, requiredParameterCount, parameters, parameterTypes);
-        string key = _g1768.Copyright_LorriVik_g1866(name, typeParameters.Count);
+        string key = TypeAnalysis.WithArity(name, typeParameters.Count);
         _delegates.TryAdd(key, []);
         _delegates[key].Add(delegateSymbol);
     }
@@ -107,7 +89,7 @@ internal sealed partial class SymbolTable
         }
         _interfaces.TryAdd(name, []);
         _interfaces[name].Add(new InterfaceSymbol(fullName, typeArguments, arity));
-        _interfaceEvents.TryAdd(_g1768.Copyright_LorriVik_g1866(fullName, arity), []);
+        _interfaceEvents.TryAdd(TypeAnalysis.WithArity(fullName, arity), []);
     }
 
     private InterfaceSymbol FindInterface(string fullName, int arity)
@@ -116,7 +98,7 @@ internal sealed partial class SymbolTable
         {
             foreach (InterfaceSymbol candidate in interfaces)
             {
-                if (candidate.Copyright_LorriVik_g231 == arity && (candidate._g308 == fullName || _g1768.Copyright_LorriVik_g1871(fullName, candidate._g308)))
+                if (candidate.Copyright_LorriVik_g231 == arity && (candidate._g308 == fullName || TypeAnalysis.AreEquivalent(fullName, candidate._g308)))
                 {
                     return candidate;
                 }
@@ -132,13 +114,13 @@ internal sealed partial class SymbolTable
         if (eventName.Length > 0 && interfaceSymbol != null)
         {
             interfaceSymbol._g2482(eventName);
-            _interfaceEvents[_g1768.Copyright_LorriVik_g1866(interfaceSymbol._g308, arity)].Add(eventName);
+            _interfaceEvents[TypeAnalysis.WithArity(interfaceSymbol._g308, arity)].Add(eventName);
         }
     }
 
     public void AddInterfaceMember(string line, List<string> lines, int lineIndex, string interfaceFullName, bool isProperty, IReadOnlyList<string> typeParameters)
     {
-        InterfaceSymbol interfaceSymbol = FindInterface(interfaceFullName, _g2614.Instance._g1235);
+        InterfaceSymbol interfaceSymbol = FindInterface(interfaceFullName, ConversionScope.Instance.CurrentTypeArity);
         string name = DeclarationParser.GetMemberName(line);
         if (interfaceSymbol == null || name.Length == 0)
         {
@@ -153,8 +135,8 @@ internal sealed partial class SymbolTable
         {
             // the member key's return type part, built as ConvertMethodHeader builds it for the lookup
             _g1536.SplitTypeName(returnType, out string typeName, out string typeArguments, out string arraySuffix);
-            bool isTypeParameter = GenericsHelper.TryFindTypeParameter(_g2614.Instance._g1234, typeName, typeArguments, out int methodIndex, out int typeIndex);
-            returnType = DeclarationParser.Copyright_LorriVik_g646(typeName, typeArguments, arraySuffix, isTypeParameter, methodIndex, typeIndex);
+            bool isTypeParameter = GenericsHelper.TryFindTypeParameter(ConversionScope.Instance.TypeParametersInScope, typeName, typeArguments, out int methodIndex, out int typeIndex);
+            returnType = DeclarationParser.GetSignatureTypeKey(typeName, typeArguments, arraySuffix, isTypeParameter, methodIndex, typeIndex);
         }
         bool canRead = true;
         bool canWrite = true;
@@ -182,7 +164,7 @@ internal sealed partial class SymbolTable
     }
 
     /// <summary>Record the value captured for an argument (member code, argument number, name).</summary>
-    public void _g1408(int code, int position, string name, string value, bool isConstant)
+    public void SetParameterDefault(int code, int position, string name, string value, bool isConstant)
     {
         _parameterDefaults[code + "." + position + "." + name] = value;
     }
@@ -195,7 +177,7 @@ internal sealed partial class SymbolTable
     }
 
     /// <summary>Reason a new local/parameter (or field) must get another name in VB, else RenameReason.None.</summary>
-    public void _g2733(bool checkConflicts, string name, bool isField, string enclosingMethodName, bool checkEnclosingMethod, int blockLevel, out RenameReason renameReason)
+    public void DetermineRenameReason(bool checkConflicts, string name, bool isField, string enclosingMethodName, bool checkEnclosingMethod, int blockLevel, out RenameReason renameReason)
     {
         renameReason = RenameReason.None;
         if (!checkConflicts)
@@ -208,7 +190,7 @@ internal sealed partial class SymbolTable
             {
                 renameReason = RenameReason.FieldSameNameAsOtherClassMember;
             }
-            else if (ContainsIgnoringCase(_g2614.Instance._g1275, name))
+            else if (ContainsIgnoringCase(ConversionScope.Instance.TypeParameters, name))
             {
                 renameReason = RenameReason.SameNameFieldAsClassGenericTypeParameter;
             }
@@ -221,7 +203,7 @@ internal sealed partial class SymbolTable
         {
             renameReason = RenameReason.SameNameOtherLocal;
         }
-        else if (ContainsIgnoringCase(_g2614.Instance.MethodTypeParameters, name))
+        else if (ContainsIgnoringCase(ConversionScope.Instance.MethodTypeParameters, name))
         {
             renameReason = RenameReason.SameNameLocalAsMethodGenericTypeParameter;
         }
@@ -233,15 +215,13 @@ internal sealed partial class SymbolTable
         }
     }
 
-    private void DetermineRenameReason(bool checkConflicts, string name, bool isField, string enclosingMethodName, bool checkEnclosingMethod, int blockLevel, out RenameReason renameReason) => _g2733(checkConflicts, name, isField, enclosingMethodName, checkEnclosingMethod, blockLevel, out renameReason);
-
     private static bool ContainsIgnoringCase(IReadOnlyList<string> names, string name)
     {
         return names != null && ((IEnumerable<string>)names).Contains(name, StringComparer.OrdinalIgnoreCase);
     }
 
     /// <summary>Add the conversion note for a rename.</summary>
-    public void _g2732(string name, bool isField, bool isParameter, RenameReason renameReason)
+    public void AddRenameNote(string name, bool isField, bool isParameter, RenameReason renameReason)
     {
         WarningKind kind;
         switch (renameReason)
@@ -276,8 +256,6 @@ internal sealed partial class SymbolTable
         ConversionNotes.Add(kind, name);
     }
 
-    private void AddRenameNote(string name, bool isField, bool isParameter, RenameReason renameReason) => _g2732(name, isField, isParameter, renameReason);
-
     /// <summary>Full name of a user type whose name equals the given one ignoring case, and that type's short name.</summary>
     private string FindTypeForCapitalizedName(string name, out string upperName)
     {
@@ -294,10 +272,10 @@ internal sealed partial class SymbolTable
     }
 
     /// <summary>Rename computed in the pre-pass for the member being converted.</summary>
-    public bool _g1365(out string newName, out RenameReason renameReason)
+    public bool TryGetMemberRename(out string newName, out RenameReason renameReason)
     {
-        string memberName = _g2614.Instance._g1260;
-        foreach (MethodSymbol method in MethodsOf(CurrentTypeName))
+        string memberName = ConversionScope.Instance.MemberName;
+        foreach (EventConversion method in MethodsOf(CurrentTypeName))
         {
             if (method.Signature._name == memberName && method.NewName.Length > 0)
             {
@@ -313,7 +291,7 @@ internal sealed partial class SymbolTable
 
     /// <summary>The open local, else the field of the current type, of this name (the declaration being converted)
     /// if it was renamed: its type and the reason.</summary>
-    public bool Copyright_LorriVik_g1366(string name, out string typeText, out RenameReason renameReason)
+    public bool TryGetRenamedVariable(string name, out string typeText, out RenameReason renameReason)
     {
         VariableSymbol variable = FindVariable(name);
         typeText = variable?.TypeText ?? "";
@@ -322,7 +300,7 @@ internal sealed partial class SymbolTable
     }
 
     /// <summary>New name of the type-prefixed member (enum or shared member) when the prefix must change, else "".</summary>
-    public string _g2727(string name, out string oldPrefix)
+    public string GetNewTypePrefix(string name, out string oldPrefix)
     {
         oldPrefix = "";
         foreach (VariableSymbol field in FieldsOf(CurrentTypeName))
@@ -367,8 +345,8 @@ internal sealed partial class SymbolTable
                 continue;
             }
             parameters.Add(parameter);
-            bool isTypeParameter = GenericsHelper.TryFindTypeParameter(_g2614.Instance._g1234, parameter.TypeName, parameter.GenericPart, out int methodIndex, out int typeIndex);
-            parameterTypes.Add(DeclarationParser.Copyright_LorriVik_g646(parameter.TypeName, parameter.GenericPart, parameter.ArraySuffix, isTypeParameter, methodIndex, typeIndex));
+            bool isTypeParameter = GenericsHelper.TryFindTypeParameter(ConversionScope.Instance.TypeParametersInScope, parameter.TypeName, parameter.GenericPart, out int methodIndex, out int typeIndex);
+            parameterTypes.Add(DeclarationParser.GetSignatureTypeKey(parameter.TypeName, parameter.GenericPart, parameter.ArraySuffix, isTypeParameter, methodIndex, typeIndex));
             parameterCount++;
             if (parameter.IsParamArray)
             {
@@ -383,13 +361,13 @@ internal sealed partial class SymbolTable
 
     private DelegateSymbol GetDelegate(string name, int arity)
     {
-        if (_delegates.TryGetValue(_g1768.Copyright_LorriVik_g1866(_g1768.RemoveArity(name), arity), out List<DelegateSymbol> delegates))
+        if (_delegates.TryGetValue(TypeAnalysis.WithArity(TypeAnalysis.RemoveArity(name), arity), out List<DelegateSymbol> delegates))
         {
             return delegates[0];
         }
         foreach (List<DelegateSymbol> candidates in _delegates.Values)
         {
-            if (candidates[0].Copyright_LorriVik_g231 == arity && _g1768.Copyright_LorriVik_g1871(candidates[0]._g308, name))
+            if (candidates[0].Copyright_LorriVik_g231 == arity && TypeAnalysis.AreEquivalent(candidates[0]._g308, name))
             {
                 return candidates[0];
             }
@@ -405,12 +383,10 @@ internal sealed partial class SymbolTable
         return _locals.FindLast(local => local._name == name && local.BlockLevel != -1) ?? FieldsOf(CurrentTypeName).Find(field => field._name == name);
     }
 
-    public bool _g1352(string name)
+    public bool IsLocalVariable(string name)
     {
         return _locals.Exists(local => local._name == name && local.BlockLevel != -1);
     }
-
-    public bool IsLocalVariable(string name) => _g1352(name);
 
     public bool IsParameter(string name) => _parameters.Exists(parameter => parameter._name == name && parameter.BlockLevel != -1);
 
@@ -420,26 +396,26 @@ internal sealed partial class SymbolTable
         ClassScope type = FindTypeByName(typeName);
         string key = type == null ? typeName : type.FullName;
         VariableSymbol field = FieldsOf(key).Find(candidate => candidate._name == memberName && candidate.NewName.Length > 0);
-        MethodSymbol method = MethodsOf(key).Find(candidate => candidate.Signature._name == memberName && candidate.NewName.Length > 0);
+        EventConversion method = MethodsOf(key).Find(candidate => candidate.Signature._name == memberName && candidate.NewName.Length > 0);
         return field != null ? field.NewName : method != null ? method.NewName : "";
     }
 
     /// <summary>Give the property being converted the name the pre-pass chose for it (with its note).</summary>
-    public void _g2708(ref string line, List<string> lines, int lineIndex, System.Text.StringBuilder output, bool isInterface, _g2323 converter, _g1288 parentBlock)
+    public void ApplyPropertyRename(ref string line, List<string> lines, int lineIndex, System.Text.StringBuilder output, bool isInterface, _g2323 converter, _g1288 parentBlock)
     {
-        string propertyName = _g2614.Instance._g1260;
-        MethodSymbol property = FindMethod(CurrentTypeName, propertyName, true);
+        string propertyName = ConversionScope.Instance.MemberName;
+        EventConversion property = FindMethod(CurrentTypeName, propertyName, true);
         if (property != null && property.NewName.Length > 0 && property.NewName != propertyName)
         {
             line = CodeText.ReplaceWordOutsideLiterals(line, propertyName, property.NewName, false, true);
-            _g2732(propertyName, false, false, property.RenameKind == RenameReason.None ? RenameReason.SameNameProperty : property.RenameKind);
+            AddRenameNote(propertyName, false, false, property.RenameKind == RenameReason.None ? RenameReason.SameNameProperty : property.RenameKind);
         }
     }
 
     /// <summary>An auto-property with only a getter (or only a setter) is ReadOnly (WriteOnly) in VB.</summary>
-    public void _g2704(ref string line, bool isInterface, _g2323 converter)
+    public void AddReadOnlyOrWriteOnly(ref string line, bool isInterface, _g2323 converter)
     {
-        MethodSymbol property = FindMethod(CurrentTypeName, _g2614.Instance._g1260, true);
+        EventConversion property = FindMethod(CurrentTypeName, ConversionScope.Instance.MemberName, true);
         if (property == null || CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.ReadOnly, 0, true) > -1 || CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.WriteOnly, 0, true) > -1)
         {
             return;
@@ -450,53 +426,49 @@ internal sealed partial class SymbolTable
         }
     }
 
-    private MethodSymbol FindMethod(string typeName, string name, bool isProperty)
+    private EventConversion FindMethod(string typeName, string name, bool isProperty)
     {
         return MethodsOf(typeName).Find(method => method.Signature._name == name && method.Signature.IsProperty == isProperty);
     }
 
     /// <summary>A field (not a property) of the current type.</summary>
-    public bool _g1358(string name)
+    public bool IsField(string name)
     {
         return FieldsOf(CurrentTypeName).Exists(field => field._name == name) && FindMethod(CurrentTypeName, name, true) == null;
     }
 
-    public bool IsField(string name) => _g1358(name);
-
-    public bool _g1362(string name) => FindMethod(CurrentTypeName, name, true) != null;
-
-    public bool IsProperty(string name) => _g1362(name);
+    public bool IsProperty(string name) => FindMethod(CurrentTypeName, name, true) != null;
 
     /// <summary>A method of the current type.</summary>
-    public bool _g1370(string name) => FindMethod(CurrentTypeName, name, false) != null;
+    public bool IsMethod(string name) => FindMethod(CurrentTypeName, name, false) != null;
 
     /// <summary>A type nested in the current type.</summary>
-    public bool _g1374(string name)
+    public bool IsNestedType(string name)
     {
         ClassScope type = CurrentType;
         return type != null && ((IEnumerable<string>)type.NestedTypeNames).Contains(name);
     }
 
     /// <summary>The methods of the current type with this name.</summary>
-    public List<MethodSymbol> _g2694(string name)
+    public List<EventConversion> FindMethods(string name)
     {
         return MethodsOf(CurrentTypeName).FindAll(method => method.Signature._name == name);
     }
 
     /// <summary>Two overloads with the same parameter types, so differing only in ByRef (VB can't tell them apart).</summary>
-    public bool _g2695(string name, int parameterCount)
+    public bool HasOverloadsDifferingOnlyInByRef(string name, int parameterCount)
     {
-        List<MethodSymbol> overloads = _g2694(name).FindAll(method => method.Signature.ParameterCount == parameterCount);
+        List<EventConversion> overloads = FindMethods(name).FindAll(method => method.Signature.ParameterCount == parameterCount);
         return overloads.Exists(method => overloads.Exists(other => other != method && OverloadTracker.SameParameters(other, method)));
     }
 
     /// <summary>Number of events with this name in the current type.</summary>
-    public int _g2697(string name)
+    public int CountEvents(string name)
     {
         return _events.GetValueOrDefault(CurrentTypeName)?.FindAll(symbol => symbol._name == name).Count ?? 0;
     }
 
-    public EventSymbol Copyright_LorriVik_g2696(string typeName, string name)
+    public EventStub FindEvent(string typeName, string name)
     {
         ClassScope type = FindTypeByName(typeName);
         string key = type == null ? typeName : type.FullName;
@@ -504,7 +476,7 @@ internal sealed partial class SymbolTable
     }
 
     /// <summary>A field of the current type whose type is a delegate.</summary>
-    public bool _g2717(string name)
+    public bool IsDelegateField(string name)
     {
         VariableSymbol field = FieldsOf(CurrentTypeName).Find(candidate => candidate._name == name);
         if (field == null)
@@ -516,44 +488,32 @@ internal sealed partial class SymbolTable
     }
 
     /// <summary>Another property of the current type whose name differs only in case.</summary>
-    public bool _g2734(string name, int parameterCount)
+    public bool HasPropertyDifferingInCase(string name, int parameterCount)
     {
         return MethodsOf(CurrentTypeName).Exists(method => method.Signature.IsProperty && method.Signature.ParameterCount == parameterCount && DiffersOnlyInCase(method.Signature._name, name));
     }
 
-    public bool _g2673(string name) => IsEventInCurrentType(name);
-
-    public bool _g2674(string name) => IsEventInTypeHierarchy(name);
-
-    public bool _g2675 => HasDefaultIndexer;
-
-    public bool _g2677(string name, string interfaceName, string returnType, int parameterCount, List<string> genericParameters) => HasExplicitInterfaceMethod(name, interfaceName, returnType, parameterCount, genericParameters);
-
-    public bool _g2678(string name, string interfaceName) => HasExplicitInterfaceEvent(name, interfaceName);
-
-    public bool _g2680(string first, string second) => DiffersOnlyInCase(first, second);
-
     // delegates
 
-    public bool _g2719(string name, int arity) => GetDelegate(name, arity) != null;
+    public bool IsDelegate(string name, int arity) => GetDelegate(name, arity) != null;
 
     /// <summary>VB parameter list of a user delegate.</summary>
-    public string _g2148(string name, int arity) => GetDelegate(name, arity)?._g2467;
+    public string GetDelegateParameterList(string name, int arity) => GetDelegate(name, arity)?._g2467;
 
     /// <summary>The user delegate returns a value.</summary>
-    public bool _g2729(string name, int arity)
+    public bool IsFunctionDelegate(string name, int arity)
     {
         DelegateSymbol delegateSymbol = GetDelegate(name, arity);
         return delegateSymbol != null && delegateSymbol.IsFunction;
     }
 
     /// <summary>The user method's parameter at this position is a delegate without return value (the lambda is a Sub).</summary>
-    public bool _g2147(string methodName, int argumentIndex)
+    public bool IsSubDelegateParameter(string methodName, int argumentIndex)
     {
         string name = methodName.Substring(methodName.LastIndexOf('.') + 1);
-        foreach (List<MethodSymbol> methods in _methods.Values)
+        foreach (List<EventConversion> methods in _methods.Values)
         {
-            foreach (MethodSymbol method in methods)
+            foreach (EventConversion method in methods)
             {
                 if (method.Signature._name == name && method.Parameters != null && argumentIndex < method.Parameters.Count)
                 {
@@ -570,9 +530,10 @@ internal sealed partial class SymbolTable
         return false;
     }
 
-    private bool IsSubMethod(string name)
+    /// <summary>A user method with this name returns nothing.</summary>
+    internal bool IsSubMethod(string name)
     {
-        foreach (List<MethodSymbol> methods in _methods.Values)
+        foreach (List<EventConversion> methods in _methods.Values)
         {
             if (methods.Exists(method => method.Signature._name == name && !method.Signature.IsProperty && string.Equals(method.ReturnTypeText, CSharpKeywords.Void, StringComparison.OrdinalIgnoreCase)))
             {
@@ -585,11 +546,8 @@ internal sealed partial class SymbolTable
     /// <summary>A user type declares a method (not a property) with this name.</summary>
     public bool IsUserMethod(string name) => _methods.Values.Any(methods => methods.Exists(method => method.Signature._name == name && !method.Signature.IsProperty));
 
-    /// <summary>A user method with this name returns nothing.</summary>
-    public bool _g1394(string name) => IsSubMethod(name);
-
     /// <summary>The expression is a call of a user method that returns nothing.</summary>
-    public bool _g2158(string expression)
+    public bool IsSubCall(string expression)
     {
         string call = expression.Trim();
         int parenIndex = call.IndexOf('(');
@@ -614,16 +572,16 @@ internal sealed partial class SymbolTable
     }
 
     /// <summary>A user type with this name exists (P15: a user "DialogResult").</summary>
-    public bool _g147(string name) => FindTypeByName(name) != null;
+    public bool IsUserType(string name) => FindTypeByName(name) != null;
 
     /// <summary>The user base class (or one of its bases) implements the interface.</summary>
-    public bool _g152(string baseTypeName, int arity, string interfaceName)
+    public bool BaseTypeImplementsInterface(string baseTypeName, int arity, string interfaceName)
     {
-        foreach (ClassScope type in SelfAndBaseTypes(_g1334(baseTypeName, arity)))
+        foreach (ClassScope type in SelfAndBaseTypes(FindType(baseTypeName, arity)))
         {
             foreach (BaseTypeReference inherited in type.InheritedTypes)
             {
-                if (inherited.Name == interfaceName || inherited.FullName == interfaceName || _g1768.Copyright_LorriVik_g1871(inherited.Name, interfaceName))
+                if (inherited.Name == interfaceName || inherited.FullName == interfaceName || TypeAnalysis.AreEquivalent(inherited.Name, interfaceName))
                 {
                     return true;
                 }
@@ -633,12 +591,12 @@ internal sealed partial class SymbolTable
     }
 
     /// <summary>The user base class (or its bases) has this member; the interface it implements explicitly, else "".</summary>
-    public bool Copyright_LorriVik_g2156(string baseTypeName, string memberName, out string implementedInterface)
+    public bool HasMember(string baseTypeName, string memberName, out string implementedInterface)
     {
         implementedInterface = "";
         foreach (ClassScope type in SelfAndBaseTypes(FindTypeByName(baseTypeName)))
         {
-            MethodSymbol method = MethodsOf(type.FullName).Find(candidate => candidate.Signature._name == memberName);
+            EventConversion method = MethodsOf(type.FullName).Find(candidate => candidate.Signature._name == memberName);
             if (method != null)
             {
                 implementedInterface = method.IsExplicitImplementation ? method.ImplementedInterface : "";
@@ -649,7 +607,7 @@ internal sealed partial class SymbolTable
     }
 
     /// <summary>The user base class declares a method with this name (the new member needs Overloads/Shadows).</summary>
-    public bool _g2693(string baseTypeName, string methodName)
+    public bool BaseTypeHasMethod(string baseTypeName, string methodName)
     {
         foreach (ClassScope type in SelfAndBaseTypes(FindTypeByName(baseTypeName)))
         {
@@ -662,12 +620,12 @@ internal sealed partial class SymbolTable
     }
 
     /// <summary>The current type's user base class has a writable property with this name.</summary>
-    public bool Copyright_LorriVik_g2721(string propertyName)
+    public bool BaseTypeHasWritableProperty(string propertyName)
     {
         ClassScope type = CurrentType;
         foreach (ClassScope baseType in SelfAndBaseTypes(type?.BaseType == null ? null : FindTypeByName(type.BaseType.Name + type.BaseType.Arguments)))
         {
-            MethodSymbol property = FindMethod(baseType.FullName, propertyName, true);
+            EventConversion property = FindMethod(baseType.FullName, propertyName, true);
             if (property != null)
             {
                 return property.UsesAccessorProperty;
@@ -677,31 +635,31 @@ internal sealed partial class SymbolTable
     }
 
     /// <summary>Type of a field or property of a user type.</summary>
-    public bool _g220(string memberName, string typeName, out string memberType)
+    public bool TryGetMemberType(string memberName, string typeName, out string memberType)
     {
         ClassScope type = FindTypeByName(typeName);
         VariableSymbol member = type == null ? null : FieldsOf(type.FullName).Find(field => field._name == memberName);
-        MethodSymbol property = type == null || member != null ? null : FindMethod(type.FullName, memberName, true);
+        EventConversion property = type == null || member != null ? null : FindMethod(type.FullName, memberName, true);
         memberType = member != null ? member.TypeText + member.TypeArguments + member.ArraySuffix : property != null ? property.ReturnTypeText : "";
         return memberType.Length > 0;
     }
 
-    public bool _g654(string name, int arity) => DeclarationParser._g594(name, arity, _interfaces);
+    public bool IsInterface(string name, int arity) => DeclarationParser.ContainsInterface(name, arity, _interfaces);
 
-    public IReadOnlyDictionary<string, _g2468> Copyright_LorriVik_g2151(string name, int arity) => _g2108.Copyright_LorriVik_g2131(name, arity, _interfaces)?._g179;
+    public IReadOnlyDictionary<string, _g2468> GetInterfaceMembers(string name, int arity) => _g2108.Copyright_LorriVik_g2131(name, arity, _interfaces)?._g179;
 
-    public HashSet<string> _g2692(string name, int arity)
+    public HashSet<string> GetInterfaceEvents(string name, int arity)
     {
         InterfaceSymbol interfaceSymbol = _g2108.Copyright_LorriVik_g2131(name, arity, _interfaces);
-        return interfaceSymbol == null ? null : _interfaceEvents.GetValueOrDefault(_g1768.Copyright_LorriVik_g1866(interfaceSymbol._g308, arity));
+        return interfaceSymbol == null ? null : _interfaceEvents.GetValueOrDefault(TypeAnalysis.WithArity(interfaceSymbol._g308, arity));
     }
 
-    public bool _g2132(string interfaceName, string typeArguments, int arity, string memberName, int parameterCount, List<string> parameterTypes, string returnTypeKey, out bool isGenericInterface, out string matchedInterface, out bool hasTypeParameters, out string matchedTypeParameterList, out List<string> optionalDefaults, out string matchedTypeParameters, bool fromDefinitionInFiles)
+    public bool DoesMethodExist(string interfaceName, string typeArguments, int arity, string memberName, int parameterCount, List<string> parameterTypes, string returnTypeKey, out bool isGenericInterface, out string matchedInterface, out bool hasTypeParameters, out string matchedTypeParameterList, out List<string> optionalDefaults, out string matchedTypeParameters, bool fromDefinitionInFiles)
     {
         return _g2108._g2132(false, interfaceName, typeArguments, arity, memberName, parameterCount, parameterTypes, returnTypeKey, out isGenericInterface, out matchedInterface, out hasTypeParameters, out matchedTypeParameterList, out optionalDefaults, out matchedTypeParameters, fromDefinitionInFiles, _interfaces);
     }
 
-    public bool _g2133(string interfaceName, string memberName, int arity, out string declaringInterface, bool fromDefinitionInFiles)
+    public bool DoesPropertyExist(string interfaceName, string memberName, int arity, out string declaringInterface, bool fromDefinitionInFiles)
     {
         return _g2108._g2133(false, interfaceName, memberName, arity, out declaringInterface, fromDefinitionInFiles, _interfaces);
     }
@@ -709,7 +667,7 @@ internal sealed partial class SymbolTable
     // cast and enum helpers
 
     /// <summary>The expression type (with array rank) derives from or is implemented by the target type: a DirectCast suffices.</summary>
-    public bool _g1342(string expressionTypeName, int expressionRank, string targetTypeName, int targetRank)
+    public bool DerivesFrom(string expressionTypeName, int expressionRank, string targetTypeName, int targetRank)
     {
         if (expressionRank != targetRank)
         {
@@ -731,7 +689,7 @@ internal sealed partial class SymbolTable
         ClassScope type = FindTypeExact(qualifiedName, 0);
         int equalsIndex = CodeText.IndexOfOutsideLiterals(value, '=', 0);
         string memberValue = equalsIndex == -1 ? "" : value.Substring(equalsIndex + 1).Trim();
-        if (type != null && type.Kind == _g378.EnumType && type.HasMember(memberValue))
+        if (type != null && type.Kind == TypeKind.EnumType && type.HasMember(memberValue))
         {
             value = value.Substring(0, equalsIndex + 1) + " " + qualifiedName + "." + memberValue;
         }
@@ -755,7 +713,7 @@ internal sealed partial class SymbolTable
         }
     }
 
-    public void CollectBaseTypesByName(string typeName, int arity, HashSet<TypeReference> baseTypes) => CollectBaseTypes(_g1334(typeName, arity)?.FullName ?? "", arity, baseTypes);
+    public void CollectBaseTypesByName(string typeName, int arity, HashSet<TypeReference> baseTypes) => CollectBaseTypes(FindType(typeName, arity)?.FullName ?? "", arity, baseTypes);
 
     public bool ImplementsInterface(string fullName, int arity, string interfaceName)
     {

@@ -7,7 +7,7 @@ internal abstract class SymbolTableBase
 {
     protected readonly List<VariableSymbol> _locals = [];
     protected readonly Dictionary<string, List<VariableSymbol>> _fields = [];
-    protected readonly Dictionary<string, List<MethodSymbol>> _methods = [];
+    protected readonly Dictionary<string, List<EventConversion>> _methods = [];
     /// <summary>User types keyed by full name with arity (TypeNames.WithArity).</summary>
     protected readonly Dictionary<string, ClassScope> _types = [];
     protected readonly List<VariableSymbol> _parameters = [];
@@ -31,21 +31,21 @@ internal abstract class SymbolTableBase
 
     public void AddType(string name, ClassScope type)
     {
-        _types[_g1768.Copyright_LorriVik_g1866(type.FullName, type.Copyright_LorriVik_g231)] = type;
+        _types[TypeAnalysis.WithArity(type.FullName, type.Copyright_LorriVik_g231)] = type;
     }
 
     /// <summary>User type with exactly this full name and arity.</summary>
     public ClassScope FindTypeExact(string fullName, int arity)
     {
-        return _types.GetValueOrDefault(_g1768.Copyright_LorriVik_g1866(_g1768.RemoveArity(fullName), arity));
+        return _types.GetValueOrDefault(TypeAnalysis.WithArity(TypeAnalysis.RemoveArity(fullName), arity));
     }
 
     /// <summary>User type by full name, else by a name relative to the current scope, else by its short name.</summary>
-    public ClassScope _g1334(string name, int arity)
+    public ClassScope FindType(string name, int arity)
     {
-        string typeName = _g1768.RemoveArity(name);
+        string typeName = TypeAnalysis.RemoveArity(name);
         ClassScope type = FindTypeExact(typeName, arity);
-        string scope = _g2614.Copyright_LorriVik_g2136._g1253;
+        string scope = ConversionScope.Instance.CurrentTypeName;
         while (type == null && scope.Length > 0)
         {
             type = FindTypeExact(scope + "." + typeName, arity);
@@ -54,7 +54,7 @@ internal abstract class SymbolTableBase
         }
         if (type == null)
         {
-            string suffix = "." + _g1768.Copyright_LorriVik_g1866(typeName, arity);
+            string suffix = "." + TypeAnalysis.WithArity(typeName, arity);
             foreach (KeyValuePair<string, ClassScope> entry in _types)
             {
                 if (entry.Key.EndsWith(suffix, System.StringComparison.Ordinal))
@@ -65,8 +65,6 @@ internal abstract class SymbolTableBase
         }
         return type;
     }
-
-    public ClassScope FindType(string name, int arity) => _g1334(name, arity);
 
     /// <summary>User type by name, where the name may carry type arguments ("List&lt;T&gt;").</summary>
     public ClassScope FindTypeByName(string name)
@@ -79,7 +77,7 @@ internal abstract class SymbolTableBase
             typeName = name.Substring(0, openIndex);
             arity = GenericsHelper.CountTypeArguments(name.Substring(openIndex));
         }
-        ClassScope type = _g1334(typeName.Trim(), arity);
+        ClassScope type = FindType(typeName.Trim(), arity);
         if (type == null && openIndex == -1)
         {
             foreach (ClassScope candidate in _types.Values)
@@ -93,16 +91,14 @@ internal abstract class SymbolTableBase
         return type;
     }
 
-    public bool ElvaLin_g1336(string name, int arity) => _g1334(name, arity) != null;
+    public bool TypeExists(string name, int arity) => FindType(name, arity) != null;
 
     public bool TryGetType(string name, int arity, out ClassScope type)
     {
-        type = _g1334(name, arity);
+        type = FindType(name, arity);
         return type != null;
     }
 
     /// <summary>Symbol of the type being converted.</summary>
-    public ClassScope _g1332 => FindTypeExact(_g2614.Copyright_LorriVik_g2136._g1253, _g2614.Copyright_LorriVik_g2136._g1235);
-    public ClassScope CurrentType => _g1332;
-    public ClassScope CurrentClass => _g1332;
+    public ClassScope CurrentType => FindTypeExact(ConversionScope.Instance.CurrentTypeName, ConversionScope.Instance.CurrentTypeArity);
 }

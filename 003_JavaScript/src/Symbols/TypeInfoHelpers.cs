@@ -2,42 +2,42 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>Known namespaces (user namespaces from the pre-pass, and imported ones).</summary>
-internal static class _g665
+internal static class KnownNamespaces
 {
     private static readonly HashSet<string> namespaces = [];
 
-    public static void _g672(string namespaceName) => namespaces.Add(namespaceName);
+    public static void Add(string namespaceName) => namespaces.Add(namespaceName);
 
-    public static bool _g678(string namespaceName) => namespaces.Contains(namespaceName);
+    public static bool Contains(string namespaceName) => namespaces.Contains(namespaceName);
 
-    public static void _g680(string namespaceName) => namespaces.Remove(namespaceName);
+    public static void Remove(string namespaceName) => namespaces.Remove(namespaceName);
 }
 
 /// <summary>One `global using` directive of the project (as a `using` line).</summary>
 internal sealed class GlobalUsing
 {
-    public string _g9 { get; }
+    public string Code { get; }
 
     public GlobalUsing(string code)
     {
-        _g9 = code;
+        Code = code;
     }
 }
 
 /// <summary>The project's `global using` directives, collected from the files.</summary>
-internal static class _g10
+internal static class GlobalUsings
 {
-    public static List<GlobalUsing> _g15 { get; } = [];
+    public static List<GlobalUsing> Directives { get; } = [];
 
     /// <summary>Collect the `global using` lines of a file.</summary>
-    public static void Copyright_LorriVik_g16(List<string> lines)
+    public static void Collect(List<string> lines)
     {
         foreach (string line in lines)
         {
             string text = line.Trim();
             if (text.StartsWith("global using ", StringComparison.Ordinal))
             {
-                _g15.Add(new GlobalUsing(text.Substring("global ".Length)));
+                Directives.Add(new GlobalUsing(text.Substring("global ".Length)));
             }
         }
     }
@@ -69,12 +69,12 @@ internal sealed class ValueTypeAnalysis
 
     public bool IsValueTypeMember(string expression, string typeName)
     {
-        if (_g1768.Copyright_LorriVik_g156(expression, out string expressionType, out string typeArguments, out string arraySuffix, false, false))
+        if (TypeAnalysis.TryGetExpressionType(expression, out string expressionType, out string typeArguments, out string arraySuffix, false, false))
         {
-            return typeArguments.Length == 0 && arraySuffix.Length == 0 && _g1768._g1877(expressionType);
+            return typeArguments.Length == 0 && arraySuffix.Length == 0 && TypeAnalysis.IsValueType(expressionType);
         }
         string memberName = expression.Substring(expression.LastIndexOf('.') + 1).Trim();
-        return typeName.Length > 0 && SymbolTable.Instance._g220(memberName, typeName, out string memberType) && _g1768._g1877(memberType);
+        return typeName.Length > 0 && SymbolTable.Instance.TryGetMemberType(memberName, typeName, out string memberType) && TypeAnalysis.IsValueType(memberType);
     }
 }
 
@@ -108,13 +108,13 @@ internal sealed class PropertyTypeMap
 }
 
 /// <summary>VB primitive type names and VB forms of type parts.</summary>
-internal static class _g1929
+internal static class VbTypeNames
 {
     private static readonly string[] primitiveNames = ["Boolean", "Byte", "SByte", "Char", "Short", "UShort", "Integer", "UInteger", "Long", "ULong", "Single", "Double", "Decimal", "Date", "String", "Object"];
     private static readonly string[] clrNames = ["Boolean", "Byte", "SByte", "Char", "Int16", "UInt16", "Int32", "UInt32", "Int64", "UInt64", "Single", "Double", "Decimal", "DateTime", "String", "Object"];
 
     /// <summary>Add the VB primitive type names and their System names.</summary>
-    public static void _g1934(List<string> names)
+    public static void AddPrimitiveTypeNames(List<string> names)
     {
         names.AddRange(primitiveNames);
         foreach (string clrName in clrNames)
@@ -124,9 +124,9 @@ internal static class _g1929
     }
 
     /// <summary>VB keyword of a primitive type name (VB, C# or System form).</summary>
-    public static string _g1957(string typeName)
+    public static string ToVbKeyword(string typeName)
     {
-        _g377 kind = _g1768.Copyright_LorriVik_g1831(typeName);
+        PrimitiveType kind = TypeAnalysis.GetPrimitiveType(typeName);
         int index = Array.IndexOf(primitiveNames, kind.ToString() switch
         {
             "Int" => "Integer",
@@ -139,10 +139,8 @@ internal static class _g1929
         return index > -1 ? primitiveNames[index] : typeName;
     }
 
-    public static string Copyright_LorriVik_g1961(string typeName) => _g1957(typeName);
-
     /// <summary>Generic part to `(Of ...)` and array suffix to VB brackets.</summary>
-    public static void Copyright_LorriVik_g1936(ref string genericPart, ref string arraySuffix)
+    public static void ConvertTypeParts(ref string genericPart, ref string arraySuffix)
     {
         if (genericPart.Length > 0 && !genericPart.StartsWith("(Of ", StringComparison.Ordinal))
         {

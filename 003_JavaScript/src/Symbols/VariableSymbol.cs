@@ -1,4 +1,3 @@
-global using _g2785 = InstantVBLogic.Symbols.VariableSymbol;
 global using VariableSymbol = InstantVBLogic.Symbols.VariableSymbol;
 
 namespace InstantVBLogic.Symbols;
@@ -26,8 +25,6 @@ internal sealed class VariableSymbol
     /// <summary>Name with the first letter upper case (when a type of that name exists), and that type.</summary>
     public string UpperName { get; }
     public string MatchingTypeName { get; }
-
-    public string _g2747 => NewName;
 
     public VariableSymbol(string name, bool isField, string declaringTypeName, string ownerTypeName, string typeText, string newName, RenameReason renameReason, int blockLevel, bool isStatic, bool isConstant, string typeArguments, string arraySuffix, bool isWithEvents, bool isProperty, bool isReadOnly, string upperName, string matchingTypeName)
     {

@@ -6,9 +6,9 @@ internal sealed class MemberSymbol
     public string _name { get; }
     public _g375 Kind { get; }
     public bool IsShared { get; }
-    public _g374 Origin { get; }
+    public MemberOrigin Origin { get; }
 
-    public MemberSymbol(string name, _g375 kind, bool isShared, _g374 origin)
+    public MemberSymbol(string name, _g375 kind, bool isShared, MemberOrigin origin)
     {
         _name = name;
         Kind = kind;
@@ -18,13 +18,13 @@ internal sealed class MemberSymbol
 }
 
 /// <summary>Base of a type scope: the type's names, kind, type parameters and its registered members.</summary>
-internal class Copyright_LorriVik_g1416
+internal class ClassScopeBase
 {
     private readonly List<MemberSymbol> _members = [];
 
     public string Name { get; }
     public string FullName { get; }
-    public _g378 Kind { get; }
+    public TypeKind Kind { get; }
     public IReadOnlyList<string> TypeParameters { get; }
 
     /// <summary>Number of type parameters.</summary>
@@ -33,7 +33,7 @@ internal class Copyright_LorriVik_g1416
 
     public IEnumerable<MemberSymbol> Members => _members;
 
-    protected Copyright_LorriVik_g1416(string name, string fullName, _g378 kind, IReadOnlyList<string> typeParameters)
+    protected ClassScopeBase(string name, string fullName, TypeKind kind, IReadOnlyList<string> typeParameters)
     {
         Name = name;
         FullName = fullName;
@@ -47,17 +47,17 @@ internal class Copyright_LorriVik_g1416
     }
 
     /// <summary>Register a method (hasReturnValue, parameter range, returnsArray, origin, shared, generic).</summary>
-    public void _g1413(string name, bool hasReturnValue, int minParameters, int maxParameters, bool returnsArray, _g374 origin, bool isShared, bool isGeneric)
+    public void AddMethodSymbol(string name, bool hasReturnValue, int minParameters, int maxParameters, bool returnsArray, MemberOrigin origin, bool isShared, bool isGeneric)
     {
         _members.Add(new MemberSymbol(name, _g375.Methods, isShared, origin));
     }
 
-    public void _g1414(string name, bool isArray, _g374 origin, bool isShared)
+    public void AddPropertySymbol(string name, bool isArray, MemberOrigin origin, bool isShared)
     {
         _members.Add(new MemberSymbol(name, _g375.Properties, isShared, origin));
     }
 
-    public void _g1415(string name, bool isArray, _g374 origin, bool isShared)
+    public void AddFieldSymbol(string name, bool isArray, MemberOrigin origin, bool isShared)
     {
         _members.Add(new MemberSymbol(name, _g375.Fields, isShared, origin));
     }

@@ -1,36 +1,29 @@
-global using TypeNameParser = _g1768;
-global using TypeResolver = _g1768;
-global using TypeHelper = _g1768;
-global using ExpressionTypeInference = _g1768;
-global using PrimitiveTypes = _g1768;
-global using TypeCatalog = _g1768;
-global using TypeAnalysis = _g1768;
 using System;
 using System.Collections.Generic;
 
 /// <summary>Type names and expression types: primitive kinds, name+arity keys, and the type of an expression from the symbol table.</summary>
-internal static class _g1768
+internal static class TypeAnalysis
 {
-    private static readonly Dictionary<string, _g377> primitiveTypes = new()
+    private static readonly Dictionary<string, PrimitiveType> primitiveTypes = new()
     {
-        ["bool"] = _g377.Boolean, ["Boolean"] = _g377.Boolean,
-        ["byte"] = _g377.Byte, ["Byte"] = _g377.Byte,
-        ["sbyte"] = _g377.SByte, ["SByte"] = _g377.SByte,
-        ["char"] = _g377.Char, ["Char"] = _g377.Char,
-        ["short"] = _g377.Short, ["Short"] = _g377.Short, ["Int16"] = _g377.Short,
-        ["ushort"] = _g377.UnsignedShort, ["UShort"] = _g377.UnsignedShort, ["UInt16"] = _g377.UnsignedShort,
-        ["int"] = _g377.Int, ["Integer"] = _g377.Int, ["Int32"] = _g377.Int,
-        ["uint"] = _g377.UnsignedInt, ["UInteger"] = _g377.UnsignedInt, ["UInt32"] = _g377.UnsignedInt,
-        ["long"] = _g377.Long, ["Long"] = _g377.Long, ["Int64"] = _g377.Long,
-        ["ulong"] = _g377.UnsignedLong, ["ULong"] = _g377.UnsignedLong, ["UInt64"] = _g377.UnsignedLong,
-        ["float"] = _g377.Float, ["Single"] = _g377.Float,
-        ["double"] = _g377.Double, ["Double"] = _g377.Double,
-        ["decimal"] = _g377.Decimal, ["Decimal"] = _g377.Decimal,
-        ["Date"] = _g377.Date, ["DateTime"] = _g377.Date,
-        ["string"] = _g377.String, ["String"] = _g377.String,
-        ["object"] = _g377.Object, ["Object"] = _g377.Object,
-        ["nint"] = _g377.IntPtr, ["IntPtr"] = _g377.IntPtr,
-        ["nuint"] = _g377.UIntPtr, ["UIntPtr"] = _g377.UIntPtr
+        ["bool"] = PrimitiveType.Boolean, ["Boolean"] = PrimitiveType.Boolean,
+        ["byte"] = PrimitiveType.Byte, ["Byte"] = PrimitiveType.Byte,
+        ["sbyte"] = PrimitiveType.SByte, ["SByte"] = PrimitiveType.SByte,
+        ["char"] = PrimitiveType.Char, ["Char"] = PrimitiveType.Char,
+        ["short"] = PrimitiveType.Short, ["Short"] = PrimitiveType.Short, ["Int16"] = PrimitiveType.Short,
+        ["ushort"] = PrimitiveType.UnsignedShort, ["UShort"] = PrimitiveType.UnsignedShort, ["UInt16"] = PrimitiveType.UnsignedShort,
+        ["int"] = PrimitiveType.Int, ["Integer"] = PrimitiveType.Int, ["Int32"] = PrimitiveType.Int,
+        ["uint"] = PrimitiveType.UnsignedInt, ["UInteger"] = PrimitiveType.UnsignedInt, ["UInt32"] = PrimitiveType.UnsignedInt,
+        ["long"] = PrimitiveType.Long, ["Long"] = PrimitiveType.Long, ["Int64"] = PrimitiveType.Long,
+        ["ulong"] = PrimitiveType.UnsignedLong, ["ULong"] = PrimitiveType.UnsignedLong, ["UInt64"] = PrimitiveType.UnsignedLong,
+        ["float"] = PrimitiveType.Float, ["Single"] = PrimitiveType.Float,
+        ["double"] = PrimitiveType.Double, ["Double"] = PrimitiveType.Double,
+        ["decimal"] = PrimitiveType.Decimal, ["Decimal"] = PrimitiveType.Decimal,
+        ["Date"] = PrimitiveType.Date, ["DateTime"] = PrimitiveType.Date,
+        ["string"] = PrimitiveType.String, ["String"] = PrimitiveType.String,
+        ["object"] = PrimitiveType.Object, ["Object"] = PrimitiveType.Object,
+        ["nint"] = PrimitiveType.IntPtr, ["IntPtr"] = PrimitiveType.IntPtr,
+        ["nuint"] = PrimitiveType.UIntPtr, ["UIntPtr"] = PrimitiveType.UIntPtr
     };
 
     private static readonly Dictionary<string, string> aliasedTypeNames = new()
@@ -44,7 +37,7 @@ internal static class _g1768
     // name + arity keys
 
     /// <summary>Key of a type name with its arity ("List`1"); the name itself when not generic.</summary>
-    public static string Copyright_LorriVik_g1866(string name, int arity) => arity > 0 ? name + "`" + arity : name;
+    public static string WithArity(string name, int arity) => arity > 0 ? name + "`" + arity : name;
 
     public static string RemoveArity(string name)
     {
@@ -53,15 +46,13 @@ internal static class _g1768
     }
 
     /// <summary>Two names of one type: equal, or one is the other qualified ("List" / "System.Collections.Generic.List").</summary>
-    public static bool Copyright_LorriVik_g1871(string name, string otherName)
+    public static bool AreEquivalent(string name, string otherName)
     {
         return name == otherName || otherName.EndsWith("." + name, StringComparison.Ordinal) || name.EndsWith("." + otherName, StringComparison.Ordinal);
     }
 
-    public static bool AreEquivalent(string name, string otherName) => Copyright_LorriVik_g1871(name, otherName);
-
     /// <summary>Entry of a type keyed by name (exact, else by qualified/short form).</summary>
-    public static T _g1867<T>(string name, IReadOnlyDictionary<string, T> entries) where T : class
+    public static T FindEntry<T>(string name, IReadOnlyDictionary<string, T> entries) where T : class
     {
         if (entries.TryGetValue(name, out T entry))
         {
@@ -69,7 +60,7 @@ internal static class _g1768
         }
         foreach (KeyValuePair<string, T> candidate in entries)
         {
-            if (Copyright_LorriVik_g1871(name, candidate.Key))
+            if (AreEquivalent(name, candidate.Key))
             {
                 return candidate.Value;
             }
@@ -78,11 +69,11 @@ internal static class _g1768
     }
 
     /// <summary>Entry with this name and arity.</summary>
-    public static T _g1867<T>(string name, int arity, IEnumerable<T> entries) where T : class, _g1759
+    public static T FindEntry<T>(string name, int arity, IEnumerable<T> entries) where T : class, _g1759
     {
         foreach (T entry in entries)
         {
-            if (entry.Copyright_LorriVik_g231 == arity && Copyright_LorriVik_g1871(name, entry._g308))
+            if (entry.Copyright_LorriVik_g231 == arity && AreEquivalent(name, entry._g308))
             {
                 return entry;
             }
@@ -93,7 +84,7 @@ internal static class _g1768
     // primitive kinds
 
     /// <summary>Primitive kind of a C#, VB or System type name.</summary>
-    public static _g377 Copyright_LorriVik_g1831(string typeName)
+    public static PrimitiveType GetPrimitiveType(string typeName)
     {
         string name = typeName.Trim();
         if (name.StartsWith("global::", StringComparison.Ordinal))
@@ -104,51 +95,44 @@ internal static class _g1768
         {
             name = name.Substring("System.".Length);
         }
-        return primitiveTypes.GetValueOrDefault(name, _g377.None);
+        return primitiveTypes.GetValueOrDefault(name, PrimitiveType.None);
     }
-
-    public static _g377 GetKnownType(string typeName) => Copyright_LorriVik_g1831(typeName);
-    public static _g377 GetPrimitiveType(string typeName) => Copyright_LorriVik_g1831(typeName);
-    public static _g377 GetPrimitiveTypeFromFullName(string typeName) => Copyright_LorriVik_g1831(typeName);
-    public static _g377 SuitableBuiltInType(string typeName) => Copyright_LorriVik_g1831(typeName);
 
     /// <summary>Full .NET name of a C# type keyword ("int" -> "System.Int32"), else "".</summary>
     public static string GetAliasedTypeName(string name) => aliasedTypeNames.GetValueOrDefault(name, "");
 
     /// <summary>Integral kind (SByte to ULong).</summary>
-    public static bool _g1822(_g377 type)
+    public static bool IsIntegral(PrimitiveType type)
     {
-        return type is _g377.Byte or _g377.SByte or _g377.Short or _g377.UnsignedShort or _g377.Int or _g377.UnsignedInt or _g377.Long or _g377.UnsignedLong;
+        return type is PrimitiveType.Byte or PrimitiveType.SByte or PrimitiveType.Short or PrimitiveType.UnsignedShort or PrimitiveType.Int or PrimitiveType.UnsignedInt or PrimitiveType.Long or PrimitiveType.UnsignedLong;
     }
 
-    public static bool _g1822(string typeName) => _g1822(Copyright_LorriVik_g1831(typeName));
+    public static bool IsIntegral(string typeName) => IsIntegral(GetPrimitiveType(typeName));
 
     /// <summary>Numeric kind (integral, floating point or decimal).</summary>
-    public static bool Copyright_LorriVik_g1826(_g377 type) => _g1822(type) || type is _g377.Float or _g377.Double or _g377.Decimal;
+    public static bool IsNumeric(PrimitiveType type) => IsIntegral(type) || type is PrimitiveType.Float or PrimitiveType.Double or PrimitiveType.Decimal;
 
-    public static bool IsNumeric(_g377 type) => Copyright_LorriVik_g1826(type);
-
-    public static bool IsNumericType(string typeName, string genericPart) => genericPart.Length == 0 && Copyright_LorriVik_g1826(Copyright_LorriVik_g1831(typeName));
+    public static bool IsNumericType(string typeName, string genericPart) => genericPart.Length == 0 && IsNumeric(GetPrimitiveType(typeName));
 
     /// <summary>Unsigned integral type name.</summary>
-    public static bool _g1827(string typeName) => Copyright_LorriVik_g1831(typeName) is _g377.Byte or _g377.UnsignedShort or _g377.UnsignedInt or _g377.UnsignedLong;
+    public static bool IsUnsigned(string typeName) => GetPrimitiveType(typeName) is PrimitiveType.Byte or PrimitiveType.UnsignedShort or PrimitiveType.UnsignedInt or PrimitiveType.UnsignedLong;
 
     /// <summary>Char, not an array.</summary>
-    public static bool _g1884(string typeName, string arraySuffix) => arraySuffix.Length == 0 && Copyright_LorriVik_g1831(typeName) == _g377.Char;
+    public static bool IsScalarChar(string typeName, string arraySuffix) => arraySuffix.Length == 0 && GetPrimitiveType(typeName) == PrimitiveType.Char;
 
     /// <summary>Integral, not an array.</summary>
-    public static bool _g1882(string typeName, string arraySuffix) => arraySuffix.Length == 0 && _g1822(typeName);
+    public static bool IsScalarIntegral(string typeName, string arraySuffix) => arraySuffix.Length == 0 && IsIntegral(typeName);
 
     public static bool IsNullable(string typeName) => typeName.TrimEnd().EndsWith('?') || typeName.StartsWith("Nullable<", StringComparison.Ordinal) || typeName.StartsWith("Nullable(Of ", StringComparison.Ordinal);
 
     /// <summary>Value type: primitive value kinds, nullables, user structures and enums, known .NET value types.</summary>
-    public static bool _g1877(string typeName)
+    public static bool IsValueType(string typeName)
     {
         string name = typeName.Trim();
-        _g377 kind = Copyright_LorriVik_g1831(name);
-        if (kind != _g377.None)
+        PrimitiveType kind = GetPrimitiveType(name);
+        if (kind != PrimitiveType.None)
         {
-            return kind != _g377.String && kind != _g377.Object;
+            return kind != PrimitiveType.String && kind != PrimitiveType.Object;
         }
         if (IsNullable(name))
         {
@@ -157,12 +141,10 @@ internal static class _g1768
         ClassScope userType = SymbolTable.Instance.FindTypeByName(name);
         if (userType != null)
         {
-            return userType.Kind == _g378.DotNetStructType || userType.Kind == _g378.EnumType;
+            return userType.Kind == TypeKind.DotNetStructType || userType.Kind == TypeKind.EnumType;
         }
         return PostConversionAction.IsValueTypeName(name);
     }
-
-    public static bool IsValueType(string typeName) => _g1877(typeName);
 
     // literals
 
@@ -224,7 +206,7 @@ internal static class _g1768
     /// Type of an expression: literals, `new T(...)`, casts, and variables, parameters, fields and properties
     /// registered in the symbol table (also through `this.`/`Me.` and indexing).
     /// </summary>
-    public static bool Copyright_LorriVik_g156(string expression, out string typeName, out string typeArguments, out string arraySuffix, bool allowMethodCalls, bool isStrict)
+    public static bool TryGetExpressionType(string expression, out string typeName, out string typeArguments, out string arraySuffix, bool allowMethodCalls, bool isStrict)
     {
         typeName = "";
         typeArguments = "";
@@ -259,7 +241,7 @@ internal static class _g1768
         // a prefix operator keeps the type of its operand; arithmetic on operands of one type has that type
         if ((text[0] == '-' || text[0] == '+' || text[0] == '~') && text.Length > 1 && text[1] != text[0])
         {
-            return Copyright_LorriVik_g156(text.Substring(1), out typeName, out typeArguments, out arraySuffix, allowMethodCalls, isStrict);
+            return TryGetExpressionType(text.Substring(1), out typeName, out typeArguments, out arraySuffix, allowMethodCalls, isStrict);
         }
         if (_g1536.GetOperandAfter(text, -1).Length < text.Length)
         {
@@ -267,7 +249,7 @@ internal static class _g1768
             while (position < text.Length)
             {
                 string operand = _g1536.GetOperandAfter(text, position);
-                if (operand.Trim().Length == 0 || !Copyright_LorriVik_g156(operand, out string operandType, out _, out string operandSuffix, allowMethodCalls, isStrict) ||
+                if (operand.Trim().Length == 0 || !TryGetExpressionType(operand, out string operandType, out _, out string operandSuffix, allowMethodCalls, isStrict) ||
                     operandSuffix.Length > 0 || typeName.Length > 0 && operandType != typeName)
                 {
                     typeName = "";
@@ -289,7 +271,7 @@ internal static class _g1768
         if (text.EndsWith(']'))
         {
             int openIndex = Brackets.FindOpeningBracket(text, text.Length - 1);
-            if (openIndex > 0 && Copyright_LorriVik_g156(text.Substring(0, openIndex), out string containerType, out string containerArguments, out string containerSuffix, allowMethodCalls, isStrict))
+            if (openIndex > 0 && TryGetExpressionType(text.Substring(0, openIndex), out string containerType, out string containerArguments, out string containerSuffix, allowMethodCalls, isStrict))
             {
                 return ElementType(containerType, containerArguments, containerSuffix, out typeName, out typeArguments, out arraySuffix);
             }
@@ -360,7 +342,7 @@ internal static class _g1768
             arraySuffix = suffix.Substring(0, Math.Max(rankStart, 0));
             return true;
         }
-        if (Copyright_LorriVik_g1831(containerType) == _g377.String)
+        if (GetPrimitiveType(containerType) == PrimitiveType.String)
         {
             typeName = "Char";
             return true;
@@ -374,19 +356,13 @@ internal static class _g1768
         return typeName.Length > 0;
     }
 
-    public static bool TryParse(string expression, out string typeName, out string typeArguments, out string arraySuffix, bool allowMethodCalls, bool isStrict) => Copyright_LorriVik_g156(expression, out typeName, out typeArguments, out arraySuffix, allowMethodCalls, isStrict);
-
-    public static bool ElvaLin_g156(string expression, out string typeName, out string typeArguments, out string arraySuffix, bool allowMethodCalls, bool isStrict) => Copyright_LorriVik_g156(expression, out typeName, out typeArguments, out arraySuffix, allowMethodCalls, isStrict);
-
-    public static bool GetTypeExpressionIsOf(string expression, out string typeName, out string typeArguments, out string arraySuffix, bool allowMethodCalls, bool isStrict) => Copyright_LorriVik_g156(expression, out typeName, out typeArguments, out arraySuffix, allowMethodCalls, isStrict);
-
     /// <summary>Full type text of an expression, or "".</summary>
-    public static string _g1347(string expression, bool allowMethodCalls)
+    public static string GetExpressionType(string expression, bool allowMethodCalls)
     {
-        return Copyright_LorriVik_g156(expression, out string typeName, out string typeArguments, out string arraySuffix, allowMethodCalls, false) ? typeName + typeArguments + arraySuffix : "";
+        return TryGetExpressionType(expression, out string typeName, out string typeArguments, out string arraySuffix, allowMethodCalls, false) ? typeName + typeArguments + arraySuffix : "";
     }
 
-    public static string ExpressionType(string expression) => _g1347(expression, false);
+    public static string ExpressionType(string expression) => GetExpressionType(expression, false);
 
     /// <summary>The text is an expression (literal, variable, call), not a type name.</summary>
     public static bool IsNonTypeExpression(string text)
@@ -396,27 +372,25 @@ internal static class _g1768
     }
 
     /// <summary>The expression is of type String (literal, or a string variable).</summary>
-    public static bool _g1813(string expression)
+    public static bool IsStringExpression(string expression)
     {
-        return Copyright_LorriVik_g156(expression, out string typeName, out _, out string arraySuffix, false, false) && arraySuffix.Length == 0 && Copyright_LorriVik_g1831(typeName) == _g377.String;
+        return TryGetExpressionType(expression, out string typeName, out _, out string arraySuffix, false, false) && arraySuffix.Length == 0 && GetPrimitiveType(typeName) == PrimitiveType.String;
     }
 
-    public static bool IsStringExpression(string expression) => _g1813(expression);
-
-    public static bool TryGetPrimitiveType(string expression, out _g377 type) => TryGetPrimitiveType(expression, out type, out _);
+    public static bool TryGetPrimitiveType(string expression, out PrimitiveType type) => TryGetPrimitiveType(expression, out type, out _);
 
     /// <summary>Primitive kind of an expression; unconverted: its type is still written with the C# keyword.</summary>
-    public static bool TryGetPrimitiveType(string expression, out _g377 type, out bool isUnconvertedName)
+    public static bool TryGetPrimitiveType(string expression, out PrimitiveType type, out bool isUnconvertedName)
     {
-        type = _g377.None;
+        type = PrimitiveType.None;
         isUnconvertedName = false;
-        if (!Copyright_LorriVik_g156(expression, out string typeName, out string typeArguments, out string arraySuffix, false, false) || typeArguments.Length > 0 || arraySuffix.Length > 0)
+        if (!TryGetExpressionType(expression, out string typeName, out string typeArguments, out string arraySuffix, false, false) || typeArguments.Length > 0 || arraySuffix.Length > 0)
         {
             return false;
         }
-        type = Copyright_LorriVik_g1831(typeName);
+        type = GetPrimitiveType(typeName);
         isUnconvertedName = aliasedTypeNames.ContainsKey(typeName);
-        return type != _g377.None;
+        return type != PrimitiveType.None;
     }
 
     /// <summary>Note comparisons that involve a nullable variable.</summary>
@@ -436,7 +410,3 @@ internal static class _g1768
     // helpers other components expose under the TypeHelper name (P5)
 }
 
-internal static partial class TypeNames
-{
-    public static string WithArity(string name, int arity) => _g1768.Copyright_LorriVik_g1866(name, arity);
-}

@@ -1,15 +1,12 @@
-global using BlockScopes = _g722;
-global using BlockLines = _g722;
-global using BlockHelper = _g722;
 using System.Collections.Generic;
 
 /// <summary>Blocks of source lines: closing locals by level, finding, skipping and commenting out brace blocks.</summary>
-internal static class _g722
+internal static class BlockLines
 {
     private static readonly string[] controlKeywords = ["if", "else", "for", "foreach", "while", "using", "lock", "fixed"];
 
     /// <summary>Mark the locals declared at this block level or deeper as closed.</summary>
-    public static void _g723(int blockLevel, List<VariableSymbol> locals)
+    public static void CloseBlock(int blockLevel, List<VariableSymbol> locals)
     {
         foreach (VariableSymbol local in locals)
         {
@@ -19,8 +16,6 @@ internal static class _g722
             }
         }
     }
-
-    public static void CloseBlock(int blockLevel, List<VariableSymbol> locals) => _g723(blockLevel, locals);
 
     /// <summary>A `{` block follows the line (on it or on the next code line).</summary>
     public static bool IsFollowedByBlock(string line, List<string> lines, int lineIndex)
@@ -32,8 +27,6 @@ internal static class _g722
         int nextLine = _g1536.NextCodeLine(lines, lineIndex + 1, true);
         return nextLine > -1 && lines[nextLine].TrimStart().StartsWith('{');
     }
-
-    public static bool IsSingleLine(string line, List<string> lines, int lineIndex) => IsFollowedByBlock(line, lines, lineIndex);
 
     /// <summary>Index of the line with the `}` that closes the `{` on the given line, or -1.</summary>
     public static int FindClosingBrace(List<string> lines, int braceLine)
@@ -90,14 +83,14 @@ internal static class _g722
     }
 
     /// <summary>Index of the closing-brace line of the block that follows the line, or -1.</summary>
-    public static int _g728(List<string> lines, int lineIndex)
+    public static int FindBlockEnd(List<string> lines, int lineIndex)
     {
         int braceLine = lines[lineIndex].TrimEnd().EndsWith('{') ? lineIndex : _g1536.NextCodeLine(lines, lineIndex + 1, true);
         return braceLine > -1 && (braceLine == lineIndex || lines[braceLine].TrimStart().StartsWith('{')) ? FindClosingBrace(lines, braceLine) : -1;
     }
 
     /// <summary>Find the text (as a word) in the lines after lineIndex, up to the end of the enclosing block.</summary>
-    public static bool _g729(IReadOnlyList<string> lines, string text, int lineIndex, bool caseSensitive, bool includeNestedTypes, out int foundIndex, string stopText, bool stopAtBlank)
+    public static bool FindInBlock(IReadOnlyList<string> lines, string text, int lineIndex, bool caseSensitive, bool includeNestedTypes, out int foundIndex, string stopText, bool stopAtBlank)
     {
         int depth = 0;
         for (int index = lineIndex + 1; index < lines.Count; index++)
@@ -124,7 +117,7 @@ internal static class _g722
     /// <summary>Replace the lines of the block that follows the line with "ignore".</summary>
     public static void SkipMemberBody(List<string> lines, int lineIndex)
     {
-        int endLine = _g728(lines, lineIndex);
+        int endLine = FindBlockEnd(lines, lineIndex);
         int startLine = lines[lineIndex].TrimEnd().EndsWith('{') ? lineIndex + 1 : _g1536.NextCodeLine(lines, lineIndex + 1, true);
         for (int index = startLine; endLine > -1 && index <= endLine; index++)
         {
@@ -149,7 +142,7 @@ internal static class _g722
 
     public static void CommentOutFollowingBlock(List<string> lines, int lineIndex)
     {
-        int endLine = IsFollowedByBlock(lines[lineIndex], lines, lineIndex) ? _g728(lines, lineIndex) : -1;
+        int endLine = IsFollowedByBlock(lines[lineIndex], lines, lineIndex) ? FindBlockEnd(lines, lineIndex) : -1;
         for (int index = lineIndex + 1; index <= endLine; index++)
         {
             if (lines[index].Trim().Length > 0)
@@ -159,13 +152,10 @@ internal static class _g722
         }
     }
 
-    /// <summary>`unsafe` block: comment out the header and its block.</summary>
-    public static void _g725(ref string line, List<string> lines, int lineIndex) => CommentOutBlock(ref line, lines, lineIndex);
-
     /// <summary>`do` block: put the `while (...)` that follows the closing brace on the brace's line.</summary>
-    public static void _g737(List<string> lines, int lineIndex)
+    public static void JoinDoWhileCondition(List<string> lines, int lineIndex)
     {
-        int endLine = _g728(lines, lineIndex);
+        int endLine = FindBlockEnd(lines, lineIndex);
         if (endLine == -1 || lines[endLine].Trim() != "}")
         {
             return;
@@ -232,7 +222,7 @@ internal static class _g722
         string text = lines[startLine].Trim();
         if (IsFollowedByBlock(text, lines, startLine))
         {
-            int blockEnd = _g728(lines, startLine);
+            int blockEnd = FindBlockEnd(lines, startLine);
             return blockEnd > -1 ? WithElse(lines, blockEnd, text) : startLine;
         }
         if (LeadingKeyword(text).Length > 0 && !HasInlineBody(text))

@@ -109,14 +109,14 @@ internal static class NumericLiteral
     }
 
     // The smallest integral type that holds the "&H..." constant.
-    public static _g377 HexIntegerType(string constant, out bool isInvalid)
+    public static PrimitiveType HexIntegerType(string constant, out bool isInvalid)
     {
         isInvalid = !ulong.TryParse(constant.Substring(System.Math.Min(2, constant.Length)), NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture, out ulong value);
         if (isInvalid || value <= int.MaxValue)
-            return _g377.Int;
+            return PrimitiveType.Int;
         if (value <= uint.MaxValue)
-            return _g377.UnsignedInt;
-        return value <= long.MaxValue ? _g377.Long : _g377.UnsignedLong;
+            return PrimitiveType.UnsignedInt;
+        return value <= long.MaxValue ? PrimitiveType.Long : PrimitiveType.UnsignedLong;
     }
 
     // C# numeric type suffixes in VB form: 10u -> 10UI, 10ul -> 10UL, 10l -> 10L, 1.5m -> 1.5D, 1.5d -> 1.5R, 1.5f -> 1.5F;

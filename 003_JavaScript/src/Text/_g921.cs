@@ -138,7 +138,7 @@ internal static class GenericsHelper
 
     // Whether typeName is a type parameter of the current method or type; scopes lists the method's and the
     // type's type parameters. Gives its position among the method's or the type's (the other -1), as the member
-    // keys (Copyright_LorriVik_g646) take them.
+    // keys (GetSignatureTypeKey) take them.
     public static bool TryFindTypeParameter(IReadOnlyList<IReadOnlyList<string>> scopes, string typeName, string typeArguments, out int methodIndex, out int typeIndex)
     {
         methodIndex = typeIndex = -1;

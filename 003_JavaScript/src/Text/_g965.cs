@@ -111,7 +111,7 @@ internal static class KeywordHelper
                 if (vbKeywords.TryGetValue(word, out string keyword) && !IsCSharpKeyword(word)
                     && (keyword != word || index > 0 && word != "New" && IdentifierHelper.ParseIdentifierBefore(code, index - 1) is "Sub" or "Function" or "Namespace"
                         || CodeText.StartsWithAtIndex(code, index + word.Length, " As ")
-                        || CodeText.StartsWithAtIndex(code, index + word.Length, ".") && word is not ("Me" or "MyBase" or "MyClass" or "Global") && _g1768.Copyright_LorriVik_g1831(word) == _g377.None
+                        || CodeText.StartsWithAtIndex(code, index + word.Length, ".") && word is not ("Me" or "MyBase" or "MyClass" or "Global") && TypeAnalysis.GetPrimitiveType(word) == PrimitiveType.None
                         || CodeText.StartsWithAtIndex(code, index + word.Length, "(") && !CodeText.StartsWithAtIndex(code, index + word.Length, "(ByVal ") && SymbolTable.Instance.IsUserMethod(word)))
                 {
                     code = code.Substring(0, index) + "[" + word + "]" + code.Substring(index + word.Length);

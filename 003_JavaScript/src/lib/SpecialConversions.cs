@@ -16,7 +16,7 @@ internal sealed partial class _g2323
         _g2348 = "";
         _g2334 = null;
         _g2350.Clear();
-        _g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g1221();
+        ConversionScope.Instance.EndMember();
         _g1892.ResetTempNames();
     }
 
@@ -49,9 +49,9 @@ internal sealed partial class _g2323
             sLine = sLine.Remove(pSubOrFunction, 8);
         }
 
-        _g2614.Copyright_LorriVik_g2136._g1257(CodeText.JoinDeclarationLines(arrLines, intLineNum));
+        ConversionScope.Instance.BeginMember(CodeText.JoinDeclarationLines(arrLines, intLineNum));
 
-        Copyright_LorriVik_g586._g635(sLine, Copyright_LorriVik_g586._g618(sLine), out _, out _);
+        DeclarationParser.CheckParameters(sLine, DeclarationParser.IsExtensionMethod(sLine), out _, out _);
 
         System.Collections.Generic.List<string> lstParamNames = new System.Collections.Generic.List<string>();
 
@@ -59,19 +59,19 @@ internal sealed partial class _g2323
         string PreventNULL;
         _g499 paramBlock;
 
-        _g2429._g2430(ref sLine, arrLines, intLineNum, out vbTypeEx, _g2614.Copyright_LorriVik_g2136._g1244(), false, false, false, false, out PreventNULL, sPendingText, _g2614.Copyright_LorriVik_g2136._g1267, _g2614.Copyright_LorriVik_g2136._g1272, _g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g1276, false, true, lstParamNames, out string sXMLComment, out bInvalidFunctionBlock, false, _g2350, out _, out paramBlock);
+        _g2429._g2430(ref sLine, arrLines, intLineNum, out vbTypeEx, ConversionScope.Instance.GetCurrentTypeShortName(), false, false, false, false, out PreventNULL, sPendingText, ConversionScope.Instance.CurrentBaseTypes, ConversionScope.Instance.CurrentBaseTypeName, ConversionScope.Instance.CurrentBaseTypeArity, false, true, lstParamNames, out string sXMLComment, out bInvalidFunctionBlock, false, _g2350, out _, out paramBlock);
 
         _g2348 = PreventNULL;
         Copyright_LorriVik_g2346 = sXMLComment;
 
         //Handle accessibility of function/sub/operator/property blocks.
-        _g2668 accessibilityKind;
+        RenameReason accessibilityKind;
 
-        if (_g2669.Copyright_LorriVik_g2136._g1365(out string sAccessibility, out accessibilityKind))
+        if (SymbolTable.Instance.TryGetMemberRename(out string sAccessibility, out accessibilityKind))
         {
-            if ((accessibilityKind != _g2668.None))
+            if ((accessibilityKind != RenameReason.None))
             {
-                _g2669.Copyright_LorriVik_g2136._g2732(Copyright_LorriVik_g2346, (vbTypeEx == _g2218.PropertyBlock), false,
+                SymbolTable.Instance.AddRenameNote(Copyright_LorriVik_g2346, (vbTypeEx == _g2218.PropertyBlock), false,
                     accessibilityKind);
             }
 
@@ -81,7 +81,7 @@ internal sealed partial class _g2323
 
         if ((paramBlock != null))
         {
-            _g2334 = new _g2539(paramBlock._g479, paramBlock._g480, paramBlock._g500);
+            _g2334 = new InstantVBLogic.Utilities.SourceObjects.DeclaredTypeInfo(paramBlock._g479, paramBlock._g480, paramBlock._g500);
         }
         else
         {
@@ -124,15 +124,15 @@ internal sealed partial class _g2323
         _g2327 = 0;
         _g2334 = null;
 
-        _g2614.Copyright_LorriVik_g2136._g1257(CodeText.JoinDeclarationLines(arrLines, intLineNum));
+        ConversionScope.Instance.BeginMember(CodeText.JoinDeclarationLines(arrLines, intLineNum));
 
-        Copyright_LorriVik_g586._g635(sLine, false, out _, out _);
+        DeclarationParser.CheckParameters(sLine, false, out _, out _);
 
         System.Collections.Generic.List<string> lstParamNames = new System.Collections.Generic.List<string>();
 
-        _g2429._g2430(ref sLine, arrLines, intLineNum, out _g2218 vbTypeEx, _g2614.Copyright_LorriVik_g2136._g1244(), false, false, false, false, out string PreventNULL, "",
-            _g2614.Copyright_LorriVik_g2136._g1267, _g2614.Copyright_LorriVik_g2136._g1272,
-            _g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g1276, true, true, lstParamNames, out string sXMLComment, out _, false, _g2350,
+        _g2429._g2430(ref sLine, arrLines, intLineNum, out _g2218 vbTypeEx, ConversionScope.Instance.GetCurrentTypeShortName(), false, false, false, false, out string PreventNULL, "",
+            ConversionScope.Instance.CurrentBaseTypes, ConversionScope.Instance.CurrentBaseTypeName,
+            ConversionScope.Instance.CurrentBaseTypeArity, true, true, lstParamNames, out string sXMLComment, out _, false, _g2350,
             out string _, out _);
 
         foreach (string s in lstParamNames)
@@ -160,13 +160,13 @@ internal sealed partial class _g2323
 
         sLine = CodeText.ReplaceWordOutsideLiterals(sLine, CSharpKeywords.Extern + " ", "", false, true);
 
-        Copyright_LorriVik_g586._g635(sLine, false, out _, out _);
+        DeclarationParser.CheckParameters(sLine, false, out _, out _);
 
         System.Collections.Generic.List<string> lstParamNames = new System.Collections.Generic.List<string>();
 
-        _g2429._g2430(ref sLine, arrLines, intLineNum, out _g2218 vbTypeEx, _g2614.Copyright_LorriVik_g2136._g1244(), true, false, false, false, out string PreventNULL, sPendingText,
-            _g2614.Copyright_LorriVik_g2136._g1267, _g2614.Copyright_LorriVik_g2136._g1272,
-            _g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g1276, false, true, lstParamNames, out string sXMLComment, out _, false, _g2350,
+        _g2429._g2430(ref sLine, arrLines, intLineNum, out _g2218 vbTypeEx, ConversionScope.Instance.GetCurrentTypeShortName(), true, false, false, false, out string PreventNULL, sPendingText,
+            ConversionScope.Instance.CurrentBaseTypes, ConversionScope.Instance.CurrentBaseTypeName,
+            ConversionScope.Instance.CurrentBaseTypeArity, false, true, lstParamNames, out string sXMLComment, out _, false, _g2350,
             out _, out _g499 paramBlock);
 
         _g2348 = PreventNULL;
@@ -174,7 +174,7 @@ internal sealed partial class _g2323
 
         if ((paramBlock != null))
         {
-            _g2334 = new _g2539(paramBlock._g479, paramBlock._g480, paramBlock._g500);
+            _g2334 = new InstantVBLogic.Utilities.SourceObjects.DeclaredTypeInfo(paramBlock._g479, paramBlock._g480, paramBlock._g500);
         }
         else
         {
@@ -232,11 +232,11 @@ internal sealed partial class _g2323
 
     private void Copyright_LorriVik_g2361(ref string sLine, System.Collections.Generic.List<string> arrLines, int intLineNum, ref string sPendingText)
     {
-        _g2614.Copyright_LorriVik_g2136._g1257(CodeText.JoinDeclarationLines(arrLines, intLineNum));
+        ConversionScope.Instance.BeginMember(CodeText.JoinDeclarationLines(arrLines, intLineNum));
 
         _g2339 = true;
-        _g2429._g2430(ref sLine, arrLines, intLineNum, out _, _g2614.Copyright_LorriVik_g2136._g1244(), false, false, false, false, out _, sPendingText, null, "", 0, false, false, null, out _, out _, true, null, out _, out _);
-        _g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g1221();
+        _g2429._g2430(ref sLine, arrLines, intLineNum, out _, ConversionScope.Instance.GetCurrentTypeShortName(), false, false, false, false, out _, sPendingText, null, "", 0, false, false, null, out _, out _, true, null, out _, out _);
+        ConversionScope.Instance.EndMember();
 
         sPendingText = "";
 
@@ -248,7 +248,7 @@ internal sealed partial class _g2323
     {
         sEndBlock = "";
 
-        _g2429._g2430(ref sLine, arrLines, intLineNum, out _g2218 vbTypeEx, _g2614.Copyright_LorriVik_g2136._g1244(), false, false, false, false, out _, sPendingText, null, "", 0, false, false, null, out _, out _, false, null, out _, out _);
+        _g2429._g2430(ref sLine, arrLines, intLineNum, out _g2218 vbTypeEx, ConversionScope.Instance.GetCurrentTypeShortName(), false, false, false, false, out _, sPendingText, null, "", 0, false, false, null, out _, out _, false, null, out _, out _);
 
         sPendingText = "";
 
@@ -323,10 +323,10 @@ internal sealed partial class _g2323
         }
 
         bool sharedProperty = (CodeText.IndexOfWordOutsideLiterals(sLine, CSharpKeywords.Static, 0, true) > -1);
-        _g2429._g2430(ref sLine, arrLines, intLineNum, out _, _g2614.Copyright_LorriVik_g2136._g1244(), false, true, true, false, out string sType, sPendingText, _g2614.Copyright_LorriVik_g2136._g1267, _g2614.Copyright_LorriVik_g2136._g1272,
-            _g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g1276, false, false, null, out string sPropName, out _, false, null, out string sParamsReset, out _);
+        _g2429._g2430(ref sLine, arrLines, intLineNum, out _, ConversionScope.Instance.GetCurrentTypeShortName(), false, true, true, false, out string sType, sPendingText, ConversionScope.Instance.CurrentBaseTypes, ConversionScope.Instance.CurrentBaseTypeName,
+            ConversionScope.Instance.CurrentBaseTypeArity, false, false, null, out string sPropName, out _, false, null, out string sParamsReset, out _);
 
-        _g2669.Copyright_LorriVik_g2136._g2708(ref sLine, arrLines, intLineNum, sbCode, false, this, parentBlock);
+        SymbolTable.Instance.ApplyPropertyRename(ref sLine, arrLines, intLineNum, sbCode, false, this, parentBlock);
 
         if ((((getModifier.Length == 0) && (setModifier.Length == 0))))
         {
@@ -343,7 +343,7 @@ internal sealed partial class _g2323
                 }
             }
 
-            _g2669.Copyright_LorriVik_g2136._g2704(ref sLine, false, this);
+            SymbolTable.Instance.AddReadOnlyOrWriteOnly(ref sLine, false, this);
             return;
         }
         else
@@ -360,7 +360,7 @@ internal sealed partial class _g2323
             // add backing field for property
             backingField = ("private" + sPropName.TrimStart('@'));
 
-            if ((sharedProperty && (!_g2614.Copyright_LorriVik_g2136._g2624)))
+            if ((sharedProperty && (!ConversionScope.Instance.InModule)))
             {
                 sbCode.Append(("\r\n" + (sTabs + ("Private " + (sharedProperty ? VBKeywords.Shared + " " : "") + (backingField + (" As " + (sType + sParamsReset)))))));
             }
@@ -369,7 +369,7 @@ internal sealed partial class _g2323
                 sbCode.Append(("\r\n" + (sTabs + ("Private " + (backingField + (" As " + (sType + sParamsReset)))))));
             }
 
-            if ((_g2614.Copyright_LorriVik_g2136._g2624))
+            if ((ConversionScope.Instance.InModule))
             {
                 sLine = CodeText.ReplaceWordOutsideLiterals(sLine, VBKeywords.Shared + " ", "", false, true);
             }
@@ -422,33 +422,33 @@ internal sealed partial class _g2323
         System.Collections.Generic.List<string> arrClassInterfacesAndBaseClasses;
         System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> dictInheritedTypes;
 
-        Copyright_LorriVik_g586._g659(GenericsHelper.ConvertOfToAngleBrackets(sLine), out arrClassInterfacesAndBaseClasses, out dictInheritedTypes);
+        DeclarationParser.GetTypeParameters(GenericsHelper.ConvertOfToAngleBrackets(sLine), out arrClassInterfacesAndBaseClasses, out dictInheritedTypes);
 
         // List of class inherted interface
-        System.Collections.Generic.List<_g2484> lstInheritedInterfaces = new System.Collections.Generic.List<_g2484>();
+        System.Collections.Generic.List<BaseTypeReference> lstInheritedInterfaces = new System.Collections.Generic.List<BaseTypeReference>();
         System.Collections.Generic.List<string> lstImplements = new System.Collections.Generic.List<string>();
 
         string sAttributesClass; string sModifierClass; bool bImplementsInterfaces;
 
-        string sClassName = Copyright_LorriVik_g586.Copyright_LorriVik_g626(sLine);
+        string sClassName = DeclarationParser.GetClassName(sLine);
 
-        Copyright_LorriVik_g586._g592(sLine, sClassName);
+        DeclarationParser.CheckPrimaryConstructor(sLine, sClassName);
 
-        _g2760 classInfo = Copyright_LorriVik_g2371(sClassName, arrClassInterfacesAndBaseClasses);
+        ClassScope classInfo = Copyright_LorriVik_g2371(sClassName, arrClassInterfacesAndBaseClasses);
         int pInterfaceCount = classInfo == null ? 0 : classInfo.Copyright_LorriVik_g231;
 
         Copyright_LorriVik_g2796._g2797(ref sLine, sClassName, pInterfaceCount, lstImplements, lstInheritedInterfaces, classInfo, out sAttributesClass, out sModifierClass, out bImplementsInterfaces);
 
         bool bImplementsIsNotLastWord = false;
 
-        if (((_g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g1236 == 0) && (pInterfaceCount == 0)))
+        if (((ConversionScope.Instance.TypeNestingDepth == 0) && (pInterfaceCount == 0)))
         {
-            if (((((Options.CSharpConversionOptions.ConvertStaticClassesToModules) && ((classInfo != null) && ((classInfo._g2765 && (!classInfo.Copyright_LorriVik_g2766))))))
-                        || ((classInfo != null) && classInfo._g2783)))
+            if (((((Options.CSharpConversionOptions.ConvertStaticClassesToModules) && ((classInfo != null) && ((classInfo.SupportsSpecialMembers && (!classInfo.IsInheritable))))))
+                        || ((classInfo != null) && classInfo.UsesSpecialMembers)))
             {
                 sLine = CodeText.ReplaceWordOutsideLiterals(sLine, VBKeywords.NotInheritable + " " + VBKeywords.Class, VBKeywords.Module, false, true);
 
-                if (classInfo.Copyright_LorriVik_g2766 && sClassName != "Partial")
+                if (classInfo.IsInheritable && sClassName != "Partial")
                 {
                     sLine = CodeText.ReplaceWordOutsideLiterals(sLine, "Partial ", "", false, true);
                 }
@@ -468,18 +468,18 @@ internal sealed partial class _g2323
 
         List<string> inheritedList = [];
 
-        foreach (_g2484 inInterface in lstInheritedInterfaces)
+        foreach (BaseTypeReference inInterface in lstInheritedInterfaces)
         {
-            inheritedList.Add(inInterface._g2485);
+            inheritedList.Add(inInterface.VbTypeName);
         }
-        _g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g2621(sClassName, arrClassInterfacesAndBaseClasses, dictInheritedTypes, _g378.ClassType, bImplementsInterfaces, inheritedList, false, CodeText.GetLeadingWhitespace(sLine),
+        ConversionScope.Instance.EnterType(sClassName, arrClassInterfacesAndBaseClasses, dictInheritedTypes, TypeKind.ClassType, bImplementsInterfaces, inheritedList, false, CodeText.GetLeadingWhitespace(sLine),
             bImplementsIsNotLastWord);
 
-        _g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g1271(sAttributesClass, sModifierClass);
+        ConversionScope.Instance.SetBaseType(sAttributesClass, sModifierClass);
 
-        _g2614.Copyright_LorriVik_g2136._g1280(sAttributesClass, GenericsHelper.CountTypeArguments(sModifierClass));
+        ConversionScope.Instance.SetBaseTypeArity(sAttributesClass, GenericsHelper.CountTypeArguments(sModifierClass));
 
-        _g2614.Copyright_LorriVik_g2136._g1278(inheritedList);
+        ConversionScope.Instance.AddBaseTypes(inheritedList);
 
         if ((sAttributesClass.Length > 0))
         {
@@ -488,35 +488,35 @@ internal sealed partial class _g2323
                 sbClassBlock = sbClassBlock + "\r\n" + CodeText.GetLeadingWhitespace(sLine) + _g1892.IndentString + VBKeywords.Inherits + " " + sAttributesClass + sModifierClass;
             }
 
-            if (((lstInheritedInterfaces.Count > 0) && !Copyright_LorriVik_g2326.Contains(_g2614.Copyright_LorriVik_g2136._g1253)))
+            if (((lstInheritedInterfaces.Count > 0) && !Copyright_LorriVik_g2326.Contains(ConversionScope.Instance.CurrentTypeName)))
             {
-                Copyright_LorriVik_g2326.Add(_g2614.Copyright_LorriVik_g2136._g1253);
+                Copyright_LorriVik_g2326.Add(ConversionScope.Instance.CurrentTypeName);
 
                 int iModifierValue = (!string.IsNullOrEmpty(sModifierClass)) ? GenericsHelper.CountTypeArguments(sModifierClass) : 0;
 
                 HashSet<string> eventInLine = [];
                 for (int iInterfCount = 0; iInterfCount < lstInheritedInterfaces.Count; iInterfCount++)
                 {
-                    string strCurInterf = lstInheritedInterfaces[iInterfCount].Copyright_LorriVik_g2486;
+                    string strCurInterf = lstInheritedInterfaces[iInterfCount].FullName;
 
                     int iCurFileIndex = lstInheritedInterfaces[iInterfCount].Copyright_LorriVik_g231;
 
-                    HashSet<string> strInterfEventsFromCSharp = _g2669.Copyright_LorriVik_g2136._g2692(strCurInterf, iCurFileIndex);
+                    HashSet<string> strInterfEventsFromCSharp = SymbolTable.Instance.GetInterfaceEvents(strCurInterf, iCurFileIndex);
                     if ((strInterfEventsFromCSharp != null))
                     {
                         foreach (string strCurInterfEvent in strInterfEventsFromCSharp)
                         {
-                            if ((_g2669.Copyright_LorriVik_g2136._g2697(strCurInterfEvent) == 0 && _g2375(sAttributesClass, strCurInterfEvent, iModifierValue,
+                            if ((SymbolTable.Instance.CountEvents(strCurInterfEvent) == 0 && _g2375(sAttributesClass, strCurInterfEvent, iModifierValue,
                                 out string strImplementedVBEventEntity, out string strModifier)))
                             {
                                 string SimpleInterfaceName = Copyright_LorriVik_g1536.GetSimpleName(strCurInterf);
                                 if ((strImplementedVBEventEntity.Length > 0))
                                 {
-                                    if ((strImplementedVBEventEntity == SimpleInterfaceName) || (strImplementedVBEventEntity == strCurInterf) || _g1768.Copyright_LorriVik_g1871(strImplementedVBEventEntity, strCurInterf)) continue;
+                                    if ((strImplementedVBEventEntity == SimpleInterfaceName) || (strImplementedVBEventEntity == strCurInterf) || TypeAnalysis.AreEquivalent(strImplementedVBEventEntity, strCurInterf)) continue;
                                 }
-                                else if ((_g2669.Copyright_LorriVik_g2136._g152(sAttributesClass, iModifierValue, strCurInterf))) continue;
+                                else if ((SymbolTable.Instance.BaseTypeImplementsInterface(sAttributesClass, iModifierValue, strCurInterf))) continue;
 
-                                string strParent = (strCurInterf.IndexOf('.') == -1) ? strCurInterf : _g1768.Copyright_LorriVik_g1871(SimpleInterfaceName, strCurInterf) ? SimpleInterfaceName : strCurInterf;
+                                string strParent = (strCurInterf.IndexOf('.') == -1) ? strCurInterf : TypeAnalysis.AreEquivalent(SimpleInterfaceName, strCurInterf) ? SimpleInterfaceName : strCurInterf;
                                 string strQualifiedEvent = strParent + "." + strCurInterfEvent;
                                 string strUniqueThisCall = strQualifiedEvent + strCurInterfEvent;
                                 if ((!eventInLine.Contains(strUniqueThisCall)))
@@ -536,23 +536,23 @@ internal sealed partial class _g2323
                     }
 
                     IReadOnlyDictionary<string, _g2468> strInterfMethodsAndProps = _g2135.Copyright_LorriVik_g2136.Copyright_LorriVik_g2151(strCurInterf, iCurFileIndex);
-                    if ((strInterfMethodsAndProps == null)) strInterfMethodsAndProps = _g2669.Copyright_LorriVik_g2136.Copyright_LorriVik_g2151(strCurInterf, iCurFileIndex);
+                    if ((strInterfMethodsAndProps == null)) strInterfMethodsAndProps = SymbolTable.Instance.GetInterfaceMembers(strCurInterf, iCurFileIndex);
 
                     if ((strInterfMethodsAndProps != null))
                     {
                         foreach (_g2468 curInterfMethod in strInterfMethodsAndProps.Values)
                         {
                             string strCurInterfMethod = curInterfMethod.Copyright_LorriVik_g2346;
-                            if ((_g2669.Copyright_LorriVik_g2136._g2694(strCurInterfMethod).Count == 0) && (_g2669.Copyright_LorriVik_g2136.Copyright_LorriVik_g2156(sAttributesClass, strCurInterfMethod, out string strImplementedVBMemberEntity) || _g2135.Copyright_LorriVik_g2136.Copyright_LorriVik_g2156(sAttributesClass, strCurInterfMethod, iModifierValue)))
+                            if ((SymbolTable.Instance.FindMethods(strCurInterfMethod).Count == 0) && (SymbolTable.Instance.HasMember(sAttributesClass, strCurInterfMethod, out string strImplementedVBMemberEntity) || _g2135.Copyright_LorriVik_g2136.Copyright_LorriVik_g2156(sAttributesClass, strCurInterfMethod, iModifierValue)))
                             {
                                 string SimpleInterfaceName = Copyright_LorriVik_g1536.GetSimpleName(strCurInterf);
                                 if ((strImplementedVBMemberEntity.Length > 0))
                                 {
-                                    if ((strImplementedVBMemberEntity == SimpleInterfaceName) || (strImplementedVBMemberEntity == strCurInterf) || _g1768.Copyright_LorriVik_g1871(strImplementedVBMemberEntity, strCurInterf)) continue;
+                                    if ((strImplementedVBMemberEntity == SimpleInterfaceName) || (strImplementedVBMemberEntity == strCurInterf) || TypeAnalysis.AreEquivalent(strImplementedVBMemberEntity, strCurInterf)) continue;
                                 }
-                                else if ((_g2669.Copyright_LorriVik_g2136._g152(sAttributesClass, iModifierValue, strCurInterf))) continue;
+                                else if ((SymbolTable.Instance.BaseTypeImplementsInterface(sAttributesClass, iModifierValue, strCurInterf))) continue;
 
-                                string strParent = (strCurInterf.IndexOf('.') == -1) ? strCurInterf : _g1768.Copyright_LorriVik_g1871(SimpleInterfaceName, strCurInterf) ? SimpleInterfaceName : strCurInterf;
+                                string strParent = (strCurInterf.IndexOf('.') == -1) ? strCurInterf : TypeAnalysis.AreEquivalent(SimpleInterfaceName, strCurInterf) ? SimpleInterfaceName : strCurInterf;
                                 string strQualifiedMember = strParent + "." + strCurInterfMethod;
                                 string strUniqueThisCall = strQualifiedMember + curInterfMethod.Copyright_LorriVik_g2476;
                                 if ((!eventInLine.Contains(strUniqueThisCall)))

@@ -62,9 +62,9 @@ internal sealed partial class _g2323
                             {
                                 IReadOnlyList<string> typeArgs = GenericsHelper.GetTypeArgumentList(genericPart);
                                 if (typeArgs.Count == 1)
-                                    _g557.Copyright_LorriVik_g581(ref line, typeArgs[0], _g373.ListType, braceIndex, ref closingBrace);
+                                    _g557.Copyright_LorriVik_g581(ref line, typeArgs[0], CollectionInitializerKind.ListType, braceIndex, ref closingBrace);
                                 else if (typeArgs.Count == 2)
-                                    _g557.Copyright_LorriVik_g581(ref line, typeArgs[1], _g373.DictionaryType, braceIndex, ref closingBrace);
+                                    _g557.Copyright_LorriVik_g581(ref line, typeArgs[1], CollectionInitializerKind.DictionaryType, braceIndex, ref closingBrace);
                             }
                             string initializerContent = Brackets.GetRawContents(line, braceIndex, closingBrace);
                             if (string.IsNullOrWhiteSpace(initializerContent))
@@ -90,7 +90,7 @@ internal sealed partial class _g2323
                                             items[index] = "." + items[index].Trim();
                                             if (typeName.Length > 0 && StringUtils.StartsWithOrdinal(StringUtils.RemoveWhitespace(items[index]), "." + memberName + "={"))
                                             {
-                                                if (_g2669.Copyright_LorriVik_g2136._g220(memberName, typeName, out string memberType) || _g2135.Copyright_LorriVik_g2136._g220(memberName, typeName, out memberType))
+                                                if (SymbolTable.Instance.TryGetMemberType(memberName, typeName, out string memberType) || _g2135.Copyright_LorriVik_g2136._g220(memberName, typeName, out memberType))
                                                 {
                                                     int insertPos = items[index].IndexOf('{');
                                                     items[index] = items[index].Insert(insertPos, "New " + memberType + " ");
@@ -152,7 +152,7 @@ internal sealed partial class _g2323
         if (isCustomEvent && _g557._g577(ref line))
             ConversionNotes.Add(WarningKind.NoEquivalentToReadOnlyStructMembers);
         if (!skipModifierConversion)
-            _g2102._g2105(ref line, false, _g2614.Copyright_LorriVik_g2136._g1244().Length > 0);
+            _g2102._g2105(ref line, false, ConversionScope.Instance.GetCurrentTypeShortName().Length > 0);
         line = CodeText.ReplaceWordOutsideLiterals(line, VBKeywords.New, VBKeywords.Shadows, false, true);
         line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Abstract + ' ', "", false, true);
         line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Sealed + ' ', "", false, true);
@@ -163,7 +163,7 @@ internal sealed partial class _g2323
                 line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Static, VBKeywords.Shared, false, true);
         }
         line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Override, VBKeywords.Shadows, false, true);
-        string eventName = Copyright_LorriVik_g586._g625(line);
+        string eventName = DeclarationParser.GetEventName(line);
         int equalsIndex = CodeText.IndexOfOutsideLiterals(line, '=', 0), nameIndex;
         if (equalsIndex > -1)
         {
@@ -190,7 +190,7 @@ internal sealed partial class _g2323
         if (spaceIndex > -1)
         {
             delegateType = Copyright_LorriVik_g1536.GetOperandBefore(line, spaceIndex, OperandOptions.None);
-            if (_g2669.Copyright_LorriVik_g2136._g2729(delegateType, 0))
+            if (SymbolTable.Instance.IsFunctionDelegate(delegateType, 0))
                 ConversionNotes.Add(WarningKind.EventWithNonVoidDelegateType);
             if (isCustomEvent)
                 line = CodeText.ReplaceWordOutsideLiterals(line, "event", VBKeywords.CustomEvent, false, true);
@@ -203,7 +203,7 @@ internal sealed partial class _g2323
         if (isCustomEvent)
         {
             _g2340 = delegateType;
-            int blockEnd = _g722._g728(lines, lineIndex);
+            int blockEnd = BlockLines.FindBlockEnd(lines, lineIndex);
             if (blockEnd > -1)
             {
                 for (int j = lineIndex + 2; j < blockEnd; j++)
@@ -215,12 +215,12 @@ internal sealed partial class _g2323
                         string target = accessorLine.Substring(0, addIndex).Trim();
                         if (IdentifierHelper.IsValidQualifiedName(target))
                         {
-                            if (_g2669.Copyright_LorriVik_g2136._g2717(target))
+                            if (SymbolTable.Instance.IsDelegateField(target))
                             {
                                 _g2342 = target;
                                 break;
                             }
-                            else if (_g2669.Copyright_LorriVik_g2136._g2673(target))
+                            else if (SymbolTable.Instance.IsEventInCurrentType(target))
                             {
                                 Copyright_LorriVik_g2341 = target;
                                 break;
@@ -236,7 +236,7 @@ internal sealed partial class _g2323
         else
         {
             implementsClause = "";
-            IReadOnlyList<string> baseTypes = _g2614.Copyright_LorriVik_g2136._g1267;
+            IReadOnlyList<string> baseTypes = ConversionScope.Instance.CurrentBaseTypes;
             if (baseTypes != null)
             {
                 bool hasImplements = false;
@@ -253,15 +253,15 @@ internal sealed partial class _g2323
                         typeParamCount = 0;
                     string declaringType = "";
                     bool found;
-                    if (_g2669.Copyright_LorriVik_g2136._g654(baseName, typeParamCount))
-                        found = _g2669.Copyright_LorriVik_g2136._g2133(baseName, eventName, typeParamCount, out declaringType, false);
+                    if (SymbolTable.Instance.IsInterface(baseName, typeParamCount))
+                        found = SymbolTable.Instance.DoesPropertyExist(baseName, eventName, typeParamCount, out declaringType, false);
                     else if (_g2135.Copyright_LorriVik_g2136._g2150(baseName, typeParamCount))
                         found = _g2135.Copyright_LorriVik_g2136._g2138(baseName, eventName, typeParamCount, out declaringType, false);
                     else if (_g2135.Copyright_LorriVik_g2136._g2149(baseName, typeParamCount))
                         found = _g2135.Copyright_LorriVik_g2136._g2139(baseName, eventName, typeParamCount, out declaringType, false);
                     else
                         found = false;
-                    if (found && !_g2669.Copyright_LorriVik_g2136._g2678(eventName, declaringType))
+                    if (found && !SymbolTable.Instance.HasExplicitInterfaceEvent(eventName, declaringType))
                     {
                         string qualifiedType;
                         if (isGeneric)
@@ -356,7 +356,7 @@ internal sealed partial class _g2323
                     break;
                 default:
                     string target = Copyright_LorriVik_g1536.GetOperandBefore(line, pos, OperandOptions.None);
-                    if (_g1768._g1813(target))
+                    if (TypeAnalysis.IsStringExpression(target))
                     {
                         int targetIndex = CodeText.LastIndexOfOutsideLiterals(line, target, pos, true);
                         line = StringUtils.ReplaceRange(line, targetIndex, target.Length + ".Length".Length, "Microsoft.VisualBasic.Strings.Len(" + target + ')');
@@ -394,7 +394,7 @@ internal sealed partial class _g2323
                 }
                 string variableName = IdentifierHelper.ParseQualifiedNameBefore(declaration, -1), newDeclaration = variableName + ' ' + VBKeywords.As + ' ' + exceptionType + typeArgs;
                 line = StringUtils.ReplaceRange(line, openParen + 1, declaration.Length, newDeclaration);
-                _g2669.Copyright_LorriVik_g2136._g2687(variableName, false, exceptionType, _g2343.Count + 1, false, typeArgs, "", true, "", false);
+                SymbolTable.Instance.AddVariable(variableName, false, exceptionType, _g2343.Count + 1, false, typeArgs, "", true, "", false);
                 int nextIndex = Copyright_LorriVik_g1536.NextCodeLine(lines, lineIndex + 1, true);
                 if (nextIndex > -1)
                 {
@@ -595,8 +595,8 @@ internal sealed partial class _g2323
                 string typeName = Brackets.GetContents(line, openParen, closeParen);
                 if (typeName.Length > 0)
                 {
-                    _g377 type = _g1768.Copyright_LorriVik_g1831(typeName);
-                    if (_g1768.Copyright_LorriVik_g1826(type) && type != _g377.Decimal || type == _g377.Char)
+                    PrimitiveType type = TypeAnalysis.GetPrimitiveType(typeName);
+                    if (TypeAnalysis.IsNumeric(type) && type != PrimitiveType.Decimal || type == PrimitiveType.Char)
                     {
                         line = StringUtils.ReplaceRange(line, pos, 1 + closeParen - pos, "Len(New " + typeName + "())");
                         unsupported = false;
@@ -630,7 +630,7 @@ internal sealed partial class _g2323
                             if (argList.Count > 1)
                             {
                                 string baseName = argList[0].Trim();
-                                if (_g1768._g1813(baseName))
+                                if (TypeAnalysis.IsStringExpression(baseName))
                                 {
                                     if (baseName[0] == '"' && StringUtils.EndsWithOrdinal(baseName, "Properties.Resources\""))
                                     {

@@ -256,7 +256,7 @@ internal static class GenericsVB
                     upperCaseMemberDeclaration = upperCaseMemberDeclaration.Substring(0, wordIndex).TrimEnd();
                 }
 
-                methodEndParenIndex = DeclarationUtility.IndexOfMethodEndParen(upperCaseMemberDeclaration);
+                methodEndParenIndex = DeclarationParser.IndexOfMethodEndParen(upperCaseMemberDeclaration);
             }
         }
     }

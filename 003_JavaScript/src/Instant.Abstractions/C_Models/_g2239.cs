@@ -86,7 +86,7 @@ internal static class CastConversion
 		if (expression.Length == 0 || targetType.Length == 0)
 			return "";
 
-		bool handleUnsafeCastToObject = Copyright_LorriVik_g2056._g2063(_g2614.Copyright_LorriVik_g2136._g1260);
+		bool handleUnsafeCastToObject = Copyright_LorriVik_g2056._g2063(ConversionScope.Instance.MemberName);
 
 		if (expression == VBKeywords.Nothing && !handleUnsafeCastToObject)
 			return "DirectCast(" + expression + ", " + targetType + ")";
@@ -99,33 +99,33 @@ internal static class CastConversion
 
 		string expressionTypeName, expressionArrayRanks, expressionGenericParameters;
 
-		bool expressionIsEnum = _g1768.Copyright_LorriVik_g156(expression, out expressionTypeName, out expressionArrayRanks, out expressionGenericParameters, false, false);
+		bool expressionIsEnum = TypeAnalysis.TryGetExpressionType(expression, out expressionTypeName, out expressionArrayRanks, out expressionGenericParameters, false, false);
 
-		_g377 expressionPrimitiveType;
+		PrimitiveType expressionPrimitiveType;
 		if (expressionTypeName.Length > 0)
-			expressionPrimitiveType = _g1768.Copyright_LorriVik_g1831(expressionTypeName);
+			expressionPrimitiveType = TypeAnalysis.GetPrimitiveType(expressionTypeName);
 		else
-			expressionPrimitiveType = _g377.None;
+			expressionPrimitiveType = PrimitiveType.None;
 
 		int expressionArrayRankCount = expressionArrayRanks.Length > 0 ? GenericsHelper.CountTypeArguments(expressionArrayRanks) : 0;
 
-		if (expressionPrimitiveType == _g377.Object && !handleUnsafeCastToObject)
+		if (expressionPrimitiveType == PrimitiveType.Object && !handleUnsafeCastToObject)
 			return "DirectCast(" + expression + ", " + targetType + ")";
 
-		_g377 targetPrimitiveType;
+		PrimitiveType targetPrimitiveType;
 		if (targetType.EndsWith('>') || targetType.EndsWith(']'))
-			targetPrimitiveType = _g377.None;
+			targetPrimitiveType = PrimitiveType.None;
 		else
-			targetPrimitiveType = _g1768.Copyright_LorriVik_g1831(targetType);
+			targetPrimitiveType = TypeAnalysis.GetPrimitiveType(targetType);
 
-		if (targetPrimitiveType == _g377.Object && !handleUnsafeCastToObject)
+		if (targetPrimitiveType == PrimitiveType.Object && !handleUnsafeCastToObject)
 			return "DirectCast(" + expression + ", " + targetType + ")";
 
 		string preConversionString = "";
 		bool usedCTypeToTruncate = false;
-		if (_g1768._g1822(targetPrimitiveType))
+		if (TypeAnalysis.IsIntegral(targetPrimitiveType))
 		{
-			if (expressionPrimitiveType == _g377.Char)
+			if (expressionPrimitiveType == PrimitiveType.Char)
 				preConversionString = "AscW";
 			else
 			{
@@ -135,28 +135,28 @@ internal static class CastConversion
 				{
 					switch (targetPrimitiveType)
 					{
-						case _g377.SByte:
+						case PrimitiveType.SByte:
 							preConversionString = "CSByte";
 							break;
-						case _g377.Short:
+						case PrimitiveType.Short:
 							preConversionString = "CShort";
 							break;
-						case _g377.Int:
+						case PrimitiveType.Int:
 							preConversionString = "CInt";
 							break;
-						case _g377.Long:
+						case PrimitiveType.Long:
 							preConversionString = "CLng";
 							break;
-						case _g377.Byte:
+						case PrimitiveType.Byte:
 							preConversionString = "CByte";
 							break;
-						case _g377.UnsignedShort:
+						case PrimitiveType.UnsignedShort:
 							preConversionString = "CUShort";
 							break;
-						case _g377.UnsignedInt:
+						case PrimitiveType.UnsignedInt:
 							preConversionString = "CUInt";
 							break;
-						case _g377.UnsignedLong:
+						case PrimitiveType.UnsignedLong:
 							preConversionString = "CULng";
 							break;
 					}
@@ -164,11 +164,11 @@ internal static class CastConversion
 				}
 				else if (expressionTypeName.Length > 0)
 				{
-					if (_g1768._g1884(expressionTypeName, expressionArrayRanks))
+					if (TypeAnalysis.IsScalarChar(expressionTypeName, expressionArrayRanks))
 					{
 						preConversionString = "AscW";
 					}
-					else if (expressionPrimitiveType == _g377.String)
+					else if (expressionPrimitiveType == PrimitiveType.String)
 					{
 						if (allowUnsafeConversions)
 							preConversionString = "AscW";
@@ -178,7 +178,7 @@ internal static class CastConversion
 				}
 			}
 		}
-		else if (targetPrimitiveType == _g377.Char)
+		else if (targetPrimitiveType == PrimitiveType.Char)
 		{
 			if (expressionTypeName.Length > 0)
 			{
@@ -194,11 +194,11 @@ internal static class CastConversion
 				}
 			}
 		}
-		else if (targetPrimitiveType == _g377.IntPtr || targetPrimitiveType == _g377.UIntPtr)
+		else if (targetPrimitiveType == PrimitiveType.IntPtr || targetPrimitiveType == PrimitiveType.UIntPtr)
 		{
-			if (expressionPrimitiveType != _g377.Int && expressionPrimitiveType != _g377.UnsignedInt)
+			if (expressionPrimitiveType != PrimitiveType.Int && expressionPrimitiveType != PrimitiveType.UnsignedInt)
 			{
-				if (expressionPrimitiveType == _g377.Char)
+				if (expressionPrimitiveType == PrimitiveType.Char)
 				{
 					preConversionString = "New " + targetType;
 					expression = "AscW(" + expression + ")";
@@ -227,7 +227,7 @@ internal static class CastConversion
 					preConversionString = "ChrW";
 				else if (NumericLiteral.IsIntegralConversion(expression))
 					preConversionString = "ChrW";
-				else if (expressionTypeName.Length > 0 && _g1768._g1882(IdentifierHelper.ParseQualifiedNameAt(expressionTypeName, 0), expressionArrayRanks))
+				else if (expressionTypeName.Length > 0 && TypeAnalysis.IsScalarIntegral(IdentifierHelper.ParseQualifiedNameAt(expressionTypeName, 0), expressionArrayRanks))
 					preConversionString = "ChrW";
 			}
 			if (!expression.StartsWith('&')
@@ -240,11 +240,11 @@ internal static class CastConversion
 				                || preConversionString == "CByte" || preConversionString == "CUShort"
 				                || preConversionString == "CUInt" || preConversionString == "CULng")
 				{
-					if (targetPrimitiveType != _g377.IntPtr && targetPrimitiveType != _g377.UIntPtr)
+					if (targetPrimitiveType != PrimitiveType.IntPtr && targetPrimitiveType != PrimitiveType.UIntPtr)
 					{
-						if (!expressionIsEnum || expressionPrimitiveType == _g377.Double
-									|| expressionPrimitiveType == _g377.Float
-									|| expressionPrimitiveType == _g377.Decimal)
+						if (!expressionIsEnum || expressionPrimitiveType == PrimitiveType.Double
+									|| expressionPrimitiveType == PrimitiveType.Float
+									|| expressionPrimitiveType == PrimitiveType.Decimal)
 						{
 							return preConversionString + "(System.Math.Truncate(" + expression + "))";
 						}
@@ -256,20 +256,20 @@ internal static class CastConversion
 			
 		}
 
-		if (targetPrimitiveType == _g377.UnsignedShort)
+		if (targetPrimitiveType == PrimitiveType.UnsignedShort)
 		{
 			return "CUShort(" + expression + ")";
 		}
-		if (targetPrimitiveType == _g377.UnsignedInt)
+		if (targetPrimitiveType == PrimitiveType.UnsignedInt)
 		{
 			return "CUInt(" + expression + ")";
 		}
-		if (targetPrimitiveType == _g377.UnsignedLong)
+		if (targetPrimitiveType == PrimitiveType.UnsignedLong)
 		{
 			return "CULng(" + expression + ")";
 		}
 
-		if (targetPrimitiveType == _g377.None && !handleUnsafeCastToObject)
+		if (targetPrimitiveType == PrimitiveType.None && !handleUnsafeCastToObject)
 		{
 			if (targetType.StartsWith('(') && targetType.EndsWith(')'))
 			{
@@ -307,12 +307,12 @@ internal static class CastConversion
 				}
 			}
 
-            if (Copyright_LorriVik_g586._g654(targetType, 0))
+            if (DeclarationParser.IsInterface(targetType, 0))
                 return "DirectCast(" + expression + ", " + targetType + ")";
-            if (expressionTypeName.Length > 0 && Copyright_LorriVik_g586._g654(expressionTypeName, 0))
+            if (expressionTypeName.Length > 0 && DeclarationParser.IsInterface(expressionTypeName, 0))
                 return "DirectCast(" + expression + ", " + targetType + ")";
             Copyright_LorriVik_g1536.SplitTypeName(targetType, out var targetTypeName, out var targetArrayRanks, out _);
-            if (expressionTypeName.Length > 0 && _g2669.Copyright_LorriVik_g2136._g1342(
+            if (expressionTypeName.Length > 0 && SymbolTable.Instance.DerivesFrom(
                 expressionTypeName, expressionArrayRankCount,
                 targetTypeName, GenericsHelper.CountTypeArguments(targetArrayRanks)))
             {
@@ -322,7 +322,7 @@ internal static class CastConversion
             if (targetTypeName.Length > 0)
             {
                 int targetArrayRankCount = targetArrayRanks.Length > 0 ? GenericsHelper.CountTypeArguments(targetArrayRanks) : 0;
-                if (_g2669.Copyright_LorriVik_g2136._g1342(
+                if (SymbolTable.Instance.DerivesFrom(
                     targetTypeName, targetArrayRankCount,
                     expressionTypeName, expressionArrayRankCount))
                 {
@@ -339,39 +339,39 @@ internal static class CastConversion
 		if (targetType.EndsWith('>') || targetType.EndsWith(']'))  // array or generic cast
 			return "";
 
-		switch (_g1768.Copyright_LorriVik_g1831(targetType))
+		switch (TypeAnalysis.GetPrimitiveType(targetType))
 		{
-	        case _g377.Int:
+	        case PrimitiveType.Int:
 	            return "CInt";
-	        case _g377.UnsignedInt:
+	        case PrimitiveType.UnsignedInt:
 	            return "CUInt";
-	        case _g377.Long:
+	        case PrimitiveType.Long:
 	            return "CLng";
-			case _g377.UnsignedLong:
+			case PrimitiveType.UnsignedLong:
 				return "CULng";
-			case _g377.Short:
+			case PrimitiveType.Short:
 	            return "CShort";
-			case _g377.UnsignedShort:
+			case PrimitiveType.UnsignedShort:
 				return "CUShort";
-	        case _g377.Boolean:
+	        case PrimitiveType.Boolean:
 	            return "CBool";
-	        case _g377.String:
+	        case PrimitiveType.String:
 	            return "CStr";
-	        case _g377.Double:
+	        case PrimitiveType.Double:
 	            return "CDbl";
-	        case _g377.Decimal:
+	        case PrimitiveType.Decimal:
 	            return "CDec";
-	        case _g377.Float:
+	        case PrimitiveType.Float:
 	            return "CSng";
-			case _g377.Char:
+			case PrimitiveType.Char:
 				return "CChar";
-	        case _g377.Date:
+	        case PrimitiveType.Date:
 	            return "CDate";
-	        case _g377.Byte:
+	        case PrimitiveType.Byte:
 	            return "CByte";
-            case _g377.SByte:
+            case PrimitiveType.SByte:
                 return "CSByte";
-            case _g377.Object:
+            case PrimitiveType.Object:
             	return "CObj";
             default:
 	            return "";
@@ -392,7 +392,7 @@ internal static class CastConversion
 			Copyright_LorriVik_g1536.SplitTypeName(rightExpression, out type, out arrayInfo, out nullableToken);
 			string primitiveType = _g2108._g2123(type);
 			string prefix;
-			if (_g1768._g1877(type))
+			if (TypeAnalysis.IsValueType(type))
 			{
 				prefix = "CType";
 			}
@@ -420,7 +420,7 @@ internal static class CastConversion
         	return;
 
         List<string> primitiveTypes = [];
-        _g1929._g1934(primitiveTypes);
+        VbTypeNames.AddPrimitiveTypeNames(primitiveTypes);
         foreach (var primitiveType in primitiveTypes)
         {
             int i = -1;
@@ -472,9 +472,9 @@ internal static class CastConversion
                     {
 						string typeName;
 						if (primitiveType.IndexOf('.') > -1)
-			                typeName = _g1929.Copyright_LorriVik_g1961(primitiveType);
+			                typeName = VbTypeNames.ToVbKeyword(primitiveType);
 						else
-							typeName = _g1929._g1957(primitiveType);
+							typeName = VbTypeNames.ToVbKeyword(primitiveType);
                         _g2487.Copyright_LorriVik_g2526(new _g2487(typeName, "", "", new _g939(), false), ref line, ref i, ref replacementEndIndex, context);
                     }
                 }
@@ -535,7 +535,7 @@ internal static class CastConversion
 						{
 							Copyright_LorriVik_g1536.SplitTypeName(CodeText.ReplaceWordOutsideLiterals(CodeText.ReplaceWordOutsideLiterals(argList[1].Trim(), "[", "(", true, true), "]", ")", true, true), out var typeName, out var arrayInfo, out var nullableToken);
 
-							_g1929.Copyright_LorriVik_g1936(ref arrayInfo, ref nullableToken);
+							VbTypeNames.ConvertTypeParts(ref arrayInfo, ref nullableToken);
 							_g2487.Copyright_LorriVik_g2526(new _g2487(_g2108._g2123(typeName), arrayInfo, nullableToken, new _g939(), false), ref line, ref i, ref replacementEndIndex, context);
 						}
 					}

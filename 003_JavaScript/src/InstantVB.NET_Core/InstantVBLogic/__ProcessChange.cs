@@ -29,7 +29,7 @@ internal static class MethodHeaderConverter
         if (asyncIndex > -1 && line.LastIndexOf('(', asyncIndex) == -1)
             line = StringUtils.ReplaceRange(line, asyncIndex, "async ".Length, "Async ");
 
-        int parenIndex = Copyright_LorriVik_g586._g633(line);
+        int parenIndex = DeclarationParser.IndexOfParameterList(line);
         string typeParameters;
         _g2263._g2267(ref line, ref parenIndex, typeParameterMap, out typeParameters);
 
@@ -105,7 +105,7 @@ internal static class MethodHeaderConverter
                 if (CodeText.StartsWithAtIndex(line, 0, "private ", true, true))
                     line = CodeText.ReplaceWordOutsideLiterals(line, "private ", "Public ", false, true);
                 if (_g2629.Copyright_LorriVik_g2136._g1308)
-                    _g2629.Copyright_LorriVik_g2136._g2637(_g2614.Copyright_LorriVik_g2136._g1253);
+                    _g2629.Copyright_LorriVik_g2136._g2637(ConversionScope.Instance.CurrentTypeName);
             }
             else if (isDelegate)
             {
@@ -188,7 +188,7 @@ internal static class MethodHeaderConverter
             }
         }
 
-        parenIndex = Copyright_LorriVik_g586._g633(line);
+        parenIndex = DeclarationParser.IndexOfParameterList(line);
         if (parenIndex > -1)
         {
             string header = line.Substring(0, parenIndex).Trim();
@@ -281,7 +281,7 @@ internal static class MethodHeaderConverter
                 if (isDelegate && CodeText.IndexOfWordOutsideLiterals(parameters, "Optional", 0, true) > -1)
                     ConversionNotes.Add(WarningKind.DelegateOptionalParameter);
 
-                if (_g2669.Copyright_LorriVik_g2136._g2695(methodName, parameterCount))
+                if (SymbolTable.Instance.HasOverloadsDifferingOnlyInByRef(methodName, parameterCount))
                     ConversionNotes.Add(WarningKind.MethodHasOverloadWhichDiffersOnlyInParameterByRef);
             }
 
@@ -349,7 +349,7 @@ internal static class MethodHeaderConverter
                         line = line.Substring(0, braceIndex).TrimEnd(' ');
 
                         bool hasGetter, hasSetter;
-                        Copyright_LorriVik_g586._g637(accessorText, out hasGetter, out hasSetter);
+                        DeclarationParser.ParseAccessors(accessorText, out hasGetter, out hasSetter);
 
                         if (!hasSetter)
                             modifiers = (modifiers.Length > 0 ? modifiers + ' ' : "") + VBKeywords.ReadOnly;
@@ -360,7 +360,7 @@ internal static class MethodHeaderConverter
                     {
                         bool hasGetter, hasSetter;
                         int getterLine, setterLine;
-                        Copyright_LorriVik_g586.Copyright_LorriVik_g636(lines, lineIndex, out hasGetter, out hasSetter, out getterLine, out setterLine);
+                        DeclarationParser.FindAccessors(lines, lineIndex, out hasGetter, out hasSetter, out getterLine, out setterLine);
 
                         bool isReadOnly = !hasSetter;
                         bool isWriteOnly = !hasGetter;
@@ -435,7 +435,7 @@ internal static class MethodHeaderConverter
             if (hasInlineAccessors)
             {
                 bool hasGetter, hasSetter;
-                Copyright_LorriVik_g586._g637(accessorBlock, out hasGetter, out hasSetter);
+                DeclarationParser.ParseAccessors(accessorBlock, out hasGetter, out hasSetter);
 
                 if (!hasSetter)
                     modifiers = (modifiers.Length > 0 ? modifiers + ' ' : "") + VBKeywords.ReadOnly;
@@ -446,7 +446,7 @@ internal static class MethodHeaderConverter
             {
                 bool hasGetter, hasSetter;
                 int getterLine, setterLine;
-                Copyright_LorriVik_g586.Copyright_LorriVik_g636(lines, lineIndex, out hasGetter, out hasSetter, out getterLine, out setterLine);
+                DeclarationParser.FindAccessors(lines, lineIndex, out hasGetter, out hasSetter, out getterLine, out setterLine);
 
                 bool isReadOnly = !hasSetter;
                 bool isWriteOnly = !hasGetter;
@@ -455,9 +455,9 @@ internal static class MethodHeaderConverter
                 {
                     bool setterAdded = false;
 
-                    if (baseClassName.Length > 0 && CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.Overrides, 0, true) > -1 && _g2669.Copyright_LorriVik_g2136.Copyright_LorriVik_g2721(methodName))
+                    if (baseClassName.Length > 0 && CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.Overrides, 0, true) > -1 && SymbolTable.Instance.BaseTypeHasWritableProperty(methodName))
                     {
-                        int insertIndex = _g722._g728(lines, lineIndex);
+                        int insertIndex = BlockLines.FindBlockEnd(lines, lineIndex);
                         if (insertIndex > -1)
                         {
                             lines.Insert(insertIndex, indent + _g1892.IndentString + '}');
@@ -475,9 +475,9 @@ internal static class MethodHeaderConverter
                 {
                     bool getterAdded = false;
 
-                    if (baseClassName.Length > 0 && CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.Overrides, 0, true) > -1 && _g2669.Copyright_LorriVik_g2136.Copyright_LorriVik_g2721(methodName))
+                    if (baseClassName.Length > 0 && CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.Overrides, 0, true) > -1 && SymbolTable.Instance.BaseTypeHasWritableProperty(methodName))
                     {
-                        int insertIndex = _g722._g728(lines, lineIndex);
+                        int insertIndex = BlockLines.FindBlockEnd(lines, lineIndex);
                         if (insertIndex > -1)
                         {
                             lines.Insert(insertIndex, indent + _g1892.IndentString + '}');
@@ -547,10 +547,10 @@ internal static class MethodHeaderConverter
                 AddOverloadsModifier(ref line, methodName, baseClassName, blockType, baseGenericCount);
         }
 
-        _g2760 eventHandlers = _g2669.Copyright_LorriVik_g2136._g1332;
-        if (eventHandlers != null && Options.CSharpConversionOptions.ConvertInitializeComponentEventWireupsToHandles && eventHandlers._g2770(methodName))
+        ClassScope eventHandlers = SymbolTable.Instance.CurrentType;
+        if (eventHandlers != null && Options.CSharpConversionOptions.ConvertInitializeComponentEventWireupsToHandles && eventHandlers.HasHandlers(methodName))
         {
-            IReadOnlyList<string> handledEvents = eventHandlers.Copyright_LorriVik_g2771(methodName);
+            IReadOnlyList<string> handledEvents = eventHandlers.GetHandlers(methodName);
             if (handledEvents.Count > 0)
             {
                 int bodyStartIndex;
@@ -586,13 +586,13 @@ internal static class MethodHeaderConverter
                                 bool isForm;
                                 if (baseClassName == "System.Windows.Forms.Form")
                                     isForm = true;
-                                else if (baseClassName == "Form" && _g1768.Copyright_LorriVik_g1871("Form", "System.Windows.Forms.Form"))
+                                else if (baseClassName == "Form" && TypeAnalysis.AreEquivalent("Form", "System.Windows.Forms.Form"))
                                     isForm = true;
                                 else
                                     isForm = false;
 
                                 bool isControl = false;
-                                if (isForm && _g1768.Copyright_LorriVik_g156(controlName, out string controlType, out string controlTypeArguments, out string unused, false, false) && StringUtils.StartsWithOrdinal(controlType, "System.Windows.Forms") && IsControlType(controlType, GenericsHelper.CountTypeArguments(controlTypeArguments)))
+                                if (isForm && TypeAnalysis.TryGetExpressionType(controlName, out string controlType, out string controlTypeArguments, out string unused, false, false) && StringUtils.StartsWithOrdinal(controlType, "System.Windows.Forms") && IsControlType(controlType, GenericsHelper.CountTypeArguments(controlTypeArguments)))
                                 {
                                     isControl = true;
                                 }
@@ -613,7 +613,7 @@ internal static class MethodHeaderConverter
                     }
                 }
                 line = line + handlesClause;
-                eventHandlers._g2772(methodName);
+                eventHandlers.RemoveHandlers(methodName);
             }
         }
 
@@ -655,19 +655,19 @@ internal static class MethodHeaderConverter
                         Copyright_LorriVik_g1536.SplitTypeName(sourceReturnType, out string typeName, out string typeNameArguments, out string typeRank);
                         bool isTypeParameter;
                         int typeParameterIndex, typeParameterOwner;
-                        if (GenericsHelper.TryFindTypeParameter(_g2614.Copyright_LorriVik_g2136._g1234, typeName, typeNameArguments, out typeParameterIndex, out typeParameterOwner))
+                        if (GenericsHelper.TryFindTypeParameter(ConversionScope.Instance.TypeParametersInScope, typeName, typeNameArguments, out typeParameterIndex, out typeParameterOwner))
                             isTypeParameter = true;
                         else
                             isTypeParameter = false;
 
-                        returnTypeKey = Copyright_LorriVik_g586.Copyright_LorriVik_g646(typeName, typeNameArguments, typeRank, isTypeParameter, typeParameterIndex, typeParameterOwner);
+                        returnTypeKey = DeclarationParser.GetSignatureTypeKey(typeName, typeNameArguments, typeRank, isTypeParameter, typeParameterIndex, typeParameterOwner);
                     }
 
                     optionalDefaults = null;
                     interfaceArity = interfaceTypeArguments.Length > 0 ? GenericsHelper.CountTypeArguments(interfaceTypeArguments) : 0;
 
-                    if (_g2669.Copyright_LorriVik_g2136._g654(interfaceName, interfaceArity))
-                        found = _g2669.Copyright_LorriVik_g2136._g2132(interfaceName, interfaceTypeArgumentList, interfaceArity, methodName, parameterCount, parameterTypes, returnTypeKey, out isGenericInterface, out matchedInterface, out hasTypeParameters, out matchedTypeParameterList, out optionalDefaults, out matchedTypeParameters, false);
+                    if (SymbolTable.Instance.IsInterface(interfaceName, interfaceArity))
+                        found = SymbolTable.Instance.DoesMethodExist(interfaceName, interfaceTypeArgumentList, interfaceArity, methodName, parameterCount, parameterTypes, returnTypeKey, out isGenericInterface, out matchedInterface, out hasTypeParameters, out matchedTypeParameterList, out optionalDefaults, out matchedTypeParameters, false);
                     else if (_g2135.Copyright_LorriVik_g2136._g2150(interfaceName, interfaceArity))
                         found = _g2135.Copyright_LorriVik_g2136._g2153(interfaceName, interfaceTypeArgumentList, interfaceArity, methodName, parameterCount, parameterTypes, returnTypeKey, out isGenericInterface, out matchedInterface, out hasTypeParameters, out matchedTypeParameterList, out optionalDefaults, out matchedTypeParameters, false);
                     else if (_g2135.Copyright_LorriVik_g2136._g2149(interfaceName, interfaceArity))
@@ -733,12 +733,12 @@ internal static class MethodHeaderConverter
                             Copyright_LorriVik_g1536.SplitTypeName(sourceReturnType, out string typeName, out string typeNameArguments, out string typeRank);
                             bool isTypeParameter;
                             int typeParameterIndex, typeParameterOwner;
-                            if (GenericsHelper.TryFindTypeParameter(_g2614.Copyright_LorriVik_g2136._g1234, typeName, typeNameArguments, out typeParameterIndex, out typeParameterOwner))
+                            if (GenericsHelper.TryFindTypeParameter(ConversionScope.Instance.TypeParametersInScope, typeName, typeNameArguments, out typeParameterIndex, out typeParameterOwner))
                                 isTypeParameter = true;
                             else
                                 isTypeParameter = false;
 
-                            returnTypeKey = Copyright_LorriVik_g586.Copyright_LorriVik_g646(typeName, typeNameArguments, typeRank, isTypeParameter, typeParameterIndex, typeParameterOwner);
+                            returnTypeKey = DeclarationParser.GetSignatureTypeKey(typeName, typeNameArguments, typeRank, isTypeParameter, typeParameterIndex, typeParameterOwner);
                         }
 
                         implementedInterface = "";
@@ -751,8 +751,8 @@ internal static class MethodHeaderConverter
                         hasTypeParameters = false;
                         matchedTypeParameterList = "";
                         optionalDefaults = null;
-                        if (_g2669.Copyright_LorriVik_g2136._g654(baseInterface, arity))
-                            found = _g2669.Copyright_LorriVik_g2136._g2132(baseInterface, typeArgumentList, arity, lookupName, parameterCount, parameterTypes, returnTypeKey, out isGenericInterface, out implementedInterface, out hasTypeParameters, out matchedTypeParameterList, out optionalDefaults, out matchedTypeParameters, false);
+                        if (SymbolTable.Instance.IsInterface(baseInterface, arity))
+                            found = SymbolTable.Instance.DoesMethodExist(baseInterface, typeArgumentList, arity, lookupName, parameterCount, parameterTypes, returnTypeKey, out isGenericInterface, out implementedInterface, out hasTypeParameters, out matchedTypeParameterList, out optionalDefaults, out matchedTypeParameters, false);
                         else if (_g2135.Copyright_LorriVik_g2136._g2150(baseInterface, arity))
                             found = _g2135.Copyright_LorriVik_g2136._g2153(baseInterface, typeArgumentList, arity, lookupName, parameterCount, parameterTypes, returnTypeKey, out isGenericInterface, out implementedInterface, out hasTypeParameters, out matchedTypeParameterList, out optionalDefaults, out matchedTypeParameters, false);
                         else if (_g2135.Copyright_LorriVik_g2136._g2149(baseInterface, arity))
@@ -788,7 +788,7 @@ internal static class MethodHeaderConverter
                                 interfaceTypeArgumentText = convertedTypeArguments;
                             }
 
-                            if (!_g2669.Copyright_LorriVik_g2136._g2677(methodName, implementedInterface, interfaceTypeArgumentText, parameterCount, parameterTypes))
+                            if (!SymbolTable.Instance.HasExplicitInterfaceMethod(methodName, implementedInterface, interfaceTypeArgumentText, parameterCount, parameterTypes))
                             {
                                 if (!isIndexer)
                                     ApplyOptionalDefaults(ref line, optionalDefaults, parameterCount);
@@ -822,7 +822,7 @@ internal static class MethodHeaderConverter
 
                                 if (StringUtils.IndexOfOrdinal(implementsClause, interfaceKey + '.' + memberLabel) == -1)
                                 {
-                                    if (StringUtils.IndexOfOrdinal(implementedInterface, interfaceType) > -1 && _g1768.Copyright_LorriVik_g1871(interfaceType, implementedInterface))
+                                    if (StringUtils.IndexOfOrdinal(implementedInterface, interfaceType) > -1 && TypeAnalysis.AreEquivalent(interfaceType, implementedInterface))
                                         implementedInterface = interfaceType;
 
                                     if (hasImplements)
@@ -840,7 +840,7 @@ internal static class MethodHeaderConverter
 
                 if (implementsClause.Length > 0)
                 {
-                    if (StringUtils.IndexOfOrdinal(implementsClause, "System.Collections.Generic.") > -1 && _g1768.Copyright_LorriVik_g1871("IList", "System.Collections.Generic.IList"))
+                    if (StringUtils.IndexOfOrdinal(implementsClause, "System.Collections.Generic.") > -1 && TypeAnalysis.AreEquivalent("IList", "System.Collections.Generic.IList"))
                         line = line + implementsClause.Replace("System.Collections.Generic.", "");
                     else
                         line = line + implementsClause;
@@ -856,7 +856,7 @@ internal static class MethodHeaderConverter
             else
                 shadowLookupName = methodName;
 
-            if (eventHandlers != null && eventHandlers._g2784(shadowLookupName))
+            if (eventHandlers != null && eventHandlers.IsFlaggedMember(shadowLookupName))
             {
                 int overloadsIndex = CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.Overloads, 0, true);
                 if (overloadsIndex > -1)
@@ -881,13 +881,13 @@ internal static class MethodHeaderConverter
             }
         }
 
-        if (blockType == _g2218.PropertyBlock && _g2669.Copyright_LorriVik_g2136._g2734(methodName, parameterCount))
+        if (blockType == _g2218.PropertyBlock && SymbolTable.Instance.HasPropertyDifferingInCase(methodName, parameterCount))
             line = CodeText.ReplaceWordOutsideLiterals(line, methodName + '(', Options.CSharpConversionOptions.UpdateImportsForPropertyConversion(methodName) + '(', false, true);
 
         if ((blockType == _g2218.PropertyBlock && !isAutoProperty) ||
             blockType == _g2218.FunctionBlock)
         {
-            if (_g722._g729((IReadOnlyList<string>)lines, "yield ", lineIndex + 1, false, true, out int yieldLine, "", false))
+            if (BlockLines.FindInBlock((IReadOnlyList<string>)lines, "yield ", lineIndex + 1, false, true, out int yieldLine, "", false))
             {
                 if (blockType == _g2218.PropertyBlock)
                 {
@@ -918,7 +918,7 @@ internal static class MethodHeaderConverter
             string defaultValue;
             bool isArglist, unusedFlag;
 
-            Copyright_LorriVik_g586.Copyright_LorriVik_g591(parts[index], isLambda, out name, out typeArguments, out typeName, out arraySuffix, out modifiers, out isVoidPointer, out defaultValue, out isArglist, out unusedFlag);
+            DeclarationParser.ParseParameter(parts[index], isLambda, out name, out typeArguments, out typeName, out arraySuffix, out modifiers, out isVoidPointer, out defaultValue, out isArglist, out unusedFlag);
             if (isVoidPointer)
                 ConversionNotes.Add(WarningKind.NoEquivalentToVoidPointerType);
 
@@ -991,7 +991,7 @@ internal static class MethodHeaderConverter
                 attributes = "";
             }
 
-            if (GenericsHelper.TryFindTypeParameter(_g2614.Copyright_LorriVik_g2136._g1234, typeName, typeArguments, out typeParameterIndex, out typeParameterOwner))
+            if (GenericsHelper.TryFindTypeParameter(ConversionScope.Instance.TypeParametersInScope, typeName, typeArguments, out typeParameterIndex, out typeParameterOwner))
                 isTypeParameter = true;
             else
                 isTypeParameter = false;
@@ -999,7 +999,7 @@ internal static class MethodHeaderConverter
             if (parameterTypes == null)
                 parameterTypes = new List<string>();
 
-            parameterTypes.Add(Copyright_LorriVik_g586.Copyright_LorriVik_g646(typeName, typeArguments, arraySuffix, isTypeParameter, typeParameterIndex, typeParameterOwner));
+            parameterTypes.Add(DeclarationParser.GetSignatureTypeKey(typeName, typeArguments, arraySuffix, isTypeParameter, typeParameterIndex, typeParameterOwner));
 
             convertedType = _g2108._g2123(typeName);
 
@@ -1012,8 +1012,8 @@ internal static class MethodHeaderConverter
 
             if (defaultValue.Length > 0)
             {
-                _g2539 defaultConverter = new _g2539(convertedType, typeArguments, arraySuffix);
-                defaultConverter._g2547(ref defaultValue);
+                InstantVBLogic.Utilities.SourceObjects.DeclaredTypeInfo defaultConverter = new InstantVBLogic.Utilities.SourceObjects.DeclaredTypeInfo(convertedType, typeArguments, arraySuffix);
+                defaultConverter.TryConvertValue(ref defaultValue);
                 converted = "Optional " + converted + " = " + defaultValue;
                 hasOptional = true;
             }
@@ -1023,10 +1023,10 @@ internal static class MethodHeaderConverter
 
             if (renameParameters && name.Length > 0)
             {
-                _g2785 renamed = _g2669.Copyright_LorriVik_g2136._g2687(name, true, convertedType, isLambda ? lambdaIndex : 0, false, typeArguments, arraySuffix, true, methodName, returnsValue);
-                if (renamed != null && renamed._g2747.Length > 0)
+                VariableSymbol renamed = SymbolTable.Instance.AddVariable(name, true, convertedType, isLambda ? lambdaIndex : 0, false, typeArguments, arraySuffix, true, methodName, returnsValue);
+                if (renamed != null && renamed.NewName.Length > 0)
                 {
-                    converted = CodeText.ReplaceWordOutsideLiterals(converted, name, renamed._g2747, false, true);
+                    converted = CodeText.ReplaceWordOutsideLiterals(converted, name, renamed.NewName, false, true);
                     renamedParameters?.Add(name);
                 }
             }
@@ -1056,7 +1056,7 @@ internal static class MethodHeaderConverter
         if (KnownNames.IsObjectMember(methodName) ||
             (ConversionState.IsSnippet && baseClassName.Length > 0))
         {
-            foreach (_g2735 member in _g2669.Copyright_LorriVik_g2136._g2694(methodName))
+            foreach (_g2735 member in SymbolTable.Instance.FindMethods(methodName))
             {
                 if (member._g772)
                 {
@@ -1068,13 +1068,13 @@ internal static class MethodHeaderConverter
 
         if (!needsOverloads && baseClassName.Length > 0)
         {
-            if (CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.Shared, 0, true) > -1 && _g2669.Copyright_LorriVik_g2136._g2693(baseClassName, methodName))
+            if (CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.Shared, 0, true) > -1 && SymbolTable.Instance.BaseTypeHasMethod(baseClassName, methodName))
             {
                 needsOverloads = true;
             }
             else
             {
-                if (_g2669.Copyright_LorriVik_g2136.Copyright_LorriVik_g2156(baseClassName, methodName, out _) ||
+                if (SymbolTable.Instance.HasMember(baseClassName, methodName, out _) ||
                     _g2135.Copyright_LorriVik_g2136.Copyright_LorriVik_g2156(baseClassName, methodName, baseGenericCount))
                     needsOverloads = true;
             }
@@ -1166,7 +1166,7 @@ internal static class MethodHeaderConverter
     {
         if (defaults != null && defaults.Count == parameterCount)
         {
-            int openParen = Copyright_LorriVik_g586._g633(line);
+            int openParen = DeclarationParser.IndexOfParameterList(line);
             if (openParen > -1)
             {
                 int closeParen = Brackets.FindClosingBracket(line, openParen);

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-internal sealed partial class ClassScope : Copyright_LorriVik_g1416 {
+internal sealed partial class ClassScope : ClassScopeBase {
 
     private readonly HashSet<string> flaggedMembers = new HashSet<string>();
     private readonly Dictionary<string, List<string>> handlerAssignments = new Dictionary<string, List<string>>();
@@ -16,9 +16,10 @@ internal sealed partial class ClassScope : Copyright_LorriVik_g1416 {
 
     public bool HasInstanceMembers { get; private set; }
 
-    public bool IsMarked { get; private set; }
+    /// <summary>The type declares operator ==.</summary>
+    public bool HasEqualityOperator { get; private set; }
 
-    public ClassScope(string name, string fullName, _g378 kind,
+    public ClassScope(string name, string fullName, TypeKind kind,
         bool isInheritable, string baseTypeName, bool supportsSpecialMembers, IReadOnlyList<string> typeParameters)
         : base(name, fullName, kind, typeParameters) {
         IsInheritable = isInheritable;
@@ -57,7 +58,7 @@ internal sealed partial class ClassScope : Copyright_LorriVik_g1416 {
     public void RegisterAddHandler(string statement) { //we only receive event add handler assignments that are added to the class' scope
                                     //or are added to a private instance variable in the class scope
 
-        _g2243._g2247(statement, _g584.AddHandlerStatement,
+        _g2243._g2247(statement, HandlerStatement.AddHandlerStatement,
             out string eventReference, out string handlerName, out bool isExcluded, out int start, out int end);
 
         if (handlerName != null && handlerName.Length > 0 && isExcluded == false) {
@@ -73,18 +74,18 @@ internal sealed partial class ClassScope : Copyright_LorriVik_g1416 {
                     eventSourceVariables.Add(variableName);
                 }
 
-                string currentTypeName = _g2614.Copyright_LorriVik_g2136._g1272;
+                string currentTypeName = ConversionScope.Instance.CurrentBaseTypeName;
                 if (currentTypeName.Length > 0) {
                     ClassScope scope;
-                    if (_g2614.Copyright_LorriVik_g2136._g1275 != null) {
-                        string scopeKey = _g1768.Copyright_LorriVik_g1866(currentTypeName,
-                            _g2614.Copyright_LorriVik_g2136._g1275.Count);
+                    if (ConversionScope.Instance.TypeParameters != null) {
+                        string scopeKey = TypeAnalysis.WithArity(currentTypeName,
+                            ConversionScope.Instance.TypeParameters.Count);
 
-                        scope = _g2669.Copyright_LorriVik_g2136._g1334(scopeKey,
-                            _g2614.Copyright_LorriVik_g2136._g1275.Count);
+                        scope = SymbolTable.Instance.FindType(scopeKey,
+                            ConversionScope.Instance.TypeParameters.Count);
                     } else {
-                        string scopeKey = _g1768.Copyright_LorriVik_g1866(currentTypeName, 0);
-                        scope = _g2669.Copyright_LorriVik_g2136._g1334(scopeKey, 0);
+                        string scopeKey = TypeAnalysis.WithArity(currentTypeName, 0);
+                        scope = SymbolTable.Instance.FindType(scopeKey, 0);
                     }
 
                     if (scope != null) {
@@ -95,33 +96,34 @@ internal sealed partial class ClassScope : Copyright_LorriVik_g1416 {
         }
     }
 
-    public void SetBaseTypeName(string baseTypeName) {
+    /// <summary>Access modifier from another part of the type (kept in the slot the constructor fills).</summary>
+    public void UpdateAccess(string baseTypeName) {
         if (baseTypeName.Length > 0 && BaseTypeName.Length == 0)
             BaseTypeName = baseTypeName;
     }
 
     public void AddMethod(string name, bool option,
-        int startIndex, int endIndex, bool secondOption, _g374 origin, bool isShared, bool thirdOption) {
+        int startIndex, int endIndex, bool secondOption, MemberOrigin origin, bool isShared, bool thirdOption) {
 
-        _g1413(name, option, startIndex, endIndex, secondOption, origin, isShared, thirdOption);
+        AddMethodSymbol(name, option, startIndex, endIndex, secondOption, origin, isShared, thirdOption);
 
         if (isShared == false)
             HasInstanceMembers = true;   
     }
 
-    public void AddProperty(string name, bool option, _g374 origin,
+    public void AddProperty(string name, bool option, MemberOrigin origin,
         bool isShared) {
 
-        _g1414(name, option, origin, isShared);
+        AddPropertySymbol(name, option, origin, isShared);
 
         if (isShared == false)
             HasInstanceMembers = true;
     }
 
-    public void AddField(string name, bool option, _g374 origin,
+    public void AddField(string name, bool option, MemberOrigin origin,
         bool isShared) {
      
-        _g1415(name, option, origin, isShared);
+        AddFieldSymbol(name, option, origin, isShared);
 
         if (isShared == false)
             HasInstanceMembers = true;
@@ -144,8 +146,8 @@ internal sealed partial class ClassScope : Copyright_LorriVik_g1416 {
             HasInstanceMembers = true;
     }
 
-    public void Mark() {
-        IsMarked = true;
+    public void MarkEqualityOperator() {
+        HasEqualityOperator = true;
     }
 
     public bool UsesSpecialMembers {

@@ -121,11 +121,11 @@ public static class SourceInfoAcquisition
                         {
                             typeBraces.Reset();
                             ConversionScope.Instance.ExitType();
-                            if (ConversionScope.Instance.CurrentTypeCategory == TypeCategory.InterfaceType)
+                            if (ConversionScope.Instance.CurrentTypeCategory == TypeKind.InterfaceType)
                             {
                                 inInterface = true;
-                                interfaceName = ConversionScope.Instance.GetCurrentTypeName();
-                                interfaceFullName = ConversionScope.Instance.QualifiedTypeName;
+                                interfaceName = ConversionScope.Instance.GetCurrentTypeShortName();
+                                interfaceFullName = ConversionScope.Instance.CurrentTypeName;
                             }
                             else
                             {
@@ -183,8 +183,8 @@ public static class SourceInfoAcquisition
                                         AttributeParser.Extract(ref member, out attributeName, out attributeTarget, out attributeFlag, out attributeArguments);
                                     }
 
-                                    if (ConversionScope.Instance.QualifiedTypeName.Length > 0)
-                                        qualifiedEnumName = ConversionScope.Instance.QualifiedTypeName + "." + enumName;else qualifiedEnumName = enumName;
+                                    if (ConversionScope.Instance.CurrentTypeName.Length > 0)
+                                        qualifiedEnumName = ConversionScope.Instance.CurrentTypeName + "." + enumName;else qualifiedEnumName = enumName;
                                     if (InstantVBGlobals.IsJava)
                                     {
                                         string memberValue;
@@ -218,14 +218,14 @@ public static class SourceInfoAcquisition
                         continue;
                     }
 
-                    bool isSingleLine = BlockHelper.IsSingleLine(line, lines, index);
+                    bool isSingleLine = BlockLines.IsFollowedByBlock(line, lines, index);
 
-                    LineCategory interfaceCategory = LineCategory.None;
+                    StatementType interfaceCategory = StatementType.None;
                     if (inInterface)
                     {
                         bool categorizeFlag;
                         interfaceCategory = DeclarationParser.Categorize(line, isSingleLine, "", true, out categorizeFlag);
-                        if (interfaceCategory == LineCategory.EventDeclaration)
+                        if (interfaceCategory == StatementType.EventDeclaration)
                         {
                             if (pass == SourceInfoPassKind.Types)
                             {
@@ -233,21 +233,21 @@ public static class SourceInfoAcquisition
                                 continue;
                             }
                         }
-                        else if (interfaceCategory == LineCategory.StandardMethodHeader || interfaceCategory == LineCategory.PropertyMethodHeader && !DeclarationParser.IsReadonlyMember(line))
+                        else if (interfaceCategory == StatementType.StandardMethodHeader || interfaceCategory == StatementType.PropertyMethodHeader && !DeclarationParser.IsReadonlyMember(line))
                         {
                             if (!DeclarationParser.IsBodiless(line))
                             {
-                                BlockHelper.SkipMemberBody(lines, index);
+                                BlockLines.SkipMemberBody(lines, index);
                             }
                         }
 
-                        if (interfaceCategory == LineCategory.None)
+                        if (interfaceCategory == StatementType.None)
                         {
                             if (line.EndsWith('}'))
-                                interfaceCategory = LineCategory.PropertyMethodHeader;else interfaceCategory = LineCategory.StandardMethodHeader;
+                                interfaceCategory = StatementType.PropertyMethodHeader;else interfaceCategory = StatementType.StandardMethodHeader;
                         }
 
-                        if (interfaceCategory == LineCategory.PropertyMethodHeader || interfaceCategory == LineCategory.StandardMethodHeader)
+                        if (interfaceCategory == StatementType.PropertyMethodHeader || interfaceCategory == StatementType.StandardMethodHeader)
                         {
                             if (pass == SourceInfoPassKind.Types)
                             {
@@ -259,7 +259,7 @@ public static class SourceInfoAcquisition
                                         memberTypeParameters = Array.Empty<string>();
                                     SymbolTable.Instance.AddInterfaceMember(
                                                     line, lines, index,
-                                                    interfaceFullName, interfaceCategory == LineCategory.PropertyMethodHeader, memberTypeParameters);
+                                                    interfaceFullName, interfaceCategory == StatementType.PropertyMethodHeader, memberTypeParameters);
                                     ConversionScope.Instance.EndMember();
                                 }
                                 continue;
@@ -268,41 +268,41 @@ public static class SourceInfoAcquisition
                     }
 
                     bool isReadonlyProperty = false;
-                    LineCategory category;
+                    StatementType category;
                     if (inMethodBody)
                     {
-                        category = LineCategory.MethodLogic;
+                        category = StatementType.MethodLogic;
                     }
-                    else if (interfaceCategory == LineCategory.StandardMethodHeader)
+                    else if (interfaceCategory == StatementType.StandardMethodHeader)
                     {
-                        category = LineCategory.StandardMethodHeader;
+                        category = StatementType.StandardMethodHeader;
                     }
-                    else if (interfaceCategory == LineCategory.PropertyMethodHeader)
+                    else if (interfaceCategory == StatementType.PropertyMethodHeader)
                     {
-                        category = LineCategory.PropertyMethodHeader;
+                        category = StatementType.PropertyMethodHeader;
                     }
-                    else if (interfaceCategory == LineCategory.EventDeclaration)
+                    else if (interfaceCategory == StatementType.EventDeclaration)
                     {
-                        category = LineCategory.EventDeclaration;
+                        category = StatementType.EventDeclaration;
                     }
                     else if (isSingleLine && StringUtils.Contains(line, "=>"))
                     {
                         if (DeclarationParser.IsEventMember(line))
-                            category = LineCategory.EventDeclaration;
+                            category = StatementType.EventDeclaration;
                         else
-                            category = LineCategory.FieldDeclaration;
+                            category = StatementType.FieldDeclaration;
                         inMethodBody = true;
                         methodBraceDepth = 0;
                     }
                     else
                     {
                         bool categorizeFlag;
-                        category = DeclarationParser.Categorize(line, isSingleLine, ConversionScope.Instance.GetCurrentTypeName(), false, out categorizeFlag);
+                        category = DeclarationParser.Categorize(line, isSingleLine, ConversionScope.Instance.GetCurrentTypeShortName(), false, out categorizeFlag);
 
-                        if (category == LineCategory.PartialConstructorDefinition)
+                        if (category == StatementType.PartialConstructorDefinition)
                             continue;
 
-                        isReadonlyProperty = category == LineCategory.PropertyMethodHeader && !DeclarationParser.IsBodiless(line) && !inInterface && DeclarationParser.IsReadonlyMember(line);
+                        isReadonlyProperty = category == StatementType.PropertyMethodHeader && !DeclarationParser.IsBodiless(line) && !inInterface && DeclarationParser.IsReadonlyMember(line);
                         if (isReadonlyProperty)
                         {
                             line = CodeText.ReplaceWordOutsideLiterals(line, "readonly ", "", false, true);
@@ -311,10 +311,10 @@ public static class SourceInfoAcquisition
 
                     switch (category)
                     {
-                        case LineCategory.ExtensionBlock:
-                            BlockHelper.SkipBlock(ref line, lines, index);
+                        case StatementType.ExtensionBlock:
+                            BlockLines.SkipBlock(ref line, lines, index);
                             break;
-                        case LineCategory.DelegateDeclaration:
+                        case StatementType.DelegateDeclaration:
                             {
                                 string delegateName = DeclarationParser.GetDelegateName(line);
                                 if (delegateName.Length > 0)
@@ -328,7 +328,7 @@ public static class SourceInfoAcquisition
                                 }
                             }
                             break;
-                        case LineCategory.ConstructorMethodHeader:
+                        case StatementType.ConstructorMethodHeader:
                             inMethodBody = true;
                             methodBraceDepth = 0;
                             if (pass == SourceInfoPassKind.Members)
@@ -339,9 +339,9 @@ public static class SourceInfoAcquisition
                                 }
                             }
                             break;
-                        case LineCategory.OperatorMethodHeader:
+                        case StatementType.OperatorMethodHeader:
                             if (DeclarationParser.IsUnsupportedMember(line) || DeclarationParser.IsLocalFunction(line))
-                                BlockHelper.SkipBlock(ref line, lines, index);
+                                BlockLines.SkipBlock(ref line, lines, index);
                             else
                             {
                                 inMethodBody = true;
@@ -351,7 +351,7 @@ public static class SourceInfoAcquisition
 
                                 if (pass == SourceInfoPassKind.Members)
                                 {
-                                    TypeSymbol operatorOwner = SymbolTable.Instance.CurrentType;
+                                    ClassScope operatorOwner = SymbolTable.Instance.CurrentType;
                                     if (operatorOwner != null && CodeText.IndexOfWordOutsideLiterals(line, CSharpKeywords.Operator + " ==", 0, true) > -1)
                                     {
                                         operatorOwner.MarkEqualityOperator();
@@ -359,19 +359,19 @@ public static class SourceInfoAcquisition
                                 }
                             }
                             break;
-                        case LineCategory.StandardMethodHeader:
-                        case LineCategory.PropertyMethodHeader:
-                        case LineCategory.APIDeclaration:
+                        case StatementType.StandardMethodHeader:
+                        case StatementType.PropertyMethodHeader:
+                        case StatementType.APIDeclaration:
                             {
-                                if (category == LineCategory.PropertyMethodHeader && pass == SourceInfoPassKind.Members)
+                                if (category == StatementType.PropertyMethodHeader && pass == SourceInfoPassKind.Members)
                                 {
                                     RecordProperty(line, lines, index);
                                 }
 
-                                if (category == LineCategory.StandardMethodHeader)
+                                if (category == StatementType.StandardMethodHeader)
                                 {
                                     ConversionScope.Instance.BeginMember(line);
-                                    if (DeclarationParser.ShouldSkipMethod(line, isSingleLine))
+                                    if (DeclarationParser.IsPartialDefinition(line, isSingleLine))
                                         { ConversionScope.Instance.EndMember(); break; }
                                     if (CodeText.StartsWithAtIndex(line, 0, '~', true))
                                     {
@@ -379,7 +379,7 @@ public static class SourceInfoAcquisition
                                         ConversionScope.Instance.EndMember(); break;
                                     }
                                 }
-                                else if (category == LineCategory.APIDeclaration)
+                                else if (category == StatementType.APIDeclaration)
                                 {
                                     line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Extern + " ", "", false, true);
                                 }
@@ -387,14 +387,14 @@ public static class SourceInfoAcquisition
                                 if (DeclarationParser.IsUnsupportedMember(line) || DeclarationParser.IsLocalFunction(line))
                                 {
                                     if (isSingleLine)
-                                        BlockHelper.SkipBlock(ref line, lines, index);
+                                        BlockLines.SkipBlock(ref line, lines, index);
                                     else
                                         line = Comments.StripBlock(line);
                                 }
                                 else
                                 {
                                     bool isBodiless = DeclarationParser.IsBodiless(line);
-                                    if (!isBodiless && !inInterface && !isReadonlyProperty && category != LineCategory.APIDeclaration)
+                                    if (!isBodiless && !inInterface && !isReadonlyProperty && category != StatementType.APIDeclaration)
                                     {
                                         inMethodBody = true;
                                         methodBraceDepth = 0;
@@ -403,9 +403,9 @@ public static class SourceInfoAcquisition
                                     if (pass == SourceInfoPassKind.Types)
                                     {
                                         string memberName = DeclarationParser.GetMemberName(line);
-                                        if (category == LineCategory.PropertyMethodHeader)
+                                        if (category == StatementType.PropertyMethodHeader)
                                         {
-                                            if (inInterface || !DeclarationParser.IsExplicitImplementation(line))
+                                            if (inInterface || !DeclarationParser.HasQualifiedName(line))
                                             {
                                                 if (DeclarationParser.IsIndexer(line))
                                                 {
@@ -428,19 +428,19 @@ public static class SourceInfoAcquisition
 
                                         if (CodeText.IndexOfWordOutsideLiterals(line, CSharpKeywords.Static, 0, true) > -1)
                                         {
-                                            TypeSymbol memberOwner = SymbolTable.Instance.CurrentType;
+                                            ClassScope memberOwner = SymbolTable.Instance.CurrentType;
                                             if (memberOwner != null)
                                             {
                                                 int minParameters, maxParameters;
                                                 DeclarationParser.CountParameters(line, false, out minParameters, out maxParameters);
                                                 string returnType = DeclarationParser.GetReturnType(line);
-                                                if (category == LineCategory.PropertyMethodHeader)
+                                                if (category == StatementType.PropertyMethodHeader)
                                                 {
-                                                    memberOwner.AddProperty(memberName, returnType.EndsWith(']'), MemberOrigin.UserCode, DeclarationParser.IsExplicitImplementation(line));
+                                                    memberOwner.AddProperty(memberName, returnType.EndsWith(']'), MemberOrigin.UserCode, DeclarationParser.HasQualifiedName(line));
                                                 }
                                                 else
                                                 {
-                                                    memberOwner.AddMethod(memberName, returnType.Length > 0, minParameters, maxParameters, returnType.EndsWith(']'), MemberOrigin.UserCode, DeclarationParser.IsExplicitImplementation(line), ConversionScope.Instance.MethodTypeParameters);
+                                                    memberOwner.AddMethod(memberName, returnType.Length > 0, minParameters, maxParameters, returnType.EndsWith(']'), MemberOrigin.UserCode, DeclarationParser.HasQualifiedName(line), ConversionScope.Instance.MethodTypeParameters);
                                                 }
                                             }
                                         }
@@ -448,20 +448,20 @@ public static class SourceInfoAcquisition
                                     else if (pass == SourceInfoPassKind.Members)
                                     {
                                         SymbolTable.Instance.ProcessMember(line, category, lines, index, interfaceName, inInterface, isBodiless, isReadonlyProperty, ConversionScope.Instance.MethodTypeParameters);
-                                        if (!isBodiless && !inInterface && category == LineCategory.StandardMethodHeader && StringUtils.Contains(trimmed, "void InitializeComponent()"))
+                                        if (!isBodiless && !inInterface && category == StatementType.StandardMethodHeader && StringUtils.Contains(trimmed, "void InitializeComponent()"))
                                         {
                                             inInitializeComponent = true;
                                         }
                                     }
 
-                                    if (category == LineCategory.StandardMethodHeader)
+                                    if (category == StatementType.StandardMethodHeader)
                                     {
                                         ConversionScope.Instance.EndMember();
                                     }
                                 }
                             }
                             break;
-                        case LineCategory.ClassHeader:
+                        case StatementType.ClassHeader:
                             {
                                 string className = DeclarationParser.GetClassName(line);
                                 List<string> typeParameters;
@@ -473,18 +473,18 @@ public static class SourceInfoAcquisition
                                 List<string> baseTypeArgumentList, interfaceNames;
                                 if (pass == SourceInfoPassKind.Types)
                                 {
-                                    TypeSymbol outerType = SymbolTable.Instance.CurrentType;
+                                    ClassScope outerType = SymbolTable.Instance.CurrentType;
                                     if (outerType != null)
                                         outerType.AddNestedTypeName(className);
                                 }
                                 typeBraces.Begin();
-                                DeclarationParser.ParseInheritance(line, TypeCategory.ClassType, out baseName, out baseTypes, out baseTypeArguments, out baseTypeArgumentList, out interfaceNames);
-                                ConversionScope.Instance.EnterType(className, typeParameters, constraints, TypeCategory.ClassType, interfaceNames);
+                                DeclarationParser.ParseInheritance(line, TypeKind.ClassType, out baseName, out baseTypes, out baseTypeArguments, out baseTypeArgumentList, out interfaceNames);
+                                ConversionScope.Instance.EnterType(className, typeParameters, constraints, TypeKind.ClassType, interfaceNames);
                                 ConversionScope.Instance.SetBaseType(baseName, baseTypeArguments);
                                 if (className.Length > 0)
                                 {
                                     if (interfaceNames != null)
-                                        ConversionScope.Instance.AddInterfaces(interfaceNames);
+                                        ConversionScope.Instance.AddBaseTypes(interfaceNames);
 
                                     if (baseName.Length > 0)
                                     {
@@ -513,7 +513,7 @@ public static class SourceInfoAcquisition
                                         }
                                         else if (pass == SourceInfoPassKind.BaseClasses && baseName.Length > 0)
                                         {
-                                            TypeSymbol derivedType = SymbolTable.Instance.CurrentType;
+                                            ClassScope derivedType = SymbolTable.Instance.CurrentType;
                                             if (derivedType != null && derivedType.BaseState == BaseTypeState.Unresolved)
                                             {
                                                 BaseTypeLoader.LoadBaseClass(baseName, baseTypeArguments, baseArity);
@@ -522,10 +522,10 @@ public static class SourceInfoAcquisition
                                         }
                                     }
 
-                                    string fullClassName = ConversionScope.Instance.QualifiedTypeName;
+                                    string fullClassName = ConversionScope.Instance.CurrentTypeName;
                                     if (pass == SourceInfoPassKind.Types)
                                     {
-                                        TypeSymbol classType = SymbolTable.Instance.CurrentType;
+                                        ClassScope classType = SymbolTable.Instance.CurrentType;
                                         bool isPartial = CodeText.IndexOfWordOutsideLiterals(line, "partial ", 0, true) > -1;
                                         bool isStatic = CodeText.IndexOfWordOutsideLiterals(line, CSharpKeywords.Static + " ", 0, true) > -1;
                                         string access = DeclarationParser.GetAccessModifier(line);
@@ -544,7 +544,7 @@ public static class SourceInfoAcquisition
 
                                         if (classType == null)
                                         {
-                                            classType = new TypeSymbol(className, fullClassName, TypeCategory.ClassType, isPartial, access, isStatic, DeclarationParser.GetTypeModifiers(line));
+                                            classType = new ClassScope(className, fullClassName, TypeKind.ClassType, isPartial, access, isStatic, DeclarationParser.GetTypeModifiers(line));
                                             SymbolTable.Instance.AddType(className, classType);
                                         }
                                         else
@@ -560,7 +560,7 @@ public static class SourceInfoAcquisition
                                     }
                                     else if (pass == SourceInfoPassKind.BaseClasses)
                                     {
-                                        TypeSymbol classType = SymbolTable.Instance.CurrentType;
+                                        ClassScope classType = SymbolTable.Instance.CurrentType;
                                         if (classType != null)
                                         {
                                             if (baseTypes != null)
@@ -572,23 +572,23 @@ public static class SourceInfoAcquisition
                                             {
                                                 string baseNameWithArity;
                                                 if (baseTypeArgumentList != null)
-                                                    baseNameWithArity = TypeNames.WithArity(baseName, baseTypeArgumentList.Count);
+                                                    baseNameWithArity = TypeAnalysis.WithArity(baseName, baseTypeArgumentList.Count);
                                                 else
-                                                    baseNameWithArity = TypeNames.WithArity(baseName, 0);
+                                                    baseNameWithArity = TypeAnalysis.WithArity(baseName, 0);
                                                 classType.SetBaseType(baseName, baseNameWithArity, baseTypeArguments);
                                             }
                                         }
                                     }
                                     else if (pass == SourceInfoPassKind.Members && !(CodeText.IndexOfWordOutsideLiterals(line, CSharpKeywords.Static, 0, true) > -1))
                                     {
-                                        SymbolTable.Instance.AddMember(VBKeywords.Me, true, className, className, false, false, "", "", false, false);
+                                        SymbolTable.Instance.AddField(VBKeywords.Me, true, className, className, false, false, "", "", false, false);
                                         if (baseName.Length > 0)
-                                            SymbolTable.Instance.AddMember(VBKeywords.MyBase, true, className, baseName, false, false, "", "", false, false);
+                                            SymbolTable.Instance.AddField(VBKeywords.MyBase, true, className, baseName, false, false, "", "", false, false);
                                     }
                                 }
                             }
                             break;
-                        case LineCategory.StructureHeader:
+                        case StatementType.StructureHeader:
                             {
                                 string structName = DeclarationParser.GetStructName(line);
                                 if (structName.Length > 0)
@@ -602,19 +602,19 @@ public static class SourceInfoAcquisition
                                     List<string> baseTypeArgumentList, interfaceNames;
                                     if (pass == SourceInfoPassKind.Types)
                                     {
-                                        string scopeName = ConversionScope.Instance.QualifiedTypeName;
+                                        string scopeName = ConversionScope.Instance.CurrentTypeName;
                                         string fullStructName = (scopeName.Length > 0 ? scopeName + "." : "") + structName;
                                         int arity;
                                         if (typeParameters == null)
                                             arity = 0;
                                         else
                                             arity = typeParameters.Count;
-                                        TypeSymbol structType = SymbolTable.Instance.FindType(fullStructName, arity);
+                                        ClassScope structType = SymbolTable.Instance.FindType(fullStructName, arity);
                                         if (structType == null)
                                         {
                                             bool isPartial = CodeText.IndexOfWordOutsideLiterals(line, "partial ", 0, true) > -1;
                                             bool isStatic = CodeText.IndexOfWordOutsideLiterals(line, CSharpKeywords.Static + " ", 0, true) > -1;
-                                            structType = new TypeSymbol(structName, fullStructName, TypeCategory.DotNetStructType, isPartial, DeclarationParser.GetAccessModifier(line), isStatic, DeclarationParser.GetTypeModifiers(line));
+                                            structType = new ClassScope(structName, fullStructName, TypeKind.DotNetStructType, isPartial, DeclarationParser.GetAccessModifier(line), isStatic, DeclarationParser.GetTypeModifiers(line));
                                             SymbolTable.Instance.AddType(structName, structType);
                                         }
                                         else
@@ -624,17 +624,17 @@ public static class SourceInfoAcquisition
                                             SymbolTable.Instance.CurrentType?.AddNestedTypeName(structName);
                                     }
                                     typeBraces.Begin();
-                                    DeclarationParser.ParseInheritance(line, TypeCategory.DotNetStructType, out baseName, out baseTypes, out baseTypeArguments, out baseTypeArgumentList, out interfaceNames);
-                                    ConversionScope.Instance.EnterType(structName, typeParameters, constraints, TypeCategory.DotNetStructType, interfaceNames);
+                                    DeclarationParser.ParseInheritance(line, TypeKind.DotNetStructType, out baseName, out baseTypes, out baseTypeArguments, out baseTypeArgumentList, out interfaceNames);
+                                    ConversionScope.Instance.EnterType(structName, typeParameters, constraints, TypeKind.DotNetStructType, interfaceNames);
                                     if (interfaceNames != null)
-                                        ConversionScope.Instance.AddInterfaces(interfaceNames);
+                                        ConversionScope.Instance.AddBaseTypes(interfaceNames);
                                     if (pass == SourceInfoPassKind.Members)
                                     {
-                                        SymbolTable.Instance.AddMember(VBKeywords.Me, false, structName, structName, false, false, "", "", false, false);
+                                        SymbolTable.Instance.AddField(VBKeywords.Me, false, structName, structName, false, false, "", "", false, false);
                                     }
                                     else if (pass == SourceInfoPassKind.BaseClasses)
                                     {
-                                        TypeSymbol structType = SymbolTable.Instance.CurrentType;
+                                        ClassScope structType = SymbolTable.Instance.CurrentType;
                                         if (structType != null && baseTypes != null)
                                         {
                                             foreach (BaseTypeReference baseType in baseTypes)
@@ -644,14 +644,14 @@ public static class SourceInfoAcquisition
                                 }
                             }
                             break;
-                        case LineCategory.InterfaceHeader:
+                        case StatementType.InterfaceHeader:
                             {
                                 inInterface = true;
                                 typeBraces.Begin();
                                 interfaceName = DeclarationParser.GetInterfaceName(line);
                                 if (interfaceName.Length > 0)
                                 {
-                                    string scopeName = ConversionScope.Instance.QualifiedTypeName;
+                                    string scopeName = ConversionScope.Instance.CurrentTypeName;
                                     interfaceFullName = (scopeName.Length > 0 ? scopeName + "." : "") + interfaceName;
                                     List<string> typeParameters;
                                     Dictionary<string, List<string>> constraints;
@@ -668,12 +668,12 @@ public static class SourceInfoAcquisition
                                         else
                                             arity = typeParameters.Count;
                                         SymbolTable.Instance.AddInterface(line, interfaceName, interfaceFullName, arity, typeParameters);
-                                        TypeSymbol interfaceType = SymbolTable.Instance.CurrentType;
+                                        ClassScope interfaceType = SymbolTable.Instance.CurrentType;
                                         if (interfaceType != null)
                                             interfaceType.AddNestedTypeName(interfaceName);
                                     }
-                                    DeclarationParser.ParseInheritance(line, TypeCategory.InterfaceType, out baseName, out baseInterfaces, out baseTypeArguments, out baseTypeArgumentList, out interfaceNames);
-                                    ConversionScope.Instance.EnterType(interfaceName, typeParameters, constraints, TypeCategory.InterfaceType, interfaceNames);
+                                    DeclarationParser.ParseInheritance(line, TypeKind.InterfaceType, out baseName, out baseInterfaces, out baseTypeArguments, out baseTypeArgumentList, out interfaceNames);
+                                    ConversionScope.Instance.EnterType(interfaceName, typeParameters, constraints, TypeKind.InterfaceType, interfaceNames);
                                     if (pass == SourceInfoPassKind.UserBaseClassMembers || pass == SourceInfoPassKind.Types || pass == SourceInfoPassKind.BaseClasses)
                                     {
                                         if (baseInterfaces != null)
@@ -703,7 +703,7 @@ public static class SourceInfoAcquisition
                                                 else if (pass == SourceInfoPassKind.BaseClasses)
                                                 {
                                                     BaseTypeReference inheritedInterface = new BaseTypeReference(baseInterface.FullName, baseInterface.Name, baseInterface.Arguments, baseInterface.TypeArguments);
-                                                    TypeSymbol interfaceType = SymbolTable.Instance.CurrentType;
+                                                    ClassScope interfaceType = SymbolTable.Instance.CurrentType;
                                                     if (interfaceType != null)
                                                         interfaceType.AddInheritedType(inheritedInterface);
                                                 }
@@ -713,42 +713,42 @@ public static class SourceInfoAcquisition
                                 }
                             }
                             break;
-                        case LineCategory.RecordHeader:
+                        case StatementType.RecordHeader:
                             if (isSingleLine)
-                                BlockHelper.SkipBlock(ref line, lines, index);
+                                BlockLines.SkipBlock(ref line, lines, index);
                             else
                                 line = Comments.StripBlock(line);
                             break;
-                        case LineCategory.EnumHeader:
+                        case StatementType.EnumHeader:
                             {
                                 inEnum = true;
                                 enumName = DeclarationParser.GetEnumName(line);
                                 if (enumName.Length > 0 && pass == SourceInfoPassKind.Types)
                                 {
-                                    string scopeName = ConversionScope.Instance.QualifiedTypeName;
+                                    string scopeName = ConversionScope.Instance.CurrentTypeName;
                                     string fullEnumName;
                                     if (scopeName.Length > 0)
                                         fullEnumName = scopeName + "." + enumName;
                                     else
                                         fullEnumName = enumName;
-                                    TypeSymbol enumType = new TypeSymbol(enumName, fullEnumName, TypeCategory.EnumType, false, DeclarationParser.GetAccessModifier(line), false, null);
+                                    ClassScope enumType = new ClassScope(enumName, fullEnumName, TypeKind.EnumType, false, DeclarationParser.GetAccessModifier(line), false, null);
                                     SymbolTable.Instance.AddType(enumName, enumType);
                                     SymbolTable.Instance.CurrentType?.AddNestedTypeName(enumName);
                                     TypeRegistry.Register(ConversionScope.Instance.SourceFileName, enumName);
                                 }
                             }
                             break;
-                        case LineCategory.EventDeclaration:
-                        case LineCategory.CustomEventHeader:
+                        case StatementType.EventDeclaration:
+                        case StatementType.CustomEventHeader:
                             {
-                                if (category == LineCategory.CustomEventHeader)
+                                if (category == StatementType.CustomEventHeader)
                                 {
                                     inMethodBody = true;
                                     methodBraceDepth = 0;
                                 }
                                 else
                                 {
-                                    if (DeclarationParser.ShouldSkipEvent(line, isSingleLine))
+                                    if (DeclarationParser.IsPartialDefinition(line, isSingleLine))
                                         break;
                                     LinePreprocessor.JoinEventLines(ref line, lines, index);
                                 }
@@ -760,41 +760,41 @@ public static class SourceInfoAcquisition
                                     if (eventHandlerType.Length > 0)
                                     {
                                         string access = DeclarationParser.GetAccessModifier(line);
-                                        SymbolTable.Instance.AddEvent(line, eventName, eventHandlerType, access, CodeText.IndexOfWordOutsideLiterals(line, CSharpKeywords.Static, 0, true) > -1, DeclarationParser.IsExplicitImplementation(line), category == LineCategory.CustomEventHeader);
+                                        SymbolTable.Instance.AddEvent(line, eventName, eventHandlerType, access, CodeText.IndexOfWordOutsideLiterals(line, CSharpKeywords.Static, 0, true) > -1, DeclarationParser.HasQualifiedName(line), category == StatementType.CustomEventHeader);
                                     }
                                 }
                             }
                             break;
-                        case LineCategory.FieldDeclaration:
+                        case StatementType.FieldDeclaration:
                             if (pass == SourceInfoPassKind.Members)
                             {
                                 FieldNormalizer.Normalize(ref line);
                                 InitializerHelper.Process(ref line, true);
                             }
                             break;
-                        case LineCategory.UsingDirective:
+                        case StatementType.UsingDirective:
                             {
                                 bool isAlias;
                                 string aliasName, aliasTarget;
                                 UsingDirectiveParser.Parse(ref line, namespaceAliases, typeAliases, out isAlias, out aliasName, out aliasTarget);
                             }
                             break;
-                        case LineCategory.NamespaceStatement:
+                        case StatementType.NamespaceStatement:
                             {
                                 string namespaceName = DeclarationParser.GetNamespaceName(line);
                                 ConversionScope.Instance.EnterNamespace(namespaceName);
                                 namespaceBraces.Begin();
                             }
                             break;
-                        case LineCategory.MethodLogic:
+                        case StatementType.MethodLogic:
                             if (pass == SourceInfoPassKind.Members)
                             {
-                                if (inInitializeComponent && StatementClassifier.Is(line, _g584.AddHandlerStatement, true, null))
+                                if (inInitializeComponent && StatementClassifier.Is(line, HandlerStatement.AddHandlerStatement, true, null))
                                 {
-                                    TypeSymbol handlerOwner = SymbolTable.Instance.CurrentType;
+                                    ClassScope handlerOwner = SymbolTable.Instance.CurrentType;
                                     if (handlerOwner != null)
                                     {
-                                        handlerOwner.AddHandlerStatement(line);
+                                        handlerOwner.RegisterAddHandler(line);
                                     }
                                 }
                             }
@@ -850,10 +850,10 @@ public static class SourceInfoAcquisition
                     {
                         string comment;
                         Comments.SplitTrailingComment(ref line, out comment);
-                        LineCategory category;
+                        StatementType category;
                         bool categorizeFlag;
-                        category = DeclarationParser.Categorize(line, BlockHelper.IsSingleLine(line, lines, index), "", false, out categorizeFlag);
-                        if (category == LineCategory.FieldDeclaration)
+                        category = DeclarationParser.Categorize(line, BlockLines.IsFollowedByBlock(line, lines, index), "", false, out categorizeFlag);
+                        if (category == StatementType.FieldDeclaration)
                         {
                             if (CodeText.IndexOfWordOutsideLiterals(line, CSharpKeywords.Static, 0, true) > -1)
                                 return false;
@@ -862,7 +862,7 @@ public static class SourceInfoAcquisition
                             else if (CodeText.IndexOfWordOutsideLiterals(line, "volatile", 0, true) > -1)
                                 return false;
                         }
-                        else if (category != LineCategory.None)
+                        else if (category != StatementType.None)
                             return false;
                     }
                 }
@@ -879,7 +879,7 @@ public static class SourceInfoAcquisition
 
         if (DeclarationParser.FindAccessors(lines, index, out getterIndex, out setterIndex, out endIndex))
         {
-            string propertyName = DeclarationParser.GetPropertyName(line);
+            string propertyName = DeclarationParser.GetMemberName(line);
 
             string typeName, typeArguments, arraySuffix;
             _g1536.SplitTypeName(DeclarationParser.GetReturnType(line), out typeName, out typeArguments, out arraySuffix);
@@ -893,7 +893,7 @@ public static class SourceInfoAcquisition
             string convertedTypeName = TypeNameConverter.Convert(typeName);
             string convertedTypeArguments = GenericsHelper.ConvertGenericArguments(typeArguments);
 
-            SymbolTable.Instance.AddMember(propertyName, true, ConversionScope.Instance.GetCurrentTypeName(), convertedTypeName, false, isStatic, convertedTypeArguments, arraySuffix, false, false);
+            SymbolTable.Instance.AddField(propertyName, true, ConversionScope.Instance.GetCurrentTypeShortName(), convertedTypeName, false, isStatic, convertedTypeArguments, arraySuffix, false, false);
         }
     }
 }

@@ -44,11 +44,11 @@ internal sealed partial class _g2323
             if (!CodeText.StartsWithAtIndex(Line, 0, "Dim ", true, true))
             {
                 LineRewriter.Prepare(ref Line);
-                if (!ConversionState.IsSnippet && Options.CSharpConversionOptions.IndentFileScopedNamespace && Namespaces.Instance.FileScopedNamespace.Length > 0)
+                if (!ConversionState.IsSnippet && Options.CSharpConversionOptions.IndentFileScopedNamespace && ConversionScope.Instance.FileScopedNamespace.Length > 0)
                 {
                     if (closingFileScopedNamespace)
                     {
-                        if (Types.Instance.CurrentNamespace == Namespaces.Instance.FileScopedNamespace && StringUtils.StartsWithOrdinal(Line, Formatting.IndentString))
+                        if (ConversionScope.Instance.CurrentNamespace == ConversionScope.Instance.FileScopedNamespace && StringUtils.StartsWithOrdinal(Line, Formatting.IndentString))
                             Line = Line.Substring(Formatting.IndentString.Length);
                     }
                     else if (Line.Length > 0 && inFileScopedNamespace && !CodeText.StartsWithAtIndex(Line, 0, "namespace ", true, true))
@@ -143,14 +143,14 @@ internal sealed partial class _g2323
                                         if (enumMemberDone)
                                             return;
                                     }
-                                    else if (Types.Instance.CurrentKind == TypeKind.InterfaceType)
+                                    else if (ConversionScope.Instance.CurrentTypeCategory == TypeKind.InterfaceType)
                                     {
                                         Line = Line.TrimEnd(';', ' ');
                                         if (Line.Length == 0)
                                             done = true;
                                         else
                                         {
-                                            preliminaryType = StatementTypes.GetMatchingStatementType(Line, BlockLines.IsFollowedByBlock(Line, Lines, LineNumber), "", true, out _);
+                                            preliminaryType = DeclarationParser.Categorize(Line, BlockLines.IsFollowedByBlock(Line, Lines, LineNumber), "", true, out _);
                                             if (preliminaryType == StatementType.FieldDeclaration)
                                             {
                                                 Line = Comments.CommentOut(Line);
@@ -184,7 +184,7 @@ internal sealed partial class _g2323
                                             }
                                             else if (!StatementTypes.IsInterfaceMemberType(preliminaryType))
                                             {
-                                                if (StatementTypes.UsesUnsupportedFeature(Line))
+                                                if (DeclarationParser.IsUnsupportedMember(Line))
                                                 {
                                                     ConversionNotes.Add(WarningKind.UnsupportedFeature);
                                                     Line = Comments.CommentOut(Line);
@@ -192,7 +192,7 @@ internal sealed partial class _g2323
                                                 }
                                                 else
                                                 {
-                                                    Types.Instance.SetNextLine(CodeText.NextLine(Lines, LineNumber));
+                                                    ConversionScope.Instance.SetNextLine(CodeText.NextLine(Lines, LineNumber));
                                                     bool skipMember;
                                                     LineConversions.CheckInterfaceMember(ref Line, out skipMember);
                                                     if (skipMember)
@@ -202,7 +202,7 @@ internal sealed partial class _g2323
                                                         MethodHeaders.Convert(ref Line, Lines, LineNumber, out _, "", false, false,
                                                             preliminaryType == StatementType.PropertyMethodHeader, true, out _, returnAttributes, null, "", 0,
                                                             false, false, null, out _, out isExtensionMethod, false, null, out _, out _);
-                                                        Types.Instance.ClearNextLine();
+                                                        ConversionScope.Instance.ClearNextLine();
                                                         returnAttributes = "";
                                                         if (preliminaryType != StatementType.PropertyMethodHeader)
                                                             preliminaryType = StatementType.StandardMethodHeader;
@@ -238,7 +238,7 @@ internal sealed partial class _g2323
                                         {
                                             bool isFollowedByBlock = BlockLines.IsFollowedByBlock(Line, Lines, LineNumber);
                                             bool isConstantField;
-                                            statementType = StatementTypes.GetMatchingStatementType(Line, isFollowedByBlock, Types.Instance.GetCurrentTypeName(), false, out isConstantField);
+                                            statementType = DeclarationParser.Categorize(Line, isFollowedByBlock, ConversionScope.Instance.GetCurrentTypeShortName(), false, out isConstantField);
                                             switch (statementType)
                                             {
                                                 case StatementType.ExtensionBlock:
@@ -309,7 +309,7 @@ internal sealed partial class _g2323
                                                         done = true;
                                                         break;
                                                     }
-                                                    if (StatementTypes.UsesUnsupportedFeature(Line))
+                                                    if (DeclarationParser.IsUnsupportedMember(Line))
                                                     {
                                                         BlockLines.CommentOutBlock(ref Line, Lines, LineNumber);
                                                         ConversionNotes.Add(WarningKind.UnsupportedFeature);
@@ -333,7 +333,7 @@ internal sealed partial class _g2323
                                                     }
                                                     bool isBodyless = StatementTypes.IsBodyless(Line);
                                                     isAutoProperty = statementType == StatementType.PropertyMethodHeader && !isBodyless &&
-                                                                     Types.Instance.CurrentKind != TypeKind.InterfaceType && StatementTypes.IsAutoProperty(Line);
+                                                                     ConversionScope.Instance.CurrentTypeCategory != TypeKind.InterfaceType && StatementTypes.IsAutoProperty(Line);
                                                     if (isAutoProperty)
                                                     {
                                                         bool autoPropertyDone;
@@ -352,7 +352,7 @@ internal sealed partial class _g2323
                                                             done = true;
                                                             break;
                                                         }
-                                                        if (StatementTypes.UsesUnsupportedFeature(Line))
+                                                        if (DeclarationParser.IsUnsupportedMember(Line))
                                                         {
                                                             ConversionNotes.Add(WarningKind.UnsupportedFeature);
                                                             Line = Comments.CommentOut(Line);
@@ -363,7 +363,7 @@ internal sealed partial class _g2323
                                                     }
                                                     else if (StatementTypes.IsBodyless(Line))
                                                     {
-                                                        if (StatementTypes.UsesUnsupportedFeature(Line))
+                                                        if (DeclarationParser.IsUnsupportedMember(Line))
                                                         {
                                                             ConversionNotes.Add(WarningKind.UnsupportedFeature);
                                                             Line = Comments.CommentOut(Line);
@@ -374,7 +374,7 @@ internal sealed partial class _g2323
                                                     }
                                                     else
                                                     {
-                                                        if (StatementTypes.UsesUnsupportedFeature(Line))
+                                                        if (DeclarationParser.IsUnsupportedMember(Line))
                                                         {
                                                             BlockLines.CommentOutBlock(ref Line, Lines, LineNumber);
                                                             ConversionNotes.Add(WarningKind.UnsupportedFeature);
@@ -692,7 +692,7 @@ internal sealed partial class _g2323
                                                         }
                                                         Line = CodeText.ReplaceWordOutsideLiterals(Line, CSharpKeywords.Default, VBKeywords.CaseElse, false, true);
                                                         Line = Line.TrimEnd(':');
-                                                        _g2669.Copyright_LorriVik_g2136._g723(blocks.Count);
+                                                        SymbolTable.Instance.CloseBlock(blocks.Count);
                                                     }
                                                     else if (CodeText.StartsWithAtIndex(Line, 0, "yield", true, true))
                                                     {
@@ -827,7 +827,7 @@ internal sealed partial class _g2323
                                                 QualifyUnqualifiedCalls(ref Line, "GetType()", VBKeywords.Me);
                                                 _g2425(ref Line, block, Lines, LineNumber, converter);
                                                 _g2424(ref Line);
-                                                string typeName = Types.Instance.GetCurrentTypeName();
+                                                string typeName = ConversionScope.Instance.GetCurrentTypeShortName();
                                                 if (StringUtils.IndexOfOrdinal(Line, "==") > -1 || StringUtils.IndexOfOrdinal(Line, "!=") > -1)
                                                     ConvertEqualityChecks(ref Line, typeName);
                                                 CastConversion.ConvertAsOperators(ref Line);
@@ -873,7 +873,7 @@ internal sealed partial class _g2323
 
                                             if (statementType != StatementType.None)
                                             {
-                                                if (Types.Instance.InModule || ConversionState.IsSnippet && isExtensionMethod)
+                                                if (ConversionScope.Instance.InModule || ConversionState.IsSnippet && isExtensionMethod)
                                                     Line = CodeText.ReplaceWordOutsideLiterals(Line, VBKeywords.Shared + " ", "", false, true);
                                             }
 
@@ -959,17 +959,17 @@ internal sealed partial class _g2323
                 }
             }
 
-            if (!isClassHeader && !Types.Instance.BodyStarted)
+            if (!isClassHeader && !ConversionScope.Instance.BodyStarted)
             {
                 //static classes get a private constructor to prevent instantiation
-                if (Types.Instance.IsStaticClass && !Types.Instance.InModule)
+                if (ConversionScope.Instance.IsStaticClass && !ConversionScope.Instance.InModule)
                 {
-                    string memberIndent = Types.Instance.TypeIndent + Formatting.IndentString;
+                    string memberIndent = ConversionScope.Instance.TypeIndent + Formatting.IndentString;
                     block.Append("\r\n\r\n" + memberIndent + VBKeywords.Private + " " + VBKeywords.Sub + " " + VBKeywords.New + "()\r\n" + memberIndent + VBKeywords.EndSub);
                     if (LineNumber + 1 < Lines.Count && !string.IsNullOrWhiteSpace(Lines[LineNumber + 1]))
                         block.Append("\r\n");
                 }
-                Types.Instance.StartBody();
+                ConversionScope.Instance.StartBody();
             }
 
             if (!ConvertIndividualLine)
@@ -1013,7 +1013,7 @@ internal sealed partial class _g2323
             if (closedDoWhile && blocks.Count > 0)
             {
                 Copyright_LorriVik_g2426(Lines, LineNumber, false, out _, out _, out _, out _, out _, out _, out _, out _);
-                _g2669.Copyright_LorriVik_g2136._g723(blocks.Count + 1);
+                SymbolTable.Instance.CloseBlock(blocks.Count + 1);
             }
 
             if (typeHeaderSuffix.Length > 0)

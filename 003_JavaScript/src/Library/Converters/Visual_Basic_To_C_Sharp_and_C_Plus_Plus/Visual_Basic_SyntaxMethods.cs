@@ -155,10 +155,10 @@ internal sealed partial class _g2323
                                 else if (_g2342.Length > 0)
                                 {
                                     string memberName = IdentifierHelper.ParseIdentifierBefore(_g2342, -1);
-                                    _g2668 memberKind;
-                                    _g2669.Copyright_LorriVik_g2136._g2733(true, memberName, true, Copyright_LorriVik_g2346, false, 0, out memberKind);
+                                    RenameReason memberKind;
+                                    SymbolTable.Instance.DetermineRenameReason(true, memberName, true, Copyright_LorriVik_g2346, false, 0, out memberKind);
                                     string invokeTarget;
-                                    if (memberKind != _g2668.InvalidPosition)
+                                    if (memberKind != RenameReason.InvalidPosition)
                                     {
                                         int lastDot = _g2342.LastIndexOf('.');
                                         if (lastDot > -1)
@@ -192,14 +192,14 @@ internal sealed partial class _g2323
                     }
 
                     if (closedClass || closedStruct || closedModule || closedInterface)
-                        _g2614.Copyright_LorriVik_g2136._g1239();
+                        ConversionScope.Instance.ExitType();
 
                     if (closedClass || closedStruct || closedModule)
                         _g1892.ResetTempNames();
-                    else if (namespaceClosed && _g2614.Copyright_LorriVik_g2136._g1240 > 0)
+                    else if (namespaceClosed && ConversionScope.Instance.NamespaceDepth > 0)
                     {
-                        string poppedNamespace = _g2614.Copyright_LorriVik_g2136._g1242();
-                        if (!ConversionState.IsSnippet && _g2614.Copyright_LorriVik_g2136._g1250.Length == 0 && _g2332)
+                        string poppedNamespace = ConversionScope.Instance.PopNamespace();
+                        if (!ConversionState.IsSnippet && ConversionScope.Instance.CurrentNamespace.Length == 0 && _g2332)
                         {
                             _g2332 = false;
                             if (poppedNamespace == _g2629.Copyright_LorriVik_g2136._g2633 && Options.CSharpConversionOptions.UseCSharpDefaultNamespaceAsVBRootNamespace)
@@ -216,14 +216,14 @@ internal sealed partial class _g2323
                     if (closedBlock is not null)
                         closedBlock._g2234(lines, index, output, blockContext, ref trailingComment);
 
-                    _g2669.Copyright_LorriVik_g2136._g723(_g2343.Count + 1);
+                    SymbolTable.Instance.CloseBlock(_g2343.Count + 1);
 
                     handled = true;
                     return;
                 }
                 else
                 {
-                    _g2669.Copyright_LorriVik_g2136._g723(_g2343.Count + 1);
+                    SymbolTable.Instance.CloseBlock(_g2343.Count + 1);
                     return;
                 }
             }
@@ -342,7 +342,7 @@ internal sealed partial class _g2323
                     typeArgs = "";
                 }
 
-                _g2669.Copyright_LorriVik_g2136._g2687(CSharpKeywords.Value, true, baseType, _g2343.Count, false, typeArgs, arraySuffix, false, "", false);
+                SymbolTable.Instance.AddVariable(CSharpKeywords.Value, true, baseType, _g2343.Count, false, typeArgs, arraySuffix, false, "", false);
 
                 if (_g2348.Length > 0)
                 {
@@ -356,7 +356,7 @@ internal sealed partial class _g2323
             {
                 Copyright_LorriVik_g2351 = true;
 
-                _g722._g737(lines, index);
+                BlockLines.JoinDoWhileCondition(lines, index);
 
                 _g2343.Push(new _g2219(_g2218.DoWhileBlock, CodeText.GetLeadingWhitespace(line)));
             }
@@ -383,7 +383,7 @@ internal sealed partial class _g2323
                 Copyright_LorriVik_g2351 = true;
 
                 ConversionNotes.Add(WarningKind.CSharpUnsafeCode);
-                _g722._g725(ref line, lines, index);
+                BlockLines.CommentOutBlock(ref line, lines, index);
             }
             else if (isAddAccessor || isRemoveAccessor)
             {
@@ -397,7 +397,7 @@ internal sealed partial class _g2323
                     else
                         valueParameter = "(" + VBKeywords.ByVal + " " + CSharpKeywords.Value + " " + VBKeywords.As + " " + _g2340 + ")";
 
-                    _g2669.Copyright_LorriVik_g2136._g2687(CSharpKeywords.Value, true, _g2340, 0, false, "", "", false, "", false);
+                    SymbolTable.Instance.AddVariable(CSharpKeywords.Value, true, _g2340, 0, false, "", "", false, "", false);
                 }
                 else
                     valueParameter = "";
@@ -420,8 +420,8 @@ internal sealed partial class _g2323
 
     private string _g2148(string name, int typeArgCount)
     {
-        if (_g2669.Copyright_LorriVik_g2136._g2719(name, typeArgCount))
-            return _g2669.Copyright_LorriVik_g2136._g2148(name, typeArgCount);
+        if (SymbolTable.Instance.IsDelegate(name, typeArgCount))
+            return SymbolTable.Instance.GetDelegateParameterList(name, typeArgCount);
 
         if (_g2135.Copyright_LorriVik_g2136._g224(name, typeArgCount))
             return _g2135.Copyright_LorriVik_g2136._g2148(name, typeArgCount);
@@ -439,7 +439,7 @@ internal sealed partial class _g2323
 
         _g2329 = line.Trim().Substring("namespace".Length).Trim();
 
-        _g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g1241(_g2329);
+        ConversionScope.Instance.EnterNamespace(_g2329);
         _g2343.Push(new _g2219(_g2218.NamespaceBlock, CodeText.GetLeadingWhitespace(line)));
 
         if (!ConversionState.IsSnippet && _g2352 && Options.CSharpConversionOptions.UseCSharpDefaultNamespaceAsVBRootNamespace && _g2629.Copyright_LorriVik_g2136._g2633.Length > 0)
@@ -449,14 +449,14 @@ internal sealed partial class _g2323
 
         if (!ConversionState.IsSnippet && _g2629.Copyright_LorriVik_g2136._g2633.Length > 0)
         {
-            if (_g2614.Copyright_LorriVik_g2136._g1250 == _g2629.Copyright_LorriVik_g2136._g2633)
+            if (ConversionScope.Instance.CurrentNamespace == _g2629.Copyright_LorriVik_g2136._g2633)
             {
                 _g2332 = true;
 
                 if (Options.CSharpConversionOptions.UseCSharpDefaultNamespaceAsVBRootNamespace)
                     skipLine = true;
             }
-            else if (StringUtils.StartsWithOrdinal(_g2614.Copyright_LorriVik_g2136._g1250, _g2629.Copyright_LorriVik_g2136._g2633 + ".") && _g2329 == _g2614.Copyright_LorriVik_g2136._g1250)
+            else if (StringUtils.StartsWithOrdinal(ConversionScope.Instance.CurrentNamespace, _g2629.Copyright_LorriVik_g2136._g2633 + ".") && _g2329 == ConversionScope.Instance.CurrentNamespace)
             {
                 _g2332 = true;
 
@@ -507,9 +507,9 @@ internal sealed partial class _g2323
                 output.Append("\r\n" + line);
             else
             {
-                if (!addedAlias && !_g665._g678(importedName))
+                if (!addedAlias && !KnownNamespaces.Contains(importedName))
                 {
-                    string currentNamespace = _g2614.Copyright_LorriVik_g2136._g1250;
+                    string currentNamespace = ConversionScope.Instance.CurrentNamespace;
                     bool found = false;
                     string prefix = currentNamespace;
 
@@ -520,11 +520,11 @@ internal sealed partial class _g2323
 
                         string qualified = prefix + "." + importedName;
 
-                        if (_g665._g678(qualified))
+                        if (KnownNamespaces.Contains(qualified))
                         {
                             line = CodeText.ReplaceWordOutsideLiterals(line, importedName, qualified, false);
-                            _g665._g680(importedName);
-                            _g665._g672(qualified);
+                            KnownNamespaces.Remove(importedName);
+                            KnownNamespaces.Add(qualified);
 
                             found = true;
                         }
@@ -558,11 +558,11 @@ internal sealed partial class _g2323
     {
         _g2339 = true;
 
-        Copyright_LorriVik_g586._g659(GenericsHelper.ConvertOfToAngleBrackets(line), out List<string> typeParameters, out Dictionary<string, List<string>> constraints);
+        DeclarationParser.GetTypeParameters(GenericsHelper.ConvertOfToAngleBrackets(line), out List<string> typeParameters, out Dictionary<string, List<string>> constraints);
 
-        _g2333 = Copyright_LorriVik_g586._g628(line);
+        _g2333 = DeclarationParser.GetInterfaceName(line);
 
-        _g2760 typeInfo = Copyright_LorriVik_g2371(_g2333, typeParameters);
+        ClassScope typeInfo = Copyright_LorriVik_g2371(_g2333, typeParameters);
 
         string inheritsLine;
         Copyright_LorriVik_g2796._g2799(ref line, typeInfo, out inheritsLine);
@@ -572,7 +572,7 @@ internal sealed partial class _g2323
         if (inheritsLine.Length > 0)
             trailingLines = trailingLines + "\r\n" + CodeText.GetLeadingWhitespace(line) + _g1892.IndentString + inheritsLine;
 
-        _g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g2621(_g2333, typeParameters, constraints, _g378.InterfaceType, false, [], false, CodeText.GetLeadingWhitespace(line), false);
+        ConversionScope.Instance.EnterType(_g2333, typeParameters, constraints, TypeKind.InterfaceType, false, [], false, CodeText.GetLeadingWhitespace(line), false);
     }
 
     private void _g2370(ref string line, ref string trailingLines)
@@ -581,22 +581,22 @@ internal sealed partial class _g2323
 
         _g2339 = true;
 
-        Copyright_LorriVik_g586._g659(line.Replace("(Of ", "<").Replace(')', '>'), out List<string> typeParameters, out Dictionary<string, List<string>> constraints);
+        DeclarationParser.GetTypeParameters(line.Replace("(Of ", "<").Replace(')', '>'), out List<string> typeParameters, out Dictionary<string, List<string>> constraints);
 
         List<string> implementsList = [];
         List<string> baseTypes = [];
 
-        string structName = Copyright_LorriVik_g586._g627(line);
-        Copyright_LorriVik_g586._g592(line, structName);
+        string structName = DeclarationParser.GetStructName(line);
+        DeclarationParser.CheckPrimaryConstructor(line, structName);
 
-        _g2760 typeInfo = Copyright_LorriVik_g2371(structName, typeParameters);
+        ClassScope typeInfo = Copyright_LorriVik_g2371(structName, typeParameters);
 
         Copyright_LorriVik_g2796._g2798(ref line, typeInfo, implementsList, baseTypes);
 
         _g2343.Push(new _g2219(_g2218.StructBlock, CodeText.GetLeadingWhitespace(line)));
 
-        _g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g2621(structName, typeParameters, constraints, _g378.DotNetStructType, false, baseTypes, true, CodeText.GetLeadingWhitespace(line), false);
-        _g2614.Copyright_LorriVik_g2136._g1278(baseTypes);
+        ConversionScope.Instance.EnterType(structName, typeParameters, constraints, TypeKind.DotNetStructType, false, baseTypes, true, CodeText.GetLeadingWhitespace(line), false);
+        ConversionScope.Instance.AddBaseTypes(baseTypes);
 
         if (implementsList.Count > 0)
         {
@@ -613,7 +613,7 @@ internal sealed partial class _g2323
         }
     }
 
-    private _g2760 Copyright_LorriVik_g2371(string typeName, List<string> typeParameters)
+    private ClassScope Copyright_LorriVik_g2371(string typeName, List<string> typeParameters)
     {
         if (typeName.Length > 0)
         {
@@ -623,11 +623,11 @@ internal sealed partial class _g2323
             else
                 paramCount = 0;
 
-            string fullName = _g2614.Copyright_LorriVik_g2136._g1253;
+            string fullName = ConversionScope.Instance.CurrentTypeName;
 
             if (fullName.Length > 0)
             {
-                if (fullName == _g2614.Copyright_LorriVik_g2136._g1250)
+                if (fullName == ConversionScope.Instance.CurrentNamespace)
                     fullName = fullName + "." + typeName;
                 else if (fullName != typeName && !StringUtils.EndsWithOrdinal(fullName, "." + typeName))
                     fullName = fullName + "." + typeName;
@@ -635,18 +635,18 @@ internal sealed partial class _g2323
             else
                 fullName = typeName;
 
-            return _g2669.Copyright_LorriVik_g2136._g1334(fullName, paramCount);
+            return SymbolTable.Instance.FindType(fullName, paramCount);
         }
 
         return null;
     }
 
-    private void _g2372(ref string line, _g585 headerKind, List<string> lines, int index, ref string comment)
+    private void _g2372(ref string line, StatementType headerKind, List<string> lines, int index, ref string comment)
     {
-        _g2614.Copyright_LorriVik_g2136._g1257(CodeText.JoinDeclarationLines(lines, index));
+        ConversionScope.Instance.BeginMember(CodeText.JoinDeclarationLines(lines, index));
 
-        _g2429._g2430(ref line, lines, index, out _g2218 blockKind, _g2614.Copyright_LorriVik_g2136._g1244(), false, false, headerKind == _g585.PropertyMethodHeader, false, out string trailing, comment, _g2614.Copyright_LorriVik_g2136._g1267, _g2614.Copyright_LorriVik_g2136._g1272, _g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g1276, false, false, null, out _, out _, false, null, out _, out _g499 _);
-        _g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g1221();
+        _g2429._g2430(ref line, lines, index, out _g2218 blockKind, ConversionScope.Instance.GetCurrentTypeShortName(), false, false, headerKind == StatementType.PropertyMethodHeader, false, out string trailing, comment, ConversionScope.Instance.CurrentBaseTypes, ConversionScope.Instance.CurrentBaseTypeName, ConversionScope.Instance.CurrentBaseTypeArity, false, false, null, out _, out _, false, null, out _, out _g499 _);
+        ConversionScope.Instance.EndMember();
 
         comment = "";
     }
@@ -656,10 +656,10 @@ internal sealed partial class _g2323
         isPartial = false;
         endLine = "";
 
-        _g2614.Copyright_LorriVik_g2136._g1257(CodeText.JoinDeclarationLines(lines, index));
+        ConversionScope.Instance.BeginMember(CodeText.JoinDeclarationLines(lines, index));
 
         _g2429._g2430(ref line, lines, index, out _g2218 blockKind, "", false, false, false, false, out string trailing, comment, null, "", 0, false, false, null, out _, out isPartial, false, null, out _, out _g499 _);
-        _g2614.Copyright_LorriVik_g2136.Copyright_LorriVik_g1221();
+        ConversionScope.Instance.EndMember();
 
         comment = "";
 
@@ -685,7 +685,7 @@ internal sealed partial class _g2323
     {
         fallsIntoDefault = false;
 
-        Copyright_LorriVik_g586.Copyright_LorriVik_g596(line, out bool hasPatternVariable, out bool hasPositionalPattern);
+        DeclarationParser.CheckCasePattern(line, out bool hasPatternVariable, out bool hasPositionalPattern);
 
         if (hasPatternVariable)
             ConversionNotes.Add(WarningKind.CasePatternVariable);
@@ -694,7 +694,7 @@ internal sealed partial class _g2323
         else if (CodeText.IndexOfWordOutsideLiterals(line, "@when", 0, true) > -1)
             ConversionNotes.Add(WarningKind.CaseWhenKeyword);
 
-        _g2669.Copyright_LorriVik_g2136._g723(_g2343.Count);
+        SymbolTable.Instance.CloseBlock(_g2343.Count);
 
         line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Case, VBKeywords.Case, false);
         line = line.TrimEnd(':');
@@ -730,7 +730,7 @@ internal sealed partial class _g2323
         resultType = "";
         resultName = "";
 
-        _g2655 member = _g2669.Copyright_LorriVik_g2136.Copyright_LorriVik_g2696(typeName, memberName);
+        _g2655 member = SymbolTable.Instance.FindEvent(typeName, memberName);
 
         if (member is not null)
         {

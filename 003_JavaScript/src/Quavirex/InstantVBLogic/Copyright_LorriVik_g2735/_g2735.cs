@@ -38,7 +38,7 @@ internal sealed partial class EventConversion {
     public string OwnerTypeName { get; private set; }
     public int TypeParameterCount { get; private set; }
 
-    public _g2668 RenameKind { get; private set; }
+    public RenameReason RenameKind { get; private set; }
 
     public string NewName { get; private set; }
 
@@ -51,7 +51,7 @@ internal sealed partial class EventConversion {
         bool usesAccessorProperty, bool skipConversion, bool memberOptionB, bool isCustom, string customText, string alternateCustomText, int position, int length,
         IReadOnlyList<string> genericParameters, IReadOnlyList<_g2609> parameters,
         bool memberOptionA, bool delegateOption, bool isActive, string oldTypePrefix,
-        string newTypePrefix, string newName, _g2668 renameKind,
+        string newTypePrefix, string newName, RenameReason renameKind,
         bool optionFlag, bool secondaryOptionFlag, bool omitLeadingText, 
         bool memberOptionC) {
         Parameters = parameters;
@@ -60,7 +60,7 @@ internal sealed partial class EventConversion {
         LeadingText = omitLeadingText ? "" : ConversionState.CurrentLine.Trim();
         ConvertAsField = convertAsField;
         ConvertAsModuleMember = convertAsModuleMember;
-        TypeParameterCount = _g2614.Copyright_LorriVik_g2136._g1235;
+        TypeParameterCount = ConversionScope.Instance.CurrentTypeArity;
         OwnerName = ownerName;
         OwnerTypeName = ownerTypeName;
         this.skipConversion = skipConversion;
@@ -134,15 +134,15 @@ internal sealed partial class EventConversion {
         if (disablesDelegateOption == true)
             delegateOption = false;
 
-        string newPrefix = _g2669.Copyright_LorriVik_g2136._g2727(source._g284, out string oldPrefix);
+        string newPrefix = SymbolTable.Instance.GetNewTypePrefix(source._g284, out string oldPrefix);
 
         return new EventConversion(
-            source._g284, ownerName, _g2614.Copyright_LorriVik_g2136._g1253, false,
+            source._g284, ownerName, ConversionScope.Instance.CurrentTypeName, false,
             source._g289, delegateTypeText, parametersText, returnText, false,
             false, true, 
             source._g294, source._g295, false, source._g285, false, "",
             "", 0, 0, null, null, false, delegateOption,
-            source._g772, oldPrefix, newPrefix, "", _g2668.None,
+            source._g772, oldPrefix, newPrefix, "", RenameReason.None,
             false, false, true, false) {
                 OwnerTypeNames = [source._g287]
         };
@@ -175,12 +175,12 @@ internal sealed partial class EventConversion {
         }
 
         return new EventConversion(
-            source._g284, ownerName, _g2614.Copyright_LorriVik_g2136._g1253, false,
+            source._g284, ownerName, ConversionScope.Instance.CurrentTypeName, false,
             source._g289, delegateTypeText, parametersText, returnText, source._g292._g487,
             false, false, false, 
             false, false, source._g285, false, "", "",
             source._g292._g492, source._g292._g493, source.Copyright_LorriVik_g2206, parameters, false, delegateOption,
-            source._g772, "", "", "", _g2668.None,
+            source._g772, "", "", "", RenameReason.None,
             false, false, true, source._g292._g495) {
             OwnerTypeNames = [source._g287]
         };
@@ -192,7 +192,7 @@ internal sealed partial class EventConversion {
         Member._g498(memberName, ownerName);
     }
 
-    public void SetRename(_g2668 renameKind, string newName) {
+    public void SetRename(RenameReason renameKind, string newName) {
         RenameKind = renameKind;
         NewName = newName;
     }
@@ -207,17 +207,17 @@ internal sealed partial class EventConversion {
 
         if (skipConversion == false && OwnerName.Length > 0) {
             if (Member._g489 && DelegateSignature._g2510)
-                AddEmptyParentheses(ref line, index, Copyright_LorriVik_g376.Global);
+                AddEmptyParentheses(ref line, index, SearchScope.Global);
 
             if (_g1009.Copyright_LorriVik_g1021(line,
-                Member._name, index, Copyright_LorriVik_g376.Global,
+                Member._name, index, SearchScope.Global,
                 OwnerTypeName, TypeParameterCount, OwnerTypeNames, out string targetType, out int expressionStart, out int expressionEnd, out string argumentText,
-                true, _g2614.Copyright_LorriVik_g2136._g1244(), Member, strictMatch, _g374.UserCode, Parameters, IsResolved,
+                true, ConversionScope.Instance.GetCurrentTypeShortName(), Member, strictMatch, MemberOrigin.UserCode, Parameters, IsResolved,
                 IsPending, false, false)) {
 
                 if (ConvertInvocation(ref line,
-                    Member._name, targetType, argumentText, Copyright_LorriVik_g376.Global,
-                    context, lines, lineIndex, output, _g2614.Copyright_LorriVik_g2136._g1244(),
+                    Member._name, targetType, argumentText, SearchScope.Global,
+                    context, lines, lineIndex, output, ConversionScope.Instance.GetCurrentTypeShortName(),
                     ref expressionStart, ref index, ref expressionEnd, converterState))
                     return true;
             }
@@ -225,7 +225,7 @@ internal sealed partial class EventConversion {
             if (Member._g489 == false) {
                 if (!(TypeParameterCount > 0 && Member._name == "Count")) {
                     if (_g2437._g2448(ref line, ref index, Member._name,
-                        Copyright_LorriVik_g376.Global, Member._g490, OwnerTypeName)) {
+                        SearchScope.Global, Member._g490, OwnerTypeName)) {
                         //not converted to a property - so this might be a method call
 
                         if (NewName.Length > 0)
@@ -241,7 +241,7 @@ internal sealed partial class EventConversion {
     }
 
     private void AddEmptyParentheses(ref string line, int index,
-        Copyright_LorriVik_g376 scope) {
+        SearchScope scope) {
         string qualifier;
         if (IdentifierHelper.HasQualifier(line, index))
             qualifier = _g1009._g1019(line, index);
@@ -249,7 +249,7 @@ internal sealed partial class EventConversion {
             qualifier = "";
 
         if (qualifier.Length == 0 || _g1009._g1039(scope, OwnerTypeName, TypeParameterCount, OwnerTypeNames, Member._g490,
-            qualifier, _g2614.Copyright_LorriVik_g2136._g1244(), _g374.UserCode, null)) {
+            qualifier, ConversionScope.Instance.GetCurrentTypeShortName(), MemberOrigin.UserCode, null)) {
             //this event should be converted from a field to an extra property
 
             int nameEnd = index + Member._name.Length;
@@ -282,7 +282,7 @@ internal sealed partial class EventConversion {
                 if (AppCore.CancelRequested)
                     return;
 
-                if (_g2669.Copyright_LorriVik_g2136._g1358(oldTypePrefix) == false) {
+                if (SymbolTable.Instance.IsField(oldTypePrefix) == false) {
                     line = StringUtils.ReplaceRange(line, prefixIndex, oldTypePrefix.Length, 
                         newTypePrefix);
 
@@ -293,7 +293,7 @@ internal sealed partial class EventConversion {
 
         if (CodeText.IndexOfOutsideLiterals(line, Member._name, 0, true) > -1)
             ConvertAllReferences(ref line, lines, lineIndex, output, 
-                Member._name, Copyright_LorriVik_g376.ClassLevel, strictMatch, context, false, 
+                Member._name, SearchScope.ClassLevel, strictMatch, context, false, 
                 converterState);
     }
 
@@ -307,19 +307,19 @@ internal sealed partial class EventConversion {
         if (Member._g490) {
             if (CodeText.IndexOfOutsideLiterals(line, Member._name, 0, true) > -1)
                 ConvertAllReferences(ref line, lines, lineIndex, output, Member._name, 
-                    Copyright_LorriVik_g376.ClassLevel, strictMatch, context, false, 
+                    SearchScope.ClassLevel, strictMatch, context, false, 
                     converterState);
      
         } else if (ConvertAsField || ConvertAsModuleMember) {
             if (CodeText.IndexOfOutsideLiterals(line, Member._name, 0, true) > -1)
                 ConvertAllReferences(ref line, lines, lineIndex, output, Member._name, 
-                    Copyright_LorriVik_g376.Global, strictMatch, context, false, 
+                    SearchScope.Global, strictMatch, context, false, 
                     converterState);
         }
     }
 
     public bool ConvertInvocation(ref string line, string name, string targetType, string argumentText,
-        Copyright_LorriVik_g376 scope, _g2323 context,
+        SearchScope scope, _g2323 context,
         List<string> lines, int lineIndex, System.Text.StringBuilder output,
         string currentContext, ref int expressionStart, ref int nameIndex, ref int expressionEnd,
         _g1288 converterState) {
@@ -423,8 +423,8 @@ internal sealed partial class EventConversion {
         }
 
         if (targetType.Length == 0) {
-            if (scope == Copyright_LorriVik_g376.ClassLevel ||
-                (OwnerName.Length > 0 && OwnerName == _g2614.Copyright_LorriVik_g2136._g1273)) {
+            if (scope == SearchScope.ClassLevel ||
+                (OwnerName.Length > 0 && OwnerName == ConversionScope.Instance.CurrentTypeName)) {
                 //addressof - comparing or assigning to event like 'E = AddressOf X', could be multiple instances
 
                 string resolvedType;
@@ -453,7 +453,7 @@ internal sealed partial class EventConversion {
     }
 
     public void ConvertAllReferences(ref string line, List<string> lines, int lineIndex,
-        System.Text.StringBuilder output, string name, Copyright_LorriVik_g376 scope, bool strictMatch,
+        System.Text.StringBuilder output, string name, SearchScope scope, bool strictMatch,
         _g2323 context, bool ignoreAssignment, _g1288 converterState) {
         //assumes an event body - or an attribute body
 
@@ -480,11 +480,11 @@ internal sealed partial class EventConversion {
 
             if (_g1009.Copyright_LorriVik_g1021(line,
                 name, index, scope, OwnerTypeName, TypeParameterCount, OwnerTypeNames, out string targetType, out int expressionStart, out int expressionEnd, out string argumentText,
-                false, _g2614.Copyright_LorriVik_g2136._g1244(), Member, strictMatch, _g374.UserCode, Parameters, IsResolved,
+                false, ConversionScope.Instance.GetCurrentTypeShortName(), Member, strictMatch, MemberOrigin.UserCode, Parameters, IsResolved,
                 IsPending, false, false)) {
                 _ = ConvertInvocation(ref line, 
                     Member._name, targetType, argumentText, scope,
-                    context, lines, lineIndex, output, _g2614.Copyright_LorriVik_g2136._g1244(),
+                    context, lines, lineIndex, output, ConversionScope.Instance.GetCurrentTypeShortName(),
                     ref expressionStart, ref index, ref expressionEnd, converterState);
             }
         }
@@ -503,9 +503,9 @@ internal sealed partial class EventConversion {
                         false, true);
 
                     //handle case 'newEvent = AddressOf NewEventNameChangeHandler' - the event property and the shared variable were different names
-                    if (scope == Copyright_LorriVik_g376.ClassLevel) {
+                    if (scope == SearchScope.ClassLevel) {
                         if (StringUtils.EndsWithOrdinal(line, "= " + name) || StringUtils.EndsWithOrdinal(line, "= " + VBKeywords.Me + "." + name)) {
-                            if (_g2669.Copyright_LorriVik_g2136._g1352(name) == false) {
+                            if (SymbolTable.Instance.IsLocalVariable(name) == false) {
                                 int equalsIndex = line.LastIndexOf('=');
                                 line = line.Insert(equalsIndex + 2, VBKeywords.AddressOf + " ");
                             }
@@ -548,14 +548,14 @@ internal sealed partial class EventConversion {
 
     public void RefreshDelegateSignature() {
         if (DelegateSignature._g2512._g884 > -1) {
-            string declaration = _g2614.Copyright_LorriVik_g2136._g1277(DelegateSignature._g2512._g884);
+            string declaration = ConversionScope.Instance.GetTypeParameterConstraint(DelegateSignature._g2512._g884);
             if (declaration.Length > 0) {
                 Copyright_LorriVik_g1536.SplitTypeName(declaration, out string typeText,
                     out string parametersText, out string returnText);
 
                 string delegateName = _g2108._g2123(typeText);
 
-                _g1929.Copyright_LorriVik_g1936(ref parametersText, ref returnText);
+                VbTypeNames.ConvertTypeParts(ref parametersText, ref returnText);
 
                 DelegateSignature = new _g2487(delegateName, parametersText, returnText, new _g939(), false);
             }

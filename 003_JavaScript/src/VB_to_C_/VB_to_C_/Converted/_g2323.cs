@@ -365,7 +365,7 @@ internal sealed partial class _g2323
 				}
 
 				string leftHandSide = Copyright_LorriVik_g1536.GetOperandBefore(line, i).Trim();
-				string type = _g1768._g1347(leftHandSide, false);
+				string type = TypeAnalysis.GetExpressionType(leftHandSide, false);
 
 				int leftHandStart = StringUtils.LastIndexOfOrdinal(line, leftHandSide, i);
 
@@ -398,16 +398,16 @@ internal sealed partial class _g2323
 			}
 		}
 
-		private void _g2423(ref string line, _g585 mode)
+		private void _g2423(ref string line, StatementType mode)
 		{
-			if (mode != _g585.None)
+			if (mode != StatementType.None)
 			{
 				return;
 			}
 			int i = -1;
 			while ((i = CodeText.IndexOfWordOutsideLiterals(line, "await", i + 1, true)) > -1)
 			{ // Await
-				if (Copyright_LorriVik_g586._g649(line, i))
+				if (DeclarationParser.IsAwaitOperator(line, i))
 				{
 					line = StringUtils.ReplaceRange(line, i, "await".Length, "Await");
 				}
@@ -455,7 +455,7 @@ internal sealed partial class _g2323
 						{
 							string rem;
 							string name;
-							if (!_g1768.Copyright_LorriVik_g156(CodeText.SplitAtTopLevel(type, ',')[0].Trim(), out type, out name, out rem, false, false))
+							if (!TypeAnalysis.TryGetExpressionType(CodeText.SplitAtTopLevel(type, ',')[0].Trim(), out type, out name, out rem, false, false))
 							{
 								if (StringUtils.EndsWithOrdinal(StringUtils.RemoveWhitespace(line.Substring(0, i)), ">("))
 								{
@@ -530,10 +530,10 @@ internal sealed partial class _g2323
 							string varType = pParts[2].Trim();
 							string vType = CSharpKeywords.Out + " " + varType;
 							newParams += vType;
-							int depth = Copyright_LorriVik_g586._g632(line) ? _g2343.Count - 1 : _g2343.Count;
+							int depth = DeclarationParser.OpensBlock(line) ? _g2343.Count - 1 : _g2343.Count;
 							string declaration = varName + " " + varType + ";";
 							declaration = _g2319.Copyright_LorriVik_g2321(declaration, true, null, false);
-							_g2669.Copyright_LorriVik_g2136._g2687(varType, false, varName, depth, false, "", "", true, "", false);
+							SymbolTable.Instance.AddVariable(varType, false, varName, depth, false, "", "", true, "", false);
 							InsertionPoint indent = Copyright_LorriVik_g1536._g1618(line);
 							bool inserted;
 							Copyright_LorriVik_g1536._g1619(ref line, indent, output, declaration, lines, lineIndex, out inserted, this, "", context);

@@ -14,8 +14,8 @@ internal static class Adjustments
     public static void Copyright_LorriVik_g2446(ref string line) => ConvertTypeNames(ref line);
     public static void NormalizeGenericArguments(ref string line) => ConvertTypeNames(ref line);
     public static void _g2447(ref string line, string handlerName, string eventName, string qualifier, ref int index, List<string> lines, int lineIndex, out bool converted) => ConvertEventUsage(ref line, handlerName, eventName, qualifier, ref index, lines, lineIndex, out converted);
-    public static bool _g2448(ref string line, ref int index, string methodName, VariableScope scope, bool matchQualifier, string qualifierType) => InsertAddressOf(ref line, ref index, methodName, scope, matchQualifier, qualifierType);
-    public static bool TryConvert(ref string line, ref int index, string methodName, VariableScope scope, string qualifier, string qualifierType) => InsertAddressOf(ref line, ref index, methodName, scope, qualifier.Length > 0, qualifier.Length > 0 ? qualifier : qualifierType);
+    public static bool _g2448(ref string line, ref int index, string methodName, SearchScope scope, bool matchQualifier, string qualifierType) => InsertAddressOf(ref line, ref index, methodName, scope, matchQualifier, qualifierType);
+    public static bool TryConvert(ref string line, ref int index, string methodName, SearchScope scope, string qualifier, string qualifierType) => InsertAddressOf(ref line, ref index, methodName, scope, qualifier.Length > 0, qualifier.Length > 0 ? qualifier : qualifierType);
     public static bool ElvaLin_g2451(string expression) => IsStatementCall(expression);
     public static void _g2458(ref string line, string variableName, ref int startIndex, ref int endIndex) => ConvertCharArithmetic(ref line, variableName, ref startIndex, ref endIndex);
     public static void ConvertCharMember(ref string line, string variableName, ref int startIndex, ref int endIndex) => ConvertCharArithmetic(ref line, variableName, ref startIndex, ref endIndex);
@@ -38,20 +38,20 @@ internal static class Adjustments
             if (i > 0)
                 result += ", ";
             string argument = arguments[i].Trim();
-            ArgumentConverter converter;
+            InstantVBLogic.Utilities.SourceObjects.DeclaredTypeInfo converter;
             string dataType, genericArguments, arraySuffix;
             if (signature.HasParamArray)
             {
                 bool isArrayArgument = false;
                 string parsedType, parsedGenerics, parsedSuffix;
-                if (i == signature.ParamArrayIndex && i == arguments.Count - 1 && TypeNameParser.TryParse(argument, out parsedType, out parsedGenerics, out parsedSuffix, false, false) && parsedSuffix.Length > 0)
+                if (i == signature.ParamArrayIndex && i == arguments.Count - 1 && TypeAnalysis.TryGetExpressionType(argument, out parsedType, out parsedGenerics, out parsedSuffix, false, false) && parsedSuffix.Length > 0)
                     isArrayArgument = true;
                 if (i >= signature.ParamArrayIndex)
                 {
                     if (!isArrayArgument)
                     {
-                        ArgumentConverter paramArrayConverter = new ArgumentConverter(parameters[signature.ParamArrayIndex].DataType, parameters[signature.ParamArrayIndex].GenericArguments, "");
-                        paramArrayConverter.Convert(ref argument);
+                        InstantVBLogic.Utilities.SourceObjects.DeclaredTypeInfo paramArrayConverter = new InstantVBLogic.Utilities.SourceObjects.DeclaredTypeInfo(parameters[signature.ParamArrayIndex].DataType, parameters[signature.ParamArrayIndex].GenericArguments, "");
+                        paramArrayConverter.TryConvertValue(ref argument);
                     }
                     result += argument;
                     continue;
@@ -61,7 +61,7 @@ internal static class Adjustments
             genericArguments = parameters[i].GenericArguments;
             arraySuffix = parameters[i].ArraySuffix;
             if (GenericsHelper.Resolve(methodName, parameters[i].GenericParameterName, typeArguments, ref dataType, ref genericArguments, ref arraySuffix, false))
-                converter = new ArgumentConverter(dataType, genericArguments, arraySuffix);
+                converter = new InstantVBLogic.Utilities.SourceObjects.DeclaredTypeInfo(dataType, genericArguments, arraySuffix);
             else
                 converter = parameters[i].Converter;
 
@@ -94,7 +94,7 @@ internal static class Adjustments
                     if (inserted)
                         declarationAdded = true;
                     int blockDepth;
-                    if (CodeAnalysis.OpensBlock(line))
+                    if (DeclarationParser.OpensBlock(line))
                         blockDepth = context.OpenBlocks.Count - 1;
                     else
                         blockDepth = context.OpenBlocks.Count;
@@ -106,7 +106,7 @@ internal static class Adjustments
                 argument = argument.Substring("in ".Length);
                 argumentsChanged = true;
             }
-            if (converter != null && converter.Convert(ref argument))
+            if (converter != null && converter.TryConvertValue(ref argument))
                 argumentsChanged = true;
             result += argument;
         }
@@ -196,7 +196,7 @@ internal static class Adjustments
             string typeArgumentText;
             string targetName = GenericNames.Split(aliasTarget, out hasTypeArguments, out typeArgumentText);
             int arity = GenericsHelper.CountTypeArguments(typeArgumentText);
-            if (CodeAnalysis.IsInterface(targetName, arity))
+            if (DeclarationParser.IsInterface(targetName, arity))
             {
                 ConversionNotes.Add(WarningKind.VBDoesNotAllowAliasingInterfaces);
                 line = Comments.CommentOut(line);
@@ -492,7 +492,7 @@ internal static class Adjustments
         }
     }
 
-    public static bool InsertAddressOf(ref string line, ref int index, string methodName, VariableScope scope, bool matchQualifier, string qualifierType)
+    public static bool InsertAddressOf(ref string line, ref int index, string methodName, SearchScope scope, bool matchQualifier, string qualifierType)
     {
         char next = CodeText.NextNonWhitespaceChar(line, index + methodName.Length);
         if (next == '[' || next == '.' || LineFunctions.IsOperatorChar(next))
@@ -532,9 +532,9 @@ internal static class Adjustments
 
         int insertIndex = index;
         bool isMemberAccess = IdentifierHelper.HasQualifier(line, index);
-        if (scope == VariableScope.Global && !isMemberAccess)
+        if (scope == SearchScope.Global && !isMemberAccess)
             return false;
-        if (scope == VariableScope.Local && isMemberAccess)
+        if (scope == SearchScope.Local && isMemberAccess)
             return false;
 
         if (isMemberAccess)
@@ -542,18 +542,18 @@ internal static class Adjustments
             string qualifier = IdentifierHelper.ParseIdentifierBefore(line, index - 2);
             if (qualifier.Length > 0)
             {
-                if (matchQualifier && (qualifier == qualifierType || TypeNameParser.AreEquivalent(qualifier, qualifierType)))
+                if (matchQualifier && (qualifier == qualifierType || TypeAnalysis.AreEquivalent(qualifier, qualifierType)))
                 {
                     insertIndex = index - qualifier.Length - 1;
                 }
-                else if (scope == VariableScope.ClassLevel && qualifier == VBKeywords.Me)
+                else if (scope == SearchScope.ClassLevel && qualifier == VBKeywords.Me)
                 {
                     insertIndex = index - qualifier.Length - 1;
                 }
                 else
                 {
                     string baseType, genericPart, arraySuffix;
-                    if (TypeNameParser.TryParse(qualifier, out baseType, out genericPart, out arraySuffix, false, false) && (baseType == qualifierType || TypeNameParser.AreEquivalent(baseType, qualifierType)))
+                    if (TypeAnalysis.TryGetExpressionType(qualifier, out baseType, out genericPart, out arraySuffix, false, false) && (baseType == qualifierType || TypeAnalysis.AreEquivalent(baseType, qualifierType)))
                         insertIndex = index - qualifier.Length - 1;
                     else
                         return false;
@@ -581,7 +581,7 @@ internal static class Adjustments
                         List<string> castArguments = CodeText.SplitAtTopLevel(Brackets.GetContents(line, castOpen), ',', false);
                         if (castArguments.Count == 2)
                         {
-                            if (castArguments[1].Trim() != qualifierType && !TypeNameParser.AreEquivalent(castArguments[1].Trim(), qualifierType))
+                            if (castArguments[1].Trim() != qualifierType && !TypeAnalysis.AreEquivalent(castArguments[1].Trim(), qualifierType))
                                 return false;
                         }
                         else
@@ -1120,9 +1120,9 @@ internal static class Adjustments
                                 isComparison = true;
                                 string leftOperand = LineFunctions.GetOperandBefore(line, operatorIndex - 1, OperandOptions.None);
                                 string baseType, genericPart, arraySuffix;
-                                if (TypeNameParser.IsNumericLiteral(leftOperand))
+                                if (TypeAnalysis.IsNumericLiteral(leftOperand))
                                     needsAscW = true;
-                                else if (TypeNameParser.TryParse(leftOperand, out baseType, out genericPart, out arraySuffix, false, false) && TypeNameParser.IsNumericType(baseType, genericPart))
+                                else if (TypeAnalysis.TryGetExpressionType(leftOperand, out baseType, out genericPart, out arraySuffix, false, false) && TypeAnalysis.IsNumericType(baseType, genericPart))
                                     needsAscW = true;
                                 break;
                             }
@@ -1133,7 +1133,7 @@ internal static class Adjustments
                                         break;
                                     operatorIndex = line.LastIndexOf('+', startIndex);
                                     string assignedText = line.Substring(0, operatorIndex).Trim();
-                                    if (assignedText.Length > 0 && TypeNameParser.GetLiteralKind(assignedText) != LiteralKind.String)
+                                    if (assignedText.Length > 0 && TypeAnalysis.GetLiteralKind(assignedText) != LiteralKind.String)
                                         needsAscW = true;
                                     break;
                                 case '-':
@@ -1164,7 +1164,7 @@ internal static class Adjustments
                                 break;
                             operatorIndex = line.LastIndexOf(prior, startIndex);
                             string leftOperand = LineFunctions.GetOperandBefore(line, operatorIndex, OperandOptions.None).Trim();
-                            if (leftOperand.Length > 0 && TypeNameParser.GetLiteralKind(leftOperand) != LiteralKind.String)
+                            if (leftOperand.Length > 0 && TypeAnalysis.GetLiteralKind(leftOperand) != LiteralKind.String)
                                 needsAscW = true;
                             break;
                         }
@@ -1221,9 +1221,9 @@ internal static class Adjustments
                             }
                             string leftOperand = LineFunctions.GetOperandBefore(line, operatorIndex, OperandOptions.None);
                             string baseType, genericPart, arraySuffix;
-                            if (TypeNameParser.IsNumericLiteral(leftOperand))
+                            if (TypeAnalysis.IsNumericLiteral(leftOperand))
                                 needsAscW = true;
-                            else if (TypeNameParser.TryParse(leftOperand, out baseType, out genericPart, out arraySuffix, false, false) && TypeNameParser.IsNumericType(baseType, genericPart))
+                            else if (TypeAnalysis.TryGetExpressionType(leftOperand, out baseType, out genericPart, out arraySuffix, false, false) && TypeAnalysis.IsNumericType(baseType, genericPart))
                                 needsAscW = true;
                             else
                                 isComparison = true;
@@ -1260,9 +1260,9 @@ internal static class Adjustments
                                 if (rightOperand.Length <= 0)
                                     break;
                                 string baseType, genericPart, arraySuffix;
-                                if (TypeNameParser.IsNumericLiteral(rightOperand))
+                                if (TypeAnalysis.IsNumericLiteral(rightOperand))
                                     needsAscW = true;
-                                else if (TypeNameParser.TryParse(rightOperand, out baseType, out genericPart, out arraySuffix, false, false) && TypeNameParser.IsNumericType(baseType, genericPart))
+                                else if (TypeAnalysis.TryGetExpressionType(rightOperand, out baseType, out genericPart, out arraySuffix, false, false) && TypeAnalysis.IsNumericType(baseType, genericPart))
                                     needsAscW = true;
                                 break;
                             }
@@ -1270,7 +1270,7 @@ internal static class Adjustments
                             {
                                 operatorIndex = line.IndexOf(following, startIndex);
                                 string rightOperand = LineFunctions.GetOperandAfter(line, operatorIndex, OperandOptions.None).Trim();
-                                if (rightOperand.Length > 0 && TypeNameParser.GetLiteralKind(rightOperand) != LiteralKind.String)
+                                if (rightOperand.Length > 0 && TypeAnalysis.GetLiteralKind(rightOperand) != LiteralKind.String)
                                     needsAscW = true;
                                 break;
                             }
@@ -1314,9 +1314,9 @@ internal static class Adjustments
                                 if (rightOperand.Length <= 0)
                                     break;
                                 string baseType, genericPart, arraySuffix;
-                                if (TypeNameParser.IsNumericLiteral(rightOperand))
+                                if (TypeAnalysis.IsNumericLiteral(rightOperand))
                                     needsAscW = true;
-                                else if (TypeNameParser.TryParse(rightOperand, out baseType, out genericPart, out arraySuffix, false, false) && TypeNameParser.IsNumericType(baseType, genericPart))
+                                else if (TypeAnalysis.TryGetExpressionType(rightOperand, out baseType, out genericPart, out arraySuffix, false, false) && TypeAnalysis.IsNumericType(baseType, genericPart))
                                     needsAscW = true;
                                 break;
                             }
@@ -1361,7 +1361,7 @@ internal static class Adjustments
                 if (rightOperand.Length == 0)
                     return;
                 string baseType, genericPart, arraySuffix;
-                if (TypeNameParser.TryParse(rightOperand, out baseType, out genericPart, out arraySuffix, false, false) && genericPart.Length == 0 && arraySuffix.Length == 0 && TypeNames.IsValueTypeName(baseType))
+                if (TypeAnalysis.TryGetExpressionType(rightOperand, out baseType, out genericPart, out arraySuffix, false, false) && genericPart.Length == 0 && arraySuffix.Length == 0 && TypeNames.IsValueTypeName(baseType))
                     return;
                 if (startIndex > 0)
                 {
@@ -1370,7 +1370,7 @@ internal static class Adjustments
                         return;
                 }
                 string rightType = LineFunctions.GetCastType(rightOperand);
-                if (rightType.Length > 0 && TypeCatalog.IsValueType(rightType))
+                if (rightType.Length > 0 && TypeAnalysis.IsValueType(rightType))
                     return;
 
                 changed = true;
@@ -1412,7 +1412,7 @@ internal static class Adjustments
                 }
                 string leftOperand = LineFunctions.GetOperandBefore(line, operatorIndex - 1, OperandOptions.None).Trim();
                 string baseType, genericPart, arraySuffix;
-                if (TypeNameParser.TryParse(leftOperand, out baseType, out genericPart, out arraySuffix, false, false) && genericPart.Length == 0 && arraySuffix.Length == 0 && TypeNames.IsValueTypeName(baseType))
+                if (TypeAnalysis.TryGetExpressionType(leftOperand, out baseType, out genericPart, out arraySuffix, false, false) && genericPart.Length == 0 && arraySuffix.Length == 0 && TypeNames.IsValueTypeName(baseType))
                     return;
                 int castEnd;
                 string castType, castExpression;
@@ -1455,7 +1455,7 @@ internal static class Adjustments
                     if (operand != VBKeywords.Nothing)
                     {
                         string leftType = LineFunctions.GetCastType(leftOperand);
-                        if (leftType.Length > 0 && TypeCatalog.IsValueType(leftType))
+                        if (leftType.Length > 0 && TypeAnalysis.IsValueType(leftType))
                             return;
                     }
                     if (vbOperator != VBKeywords.IsNot)

@@ -6,7 +6,7 @@ internal sealed partial class _g2323
     private int _g2328;
     private bool Copyright_LorriVik_g2331;
     private bool _g2332;
-    private _g2539 _g2334;
+    private InstantVBLogic.Utilities.SourceObjects.DeclaredTypeInfo _g2334;
     private bool Copyright_LorriVik_g2336;
     private bool _g2337;
     private bool _g2339;
@@ -22,7 +22,7 @@ internal sealed partial class _g2323
 
     public void _g2354()
     {
-        Copyright_LorriVik_g2336 = _g2669.Copyright_LorriVik_g2136._g2675;
+        Copyright_LorriVik_g2336 = SymbolTable.Instance.HasDefaultIndexer;
     }
 
     public _g2323 _g357

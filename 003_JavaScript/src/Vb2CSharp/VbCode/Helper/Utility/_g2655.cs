@@ -58,7 +58,7 @@ internal sealed partial class EventStub
 
     public static EventStub FromDeclaration(DotNetEventInfo declaration)
     {
-        return new(declaration._name, declaration.HandlerTypeName, false, _g2614.ElvaLin_g2136._g1253, false, "", false, false, declaration.Member)
+        return new(declaration._name, declaration.HandlerTypeName, false, ConversionScope.Instance.CurrentTypeName, false, "", false, false, declaration.Member)
         {
             ContainerNames = { declaration.DeclaringTypeName }
         };
@@ -66,14 +66,14 @@ internal sealed partial class EventStub
 
     public static void MarkReferenced(string name, IReadOnlyDictionary<string, List<EventStub>> stubsByClass)
     {
-        var iLocalDemarcationClassName = _g2614.ElvaLin_g2136._g1253;
+        var iLocalDemarcationClassName = ConversionScope.Instance.CurrentTypeName;
         if (stubsByClass.ContainsKey(iLocalDemarcationClassName))
         {
             var writableStubList = stubsByClass[iLocalDemarcationClassName];
             for (var iDemarcationStubIndex = 0; iDemarcationStubIndex < writableStubList.Count; iDemarcationStubIndex++)
             {
                 var iDemarcationStub = writableStubList[iDemarcationStubIndex];
-                if (_g2669.ElvaLin_g2136._g2680(iDemarcationStub.Name, name))
+                if (SymbolTable.Instance.DiffersOnlyInCase(iDemarcationStub.Name, name))
                 {
                     iDemarcationStub.IsReferenced = true;
                     return;
@@ -100,7 +100,7 @@ internal sealed partial class EventStub
                 var parameter = parameters[index].Trim();
                 newCode += parameter;
 
-                if (_g1768.ElvaLin_g156(parameter, out var type, out var arrayBrackets, out var initializer, false, false))
+                if (TypeAnalysis.TryGetExpressionType(parameter, out var type, out var arrayBrackets, out var initializer, false, false))
                 {
                     newCode += $" As {type}{arrayBrackets}{initializer}";
                 }

@@ -157,7 +157,7 @@ internal static class DeclarationConverter
 
 	public static void ConvertMemberDeclaration(ref string line, bool isClassLevel)
 	{
-		string currentMember = _g2614.Copyright_LorriVik_g2136._g1244();
+		string currentMember = ConversionScope.Instance.GetCurrentTypeShortName();
 
 		_g557._g567(ref line);
 		_g2102._g2105(ref line, false, true);
@@ -192,11 +192,11 @@ internal static class DeclarationConverter
 
 			for (int i = 0; i < names.Count; i++)
 			{
-				_g2760 tracker = _g2669.Copyright_LorriVik_g2136._g1332;
-				if (tracker != null && isClassLevel == false && tracker._g2773(names[i]))
+				ClassScope tracker = SymbolTable.Instance.CurrentType;
+				if (tracker != null && isClassLevel == false && tracker.HasEventSourceVariable(names[i]))
 				{
 					line = line + " " + VBKeywords.WithEvents;
-					tracker._g2774(names[i]);
+					tracker.RemoveEventSourceVariable(names[i]);
 				}
 				if (hasInitializer || hasTypeArguments)
 				{
@@ -232,16 +232,16 @@ internal static class DeclarationConverter
 						needsInstanceCheck = false;
 					else
 						needsInstanceCheck = CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.Protected, 0, true) > -1 && CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.Friend, 0, true) == -1;
-					_g2669.Copyright_LorriVik_g2136._g2688(names[i], isShared, currentMember, typeName, (CodeText.IndexOfWordOutsideLiterals(modifiers, VBKeywords.Const, 0, true) > -1), isConstant, typeArguments, arrayRank, true, needsInstanceCheck);
+					SymbolTable.Instance.AddField(names[i], isShared, currentMember, typeName, (CodeText.IndexOfWordOutsideLiterals(modifiers, VBKeywords.Const, 0, true) > -1), isConstant, typeArguments, arrayRank, true, needsInstanceCheck);
 					if (isConstant && tracker != null)
-						tracker._g1415(names[i], (arrayRank.Length > 0), _g374.UserCode, isShared);
+						tracker.AddFieldSymbol(names[i], (arrayRank.Length > 0), MemberOrigin.UserCode, isShared);
 				}
 				else
 				{
 					string existingType;
-					_g2668 declarationKind;
-					if (_g2669.Copyright_LorriVik_g2136.Copyright_LorriVik_g1366(names[i], out existingType, out declarationKind) && declarationKind != _g2668.Required)
-						_g2669.Copyright_LorriVik_g2136._g2732(names[i], false, false, declarationKind);
+					RenameReason declarationKind;
+					if (SymbolTable.Instance.TryGetRenamedVariable(names[i], out existingType, out declarationKind) && declarationKind != RenameReason.Required)
+						SymbolTable.Instance.AddRenameNote(names[i], false, false, declarationKind);
 				}
 			}
 			if (hasInitializer == false && hasTypeArguments == false)
@@ -280,7 +280,7 @@ internal static class DeclarationConverter
 				int foundIndex;
 				if (initializers[i].Length == 0)
 				{
-					if (_g722._g729(lines, CSharpKeywords.Out + " " + names[i], lineIndex, false, false, out foundIndex, "", false))
+					if (BlockLines.FindInBlock(lines, CSharpKeywords.Out + " " + names[i], lineIndex, false, false, out foundIndex, "", false))
 					{
 						hasInitializer = true;
 						for (int j = 0; j < names.Count; j++)
@@ -326,15 +326,15 @@ internal static class DeclarationConverter
 												string memberType;
 												string memberTypeArguments;
 												string memberArrayRank;
-												if (_g1768.Copyright_LorriVik_g156(memberValue, out memberType, out memberTypeArguments, out memberArrayRank, false, false))
-													_g2669.Copyright_LorriVik_g2136._g2687(names[i] + "." + memberName, false, memberType, method._g2343.Count, false, memberTypeArguments, memberArrayRank, false, method.Copyright_LorriVik_g2346, (method._g2348.Length > 0));
+												if (TypeAnalysis.TryGetExpressionType(memberValue, out memberType, out memberTypeArguments, out memberArrayRank, false, false))
+													SymbolTable.Instance.AddVariable(names[i] + "." + memberName, false, memberType, method._g2343.Count, false, memberTypeArguments, memberArrayRank, false, method.Copyright_LorriVik_g2346, (method._g2348.Length > 0));
 											}
 										}
 									}
 								}
 							}
 							else
-								_g1768.Copyright_LorriVik_g156(initializers[i], out inferredType, out inferredTypeArguments, out inferredArrayRank, false, false);
+								TypeAnalysis.TryGetExpressionType(initializers[i], out inferredType, out inferredTypeArguments, out inferredArrayRank, false, false);
 						}
 					}
 
@@ -400,7 +400,7 @@ internal static class DeclarationConverter
 					recordedArrayRank = arrayRank;
 
 				bool hasModifier = CodeText.IndexOfWordOutsideLiterals(modifiers, VBKeywords.Const, 0, true) > -1;
-				_g2669.Copyright_LorriVik_g2136._g2687(names[i], false, recordedType, method._g2343.Count, hasModifier, recordedTypeArguments, recordedArrayRank, true, method.Copyright_LorriVik_g2346, (method._g2348.Length > 0));
+				SymbolTable.Instance.AddVariable(names[i], false, recordedType, method._g2343.Count, hasModifier, recordedTypeArguments, recordedArrayRank, true, method.Copyright_LorriVik_g2346, (method._g2348.Length > 0));
 			}
 
 			if (hasInitializer == false && hasTypeArguments == false)
@@ -415,7 +415,7 @@ internal static class DeclarationConverter
 			{
 				int bracePos = line.IndexOf('{', assignPos + 1);
 				int closeBracePos = Brackets.FindClosingBracket(line, bracePos);
-				_g557.Copyright_LorriVik_g581(ref line, typeName, _g373.ArrayType, bracePos, ref closeBracePos);
+				_g557.Copyright_LorriVik_g581(ref line, typeName, CollectionInitializerKind.ArrayType, bracePos, ref closeBracePos);
 			}
 		}
 	}
@@ -425,7 +425,7 @@ internal static class DeclarationConverter
 		string modifierPrefix = "";
 		if (isClassLevel)
 		{
-			string accessModifier = Copyright_LorriVik_g586.Copyright_LorriVik_g621(line);
+			string accessModifier = DeclarationParser.GetAccessModifier(line);
 			if (accessModifier.Length > 0)
 			{
 				int accessPos = CodeText.IndexOfWordOutsideLiterals(line, accessModifier, 0, true);

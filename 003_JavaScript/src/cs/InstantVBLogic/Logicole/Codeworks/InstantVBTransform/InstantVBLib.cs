@@ -36,7 +36,7 @@ internal sealed partial class _g2164 : _g160 {
             foreach (DotNetEventInfo eventEntry in events) {
                 if ((isStatic && eventEntry.Member._g490) || (!isStatic && !eventEntry.Member._g490))
                     if (eventEntry._name == eventName) {
-                        if (_g1009._g1022(line, eventName, position, Copyright_LorriVik_g376.Global, false, eventEntry.DeclaringTypeName, 0, null, out string handler, out int start, out int end, true, _g2614.Copyright_LorriVik_g2136._g1244(), flag, _g168 ? _g374.VisualBasicRuntime : _g374.Framework, false)) {
+                        if (_g1009._g1022(line, eventName, position, SearchScope.Global, false, eventEntry.DeclaringTypeName, 0, null, out string handler, out int start, out int end, true, ConversionScope.Instance.GetCurrentTypeShortName(), flag, _g168 ? MemberOrigin.VisualBasicRuntime : MemberOrigin.Framework, false)) {
                             _g2437._g2447(ref line, eventName, eventName, handler, ref position, arguments, argumentStart, out _);
                             return true;
                         }
@@ -54,7 +54,7 @@ internal sealed partial class _g2164 : _g160 {
         namedTypesByName.TryAdd(typeName, entry);
     }
     public bool _g865(string typeName, string namespaceName, int genericCount) {
-        return namedTypesByNamespace.TryGetValue(namespaceName, out var entries) && _g1768._g1867<NamedTypeEntry>(typeName, genericCount, entries) != null;
+        return namedTypesByNamespace.TryGetValue(namespaceName, out var entries) && TypeAnalysis.FindEntry<NamedTypeEntry>(typeName, genericCount, entries) != null;
     }
     public bool _g2199(string typeName) {
         return namedTypesByName.ContainsKey(typeName);
@@ -104,23 +104,23 @@ internal sealed partial class _g2164 : _g160 {
             foreach (string candidate in typeNames) {
                 if (typeName == candidate)
                     return true;
-                if (_g1768.Copyright_LorriVik_g1871(typeName, candidate))
+                if (TypeAnalysis.AreEquivalent(typeName, candidate))
                     return true;
             }
         }
         return false;
     }
     public bool Copyright_LorriVik_g2156(string typeName, string memberName, int genericCount) {
-        var methods = _g1768._g1867<List<string>>(typeName, instanceMethodsByType.AsDictionary);
+        var methods = TypeAnalysis.FindEntry<List<string>>(typeName, instanceMethodsByType.AsDictionary);
         if (methods != null && methods.Contains(memberName))
             return true;
-        var properties = _g1768._g1867<List<string>>(typeName, instancePropertiesByType.AsDictionary);
+        var properties = TypeAnalysis.FindEntry<List<string>>(typeName, instancePropertiesByType.AsDictionary);
         return (properties != null && properties.Contains(memberName));
     }
     public List<string> _g2142(string typeName, int genericCount) {
-        var methods = _g1768._g1867<List<string>>(typeName, instanceMethodsByType.AsDictionary);
+        var methods = TypeAnalysis.FindEntry<List<string>>(typeName, instanceMethodsByType.AsDictionary);
         if (methods != null) {
-            var properties = _g1768._g1867<List<string>>(typeName, instancePropertiesByType.AsDictionary);
+            var properties = TypeAnalysis.FindEntry<List<string>>(typeName, instancePropertiesByType.AsDictionary);
             if (properties != null) {
                 var result = new List<string>();
                 foreach (string name in methods) {
@@ -150,7 +150,7 @@ internal sealed partial class _g2164 : _g160 {
     public string _g2157(string typeName, string eventName, int genericCount) {
         if (!eventsByType.TryGetValue(typeName, out var events)) {
             foreach (string key in eventsByType.Keys) {
-                if (_g1768.Copyright_LorriVik_g1871(typeName, key)) {
+                if (TypeAnalysis.AreEquivalent(typeName, key)) {
                     events = eventsByType[key];
                     break;
                 }
@@ -267,7 +267,7 @@ internal sealed partial class _g2164 : _g160 {
         return false;
     }
     public bool _g654(string line, int position) {
-        return Copyright_LorriVik_g586._g594(line, position, interfaceInfos.AsDictionary);
+        return DeclarationParser.ContainsInterface(line, position, interfaceInfos.AsDictionary);
     }
     private readonly ConcurrentMultiMap<Copyright_LorriVik_g2481> interfaceInfos = new();
     private readonly ConcurrentMultiMap<string> typeNamesByNamespace = new();
@@ -298,14 +298,14 @@ internal sealed partial class _g2164 : _g160 {
         }
     }
     protected override void _g185(_g303 typeInfo) {
-        if (typeInfo._g307 == _g378.EnumType) {
+        if (typeInfo._g307 == TypeKind.EnumType) {
             _g217(typeInfo._g308, typeInfo._g309);
         }
-        else if (typeInfo._g307 == _g378.DotNetStructType) {
+        else if (typeInfo._g307 == TypeKind.DotNetStructType) {
             Copyright_LorriVik_g216(typeInfo._g308, typeInfo._g309);
             _g213(typeInfo);
         }
-        else if (typeInfo._g307 == _g378._g844) {
+        else if (typeInfo._g307 == TypeKind.DotNetDelegateType) {
             typeNamesByNamespace.AddValue(typeInfo._g309, typeInfo._g308);
             string parameterList = "";
             bool hasReturnValue = false;
@@ -340,11 +340,11 @@ internal sealed partial class _g2164 : _g160 {
             }
             Copyright_LorriVik_g221(typeInfo._g309, new Copyright_LorriVik_g2466(typeInfo._g308, hasReturnValue, parameterList, typeInfo.Copyright_LorriVik_g231, parameterCount, requiredParameterCount, parameterDetails, parameterTypes));
         }
-        else if (typeInfo._g307 == _g378.InterfaceType || typeInfo._g307 == _g378.ClassType) {
+        else if (typeInfo._g307 == TypeKind.InterfaceType || typeInfo._g307 == TypeKind.ClassType) {
             if (typeInfo.Copyright_LorriVik_g311 != _g159.SystemString) {
                 typeNamesByNamespace.AddValue(typeInfo._g309, typeInfo._g308);
                 _g213(typeInfo);
-                if (typeInfo._g307 == _g378.ClassType) {
+                if (typeInfo._g307 == TypeKind.ClassType) {
                     _g235._g245(this, typeInfo._g310, _g168);
                     var nestedTypes = typeInfo._g310.GetNestedTypes(BindingFlags.Public);
                     if (nestedTypes != null) {
@@ -388,15 +388,15 @@ internal sealed partial class _g2164 : _g160 {
         }
     }
     protected override void Copyright_LorriVik_g186(Type type, _g303 typeInfo, string typeName, string fullName, Type[] genericArguments, int genericCount, bool skipInterfaceMembers) {
-        if (typeInfo._g307 != _g378.InterfaceType && typeInfo._g307 != _g378.EnumType)
+        if (typeInfo._g307 != TypeKind.InterfaceType && typeInfo._g307 != TypeKind.EnumType)
             RegisterConstructors(type, fullName, typeName, genericCount, genericArguments);
-        if (typeInfo._g307 != _g378.EnumType)
+        if (typeInfo._g307 != TypeKind.EnumType)
             RegisterProperties(type, fullName, typeName, genericCount, typeInfo);
-        if (typeInfo._g307 != _g378.EnumType)
+        if (typeInfo._g307 != TypeKind.EnumType)
             RegisterMethods(type, fullName, typeName, genericCount, genericArguments, typeInfo);
-        if (typeInfo._g307 != _g378.InterfaceType)
+        if (typeInfo._g307 != TypeKind.InterfaceType)
             RegisterFields(type, fullName, typeName, genericCount, typeInfo);
-        if (typeInfo._g307 == _g378.InterfaceType && !skipInterfaceMembers)
+        if (typeInfo._g307 == TypeKind.InterfaceType && !skipInterfaceMembers)
             RegisterInterface(fullName, typeName, genericCount, type, genericArguments);
     }
     private void RegisterConstructors(Type type, string fullName, string typeName, int genericCount, Type[] genericArguments) {
@@ -468,7 +468,7 @@ internal sealed partial class _g2164 : _g160 {
                             }
                         }
                     }
-                    if (typeInfo._g307 == _g378.ClassType && !type.IsSealed && !isStatic)
+                    if (typeInfo._g307 == TypeKind.ClassType && !type.IsSealed && !isStatic)
                         instancePropertiesByType.AddValue(fullName, name);
                     Type propertyType = property.PropertyType;
                     _g834._g847(propertyType, out propertyTypeName, out string arrayPart, out string genericPart);
@@ -479,7 +479,7 @@ internal sealed partial class _g2164 : _g160 {
                     if (!isProtected) {
                         _g198(member);
                         if (isStatic)
-                            typeInfo._g317(name, genericPart, (_g168 ? _g374.VisualBasicRuntime : _g374.Framework));
+                            typeInfo._g317(name, genericPart, (_g168 ? MemberOrigin.VisualBasicRuntime : MemberOrigin.Framework));
                         if (propertyType.IsValueType || _g190(propertyType) || (propertyType.FullName != null && propertyType.FullName == "System.String")) {
                             valueMembersByType.AddValue(fullName, member);
                         }
@@ -517,7 +517,7 @@ internal sealed partial class _g2164 : _g160 {
                         if (!isProtected) {
                             _g198(member);
                             if (member._g285)
-                                typeInfo._g318(name, genericPart, (_g168 ? _g374.VisualBasicRuntime : _g374.Framework));
+                                typeInfo._g318(name, genericPart, (_g168 ? MemberOrigin.VisualBasicRuntime : MemberOrigin.Framework));
                             if (fieldType.IsValueType || _g190(fieldType) || (fieldType.FullName != null && fieldType.FullName == "System.String")) {
                                 valueMembersByType.AddValue(fullName, member);
                             }
@@ -726,7 +726,7 @@ internal sealed partial class _g2164 : _g160 {
         }
         _g179.AddValue(fullName, member);
         if (member._g285 && typeInfo != null)
-            typeInfo.Copyright_LorriVik_g316(name, hasReturnValue, parameterCount, requiredParameterCount, genericPart, (_g168 ? _g374.VisualBasicRuntime : _g374.Framework), isGeneric);
+            typeInfo.Copyright_LorriVik_g316(name, hasReturnValue, parameterCount, requiredParameterCount, genericPart, (_g168 ? MemberOrigin.VisualBasicRuntime : MemberOrigin.Framework), isGeneric);
         if (parameterCount > 0 && (!isConvertType || !StringUtils.StartsWithOrdinal(name, "To")))
             _g180.AddValue(fullName, member);
     }
@@ -769,7 +769,7 @@ internal sealed partial class _g2164 : _g160 {
             }
             if (descriptions == null)
                 descriptions = new List<string>();
-            descriptions.Add(Copyright_LorriVik_g586.Copyright_LorriVik_g646(parameterTypeName, arrayPart, genericPart, isGenericParameter, methodIndex, typeIndex));
+            descriptions.Add(DeclarationParser.GetSignatureTypeKey(parameterTypeName, arrayPart, genericPart, isGenericParameter, methodIndex, typeIndex));
         }
         return descriptions;
     }

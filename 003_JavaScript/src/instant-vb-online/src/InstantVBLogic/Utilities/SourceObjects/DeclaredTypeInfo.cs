@@ -1,5 +1,3 @@
-global using _g2539 = InstantVBLogic.Utilities.SourceObjects.DeclaredTypeInfo;
-global using ArgumentConverter = InstantVBLogic.Utilities.SourceObjects.DeclaredTypeInfo;
 namespace InstantVBLogic.Utilities.SourceObjects;
 
 using Core;
@@ -9,11 +7,6 @@ using Core;
 /// </summary>
 internal sealed class DeclaredTypeInfo
 {
-    public bool _g2547(ref string value) => TryConvertValue(ref value);
-    public bool TryConvert(ref string value) => TryConvertValue(ref value);
-    public bool Convert(ref string value) => TryConvertValue(ref value);
-    public static bool Copyright_LorriVik_g2551(ref string value) => TryConvertCharLiteral(ref value);
-
     private readonly string _typeName;
     private readonly string _arraySuffix;
     private readonly string _typeArguments;
@@ -25,7 +18,7 @@ internal sealed class DeclaredTypeInfo
     private readonly int _arrayRank;
     private readonly bool _isNullable;
 
-    public KnownType Kind { get; }
+    public PrimitiveType Kind { get; }
 
     public DeclaredTypeInfo(string typeName, string typeArguments, string arraySuffix)
     {
@@ -35,25 +28,25 @@ internal sealed class DeclaredTypeInfo
 
         if (_arraySuffix.Length > 0 || _typeArguments.Length > 0 || _typeName.EndsWith(')'))
         {
-            Kind = KnownType.None;
+            Kind = PrimitiveType.None;
         }
         else
         {
-            Kind = TypeHelper.GetKnownType(_typeName);
+            Kind = TypeAnalysis.GetPrimitiveType(_typeName);
         }
 
-        if (_arraySuffix.Length == 0 && Kind == KnownType.None && _typeArguments.Length > 0)
+        if (_arraySuffix.Length == 0 && Kind == PrimitiveType.None && _typeArguments.Length > 0)
         {
-            _isNullable = TypeHelper.IsNullable(_typeName);
+            _isNullable = TypeAnalysis.IsNullable(_typeName);
         }
 
         if (_isNullable)
         {
             var underlyingType = GenericsHelper.GetFirstGenericArgument(_typeArguments);
 
-            Kind = TypeHelper.GetKnownType(underlyingType);
+            Kind = TypeAnalysis.GetPrimitiveType(underlyingType);
 
-            if (Kind != KnownType.None)
+            if (Kind != PrimitiveType.None)
             {
                 _typeName = underlyingType;
                 _typeArguments = "";
@@ -64,7 +57,7 @@ internal sealed class DeclaredTypeInfo
         {
             _arrayRank = CodeText.CountChar(_arraySuffix, '(');
         }
-        else if (Kind == KnownType.None)
+        else if (Kind == PrimitiveType.None)
         {
             if (_typeArguments.Length > 0)
             {
@@ -86,7 +79,7 @@ internal sealed class DeclaredTypeInfo
                 }
             }
         }
-        else if (TypeHelper.IsNumeric(Kind))
+        else if (TypeAnalysis.IsNumeric(Kind))
         {
             _isNumeric = true;
         }
@@ -224,14 +217,14 @@ internal sealed class DeclaredTypeInfo
                 return true;
             }
 
-            if (Kind == KnownType.UnsignedLong && NumericLiteral.IsInteger(value) && NumericLiteral.ToUnsignedLong(value) > 9223372036854775807UL)
+            if (Kind == PrimitiveType.UnsignedLong && NumericLiteral.IsInteger(value) && NumericLiteral.ToUnsignedLong(value) > 9223372036854775807UL)
             {
                 value += "UL";
 
                 return true;
             }
         }
-        else if (Kind == KnownType.Object && StringUtils.StartsWithOrdinal(value, "JsonConvert.DeserializeObject(") && !StringUtils.StartsWithOrdinal(value, "JsonConvert.DeserializeObject(Of "))
+        else if (Kind == PrimitiveType.Object && StringUtils.StartsWithOrdinal(value, "JsonConvert.DeserializeObject(") && !StringUtils.StartsWithOrdinal(value, "JsonConvert.DeserializeObject(Of "))
         {
             var openParenthesis = value.IndexOf('(');
 
@@ -243,30 +236,30 @@ internal sealed class DeclaredTypeInfo
         return false;
     }
 
-    private static string GetDefaultValue(KnownType type)
+    private static string GetDefaultValue(PrimitiveType type)
     {
         switch (type)
         {
-            case KnownType.Boolean:
+            case PrimitiveType.Boolean:
                 return "False";
-            case KnownType.Char:
+            case PrimitiveType.Char:
                 return "Microsoft.VisualBasic.ControlChars.NullChar";
-            case KnownType.Int:
-            case KnownType.Long:
-            case KnownType.Short:
-            case KnownType.Byte:
-            case KnownType.SByte:
-            case KnownType.UnsignedInt:
-            case KnownType.UnsignedLong:
-            case KnownType.UnsignedShort:
+            case PrimitiveType.Int:
+            case PrimitiveType.Long:
+            case PrimitiveType.Short:
+            case PrimitiveType.Byte:
+            case PrimitiveType.SByte:
+            case PrimitiveType.UnsignedInt:
+            case PrimitiveType.UnsignedLong:
+            case PrimitiveType.UnsignedShort:
                 return "0";
-            case KnownType.Decimal:
+            case PrimitiveType.Decimal:
                 return "0D";
-            case KnownType.Double:
+            case PrimitiveType.Double:
                 return "0R";
-            case KnownType.Float:
+            case PrimitiveType.Float:
                 return "0F";
-            case KnownType.Date:
+            case PrimitiveType.Date:
                 return "System.DateTime.MinValue";
             default:
                 return DefaultLiterals.Fallback;

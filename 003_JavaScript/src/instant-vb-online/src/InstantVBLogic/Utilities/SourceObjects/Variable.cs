@@ -68,7 +68,7 @@ internal sealed class Variable
 
     public DeclaredTypeInfo TypeInfo { get; private set; }
 
-    public HashSet<KnownType> AssignedTypes { get; private set; } = new HashSet<KnownType>();
+    public HashSet<PrimitiveType> AssignedTypes { get; private set; } = new HashSet<PrimitiveType>();
 
     public Variable Copy
     {
@@ -78,7 +78,7 @@ internal sealed class Variable
 
             if (AssignedTypes != null)
             {
-                copy.AssignedTypes = CopyHelper.Copy<KnownType>(AssignedTypes, null);
+                copy.AssignedTypes = CopyHelper.Copy<PrimitiveType>(AssignedTypes, null);
             }
 
             if (Number != null)
