@@ -4,7 +4,7 @@ using System.Text;
 
 internal sealed partial class KnownMethodMember : KnownMember
 {
-	private ResolvedType _returnType;
+	private MemberTypeInfo _returnType;
 	private readonly string _returnTypeName;
 	private readonly string _returnGenericPart;
 	private readonly string _returnArraySuffix;
@@ -16,7 +16,7 @@ internal sealed partial class KnownMethodMember : KnownMember
 	public IReadOnlyList<string> Aliases { get; }
 	public bool IsAsync { get; }
 	public Type ClrType { get; }
-	public KnownMethodMember(MemberKind kind, string name, string returnTypeName, bool isStatic, bool isPublic, Type clrType, string ownerType, string qualifier, int argumentCount, bool allowsCallWithoutParentheses, bool isExtensionMethod, string returnGenericPart, string returnArraySuffix, IReadOnlyList<KnownParameter> parameters, int overloadIndex, GenericTypeMap genericMap, bool isFunction, bool useShortQualifier, IReadOnlyList<string> aliases, bool isReadOnly, bool isObsolete, bool isAsync, bool isOperator)
+	public KnownMethodMember(MemberKind kind, string name, string returnTypeName, bool isStatic, bool isPublic, Type clrType, string ownerType, string qualifier, int argumentCount, bool allowsCallWithoutParentheses, bool isExtensionMethod, string returnGenericPart, string returnArraySuffix, IReadOnlyList<ParameterSymbol> parameters, int overloadIndex, GenericParameterInfo genericMap, bool isFunction, bool useShortQualifier, IReadOnlyList<string> aliases, bool isReadOnly, bool isObsolete, bool isAsync, bool isOperator)
 		: base(kind, name, isStatic, isPublic, ownerType, qualifier, argumentCount, allowsCallWithoutParentheses, isExtensionMethod, parameters, overloadIndex, genericMap, isFunction, isObsolete, isOperator)
 	{
 		this._returnTypeName = returnTypeName;
@@ -30,7 +30,7 @@ internal sealed partial class KnownMethodMember : KnownMember
 		this.Aliases = aliases;
 	}
 
-	public override ResolvedType ReturnType
+	public override MemberTypeInfo ReturnType
 	{
 		get
 		{
@@ -38,7 +38,7 @@ internal sealed partial class KnownMethodMember : KnownMember
 			{
 				string arraySuffix = _returnArraySuffix.Length > 0 ? TypeNameHelper.ConvertArrayRank(_returnArraySuffix) : "";
 				string genericPart = _returnGenericPart.Length > 0 ? GenericsHelper.ConvertGenericArguments(_returnGenericPart) : "";
-				_returnType = new ResolvedType(_returnTypeName, genericPart, arraySuffix, GenericMap, _useShortQualifier);
+				_returnType = new MemberTypeInfo(_returnTypeName, genericPart, arraySuffix, GenericMap, _useShortQualifier);
 				_returnTypeResolved = true;
 			}
 			return _returnType;
@@ -64,15 +64,15 @@ internal sealed partial class KnownMethodMember : KnownMember
 		}
 	}
 
-	private ResolvedType ResolveReturnType(string target, string typeArguments = "")
+	private MemberTypeInfo ResolveReturnType(string target, string typeArguments = "")
 	{
-		ResolvedType returnType = ReturnType;
+		MemberTypeInfo returnType = ReturnType;
 		string typeName = returnType.TypeName;
-		string genericPart = returnType.GenericPart;
+		string genericPart = returnType.GenericArguments;
 		string arraySuffix = returnType.ArraySuffix;
-		if (GenericsHelper.TryResolveGenericType(typeArguments, returnType.Context, target, ref typeName, ref genericPart, ref arraySuffix, false))
+		if (GenericsHelper.TryResolveGenericType(typeArguments, returnType.GenericMap, target, ref typeName, ref genericPart, ref arraySuffix, false))
 		{
-			returnType = new ResolvedType(typeName, genericPart, arraySuffix, new GenericTypeMap(), false);
+			returnType = new MemberTypeInfo(typeName, genericPart, arraySuffix, new GenericParameterInfo(), false);
 		}
 		return returnType;
 	}
@@ -87,20 +87,20 @@ internal sealed partial class KnownMethodMember : KnownMember
 				return true;
 			}
 		}
-		if (Signature.IsGeneric)
+		if (Signature.IsFunction)
 		{
 			string target;
 			int callEnd, argumentIndex;
 			string typeArguments;
 			if (CallMatcher.TryMatchMethodCall(code, Name, position, SearchScope.Global, OwnerType, ArgumentCount, null, out target, out callEnd, out argumentIndex, out typeArguments, true, indent, Signature, isStatement, useShortQualifier ? QualifierMode.TwoDotsLess : QualifierMode.Global, Parameters, IsExtensionMethod, false, false, false))
 			{
-				if (typeArguments.Length == 0 && Signature.MaxArgumentCount > 0)
+				if (typeArguments.Length == 0 && Signature.ParameterCount > 0)
 				{
 					typeArguments = GenericsHelper.InferTypeArguments(code, position, argumentIndex, Parameters);
 				}
-				ResolvedType returnType = ResolveReturnType(target, typeArguments);
+				MemberTypeInfo returnType = ResolveReturnType(target, typeArguments);
 				int originalEnd = callEnd;
-				ResolvedType.ApplyTo(returnType, ref code, ref callEnd, ref argumentIndex, indent);
+				MemberTypeInfo.ApplyTo(returnType, ref code, ref callEnd, ref argumentIndex, indent);
 				position += (callEnd - originalEnd);
 				return true;
 			}
@@ -150,9 +150,9 @@ internal sealed partial class KnownMethodMember : KnownMember
 		}
 		if (CallMatcher.TryMatchMethodCall(code, Name, position, SearchScope.Global, OwnerType, ArgumentCount, null, out target, out callEnd, out argumentIndex, out typeArguments, true, indent, Signature, isStatement, useShortQualifier ? QualifierMode.TwoDotsLess : QualifierMode.Global, null, false, false, false, false))
 		{
-			ResolvedType returnType = ResolveReturnType(target);
+			MemberTypeInfo returnType = ResolveReturnType(target);
 			int originalEnd = callEnd;
-			ResolvedType.ApplyTo(returnType, ref code, ref callEnd, ref argumentIndex, indent);
+			MemberTypeInfo.ApplyTo(returnType, ref code, ref callEnd, ref argumentIndex, indent);
 			position += (callEnd - originalEnd);
 			return true;
 		}
@@ -165,9 +165,9 @@ internal sealed partial class KnownMethodMember : KnownMember
 		int accessEnd, memberEnd;
 		if (CallMatcher.TryMatchMemberAccess(code, Name, position, SearchScope.Global, Qualifier, OwnerType, ArgumentCount, null, out target, out accessEnd, out memberEnd, true, indent, isStatement, useShortQualifier ? QualifierMode.TwoDotsLess : QualifierMode.Global, false))
 		{
-			ResolvedType returnType = ResolveReturnType(target);
+			MemberTypeInfo returnType = ResolveReturnType(target);
 			int originalEnd = accessEnd;
-			ResolvedType.ApplyTo(returnType, ref code, ref accessEnd, ref memberEnd, indent);
+			MemberTypeInfo.ApplyTo(returnType, ref code, ref accessEnd, ref memberEnd, indent);
 			position += (accessEnd - originalEnd);
 			return true;
 		}
@@ -180,7 +180,7 @@ internal sealed partial class KnownMethodMember : KnownMember
 		if (arguments.Length > 0)
 		{
 			int argumentCount = CodeText.SplitAtTopLevel(arguments, ',', false).Count;
-			if (argumentCount <= Signature.MaxArgumentCount && !(argumentCount < Signature.MinArgumentCount) && TypeAnalysis.AreEquivalent(objectType, OwnerType) && ConvertArguments(ref code, "", true, position, declarations, addedLines, lineIndex, context, settings))
+			if (argumentCount <= Signature.ParameterCount && !(argumentCount < Signature.MinArgumentCount) && TypeAnalysis.AreEquivalent(objectType, OwnerType) && ConvertArguments(ref code, "", true, position, declarations, addedLines, lineIndex, context, settings))
 			{
 				return true;
 			}
@@ -205,7 +205,7 @@ internal sealed partial class KnownMethodMember : KnownMember
 		string name;
 		if (useAlternateName)
 		{
-			name = AlternateName;
+			name = OwnerType;
 		}
 		else
 		{
@@ -227,7 +227,7 @@ internal sealed partial class KnownMethodMember : KnownMember
 		bool hasNamedArguments;
 		List<int> parameterIndexes;
 		bool unresolved;
-		hasNamedArguments = ArgumentListHelper.ResolveNamedArguments(ref arguments, Signature.MaxArgumentCount, Parameters, out parameterIndexes, out unresolved);
+		hasNamedArguments = ArgumentListHelper.ResolveNamedArguments(ref arguments, Signature.ParameterCount, Parameters, out parameterIndexes, out unresolved);
 		if (unresolved)
 		{
 			return false;
@@ -241,7 +241,7 @@ internal sealed partial class KnownMethodMember : KnownMember
 			{
 				argumentList[index] = argumentList[index].Trim();
 			}
-			if (useAlternateName && IsExtensionMethod && Signature.MaxArgumentCount > 0 && OverloadResolver.IsAmbiguous(argumentList, Signature, Parameters))
+			if (useAlternateName && IsExtensionMethod && Signature.ParameterCount > 0 && OverloadResolver.IsAmbiguous(argumentList, Signature, Parameters))
 			{
 				return false;
 			}
@@ -279,9 +279,9 @@ internal sealed partial class KnownMethodMember : KnownMember
 							else
 							{
 								string declaredName, declaredType, declaredSuffix;
-								if (Parameters[argumentIndex].Context.IsGenericParameter && TypeAnalysis.TryGetExpressionType(target, out declaredName, out declaredType, out declaredSuffix, false, false) && declaredType.Length > 0)
+								if (Parameters[argumentIndex].GenericMap.IsGenericParameter && TypeAnalysis.TryGetExpressionType(target, out declaredName, out declaredType, out declaredSuffix, false, false) && declaredType.Length > 0)
 								{
-									string typeArgument = GenericsHelper.GetTypeArgument(declaredType, Parameters[argumentIndex].Context.Name);
+									string typeArgument = GenericsHelper.GetTypeArgument(declaredType, Parameters[argumentIndex].GenericMap.Name);
 									if (typeArgument.Length > 0)
 									{
 										typeName = typeArgument;
@@ -290,9 +290,9 @@ internal sealed partial class KnownMethodMember : KnownMember
 							}
 							if (typeName == "var")
 							{
-								typeName = Parameters[argumentIndex].TypeName + Parameters[argumentIndex].GenericPart + Parameters[argumentIndex].ArraySuffix;
+								typeName = Parameters[argumentIndex].TypeName + Parameters[argumentIndex].GenericArguments + Parameters[argumentIndex].ArraySuffix;
 								baseType = Parameters[argumentIndex].TypeName;
-								genericPart = Parameters[argumentIndex].GenericPart;
+								genericPart = Parameters[argumentIndex].GenericArguments;
 								arraySuffix = Parameters[argumentIndex].ArraySuffix;
 							}
 							else
@@ -347,7 +347,7 @@ internal sealed partial class KnownMethodMember : KnownMember
 						{
 							continue;
 						}
-						InstantVBLogic.Utilities.SourceObjects.DeclaredTypeInfo paramArrayConverter = new InstantVBLogic.Utilities.SourceObjects.DeclaredTypeInfo(Parameters[Signature.MinArgumentCount].TypeName, Parameters[Signature.MinArgumentCount].GenericPart, "");
+						InstantVBLogic.Utilities.SourceObjects.DeclaredTypeInfo paramArrayConverter = new InstantVBLogic.Utilities.SourceObjects.DeclaredTypeInfo(Parameters[Signature.MinArgumentCount].TypeName, Parameters[Signature.MinArgumentCount].GenericArguments, "");
 						string paramArrayArgument = argumentList[index];
 						if (!paramArrayConverter.TryConvertValue(ref paramArrayArgument))
 						{
@@ -359,9 +359,9 @@ internal sealed partial class KnownMethodMember : KnownMember
 					}
 				}
 				parameterType = Parameters[index].TypeName;
-				parameterGenericPart = Parameters[index].GenericPart;
+				parameterGenericPart = Parameters[index].GenericArguments;
 				parameterArraySuffix = Parameters[index].ArraySuffix;
-				if (GenericsHelper.TryResolveGenericType(explicitTypeArguments, Parameters[index].Context, target, ref parameterType, ref parameterGenericPart, ref parameterArraySuffix, false))
+				if (GenericsHelper.TryResolveGenericType(explicitTypeArguments, Parameters[index].GenericMap, target, ref parameterType, ref parameterGenericPart, ref parameterArraySuffix, false))
 				{
 					converter = new InstantVBLogic.Utilities.SourceObjects.DeclaredTypeInfo(parameterType, parameterGenericPart, parameterArraySuffix);
 				}
@@ -420,7 +420,7 @@ internal sealed partial class KnownMethodMember : KnownMember
 
 	public bool IsDelegateParameterCall(string code, int position, int parameterIndex, string indent)
 	{
-		if (Parameters != null && Parameters.Count > parameterIndex && DelegateTypeTable.IsDelegateType(Parameters[parameterIndex].TypeName, GenericsHelper.GetTypeArgumentList(Parameters[parameterIndex].GenericPart)))
+		if (Parameters != null && Parameters.Count > parameterIndex && PostConversionAction.IsDelegateType(Parameters[parameterIndex].TypeName, GenericsHelper.GetTypeArgumentList(Parameters[parameterIndex].GenericArguments)))
 		{
 			string target;
 			int callEnd, argumentIndex;

@@ -32,7 +32,7 @@ internal static class LambdaConverter {
                         if (typeName.Length > 0) {
                             int typeNamePos = StringUtils.LastIndexOfOrdinal(line, typeName, typeArgsOpen - 1);
                             if (CodeText.EndsWithAtIndex(line, typeNamePos - 1, "New", true, true)) {
-                                if (_g2108._g2122(typeName, GenericsHelper.CountTypeArguments(typeArgs))) {
+                                if (PostConversionAction.IsSubDelegate(typeName, GenericsHelper.CountTypeArguments(typeArgs))) {
                                     keyword = VBKeywords.Sub;
                                 } else if (typeName == "Func") {
                                     keyword = VBKeywords.Function;
@@ -47,7 +47,7 @@ internal static class LambdaConverter {
                     if (callee.Length > 0) {
                         int calleePos = StringUtils.LastIndexOfOrdinal(line, callee, enclosingOpen - 1);
                         if (CodeText.EndsWithAtIndex(line, calleePos - 1, "New", true, true)) {
-                            if (_g2108._g2122(callee, 0)) {
+                            if (PostConversionAction.IsSubDelegate(callee, 0)) {
                                 keyword = VBKeywords.Sub;
                             } else if (callee == "Action") {
                                 keyword = VBKeywords.Sub;
@@ -68,7 +68,7 @@ internal static class LambdaConverter {
                                         break;
                                     }
                                 }
-                                if (argumentIndex != -1 && (SymbolTable.Instance.IsSubDelegateParameter(callee, argumentIndex) || _g2135.ElvaLin_g2136._g2147(callee, argumentIndex, ConversionScope.Instance.GetCurrentTypeShortName()))) {
+                                if (argumentIndex != -1 && (SymbolTable.Instance.IsSubDelegateParameter(callee, argumentIndex) || InstantVBLogic.OperationSupport.Instance.TryRenameStaticMethod(callee, argumentIndex, ConversionScope.Instance.GetCurrentTypeShortName()))) {
                                     keyword = VBKeywords.Sub;
                                 }
                             }
@@ -95,7 +95,7 @@ internal static class LambdaConverter {
                     } else {
                         firstWordTypeArgs = "";
                     }
-                    if (CodeText.StartsWithAtIndex(line, 0, firstWord + " ", true, true) && _g2108._g2122(firstWord, GenericsHelper.CountTypeArguments(firstWordTypeArgs))) {
+                    if (CodeText.StartsWithAtIndex(line, 0, firstWord + " ", true, true) && PostConversionAction.IsSubDelegate(firstWord, GenericsHelper.CountTypeArguments(firstWordTypeArgs))) {
                         keyword = VBKeywords.Sub;
                     }
                 }
@@ -157,7 +157,7 @@ internal static class LambdaConverter {
                             if (callParen > -1) {
                                 string calledName, calledTypeArgs, calledRest;
                                 if (TypeAnalysis.TryGetExpressionType(firstBodyWord.Substring(0, callParen).TrimEnd(), out calledName, out calledTypeArgs, out calledRest, false, false)) {
-                                    if (_g2108._g2122(calledName, GenericsHelper.CountTypeArguments(calledTypeArgs))) {
+                                    if (PostConversionAction.IsSubDelegate(calledName, GenericsHelper.CountTypeArguments(calledTypeArgs))) {
                                         keyword = VBKeywords.Sub;
                                     } else {
                                         keyword = VBKeywords.Function;
@@ -528,7 +528,7 @@ internal static class LambdaConverter {
         return false;
     }
     private static bool IsSubCall(string expression, string scope) {
-        return SymbolTable.Instance.IsSubCall(expression) || _g2437.ElvaLin_g2451(expression) || _g2135.ElvaLin_g2136._g2158(expression, scope);
+        return SymbolTable.Instance.IsSubCall(expression) || _g2437.ElvaLin_g2451(expression) || InstantVBLogic.OperationSupport.Instance.TryConvertStaticReference(expression, scope);
     }
     #endregion
 

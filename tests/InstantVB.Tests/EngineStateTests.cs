@@ -68,9 +68,9 @@ public class EngineStateTests
         var writeLine = OperationSupport.Instance.GetCustomMethod("System.Console.WriteLine", 1);
         var length = OperationSupport.Instance.GetCustomMethod("String.Length", 0);
 
-        Assert.Equal(_g375.Methods, writeLine.Kind);
+        Assert.Equal(MemberKind.Methods, writeLine.Kind);
         Assert.False(writeLine.IsFunction);
-        Assert.Equal(_g375.Properties, length.Kind);
+        Assert.Equal(MemberKind.Properties, length.Kind);
         Assert.Equal("Integer", length.ReturnTypeName);
     }
 }

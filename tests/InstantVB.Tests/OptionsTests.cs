@@ -29,7 +29,7 @@ public class OptionsTests : IDisposable
     {
         Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", _originalConfigHome);
         OptionsHelper.Reload();
-        InstantVBLogic.OperationSupport.Instance._g128.Reload();
+        InstantVBLogic.OperationSupport.Instance.CoreAssemblies.Reload();
         if (Directory.Exists(_configHome))
         {
             Directory.Delete(_configHome, true);

@@ -10,6 +10,4 @@ global using SymbolTable = InstantVBLogic.Symbols.SymbolTable;
 global using _g2629 = LorriVik.GeneralConverter;
 global using ProjectConversionContext = LorriVik.GeneralConverter;
 global using UnhandledFilePattern = ProjectSpecialFile;
-global using _g2135 = InstantVBLogic.OperationSupport;
-global using AssemblyNameHelper = _g834;
 global using ProjectTypeGuids = GeneralConstants;

@@ -462,7 +462,7 @@ internal static class InstantVBConvertProject
 							int valueStart = assemblyPos + "add assembly=".Length;
 							string assemblyValue = CodeText.GetFirstQuotedString(fileContents.Substring(valueStart));
 							assemblyValue = assemblyValue.Substring(1, assemblyValue.Length - 2);
-							string assemblyName = AssemblyNameHelper.GetShortName(assemblyValue);
+							string assemblyName = ReflectionHelper.GetShortAssemblyName(assemblyValue);
 							string replacement;
 							if (ReferenceConversion.TryGetReplacement(ref assemblyName, out replacement) || ReferenceConversion.IsKnownAssembly(ref assemblyName))
 							{

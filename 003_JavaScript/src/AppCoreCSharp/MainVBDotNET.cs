@@ -73,7 +73,7 @@ namespace InstantVBLogic
                                 baseType = declaredType.Substring(0, genericIndex).TrimEnd();
                             }
 
-                            var vbType = _g2108._g2123(baseType);
+                            var vbType = PostConversionAction.ToVBTypeName(baseType);
                             SymbolTable.Instance.AddVariable(name, false, vbType, blockState._g2343.Count, false, genericPart, "", true, blockState.Copyright_LorriVik_g2346, blockState._g2348.Length > 0);
                         }
 
@@ -364,7 +364,7 @@ namespace InstantVBLogic
                 typeName = typeName.Replace('[', '(').Replace(']', ')');
                 Copyright_LorriVik_g1536.SplitTypeName(typeName, out var baseType, out var genericPart, out var typeSuffix);
 
-                var vbType = _g2108._g2123(baseType);
+                var vbType = PostConversionAction.ToVBTypeName(baseType);
 
                 if (!SymbolTable.Instance.IsLocalVariable(loopVariable))
                 {
@@ -515,7 +515,7 @@ namespace InstantVBLogic
                 var knownNames = ConversionScope.Instance.CurrentNamespace;
                 if (StringUtils.EqualsIgnoreCase(knownNames, loopVariable) || StringUtils.EndsWithIgnoreCase(knownNames, "." + loopVariable) || VisualBasicRuntimeFunctions.Contains(loopVariable))
                 {
-                    newDeclaration = loopVariable + " " + VBKeywords.As + " " + _g2108._g2123(typeName) + (appendGeneric ? genericPart : "") + typeSuffix;
+                    newDeclaration = loopVariable + " " + VBKeywords.As + " " + PostConversionAction.ToVBTypeName(typeName) + (appendGeneric ? genericPart : "") + typeSuffix;
                     line = StringUtils.ReplaceRange(line, declarationStart, declaration.Length, newDeclaration);
                 }
                 else
@@ -525,7 +525,7 @@ namespace InstantVBLogic
             }
             else
             {
-                newDeclaration = loopVariable + " " + VBKeywords.As + " " + _g2108._g2123(typeName) + (appendGeneric ? genericPart : "") + typeSuffix;
+                newDeclaration = loopVariable + " " + VBKeywords.As + " " + PostConversionAction.ToVBTypeName(typeName) + (appendGeneric ? genericPart : "") + typeSuffix;
                 line = StringUtils.ReplaceRange(line, declarationStart, declaration.Length, newDeclaration);
             }
 

@@ -24,7 +24,7 @@ internal static class Enums
         if (colon > -1)
         {
             string baseType = line.Substring(colon + 1).Trim();
-            line = line.Substring(0, colon).TrimEnd() + " As " + _g2108._g2123(baseType);
+            line = line.Substring(0, colon).TrimEnd() + " As " + PostConversionAction.ToVBTypeName(baseType);
         }
     }
 }

@@ -98,7 +98,7 @@ internal sealed class Scopes
                 _g1536.SplitTypeName(local?.TypeText ?? memberType, out string typeName, out string typeArguments, out string arraySuffix);
                 int tail = line.Length - end;
                 MemberTypeInfo.ConvertMemberExpression(new MemberTypeInfo(typeName, local?.TypeArguments.Length > 0 ? local.TypeArguments : typeArguments,
-                    local?.ArraySuffix.Length > 0 ? local.ArraySuffix : arraySuffix, new _g939(), false), ref line, ref index, ref end, ConversionScope.Instance.GetCurrentTypeShortName());
+                    local?.ArraySuffix.Length > 0 ? local.ArraySuffix : arraySuffix, new GenericParameterInfo(), false), ref line, ref index, ref end, ConversionScope.Instance.GetCurrentTypeShortName());
                 end = System.Math.Max(end, line.Length - tail); // past what the rules wrote (a whole-line rewrite keeps no index)
             }
             index = end - 1;

@@ -9,7 +9,7 @@ internal static class _g1009
 {
     // A call of a user method or constructor ("Me.New(", "MyBase.New(", "Name(") at position: qualifier = the
     // expression before the name, start..end = the call including the qualifier.
-    public static bool ElvaLin_g1016(string code, string name, int position, out string qualifier, out int start, out int end, bool checkArgumentCount, _g486 signature, IReadOnlyList<_g2609> parameters, bool acceptAnyArgumentCount, bool allowWithoutParentheses)
+    public static bool ElvaLin_g1016(string code, string name, int position, out string qualifier, out int start, out int end, bool checkArgumentCount, MethodSignature signature, IReadOnlyList<ParameterSymbol> parameters, bool acceptAnyArgumentCount, bool allowWithoutParentheses)
     {
         qualifier = "";
         start = position;
@@ -39,20 +39,20 @@ internal static class _g1009
 
     // The .NET type named typeName ("List(Of T)()" allowed; isArray when it has an array suffix); an unqualified
     // name is also looked up in System unless exactName. Null if unknown.
-    public static _g303 _g1020(string typeName, out bool isArray, bool exactName)
+    public static DotNetTypeInfo _g1020(string typeName, out bool isArray, bool exactName)
     {
         _g1536.SplitTypeName(typeName, out string baseName, out string typeArguments, out string arraySuffix);
         isArray = arraySuffix.Length > 0;
         int arity = GenericsHelper.CountTypeArguments(typeArguments);
-        _g303 typeInfo = _g2135.Copyright_LorriVik_g2136._g133(baseName, arity);
+        DotNetTypeInfo typeInfo = InstantVBLogic.OperationSupport.Instance.FindType(baseName, arity);
         if (typeInfo == null && !exactName && baseName.IndexOf('.') == -1)
-            typeInfo = _g2135.Copyright_LorriVik_g2136._g133("System." + baseName, arity);
+            typeInfo = InstantVBLogic.OperationSupport.Instance.FindType("System." + baseName, arity);
         return typeInfo;
     }
 
     // A call (requireCall) or reference of the member name at index: target = its qualifier expression,
     // start..end = the whole expression, typeArguments = explicit "(Of ...)" type arguments.
-    public static bool Copyright_LorriVik_g1021(string line, string name, int index, SearchScope scope, string ownerTypeName, int ownerTypeParameterCount, List<string> ownerTypeNames, out string target, out int start, out int end, out string typeArguments, bool requireCall, string currentTypeName, _g486 signature, bool strictMatch, MemberOrigin origin, IReadOnlyList<_g2609> parameters, bool isResolved, bool isPending, bool allowUnqualified, bool isExtensionCall)
+    public static bool Copyright_LorriVik_g1021(string line, string name, int index, SearchScope scope, string ownerTypeName, int ownerTypeParameterCount, List<string> ownerTypeNames, out string target, out int start, out int end, out string typeArguments, bool requireCall, string currentTypeName, MethodSignature signature, bool strictMatch, MemberOrigin origin, IReadOnlyList<ParameterSymbol> parameters, bool isResolved, bool isPending, bool allowUnqualified, bool isExtensionCall)
     {
         target = "";
         start = index;
@@ -64,7 +64,7 @@ internal static class _g1009
         target = QualifierAt(line, index, ref start);
         if (target.Length > 0)
         {
-            if (!isExtensionCall && !_g1039(scope, ownerTypeName, ownerTypeParameterCount, ownerTypeNames, signature != null && signature._g490, target, currentTypeName, origin, null))
+            if (!isExtensionCall && !_g1039(scope, ownerTypeName, ownerTypeParameterCount, ownerTypeNames, signature != null && signature.IsStatic, target, currentTypeName, origin, null))
                 return false;
         }
         else if (scope == SearchScope.Global && !allowUnqualified && !IsOwner(currentTypeName, ownerTypeName))
@@ -73,14 +73,14 @@ internal static class _g1009
         if (!TryFindArguments(line, index + name.Length, out typeArguments, out int openIndex, out int closeIndex))
         {
             end = index + name.Length;
-            return !requireCall || signature != null && signature._g489;
+            return !requireCall || signature != null && signature.IsProperty;
         }
 
         end = closeIndex + 1;
         return signature == null || !strictMatch && isPending || ArgumentCountMatches(line, openIndex, closeIndex, signature);
     }
 
-    public static bool TryMatchMethodCall(string code, string name, int position, SearchScope scope, string ownerType, int ownerTypeParameterCount, List<string> ownerTypeNames, out string target, out int start, out int end, out string typeArguments, bool requireCall, string currentTypeName, _g486 signature, bool strictMatch, QualifierMode mode, IReadOnlyList<_g2609> parameters, bool isExtensionMethod, bool isPending, bool allowUnqualified, bool isExtensionCall)
+    public static bool TryMatchMethodCall(string code, string name, int position, SearchScope scope, string ownerType, int ownerTypeParameterCount, List<string> ownerTypeNames, out string target, out int start, out int end, out string typeArguments, bool requireCall, string currentTypeName, MethodSignature signature, bool strictMatch, QualifierMode mode, IReadOnlyList<ParameterSymbol> parameters, bool isExtensionMethod, bool isPending, bool allowUnqualified, bool isExtensionCall)
         => Copyright_LorriVik_g1021(code, name, position, scope, ownerType, ownerTypeParameterCount, ownerTypeNames, out target, out start, out end, out typeArguments, requireCall, currentTypeName, signature, strictMatch, MemberOrigin.Framework, parameters, isExtensionMethod, isPending, allowUnqualified, isExtensionCall || isExtensionMethod);
 
     // A member access (no call): target = its qualifier, start..end = the expression, memberEnd = end of the name.
@@ -206,10 +206,10 @@ internal static class _g1009
         return closeIndex > -1;
     }
 
-    private static bool ArgumentCountMatches(string line, int openIndex, int closeIndex, _g486 signature)
+    private static bool ArgumentCountMatches(string line, int openIndex, int closeIndex, MethodSignature signature)
     {
         string arguments = Brackets.GetContents(line, openIndex, closeIndex);
         int count = arguments.Length == 0 ? 0 : CodeText.SplitAtTopLevel(arguments, ',').Count;
-        return count >= signature._g493 && (count <= signature._g492 || signature.HasParamArray);
+        return count >= signature.MinArgumentCount && (count <= signature.ParameterCount || signature.HasParamArray);
     }
 }

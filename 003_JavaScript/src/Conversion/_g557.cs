@@ -55,7 +55,7 @@ internal static class _g557
     // Puts named arguments ("name: value") in parameter order. positions[i] is the parameter index of the i-th
     // argument as written (-1 when positional); arguments becomes the values in parameter order (omitted
     // parameters left empty). Returns true if there are named arguments; unresolved is set for an unknown name.
-    public static bool _g578(ref string arguments, int maximumArgumentCount, IReadOnlyList<_g2609> parameters, out List<int> positions, out bool unresolved)
+    public static bool _g578(ref string arguments, int maximumArgumentCount, IReadOnlyList<ParameterSymbol> parameters, out List<int> positions, out bool unresolved)
     {
         positions = null;
         unresolved = false;
@@ -100,7 +100,7 @@ internal static class _g557
         return true;
     }
 
-    public static bool ResolveNamedArguments(ref string arguments, int maximumArgumentCount, IReadOnlyList<_g2609> parameters, out List<int> positions, out bool unresolved) => _g578(ref arguments, maximumArgumentCount, parameters, out positions, out unresolved);
+    public static bool ResolveNamedArguments(ref string arguments, int maximumArgumentCount, IReadOnlyList<ParameterSymbol> parameters, out List<int> positions, out bool unresolved) => _g578(ref arguments, maximumArgumentCount, parameters, out positions, out unresolved);
 
     // Index of the ':' after the parameter name of a named argument ("count: 3"), or -1.
     private static int NamedArgumentColon(string argument)

@@ -31,7 +31,7 @@ internal sealed class TypeEntry
 internal sealed class ToResourcesXmlTypes
 {
     private readonly Dictionary<string, TypeEntry> _types = [];
-    private readonly Dictionary<string, List<MethodData>> _members = [];
+    private readonly Dictionary<string, List<InterfaceSymbol>> _members = [];
 
     internal static ToResourcesXmlTypes Instance { get; } = new();
 
@@ -39,7 +39,7 @@ internal sealed class ToResourcesXmlTypes
 
     internal bool ContainsKey(string typeName, out TypeEntry entry) => _types.TryGetValue(typeName, out entry);
 
-    internal bool ContainsType(string typeName) => _types.ContainsKey(_g160.TypeKey(typeName));
+    internal bool ContainsType(string typeName) => _types.ContainsKey(AssemblyTypeLoader.TypeKey(typeName));
 
     internal bool Contains1DimensionalArrayName(string typeName) => (typeName.EndsWith("()", StringComparison.Ordinal) || typeName.EndsWith("[]", StringComparison.Ordinal)) && ContainsType(typeName.Substring(0, typeName.Length - 2));
 
@@ -56,13 +56,13 @@ internal sealed class ToResourcesXmlTypes
     private bool HasMember(string dottedName, int parameterCount, bool isProperty)
     {
         int dot = dottedName.LastIndexOf('.');
-        MethodData typeData = dot > 0 ? PostConversionAction.FindMethodForTypeInHierarchy(dottedName.Substring(0, dot), 0, _members) : null;
+        InterfaceSymbol typeData = dot > 0 ? PostConversionAction.FindMethodForTypeInHierarchy(dottedName.Substring(0, dot), 0, _members) : null;
         if (typeData == null)
             return false;
         string memberName = dottedName.Substring(dot + 1);
         if (isProperty)
             return typeData.PropertyNames.Contains(memberName);
-        foreach (_g2468 member in typeData.MethodNameAndParameterCountDictionary.Values)
+        foreach (InterfaceMember member in typeData.Methods.Values)
         {
             if (member.MethodName == memberName && member.ArgumentCount == parameterCount)
                 return true;
@@ -92,8 +92,8 @@ internal static class CommonTypeResolution
 
     internal static bool IsKnownCodeType(string typeName)
     {
-        string baseName = _g160.TypeKey(typeName);
-        return SymbolTable.Instance.TypeExists(baseName, _g834.CountTypeArguments(typeName.Trim().Substring(baseName.Length)));
+        string baseName = AssemblyTypeLoader.TypeKey(typeName);
+        return SymbolTable.Instance.TypeExists(baseName, ReflectionHelper.CountTypeArguments(typeName.Trim().Substring(baseName.Length)));
     }
 
     internal static bool IsMemberName(string text, int position, string name, bool allowWhitespace)
@@ -104,11 +104,11 @@ internal static class CommonTypeResolution
         return index >= 0 && text[index] == '.';
     }
 
-    internal static T FindStringInSortedStringList<T>(string name, int count, List<T> list) where T : class, _g1759
+    internal static T FindStringInSortedStringList<T>(string name, int count, List<T> list) where T : class, ITypeReference
     {
         foreach (T item in list)
         {
-            if (item.Copyright_LorriVik_g231 == count && (item._g308 == name || item._g308.EndsWith("." + name, StringComparison.Ordinal)))
+            if (item.TypeParameterCount == count && (item.TypeName == name || item.TypeName.EndsWith("." + name, StringComparison.Ordinal)))
                 return item;
         }
         return null;
@@ -119,7 +119,7 @@ internal static class TypeNameValidation
 {
     internal static bool IsValidTypeName(string typeName)
     {
-        string baseName = _g160.TypeKey(typeName);
+        string baseName = AssemblyTypeLoader.TypeKey(typeName);
         if (baseName.Length == 0 || baseName.StartsWith('.') || baseName.EndsWith('.'))
             return false;
         foreach (char character in baseName)
@@ -138,7 +138,7 @@ internal static class TypeAliases
     {
         if (GenericsHelper.TryFindTypeParameter(ConversionScope.Instance.TypeParametersInScope, typeName, "", out int methodIndex, out int typeIndex))
             return DeclarationParser.GetSignatureTypeKey(typeName, "", "", true, methodIndex, typeIndex);
-        string netName = PostConversionAction.GetDotNetTypeForUnifiedTypeName(typeName);
+        string netName = PostConversionAction.ConvertTypeNameToVB(typeName);
         return netName.Substring(netName.LastIndexOf('.') + 1);
     }
 }

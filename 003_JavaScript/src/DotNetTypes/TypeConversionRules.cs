@@ -2,30 +2,28 @@ using InstantVBLogic;
 
 internal static class TypeConversionRules
 {
-    internal static bool IsDelegateType(string typeName, int genericParameterCount) => _g2108._g224(typeName, genericParameterCount);
-
     internal static bool UsesAdditionOperator(string typeName)
     {
-        _g303 typeInfo = OperationSupport.Instance.FindTypeByName(typeName, -1);
-        return typeInfo != null && typeInfo._g310.GetMember("op_Addition").Length > 0;
+        DotNetTypeInfo typeInfo = OperationSupport.Instance.FindType(typeName, -1);
+        return typeInfo != null && typeInfo.ClrType.GetMember("op_Addition").Length > 0;
     }
 
     internal static bool RequiresEqualsComparison(string typeName)
     {
-        _g303 typeInfo = OperationSupport.Instance.FindTypeByName(typeName, -1);
-        return typeInfo != null && typeInfo._g307 == TypeKind.DotNetStructType && typeInfo._g310.GetMember("op_Equality").Length == 0;
+        DotNetTypeInfo typeInfo = OperationSupport.Instance.FindType(typeName, -1);
+        return typeInfo != null && typeInfo.Kind == TypeKind.DotNetStructType && typeInfo.ClrType.GetMember("op_Equality").Length == 0;
     }
 
     internal static bool RequiresToStringForConcatenation(string typeName)
     {
-        _g303 typeInfo = OperationSupport.Instance.FindTypeByName(typeName, -1);
+        DotNetTypeInfo typeInfo = OperationSupport.Instance.FindType(typeName, -1);
         if (typeInfo == null)
         {
             // a class or interface of the converted code, or a type parameter of the current type or method
             ClassScope userType = SymbolTable.Instance.FindTypeByName(typeName);
             return userType != null ? userType.Kind == TypeKind.ClassType : SymbolTable.Instance.IsInterface(typeName, 0) || GenericsHelper.TryFindTypeParameter(ConversionScope.Instance.TypeParametersInScope, typeName, "", out _, out _);
         }
-        return (typeInfo._g307 == TypeKind.ClassType || typeInfo._g307 == TypeKind.InterfaceType) && typeInfo._g308 != "System.String" && typeInfo._g308 != "System.Object";
+        return (typeInfo.Kind == TypeKind.ClassType || typeInfo.Kind == TypeKind.InterfaceType) && typeInfo.TypeName != "System.String" && typeInfo.TypeName != "System.Object";
     }
 
     internal static string ToUnconvertedTypeName(string typeName)

@@ -30,10 +30,10 @@ internal static class TypeLookup
     internal static ClassInfo FindClass(string typeName, out bool isGenericType, bool genericOnly)
     {
         isGenericType = typeName.Contains("(Of ", StringComparison.Ordinal) || typeName.IndexOf('<') > -1;
-        _g303 typeInfo = OperationSupport.Instance.FindTypeByName(_g160.TypeKey(typeName), -1);
-        if (typeInfo == null || (genericOnly && typeInfo.Copyright_LorriVik_g231 == 0))
+        DotNetTypeInfo typeInfo = OperationSupport.Instance.FindType(AssemblyTypeLoader.TypeKey(typeName), -1);
+        if (typeInfo == null || (genericOnly && typeInfo.TypeParameterCount == 0))
             return null;
-        return new ClassInfo(typeInfo._g308, "") { Kind = typeInfo._g307, IsModule = typeInfo.IsModule };
+        return new ClassInfo(typeInfo.TypeName, "") { Kind = typeInfo.Kind, IsModule = typeInfo.IsModule };
     }
 
     internal static string GetMemberName(string dottedName, string typePart)
@@ -50,23 +50,23 @@ public partial class ClassInfo
 {
     internal TypeKind Kind { get; init; }
     internal bool IsModule { get; init; }
-    internal _g499 Reference => new(ClassName, "", "");
+    internal TypeNameParts Reference => new(ClassName, "", "");
 }
 
 internal sealed class CustomMethodInfo
 {
-    private CustomMethodInfo(_g375 kind, string name, string declaringTypeName, bool isStatic, Type returnType)
+    private CustomMethodInfo(MemberKind kind, string name, string declaringTypeName, bool isStatic, Type returnType)
     {
         Kind = kind;
         Name = name;
         DeclaringTypeName = declaringTypeName;
         IsStatic = isStatic;
         IsFunction = returnType.FullName != "System.Void";
-        _g834._g847(returnType, out string typeName, out string genericPart, out string arrayPart);
-        ReturnTypeName = IsFunction ? _g2108._g2123(typeName) + genericPart + arrayPart : "";
+        ReflectionHelper.GetTypeNameParts(returnType, out string typeName, out string genericPart, out string arrayPart);
+        ReturnTypeName = IsFunction ? PostConversionAction.ToVBTypeName(typeName) + genericPart + arrayPart : "";
     }
 
-    public _g375 Kind { get; }
+    public MemberKind Kind { get; }
     public string Name { get; }
     public string DeclaringTypeName { get; }
     public bool IsStatic { get; }
@@ -78,12 +78,12 @@ internal sealed class CustomMethodInfo
         switch (member)
         {
             case MethodInfo method when !method.IsSpecialName && AcceptsArguments(method.GetParameters(), parameterCount):
-                return new CustomMethodInfo(_g375.Methods, method.Name, declaringTypeName, method.IsStatic, method.ReturnType);
+                return new CustomMethodInfo(MemberKind.Methods, method.Name, declaringTypeName, method.IsStatic, method.ReturnType);
             case PropertyInfo property when AcceptsArguments(property.GetIndexParameters(), parameterCount):
                 MethodInfo accessor = property.GetMethod ?? property.SetMethod;
-                return new CustomMethodInfo(_g375.Properties, property.Name, declaringTypeName, accessor.IsStatic, property.PropertyType);
+                return new CustomMethodInfo(MemberKind.Properties, property.Name, declaringTypeName, accessor.IsStatic, property.PropertyType);
             case FieldInfo field when parameterCount <= 0:
-                return new CustomMethodInfo(_g375.Fields, field.Name, declaringTypeName, field.IsStatic, field.FieldType);
+                return new CustomMethodInfo(MemberKind.Fields, field.Name, declaringTypeName, field.IsStatic, field.FieldType);
             default:
                 return null;
         }
@@ -96,7 +96,7 @@ internal sealed class CustomMethodInfo
         int required = 0;
         foreach (ParameterInfo parameter in parameters)
         {
-            if (_g834._g843(parameter))
+            if (ReflectionHelper.IsParamArray(parameter))
                 return argumentCount >= required;
             if (!parameter.IsOptional)
                 required++;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 
-internal abstract class _g160
+internal abstract class AssemblyTypeLoader
 {
     private readonly string _assemblyFile;
     private Assembly _assembly;
@@ -12,46 +12,46 @@ internal abstract class _g160
     private readonly Dictionary<string, List<Type>> _exportedTypes = new(StringComparer.Ordinal);
     private readonly Dictionary<string, List<Type>> _extensionContainers = new(StringComparer.Ordinal);
     private readonly HashSet<Type> _registeredTypes = [];
-    private readonly Dictionary<Type, _g303> _typeInfos = [];
-    private readonly ConcurrentMultiMap<_g303> _typesByName = new();
-    private readonly ConcurrentMultiMap<_g2466> _delegatesByName = new();
-    private readonly ConcurrentMultiMap<_g2200> _membersByType = new();
-    private readonly ConcurrentMultiMap<_g2200> _typedMembersByName = new();
+    private readonly Dictionary<Type, DotNetTypeInfo> _typeInfos = [];
+    private readonly ConcurrentMultiMap<DotNetTypeInfo> _typesByName = new();
+    private readonly ConcurrentMultiMap<DelegateSymbol> _delegatesByName = new();
+    private readonly ConcurrentMultiMap<KnownMethodMember> _membersByType = new();
+    private readonly ConcurrentMultiMap<KnownMethodMember> _typedMembersByName = new();
     private readonly ConcurrentMultiMap<DotNetEventInfo> _eventsByNamespace = new();
     private readonly HashSet<string> _valueTypeNames = [];
 
-    protected readonly bool _g168;
-    protected readonly bool _g169;
-    protected readonly ConcurrentDictionary<Type, List<_g2200>> Copyright_LorriVik_g176 = new();
-    protected readonly ConcurrentMultiMap<_g2200> _g177 = new();
-    protected readonly ConcurrentMultiMap<_g2200> _g178 = new();
-    protected readonly ConcurrentMultiMap<_g2200> _g179 = new();
-    protected readonly ConcurrentMultiMap<_g2200> _g180 = new();
-    protected readonly ConcurrentMultiMap<_g2200> Copyright_LorriVik_g181 = new();
+    protected readonly bool IsVisualBasicRuntime;
+    protected readonly bool IsCoreAssembly;
+    protected readonly ConcurrentDictionary<Type, List<KnownMethodMember>> MethodOverloads = new();
+    protected readonly ConcurrentMultiMap<KnownMethodMember> Fields = new();
+    protected readonly ConcurrentMultiMap<KnownMethodMember> Properties = new();
+    protected readonly ConcurrentMultiMap<KnownMethodMember> Methods = new();
+    protected readonly ConcurrentMultiMap<KnownMethodMember> MethodsWithParameters = new();
+    protected readonly ConcurrentMultiMap<KnownMethodMember> Constructors = new();
 
-    protected _g160(string assemblyFile) : this(null, assemblyFile, true)
+    protected AssemblyTypeLoader(string assemblyFile) : this(null, assemblyFile, true)
     {
     }
 
-    protected _g160(Assembly assembly, string assemblyFile, bool isCore)
+    protected AssemblyTypeLoader(Assembly assembly, string assemblyFile, bool isCore)
     {
         _assembly = assembly;
         _assemblyFile = assemblyFile;
-        _g169 = isCore;
-        _g168 = AssemblyName.StartsWith("Microsoft.VisualBasic", StringComparison.Ordinal);
+        IsCoreAssembly = isCore;
+        IsVisualBasicRuntime = AssemblyName.StartsWith("Microsoft.VisualBasic", StringComparison.Ordinal);
     }
 
     internal string AssemblyName => Path.GetFileNameWithoutExtension(_assemblyFile);
 
     internal bool LoadFailed { get; private set; }
 
-    protected abstract void _g185(_g303 typeInfo);
+    protected abstract void LoadType(DotNetTypeInfo typeInfo);
 
-    protected abstract void Copyright_LorriVik_g186(Type type, _g303 typeInfo, string typeName, string fullName, Type[] genericArguments, int genericCount, bool skipInterfaceMembers);
+    protected abstract void LoadTypeMembers(Type type, DotNetTypeInfo typeInfo, string typeName, string fullName, Type[] genericArguments, int genericCount, bool skipInterfaceMembers);
 
-    protected abstract void _g187(Type type, _g228 extensionGroup);
+    protected abstract void LoadExtensionMethods(Type type, ExtensionMethodGroup extensionGroup);
 
-    internal void AddExtensionGroup(Type type, _g228 extensionGroup) => _g187(type, extensionGroup);
+    internal void AddExtensionGroup(Type type, ExtensionMethodGroup extensionGroup) => LoadExtensionMethods(type, extensionGroup);
 
     internal void Load()
     {
@@ -63,7 +63,7 @@ internal abstract class _g160
             Type[] types;
             try
             {
-                _assembly ??= _g169 ? Assembly.Load(AssemblyName) : Assembly.LoadFrom(_assemblyFile);
+                _assembly ??= IsCoreAssembly ? Assembly.Load(AssemblyName) : Assembly.LoadFrom(_assemblyFile);
                 types = _assembly.GetExportedTypes();
             }
             catch (Exception exception) when (exception is IOException || exception is BadImageFormatException || exception is TypeLoadException || exception is NotSupportedException)
@@ -75,20 +75,20 @@ internal abstract class _g160
             {
                 if (type.Namespace != null && type.Namespace.StartsWith("Internal", StringComparison.Ordinal))
                     continue;
-                AddType(_exportedTypes, _g834.GetFullName(type), type);
-                AddType(_exportedTypes, _g834.StripArity(type.Name), type);
+                AddType(_exportedTypes, ReflectionHelper.GetFullName(type), type);
+                AddType(_exportedTypes, ReflectionHelper.StripArity(type.Name), type);
             }
             foreach (Type type in types)
             {
-                if (!_g235.IsExtensionContainer(type))
+                if (!ExtensionMethodScanner.IsExtensionContainer(type))
                     continue;
                 foreach (MethodInfo method in type.GetMethods(BindingFlags.Public | BindingFlags.Static))
                 {
-                    Type extendedType = _g235.GetExtendedType(method);
+                    Type extendedType = ExtensionMethodScanner.GetExtendedType(method);
                     if (extendedType == null)
                         continue;
-                    AddType(_extensionContainers, _g834.GetFullName(extendedType), type);
-                    AddType(_extensionContainers, _g834.StripArity(extendedType.Name), type);
+                    AddType(_extensionContainers, ReflectionHelper.GetFullName(extendedType), type);
+                    AddType(_extensionContainers, ReflectionHelper.StripArity(extendedType.Name), type);
                 }
             }
         }
@@ -140,16 +140,16 @@ internal abstract class _g160
             return;
         try
         {
-            _g185(GetTypeInfo(type));
+            LoadType(GetTypeInfo(type));
         }
         catch (Exception exception) when (exception is TypeLoadException || exception is IOException || exception is NotSupportedException)
         {
         }
     }
 
-    private _g303 GetTypeInfo(Type type)
+    private DotNetTypeInfo GetTypeInfo(Type type)
     {
-        if (!_typeInfos.TryGetValue(type, out _g303 typeInfo))
+        if (!_typeInfos.TryGetValue(type, out DotNetTypeInfo typeInfo))
         {
             TypeKind kind;
             if (type.IsEnum)
@@ -158,19 +158,19 @@ internal abstract class _g160
                 kind = TypeKind.DotNetStructType;
             else if (type.IsInterface)
                 kind = TypeKind.InterfaceType;
-            else if (_g834.IsDelegate(type))
+            else if (ReflectionHelper.IsDelegate(type))
                 kind = TypeKind.DotNetDelegateType;
             else
                 kind = TypeKind.ClassType;
-            typeInfo = new _g303(type, kind);
+            typeInfo = new DotNetTypeInfo(type, kind);
             _typeInfos.Add(type, typeInfo);
-            _typesByName.AddValue(typeInfo._g308, typeInfo);
-            _typesByName.AddValue(_g834.StripArity(type.Name), typeInfo);
+            _typesByName.AddValue(typeInfo.TypeName, typeInfo);
+            _typesByName.AddValue(ReflectionHelper.StripArity(type.Name), typeInfo);
         }
         return typeInfo;
     }
 
-    internal _g303 FindTypeInfo(string name, int arity)
+    internal DotNetTypeInfo FindTypeInfo(string name, int arity)
     {
         Load();
         lock (_registeredTypes)
@@ -179,8 +179,8 @@ internal abstract class _g160
             {
                 foreach (Type type in types)
                 {
-                    _g303 typeInfo = GetTypeInfo(type);
-                    if (arity < 0 || typeInfo.Copyright_LorriVik_g231 == arity)
+                    DotNetTypeInfo typeInfo = GetTypeInfo(type);
+                    if (arity < 0 || typeInfo.TypeParameterCount == arity)
                         return typeInfo;
                 }
             }
@@ -188,45 +188,41 @@ internal abstract class _g160
         }
     }
 
-    internal _g303 FindType(string name, int arity) => EnsureType(name) ? _g209(TypeKey(name), arity) : null;
+    internal DotNetTypeInfo FindType(string name, int arity) => EnsureType(name) ? FindRegisteredType(TypeKey(name), arity) : null;
 
-    protected bool _g190(Type type) => type.IsGenericParameter && (type.GenericParameterAttributes & GenericParameterAttributes.NotNullableValueTypeConstraint) != 0;
+    protected bool IsValueTypeParameter(Type type) => type.IsGenericParameter && (type.GenericParameterAttributes & GenericParameterAttributes.NotNullableValueTypeConstraint) != 0;
 
-    protected void _g198(_g2200 member) => _typedMembersByName.AddValue(member._g284, member);
+    protected void AddMemberByName(KnownMethodMember member) => _typedMembersByName.AddValue(member.Name, member);
 
-    protected void _g199(string typeName, _g2200 member) => _membersByType.AddValue(typeName, member);
+    protected void AddField(string typeName, KnownMethodMember member) => _membersByType.AddValue(typeName, member);
 
-    protected void _g200(string typeName, _g2200 member) => _membersByType.AddValue(typeName, member);
+    protected void AddProperty(string typeName, KnownMethodMember member) => _membersByType.AddValue(typeName, member);
 
-    protected void Copyright_LorriVik_g201(string typeName, _g2200 member) => _membersByType.AddValue(typeName, member);
+    protected void AddMethod(string typeName, KnownMethodMember member) => _membersByType.AddValue(typeName, member);
 
-    protected void _g204(string namespaceName, DotNetEventInfo eventEntry) => _eventsByNamespace.AddValue(namespaceName, eventEntry);
+    protected void AddEvent(string namespaceName, DotNetEventInfo eventEntry) => _eventsByNamespace.AddValue(namespaceName, eventEntry);
 
-    protected _g303 _g209(string name, int arity)
+    protected DotNetTypeInfo FindRegisteredType(string name, int arity)
     {
-        if (_typesByName.TryGetValue(name, out List<_g303> types))
+        if (_typesByName.TryGetValue(name, out List<DotNetTypeInfo> types))
         {
-            foreach (_g303 typeInfo in types)
+            foreach (DotNetTypeInfo typeInfo in types)
             {
-                if (arity < 0 || typeInfo.Copyright_LorriVik_g231 == arity)
+                if (arity < 0 || typeInfo.TypeParameterCount == arity)
                     return typeInfo;
             }
         }
         return null;
     }
 
-    protected void _g213(_g303 typeInfo)
+    protected void RegisterMembers(DotNetTypeInfo typeInfo)
     {
-        Type type = typeInfo._g310;
-        bool isObsolete = _g834.HasAttribute(type.CustomAttributes, "System.ObsoleteAttribute");
-        Copyright_LorriVik_g186(type, typeInfo, _g834.StripArity(type.Name), typeInfo._g308, type.GetGenericArguments(), typeInfo.Copyright_LorriVik_g231, isObsolete);
+        Type type = typeInfo.ClrType;
+        bool isObsolete = ReflectionHelper.HasAttribute(type.CustomAttributes, "System.ObsoleteAttribute");
+        LoadTypeMembers(type, typeInfo, ReflectionHelper.StripArity(type.Name), typeInfo.TypeName, type.GetGenericArguments(), typeInfo.TypeParameterCount, isObsolete);
     }
 
-    protected void Copyright_LorriVik_g216(string name, string namespaceName) => AddValueType(name, namespaceName);
-
-    protected void _g217(string name, string namespaceName) => AddValueType(name, namespaceName);
-
-    private void AddValueType(string name, string namespaceName)
+    protected void AddValueType(string name, string namespaceName)
     {
         _valueTypeNames.Add(name);
         if (namespaceName.Length > 0 && name.StartsWith(namespaceName + ".", StringComparison.Ordinal))
@@ -235,18 +231,18 @@ internal abstract class _g160
 
     internal bool IsValueType(string name) => EnsureType(name) && _valueTypeNames.Contains(TypeKey(name));
 
-    protected static bool _g218(string memberName) => memberName.IndexOfAny(['<', '>', '$']) > -1;
+    protected static bool IsCompilerGeneratedName(string memberName) => memberName.IndexOfAny(['<', '>', '$']) > -1;
 
-    internal _g2200 _g219(string memberName, _g375 kind, string typeName, _g303 typeInfo, string qualifier, bool isStatic, out string ownerTypeName, bool isArray)
+    internal KnownMethodMember FindMember(string memberName, MemberKind kind, string typeName, DotNetTypeInfo typeInfo, string qualifier, bool isStatic, out string ownerTypeName, bool isArray)
     {
-        string key = isArray ? "Array" : _g834.StripArity(typeInfo == null ? TypeKey(typeName) : typeInfo._g310.Name);
-        if (_membersByType.TryGetValue(key, out List<_g2200> members))
+        string key = isArray ? "Array" : ReflectionHelper.StripArity(typeInfo == null ? TypeKey(typeName) : typeInfo.ClrType.Name);
+        if (_membersByType.TryGetValue(key, out List<KnownMethodMember> members))
         {
-            foreach (_g2200 member in members)
+            foreach (KnownMethodMember member in members)
             {
-                if (member._g284 == memberName && member._g282 == kind && member._g285 == isStatic)
+                if (member.Name == memberName && member.Kind == kind && member.IsStatic == isStatic)
                 {
-                    ownerTypeName = member._g287;
+                    ownerTypeName = member.Qualifier;
                     return member;
                 }
             }
@@ -255,14 +251,14 @@ internal abstract class _g160
         return null;
     }
 
-    internal bool _g220(string memberName, string typeName, out string memberType)
+    internal bool TryGetMemberType(string memberName, string typeName, out string memberType)
     {
-        if (_typedMembersByName.TryGetValue(memberName, out List<_g2200> members))
+        if (_typedMembersByName.TryGetValue(memberName, out List<KnownMethodMember> members))
         {
             string key = TypeKey(typeName);
-            foreach (_g2200 member in members)
+            foreach (KnownMethodMember member in members)
             {
-                if (member.Kind != _g375.Methods && (member._g287 == key || member.OwnerType == key))
+                if (member.Kind != MemberKind.Methods && (member.Qualifier == key || member.OwnerType == key))
                 {
                     memberType = member.TypeText;
                     return true;
@@ -273,27 +269,27 @@ internal abstract class _g160
         return false;
     }
 
-    protected void Copyright_LorriVik_g221(string namespaceName, _g2466 delegateInfo)
+    protected void AddDelegate(string namespaceName, DelegateSymbol delegateInfo)
     {
-        _delegatesByName.AddValue(delegateInfo._g308, delegateInfo);
-        if (namespaceName.Length > 0 && delegateInfo._g308.StartsWith(namespaceName + ".", StringComparison.Ordinal))
-            _delegatesByName.AddValue(delegateInfo._g308.Substring(namespaceName.Length + 1), delegateInfo);
+        _delegatesByName.AddValue(delegateInfo.TypeName, delegateInfo);
+        if (namespaceName.Length > 0 && delegateInfo.TypeName.StartsWith(namespaceName + ".", StringComparison.Ordinal))
+            _delegatesByName.AddValue(delegateInfo.TypeName.Substring(namespaceName.Length + 1), delegateInfo);
     }
 
-    internal _g2466 _g223(string name, int genericCount)
+    internal DelegateSymbol FindDelegate(string name, int genericCount)
     {
-        if (_delegatesByName.TryGetValue(TypeKey(name), out List<_g2466> delegates))
+        if (_delegatesByName.TryGetValue(TypeKey(name), out List<DelegateSymbol> delegates))
         {
-            foreach (_g2466 delegateInfo in delegates)
+            foreach (DelegateSymbol delegateInfo in delegates)
             {
-                if (delegateInfo.Copyright_LorriVik_g231 == genericCount)
+                if (delegateInfo.TypeParameterCount == genericCount)
                     return delegateInfo;
             }
         }
         return null;
     }
 
-    internal bool _g224(string name, int genericCount) => _g223(name, genericCount) != null;
+    internal bool IsDelegate(string name, int genericCount) => FindDelegate(name, genericCount) != null;
 
     internal bool IsKnownName(string name)
     {

@@ -1,16 +1,12 @@
-global using Copyright_LorriVik_g2481 = _g2481;
-global using MethodData = _g2481;
-global using ParameterTypeInfo = _g2468;
-
 using System;
 using System.Collections.Generic;
 
-internal sealed class _g2481 : _g1759
+internal sealed class InterfaceSymbol : ITypeReference
 {
-    private readonly Dictionary<string, _g2468> _members = [];
+    private readonly Dictionary<string, InterfaceMember> _members = [];
     private List<BaseTypeData> _baseTypes;
 
-    public _g2481(string name, List<_g2478> typeArguments, int parameterCount)
+    public InterfaceSymbol(string name, List<TypeArgumentInfo> typeArguments, int parameterCount)
     {
         Name = name;
         TypeArguments = typeArguments;
@@ -18,13 +14,12 @@ internal sealed class _g2481 : _g1759
     }
 
     public string Name { get; }
-    public IReadOnlyList<_g2478> TypeArguments { get; }
+    public IReadOnlyList<TypeArgumentInfo> TypeArguments { get; }
     public int ParameterCount { get; }
-    public string _g308 => Name;
-    public int Copyright_LorriVik_g231 => ParameterCount;
+    public string TypeName => Name;
+    public int TypeParameterCount => ParameterCount;
     public ICollection<string> PropertyNames { get; } = new HashSet<string>();
-    public IReadOnlyDictionary<string, _g2468> _g179 => _members;
-    public IReadOnlyDictionary<string, _g2468> MethodNameAndParameterCountDictionary => _members;
+    public IReadOnlyDictionary<string, InterfaceMember> Methods => _members;
 
     public IEnumerable<BaseTypeData> BaseTypes
     {
@@ -33,14 +28,14 @@ internal sealed class _g2481 : _g1759
             if (_baseTypes == null)
             {
                 _baseTypes = [];
-                _g303 typeInfo = InstantVBLogic.OperationSupport.Instance.FindTypeByFullName(Name, ParameterCount);
+                DotNetTypeInfo typeInfo = InstantVBLogic.OperationSupport.Instance.FindType(Name, ParameterCount);
                 if (typeInfo != null)
                 {
-                    foreach (Type implemented in typeInfo._g310.GetInterfaces())
+                    foreach (Type implemented in typeInfo.ClrType.GetInterfaces())
                     {
-                        _g834._g847(implemented, out string typeName, out string genericPart, out _);
+                        ReflectionHelper.GetTypeNameParts(implemented, out string typeName, out string genericPart, out _);
                         string typeArguments = genericPart.Length > 0 ? genericPart.Substring(1, genericPart.Length - 2) : "";
-                        _baseTypes.Add(new BaseTypeData(typeName, _g834.GetArity(implemented), typeArguments));
+                        _baseTypes.Add(new BaseTypeData(typeName, ReflectionHelper.GetArity(implemented), typeArguments));
                     }
                 }
             }
@@ -48,67 +43,66 @@ internal sealed class _g2481 : _g1759
         }
     }
 
-    public void _g2482(string eventName) => PropertyNames.Add(eventName);
+    public void AddEvent(string eventName) => PropertyNames.Add(eventName);
 
-    public void _g2483(string name, int parameterCount, List<string> parameterTypes, string returnTypeName, List<_g2609> parameters, bool isProperty, bool canRead, bool canWrite, string forTypeName)
+    public void AddMember(string name, int parameterCount, List<string> parameterTypes, string returnTypeName, List<ParameterSymbol> parameters, bool isProperty, bool canRead, bool canWrite, string forTypeName)
     {
         if (isProperty)
             PropertyNames.Add(name);
-        string key = PostConversionAction.GetJoinedMethodName(name, parameterCount, parameterTypes, PostConversionAction.GetDotNetTypeForUnifiedTypeName(returnTypeName));
-        _members.TryAdd(key, new _g2468(name, parameterCount, returnTypeName, parameters, isProperty, canRead, canWrite, forTypeName));
+        string key = PostConversionAction.GetJoinedMethodName(name, parameterCount, parameterTypes, PostConversionAction.ConvertTypeNameToVB(returnTypeName));
+        _members.TryAdd(key, new InterfaceMember(name, parameterCount, returnTypeName, parameters, isProperty, canRead, canWrite, forTypeName));
     }
 }
 
-internal sealed class _g2468
+internal sealed class InterfaceMember
 {
-    public _g2468(string name, int argumentCount, string returnTypeName, List<_g2609> parameters, bool isProperty, bool canRead, bool canWrite, string forTypeName)
+    public InterfaceMember(string name, int argumentCount, string returnTypeName, List<ParameterSymbol> parameters, bool isProperty, bool canRead, bool canWrite, string forTypeName)
     {
-        Copyright_LorriVik_g2346 = name;
+        MethodName = name;
         ArgumentCount = argumentCount;
-        _g489 = isProperty;
-        _g487 = !isProperty && returnTypeName != "Void";
-        Copyright_LorriVik_g2471 = PostConversionAction.GetDotNetTypeForUnifiedTypeName(returnTypeName.TrimEnd('`'));
-        _g2472 = canRead;
-        _g2473 = canWrite;
+        IsProperty = isProperty;
+        IsFunction = !isProperty && returnTypeName != "Void";
+        ReturnTypeName = PostConversionAction.ConvertTypeNameToVB(returnTypeName.TrimEnd('`'));
+        CanRead = canRead;
+        CanWrite = canWrite;
         ForTypeName = forTypeName;
-        Copyright_LorriVik_g2476 = "";
-        _g2477 = "";
+        ParameterList = "";
+        ArgumentList = "";
         if (parameters == null)
             return;
-        foreach (_g2609 parameter in parameters)
+        foreach (ParameterSymbol parameter in parameters)
         {
-            string separator = Copyright_LorriVik_g2476.Length > 0 ? ", " : "";
+            string separator = ParameterList.Length > 0 ? ", " : "";
             string passing = parameter.IsParamArray ? "ParamArray " : parameter.IsByReference || parameter.IsOut ? "ByRef " : "ByVal ";
-            string declaration = passing + parameter._name + " As " + parameter.TypeName + parameter.GenericPart + parameter.ArraySuffix;
+            string declaration = passing + parameter._name + " As " + parameter.TypeName + parameter.GenericArguments + parameter.ArraySuffix;
             if (parameter.DefaultValue.Length > 0)
             {
                 declaration = "Optional " + declaration + " = " + parameter.DefaultValue;
                 TypeParameters ??= [];
                 TypeParameters.Add(parameter.DefaultValue);
             }
-            Copyright_LorriVik_g2476 += separator + declaration;
-            _g2477 += separator + parameter._name;
+            ParameterList += separator + declaration;
+            ArgumentList += separator + parameter._name;
         }
     }
 
-    public string Copyright_LorriVik_g2346 { get; }
+    public string MethodName { get; }
     public int ArgumentCount { get; }
-    public bool _g487 { get; }
-    public bool _g489 { get; }
-    public string Copyright_LorriVik_g2471 { get; }
-    public bool _g2472 { get; }
-    public bool _g2473 { get; }
-    public bool _g2474 => _g489 && Copyright_LorriVik_g2346 == "Item";
-    public string Copyright_LorriVik_g2476 { get; }
-    public string _g2477 { get; }
+    public bool IsFunction { get; }
+    public bool IsProperty { get; }
+    public string ReturnTypeName { get; }
+    public bool CanRead { get; }
+    public bool CanWrite { get; }
+    public bool IsIndexer => IsProperty && MethodName == "Item";
+    public string ParameterList { get; }
+    public string ArgumentList { get; }
     public List<string> TypeParameters { get; }
     public string ForTypeName { get; }
-    public string MethodName => Copyright_LorriVik_g2346;
 }
 
-internal sealed class _g2478
+internal sealed class TypeArgumentInfo
 {
-    public _g2478(string typeName, string arrayDescription, int rank)
+    public TypeArgumentInfo(string typeName, string arrayDescription, int rank)
     {
         TypeName = typeName;
         ArrayDescription = arrayDescription;

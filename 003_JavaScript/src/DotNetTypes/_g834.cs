@@ -1,29 +1,25 @@
-global using AssemblyNameHelper = _g834;
-
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 
-internal static class _g834
+internal static class ReflectionHelper
 {
-    internal const BindingFlags _g880 = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.FlattenHierarchy;
+    internal const BindingFlags AllMembers = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.FlattenHierarchy;
 
-    internal static string _g835(string assemblyReference)
+    internal static string GetShortAssemblyName(string assemblyReference)
     {
         int comma = assemblyReference.IndexOf(',');
         return (comma == -1 ? assemblyReference : assemblyReference.Substring(0, comma)).Trim();
     }
 
-    internal static string GetShortName(string assemblyReference) => _g835(assemblyReference);
-
-    internal static _g939 _g838(Type[] typeGenericArguments, Type[] methodGenericArguments, string typeName, string genericPart, string arrayPart)
+    internal static GenericParameterInfo GetGenericParameterInfo(Type[] typeGenericArguments, Type[] methodGenericArguments, string typeName, string genericPart, string arrayPart)
     {
         int methodPosition = PositionOf(methodGenericArguments, typeName);
         int typePosition = PositionOf(typeGenericArguments, typeName);
         if (arrayPart.Length > 0)
-            return new _g939(-1, -1, methodPosition, typePosition);
-        return new _g939(methodPosition, typePosition, -1, -1);
+            return new GenericParameterInfo(-1, -1, methodPosition, typePosition);
+        return new GenericParameterInfo(methodPosition, typePosition, -1, -1);
     }
 
     private static int PositionOf(Type[] genericArguments, string typeName)
@@ -39,11 +35,11 @@ internal static class _g834
         return -1;
     }
 
-    internal static bool _g843(ParameterInfo parameter) => HasAttribute(parameter.CustomAttributes, "System.ParamArrayAttribute");
+    internal static bool IsParamArray(ParameterInfo parameter) => HasAttribute(parameter.CustomAttributes, "System.ParamArrayAttribute");
 
-    internal static bool _g844(Type type, string typeName) => typeName.Length > 0 && !IsDelegate(type);
+    internal static bool IsNamedNonDelegateType(Type type, string typeName) => typeName.Length > 0 && !IsDelegate(type);
 
-    internal static void _g847(Type type, out string typeName, out string genericPart, out string arrayPart)
+    internal static void GetTypeNameParts(Type type, out string typeName, out string genericPart, out string arrayPart)
     {
         arrayPart = "";
         while (type.HasElementType && !type.IsArray)
@@ -64,16 +60,16 @@ internal static class _g834
         {
             foreach (Type argument in type.GetGenericArguments())
             {
-                _g847(argument, out string argumentName, out string argumentGenericPart, out string argumentArrayPart);
+                GetTypeNameParts(argument, out string argumentName, out string argumentGenericPart, out string argumentArrayPart);
                 genericPart += (genericPart.Length == 0 ? "<" : ", ") + argumentName + argumentGenericPart + argumentArrayPart;
             }
             genericPart += ">";
         }
     }
 
-    internal static string _g849(string typeName) => typeName.Substring(typeName.LastIndexOf('.') + 1) + "`";
+    internal static string GetSimpleNameWithBacktick(string typeName) => typeName.Substring(typeName.LastIndexOf('.') + 1) + "`";
 
-    internal static string Copyright_LorriVik_g851(ParameterInfo parameter)
+    internal static string GetDefaultValueText(ParameterInfo parameter)
     {
         object value = parameter.RawDefaultValue;
         if (value == null || value == DBNull.Value || value == Missing.Value)
@@ -91,7 +87,7 @@ internal static class _g834
         }
     }
 
-    internal static void _g860(PropertyInfo property, out MethodInfo getter, out MethodInfo setter, out bool canRead, out bool canWrite, out bool isStatic, out bool isProtected, out bool isAbstract)
+    internal static void GetPropertyAccessors(PropertyInfo property, out MethodInfo getter, out MethodInfo setter, out bool canRead, out bool canWrite, out bool isStatic, out bool isProtected, out bool isAbstract)
     {
         getter = Visible(property.GetMethod);
         setter = Visible(property.SetMethod);
@@ -103,9 +99,9 @@ internal static class _g834
         isAbstract = accessor != null && accessor.IsAbstract;
     }
 
-    internal static void _g860(PropertyInfo property, out bool canRead, out bool canWrite, out bool isStatic, out bool isProtected, out bool isAbstract)
+    internal static void GetPropertyAccessors(PropertyInfo property, out bool canRead, out bool canWrite, out bool isStatic, out bool isProtected, out bool isAbstract)
     {
-        _g860(property, out _, out _, out canRead, out canWrite, out isStatic, out isProtected, out isAbstract);
+        GetPropertyAccessors(property, out _, out _, out canRead, out canWrite, out isStatic, out isProtected, out isAbstract);
     }
 
     private static MethodInfo Visible(MethodInfo accessor)
@@ -115,17 +111,17 @@ internal static class _g834
         return null;
     }
 
-    internal static bool _g865(Type type) => type.IsGenericTypeDefinition && !type.IsNested;
+    internal static bool IsGenericTypeDefinition(Type type) => type.IsGenericTypeDefinition && !type.IsNested;
 
-    internal static Type[] _g868(Type type) => type.GetGenericArguments();
+    internal static Type[] GetGenericArguments(Type type) => type.GetGenericArguments();
 
-    internal static void _g875(ParameterInfo parameter, out bool isByRef, out bool isOut)
+    internal static void GetPassingMode(ParameterInfo parameter, out bool isByRef, out bool isOut)
     {
         isOut = parameter.IsOut && parameter.ParameterType.IsByRef;
         isByRef = parameter.ParameterType.IsByRef && !isOut;
     }
 
-    internal static bool Copyright_LorriVik_g876(ParameterInfo parameter, string typeName, string genericPart, string arrayPart, Type[] methodGenericArguments, Type[] typeGenericArguments, out int methodPosition, out int typePosition, out int methodArrayPosition, out int typeArrayPosition)
+    internal static bool TryGetGenericParameterPositions(ParameterInfo parameter, string typeName, string genericPart, string arrayPart, Type[] methodGenericArguments, Type[] typeGenericArguments, out int methodPosition, out int typePosition, out int methodArrayPosition, out int typeArrayPosition)
     {
         methodPosition = typePosition = methodArrayPosition = typeArrayPosition = -1;
         Type type = parameter.ParameterType;
@@ -145,10 +141,10 @@ internal static class _g834
         return true;
     }
 
-    internal static HashSet<string> _g878(Type type)
+    internal static HashSet<string> GetIndexerNames(Type type)
     {
         var indexerNames = new HashSet<string>();
-        foreach (PropertyInfo property in type.GetProperties(_g880))
+        foreach (PropertyInfo property in type.GetProperties(AllMembers))
         {
             if (property.GetIndexParameters().Length > 0)
                 indexerNames.Add(property.Name);
@@ -156,22 +152,22 @@ internal static class _g834
         return indexerNames;
     }
 
-    internal static List<_g2609> _g879(ParameterInfo[] parameters, Type[] methodGenericArguments, Type[] typeGenericArguments, out int requiredParameterCount, out bool hasParamArray)
+    internal static List<ParameterSymbol> CreateParameterSymbols(ParameterInfo[] parameters, Type[] methodGenericArguments, Type[] typeGenericArguments, out int requiredParameterCount, out bool hasParamArray)
     {
-        var details = new List<_g2609>();
+        var details = new List<ParameterSymbol>();
         requiredParameterCount = 0;
         hasParamArray = false;
         foreach (ParameterInfo parameter in parameters)
         {
-            _g847(parameter.ParameterType, out string typeName, out string genericPart, out string arrayPart);
-            Copyright_LorriVik_g876(parameter, typeName, genericPart, arrayPart, methodGenericArguments, typeGenericArguments, out int methodPosition, out int typePosition, out int methodArrayPosition, out int typeArrayPosition);
-            bool isParamArray = _g843(parameter);
+            GetTypeNameParts(parameter.ParameterType, out string typeName, out string genericPart, out string arrayPart);
+            TryGetGenericParameterPositions(parameter, typeName, genericPart, arrayPart, methodGenericArguments, typeGenericArguments, out int methodPosition, out int typePosition, out int methodArrayPosition, out int typeArrayPosition);
+            bool isParamArray = IsParamArray(parameter);
             hasParamArray |= isParamArray;
             if (!parameter.IsOptional && !isParamArray)
                 requiredParameterCount++;
-            _g875(parameter, out bool isByRef, out bool isOut);
-            details.Add(new _g2609(parameter.Name, _g2108._g2123(typeName), arrayPart.Length > 0 ? Copyright_LorriVik_g1536.ConvertArrayRank(arrayPart) : "", genericPart.Length > 0 ? GenericsHelper.ConvertGenericArguments(genericPart) : "",
-                parameter.IsOptional ? Copyright_LorriVik_g851(parameter) : "", isByRef, isOut, new _g939(methodPosition, typePosition, methodArrayPosition, typeArrayPosition), isParamArray));
+            GetPassingMode(parameter, out bool isByRef, out bool isOut);
+            details.Add(new ParameterSymbol(parameter.Name, PostConversionAction.ToVBTypeName(typeName), arrayPart.Length > 0 ? Copyright_LorriVik_g1536.ConvertArrayRank(arrayPart) : "", genericPart.Length > 0 ? GenericsHelper.ConvertGenericArguments(genericPart) : "",
+                parameter.IsOptional ? GetDefaultValueText(parameter) : "", isByRef, isOut, new GenericParameterInfo(methodPosition, typePosition, methodArrayPosition, typeArrayPosition), isParamArray));
         }
         return details;
     }

@@ -46,7 +46,7 @@ internal sealed partial class _g2323
 
 		if (fileName == "Form" || StringUtils.EndsWithOrdinal(fileName, ".Form"))
 		{
-			if (line.Contains("DialogResult") && !SymbolTable.Instance.IsUserType("DialogResult") && !_g2135.Copyright_LorriVik_g2136._g148("DialogResult"))
+			if (line.Contains("DialogResult") && !SymbolTable.Instance.IsUserType("DialogResult") && !InstantVBLogic.OperationSupport.Instance.IsKnownName("DialogResult"))
 			{
 				line = CodeText.ReplaceWordOutsideLiterals(line, "DialogResult.", "System.Windows.Forms.DialogResult.", true, true);
 			}

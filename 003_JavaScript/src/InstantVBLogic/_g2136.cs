@@ -49,7 +49,7 @@ internal sealed partial class SymbolTable : SymbolTableBase
                 if (!baseEvent.IsPrivate)
                 {
                     string qualifiedName = (namespaceName.Length > 0 ? namespaceName + "." : "") + (outerTypeName.Length > 0 ? outerTypeName + "." : "") + typeName;
-                    EventStub inheritedEvent = EventStub.CreateInherited(baseEvent, qualifiedName, baseTypeName);
+                    EventStub inheritedEvent = EventStub.CopyForClass(baseEvent, qualifiedName, baseTypeName);
                     _events.TryAdd(currentTypeName, []);
                     if (!_events[currentTypeName].Contains(inheritedEvent))
                     {
@@ -67,7 +67,7 @@ internal sealed partial class SymbolTable : SymbolTableBase
             IReadOnlyList<EventStub> events = _events[currentTypeName];
             for (int index = 0; index < events.Count; index++)
             {
-                if (events[index]._name == name)
+                if (events[index].Name == name)
                 {
                     return true;
                 }
@@ -84,7 +84,7 @@ internal sealed partial class SymbolTable : SymbolTableBase
                 List<EventStub> events = _events[typeName];
                 for (int index = 0; index < events.Count; index++)
                 {
-                    if (events[index]._name == name)
+                    if (events[index].Name == name)
                     {
                         return true;
                     }
@@ -103,7 +103,7 @@ internal sealed partial class SymbolTable : SymbolTableBase
                 {
                     foreach (EventConversion method in _methods[typeName])
                     {
-                        if (method.Signature.IsExternal == false && method.IsPrivate == false && method.Signature._name == "get_Item")
+                        if (method.Signature.IsAbstract == false && method.IsPrivate == false && method.Signature._name == "get_Item")
                         {
                             return true;
                         }
@@ -159,7 +159,7 @@ internal sealed partial class SymbolTable : SymbolTableBase
             List<EventStub> events = _events[currentTypeName];
             for (int index = 0; index < events.Count; index++)
             {
-                if (events[index]._name == name && events[index].IsExplicitImplementation)
+                if (events[index].Name == name && events[index].IsExplicitImplementation)
                 {
                     if (events[index].ImplementedInterface == interfaceName || StringUtils.EndsWithOrdinal(events[index].ImplementedInterface, "." + interfaceName) || StringUtils.EndsWithOrdinal(interfaceName, "." + events[index].ImplementedInterface))
                     {
@@ -178,7 +178,7 @@ internal sealed partial class SymbolTable : SymbolTableBase
             List<EventConversion> methods = _methods[currentTypeName];
             for (int index = 0; index < methods.Count; index++)
             {
-                if (methods[index].Signature.IsExternal == false && DiffersOnlyInCase(methods[index].Signature._name, name))
+                if (methods[index].Signature.IsAbstract == false && DiffersOnlyInCase(methods[index].Signature._name, name))
                 {
                     return true;
                 }
@@ -198,7 +198,7 @@ internal sealed partial class SymbolTable : SymbolTableBase
             List<EventConversion> methods = _methods[currentTypeName];
             for (int index = 0; index < methods.Count; index++)
             {
-                if (methods[index].Signature.IsExternal == false && methods[index].Signature.ParameterCount == parameterCount && DiffersOnlyInCase(methods[index].Signature._name, name))
+                if (methods[index].Signature.IsAbstract == false && methods[index].Signature.ParameterCount == parameterCount && DiffersOnlyInCase(methods[index].Signature._name, name))
                 {
                     return true;
                 }
@@ -294,7 +294,7 @@ internal sealed partial class SymbolTable : SymbolTableBase
             IReadOnlyList<EventStub> events = _events[currentTypeName];
             for (int index = 0; index < events.Count; index++)
             {
-                if (DiffersOnlyInCase(events[index]._name, name))
+                if (DiffersOnlyInCase(events[index].Name, name))
                 {
                     return true;
                 }
@@ -354,7 +354,7 @@ internal sealed partial class SymbolTable : SymbolTableBase
         }
         else
         {
-            DelegateSymbol? frameworkDelegate = FrameworkTypes.Instance.FindDelegate(baseTypeName, arity);
+            DelegateSymbol? frameworkDelegate = OperationSupport.Instance.FindDelegate(baseTypeName, arity);
             if (frameworkDelegate != null)
             {
                 signature = new MethodSignature(name, frameworkDelegate.IsFunction, false, false, frameworkDelegate.ParameterCount, frameworkDelegate.RequiredParameterCount, false, isStatic, false);
@@ -701,7 +701,7 @@ internal sealed partial class SymbolTable : SymbolTableBase
             _methods.TryAdd(currentTypeName, []);
             _methods[currentTypeName].Add(method);
         }
-        EventStub.ResolveNameConflicts(name, _events);
+        EventStub.MarkNameConflict(name, _events);
         if (HasFieldDifferingInCase(name, out VariableSymbol? conflictingField))
         {
             conflictingField.SetRename(RenameReason.FieldSameNameAsOtherClassMember, Options.MiscOptions.Rename(conflictingField._name, RenameStyle.None));

@@ -6,8 +6,8 @@ internal sealed class DotNetEventInfo
     public string DeclaringTypeName {get;}
     public string HandlerTypeName {get;}
     public string HandlerGenericPart {get;}
-    public ElvaLin_g486 Member {get;}
-    public DotNetEventInfo(string name, string first, string second, string third, ElvaLin_g486 kind)
+    public MethodSignature Member {get;}
+    public DotNetEventInfo(string name, string first, string second, string third, MethodSignature kind)
     {
         _name = name; DeclaringTypeName = first; HandlerTypeName = second; HandlerGenericPart = third; Member = kind;
     }

@@ -1,14 +1,14 @@
 using System.Collections.Generic;
 using System.Collections.Concurrent;
 
-internal sealed partial class _g902 : _g1759
+internal sealed partial class ArgumentCaptureType : ITypeReference
 {
-    public int ElvaLin_g231 {get;}
-    public string _g308 {get;}
+    public int TypeParameterCount {get;}
+    public string TypeName {get;}
     public List<ArgumentRule> Rules {get;} = new List<ArgumentRule>();
-    public _g902(string name, int number)
+    public ArgumentCaptureType(string name, int number)
     {
-        _g308 = name; ElvaLin_g231 = number;
+        TypeName = name; TypeParameterCount = number;
     }
     public void AddRule(ArgumentRule item)
     {

@@ -18,7 +18,7 @@ internal sealed class ImportsOptimizer
             {
                 if (!SymbolTable.Instance.TypeExists(typeName, 0))
                 {
-                    if (!_g2135.ElvaLin_g2136._g139(typeName, 0))
+                    if (!InstantVBLogic.OperationSupport.Instance.IsProjectAssemblyType(typeName, 0))
                         TypeNames.Add(typeName);
                 }
             }

@@ -1,6 +1,4 @@
 #pragma warning disable 0219
-global using _g2487 = MemberTypeInfo;
-global using ResolvedType = MemberTypeInfo;
 
 using System;
 using System.Collections.Generic;
@@ -8,15 +6,7 @@ using System.Linq;
 
 internal sealed class MemberTypeInfo
 {
-    public static void Copyright_LorriVik_g2526(MemberTypeInfo memberType, ref string expression, ref int startIndex, ref int endIndex, string scopeName) => ConvertMemberExpression(memberType, ref expression, ref startIndex, ref endIndex, scopeName);
     public static void ApplyTo(MemberTypeInfo memberType, ref string expression, ref int startIndex, ref int endIndex, string scopeName) { if (memberType is not null) ConvertMemberExpression(memberType, ref expression, ref startIndex, ref endIndex, scopeName); }
-    public string _g479 => TypeName;
-    public string _g2514 => GenericArguments;
-    public string GenericPart => GenericArguments;
-    public string _g500 => ArraySuffix;
-    public bool _g2510 => IsDelegate;
-    public _g939 _g2512 => Options;
-    public _g939 Context => Options;
 
     public const string TempAmpersand = "ConverterTempAmpersand";
     public const string TempAddition = "InstantVBTempAddition";
@@ -50,7 +40,7 @@ internal sealed class MemberTypeInfo
 
     public IReadOnlyList<IndexerInfo> Indexers { get; }
 
-    public _g939 Options { get; }
+    public GenericParameterInfo GenericMap { get; }
 
     public MemberTypeInfo ElementType { get; }
 
@@ -62,10 +52,10 @@ internal sealed class MemberTypeInfo
 
     public string GenericArguments { get; private set; } = "";
 
-    public MemberTypeInfo(string name, string genericArguments, string arraySuffix, _g939 options, bool nameIsTypeName)
+    public MemberTypeInfo(string name, string genericArguments, string arraySuffix, GenericParameterInfo options, bool nameIsTypeName)
     {
         TypeName = name;
-        Options = options;
+        GenericMap = options;
 
         if (genericArguments.Length > 0)
         {
@@ -87,7 +77,7 @@ internal sealed class MemberTypeInfo
 
         ResolveDeclaredType(nameIsTypeName, out var classType, out var nameType, out var typeName, out var namespaceName);
 
-        TypeReference definedInUnconvertedFileType;
+        ITypeReference definedInUnconvertedFileType;
         if (classType is not null)
             definedInUnconvertedFileType = classType.BaseType;
         else
@@ -168,11 +158,11 @@ internal sealed class MemberTypeInfo
                 {
                     if (typeName.Length > 0)
                     {
-                        _hasEqualityOperator = DotNetTypeCatalog.Instance.HasEqualityOperator(typeName, _genericParameterCount);
+                        _hasEqualityOperator = InstantVBLogic.OperationSupport.Instance.HasEqualityOperator(typeName, _genericParameterCount);
                     }
                     else if (namespaceName.Length > 0)
                     {
-                        _hasEqualityOperator = DotNetTypeCatalog.Instance.HasEqualityOperatorByAlias(namespaceName, _genericParameterCount);
+                        _hasEqualityOperator = InstantVBLogic.OperationSupport.Instance.HasEqualityOperator(namespaceName, _genericParameterCount);
                     }
                 }
             }
@@ -208,7 +198,7 @@ internal sealed class MemberTypeInfo
             {
                 if (DeclarationParser.IsInterface(TypeName, _genericParameterCount))
                     _isInterface = true;
-                else if (TypeConversionRules.IsDelegateType(TypeName, _genericParameterCount))
+                else if (PostConversionAction.IsDelegate(TypeName, _genericParameterCount))
                     IsDelegate = true;
 
                 if (_isInterface || IsDelegate)
@@ -227,24 +217,24 @@ internal sealed class MemberTypeInfo
 
                 if (typeName.Length > 0)
                 {
-                    _staticMemberNames = DotNetTypeCatalog.Instance.GetStaticMemberNames(typeName, _genericParameterCount);
+                    _staticMemberNames = InstantVBLogic.OperationSupport.Instance.GetStaticMemberNames(typeName, _genericParameterCount);
                 }
                 else if (namespaceName.Length > 0)
                 {
-                    _staticMemberNames = DotNetTypeCatalog.Instance.GetStaticMemberNamesByAlias(namespaceName, _genericParameterCount);
+                    _staticMemberNames = InstantVBLogic.OperationSupport.Instance.GetStaticMemberNamesByAlias(namespaceName, _genericParameterCount);
                 }
                 else if (classType is null)
                 {
-                    _staticMemberNames = DotNetTypeCatalog.Instance.GetStaticMemberNamesByName(TypeName, _genericParameterCount);
+                    _staticMemberNames = InstantVBLogic.OperationSupport.Instance.GetStaticMemberNames(TypeName, _genericParameterCount);
                 }
 
                 if (typeName.Length > 0)
                 {
-                    Indexers = DotNetTypeCatalog.Instance.GetIndexers(typeName, _genericParameterCount);
+                    Indexers = InstantVBLogic.OperationSupport.Instance.GetIndexers(typeName, _genericParameterCount);
                 }
                 else if (namespaceName.Length > 0)
                 {
-                    Indexers = DotNetTypeCatalog.Instance.GetIndexersByAlias(namespaceName, _genericParameterCount);
+                    Indexers = InstantVBLogic.OperationSupport.Instance.GetIndexersByAlias(namespaceName, _genericParameterCount);
                 }
                 else if (classType is not null)
                 {
@@ -266,7 +256,7 @@ internal sealed class MemberTypeInfo
 
         if (ArraySuffix.Length > 0)
         {
-            ElementType = new MemberTypeInfo(TypeName, GenericArguments, "", Options, nameIsTypeName);
+            ElementType = new MemberTypeInfo(TypeName, GenericArguments, "", GenericMap, nameIsTypeName);
         }
     }
 
@@ -281,7 +271,7 @@ internal sealed class MemberTypeInfo
         if (nameIsTypeName)
         {
             typeName = memberName;
-            nameType = DotNetTypeCatalog.Instance.FindTypeByFullName(typeName, _genericParameterCount);
+            nameType = InstantVBLogic.OperationSupport.Instance.FindType(typeName, _genericParameterCount);
         }
         else
         {
@@ -289,21 +279,21 @@ internal sealed class MemberTypeInfo
             if (possibleTypeName.Length > 0)
             {
                 typeName = possibleTypeName;
-                nameType = DotNetTypeCatalog.Instance.FindTypeByFullName(typeName, _genericParameterCount);
+                nameType = InstantVBLogic.OperationSupport.Instance.FindType(typeName, _genericParameterCount);
             }
             else if (!SymbolTable.Instance.TryGetType(memberName, _genericParameterCount, out classType))
             {
-                nameType = DotNetTypeCatalog.Instance.FindTypeByAlias(memberName, _genericParameterCount);
+                nameType = InstantVBLogic.OperationSupport.Instance.FindTypeByAlias(memberName, _genericParameterCount);
                 if (nameType is not null)
                 {
-                    namespaceName = nameType.FullName;
+                    namespaceName = nameType.TypeName;
                 }
                 else
                 {
-                    nameType = DotNetTypeCatalog.Instance.FindTypeByName(memberName, _genericParameterCount);
+                    nameType = InstantVBLogic.OperationSupport.Instance.FindType(memberName, _genericParameterCount);
                     if (nameType is not null)
                     {
-                        typeName = nameType.FullName;
+                        typeName = nameType.TypeName;
                     }
                 }
             }
@@ -343,7 +333,7 @@ internal sealed class MemberTypeInfo
         return false;
     }
 
-    private void CheckBaseTypesForEnumerable(TypeReference baseType, string typeName, int genericParameterCount, bool isSourceType)
+    private void CheckBaseTypesForEnumerable(ITypeReference baseType, string typeName, int genericParameterCount, bool isSourceType)
     {
         if (baseType is not null)
         {
@@ -354,8 +344,8 @@ internal sealed class MemberTypeInfo
             {
                 if (SymbolTable.Instance.TryGetType(baseType.Name, baseType.GenericParameterCount, out var baseClass))
                 {
-                    var baseClassTypes = new HashSet<TypeReference>();
-                    SymbolTable.Instance.CollectBaseTypes(baseClass.FullName, baseClass.GenericParameterCount, baseClassTypes);
+                    var baseClassTypes = new HashSet<ITypeReference>();
+                    SymbolTable.Instance.CollectBaseTypes(baseClass.FullName, baseClass.TypeParameterCount, baseClassTypes);
                     foreach (var baseClassType in baseClassTypes)
                     {
                         string definedInUnconvertedFileBaseClassType = TypeConversionRules.ToUnconvertedTypeName(baseClassType.Name);
@@ -365,16 +355,16 @@ internal sealed class MemberTypeInfo
                     if (AppCore.IsRunningTests)
                         return;
                     
-                    CheckBaseTypesForEnumerable(baseClass.BaseType, baseClass.FullName, baseClass.GenericParameterCount, true);
+                    CheckBaseTypesForEnumerable(baseClass.BaseType, baseClass.FullName, baseClass.TypeParameterCount, true);
                 }
                 else
                 {
-                    var baseClassTypes = DotNetTypeCatalog.Instance.GetBaseTypes(baseType.Name, baseType.GenericParameterCount);
+                    var baseClassTypes = InstantVBLogic.OperationSupport.Instance.GetBaseTypes(baseType.Name, baseType.GenericParameterCount);
                     if (baseClassTypes is not null)
                     {
                         foreach (var baseClassType in baseClassTypes)
                         {
-                            string definedInUnconvertedFileBaseClassType = TypeConversionRules.ToUnconvertedTypeName(baseClassType.FullName);
+                            string definedInUnconvertedFileBaseClassType = TypeConversionRules.ToUnconvertedTypeName(baseClassType.TypeName);
                             CheckEnumerable(definedInUnconvertedFileBaseClassType, baseClassType.GenericParameterCount);
                         }
                     }
@@ -384,7 +374,7 @@ internal sealed class MemberTypeInfo
 
         if (isSourceType)
         {
-            var baseTypeFullNames = new HashSet<TypeReference>();
+            var baseTypeFullNames = new HashSet<ITypeReference>();
             SymbolTable.Instance.CollectBaseTypesByName(typeName, genericParameterCount, baseTypeFullNames);
             foreach (var baseTypeFullName in baseTypeFullNames)
             {
@@ -393,12 +383,12 @@ internal sealed class MemberTypeInfo
 
                 if (!StringUtils.StartsWithOrdinal(definedInUnconvertedFileBaseTypeFullName, "System."))
                 {
-                    var baseClassTypes = DotNetTypeCatalog.Instance.GetBaseTypes(definedInUnconvertedFileBaseTypeFullName, baseTypeFullName.GenericParameterCount);
+                    var baseClassTypes = InstantVBLogic.OperationSupport.Instance.GetBaseTypes(definedInUnconvertedFileBaseTypeFullName, baseTypeFullName.GenericParameterCount);
                     if (baseClassTypes is not null)
                     {
                         foreach (var baseClassType in baseClassTypes)
                         {
-                            string definedInUnconvertedFileBaseClassType = TypeConversionRules.ToUnconvertedTypeName(baseClassType.FullName);
+                            string definedInUnconvertedFileBaseClassType = TypeConversionRules.ToUnconvertedTypeName(baseClassType.TypeName);
                             CheckEnumerable(definedInUnconvertedFileBaseClassType, baseClassType.GenericParameterCount);
                         }
                     }
@@ -409,12 +399,12 @@ internal sealed class MemberTypeInfo
         {
             if (!StringUtils.StartsWithOrdinal(typeName, "System."))
             {
-                var baseClassTypes = DotNetTypeCatalog.Instance.GetBaseTypes(typeName, genericParameterCount);
+                var baseClassTypes = InstantVBLogic.OperationSupport.Instance.GetBaseTypes(typeName, genericParameterCount);
                 if (baseClassTypes is not null)
                 {
                     foreach (var baseClassType in baseClassTypes)
                     {
-                        string definedInUnconvertedFileBaseClassType = TypeConversionRules.ToUnconvertedTypeName(baseClassType.FullName);
+                        string definedInUnconvertedFileBaseClassType = TypeConversionRules.ToUnconvertedTypeName(baseClassType.TypeName);
                         CheckEnumerable(definedInUnconvertedFileBaseClassType, baseClassType.GenericParameterCount);
                     }
                 }
@@ -440,13 +430,13 @@ internal sealed class MemberTypeInfo
                 _isEnumerable =
                     (genericParameterCount == 1 && dotNetTypeName == "System.Collections.Generic.IEnumerable") ||
                     (genericParameterCount == 0 && dotNetTypeName == "System.Collections.IEnumerable") || 
-                    DotNetTypeCatalog.Instance.IsEnumerableType(dotNetTypeName);
+                    InstantVBLogic.OperationSupport.Instance.IsEnumerableType(dotNetTypeName);
                 return;
             }
 
             if (dotNetAliasName.Length > 0)
             {
-                _isEnumerable = DotNetTypeCatalog.Instance.IsEnumerableTypeByAlias(dotNetAliasName);
+                _isEnumerable = InstantVBLogic.OperationSupport.Instance.IsEnumerableType(dotNetAliasName);
                 return;
             }
 
@@ -458,7 +448,7 @@ internal sealed class MemberTypeInfo
         }
         else if ((genericParameterCount == 1 && typeName == "System.Collections.Generic.IEnumerable") || 
             (genericParameterCount == 0 && typeName == "System.Collections.IEnumerable") ||
-            (DotNetTypeCatalog.Instance.ImplementsEnumerable(typeName, genericParameterCount)) ||
+            (InstantVBLogic.OperationSupport.Instance.ImplementsEnumerable(typeName, genericParameterCount)) ||
             SymbolTable.Instance.ImplementsInterface(typeName, genericParameterCount, "IEnumerable") ||
             (genericParameterCount < 2 && typeName == "IEnumerable"))
         {
@@ -539,7 +529,7 @@ internal sealed class MemberTypeInfo
                 HasIndexer = true;
 
                 ExpressionParser.SplitTypeName(name, out var memberName, out var typeName, out var namespaceName);
-                _collectionElementType = new MemberTypeInfo(memberName, typeName, namespaceName, new _g939(), nameIsTypeName);
+                _collectionElementType = new MemberTypeInfo(memberName, typeName, namespaceName, new GenericParameterInfo(), nameIsTypeName);
             }
         }
         else if (HasIndexer)
@@ -558,7 +548,7 @@ internal sealed class MemberTypeInfo
                         TypeNameNormalizer.Normalize(ref typeName, ref namespaceName);
                         string unconvertedType = TypeConversionRules.ToUnconvertedTypeName(memberName);
 
-                        _indexerReturnType = new MemberTypeInfo(unconvertedType, typeName, namespaceName, new _g939(), nameIsTypeName);
+                        _indexerReturnType = new MemberTypeInfo(unconvertedType, typeName, namespaceName, new GenericParameterInfo(), nameIsTypeName);
                     }
                     finally
                     {

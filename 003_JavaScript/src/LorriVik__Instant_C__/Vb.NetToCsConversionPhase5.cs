@@ -103,7 +103,7 @@ using ClassTranslator;
 									line = StringUtils.ReplaceRange(line, ndx1, typeVarEndIndex - ndx1, refVarName);
 
 									Methods.SplitTypeName(type, out string baseType, out string genericArgs, out string dims);
-									string convertedType = ConversionScope.ConvertType(baseType);
+									string convertedType = PostConversionAction.ToVBTypeName(baseType);
 									string convertedGenericArgs = TypeFormatting.ConvertBracketsAndParensAndSpacing(genericArgs);
 
 									SymbolTable.Instance.AddVariable(typeVar, false, convertedType, _localDeclarations.Count, false, convertedGenericArgs, dims, true, _currentScope, _currentMemberName.Length > 0);
@@ -692,7 +692,7 @@ using ClassTranslator;
 							bool needsParens = lValInd > 0 && CodeText.PreviousNonWhitespaceChar(line, lValInd - 1) == ':';
 
 							string csTypeNullable;
-							if (TypeAnalysis.TryGetExpressionType(lValString, out string expressionType, out string typeText, out _, false, false) && typeText.Length > 0 && ConversionScope.IsClrValueType(expressionType) && TypeAnalysis.GetPrimitiveType(expressionType) != PrimitiveType.String)
+							if (TypeAnalysis.TryGetExpressionType(lValString, out string expressionType, out string typeText, out _, false, false) && typeText.Length > 0 && PostConversionAction.IsValueTypeName(expressionType) && TypeAnalysis.GetPrimitiveType(expressionType) != PrimitiveType.String)
 							{
 								if (tempVarName.Length > 0)
 									csTypeNullable = tempVarName + ".HasValue ? " + tempVarName + " : " + rValString;

@@ -71,6 +71,6 @@ public sealed class SnippetAndFolderDotNetOptions
     internal void Save()
     {
         OptionsHelper.SetValue(SelectedAssembliesKey, string.Join('\n', SelectedAssemblies));
-        InstantVBLogic.OperationSupport.Instance._g128.Reload();
+        InstantVBLogic.OperationSupport.Instance.CoreAssemblies.Reload();
     }
 }

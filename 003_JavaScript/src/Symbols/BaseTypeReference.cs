@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 /// <summary>One entry of a type's base list: `Name`, its qualified name and its type arguments.</summary>
-internal sealed class BaseTypeReference : _g1759
+internal sealed class BaseTypeReference : ITypeReference
 {
     public string FullName { get; }
     public string Name { get; }
@@ -11,10 +11,10 @@ internal sealed class BaseTypeReference : _g1759
     public int Arity => TypeArguments == null ? 0 : TypeArguments.Count;
     public int GenericParameterCount => Arity;
 
-    public string _g308 => Name;
+    public string TypeName => Name;
     /// <summary>The entry as a VB type, e.g. "IComparable(Of Money)" (the type's base list the members' Implements are looked up in).</summary>
     public string VbTypeName => _g2263.ConvertBracketsAndParensAndSpacing(Name + Arguments);
-    public int Copyright_LorriVik_g231 => Arity;
+    public int TypeParameterCount => Arity;
 
     public BaseTypeReference(string fullName, string name, string arguments, List<string> typeArguments)
     {

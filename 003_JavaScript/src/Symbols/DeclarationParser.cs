@@ -614,10 +614,10 @@ internal static class DeclarationParser
     }
 
     /// <summary>A user or .NET interface.</summary>
-    public static bool IsInterface(string name, int arity) => SymbolTable.Instance.IsInterface(name, arity) || _g2135.Copyright_LorriVik_g2136._g2150(name, arity);
+    public static bool IsInterface(string name, int arity) => SymbolTable.Instance.IsInterface(name, arity) || OperationSupport.Instance.IsCoreCustomMethodCall(name, arity);
 
     /// <summary>An interface with this name and arity in the given table.</summary>
-    public static bool ContainsInterface(string name, int arity, IReadOnlyDictionary<string, List<_g2481>> interfaces) => _g2108.Copyright_LorriVik_g2131(name, arity, interfaces) != null;
+    public static bool ContainsInterface(string name, int arity, IReadOnlyDictionary<string, List<InterfaceSymbol>> interfaces) => PostConversionAction.FindMethodForTypeInHierarchy(name, arity, interfaces) != null;
 
     /// <summary>A type name of the declared type (`class Foo(int x)`): a primary constructor, which VB lacks.</summary>
     public static void CheckPrimaryConstructor(string line, string typeName)
@@ -730,7 +730,7 @@ internal static class DeclarationParser
     }
 
     /// <summary>Parameter record of one C# parameter, or null for an empty item.</summary>
-    public static _g2609 ParseParameter(string parameter)
+    public static ParameterSymbol ParseParameter(string parameter)
     {
         ParseParameter(parameter, false, out string name, out string typeArguments, out string typeName, out string arraySuffix, out string modifiers, out _, out string defaultValue, out _, out _);
         if (name.Length == 0 && typeName.Length == 0)
@@ -738,7 +738,7 @@ internal static class DeclarationParser
             return null;
         }
         List<string> modifierList = [.. modifiers.Split(' ')];
-        return new _g2609(name, typeName, arraySuffix, typeArguments, defaultValue, modifierList.Contains("ref"), modifierList.Contains("out"), new _g939(typeName, typeArguments), modifierList.Contains("params"));
+        return new ParameterSymbol(name, typeName, arraySuffix, typeArguments, defaultValue, modifierList.Contains("ref"), modifierList.Contains("out"), new GenericParameterInfo(typeName, typeArguments), modifierList.Contains("params"));
     }
 
     public static void CountParameters(string line, bool isIndexer, out int minParameters, out int maxParameters)
@@ -787,7 +787,7 @@ internal static class DeclarationParser
         {
             return (methodIndex > -1 ? "M" + methodIndex : "T" + typeIndex) + arrayKey;
         }
-        return _g2108._g2123(typeName) + StringUtils.RemoveWhitespace(genericPart) + arrayKey;
+        return PostConversionAction.ToVBTypeName(typeName) + StringUtils.RemoveWhitespace(genericPart) + arrayKey;
     }
 
     // accessors

@@ -219,7 +219,7 @@ internal static class BaseTypeLoader
     {
         if (SymbolTable.Instance.FindType(name, arity) == null)
         {
-            _g2135.Copyright_LorriVik_g2136.FindTypeByName(name, arity);
+            InstantVBLogic.OperationSupport.Instance.FindType(name, arity);
         }
     }
 
@@ -229,7 +229,7 @@ internal static class BaseTypeLoader
         int arity = typeArguments == null ? 0 : typeArguments.Count;
         if (!SymbolTable.Instance.IsInterface(name, arity))
         {
-            _g2135.Copyright_LorriVik_g2136.FindTypeByFullName(fullName, arity);
+            InstantVBLogic.OperationSupport.Instance.FindType(fullName, arity);
         }
     }
 }
@@ -296,7 +296,7 @@ internal static class InitializerHelper
             string name = index == 0 ? DeclarationParser.GetMemberName(declarator) : declarator.Trim();
             if (name.Length > 0)
             {
-                SymbolTable.Instance.AddField(name, false, ConversionScope.Instance.GetCurrentTypeShortName(), _g2108._g2123(typeName), isStatic, isConstant, vbTypeArguments, _g1536.ConvertArrayRank(arraySuffix), true, false);
+                SymbolTable.Instance.AddField(name, false, ConversionScope.Instance.GetCurrentTypeShortName(), PostConversionAction.ToVBTypeName(typeName), isStatic, isConstant, vbTypeArguments, _g1536.ConvertArrayRank(arraySuffix), true, false);
             }
         }
     }

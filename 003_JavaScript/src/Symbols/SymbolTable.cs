@@ -1,7 +1,4 @@
 global using SymbolTable = InstantVBLogic.Symbols.SymbolTable;
-global using DelegateSymbol = _g2466;
-global using ParameterSymbol = _g2609;
-global using InterfaceSymbol = _g2481;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -63,10 +60,10 @@ internal sealed partial class SymbolTable
         foreach (ParameterSymbol parameter in parameters ?? [])
         {
             string passing = parameter.IsParamArray ? "ParamArray " : parameter.IsByReference || parameter.IsOut ? "ByRef " : "ByVal ";
-            string genericPart = parameter.GenericPart;
+            string genericPart = parameter.GenericArguments;
             string arraySuffix = parameter.ArraySuffix;
             VbTypeNames.ConvertTypeParts(ref genericPart, ref arraySuffix);
-            vbParameters.Add(passing + parameter._name + " As " + _g2108._g2123(parameter.TypeName) + genericPart + arraySuffix);
+            vbParameters.Add(passing + parameter._name + " As " + PostConversionAction.ToVBTypeName(parameter.TypeName) + genericPart + arraySuffix);
         }
         DelegateSymbol delegateSymbol = new(name, returnType != CSharpKeywords.Void, string.Join(", ", vbParameters), typeParameters.Count, parameterCount, requiredParameterCount, parameters, parameterTypes);
         string key = TypeAnalysis.WithArity(name, typeParameters.Count);
@@ -82,10 +79,10 @@ internal sealed partial class SymbolTable
 
     public void AddInterface(string line, string name, string fullName, int arity, List<string> typeParameters)
     {
-        List<_g2478> typeArguments = [];
+        List<TypeArgumentInfo> typeArguments = [];
         foreach (string typeParameter in typeParameters ?? [])
         {
-            typeArguments.Add(new _g2478(typeParameter, "", 0));
+            typeArguments.Add(new TypeArgumentInfo(typeParameter, "", 0));
         }
         _interfaces.TryAdd(name, []);
         _interfaces[name].Add(new InterfaceSymbol(fullName, typeArguments, arity));
@@ -98,7 +95,7 @@ internal sealed partial class SymbolTable
         {
             foreach (InterfaceSymbol candidate in interfaces)
             {
-                if (candidate.Copyright_LorriVik_g231 == arity && (candidate._g308 == fullName || TypeAnalysis.AreEquivalent(fullName, candidate._g308)))
+                if (candidate.TypeParameterCount == arity && (candidate.TypeName == fullName || TypeAnalysis.AreEquivalent(fullName, candidate.TypeName)))
                 {
                     return candidate;
                 }
@@ -113,8 +110,8 @@ internal sealed partial class SymbolTable
         InterfaceSymbol interfaceSymbol = FindInterface(interfaceFullName, arity);
         if (eventName.Length > 0 && interfaceSymbol != null)
         {
-            interfaceSymbol._g2482(eventName);
-            _interfaceEvents[TypeAnalysis.WithArity(interfaceSymbol._g308, arity)].Add(eventName);
+            interfaceSymbol.AddEvent(eventName);
+            _interfaceEvents[TypeAnalysis.WithArity(interfaceSymbol.TypeName, arity)].Add(eventName);
         }
     }
 
@@ -160,7 +157,7 @@ internal sealed partial class SymbolTable
         {
             ParseParameters(line, isIndexer, out parameterCount, out _, out _, out parameterTypes, null, out parameters);
         }
-        interfaceSymbol._g2483(isIndexer ? "Item" : name, parameterCount, parameterTypes, returnType, parameters, isProperty, canRead, canWrite, "");
+        interfaceSymbol.AddMember(isIndexer ? "Item" : name, parameterCount, parameterTypes, returnType, parameters, isProperty, canRead, canWrite, "");
     }
 
     /// <summary>Record the value captured for an argument (member code, argument number, name).</summary>
@@ -345,8 +342,8 @@ internal sealed partial class SymbolTable
                 continue;
             }
             parameters.Add(parameter);
-            bool isTypeParameter = GenericsHelper.TryFindTypeParameter(ConversionScope.Instance.TypeParametersInScope, parameter.TypeName, parameter.GenericPart, out int methodIndex, out int typeIndex);
-            parameterTypes.Add(DeclarationParser.GetSignatureTypeKey(parameter.TypeName, parameter.GenericPart, parameter.ArraySuffix, isTypeParameter, methodIndex, typeIndex));
+            bool isTypeParameter = GenericsHelper.TryFindTypeParameter(ConversionScope.Instance.TypeParametersInScope, parameter.TypeName, parameter.GenericArguments, out int methodIndex, out int typeIndex);
+            parameterTypes.Add(DeclarationParser.GetSignatureTypeKey(parameter.TypeName, parameter.GenericArguments, parameter.ArraySuffix, isTypeParameter, methodIndex, typeIndex));
             parameterCount++;
             if (parameter.IsParamArray)
             {
@@ -367,7 +364,7 @@ internal sealed partial class SymbolTable
         }
         foreach (List<DelegateSymbol> candidates in _delegates.Values)
         {
-            if (candidates[0].Copyright_LorriVik_g231 == arity && TypeAnalysis.AreEquivalent(candidates[0]._g308, name))
+            if (candidates[0].TypeParameterCount == arity && TypeAnalysis.AreEquivalent(candidates[0].TypeName, name))
             {
                 return candidates[0];
             }
@@ -465,14 +462,14 @@ internal sealed partial class SymbolTable
     /// <summary>Number of events with this name in the current type.</summary>
     public int CountEvents(string name)
     {
-        return _events.GetValueOrDefault(CurrentTypeName)?.FindAll(symbol => symbol._name == name).Count ?? 0;
+        return _events.GetValueOrDefault(CurrentTypeName)?.FindAll(symbol => symbol.Name == name).Count ?? 0;
     }
 
     public EventStub FindEvent(string typeName, string name)
     {
         ClassScope type = FindTypeByName(typeName);
         string key = type == null ? typeName : type.FullName;
-        return _events.GetValueOrDefault(key)?.Find(symbol => symbol._name == name);
+        return _events.GetValueOrDefault(key)?.Find(symbol => symbol.Name == name);
     }
 
     /// <summary>A field of the current type whose type is a delegate.</summary>
@@ -484,7 +481,7 @@ internal sealed partial class SymbolTable
             return false;
         }
         int arity = field.TypeArguments.Length > 0 ? GenericsHelper.CountTypeArguments(field.TypeArguments) : 0;
-        return GetDelegate(field.TypeText, arity) != null || FrameworkTypes.Instance.FindDelegate(field.TypeText, arity) != null;
+        return GetDelegate(field.TypeText, arity) != null || OperationSupport.Instance.FindDelegate(field.TypeText, arity) != null;
     }
 
     /// <summary>Another property of the current type whose name differs only in case.</summary>
@@ -498,7 +495,7 @@ internal sealed partial class SymbolTable
     public bool IsDelegate(string name, int arity) => GetDelegate(name, arity) != null;
 
     /// <summary>VB parameter list of a user delegate.</summary>
-    public string GetDelegateParameterList(string name, int arity) => GetDelegate(name, arity)?._g2467;
+    public string GetDelegateParameterList(string name, int arity) => GetDelegate(name, arity)?.ParameterList;
 
     /// <summary>The user delegate returns a value.</summary>
     public bool IsFunctionDelegate(string name, int arity)
@@ -518,7 +515,7 @@ internal sealed partial class SymbolTable
                 if (method.Signature._name == name && method.Parameters != null && argumentIndex < method.Parameters.Count)
                 {
                     ParameterSymbol parameter = method.Parameters[argumentIndex];
-                    int arity = parameter.GenericPart.Length > 0 ? GenericsHelper.CountTypeArguments(parameter.GenericPart) : 0;
+                    int arity = parameter.GenericArguments.Length > 0 ? GenericsHelper.CountTypeArguments(parameter.GenericArguments) : 0;
                     DelegateSymbol delegateSymbol = GetDelegate(parameter.TypeName, arity);
                     if (parameter.TypeName == "Action" || (delegateSymbol != null && !delegateSymbol.IsFunction))
                     {
@@ -646,22 +643,22 @@ internal sealed partial class SymbolTable
 
     public bool IsInterface(string name, int arity) => DeclarationParser.ContainsInterface(name, arity, _interfaces);
 
-    public IReadOnlyDictionary<string, _g2468> GetInterfaceMembers(string name, int arity) => _g2108.Copyright_LorriVik_g2131(name, arity, _interfaces)?._g179;
+    public IReadOnlyDictionary<string, InterfaceMember> GetInterfaceMembers(string name, int arity) => PostConversionAction.FindMethodForTypeInHierarchy(name, arity, _interfaces)?.Methods;
 
     public HashSet<string> GetInterfaceEvents(string name, int arity)
     {
-        InterfaceSymbol interfaceSymbol = _g2108.Copyright_LorriVik_g2131(name, arity, _interfaces);
-        return interfaceSymbol == null ? null : _interfaceEvents.GetValueOrDefault(TypeAnalysis.WithArity(interfaceSymbol._g308, arity));
+        InterfaceSymbol interfaceSymbol = PostConversionAction.FindMethodForTypeInHierarchy(name, arity, _interfaces);
+        return interfaceSymbol == null ? null : _interfaceEvents.GetValueOrDefault(TypeAnalysis.WithArity(interfaceSymbol.TypeName, arity));
     }
 
     public bool DoesMethodExist(string interfaceName, string typeArguments, int arity, string memberName, int parameterCount, List<string> parameterTypes, string returnTypeKey, out bool isGenericInterface, out string matchedInterface, out bool hasTypeParameters, out string matchedTypeParameterList, out List<string> optionalDefaults, out string matchedTypeParameters, bool fromDefinitionInFiles)
     {
-        return _g2108._g2132(false, interfaceName, typeArguments, arity, memberName, parameterCount, parameterTypes, returnTypeKey, out isGenericInterface, out matchedInterface, out hasTypeParameters, out matchedTypeParameterList, out optionalDefaults, out matchedTypeParameters, fromDefinitionInFiles, _interfaces);
+        return PostConversionAction.DoesMethodExist(false, interfaceName, typeArguments, arity, memberName, parameterCount, parameterTypes, returnTypeKey, out isGenericInterface, out matchedInterface, out hasTypeParameters, out matchedTypeParameterList, out optionalDefaults, out matchedTypeParameters, fromDefinitionInFiles, _interfaces);
     }
 
     public bool DoesPropertyExist(string interfaceName, string memberName, int arity, out string declaringInterface, bool fromDefinitionInFiles)
     {
-        return _g2108._g2133(false, interfaceName, memberName, arity, out declaringInterface, fromDefinitionInFiles, _interfaces);
+        return PostConversionAction.DoesPropertyExist(false, interfaceName, memberName, arity, out declaringInterface, fromDefinitionInFiles, _interfaces);
     }
 
     // cast and enum helpers
@@ -702,7 +699,7 @@ internal sealed partial class SymbolTable
         return _indexers.GetValueOrDefault(fullName);
     }
 
-    public void CollectBaseTypes(string fullName, int arity, HashSet<TypeReference> baseTypes)
+    public void CollectBaseTypes(string fullName, int arity, HashSet<ITypeReference> baseTypes)
     {
         foreach (ClassScope type in SelfAndBaseTypes(FindTypeExact(fullName, arity)))
         {
@@ -713,13 +710,13 @@ internal sealed partial class SymbolTable
         }
     }
 
-    public void CollectBaseTypesByName(string typeName, int arity, HashSet<TypeReference> baseTypes) => CollectBaseTypes(FindType(typeName, arity)?.FullName ?? "", arity, baseTypes);
+    public void CollectBaseTypesByName(string typeName, int arity, HashSet<ITypeReference> baseTypes) => CollectBaseTypes(FindType(typeName, arity)?.FullName ?? "", arity, baseTypes);
 
     public bool ImplementsInterface(string fullName, int arity, string interfaceName)
     {
-        HashSet<TypeReference> baseTypes = [];
+        HashSet<ITypeReference> baseTypes = [];
         CollectBaseTypesByName(fullName, arity, baseTypes);
-        foreach (TypeReference baseType in baseTypes)
+        foreach (ITypeReference baseType in baseTypes)
         {
             if (baseType.Name == interfaceName || baseType.Name.EndsWith("." + interfaceName, StringComparison.Ordinal))
             {

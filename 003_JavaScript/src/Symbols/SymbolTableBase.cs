@@ -31,7 +31,7 @@ internal abstract class SymbolTableBase
 
     public void AddType(string name, ClassScope type)
     {
-        _types[TypeAnalysis.WithArity(type.FullName, type.Copyright_LorriVik_g231)] = type;
+        _types[TypeAnalysis.WithArity(type.FullName, type.TypeParameterCount)] = type;
     }
 
     /// <summary>User type with exactly this full name and arity.</summary>

@@ -157,7 +157,7 @@ internal sealed class TypeMappings
 
     public bool TryGetMapping(string typeName, int arity, out TypeMapping mapping)
     {
-        string vbName = _g2108._g2123(typeName);
+        string vbName = PostConversionAction.ToVBTypeName(typeName);
         mapping = vbName != typeName ? new TypeMapping(vbName, arity) : null;
         return mapping != null;
     }

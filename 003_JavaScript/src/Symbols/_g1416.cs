@@ -4,11 +4,11 @@ using System.Collections.Generic;
 internal sealed class MemberSymbol
 {
     public string _name { get; }
-    public _g375 Kind { get; }
+    public MemberKind Kind { get; }
     public bool IsShared { get; }
     public MemberOrigin Origin { get; }
 
-    public MemberSymbol(string name, _g375 kind, bool isShared, MemberOrigin origin)
+    public MemberSymbol(string name, MemberKind kind, bool isShared, MemberOrigin origin)
     {
         _name = name;
         Kind = kind;
@@ -28,8 +28,7 @@ internal class ClassScopeBase
     public IReadOnlyList<string> TypeParameters { get; }
 
     /// <summary>Number of type parameters.</summary>
-    public int Copyright_LorriVik_g231 => TypeParameters == null ? 0 : TypeParameters.Count;
-    public int GenericParameterCount => Copyright_LorriVik_g231;
+    public int TypeParameterCount => TypeParameters == null ? 0 : TypeParameters.Count;
 
     public IEnumerable<MemberSymbol> Members => _members;
 
@@ -49,16 +48,16 @@ internal class ClassScopeBase
     /// <summary>Register a method (hasReturnValue, parameter range, returnsArray, origin, shared, generic).</summary>
     public void AddMethodSymbol(string name, bool hasReturnValue, int minParameters, int maxParameters, bool returnsArray, MemberOrigin origin, bool isShared, bool isGeneric)
     {
-        _members.Add(new MemberSymbol(name, _g375.Methods, isShared, origin));
+        _members.Add(new MemberSymbol(name, MemberKind.Methods, isShared, origin));
     }
 
     public void AddPropertySymbol(string name, bool isArray, MemberOrigin origin, bool isShared)
     {
-        _members.Add(new MemberSymbol(name, _g375.Properties, isShared, origin));
+        _members.Add(new MemberSymbol(name, MemberKind.Properties, isShared, origin));
     }
 
     public void AddFieldSymbol(string name, bool isArray, MemberOrigin origin, bool isShared)
     {
-        _members.Add(new MemberSymbol(name, _g375.Fields, isShared, origin));
+        _members.Add(new MemberSymbol(name, MemberKind.Fields, isShared, origin));
     }
 }

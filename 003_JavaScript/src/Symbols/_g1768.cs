@@ -69,11 +69,11 @@ internal static class TypeAnalysis
     }
 
     /// <summary>Entry with this name and arity.</summary>
-    public static T FindEntry<T>(string name, int arity, IEnumerable<T> entries) where T : class, _g1759
+    public static T FindEntry<T>(string name, int arity, IEnumerable<T> entries) where T : class, ITypeReference
     {
         foreach (T entry in entries)
         {
-            if (entry.Copyright_LorriVik_g231 == arity && AreEquivalent(name, entry._g308))
+            if (entry.TypeParameterCount == arity && AreEquivalent(name, entry.TypeName))
             {
                 return entry;
             }

@@ -307,8 +307,4 @@ internal sealed class ConversionScope
     public void ClearNextLine() => _nextLine = "";
 
     // helpers other components expose under this name (P5)
-
-    public static string ConvertType(string typeName) => PostConversionAction._g2123(typeName);
-
-    public static bool IsClrValueType(string typeName) => PostConversionAction.IsClrValueType(typeName);
 }

@@ -1,5 +1,4 @@
-// VB keyword texts, in VB casing. The numbered names follow the alphabetical order of the original
-// identifiers (AddHandler, ..., WriteOnly); numbers below 1963 are names shared with CSharpKeywords or numbered earlier.
+// VB keyword texts, in VB casing.
 internal static class VBKeywords
 {
     public const string AddHandler = "AddHandler";

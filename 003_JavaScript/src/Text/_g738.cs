@@ -1,5 +1,4 @@
-// C# keyword texts. The numbered names follow the alphabetical order of the original
-// identifiers (Abstract, ..., While); _g289/_g490 are names numbered earlier elsewhere.
+// C# keyword texts.
 internal static class CSharpKeywords
 {
     public const string Abstract = "abstract";

@@ -77,7 +77,7 @@ internal static class GenericsHelper
     private static string TypeToVB(string type, bool convertNames)
     {
         _g1536.SplitTypeName(type, out string baseName, out string genericPart, out string suffix);
-        string name = convertNames ? _g2108._g2123(baseName) : baseName;
+        string name = convertNames ? PostConversionAction.ToVBTypeName(baseName) : baseName;
         return name + (genericPart.Length > 0 ? "(Of " + ListToVB(Inner(genericPart), convertNames) + ")" : "") + _g1536.ConvertArrayRank(suffix);
     }
 
@@ -163,7 +163,7 @@ internal static class GenericsHelper
 
     // The type a parameter of a generic method stands for, taken from the explicit type arguments of the call
     // (for a parameter typed by a method type parameter, or an array of one). With useVBSyntax the result is in VB form.
-    public static bool TryResolveGenericType(string typeArguments, _g939 context, string target, ref string typeName, ref string genericPart, ref string arraySuffix, bool useVBSyntax)
+    public static bool TryResolveGenericType(string typeArguments, GenericParameterInfo context, string target, ref string typeName, ref string genericPart, ref string arraySuffix, bool useVBSyntax)
     {
         int position = context.MethodPosition > -1 ? context.MethodPosition : context.MethodArrayPosition;
         if (position < 0 || typeArguments.Trim().Length == 0)
@@ -179,11 +179,11 @@ internal static class GenericsHelper
         return true;
     }
 
-    public static bool Resolve(string methodName, _g939 context, string typeArguments, ref string typeName, ref string genericPart, ref string arraySuffix, bool useVBSyntax)
+    public static bool Resolve(string methodName, GenericParameterInfo context, string typeArguments, ref string typeName, ref string genericPart, ref string arraySuffix, bool useVBSyntax)
         => TryResolveGenericType(typeArguments, context, methodName, ref typeName, ref genericPart, ref arraySuffix, useVBSyntax);
 
     // Infers "(Of ...)" for a generic method call from literal arguments; "" when not every type parameter is known.
-    public static string InferTypeArguments(string line, int nameIndex, int limit, IReadOnlyList<_g2609> parameters)
+    public static string InferTypeArguments(string line, int nameIndex, int limit, IReadOnlyList<ParameterSymbol> parameters)
     {
         int open = line.IndexOf('(', Math.Max(nameIndex, 0));
         if (open == -1 || (limit > nameIndex && open > limit) || parameters == null)
@@ -193,7 +193,7 @@ internal static class GenericsHelper
         int count = 0;
         for (int i = 0; i < parameters.Count; i++)
         {
-            int position = parameters[i].Context.MethodPosition;
+            int position = parameters[i].GenericMap.MethodPosition;
             if (position < 0)
                 continue;
             count = Math.Max(count, position + 1);

@@ -57,7 +57,7 @@ internal sealed partial class _g2323
 
         _g2218 vbTypeEx;
         string PreventNULL;
-        _g499 paramBlock;
+        TypeNameParts paramBlock;
 
         _g2429._g2430(ref sLine, arrLines, intLineNum, out vbTypeEx, ConversionScope.Instance.GetCurrentTypeShortName(), false, false, false, false, out PreventNULL, sPendingText, ConversionScope.Instance.CurrentBaseTypes, ConversionScope.Instance.CurrentBaseTypeName, ConversionScope.Instance.CurrentBaseTypeArity, false, true, lstParamNames, out string sXMLComment, out bInvalidFunctionBlock, false, _g2350, out _, out paramBlock);
 
@@ -81,7 +81,7 @@ internal sealed partial class _g2323
 
         if ((paramBlock != null))
         {
-            _g2334 = new InstantVBLogic.Utilities.SourceObjects.DeclaredTypeInfo(paramBlock._g479, paramBlock._g480, paramBlock._g500);
+            _g2334 = new InstantVBLogic.Utilities.SourceObjects.DeclaredTypeInfo(paramBlock.TypeName, paramBlock.TypeArguments, paramBlock.ArraySuffix);
         }
         else
         {
@@ -167,14 +167,14 @@ internal sealed partial class _g2323
         _g2429._g2430(ref sLine, arrLines, intLineNum, out _g2218 vbTypeEx, ConversionScope.Instance.GetCurrentTypeShortName(), true, false, false, false, out string PreventNULL, sPendingText,
             ConversionScope.Instance.CurrentBaseTypes, ConversionScope.Instance.CurrentBaseTypeName,
             ConversionScope.Instance.CurrentBaseTypeArity, false, true, lstParamNames, out string sXMLComment, out _, false, _g2350,
-            out _, out _g499 paramBlock);
+            out _, out TypeNameParts paramBlock);
 
         _g2348 = PreventNULL;
         Copyright_LorriVik_g2346 = sXMLComment;
 
         if ((paramBlock != null))
         {
-            _g2334 = new InstantVBLogic.Utilities.SourceObjects.DeclaredTypeInfo(paramBlock._g479, paramBlock._g480, paramBlock._g500);
+            _g2334 = new InstantVBLogic.Utilities.SourceObjects.DeclaredTypeInfo(paramBlock.TypeName, paramBlock.TypeArguments, paramBlock.ArraySuffix);
         }
         else
         {
@@ -435,7 +435,7 @@ internal sealed partial class _g2323
         DeclarationParser.CheckPrimaryConstructor(sLine, sClassName);
 
         ClassScope classInfo = Copyright_LorriVik_g2371(sClassName, arrClassInterfacesAndBaseClasses);
-        int pInterfaceCount = classInfo == null ? 0 : classInfo.Copyright_LorriVik_g231;
+        int pInterfaceCount = classInfo == null ? 0 : classInfo.TypeParameterCount;
 
         Copyright_LorriVik_g2796._g2797(ref sLine, sClassName, pInterfaceCount, lstImplements, lstInheritedInterfaces, classInfo, out sAttributesClass, out sModifierClass, out bImplementsInterfaces);
 
@@ -499,7 +499,7 @@ internal sealed partial class _g2323
                 {
                     string strCurInterf = lstInheritedInterfaces[iInterfCount].FullName;
 
-                    int iCurFileIndex = lstInheritedInterfaces[iInterfCount].Copyright_LorriVik_g231;
+                    int iCurFileIndex = lstInheritedInterfaces[iInterfCount].TypeParameterCount;
 
                     HashSet<string> strInterfEventsFromCSharp = SymbolTable.Instance.GetInterfaceEvents(strCurInterf, iCurFileIndex);
                     if ((strInterfEventsFromCSharp != null))
@@ -535,15 +535,15 @@ internal sealed partial class _g2323
                         }
                     }
 
-                    IReadOnlyDictionary<string, _g2468> strInterfMethodsAndProps = _g2135.Copyright_LorriVik_g2136.Copyright_LorriVik_g2151(strCurInterf, iCurFileIndex);
+                    IReadOnlyDictionary<string, InterfaceMember> strInterfMethodsAndProps = InstantVBLogic.OperationSupport.Instance.GetParameterTypeInfo(strCurInterf, iCurFileIndex);
                     if ((strInterfMethodsAndProps == null)) strInterfMethodsAndProps = SymbolTable.Instance.GetInterfaceMembers(strCurInterf, iCurFileIndex);
 
                     if ((strInterfMethodsAndProps != null))
                     {
-                        foreach (_g2468 curInterfMethod in strInterfMethodsAndProps.Values)
+                        foreach (InterfaceMember curInterfMethod in strInterfMethodsAndProps.Values)
                         {
-                            string strCurInterfMethod = curInterfMethod.Copyright_LorriVik_g2346;
-                            if ((SymbolTable.Instance.FindMethods(strCurInterfMethod).Count == 0) && (SymbolTable.Instance.HasMember(sAttributesClass, strCurInterfMethod, out string strImplementedVBMemberEntity) || _g2135.Copyright_LorriVik_g2136.Copyright_LorriVik_g2156(sAttributesClass, strCurInterfMethod, iModifierValue)))
+                            string strCurInterfMethod = curInterfMethod.MethodName;
+                            if ((SymbolTable.Instance.FindMethods(strCurInterfMethod).Count == 0) && (SymbolTable.Instance.HasMember(sAttributesClass, strCurInterfMethod, out string strImplementedVBMemberEntity) || InstantVBLogic.OperationSupport.Instance.IsStaticMemberAccess(sAttributesClass, strCurInterfMethod, iModifierValue)))
                             {
                                 string SimpleInterfaceName = Copyright_LorriVik_g1536.GetSimpleName(strCurInterf);
                                 if ((strImplementedVBMemberEntity.Length > 0))
@@ -554,7 +554,7 @@ internal sealed partial class _g2323
 
                                 string strParent = (strCurInterf.IndexOf('.') == -1) ? strCurInterf : TypeAnalysis.AreEquivalent(SimpleInterfaceName, strCurInterf) ? SimpleInterfaceName : strCurInterf;
                                 string strQualifiedMember = strParent + "." + strCurInterfMethod;
-                                string strUniqueThisCall = strQualifiedMember + curInterfMethod.Copyright_LorriVik_g2476;
+                                string strUniqueThisCall = strQualifiedMember + curInterfMethod.ParameterList;
                                 if ((!eventInLine.Contains(strUniqueThisCall)))
                                 {
                                     eventInLine.Add(strUniqueThisCall);
@@ -567,11 +567,11 @@ internal sealed partial class _g2323
 
                                     string sModifierType;
 
-                                    if (curInterfMethod._g487)
+                                    if (curInterfMethod.IsFunction)
                                     {
                                         sModifierType = VBKeywords.Function;
                                     }
-                                    else if (curInterfMethod._g489)
+                                    else if (curInterfMethod.IsProperty)
                                     {
                                         sModifierType = VBKeywords.Property;
                                     }
@@ -580,50 +580,50 @@ internal sealed partial class _g2323
                                         sModifierType = VBKeywords.Sub;
                                     }
 
-                                    if (curInterfMethod._g489)
+                                    if (curInterfMethod.IsProperty)
                                     {
                                         // it's a property
                                         string sPropType = "";
-                                        if (!curInterfMethod._g2472)
+                                        if (!curInterfMethod.CanRead)
                                         {
                                             sPropType = VBKeywords.WriteOnly;
                                         }
-                                        else if (!curInterfMethod._g2473)
+                                        else if (!curInterfMethod.CanWrite)
                                         {
                                             sPropType = VBKeywords.ReadOnly;
                                         }
 
-                                        if ((curInterfMethod._g2474))
+                                        if ((curInterfMethod.IsIndexer))
                                         {
-                                            _g2335.Add(("\r\n" + (sTabs + (_g1892.IndentString + (VBKeywords.Private + (" " + (((sPropType.Length > 0 ? sPropType + " " : "")) + (sModifierType + (" " + (SimpleInterfaceName + ("_Item(" + (curInterfMethod.Copyright_LorriVik_g2476 + (") " + (VBKeywords.As + (" " + (curInterfMethod.Copyright_LorriVik_g2471 + (" " + (VBKeywords.Implements + (" " + (strParent + ".Item"))))))))))))))))))));
+                                            _g2335.Add(("\r\n" + (sTabs + (_g1892.IndentString + (VBKeywords.Private + (" " + (((sPropType.Length > 0 ? sPropType + " " : "")) + (sModifierType + (" " + (SimpleInterfaceName + ("_Item(" + (curInterfMethod.ParameterList + (") " + (VBKeywords.As + (" " + (curInterfMethod.ReturnTypeName + (" " + (VBKeywords.Implements + (" " + (strParent + ".Item"))))))))))))))))))));
                                         }
                                         else
                                         {
-                                            _g2335.Add(("\r\n" + (sTabs + (_g1892.IndentString + (VBKeywords.Private + (" " + (((sPropType.Length > 0 ? sPropType + " " : "")) + (sModifierType + (" " + (SimpleInterfaceName + ("_" + (strCurInterfMethod.TrimStart('@') + ("(" + (curInterfMethod.Copyright_LorriVik_g2476 + (") " + (VBKeywords.As + (" " + (curInterfMethod.Copyright_LorriVik_g2471 + (" " + (VBKeywords.Implements + (" " + strQualifiedMember)))))))))))))))))))));
+                                            _g2335.Add(("\r\n" + (sTabs + (_g1892.IndentString + (VBKeywords.Private + (" " + (((sPropType.Length > 0 ? sPropType + " " : "")) + (sModifierType + (" " + (SimpleInterfaceName + ("_" + (strCurInterfMethod.TrimStart('@') + ("(" + (curInterfMethod.ParameterList + (") " + (VBKeywords.As + (" " + (curInterfMethod.ReturnTypeName + (" " + (VBKeywords.Implements + (" " + strQualifiedMember)))))))))))))))))))));
                                         }
                                     }
-                                    else if ((curInterfMethod._g487))
+                                    else if ((curInterfMethod.IsFunction))
                                     {
-                                        _g2335.Add(("\r\n" + (sTabs + (_g1892.IndentString + (VBKeywords.Private + (" " + (sModifierType + (" " + (SimpleInterfaceName + ("_" + (strCurInterfMethod.TrimStart('@') + ("(" + (curInterfMethod.Copyright_LorriVik_g2476 + (") " + (VBKeywords.As + (" " + (curInterfMethod.Copyright_LorriVik_g2471 + (" " + (VBKeywords.Implements + (" " + strQualifiedMember))))))))))))))))))));
+                                        _g2335.Add(("\r\n" + (sTabs + (_g1892.IndentString + (VBKeywords.Private + (" " + (sModifierType + (" " + (SimpleInterfaceName + ("_" + (strCurInterfMethod.TrimStart('@') + ("(" + (curInterfMethod.ParameterList + (") " + (VBKeywords.As + (" " + (curInterfMethod.ReturnTypeName + (" " + (VBKeywords.Implements + (" " + strQualifiedMember))))))))))))))))))));
                                     }
                                     else
                                     {
-                                        _g2335.Add(("\r\n" + (sTabs + (_g1892.IndentString + (VBKeywords.Private + (" " + (sModifierType + (" " + (SimpleInterfaceName + ("_" + (strCurInterfMethod.TrimStart('@') + ("(" + (curInterfMethod.Copyright_LorriVik_g2476 + (") " + (VBKeywords.Implements + (" " + strQualifiedMember))))))))))))))));
+                                        _g2335.Add(("\r\n" + (sTabs + (_g1892.IndentString + (VBKeywords.Private + (" " + (sModifierType + (" " + (SimpleInterfaceName + ("_" + (strCurInterfMethod.TrimStart('@') + ("(" + (curInterfMethod.ParameterList + (") " + (VBKeywords.Implements + (" " + strQualifiedMember))))))))))))))));
                                     }
 
-                                    if ((curInterfMethod._g487))
+                                    if ((curInterfMethod.IsFunction))
                                     {
-                                        _g2335.Add(("\r\n" + ((sTabs + (_g1892.IndentString + _g1892.IndentString)) + (VBKeywords.Return + (" " + (VBKeywords.MyBase + ("." + (strCurInterfMethod + ("(" + (curInterfMethod._g2477 + ")"))))))))));
+                                        _g2335.Add(("\r\n" + ((sTabs + (_g1892.IndentString + _g1892.IndentString)) + (VBKeywords.Return + (" " + (VBKeywords.MyBase + ("." + (strCurInterfMethod + ("(" + (curInterfMethod.ArgumentList + ")"))))))))));
                                     }
-                                    else if ((curInterfMethod._g489))
+                                    else if ((curInterfMethod.IsProperty))
                                     {
-                                        if ((curInterfMethod._g2472))
+                                        if ((curInterfMethod.CanRead))
                                         {
                                             _g2335.Add(("\r\n" + ((sTabs + (_g1892.IndentString + _g1892.IndentString)) + VBKeywords.Get)));
 
-                                            if ((curInterfMethod._g2474))
+                                            if ((curInterfMethod.IsIndexer))
                                             {
-                                                _g2335.Add(("\r\n" + ((sTabs + (_g1892.IndentString + (_g1892.IndentString + _g1892.IndentString))) + (VBKeywords.Return + (" " + (VBKeywords.MyBase + (".Item(" + (curInterfMethod._g2477 + ")"))))))));
+                                                _g2335.Add(("\r\n" + ((sTabs + (_g1892.IndentString + (_g1892.IndentString + _g1892.IndentString))) + (VBKeywords.Return + (" " + (VBKeywords.MyBase + (".Item(" + (curInterfMethod.ArgumentList + ")"))))))));
                                             }
                                             else
                                             {
@@ -631,13 +631,13 @@ internal sealed partial class _g2323
                                             }
                                             _g2335.Add(("\r\n" + ((sTabs + (_g1892.IndentString + _g1892.IndentString)) + VBKeywords.EndGet)));
                                         }
-                                        if ((curInterfMethod._g2473))
+                                        if ((curInterfMethod.CanWrite))
                                         {
                                             _g2335.Add(("\r\n" + ((sTabs + (_g1892.IndentString + _g1892.IndentString)) + VBKeywords.Set)));
 
-                                            if (curInterfMethod._g2474)
+                                            if (curInterfMethod.IsIndexer)
                                             {
-                                                _g2335.Add(("\r\n" + ((sTabs + (_g1892.IndentString + (_g1892.IndentString + _g1892.IndentString))) + (VBKeywords.MyBase + (".Item(" + (curInterfMethod._g2477 + (") = " + (CSharpKeywords.Value))))))));
+                                                _g2335.Add(("\r\n" + ((sTabs + (_g1892.IndentString + (_g1892.IndentString + _g1892.IndentString))) + (VBKeywords.MyBase + (".Item(" + (curInterfMethod.ArgumentList + (") = " + (CSharpKeywords.Value))))))));
                                             }
                                             else
                                             {
@@ -649,7 +649,7 @@ internal sealed partial class _g2323
                                     }
                                     else
                                     {
-                                        _g2335.Add(("\r\n" + ((sTabs + (_g1892.IndentString + _g1892.IndentString)) + (VBKeywords.MyBase + ("." + (strCurInterfMethod + ("(" + (curInterfMethod._g2477 + ")"))))))));
+                                        _g2335.Add(("\r\n" + ((sTabs + (_g1892.IndentString + _g1892.IndentString)) + (VBKeywords.MyBase + ("." + (strCurInterfMethod + ("(" + (curInterfMethod.ArgumentList + ")"))))))));
                                     }
                                     _g2335.Add(("\r\n" + (sTabs + (_g1892.IndentString + ("End " + sModifierType)))));
                                 }

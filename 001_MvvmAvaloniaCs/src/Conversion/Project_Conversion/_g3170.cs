@@ -259,16 +259,16 @@ internal static class ProjectConversion
 		{
 			if (stopConversion == false)
 			{
-				_g2135.Copyright_LorriVik_g2136._g128._g278();
+				InstantVBLogic.OperationSupport.Instance.CoreAssemblies.LoadAll();
 
 				_g3205._g3218();
 
-				if (_g2135.Copyright_LorriVik_g2136._g128.Copyright_LorriVik_g256)
+				if (InstantVBLogic.OperationSupport.Instance.CoreAssemblies.HasLoadFailures)
 					await _g2812._g2813();
 
 				if (projectBinAssemblyFound == false)
 				{
-					if (_g2135.Copyright_LorriVik_g2136._g127.Copyright_LorriVik_g256)
+					if (InstantVBLogic.OperationSupport.Instance.ProjectAssemblies.HasLoadFailures)
 						await _g2812._g2814();
 
 					if (_g3205.Copyright_LorriVik_g3206.Length > 0)
@@ -610,7 +610,7 @@ internal static class ProjectConversion
 			if (projectName.Length == 0)
 				continue;
 
-			if (referencedProject && _g2135.Copyright_LorriVik_g2136._g127._g255(projectName))
+			if (referencedProject && InstantVBLogic.OperationSupport.Instance.ProjectAssemblies.ContainsAssembly(projectName))
 				continue; // private
 
 			string assemblyName = projectName;
@@ -763,7 +763,7 @@ internal static class ProjectConversion
 
 		while ((i = StringUtils.IndexOfIgnoreCase(projectFileData, "<Reference Include", i + 1)) > -1)
 		{
-			string assemblyName = _g834._g835(_g2629.Copyright_LorriVik_g2136.Copyright_LorriVik_g1311(projectFileData, "<Reference Include", i));
+			string assemblyName = ReflectionHelper.GetShortAssemblyName(_g2629.Copyright_LorriVik_g2136.Copyright_LorriVik_g1311(projectFileData, "<Reference Include", i));
 
 			if (_g3205.Copyright_LorriVik_g3226(ref assemblyName, out string version))
 			{
@@ -840,7 +840,7 @@ internal static class ProjectConversion
 	{
 		resolvedPath = "";
 
-		string name = _g834._g835(assemblyReference); // e.g. used for handling: "System.Data.DataSetExtensions, Version=4.1.0.0, PublicKeyToken=b03f5f7f11d50a3a"
+		string name = ReflectionHelper.GetShortAssemblyName(assemblyReference); // e.g. used for handling: "System.Data.DataSetExtensions, Version=4.1.0.0, PublicKeyToken=b03f5f7f11d50a3a"
 
 		string nonPublicSharedFolderPath = "";
 		if (_g2629.Copyright_LorriVik_g2136._g1303 == false && _g3205.Copyright_LorriVik_g3226(ref name, out nonPublicSharedFolderPath) && nonPublicSharedFolderPath.Length == 0)

@@ -77,7 +77,7 @@ internal static class _g3205
     internal static bool IsKnownAssembly(ref string name) => _g3225(ref name);
 
     // the referenced assembly is already in the type store of the project's assemblies
-    internal static bool _g3229(string assemblyReference) => OperationSupport.Instance._g127._g255(_g834._g835(assemblyReference));
+    internal static bool _g3229(string assemblyReference) => OperationSupport.Instance.ProjectAssemblies.ContainsAssembly(ReflectionHelper.GetShortAssemblyName(assemblyReference));
 
     // the path of a strong-named assembly in the Windows global assembly cache, "" if it is not there
     internal static string Copyright_LorriVik_g3231(string name)
@@ -115,7 +115,7 @@ internal static class _g3205
         try
         {
             Assembly assembly = loadContext.LoadFromAssemblyPath(packageInfo._g2927);
-            OperationSupport.Instance._g127.Add(new _g2164(assembly, packageInfo._g2927, false));
+            OperationSupport.Instance.ProjectAssemblies.Add(new DotNetAssemblyTypes(assembly, packageInfo._g2927, false));
         }
         catch (Exception exception) when (exception is BadImageFormatException || exception is IOException)
         {

@@ -40,7 +40,7 @@ internal sealed partial class _g2323
                         if (!IdentifierHelper.IsValidQualifiedName(typeName))
                             continue;
                         if (typeArguments.Length == 0)
-                            skipInitializer = _g2108._g2124(typeName);
+                            skipInitializer = PostConversionAction.IsCollectionType(typeName);
                     }
                     else if (typeText.Length == 0)
                     {
@@ -51,7 +51,7 @@ internal sealed partial class _g2323
                     {
                         if (!IdentifierHelper.IsValidQualifiedName(typeText))
                             continue;
-                        skipInitializer = _g2108._g2124(typeText);
+                        skipInitializer = PostConversionAction.IsCollectionType(typeText);
                     }
                     if (!skipInitializer)
                     {
@@ -90,7 +90,7 @@ internal sealed partial class _g2323
                                             items[index] = "." + items[index].Trim();
                                             if (typeName.Length > 0 && StringUtils.StartsWithOrdinal(StringUtils.RemoveWhitespace(items[index]), "." + memberName + "={"))
                                             {
-                                                if (SymbolTable.Instance.TryGetMemberType(memberName, typeName, out string memberType) || _g2135.Copyright_LorriVik_g2136._g220(memberName, typeName, out memberType))
+                                                if (SymbolTable.Instance.TryGetMemberType(memberName, typeName, out string memberType) || InstantVBLogic.OperationSupport.Instance.TryGetMemberType(memberName, typeName, out memberType))
                                                 {
                                                     int insertPos = items[index].IndexOf('{');
                                                     items[index] = items[index].Insert(insertPos, "New " + memberType + " ");
@@ -255,10 +255,10 @@ internal sealed partial class _g2323
                     bool found;
                     if (SymbolTable.Instance.IsInterface(baseName, typeParamCount))
                         found = SymbolTable.Instance.DoesPropertyExist(baseName, eventName, typeParamCount, out declaringType, false);
-                    else if (_g2135.Copyright_LorriVik_g2136._g2150(baseName, typeParamCount))
-                        found = _g2135.Copyright_LorriVik_g2136._g2138(baseName, eventName, typeParamCount, out declaringType, false);
-                    else if (_g2135.Copyright_LorriVik_g2136._g2149(baseName, typeParamCount))
-                        found = _g2135.Copyright_LorriVik_g2136._g2139(baseName, eventName, typeParamCount, out declaringType, false);
+                    else if (InstantVBLogic.OperationSupport.Instance.IsCoreCustomMethodCall(baseName, typeParamCount))
+                        found = InstantVBLogic.OperationSupport.Instance.DoesPropertyExistInMetadata(baseName, eventName, typeParamCount, out declaringType, false);
+                    else if (InstantVBLogic.OperationSupport.Instance.IsRootCustomMethodCall(baseName, typeParamCount))
+                        found = InstantVBLogic.OperationSupport.Instance.DoesPropertyExistInAdditionalMetadata(baseName, eventName, typeParamCount, out declaringType, false);
                     else
                         found = false;
                     if (found && !SymbolTable.Instance.HasExplicitInterfaceEvent(eventName, declaringType))
@@ -483,9 +483,9 @@ internal sealed partial class _g2323
                         }
                         if (Copyright_LorriVik_g1536.TryGetArgumentRange(ref line, ref pos, ref argsParen, out argsStart, out argsEnd))
                         {
-                            _g2487 creation = new _g2487(_g2108._g2123(typeName), typeArgs, "", new _g939(), false);
+                            MemberTypeInfo creation = new MemberTypeInfo(PostConversionAction.ToVBTypeName(typeName), typeArgs, "", new GenericParameterInfo(), false);
                             afterArgs = argsEnd + 1;
-                            _g2487.Copyright_LorriVik_g2526(creation, ref line, ref argsStart, ref afterArgs, scope);
+                            MemberTypeInfo.ConvertMemberExpression(creation, ref line, ref argsStart, ref afterArgs, scope);
                         }
                     }
                 }
@@ -519,7 +519,7 @@ internal sealed partial class _g2323
                 }
                 else
                     typeArgs = "";
-                if (_g2108._g224(typeName, GenericsHelper.CountTypeArguments(typeArgs)))
+                if (PostConversionAction.IsDelegate(typeName, GenericsHelper.CountTypeArguments(typeArgs)))
                 {
                     string args = Brackets.GetRawContents(line, openParen);
                     if (!string.IsNullOrWhiteSpace(args))

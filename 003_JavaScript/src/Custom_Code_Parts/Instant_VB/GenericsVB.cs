@@ -97,7 +97,7 @@ internal static class GenericsVB
                     sourceString = CodeText.ReplaceWordOutsideLiterals(sourceString, "]", ")", true, true);
                     if (CodeText.IndexOfWordOutsideLiterals(sourceString, "dynamic", 0, true) > -1)
                     {
-                        TypeConversionOptions.ConvertDynamicToObject();
+                        PostConversionAction.RecordDynamicSubstitution();
                         sourceString = CodeText.ReplaceWordOutsideLiterals(sourceString, "dynamic", "Object", true, true);
                     }
                     Adjustments.ConvertTypeNames(ref sourceString);

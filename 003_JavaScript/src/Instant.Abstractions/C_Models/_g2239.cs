@@ -93,7 +93,7 @@ internal static class CastConversion
 
 		if (targetType == "dynamic")
 		{
-			_g2108._g2113();
+			PostConversionAction.RecordDynamicSubstitution();
 			return "CType(" + expression + ", object)";
 		}
 
@@ -182,12 +182,12 @@ internal static class CastConversion
 		{
 			if (expressionTypeName.Length > 0)
 			{
-				if (_g2108.Copyright_LorriVik_g2126(expressionTypeName, expressionArrayRanks))
+				if (PostConversionAction.IsIntPtrTypeWithArguments(expressionTypeName, expressionArrayRanks))
 				{
 					preConversionString = "ChrW";
 					expression += ".ToInt32()";
 				}
-				else if (_g2108._g2127(expressionTypeName, expressionArrayRanks))
+				else if (PostConversionAction.IsUIntPtrTypeWithArguments(expressionTypeName, expressionArrayRanks))
 				{
 					preConversionString = "ChrW";
 					expression += ".ToUInt32()";
@@ -291,7 +291,7 @@ internal static class CastConversion
 	                        if (argType.Length > 0)
 	                        {
 	                            Copyright_LorriVik_g1536.SplitTypeName(argType, out var argTypeName, out var argArrayInfo, out var argNullable);
-	                            string argPrimitiveType = _g2108._g2123(argTypeName);
+	                            string argPrimitiveType = PostConversionAction.ToVBTypeName(argTypeName);
 	                            string argArrayTokens = GenericsHelper.ConvertGenericArguments(argArrayInfo);
 	                            string argNullableToken = Copyright_LorriVik_g1536.ConvertArrayRank(argNullable);
 	                            csharpConversion += argArrayRanks + " As " + argPrimitiveType + argArrayTokens + argNullableToken;
@@ -390,7 +390,7 @@ internal static class CastConversion
 			string rightExpression = Copyright_LorriVik_g1536.GetOperandAfter(line, index + 2, OperandOptions.None).Trim();
 			string type, arrayInfo, nullableToken;
 			Copyright_LorriVik_g1536.SplitTypeName(rightExpression, out type, out arrayInfo, out nullableToken);
-			string primitiveType = _g2108._g2123(type);
+			string primitiveType = PostConversionAction.ToVBTypeName(type);
 			string prefix;
 			if (TypeAnalysis.IsValueType(type))
 			{
@@ -475,7 +475,7 @@ internal static class CastConversion
 			                typeName = VbTypeNames.ToVbKeyword(primitiveType);
 						else
 							typeName = VbTypeNames.ToVbKeyword(primitiveType);
-                        _g2487.Copyright_LorriVik_g2526(new _g2487(typeName, "", "", new _g939(), false), ref line, ref i, ref replacementEndIndex, context);
+                        MemberTypeInfo.ConvertMemberExpression(new MemberTypeInfo(typeName, "", "", new GenericParameterInfo(), false), ref line, ref i, ref replacementEndIndex, context);
                     }
                 }
             }
@@ -536,7 +536,7 @@ internal static class CastConversion
 							Copyright_LorriVik_g1536.SplitTypeName(CodeText.ReplaceWordOutsideLiterals(CodeText.ReplaceWordOutsideLiterals(argList[1].Trim(), "[", "(", true, true), "]", ")", true, true), out var typeName, out var arrayInfo, out var nullableToken);
 
 							VbTypeNames.ConvertTypeParts(ref arrayInfo, ref nullableToken);
-							_g2487.Copyright_LorriVik_g2526(new _g2487(_g2108._g2123(typeName), arrayInfo, nullableToken, new _g939(), false), ref line, ref i, ref replacementEndIndex, context);
+							MemberTypeInfo.ConvertMemberExpression(new MemberTypeInfo(PostConversionAction.ToVBTypeName(typeName), arrayInfo, nullableToken, new GenericParameterInfo(), false), ref line, ref i, ref replacementEndIndex, context);
 						}
 					}
 				}

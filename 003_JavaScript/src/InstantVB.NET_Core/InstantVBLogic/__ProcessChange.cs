@@ -5,12 +5,12 @@ using System.Collections.Generic;
 
 internal static class MethodHeaderConverter
 {
-    public static void _g2430(ref string line, List<string> lines, int lineIndex, out _g2218 blockType, string className, bool isOperator, bool isAutoProperty, bool hasInlineAccessors, bool skipModifiers, out string convertedReturnType, string returnTypeAttributes, IReadOnlyList<string> implementedInterfaces, string baseClassName, int baseGenericCount, bool isConstructor, bool renameParameters, List<string> renamedParameters, out string methodName, out bool isExtensionMethod, bool isDelegate, Dictionary<string, string> typeParameterMap, out string initializer, out _g499 returnTypeInfo) => ConvertMethodHeader(ref line, lines, lineIndex, out blockType, className, isOperator, isAutoProperty, hasInlineAccessors, skipModifiers, out convertedReturnType, returnTypeAttributes, implementedInterfaces, baseClassName, baseGenericCount, isConstructor, renameParameters, renamedParameters, out methodName, out isExtensionMethod, isDelegate, typeParameterMap, out initializer, out returnTypeInfo);
-    public static void Convert(ref string line, List<string> lines, int lineIndex, out _g2218 blockType, string className, bool isOperator, bool isAutoProperty, bool hasInlineAccessors, bool skipModifiers, out string convertedReturnType, string returnTypeAttributes, IReadOnlyList<string> implementedInterfaces, string baseClassName, int baseGenericCount, bool isConstructor, bool renameParameters, List<string> renamedParameters, out string methodName, out bool isExtensionMethod, bool isDelegate, Dictionary<string, string> typeParameterMap, out string initializer, out _g499 returnTypeInfo) => ConvertMethodHeader(ref line, lines, lineIndex, out blockType, className, isOperator, isAutoProperty, hasInlineAccessors, skipModifiers, out convertedReturnType, returnTypeAttributes, implementedInterfaces, baseClassName, baseGenericCount, isConstructor, renameParameters, renamedParameters, out methodName, out isExtensionMethod, isDelegate, typeParameterMap, out initializer, out returnTypeInfo);
+    public static void _g2430(ref string line, List<string> lines, int lineIndex, out _g2218 blockType, string className, bool isOperator, bool isAutoProperty, bool hasInlineAccessors, bool skipModifiers, out string convertedReturnType, string returnTypeAttributes, IReadOnlyList<string> implementedInterfaces, string baseClassName, int baseGenericCount, bool isConstructor, bool renameParameters, List<string> renamedParameters, out string methodName, out bool isExtensionMethod, bool isDelegate, Dictionary<string, string> typeParameterMap, out string initializer, out TypeNameParts returnTypeInfo) => ConvertMethodHeader(ref line, lines, lineIndex, out blockType, className, isOperator, isAutoProperty, hasInlineAccessors, skipModifiers, out convertedReturnType, returnTypeAttributes, implementedInterfaces, baseClassName, baseGenericCount, isConstructor, renameParameters, renamedParameters, out methodName, out isExtensionMethod, isDelegate, typeParameterMap, out initializer, out returnTypeInfo);
+    public static void Convert(ref string line, List<string> lines, int lineIndex, out _g2218 blockType, string className, bool isOperator, bool isAutoProperty, bool hasInlineAccessors, bool skipModifiers, out string convertedReturnType, string returnTypeAttributes, IReadOnlyList<string> implementedInterfaces, string baseClassName, int baseGenericCount, bool isConstructor, bool renameParameters, List<string> renamedParameters, out string methodName, out bool isExtensionMethod, bool isDelegate, Dictionary<string, string> typeParameterMap, out string initializer, out TypeNameParts returnTypeInfo) => ConvertMethodHeader(ref line, lines, lineIndex, out blockType, className, isOperator, isAutoProperty, hasInlineAccessors, skipModifiers, out convertedReturnType, returnTypeAttributes, implementedInterfaces, baseClassName, baseGenericCount, isConstructor, renameParameters, renamedParameters, out methodName, out isExtensionMethod, isDelegate, typeParameterMap, out initializer, out returnTypeInfo);
     public static string Copyright_LorriVik_g2431(string parameterText, bool renameParameters, List<string> renamedParameters, out List<string> parameterTypes, out int parameterCount, string methodName, bool returnsValue, bool isVisible, bool isLambda, int lambdaIndex, bool isTupleType) => ConvertParameterList(parameterText, renameParameters, renamedParameters, out parameterTypes, out parameterCount, methodName, returnsValue, isVisible, isLambda, lambdaIndex, isTupleType);
     public static string ElvaLin_g2431(string parameterText, bool renameParameters, List<string> renamedParameters, out List<string> parameterTypes, out int parameterCount, string methodName, bool returnsValue, bool isVisible, bool isLambda, int lambdaIndex, bool isTupleType) => ConvertParameterList(parameterText, renameParameters, renamedParameters, out parameterTypes, out parameterCount, methodName, returnsValue, isVisible, isLambda, lambdaIndex, isTupleType);
 
-    public static void ConvertMethodHeader(ref string line, List<string> lines, int lineIndex, out _g2218 blockType, string className, bool isOperator, bool isAutoProperty, bool hasInlineAccessors, bool skipModifiers, out string convertedReturnType, string returnTypeAttributes, IReadOnlyList<string> implementedInterfaces, string baseClassName, int baseGenericCount, bool isConstructor, bool renameParameters, List<string> renamedParameters, out string methodName, out bool isExtensionMethod, bool isDelegate, Dictionary<string, string> typeParameterMap, out string initializer, out _g499 returnTypeInfo)
+    public static void ConvertMethodHeader(ref string line, List<string> lines, int lineIndex, out _g2218 blockType, string className, bool isOperator, bool isAutoProperty, bool hasInlineAccessors, bool skipModifiers, out string convertedReturnType, string returnTypeAttributes, IReadOnlyList<string> implementedInterfaces, string baseClassName, int baseGenericCount, bool isConstructor, bool renameParameters, List<string> renamedParameters, out string methodName, out bool isExtensionMethod, bool isDelegate, Dictionary<string, string> typeParameterMap, out string initializer, out TypeNameParts returnTypeInfo)
     {
         methodName = "";
         convertedReturnType = "";
@@ -317,11 +317,11 @@ internal static class MethodHeaderConverter
                 }
                 else
                 {
-                    string convertedType = _g2108._g2123(baseType);
+                    string convertedType = PostConversionAction.ToVBTypeName(baseType);
                     returnTypeText = convertedType + arrayRank;
                     convertedReturnType = convertedType + typeArguments + arrayRank;
 
-                    returnTypeInfo = new _g499(convertedType, typeArguments, arrayRank);
+                    returnTypeInfo = new TypeNameParts(convertedType, typeArguments, arrayRank);
                 }
 
                 if (isOperator)
@@ -426,11 +426,11 @@ internal static class MethodHeaderConverter
             if (initializer.Length > 0)
                 _g557._g569(ref initializer, baseType, typeArguments, arrayRank);
 
-            string convertedType = _g2108._g2123(baseType);
+            string convertedType = PostConversionAction.ToVBTypeName(baseType);
             string propertyTypeText = convertedType + arrayRank;
             convertedReturnType = convertedType + typeArguments + arrayRank;
 
-            returnTypeInfo = new _g499(convertedType, typeArguments, arrayRank);
+            returnTypeInfo = new TypeNameParts(convertedType, typeArguments, arrayRank);
 
             if (hasInlineAccessors)
             {
@@ -668,10 +668,10 @@ internal static class MethodHeaderConverter
 
                     if (SymbolTable.Instance.IsInterface(interfaceName, interfaceArity))
                         found = SymbolTable.Instance.DoesMethodExist(interfaceName, interfaceTypeArgumentList, interfaceArity, methodName, parameterCount, parameterTypes, returnTypeKey, out isGenericInterface, out matchedInterface, out hasTypeParameters, out matchedTypeParameterList, out optionalDefaults, out matchedTypeParameters, false);
-                    else if (_g2135.Copyright_LorriVik_g2136._g2150(interfaceName, interfaceArity))
-                        found = _g2135.Copyright_LorriVik_g2136._g2153(interfaceName, interfaceTypeArgumentList, interfaceArity, methodName, parameterCount, parameterTypes, returnTypeKey, out isGenericInterface, out matchedInterface, out hasTypeParameters, out matchedTypeParameterList, out optionalDefaults, out matchedTypeParameters, false);
-                    else if (_g2135.Copyright_LorriVik_g2136._g2149(interfaceName, interfaceArity))
-                        found = _g2135.Copyright_LorriVik_g2136._g2152(interfaceName, interfaceTypeArgumentList, interfaceArity, methodName, parameterCount, parameterTypes, returnTypeKey, out isGenericInterface, out matchedInterface, out hasTypeParameters, out matchedTypeParameterList, out optionalDefaults, out matchedTypeParameters, false);
+                    else if (InstantVBLogic.OperationSupport.Instance.IsCoreCustomMethodCall(interfaceName, interfaceArity))
+                        found = InstantVBLogic.OperationSupport.Instance.DoesMethodExistInMetadata(interfaceName, interfaceTypeArgumentList, interfaceArity, methodName, parameterCount, parameterTypes, returnTypeKey, out isGenericInterface, out matchedInterface, out hasTypeParameters, out matchedTypeParameterList, out optionalDefaults, out matchedTypeParameters, false);
+                    else if (InstantVBLogic.OperationSupport.Instance.IsRootCustomMethodCall(interfaceName, interfaceArity))
+                        found = InstantVBLogic.OperationSupport.Instance.DoesMethodExistInAdditionalMetadata(interfaceName, interfaceTypeArgumentList, interfaceArity, methodName, parameterCount, parameterTypes, returnTypeKey, out isGenericInterface, out matchedInterface, out hasTypeParameters, out matchedTypeParameterList, out optionalDefaults, out matchedTypeParameters, false);
                     else
                     {
                         found = false;
@@ -753,10 +753,10 @@ internal static class MethodHeaderConverter
                         optionalDefaults = null;
                         if (SymbolTable.Instance.IsInterface(baseInterface, arity))
                             found = SymbolTable.Instance.DoesMethodExist(baseInterface, typeArgumentList, arity, lookupName, parameterCount, parameterTypes, returnTypeKey, out isGenericInterface, out implementedInterface, out hasTypeParameters, out matchedTypeParameterList, out optionalDefaults, out matchedTypeParameters, false);
-                        else if (_g2135.Copyright_LorriVik_g2136._g2150(baseInterface, arity))
-                            found = _g2135.Copyright_LorriVik_g2136._g2153(baseInterface, typeArgumentList, arity, lookupName, parameterCount, parameterTypes, returnTypeKey, out isGenericInterface, out implementedInterface, out hasTypeParameters, out matchedTypeParameterList, out optionalDefaults, out matchedTypeParameters, false);
-                        else if (_g2135.Copyright_LorriVik_g2136._g2149(baseInterface, arity))
-                            found = _g2135.Copyright_LorriVik_g2136._g2152(baseInterface, typeArgumentList, arity, lookupName, parameterCount, parameterTypes, returnTypeKey, out isGenericInterface, out implementedInterface, out hasTypeParameters, out matchedTypeParameterList, out optionalDefaults, out matchedTypeParameters, false);
+                        else if (InstantVBLogic.OperationSupport.Instance.IsCoreCustomMethodCall(baseInterface, arity))
+                            found = InstantVBLogic.OperationSupport.Instance.DoesMethodExistInMetadata(baseInterface, typeArgumentList, arity, lookupName, parameterCount, parameterTypes, returnTypeKey, out isGenericInterface, out implementedInterface, out hasTypeParameters, out matchedTypeParameterList, out optionalDefaults, out matchedTypeParameters, false);
+                        else if (InstantVBLogic.OperationSupport.Instance.IsRootCustomMethodCall(baseInterface, arity))
+                            found = InstantVBLogic.OperationSupport.Instance.DoesMethodExistInAdditionalMetadata(baseInterface, typeArgumentList, arity, lookupName, parameterCount, parameterTypes, returnTypeKey, out isGenericInterface, out implementedInterface, out hasTypeParameters, out matchedTypeParameterList, out optionalDefaults, out matchedTypeParameters, false);
                         else
                             found = false;
 
@@ -1001,7 +1001,7 @@ internal static class MethodHeaderConverter
 
             parameterTypes.Add(DeclarationParser.GetSignatureTypeKey(typeName, typeArguments, arraySuffix, isTypeParameter, typeParameterIndex, typeParameterOwner));
 
-            convertedType = _g2108._g2123(typeName);
+            convertedType = PostConversionAction.ToVBTypeName(typeName);
 
             if (isTupleType && name.Length == 0)
                 converted = convertedType + typeArguments + arraySuffix;
@@ -1056,9 +1056,9 @@ internal static class MethodHeaderConverter
         if (KnownNames.IsObjectMember(methodName) ||
             (ConversionState.IsSnippet && baseClassName.Length > 0))
         {
-            foreach (_g2735 member in SymbolTable.Instance.FindMethods(methodName))
+            foreach (EventConversion member in SymbolTable.Instance.FindMethods(methodName))
             {
-                if (member._g772)
+                if (member.IsActive)
                 {
                     needsOverloads = true;
                     break;
@@ -1075,7 +1075,7 @@ internal static class MethodHeaderConverter
             else
             {
                 if (SymbolTable.Instance.HasMember(baseClassName, methodName, out _) ||
-                    _g2135.Copyright_LorriVik_g2136.Copyright_LorriVik_g2156(baseClassName, methodName, baseGenericCount))
+                    InstantVBLogic.OperationSupport.Instance.IsStaticMemberAccess(baseClassName, methodName, baseGenericCount))
                     needsOverloads = true;
             }
         }
@@ -1228,19 +1228,19 @@ internal static class MethodHeaderConverter
         if (typeName == "System.Object")
             return false;
 
-        _g303 typeInfo = _g2135.Copyright_LorriVik_g2136._g133(typeName, arity);
+        DotNetTypeInfo typeInfo = InstantVBLogic.OperationSupport.Instance.FindType(typeName, arity);
         if (typeInfo != null)
         {
-            if (typeInfo._g308 == "System.Windows.Forms.Control")
+            if (typeInfo.TypeName == "System.Windows.Forms.Control")
                 return true;
 
             if (AppCore.CancelRequested)
                 return false;
 
-            if (typeInfo._g312 == null)
+            if (typeInfo.BaseType == null)
                 return false;
 
-            return IsControlType(typeInfo._g312._g308, typeInfo._g312.Copyright_LorriVik_g231);
+            return IsControlType(typeInfo.BaseType.TypeName, typeInfo.BaseType.TypeParameterCount);
         }
 
         return false;

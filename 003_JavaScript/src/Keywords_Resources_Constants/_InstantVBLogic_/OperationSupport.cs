@@ -13,14 +13,14 @@ public sealed partial class OperationSupport : ObjectSupport
     internal bool IsStaticMethod(string inDottedStaticMethod)
 {
 string dottedGenericBase = GenericsHelper.RemoveGenericArguments(inDottedStaticMethod);
-foreach (StaticKeywordSupport instance in CoreKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in CoreKeywordSupport.Instances)
 {
 if (instance.IsStaticMethod(inDottedStaticMethod, dottedGenericBase))
 {
 return true;
 }
 }
-foreach (StaticKeywordSupport instance in RootKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in RootKeywordSupport.Instances)
 {
 if (instance.IsStaticMethod(inDottedStaticMethod, dottedGenericBase))
 {
@@ -32,14 +32,14 @@ return false;
     internal bool TryMatchGenericMethod(string inDottedStaticMethod, string inDottedGenericMethod, out string outMatchedName)
 {
 string dottedGenericBase = GenericsHelper.RemoveGenericArguments(inDottedGenericMethod);
-foreach (StaticKeywordSupport instance in RootKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in RootKeywordSupport.Instances)
 {
 if (instance.TryMatchGenericMethod(inDottedStaticMethod, dottedGenericBase, out outMatchedName))
 {
 return true;
 }
 }
-foreach (StaticKeywordSupport instance in CoreKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in CoreKeywordSupport.Instances)
 {
 if (instance.TryMatchGenericMethod(inDottedStaticMethod, dottedGenericBase, out outMatchedName))
 {
@@ -49,9 +49,9 @@ return true;
 outMatchedName = "";
 return false;
 }
-    internal bool TryResolveCoreMethod(string inDottedStaticMethod, string inDottedGenericMethod, int inParameterCount, out string outResolvedMethod, bool isArgumentList)
+    internal bool DoesPropertyExistInMetadata(string inDottedStaticMethod, string inDottedGenericMethod, int inParameterCount, out string outResolvedMethod, bool isArgumentList)
 {
-foreach (StaticKeywordSupport instance in CoreKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in CoreKeywordSupport.Instances)
 {
 if (instance.TryResolveMethod(inDottedStaticMethod, inDottedGenericMethod, inParameterCount, out outResolvedMethod, isArgumentList))
 {
@@ -61,9 +61,9 @@ return true;
 outResolvedMethod = "";
 return false;
 }
-    internal bool TryResolveRootMethod(string inDottedStaticMethod, string inDottedGenericMethod, int inParameterCount, out string outResolvedMethod, bool isArgumentList)
+    internal bool DoesPropertyExistInAdditionalMetadata(string inDottedStaticMethod, string inDottedGenericMethod, int inParameterCount, out string outResolvedMethod, bool isArgumentList)
 {
-foreach (StaticKeywordSupport instance in RootKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in RootKeywordSupport.Instances)
 {
 if (instance.TryResolveMethod(inDottedStaticMethod, inDottedGenericMethod, inParameterCount, out outResolvedMethod, isArgumentList))
 {
@@ -76,14 +76,14 @@ return false;
     internal bool IsGenericMethod(string inDottedGenericMethod, int inParameterCount)
 {
 string dottedGenericBase = GenericsHelper.RemoveGenericArguments(inDottedGenericMethod);
-foreach (StaticKeywordSupport instance in CoreKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in CoreKeywordSupport.Instances)
 {
 if (instance.IsGenericMethod(inDottedGenericMethod, dottedGenericBase, inParameterCount))
 {
 return true;
 }
 }
-foreach (StaticKeywordSupport instance in RootKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in RootKeywordSupport.Instances)
 {
 if (instance.IsGenericMethod(inDottedGenericMethod, dottedGenericBase, inParameterCount))
 {
@@ -94,7 +94,7 @@ return false;
 }
     internal bool RootHasGenericMethod(string inDottedGenericMethod)
 {
-foreach (StaticKeywordSupport instance in RootKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in RootKeywordSupport.Instances)
 {
 if (instance.HasGenericMethod(inDottedGenericMethod))
 {
@@ -105,7 +105,7 @@ return false;
 }
     internal bool CoreHasGenericMethod(string inDottedGenericMethod)
 {
-foreach (StaticKeywordSupport instance in CoreKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in CoreKeywordSupport.Instances)
 {
 if (instance.HasGenericMethod(inDottedGenericMethod))
 {
@@ -116,7 +116,7 @@ return false;
 }
     internal List<string> GetMethodParameters(string inDottedName, int inParameterCount)
 {
-foreach (StaticKeywordSupport instance in CoreKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in CoreKeywordSupport.Instances)
 {
 List<string> result = instance.GetMethodParameters(inDottedName, inParameterCount);
 if (result != null)
@@ -124,7 +124,7 @@ if (result != null)
 return result;
 }
 }
-foreach (StaticKeywordSupport instance in RootKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in RootKeywordSupport.Instances)
 {
 List<string> result = instance.GetMethodParameters(inDottedName, inParameterCount);
 if (result != null)
@@ -136,7 +136,7 @@ return null;
 }
     internal List<string> GetRootOverloadParameters(string inDottedName, int inParameterCount)
 {
-foreach (StaticKeywordSupport instance in RootKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in RootKeywordSupport.Instances)
 {
 List<string> result = instance.GetOverloadParameters(inDottedName, inParameterCount);
 if (result != null)
@@ -148,7 +148,7 @@ return null;
 }
     internal List<string> GetCoreOverloadParameters(string inDottedName, int inParameterCount)
 {
-foreach (StaticKeywordSupport instance in CoreKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in CoreKeywordSupport.Instances)
 {
 List<string> result = instance.GetOverloadParameters(inDottedName, inParameterCount);
 if (result != null)
@@ -160,7 +160,7 @@ return null;
 }
     internal bool RootHasMethod(string inDottedGenericMethod, int inParameterCount)
 {
-foreach (StaticKeywordSupport instance in RootKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in RootKeywordSupport.Instances)
 {
 if (instance.HasMethod(inDottedGenericMethod))
 {
@@ -171,7 +171,7 @@ return false;
 }
     internal bool CoreHasMethod(string inDottedGenericMethod, int inParameterCount)
 {
-foreach (StaticKeywordSupport instance in CoreKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in CoreKeywordSupport.Instances)
 {
 if (instance.HasMethod(inDottedGenericMethod))
 {
@@ -182,7 +182,7 @@ return false;
 }
     internal CustomMethodInfo GetCustomMethod(string inDottedCustomMethod, int inParameterCount)
 {
-foreach (StaticKeywordSupport instance in CoreKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in CoreKeywordSupport.Instances)
 {
 CustomMethodInfo result = instance.GetCustomMethod(inDottedCustomMethod, inParameterCount);
 if (result != null)
@@ -190,7 +190,7 @@ if (result != null)
 return result;
 }
 }
-foreach (StaticKeywordSupport instance in RootKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in RootKeywordSupport.Instances)
 {
 CustomMethodInfo result = instance.GetCustomMethod(inDottedCustomMethod, inParameterCount);
 if (result != null)
@@ -200,16 +200,16 @@ return result;
 }
 return null;
 }
-    internal bool IsCustomMethod(string inDottedCustomMethod, int inParameterCount)
+    internal bool DoesMethodExistOnDotNetType(string inDottedCustomMethod, int inParameterCount)
 {
-foreach (StaticKeywordSupport instance in CoreKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in CoreKeywordSupport.Instances)
 {
 if (instance.IsCustomMethod(inDottedCustomMethod, inParameterCount))
 {
 return true;
 }
 }
-foreach (StaticKeywordSupport instance in RootKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in RootKeywordSupport.Instances)
 {
 if (instance.IsCustomMethod(inDottedCustomMethod, inParameterCount))
 {
@@ -218,16 +218,16 @@ return true;
 }
 return false;
 }
-    internal bool IsCustomProperty(string inDottedCustomMethod, int inParameterCount)
+    internal bool DoesPropertyExistOnDotNetType(string inDottedCustomMethod, int inParameterCount)
 {
-foreach (StaticKeywordSupport instance in CoreKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in CoreKeywordSupport.Instances)
 {
 if (instance.IsCustomProperty(inDottedCustomMethod, inParameterCount))
 {
 return true;
 }
 }
-foreach (StaticKeywordSupport instance in RootKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in RootKeywordSupport.Instances)
 {
 if (instance.IsCustomProperty(inDottedCustomMethod, inParameterCount))
 {
@@ -252,14 +252,14 @@ if (foundClass == null)
 {
 return false;
 }
-foreach (StaticKeywordSupport instance in CoreKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in CoreKeywordSupport.Instances)
 {
 if (instance.TryRenameStaticMethod(inNoParensLower, foundClass, inParameterCount, inRenameTo, typePart, javaIsGenericType))
 {
 return true;
 }
 }
-foreach (StaticKeywordSupport instance in RootKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in RootKeywordSupport.Instances)
 {
 if (instance.TryRenameStaticMethod(inNoParensLower, foundClass, inParameterCount, inRenameTo, typePart, javaIsGenericType))
 {
@@ -270,7 +270,7 @@ return false;
 }
     internal string GetTargetTypeName(string inDottedCustomMethod, int inParameterCount)
 {
-foreach (StaticKeywordSupport instance in CoreKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in CoreKeywordSupport.Instances)
 {
 string targetTypeName = instance.GetTargetTypeName(inDottedCustomMethod, inParameterCount);
 if (targetTypeName != null && targetTypeName.Length > 0)
@@ -278,7 +278,7 @@ if (targetTypeName != null && targetTypeName.Length > 0)
 return targetTypeName;
 }
 }
-foreach (StaticKeywordSupport instance in RootKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in RootKeywordSupport.Instances)
 {
 string targetTypeName = instance.GetTargetTypeName(inDottedCustomMethod, inParameterCount);
 if (targetTypeName != null && targetTypeName.Length > 0)
@@ -290,7 +290,7 @@ return null;
 }
     internal bool IsRootCustomMethodCall(string inDottedCustomMethod, int inParameterCount)
 {
-foreach (StaticKeywordSupport instance in RootKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in RootKeywordSupport.Instances)
 {
 if (instance.IsCustomMethodCall(inDottedCustomMethod, inParameterCount))
 {
@@ -301,7 +301,7 @@ return false;
 }
     internal bool IsCoreCustomMethodCall(string inDottedCustomMethod, int inParameterCount)
 {
-foreach (StaticKeywordSupport instance in CoreKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in CoreKeywordSupport.Instances)
 {
 if (instance.IsCustomMethodCall(inDottedCustomMethod, inParameterCount))
 {
@@ -310,19 +310,19 @@ return true;
 }
 return false;
 }
-    internal IReadOnlyDictionary<string, ParameterTypeInfo> GetParameterTypeInfo(string dottedName, int parameterCount)
+    internal IReadOnlyDictionary<string, InterfaceMember> GetParameterTypeInfo(string dottedName, int parameterCount)
 {
-foreach (StaticKeywordSupport instance in CoreKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in CoreKeywordSupport.Instances)
 {
-IReadOnlyDictionary<string, ParameterTypeInfo> result = instance.GetParameterTypeInfo(dottedName, parameterCount);
+IReadOnlyDictionary<string, InterfaceMember> result = instance.GetParameterTypeInfo(dottedName, parameterCount);
 if (result != null)
 {
 return result;
 }
 }
-foreach (StaticKeywordSupport instance in RootKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in RootKeywordSupport.Instances)
 {
-IReadOnlyDictionary<string, ParameterTypeInfo> result = instance.GetParameterTypeInfo(dottedName, parameterCount);
+IReadOnlyDictionary<string, InterfaceMember> result = instance.GetParameterTypeInfo(dottedName, parameterCount);
 if (result != null)
 {
 return result;
@@ -330,9 +330,9 @@ return result;
 }
 return null;
 }
-    internal bool TryGetRootStaticMethodInfo(string thisStaticType, string fullStaticSubtypes, int inParameterCount, string parameterNames, int numBoundParameters, IReadOnlyList<string> parameterTypes, string methodName, out bool outIsCoreableStaticMethod, out string outCoreableType, out bool outIsCustomStaticMethod, out string outFieldTypeIfProperty, out List<string> outParameterTypes, out string parameterName, bool isArgumentList)
+    internal bool DoesMethodExistInAdditionalMetadata(string thisStaticType, string fullStaticSubtypes, int inParameterCount, string parameterNames, int numBoundParameters, IReadOnlyList<string> parameterTypes, string methodName, out bool outIsCoreableStaticMethod, out string outCoreableType, out bool outIsCustomStaticMethod, out string outFieldTypeIfProperty, out List<string> outParameterTypes, out string parameterName, bool isArgumentList)
 {
-foreach (StaticKeywordSupport instance in RootKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in RootKeywordSupport.Instances)
 {
 if (instance.TryGetStaticMethodInfo(thisStaticType, fullStaticSubtypes, inParameterCount, parameterNames, numBoundParameters, parameterTypes, methodName, out outIsCoreableStaticMethod, out outCoreableType, out outIsCustomStaticMethod, out outFieldTypeIfProperty, out outParameterTypes, out parameterName, isArgumentList))
 {
@@ -347,9 +347,9 @@ outParameterTypes = null;
 parameterName = "";
 return false;
 }
-    internal bool TryGetCoreStaticMethodInfo(string thisStaticType, string fullStaticSubtypes, int inParameterCount, string parameterNames, int numBoundParameters, IReadOnlyList<string> parameterTypes, string methodName, out bool outIsCoreableStaticMethod, out string outCoreableType, out bool outIsCustomStaticMethod, out string outFieldTypeIfProperty, out List<string> outParameterTypes, out string parameterName, bool isArgumentList)
+    internal bool DoesMethodExistInMetadata(string thisStaticType, string fullStaticSubtypes, int inParameterCount, string parameterNames, int numBoundParameters, IReadOnlyList<string> parameterTypes, string methodName, out bool outIsCoreableStaticMethod, out string outCoreableType, out bool outIsCustomStaticMethod, out string outFieldTypeIfProperty, out List<string> outParameterTypes, out string parameterName, bool isArgumentList)
 {
-foreach (StaticKeywordSupport instance in CoreKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in CoreKeywordSupport.Instances)
 {
 if (instance.TryGetStaticMethodInfo(thisStaticType, fullStaticSubtypes, inParameterCount, parameterNames, numBoundParameters, parameterTypes, methodName, out outIsCoreableStaticMethod, out outCoreableType, out outIsCustomStaticMethod, out outFieldTypeIfProperty, out outParameterTypes, out parameterName, isArgumentList))
 {
@@ -375,14 +375,14 @@ if (isGenericType)
 {
 return false;
 }
-foreach (StaticKeywordSupport instance in CoreKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in CoreKeywordSupport.Instances)
 {
 if (instance.IsNonGenericStaticMember(dottedMethodName, methodPart, typePart))
 {
 return true;
 }
 }
-foreach (StaticKeywordSupport instance in RootKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in RootKeywordSupport.Instances)
 {
 if (instance.IsNonGenericStaticMember(dottedMethodName, methodPart, typePart))
 {
@@ -420,14 +420,14 @@ if (foundClass == null)
 {
 continue;
 }
-foreach (StaticKeywordSupport instance in RootKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in RootKeywordSupport.Instances)
 {
 if (instance.ContainsStaticMemberCall(inDottedName, foundClass, dottedMethodName, methodName, methodStart, javaIsGenericType))
 {
 return true;
 }
 }
-foreach (StaticKeywordSupport instance in CoreKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in CoreKeywordSupport.Instances)
 {
 if (instance.ContainsStaticMemberCall(inDottedName, foundClass, dottedMethodName, methodName, methodStart, javaIsGenericType))
 {
@@ -439,14 +439,14 @@ return false;
 }
     internal bool IsStaticMemberAccess(string inDottedName, string dottedMethodName, int inParameterCount)
 {
-foreach (StaticKeywordSupport instance in RootKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in RootKeywordSupport.Instances)
 {
 if (instance.IsStaticMemberAccess(inDottedName, dottedMethodName, inParameterCount))
 {
 return true;
 }
 }
-foreach (StaticKeywordSupport instance in CoreKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in CoreKeywordSupport.Instances)
 {
 if (instance.IsStaticMemberAccess(inDottedName, dottedMethodName, inParameterCount))
 {
@@ -457,7 +457,7 @@ return false;
 }
     internal string GetStaticMemberReplacement(string inDottedName, string dottedMethodName, int inParameterCount)
 {
-foreach (StaticKeywordSupport instance in RootKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in RootKeywordSupport.Instances)
 {
 string result = instance.GetStaticMemberReplacement(inDottedName, dottedMethodName, inParameterCount);
 if (result.Length > 0)
@@ -465,7 +465,7 @@ if (result.Length > 0)
 return result;
 }
 }
-foreach (StaticKeywordSupport instance in CoreKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in CoreKeywordSupport.Instances)
 {
 string result = instance.GetStaticMemberReplacement(inDottedName, dottedMethodName, inParameterCount);
 if (result.Length > 0)
@@ -491,14 +491,14 @@ if (foundClass == null)
 {
 return false;
 }
-foreach (StaticKeywordSupport instance in RootKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in RootKeywordSupport.Instances)
 {
 if (instance.TryConvertStaticReference(noParensLower, foundClass, originalName, typePart, javaIsGenericType))
 {
 return true;
 }
 }
-foreach (StaticKeywordSupport instance in CoreKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in CoreKeywordSupport.Instances)
 {
 if (instance.TryConvertStaticReference(noParensLower, foundClass, originalName, typePart, javaIsGenericType))
 {
@@ -541,7 +541,7 @@ if (dottedIndex + 1 >= line.Length || CodeText.NextNonWhitespaceChar(line, dotte
 {
 string methodNameLower = GenericsHelper.RemoveGenericArguments(methodName);
 bool foundCoreable = false;
-foreach (StaticKeywordSupport instance in CoreKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in CoreKeywordSupport.Instances)
 {
 if (instance.TryConvertConstructorCall(ref line, argsFound, lineStartsNewStatement, staticOperatorsData, methodNameLower, lineReuse, methodName, dottedIndex, methodCollection))
 {
@@ -551,7 +551,7 @@ break;
 }
 if (!foundCoreable)
 {
-foreach (StaticKeywordSupport instance in RootKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in RootKeywordSupport.Instances)
 {
 if (instance.TryConvertConstructorCall(ref line, argsFound, lineStartsNewStatement, staticOperatorsData, methodNameLower, lineReuse, methodName, dottedIndex, methodCollection))
 {
@@ -597,7 +597,7 @@ if (foundClass == null)
 continue;
 }
 bool foundCoreable = false;
-foreach (StaticKeywordSupport instance in CoreKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in CoreKeywordSupport.Instances)
 {
 if (instance.TryConvertStaticMethodCall(ref line, foundClass, lineStartsNewStatement, instanceType, methodName, methodStartIndex, lineReuse, argsFound, lastMatchedUsageType, staticOperatorsData, methodCollection, javaIsGenericType))
 {
@@ -608,7 +608,7 @@ break;
 }
 if (!foundCoreable)
 {
-foreach (StaticKeywordSupport instance in RootKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in RootKeywordSupport.Instances)
 {
 if (instance.TryConvertStaticMethodCall(ref line, foundClass, lineStartsNewStatement, instanceType, methodName, methodStartIndex, lineReuse, argsFound, lastMatchedUsageType, staticOperatorsData, methodCollection, javaIsGenericType))
 {
@@ -659,7 +659,7 @@ if (foundClass == null)
 continue;
 }
 bool foundCoreable = false;
-foreach (StaticKeywordSupport instance in CoreKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in CoreKeywordSupport.Instances)
 {
 if (instance.TryConvertGetter(ref line, foundClass, methodName, methodStartIndex))
 {
@@ -669,7 +669,7 @@ break;
 }
 if (!foundCoreable)
 {
-foreach (StaticKeywordSupport instance in RootKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in RootKeywordSupport.Instances)
 {
 if (instance.TryConvertGetter(ref line, foundClass, methodName, methodStartIndex))
 {
@@ -707,7 +707,7 @@ if (foundClass == null)
 continue;
 }
 bool foundCoreable = false;
-foreach (StaticKeywordSupport instance in CoreKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in CoreKeywordSupport.Instances)
 {
 if (instance.TryConvertSetter(ref line, foundClass, methodName, methodStartIndex))
 {
@@ -717,7 +717,7 @@ break;
 }
 if (!foundCoreable)
 {
-foreach (StaticKeywordSupport instance in RootKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in RootKeywordSupport.Instances)
 {
 if (instance.TryConvertSetter(ref line, foundClass, methodName, methodStartIndex))
 {
@@ -753,7 +753,7 @@ if (foundClass == null)
 continue;
 }
 bool foundCoreable = false;
-foreach (StaticKeywordSupport instance in CoreKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in CoreKeywordSupport.Instances)
 {
 if (instance.TryConvertStaticFieldReference(ref line, foundClass, lineStartsNewStatement, argsFound, lastMatchedUsageType, methodName, methodStartIndex, javaIsGenericType))
 {
@@ -763,7 +763,7 @@ break;
 }
 if (!foundCoreable)
 {
-foreach (StaticKeywordSupport instance in RootKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in RootKeywordSupport.Instances)
 {
 if (instance.TryConvertStaticFieldReference(ref line, foundClass, lineStartsNewStatement, argsFound, lastMatchedUsageType, methodName, methodStartIndex, javaIsGenericType))
 {
@@ -801,7 +801,7 @@ if (foundClass == null)
 continue;
 }
 bool foundCoreable = false;
-foreach (StaticKeywordSupport instance in CoreKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in CoreKeywordSupport.Instances)
 {
 if (instance.TryConvertStaticProperty(ref line, foundClass, lineStartsNewStatement, lhs, methodName, ref methodStartIndex, javaIsGenericType))
 {
@@ -845,7 +845,7 @@ break;
 }
 if (!foundCoreable)
 {
-foreach (StaticKeywordSupport instance in RootKeywordSupport.Instances)
+foreach (DotNetAssemblyTypes instance in RootKeywordSupport.Instances)
 {
 if (instance.TryConvertStaticProperty(ref line, foundClass, lineStartsNewStatement, lhs, methodName, ref methodStartIndex, javaIsGenericType))
 {

@@ -890,7 +890,7 @@ public static class SourceInfoAcquisition
             else
                 isStatic = false;
 
-            string convertedTypeName = TypeNameConverter.Convert(typeName);
+            string convertedTypeName = PostConversionAction.ConvertTypeNameToVB(typeName);
             string convertedTypeArguments = GenericsHelper.ConvertGenericArguments(typeArguments);
 
             SymbolTable.Instance.AddField(propertyName, true, ConversionScope.Instance.GetCurrentTypeShortName(), convertedTypeName, false, isStatic, convertedTypeArguments, arraySuffix, false, false);

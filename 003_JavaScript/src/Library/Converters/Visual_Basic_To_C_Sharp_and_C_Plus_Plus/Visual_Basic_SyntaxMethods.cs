@@ -423,8 +423,8 @@ internal sealed partial class _g2323
         if (SymbolTable.Instance.IsDelegate(name, typeArgCount))
             return SymbolTable.Instance.GetDelegateParameterList(name, typeArgCount);
 
-        if (_g2135.Copyright_LorriVik_g2136._g224(name, typeArgCount))
-            return _g2135.Copyright_LorriVik_g2136._g2148(name, typeArgCount);
+        if (OperationSupport.Instance.IsDelegate(name, typeArgCount))
+            return OperationSupport.Instance.GetTargetTypeName(name, typeArgCount);
 
         return null;
     }
@@ -645,7 +645,7 @@ internal sealed partial class _g2323
     {
         ConversionScope.Instance.BeginMember(CodeText.JoinDeclarationLines(lines, index));
 
-        _g2429._g2430(ref line, lines, index, out _g2218 blockKind, ConversionScope.Instance.GetCurrentTypeShortName(), false, false, headerKind == StatementType.PropertyMethodHeader, false, out string trailing, comment, ConversionScope.Instance.CurrentBaseTypes, ConversionScope.Instance.CurrentBaseTypeName, ConversionScope.Instance.CurrentBaseTypeArity, false, false, null, out _, out _, false, null, out _, out _g499 _);
+        _g2429._g2430(ref line, lines, index, out _g2218 blockKind, ConversionScope.Instance.GetCurrentTypeShortName(), false, false, headerKind == StatementType.PropertyMethodHeader, false, out string trailing, comment, ConversionScope.Instance.CurrentBaseTypes, ConversionScope.Instance.CurrentBaseTypeName, ConversionScope.Instance.CurrentBaseTypeArity, false, false, null, out _, out _, false, null, out _, out TypeNameParts _);
         ConversionScope.Instance.EndMember();
 
         comment = "";
@@ -658,7 +658,7 @@ internal sealed partial class _g2323
 
         ConversionScope.Instance.BeginMember(CodeText.JoinDeclarationLines(lines, index));
 
-        _g2429._g2430(ref line, lines, index, out _g2218 blockKind, "", false, false, false, false, out string trailing, comment, null, "", 0, false, false, null, out _, out isPartial, false, null, out _, out _g499 _);
+        _g2429._g2430(ref line, lines, index, out _g2218 blockKind, "", false, false, false, false, out string trailing, comment, null, "", 0, false, false, null, out _, out isPartial, false, null, out _, out TypeNameParts _);
         ConversionScope.Instance.EndMember();
 
         comment = "";
@@ -730,16 +730,16 @@ internal sealed partial class _g2323
         resultType = "";
         resultName = "";
 
-        _g2655 member = SymbolTable.Instance.FindEvent(typeName, memberName);
+        EventStub member = SymbolTable.Instance.FindEvent(typeName, memberName);
 
         if (member is not null)
         {
-            resultType = member._g2658;
-            resultName = member.Copyright_LorriVik_g2656;
+            resultType = member.ImplementedInterface;
+            resultName = member.TypeName;
             return true;
         }
 
-        string fallback = _g2135.Copyright_LorriVik_g2136._g2157(typeName, memberName, argCount);
+        string fallback = OperationSupport.Instance.GetStaticMemberReplacement(typeName, memberName, argCount);
 
         if (fallback.Length > 0)
         {

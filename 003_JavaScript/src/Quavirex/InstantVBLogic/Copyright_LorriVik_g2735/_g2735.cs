@@ -10,9 +10,9 @@ internal sealed partial class EventConversion {
     public bool SecondaryOptionFlag { get; }
     public bool IsActive { get; }
 
-    public bool IsCustom { get; }
+    public bool IsExplicitImplementation { get; }
 
-    public string CustomText { get; }
+    public string ImplementedInterface { get; }
 
     public string AlternateCustomText { get; }
 
@@ -23,15 +23,15 @@ internal sealed partial class EventConversion {
     public bool ConvertAsField { get; }
     public bool ConvertAsModuleMember { get; }
 
-    public Copyright_LorriVik_g486 Member { get; }
+    public MethodSignature Signature { get; }
 
-    public IReadOnlyList<_g2609> Parameters { get; private set; }
+    public IReadOnlyList<ParameterSymbol> Parameters { get; private set; }
 
     public bool IsResolved { get; private set; }
 
     public bool IsPending { get; private set; }
 
-    public _g2487 DelegateSignature { get; private set; }
+    public MemberTypeInfo DelegateSignature { get; private set; }
 
     public string OwnerName { get; private set; }
 
@@ -49,13 +49,13 @@ internal sealed partial class EventConversion {
     public EventConversion(string memberName, string ownerName, string ownerTypeName, bool convertAsField, bool convertAsModuleMember,
         string delegateTypeText, string parametersText, string returnText, bool hasSignature, bool isImplicit, bool hasPropertyExtension, bool usesExtraProperty,
         bool usesAccessorProperty, bool skipConversion, bool memberOptionB, bool isCustom, string customText, string alternateCustomText, int position, int length,
-        IReadOnlyList<string> genericParameters, IReadOnlyList<_g2609> parameters,
+        IReadOnlyList<string> genericParameters, IReadOnlyList<ParameterSymbol> parameters,
         bool memberOptionA, bool delegateOption, bool isActive, string oldTypePrefix,
         string newTypePrefix, string newName, RenameReason renameKind,
         bool optionFlag, bool secondaryOptionFlag, bool omitLeadingText, 
         bool memberOptionC) {
         Parameters = parameters;
-        Member = new Copyright_LorriVik_g486(memberName, hasSignature, false, hasPropertyExtension, position,
+        Signature = new MethodSignature(memberName, hasSignature, false, hasPropertyExtension, position,
             length, memberOptionA, memberOptionB, memberOptionC);
         LeadingText = omitLeadingText ? "" : ConversionState.CurrentLine.Trim();
         ConvertAsField = convertAsField;
@@ -73,8 +73,8 @@ internal sealed partial class EventConversion {
             UsesExtraProperty = usesExtraProperty;
         }
 
-        IsCustom = isCustom;
-        CustomText = customText;
+        IsExplicitImplementation = isCustom;
+        ImplementedInterface = customText;
         AlternateCustomText = alternateCustomText;
         SetRename(renameKind, newName);
         IsImplicit = isImplicit;
@@ -83,18 +83,18 @@ internal sealed partial class EventConversion {
         this.newTypePrefix = newTypePrefix;
 
         if (delegateTypeText.Length > 0) {
-            string delegateName = _g2108._g2123(delegateTypeText);
+            string delegateName = PostConversionAction.ToVBTypeName(delegateTypeText);
             string delegateParameters = GenericsHelper.ConvertGenericArguments(parametersText);
             string delegateReturn = Copyright_LorriVik_g1536.ConvertArrayRank(returnText);
-            DelegateSignature = new _g2487(delegateName, delegateParameters, delegateReturn,
-                new _g939(delegateName, delegateParameters), delegateOption);
+            DelegateSignature = new MemberTypeInfo(delegateName, delegateParameters, delegateReturn,
+                new GenericParameterInfo(delegateName, delegateParameters), delegateOption);
         }
     }
 
     public EventConversion Clone {
         get {
             EventConversion copy = (EventConversion)MemberwiseClone();
-            copy.Parameters = CopyHelper.Clone(Parameters, (c) => c._g357);
+            copy.Parameters = CopyHelper.Clone(Parameters, (c) => c.Clone);
             copy.OwnerTypeNames = CopyHelper.Clone<string>(OwnerTypeNames, null);
             copy.GenericParameters = CopyHelper.Clone<string>(GenericParameters, null);
 
@@ -127,31 +127,31 @@ internal sealed partial class EventConversion {
         return copy;
     }
 
-    public static EventConversion CreateForAttribute(_g2200 source, string ownerName, bool delegateOption) {
-        source.Copyright_LorriVik_g301(out string delegateTypeText, out string parametersText,
+    public static EventConversion CreateForAttribute(KnownMethodMember source, string ownerName, bool delegateOption) {
+        source.GetReturnTypeParts(out string delegateTypeText, out string parametersText,
             out string returnText, out bool disablesDelegateOption);
 
         if (disablesDelegateOption == true)
             delegateOption = false;
 
-        string newPrefix = SymbolTable.Instance.GetNewTypePrefix(source._g284, out string oldPrefix);
+        string newPrefix = SymbolTable.Instance.GetNewTypePrefix(source.Name, out string oldPrefix);
 
         return new EventConversion(
-            source._g284, ownerName, ConversionScope.Instance.CurrentTypeName, false,
-            source._g289, delegateTypeText, parametersText, returnText, false,
+            source.Name, ownerName, ConversionScope.Instance.CurrentTypeName, false,
+            source.UseShortQualifier, delegateTypeText, parametersText, returnText, false,
             false, true, 
-            source._g294, source._g295, false, source._g285, false, "",
+            source.AllowsCallWithoutParentheses, source.IsExtensionMethod, false, source.IsStatic, false, "",
             "", 0, 0, null, null, false, delegateOption,
-            source._g772, oldPrefix, newPrefix, "", RenameReason.None,
+            source.IsReadOnly, oldPrefix, newPrefix, "", RenameReason.None,
             false, false, true, false) {
-                OwnerTypeNames = [source._g287]
+                OwnerTypeNames = [source.Qualifier]
         };
     }
 
-    public static EventConversion CreateForSharedVariable(_g2200 source, string ownerName, bool delegateOption) {
+    public static EventConversion CreateForSharedVariable(KnownMethodMember source, string ownerName, bool delegateOption) {
         string delegateTypeText, parametersText, returnText;
-        if (source._g292._g487) {
-            source.Copyright_LorriVik_g301(out delegateTypeText, out parametersText,
+        if (source.Signature.IsFunction) {
+            source.GetReturnTypeParts(out delegateTypeText, out parametersText,
                 out returnText, out bool disablesDelegateOption);
 
             if (disablesDelegateOption == true)
@@ -162,34 +162,34 @@ internal sealed partial class EventConversion {
             returnText = "";
         }
 
-        List<_g2609> parameters;
-        if (source._g293 == null) {
+        List<ParameterSymbol> parameters;
+        if (source.Parameters == null) {
             parameters = null;
         } else {
-            parameters = new List<_g2609>();
-            foreach (_g2609 parameter in source._g293) {
-                _g2609 parameterCopy = parameter._g357;
+            parameters = new List<ParameterSymbol>();
+            foreach (ParameterSymbol parameter in source.Parameters) {
+                ParameterSymbol parameterCopy = parameter.Clone;
                 parameters.Add(parameterCopy);
-                parameterCopy._g2612();
+                parameterCopy.ResetConverter();
             }
         }
 
         return new EventConversion(
-            source._g284, ownerName, ConversionScope.Instance.CurrentTypeName, false,
-            source._g289, delegateTypeText, parametersText, returnText, source._g292._g487,
+            source.Name, ownerName, ConversionScope.Instance.CurrentTypeName, false,
+            source.UseShortQualifier, delegateTypeText, parametersText, returnText, source.Signature.IsFunction,
             false, false, false, 
-            false, false, source._g285, false, "", "",
-            source._g292._g492, source._g292._g493, source.Copyright_LorriVik_g2206, parameters, false, delegateOption,
-            source._g772, "", "", "", RenameReason.None,
-            false, false, true, source._g292._g495) {
-            OwnerTypeNames = [source._g287]
+            false, false, source.IsStatic, false, "", "",
+            source.Signature.ParameterCount, source.Signature.MinArgumentCount, source.Aliases, parameters, false, delegateOption,
+            source.IsReadOnly, "", "", "", RenameReason.None,
+            false, false, true, source.Signature.IsGenericMethod) {
+            OwnerTypeNames = [source.Qualifier]
         };
     }
 
     public void Retarget(string memberName, string ownerName, string typeText) {
         TypeParameterCount = GenericsHelper.CountTypeArguments(typeText);
 
-        Member._g498(memberName, ownerName);
+        Signature.Rename(memberName, ownerName);
     }
 
     public void SetRename(RenameReason renameKind, string newName) {
@@ -202,34 +202,34 @@ internal sealed partial class EventConversion {
         _g1288 converterState) {
         //Member - value represents either an event name, or a method name
 
-        if (Member._g488)
+        if (Signature.IsAbstract)
             return false;
 
         if (skipConversion == false && OwnerName.Length > 0) {
-            if (Member._g489 && DelegateSignature._g2510)
+            if (Signature.IsProperty && DelegateSignature.IsDelegate)
                 AddEmptyParentheses(ref line, index, SearchScope.Global);
 
             if (_g1009.Copyright_LorriVik_g1021(line,
-                Member._name, index, SearchScope.Global,
+                Signature._name, index, SearchScope.Global,
                 OwnerTypeName, TypeParameterCount, OwnerTypeNames, out string targetType, out int expressionStart, out int expressionEnd, out string argumentText,
-                true, ConversionScope.Instance.GetCurrentTypeShortName(), Member, strictMatch, MemberOrigin.UserCode, Parameters, IsResolved,
+                true, ConversionScope.Instance.GetCurrentTypeShortName(), Signature, strictMatch, MemberOrigin.UserCode, Parameters, IsResolved,
                 IsPending, false, false)) {
 
                 if (ConvertInvocation(ref line,
-                    Member._name, targetType, argumentText, SearchScope.Global,
+                    Signature._name, targetType, argumentText, SearchScope.Global,
                     context, lines, lineIndex, output, ConversionScope.Instance.GetCurrentTypeShortName(),
                     ref expressionStart, ref index, ref expressionEnd, converterState))
                     return true;
             }
 
-            if (Member._g489 == false) {
-                if (!(TypeParameterCount > 0 && Member._name == "Count")) {
-                    if (_g2437._g2448(ref line, ref index, Member._name,
-                        SearchScope.Global, Member._g490, OwnerTypeName)) {
+            if (Signature.IsProperty == false) {
+                if (!(TypeParameterCount > 0 && Signature._name == "Count")) {
+                    if (_g2437._g2448(ref line, ref index, Signature._name,
+                        SearchScope.Global, Signature.IsStatic, OwnerTypeName)) {
                         //not converted to a property - so this might be a method call
 
                         if (NewName.Length > 0)
-                            line = StringUtils.ReplaceRange(line, index, Member._name.Length, NewName);
+                            line = StringUtils.ReplaceRange(line, index, Signature._name.Length, NewName);
 
                         return true;
                     } 
@@ -248,11 +248,11 @@ internal sealed partial class EventConversion {
         else
             qualifier = "";
 
-        if (qualifier.Length == 0 || _g1009._g1039(scope, OwnerTypeName, TypeParameterCount, OwnerTypeNames, Member._g490,
+        if (qualifier.Length == 0 || _g1009._g1039(scope, OwnerTypeName, TypeParameterCount, OwnerTypeNames, Signature.IsStatic,
             qualifier, ConversionScope.Instance.GetCurrentTypeShortName(), MemberOrigin.UserCode, null)) {
             //this event should be converted from a field to an extra property
 
-            int nameEnd = index + Member._name.Length;
+            int nameEnd = index + Signature._name.Length;
             if (nameEnd < line.Length && line[nameEnd] == '(') {
                 int openParen = line.IndexOf('(', nameEnd);
                 int closeParen = Brackets.FindClosingBracket(line, openParen);
@@ -272,7 +272,7 @@ internal sealed partial class EventConversion {
         bool strictMatch, _g2323 context, _g1288 converterState) {
         //Member value represents the name of a custom attribute
 
-        if (Member._g488)
+        if (Signature.IsAbstract)
             return;
 
         if (newTypePrefix.Length > 0) {
@@ -291,9 +291,9 @@ internal sealed partial class EventConversion {
             }  
         }
 
-        if (CodeText.IndexOfOutsideLiterals(line, Member._name, 0, true) > -1)
+        if (CodeText.IndexOfOutsideLiterals(line, Signature._name, 0, true) > -1)
             ConvertAllReferences(ref line, lines, lineIndex, output, 
-                Member._name, SearchScope.ClassLevel, strictMatch, context, false, 
+                Signature._name, SearchScope.ClassLevel, strictMatch, context, false, 
                 converterState);
     }
 
@@ -301,18 +301,18 @@ internal sealed partial class EventConversion {
         bool strictMatch, _g2323 context, _g1288 converterState) {
         //Member value represents the name of a shared variable - at class-level but not a field
 
-        if (Member._g488)
+        if (Signature.IsAbstract)
             return;
 
-        if (Member._g490) {
-            if (CodeText.IndexOfOutsideLiterals(line, Member._name, 0, true) > -1)
-                ConvertAllReferences(ref line, lines, lineIndex, output, Member._name, 
+        if (Signature.IsStatic) {
+            if (CodeText.IndexOfOutsideLiterals(line, Signature._name, 0, true) > -1)
+                ConvertAllReferences(ref line, lines, lineIndex, output, Signature._name, 
                     SearchScope.ClassLevel, strictMatch, context, false, 
                     converterState);
      
         } else if (ConvertAsField || ConvertAsModuleMember) {
-            if (CodeText.IndexOfOutsideLiterals(line, Member._name, 0, true) > -1)
-                ConvertAllReferences(ref line, lines, lineIndex, output, Member._name, 
+            if (CodeText.IndexOfOutsideLiterals(line, Signature._name, 0, true) > -1)
+                ConvertAllReferences(ref line, lines, lineIndex, output, Signature._name, 
                     SearchScope.Global, strictMatch, context, false, 
                     converterState);
         }
@@ -328,28 +328,28 @@ internal sealed partial class EventConversion {
         //that receives the event as an argument
 
         if (DelegateSignature != null) {
-            if (Member._g489 && UsesExtraProperty == false) {
+            if (Signature.IsProperty && UsesExtraProperty == false) {
                 //don't use extra properties - just the MustOverride or Protected properties
             } else {
-                if (Member._g487 && argumentText.Length == 0 && Member._g492 > 0) {
+                if (Signature.IsFunction && argumentText.Length == 0 && Signature.ParameterCount > 0) {
                     argumentText = GenericsHelper.InferTypeArguments(line, nameIndex,
                         expressionEnd, Parameters);
                 }
 
-                _g2487 signature = DelegateSignature;
+                MemberTypeInfo signature = DelegateSignature;
 
-                string delegateName = signature._g479;
-                string delegateParameters = signature._g2514;
-                string delegateReturn = signature._g500;
+                string delegateName = signature.TypeName;
+                string delegateParameters = signature.GenericArguments;
+                string delegateReturn = signature.ArraySuffix;
 
-                if (GenericsHelper.TryResolveGenericType(argumentText, signature._g2512, targetType,
+                if (GenericsHelper.TryResolveGenericType(argumentText, signature.GenericMap, targetType,
                     ref delegateName, ref delegateParameters, ref delegateReturn, false)) {
-                    signature = new _g2487(delegateName, delegateParameters, delegateReturn, new _g939(), false);
+                    signature = new MemberTypeInfo(delegateName, delegateParameters, delegateReturn, new GenericParameterInfo(), false);
                 }
 
                 int previousStart = expressionStart;
 
-                _g2487.Copyright_LorriVik_g2526(signature, ref line, ref expressionStart,
+                MemberTypeInfo.ConvertMemberExpression(signature, ref line, ref expressionStart,
                     ref expressionEnd, currentContext);
 
                 nameIndex += (expressionStart - previousStart);
@@ -366,7 +366,7 @@ internal sealed partial class EventConversion {
                         name, out argumentText);
 
                     if (openParen == -1) {
-                        if (HasDelegateSignature && DelegateSignature._g2510) {
+                        if (HasDelegateSignature && DelegateSignature.IsDelegate) {
                             if (CodeText.StartsWithAtIndex(line, expressionStart, name + ".Invoke(", false, true)) {
                                 openParen = line.IndexOf('(', expressionStart);
                             } else {
@@ -384,7 +384,7 @@ internal sealed partial class EventConversion {
                         bool argumentsChanged;
                         List<int> positions;
                         bool abort;
-                        argumentsChanged = _g557._g578(ref arguments, Member._g492, Parameters,
+                        argumentsChanged = _g557._g578(ref arguments, Signature.ParameterCount, Parameters,
                             out positions, out abort);
 
                         if (abort)
@@ -393,7 +393,7 @@ internal sealed partial class EventConversion {
                         bool moved;
                         bool replaceArguments;
 
-                        string newArguments = _g2437.Copyright_LorriVik_g2441(ref line, arguments, Member, Parameters, targetType,
+                        string newArguments = _g2437.Copyright_LorriVik_g2441(ref line, arguments, Signature, Parameters, targetType,
                             argumentsChanged, argumentText, output, lines, lineIndex,
                             context, positions, converterState,
                             out moved, out replaceArguments);
@@ -432,7 +432,7 @@ internal sealed partial class EventConversion {
                     CodeText.StartsWithAtIndex(line, nameIndex,
                     name, false, true)) {
                     if (_g2437._g2463(ref line, name, targetType, ref nameIndex,
-                        Member._g490, context._g2347, currentContext, out resolvedType)) {
+                        Signature.IsStatic, context._g2347, currentContext, out resolvedType)) {
                         targetType = resolvedType;
                     }
                 }
@@ -461,7 +461,7 @@ internal sealed partial class EventConversion {
             return;
 
         int index;
-        if (Member._g489 && DelegateSignature._g2510) {
+        if (Signature.IsProperty && DelegateSignature.IsDelegate) {
             index = -1;
             while ((index = CodeText.IndexOfOutsideLiterals(line, name, index + 1,
                 true)) > -1) {
@@ -480,16 +480,16 @@ internal sealed partial class EventConversion {
 
             if (_g1009.Copyright_LorriVik_g1021(line,
                 name, index, scope, OwnerTypeName, TypeParameterCount, OwnerTypeNames, out string targetType, out int expressionStart, out int expressionEnd, out string argumentText,
-                false, ConversionScope.Instance.GetCurrentTypeShortName(), Member, strictMatch, MemberOrigin.UserCode, Parameters, IsResolved,
+                false, ConversionScope.Instance.GetCurrentTypeShortName(), Signature, strictMatch, MemberOrigin.UserCode, Parameters, IsResolved,
                 IsPending, false, false)) {
                 _ = ConvertInvocation(ref line, 
-                    Member._name, targetType, argumentText, scope,
+                    Signature._name, targetType, argumentText, scope,
                     context, lines, lineIndex, output, ConversionScope.Instance.GetCurrentTypeShortName(),
                     ref expressionStart, ref index, ref expressionEnd, converterState);
             }
         }
 
-        if (Member._g489 == false) {
+        if (Signature.IsProperty == false) {
             //events that don't have the 'Property' extension...
 
             if (!ignoreAssignment) {
@@ -522,7 +522,7 @@ internal sealed partial class EventConversion {
 
                             if (CodeText.EndsWithAtIndex(line, nameIndex - 1, "To", true,
                                 true) == false) {
-                                _g2437._g2448(ref line, ref nameIndex, name, scope, Member._g490, OwnerTypeName);
+                                _g2437._g2448(ref line, ref nameIndex, name, scope, Signature.IsStatic, OwnerTypeName);
                                      
                             }
                         }
@@ -542,22 +542,22 @@ internal sealed partial class EventConversion {
             return;
 
         for (int i = 0; i < Parameters.Count; i++) {
-            Parameters[i]._g2612();
+            Parameters[i].ResetConverter();
         }
     }
 
     public void RefreshDelegateSignature() {
-        if (DelegateSignature._g2512._g884 > -1) {
-            string declaration = ConversionScope.Instance.GetTypeParameterConstraint(DelegateSignature._g2512._g884);
+        if (DelegateSignature.GenericMap.TypePosition > -1) {
+            string declaration = ConversionScope.Instance.GetTypeParameterConstraint(DelegateSignature.GenericMap.TypePosition);
             if (declaration.Length > 0) {
                 Copyright_LorriVik_g1536.SplitTypeName(declaration, out string typeText,
                     out string parametersText, out string returnText);
 
-                string delegateName = _g2108._g2123(typeText);
+                string delegateName = PostConversionAction.ToVBTypeName(typeText);
 
                 VbTypeNames.ConvertTypeParts(ref parametersText, ref returnText);
 
-                DelegateSignature = new _g2487(delegateName, parametersText, returnText, new _g939(), false);
+                DelegateSignature = new MemberTypeInfo(delegateName, parametersText, returnText, new GenericParameterInfo(), false);
             }
         }
     }

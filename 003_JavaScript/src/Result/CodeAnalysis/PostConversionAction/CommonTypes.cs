@@ -6,7 +6,7 @@ internal static partial class PostConversionAction
 	public static bool copiedDynamicSubstitute{get;private set;} = false;
 	public static bool usesMyForm{get;private set;} = false;
 
-	public static void SetDynamicStandardSubstitution()
+	public static void RecordDynamicSubstitution()
 	{
 		usesMyForm = true;
 		ConversionNotes.Request(WarningKind.SubstitutedObjectForDynamic);
@@ -84,7 +84,7 @@ internal static partial class PostConversionAction
 				return entry.ReferenceType == CSharpConversionReferenceType.ClassType || entry.ReferenceType == CSharpConversionReferenceType.InterfaceType;
 			}
 
-			if (VbNetAssemblyTypes.Instance.IsKnownType(name))
+			if (InstantVBLogic.OperationSupport.Instance.IsKnownType(name))
 			{
 				return true;
 			}
@@ -114,7 +114,7 @@ internal static partial class PostConversionAction
 					return true;
 				}
 			}
-			if (VbNetAssemblyTypes.Instance.ContainsType(name) || VbNetAssemblyTypes.Instance.Contains1DimensionalArrayName(name))
+			if (InstantVBLogic.OperationSupport.Instance.ContainsType(name) || InstantVBLogic.OperationSupport.Instance.Contains1DimensionalArrayName(name))
 			{
 				return true;
 			}
@@ -194,7 +194,7 @@ internal static partial class PostConversionAction
 		{"nuint", "System.UIntPtr"}
 	};
 
-	public static string GetDotNetTypeForUnifiedTypeName(string unifiedTypeName)
+	public static string ConvertTypeNameToVB(string unifiedTypeName)
 	{
 		if (ConversionFlags.CheckSubstitutedTypeName && unifiedTypeName == SubstitutionNames.DynamicSubstituteTypeName)
 		{
@@ -246,7 +246,7 @@ internal static partial class PostConversionAction
 		}
 		if (unifiedTypeName=="dynamic")
 		{
-			PostConversionAction.SetDynamicStandardSubstitution();
+			PostConversionAction.RecordDynamicSubstitution();
 			return "Object";
 		}
 		if (classNames.ContainsKey(unifiedTypeName))

@@ -7,8 +7,8 @@ using System.Text;
 
 internal static class Adjustments
 {
-    public static string Copyright_LorriVik_g2441(ref string line, string argumentText, MethodSignature signature, IReadOnlyList<ParameterDefinition> parameters, string typeArguments, bool useNamedArguments, string methodName, StringBuilder declarations, List<string> lines, int lineIndex, BlockContext context, List<int> argumentMapping, ConversionSettings settings, out bool declarationAdded, out bool argumentsChanged) => ConvertArguments(ref line, argumentText, signature, parameters, typeArguments, useNamedArguments, methodName, declarations, lines, lineIndex, context, argumentMapping, settings, out declarationAdded, out argumentsChanged);
-    public static string ElvaLin_g2441(ref string line, string argumentText, MethodSignature signature, IReadOnlyList<ParameterDefinition> parameters, string typeArguments, bool useNamedArguments, string methodName, StringBuilder declarations, List<string> lines, int lineIndex, BlockContext context, List<int> argumentMapping, ConversionSettings settings, out bool declarationAdded, out bool argumentsChanged) => ConvertArguments(ref line, argumentText, signature, parameters, typeArguments, useNamedArguments, methodName, declarations, lines, lineIndex, context, argumentMapping, settings, out declarationAdded, out argumentsChanged);
+    public static string Copyright_LorriVik_g2441(ref string line, string argumentText, MethodSignature signature, IReadOnlyList<ParameterSymbol> parameters, string typeArguments, bool useNamedArguments, string methodName, StringBuilder declarations, List<string> lines, int lineIndex, BlockContext context, List<int> argumentMapping, ConversionSettings settings, out bool declarationAdded, out bool argumentsChanged) => ConvertArguments(ref line, argumentText, signature, parameters, typeArguments, useNamedArguments, methodName, declarations, lines, lineIndex, context, argumentMapping, settings, out declarationAdded, out argumentsChanged);
+    public static string ElvaLin_g2441(ref string line, string argumentText, MethodSignature signature, IReadOnlyList<ParameterSymbol> parameters, string typeArguments, bool useNamedArguments, string methodName, StringBuilder declarations, List<string> lines, int lineIndex, BlockContext context, List<int> argumentMapping, ConversionSettings settings, out bool declarationAdded, out bool argumentsChanged) => ConvertArguments(ref line, argumentText, signature, parameters, typeArguments, useNamedArguments, methodName, declarations, lines, lineIndex, context, argumentMapping, settings, out declarationAdded, out argumentsChanged);
     public static void _g2443(ref string line, Dictionary<string, string> aliases, Dictionary<string, string> interfaceAliases, out bool removeLine, out string namespaceName, out string replacementNamespace) => ConvertUsingDirective(ref line, aliases, interfaceAliases, out removeLine, out namespaceName, out replacementNamespace);
     public static void Parse(ref string line, Dictionary<string, string> aliases, Dictionary<string, string> interfaceAliases, out bool removeLine, out string namespaceName, out string replacementNamespace) => ConvertUsingDirective(ref line, aliases, interfaceAliases, out removeLine, out namespaceName, out replacementNamespace);
     public static void Copyright_LorriVik_g2446(ref string line) => ConvertTypeNames(ref line);
@@ -27,7 +27,7 @@ internal static class Adjustments
     private const string TempDoubleQuote = "DorbevoTempDoubleQuote";
     private const string TempBackslash = "DorbevoTempBackslash";
 
-    public static string ConvertArguments(ref string line, string argumentText, MethodSignature signature, IReadOnlyList<ParameterDefinition> parameters, string typeArguments, bool useNamedArguments, string methodName, StringBuilder declarations, List<string> lines, int lineIndex, BlockContext context, List<int> argumentMapping, ConversionSettings settings, out bool declarationAdded, out bool argumentsChanged)
+    public static string ConvertArguments(ref string line, string argumentText, MethodSignature signature, IReadOnlyList<ParameterSymbol> parameters, string typeArguments, bool useNamedArguments, string methodName, StringBuilder declarations, List<string> lines, int lineIndex, BlockContext context, List<int> argumentMapping, ConversionSettings settings, out bool declarationAdded, out bool argumentsChanged)
     {
         declarationAdded = false;
         argumentsChanged = false;
@@ -44,23 +44,23 @@ internal static class Adjustments
             {
                 bool isArrayArgument = false;
                 string parsedType, parsedGenerics, parsedSuffix;
-                if (i == signature.ParamArrayIndex && i == arguments.Count - 1 && TypeAnalysis.TryGetExpressionType(argument, out parsedType, out parsedGenerics, out parsedSuffix, false, false) && parsedSuffix.Length > 0)
+                if (i == signature.MinArgumentCount && i == arguments.Count - 1 && TypeAnalysis.TryGetExpressionType(argument, out parsedType, out parsedGenerics, out parsedSuffix, false, false) && parsedSuffix.Length > 0)
                     isArrayArgument = true;
-                if (i >= signature.ParamArrayIndex)
+                if (i >= signature.MinArgumentCount)
                 {
                     if (!isArrayArgument)
                     {
-                        InstantVBLogic.Utilities.SourceObjects.DeclaredTypeInfo paramArrayConverter = new InstantVBLogic.Utilities.SourceObjects.DeclaredTypeInfo(parameters[signature.ParamArrayIndex].DataType, parameters[signature.ParamArrayIndex].GenericArguments, "");
+                        InstantVBLogic.Utilities.SourceObjects.DeclaredTypeInfo paramArrayConverter = new InstantVBLogic.Utilities.SourceObjects.DeclaredTypeInfo(parameters[signature.MinArgumentCount].TypeName, parameters[signature.MinArgumentCount].GenericArguments, "");
                         paramArrayConverter.TryConvertValue(ref argument);
                     }
                     result += argument;
                     continue;
                 }
             }
-            dataType = parameters[i].DataType;
+            dataType = parameters[i].TypeName;
             genericArguments = parameters[i].GenericArguments;
             arraySuffix = parameters[i].ArraySuffix;
-            if (GenericsHelper.Resolve(methodName, parameters[i].GenericParameterName, typeArguments, ref dataType, ref genericArguments, ref arraySuffix, false))
+            if (GenericsHelper.Resolve(methodName, parameters[i].GenericMap, typeArguments, ref dataType, ref genericArguments, ref arraySuffix, false))
                 converter = new InstantVBLogic.Utilities.SourceObjects.DeclaredTypeInfo(dataType, genericArguments, arraySuffix);
             else
                 converter = parameters[i].Converter;
@@ -335,7 +335,7 @@ internal static class Adjustments
 
     public static void ConvertTypeNames(ref string line)
     {
-        line = TypeNames.Convert(line);
+        line = PostConversionAction.DoSubstitutions(line);
     }
 
     public static void ConvertEventUsage(ref string line, string handlerName, string eventName, string qualifier, ref int index, List<string> lines, int lineIndex, out bool converted)
@@ -1361,7 +1361,7 @@ internal static class Adjustments
                 if (rightOperand.Length == 0)
                     return;
                 string baseType, genericPart, arraySuffix;
-                if (TypeAnalysis.TryGetExpressionType(rightOperand, out baseType, out genericPart, out arraySuffix, false, false) && genericPart.Length == 0 && arraySuffix.Length == 0 && TypeNames.IsValueTypeName(baseType))
+                if (TypeAnalysis.TryGetExpressionType(rightOperand, out baseType, out genericPart, out arraySuffix, false, false) && genericPart.Length == 0 && arraySuffix.Length == 0 && PostConversionAction.IsValueTypeName(baseType))
                     return;
                 if (startIndex > 0)
                 {
@@ -1412,11 +1412,11 @@ internal static class Adjustments
                 }
                 string leftOperand = LineFunctions.GetOperandBefore(line, operatorIndex - 1, OperandOptions.None).Trim();
                 string baseType, genericPart, arraySuffix;
-                if (TypeAnalysis.TryGetExpressionType(leftOperand, out baseType, out genericPart, out arraySuffix, false, false) && genericPart.Length == 0 && arraySuffix.Length == 0 && TypeNames.IsValueTypeName(baseType))
+                if (TypeAnalysis.TryGetExpressionType(leftOperand, out baseType, out genericPart, out arraySuffix, false, false) && genericPart.Length == 0 && arraySuffix.Length == 0 && PostConversionAction.IsValueTypeName(baseType))
                     return;
                 int castEnd;
                 string castType, castExpression;
-                if (leftOperand.StartsWith('(') && StatementParsers.TryParseCast(ref leftOperand, 0, out castEnd, out castType, out castExpression) && TypeNames.IsValueTypeName(TypeNames.ToVB(castType)))
+                if (leftOperand.StartsWith('(') && StatementParsers.TryParseCast(ref leftOperand, 0, out castEnd, out castType, out castExpression) && PostConversionAction.IsValueTypeName(PostConversionAction.ConvertTypeNameToVB(castType)))
                     return;
                 if (operand != VBKeywords.Nothing && leftOperand.Length > 0 && leftOperand.IndexOf('.') > -1 && methodName != "Equals" && ValueTypeAnalysis.Instance.IsValueTypeMember(leftOperand, typeName))
                     return;

@@ -59,12 +59,12 @@ internal static partial class PostConversionAction
 		return false;
 	}
 
-	public static MethodData? FindMethod(string name, int parameterCount, IReadOnlyDictionary<string,List<MethodData>> dataDictionary)
+	public static InterfaceSymbol? FindMethod(string name, int parameterCount, IReadOnlyDictionary<string,List<InterfaceSymbol>> dataDictionary)
 	{
 		string scrubbedName = TypeNameParsing.GetBaseName(name);
 		if (dataDictionary.ContainsKey(scrubbedName))
 		{
-			foreach(MethodData method in dataDictionary[scrubbedName])
+			foreach(InterfaceSymbol method in dataDictionary[scrubbedName])
 			{
 				if(method.ParameterCount==parameterCount && method.Name==name)
 				{
@@ -76,12 +76,12 @@ internal static partial class PostConversionAction
 		return null;
 	}
 
-	public static MethodData? FindMethodForTypeInHierarchy(string typeName, int parameterCount, IReadOnlyDictionary<string,List<MethodData>> dataDictionary)
+	public static InterfaceSymbol? FindMethodForTypeInHierarchy(string typeName, int parameterCount, IReadOnlyDictionary<string,List<InterfaceSymbol>> dataDictionary)
 	{
 		string scrubbedName = TypeNameParsing.GetBaseName(typeName);
 		if (dataDictionary.ContainsKey(scrubbedName))
 		{
-			MethodData? found=CommonTypeResolution.FindStringInSortedStringList<MethodData>(typeName, parameterCount, dataDictionary[scrubbedName]);
+			InterfaceSymbol? found=CommonTypeResolution.FindStringInSortedStringList<InterfaceSymbol>(typeName, parameterCount, dataDictionary[scrubbedName]);
 			if (found!=null)
 			{
 				return found;
@@ -90,14 +90,14 @@ internal static partial class PostConversionAction
 		return null;
 	}
 
-	public static bool DoesMethodExist(bool includeToResourcesTypes, string typeName, string typeArguments, int parameterCount, string methodName, int argumentCount, IReadOnlyList<string> additionalTypeParameters, string continuedTypeParameter, out bool willRequireVbCastDirectiveOfCallingObject, out string possibleOtherTypeName, out bool swapAroundArgmuments, out string possibleConversionToTypeName, out List<string> typeParameters, out string forTypeName, bool fromDefinitionInFiles, IReadOnlyDictionary<string,List<MethodData>> forDictionary)
+	public static bool DoesMethodExist(bool includeToResourcesTypes, string typeName, string typeArguments, int parameterCount, string methodName, int argumentCount, IReadOnlyList<string> additionalTypeParameters, string continuedTypeParameter, out bool willRequireVbCastDirectiveOfCallingObject, out string possibleOtherTypeName, out bool swapAroundArgmuments, out string possibleConversionToTypeName, out List<string> typeParameters, out string forTypeName, bool fromDefinitionInFiles, IReadOnlyDictionary<string,List<InterfaceSymbol>> forDictionary)
 	{
 		typeParameters=null;
 		forTypeName="";
 		willRequireVbCastDirectiveOfCallingObject=false;
 		swapAroundArgmuments=false;
 
-		MethodData? found=FindMethodForTypeInHierarchy(typeName,parameterCount,forDictionary);
+		InterfaceSymbol? found=FindMethodForTypeInHierarchy(typeName,parameterCount,forDictionary);
 		if (found==null)
 		{
 			possibleOtherTypeName="";
@@ -108,7 +108,7 @@ internal static partial class PostConversionAction
 		string searchString=GetJoinedMethodName(methodName,argumentCount,additionalTypeParameters,continuedTypeParameter);
 
 		string actualMethodName="";
-		if (found.MethodNameAndParameterCountDictionary.ContainsKey(searchString))
+		if (found.Methods.ContainsKey(searchString))
 		{
 			actualMethodName=searchString;
 		}
@@ -128,9 +128,9 @@ internal static partial class PostConversionAction
 
 			if (simpleTypeArguments!=null && simpleTypeArguments.Count>0)
 			{
-				foreach (string key in found.MethodNameAndParameterCountDictionary.Keys)
+				foreach (string key in found.Methods.Keys)
 				{
-					var candidate=found.MethodNameAndParameterCountDictionary[key];
+					var candidate=found.Methods[key];
 					if (candidate.ArgumentCount!=argumentCount || candidate.MethodName!=methodName)
 					{
 						continue;
@@ -153,12 +153,12 @@ internal static partial class PostConversionAction
 			}
 		}
 
-		if (actualMethodName.Length>0 && found.MethodNameAndParameterCountDictionary.ContainsKey(actualMethodName))
+		if (actualMethodName.Length>0 && found.Methods.ContainsKey(actualMethodName))
 		{
 			possibleOtherTypeName=found.Name;
 			possibleConversionToTypeName="";
-			typeParameters=found.MethodNameAndParameterCountDictionary[actualMethodName].TypeParameters;
-			forTypeName=found.MethodNameAndParameterCountDictionary[actualMethodName].ForTypeName;
+			typeParameters=found.Methods[actualMethodName].TypeParameters;
+			forTypeName=found.Methods[actualMethodName].ForTypeName;
 			return true;
 		}
 
@@ -196,8 +196,8 @@ internal static partial class PostConversionAction
 			}
 
 			bool existsOnBaseType=(includeToResourcesTypes && ToResourcesXmlTypes.Instance.DoesMethodExist(baseType.TypeName, baseTypeArguments, baseType.ParameterCount, methodName, argumentCount, additionalTypeParameters, continuedTypeParameter, out willRequireVbCastDirectiveOfCallingObject, out possibleOtherTypeName, out swapAroundArgmuments, out possibleConversionToTypeName, out typeParameters, out forTypeName, true))
-				|| VbNetAssemblyTypes.Instance.DoesMethodExistInMetadata(baseType.TypeName, baseTypeArguments, baseType.ParameterCount, methodName, argumentCount, additionalTypeParameters, continuedTypeParameter, out willRequireVbCastDirectiveOfCallingObject, out possibleOtherTypeName, out swapAroundArgmuments, out possibleConversionToTypeName, out typeParameters, out forTypeName, true)
-				|| VbNetAssemblyTypes.Instance.DoesMethodExistInAdditionalMetadata(baseType.TypeName, baseTypeArguments, baseType.ParameterCount, methodName, argumentCount, additionalTypeParameters, continuedTypeParameter, out willRequireVbCastDirectiveOfCallingObject, out possibleOtherTypeName, out swapAroundArgmuments, out possibleConversionToTypeName, out typeParameters, out forTypeName, true);
+				|| InstantVBLogic.OperationSupport.Instance.DoesMethodExistInMetadata(baseType.TypeName, baseTypeArguments, baseType.ParameterCount, methodName, argumentCount, additionalTypeParameters, continuedTypeParameter, out willRequireVbCastDirectiveOfCallingObject, out possibleOtherTypeName, out swapAroundArgmuments, out possibleConversionToTypeName, out typeParameters, out forTypeName, true)
+				|| InstantVBLogic.OperationSupport.Instance.DoesMethodExistInAdditionalMetadata(baseType.TypeName, baseTypeArguments, baseType.ParameterCount, methodName, argumentCount, additionalTypeParameters, continuedTypeParameter, out willRequireVbCastDirectiveOfCallingObject, out possibleOtherTypeName, out swapAroundArgmuments, out possibleConversionToTypeName, out typeParameters, out forTypeName, true);
 
 			if (existsOnBaseType)
 			{
@@ -229,9 +229,9 @@ internal static partial class PostConversionAction
 		return false;
 	}
 
-	public static bool DoesPropertyExist(bool includeToResourcesTypes, string typeName, string propertyName, int parameterCount, out string possibleOtherTypeName, bool fromDefinitionInFiles, IReadOnlyDictionary<string,List<MethodData>> forDictionary)
+	public static bool DoesPropertyExist(bool includeToResourcesTypes, string typeName, string propertyName, int parameterCount, out string possibleOtherTypeName, bool fromDefinitionInFiles, IReadOnlyDictionary<string,List<InterfaceSymbol>> forDictionary)
 	{
-		MethodData? found=FindMethodForTypeInHierarchy(typeName,parameterCount,forDictionary);
+		InterfaceSymbol? found=FindMethodForTypeInHierarchy(typeName,parameterCount,forDictionary);
 		if (found==null)
 		{
 			possibleOtherTypeName="";
@@ -256,8 +256,8 @@ internal static partial class PostConversionAction
 			}
 
 			if ((includeToResourcesTypes && ToResourcesXmlTypes.Instance.DoesPropertyExist(baseType.TypeName, propertyName, baseType.ParameterCount, out possibleOtherTypeName, true))
-				|| VbNetAssemblyTypes.Instance.DoesPropertyExistInMetadata(baseType.TypeName, propertyName, baseType.ParameterCount, out possibleOtherTypeName, true)
-				|| VbNetAssemblyTypes.Instance.DoesPropertyExistInAdditionalMetadata(baseType.TypeName, propertyName, baseType.ParameterCount, out possibleOtherTypeName, true))
+				|| InstantVBLogic.OperationSupport.Instance.DoesPropertyExistInMetadata(baseType.TypeName, propertyName, baseType.ParameterCount, out possibleOtherTypeName, true)
+				|| InstantVBLogic.OperationSupport.Instance.DoesPropertyExistInAdditionalMetadata(baseType.TypeName, propertyName, baseType.ParameterCount, out possibleOtherTypeName, true))
 			{
 				return true;
 			}

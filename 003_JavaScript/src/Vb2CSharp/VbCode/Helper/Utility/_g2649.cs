@@ -6,13 +6,13 @@ internal sealed class CallConverter
     private readonly string _className;
     private bool _flag = false;
     public bool IsEnabled {get;}
-    public ElvaLin_g486 Member {get;}
-    public IReadOnlyList<_g2609> Parameters {get;}
+    public MethodSignature Member {get;}
+    public IReadOnlyList<ParameterSymbol> Parameters {get;}
 
-    public CallConverter(string name, string className, bool isEnabled, int start, int end, IReadOnlyList<_g2609> parameters, bool option)
+    public CallConverter(string name, string className, bool isEnabled, int start, int end, IReadOnlyList<ParameterSymbol> parameters, bool option)
     {
         Parameters = parameters;
-        Member = new ElvaLin_g486(name, false, true, false, start, end, option, false, false);
+        Member = new MethodSignature(name, false, true, false, start, end, option, false, false);
 
         IsEnabled = isEnabled;
         _className = className;
@@ -66,7 +66,7 @@ internal sealed class CallConverter
 
             if (argumentsList.Length > 0)
             {
-                var isRef = _g557._g578(ref argumentsList, Member._g492, Parameters, out var refOrOutIndexes, out var refOrOutCountError);
+                var isRef = _g557._g578(ref argumentsList, Member.ParameterCount, Parameters, out var refOrOutIndexes, out var refOrOutCountError);
 
                 if (refOrOutCountError)
                 {

@@ -8,21 +8,21 @@ internal sealed partial class EventStub
     public string Name {get;}
     public bool IsShared {get;}
     public bool HasQualifier {get;}
-    public string Qualifier {get;}
-    public bool IsEnabled {get;}
+    public string ImplementedInterface {get;}
+    public bool IsExplicitImplementation {get;}
     public bool IsCustom {get;}
-    public ElvaLin_g486 Member {get;}
+    public MethodSignature Member {get;}
 
-    public EventStub(string name, string typeName, bool isReferenced, string className, bool isShared, string qualifier, bool isEnabled, bool isCustom, ElvaLin_g486 member)
+    public EventStub(string name, string typeName, bool isReferenced, string className, bool isShared, string qualifier, bool isEnabled, bool isCustom, MethodSignature member)
     {
         Name = name;
         TypeName = typeName;
         IsReferenced = isReferenced;
         ClassName = className;
         IsShared = isShared;
-        Qualifier = qualifier;
-        HasQualifier = Qualifier.Length > 0;
-        IsEnabled = isEnabled;
+        ImplementedInterface = qualifier;
+        HasQualifier = ImplementedInterface.Length > 0;
+        IsExplicitImplementation = isEnabled;
         IsCustom = isCustom;
         Member = member;
     }
@@ -64,7 +64,7 @@ internal sealed partial class EventStub
         };
     }
 
-    public static void MarkReferenced(string name, IReadOnlyDictionary<string, List<EventStub>> stubsByClass)
+    public static void MarkNameConflict(string name, IReadOnlyDictionary<string, List<EventStub>> stubsByClass)
     {
         var iLocalDemarcationClassName = ConversionScope.Instance.CurrentTypeName;
         if (stubsByClass.ContainsKey(iLocalDemarcationClassName))

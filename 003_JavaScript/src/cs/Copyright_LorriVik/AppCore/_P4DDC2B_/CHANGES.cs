@@ -124,7 +124,7 @@ internal static class DeclarationConverter
 		else if (!rest.StartsWith(' '))
 			return false;
 
-		typeName = _g2108._g2123(typeWord);
+		typeName = PostConversionAction.ToVBTypeName(typeWord);
 
 		System.Collections.Generic.List<string> declarators;
 		if (typeName == CSharpKeywords.Var)
@@ -302,7 +302,7 @@ internal static class DeclarationConverter
 				{
 					if (hasInitializer)
 					{
-						if (StringUtils.StartsWithOrdinal(initializers[i], "Function(") && _g2108._g2122(typeName, GenericsHelper.CountTypeArguments(typeArguments)))
+						if (StringUtils.StartsWithOrdinal(initializers[i], "Function(") && PostConversionAction.IsSubDelegate(typeName, GenericsHelper.CountTypeArguments(typeArguments)))
 							initializers[i] = CodeText.ReplaceWordOutsideLiterals(initializers[i], VBKeywords.Function, VBKeywords.Sub, false, true);
 
 						if (typeName == CSharpKeywords.Var)

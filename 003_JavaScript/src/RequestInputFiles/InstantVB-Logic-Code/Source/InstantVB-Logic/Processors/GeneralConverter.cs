@@ -128,10 +128,10 @@ public sealed partial class GeneralConverter : Converter
                             else if (rootElementName == "Window")
                                 typeName = "System.Windows.Window";
                             else
-                                typeName = TypeDefinitionConverter.ConvertReferencedTypeFromCSharpToVB(rootElementName, 0);
+                                typeName = PostConversionAction.ConvertReferencedTypeFromCSharpToVB(rootElementName, 0);
                         }
                         else
-                            typeName = TypeDefinitionConverter.ConvertReferencedTypeFromCSharpToVB(rootElementName, 0);
+                            typeName = PostConversionAction.ConvertReferencedTypeFromCSharpToVB(rootElementName, 0);
                     }
                     else
                         typeName = "";

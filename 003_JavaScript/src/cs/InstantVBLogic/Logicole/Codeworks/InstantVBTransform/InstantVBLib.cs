@@ -4,39 +4,39 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Text;
 
-internal sealed partial class _g2164 : _g160 {
-    public _g2164(string assemblyFile) : base(assemblyFile) {
+internal sealed partial class DotNetAssemblyTypes : AssemblyTypeLoader {
+    public DotNetAssemblyTypes(string assemblyFile) : base(assemblyFile) {
     }
-    public _g2164(Assembly assembly, string assemblyFile, bool isCore) : base(assembly, assemblyFile, isCore) {
+    public DotNetAssemblyTypes(Assembly assembly, string assemblyFile, bool isCore) : base(assembly, assemblyFile, isCore) {
     }
-    public bool _g2194(ref string line, List<string> arguments, int argumentStart, _g2323 context, string typeName, StringBuilder result, string qualifier, int position, _g1288 scope) {
-        if (Copyright_LorriVik_g181.TryGetValue(typeName, out var constructors)) {
-            foreach (_g2200 constructor in constructors) {
+    public bool TryConvertConstructorArguments(ref string line, List<string> arguments, int argumentStart, _g2323 context, string typeName, StringBuilder result, string qualifier, int position, _g1288 scope) {
+        if (Constructors.TryGetValue(typeName, out var constructors)) {
+            foreach (KnownMethodMember constructor in constructors) {
                 int index = StringUtils.LastIndexOfOrdinal(line, typeName, position);
-                if (constructor.Copyright_LorriVik_g2211(ref line, index, qualifier, position, result, arguments, argumentStart, context, scope)) {
+                if (constructor.TryConvertExtensionArguments(ref line, index, qualifier, position, result, arguments, argumentStart, context, scope)) {
                     return true;
                 }
             }
         }
         return false;
     }
-    public bool _g2195(ref string line, _g499 type, bool flag, string qualifier, string memberName, int position, StringBuilder result, List<string> arguments, int argumentStart, _g2323 context, _g1288 scope, bool isStatic) {
-        if (_g180.TryGetValue(type._g479, out var methods)) {
-            foreach (_g2200 method in methods) {
-                if ((isStatic && method._g285) || (!isStatic && !method._g285))
-                    if (method._g284 == memberName && method._g2212(ref line, position, qualifier, flag, result, arguments, argumentStart, _g168, context, scope)) {
+    public bool TryConvertMethodArguments(ref string line, TypeNameParts type, bool flag, string qualifier, string memberName, int position, StringBuilder result, List<string> arguments, int argumentStart, _g2323 context, _g1288 scope, bool isStatic) {
+        if (MethodsWithParameters.TryGetValue(type.TypeName, out var methods)) {
+            foreach (KnownMethodMember method in methods) {
+                if ((isStatic && method.IsStatic) || (!isStatic && !method.IsStatic))
+                    if (method.Name == memberName && method.TryConvertArguments(ref line, position, qualifier, flag, result, arguments, argumentStart, IsVisualBasicRuntime, context, scope)) {
                         return true;
                     }
             }
         }
         return false;
     }
-    public bool Copyright_LorriVik_g2196(ref string line, _g499 type, bool flag, List<string> arguments, int argumentStart, string eventName, int position, bool isStatic) {
-        if (eventsByType.TryGetValue(type._g479, out var events)) {
+    public bool TryConvertEventUsage(ref string line, TypeNameParts type, bool flag, List<string> arguments, int argumentStart, string eventName, int position, bool isStatic) {
+        if (eventsByType.TryGetValue(type.TypeName, out var events)) {
             foreach (DotNetEventInfo eventEntry in events) {
-                if ((isStatic && eventEntry.Member._g490) || (!isStatic && !eventEntry.Member._g490))
+                if ((isStatic && eventEntry.Member.IsStatic) || (!isStatic && !eventEntry.Member.IsStatic))
                     if (eventEntry._name == eventName) {
-                        if (_g1009._g1022(line, eventName, position, SearchScope.Global, false, eventEntry.DeclaringTypeName, 0, null, out string handler, out int start, out int end, true, ConversionScope.Instance.GetCurrentTypeShortName(), flag, _g168 ? MemberOrigin.VisualBasicRuntime : MemberOrigin.Framework, false)) {
+                        if (_g1009._g1022(line, eventName, position, SearchScope.Global, false, eventEntry.DeclaringTypeName, 0, null, out string handler, out int start, out int end, true, ConversionScope.Instance.GetCurrentTypeShortName(), flag, IsVisualBasicRuntime ? MemberOrigin.VisualBasicRuntime : MemberOrigin.Framework, false)) {
                             _g2437._g2447(ref line, eventName, eventName, handler, ref position, arguments, argumentStart, out _);
                             return true;
                         }
@@ -45,7 +45,7 @@ internal sealed partial class _g2164 : _g160 {
         }
         return false;
     }
-    public bool _g2197(string fullName) {
+    public bool HasEqualityOperator(string fullName) {
         return typesWithEqualityOperator.ContainsKey(fullName);
     }
     private void RegisterNamedType(string typeName, string namespaceName, int genericCount) {
@@ -53,53 +53,53 @@ internal sealed partial class _g2164 : _g160 {
         namedTypesByNamespace.AddValue(namespaceName, entry);
         namedTypesByName.TryAdd(typeName, entry);
     }
-    public bool _g865(string typeName, string namespaceName, int genericCount) {
+    public bool IsGenericType(string typeName, string namespaceName, int genericCount) {
         return namedTypesByNamespace.TryGetValue(namespaceName, out var entries) && TypeAnalysis.FindEntry<NamedTypeEntry>(typeName, genericCount, entries) != null;
     }
-    public bool _g2199(string typeName) {
+    public bool IsGenericTypeName(string typeName) {
         return namedTypesByName.ContainsKey(typeName);
     }
-    public bool _g2122(string delegateName, int genericCount) {
-        var delegateInfo = _g223(delegateName, genericCount);
-        return (delegateInfo != null && !delegateInfo._g487);
+    public bool IsSubDelegate(string delegateName, int genericCount) {
+        var delegateInfo = FindDelegate(delegateName, genericCount);
+        return (delegateInfo != null && !delegateInfo.IsFunction);
     }
-    public bool _g2147(string line, _g499 type, int position, string qualifier, string memberName, bool isStatic) {
-        if (_g179.TryGetValue(type._g479, out var methods)) {
+    public bool IsDelegateParameterCall(string line, TypeNameParts type, int position, string qualifier, string memberName, bool isStatic) {
+        if (Methods.TryGetValue(type.TypeName, out var methods)) {
             int index = CodeText.IndexOfOutsideLiterals(line, memberName, 0, true);
-            foreach (_g2200 method in methods) {
-                if ((isStatic && method._g285) || (!isStatic && !method._g285))
-                    if (method._g284 == memberName && method._g2147(line, index, position, qualifier)) {
+            foreach (KnownMethodMember method in methods) {
+                if ((isStatic && method.IsStatic) || (!isStatic && !method.IsStatic))
+                    if (method.Name == memberName && method.IsDelegateParameterCall(line, index, position, qualifier)) {
                         return true;
                     }
             }
         }
         return false;
     }
-    public string _g2148(string delegateName, int genericCount) {
-        var delegateInfo = _g223(delegateName, genericCount);
+    public string GetDelegateParameterList(string delegateName, int genericCount) {
+        var delegateInfo = FindDelegate(delegateName, genericCount);
         if (delegateInfo != null)
-            return delegateInfo._g2467;
+            return delegateInfo.ParameterList;
         return null;
     }
-    public bool _g2154(string memberName, string typeName, string qualifier) {
+    public bool IsDelegateField(string memberName, string typeName, string qualifier) {
         var type = _g1009._g1020(typeName, out bool isArray, false);
         if (type == null)
             return false;
-        var member = _g219(memberName, _g375.Fields, typeName, type, qualifier, false, out _, isArray);
-        return member != null && member._g282 == _g375.Fields && member._g297._g2510;
+        var member = FindMember(memberName, MemberKind.Fields, typeName, type, qualifier, false, out _, isArray);
+        return member != null && member.Kind == MemberKind.Fields && member.ReturnType.IsDelegate;
     }
-    public bool _g2155(string line, _g499 type, string qualifier, string memberName, int position, bool isStatic) {
-        if (valueMembersByType.TryGetValue(type._g479, out var members)) {
-            foreach (_g2200 member in members) {
-                if ((isStatic && member._g285) || (!isStatic && !member._g285))
-                    if (member._g284 == memberName && member._g2155(line, qualifier, position)) {
+    public bool MatchesValueTypedMember(string line, TypeNameParts type, string qualifier, string memberName, int position, bool isStatic) {
+        if (valueMembersByType.TryGetValue(type.TypeName, out var members)) {
+            foreach (KnownMethodMember member in members) {
+                if ((isStatic && member.IsStatic) || (!isStatic && !member.IsStatic))
+                    if (member.Name == memberName && member.IsMatch(line, qualifier, position)) {
                         return true;
                     }
             }
         }
         return false;
     }
-    public bool _g2137(string typeName, string namespaceName) {
+    public bool IsTypeInNamespace(string typeName, string namespaceName) {
         if (typeNamesByNamespace.TryGetValue(namespaceName, out var typeNames)) {
             foreach (string candidate in typeNames) {
                 if (typeName == candidate)
@@ -110,14 +110,14 @@ internal sealed partial class _g2164 : _g160 {
         }
         return false;
     }
-    public bool Copyright_LorriVik_g2156(string typeName, string memberName, int genericCount) {
+    public bool BaseTypeHasMember(string typeName, string memberName, int genericCount) {
         var methods = TypeAnalysis.FindEntry<List<string>>(typeName, instanceMethodsByType.AsDictionary);
         if (methods != null && methods.Contains(memberName))
             return true;
         var properties = TypeAnalysis.FindEntry<List<string>>(typeName, instancePropertiesByType.AsDictionary);
         return (properties != null && properties.Contains(memberName));
     }
-    public List<string> _g2142(string typeName, int genericCount) {
+    public List<string> GetInstanceMethodNames(string typeName, int genericCount) {
         var methods = TypeAnalysis.FindEntry<List<string>>(typeName, instanceMethodsByType.AsDictionary);
         if (methods != null) {
             var properties = TypeAnalysis.FindEntry<List<string>>(typeName, instancePropertiesByType.AsDictionary);
@@ -133,7 +133,7 @@ internal sealed partial class _g2164 : _g160 {
         }
         return null;
     }
-    public List<string> Copyright_LorriVik_g2181(string typeName, int genericCount) {
+    public List<string> GetInstanceMethodNamesByFullName(string typeName, int genericCount) {
         if (instanceMethodsByType.TryGetValue(typeName, out var methods)) {
             if (instancePropertiesByType.TryGetValue(typeName, out var properties)) {
                 var result = new List<string>();
@@ -147,7 +147,7 @@ internal sealed partial class _g2164 : _g160 {
         }
         return null;
     }
-    public string _g2157(string typeName, string eventName, int genericCount) {
+    public string GetEventHandlerType(string typeName, string eventName, int genericCount) {
         if (!eventsByType.TryGetValue(typeName, out var events)) {
             foreach (string key in eventsByType.Keys) {
                 if (TypeAnalysis.AreEquivalent(typeName, key)) {
@@ -164,12 +164,12 @@ internal sealed partial class _g2164 : _g160 {
         }
         return "";
     }
-    public bool _g2158(string line, _g499 type, string qualifier, string memberName, bool isStatic) {
-        if (_g179.TryGetValue(type._g479, out var methods)) {
+    public bool IsSubCall(string line, TypeNameParts type, string qualifier, string memberName, bool isStatic) {
+        if (Methods.TryGetValue(type.TypeName, out var methods)) {
             int index = CodeText.IndexOfOutsideLiterals(line, memberName, 0, true);
-            foreach (_g2200 method in methods) {
-                if ((isStatic && method._g285) || (!isStatic && !method._g285))
-                    if (method._g284 == memberName && method._g2158(line, index, qualifier)) {
+            foreach (KnownMethodMember method in methods) {
+                if ((isStatic && method.IsStatic) || (!isStatic && !method.IsStatic))
+                    if (method.Name == memberName && method.IsSubCall(line, index, qualifier)) {
                         return true;
                     }
             }
@@ -177,8 +177,8 @@ internal sealed partial class _g2164 : _g160 {
         return false;
     }
     private readonly static ConcurrentDictionary<PropertyInfo, ParameterInfo[]> indexParametersCache = new();
-    public bool _g2182(ref string line, _g499 type, string methodName, int position) {
-        if (indexedGettersByType.TryGetValue(type._g479, out var getters)) {
+    public bool TryConvertIndexedGetterCall(ref string line, TypeNameParts type, string methodName, int position) {
+        if (indexedGettersByType.TryGetValue(type.TypeName, out var getters)) {
             foreach (IndexedAccessor getter in getters) {
                 if (methodName == "get_" + getter.Name) {
                     int openParen = CodeText.IndexOfOutsideLiterals(line, '(', position + methodName.Length);
@@ -192,8 +192,8 @@ internal sealed partial class _g2164 : _g160 {
         }
         return false;
     }
-    public bool _g2183(ref string line, _g499 type, string methodName, int position) {
-        if (indexedSettersByType.TryGetValue(type._g479, out var setters)) {
+    public bool TryConvertIndexedSetterCall(ref string line, TypeNameParts type, string methodName, int position) {
+        if (indexedSettersByType.TryGetValue(type.TypeName, out var setters)) {
             foreach (IndexedAccessor setter in setters) {
                 if (methodName == "set_" + setter.Name) {
                     int openParen = CodeText.IndexOfOutsideLiterals(line, '(', position + methodName.Length);
@@ -221,55 +221,55 @@ internal sealed partial class _g2164 : _g160 {
         }
         return false;
     }
-    public IReadOnlyDictionary<string, _g2468> Copyright_LorriVik_g2151(string typeName, int genericCount) {
-        var interfaceInfo = _g2108.Copyright_LorriVik_g2131(typeName, genericCount, interfaceInfos.AsDictionary);
+    public IReadOnlyDictionary<string, InterfaceMember> GetInterfaceMembers(string typeName, int genericCount) {
+        var interfaceInfo = PostConversionAction.FindMethodForTypeInHierarchy(typeName, genericCount, interfaceInfos.AsDictionary);
         if (interfaceInfo != null)
-            return interfaceInfo._g179;
+            return interfaceInfo.Methods;
         return null;
     }
-    public bool _g2132(string typeName, string memberName, int genericCount, string qualifier, int position, IReadOnlyList<string> arguments, string context, out bool isProperty, out string returnType, out bool isGeneric, out string arrayPart, out List<string> parameterTypes, out string genericPart, bool flag) {
-        return _g2108._g2132(false, typeName, memberName, genericCount, qualifier, position, arguments, context, out isProperty, out returnType, out isGeneric, out arrayPart, out parameterTypes, out genericPart, flag, interfaceInfos.AsDictionary);
+    public bool DoesMethodExist(string typeName, string memberName, int genericCount, string qualifier, int position, IReadOnlyList<string> arguments, string context, out bool isProperty, out string returnType, out bool isGeneric, out string arrayPart, out List<string> parameterTypes, out string genericPart, bool flag) {
+        return PostConversionAction.DoesMethodExist(false, typeName, memberName, genericCount, qualifier, position, arguments, context, out isProperty, out returnType, out isGeneric, out arrayPart, out parameterTypes, out genericPart, flag, interfaceInfos.AsDictionary);
     }
-    public bool _g2133(string typeName, string memberName, int genericCount, out string returnType, bool flag) {
-        return _g2108._g2133(false, typeName, memberName, genericCount, out returnType, flag, interfaceInfos.AsDictionary);
+    public bool DoesPropertyExist(string typeName, string memberName, int genericCount, out string returnType, bool flag) {
+        return PostConversionAction.DoesPropertyExist(false, typeName, memberName, genericCount, out returnType, flag, interfaceInfos.AsDictionary);
     }
-    public bool _g2184(ref string line, _g499 type, bool flag, string qualifier, string memberName, ref int position, bool isStatic) {
-        if (_g179.TryGetValue(type._g479, out var methods)) {
-            foreach (_g2200 method in methods) {
-                if ((isStatic && method._g285) || (!isStatic && !method._g285))
-                    if (method._g284 == memberName && method._g2184(ref line, flag, _g168, qualifier, ref position)) {
+    public bool TryConvertMethodCall(ref string line, TypeNameParts type, bool flag, string qualifier, string memberName, ref int position, bool isStatic) {
+        if (Methods.TryGetValue(type.TypeName, out var methods)) {
+            foreach (KnownMethodMember method in methods) {
+                if ((isStatic && method.IsStatic) || (!isStatic && !method.IsStatic))
+                    if (method.Name == memberName && method.TryConvertGenericCall(ref line, flag, IsVisualBasicRuntime, qualifier, ref position)) {
                         return true;
                     }
             }
         }
         return false;
     }
-    public bool _g2185(ref string line, _g499 type, bool flag, string qualifier, string memberName, ref int position, bool isStatic) {
-        if (_g178.TryGetValue(type._g479, out var properties)) {
-            foreach (_g2200 property in properties) {
-                if ((isStatic && property._g285) || (!isStatic && !property._g285))
-                    if (property._g284 == memberName && property._g2185(ref line, flag, _g168, qualifier, ref position)) {
+    public bool TryConvertPropertyAccess(ref string line, TypeNameParts type, bool flag, string qualifier, string memberName, ref int position, bool isStatic) {
+        if (Properties.TryGetValue(type.TypeName, out var properties)) {
+            foreach (KnownMethodMember property in properties) {
+                if ((isStatic && property.IsStatic) || (!isStatic && !property.IsStatic))
+                    if (property.Name == memberName && property.TryConvertCall(ref line, flag, IsVisualBasicRuntime, qualifier, ref position)) {
                         return true;
                     }
             }
         }
         return false;
     }
-    public bool Copyright_LorriVik_g2186(ref string line, _g499 type, bool flag, string qualifier, string memberName, ref int position, bool isStatic) {
-        if (_g177.TryGetValue(type._g479, out var fields)) {
-            foreach (_g2200 field in fields) {
-                if((isStatic && field._g285) || (!isStatic && !field._g285))
-                    if (field._g284 == memberName && field.Copyright_LorriVik_g2186(ref line, flag, _g168, qualifier, ref position)) {
+    public bool TryConvertFieldAccess(ref string line, TypeNameParts type, bool flag, string qualifier, string memberName, ref int position, bool isStatic) {
+        if (Fields.TryGetValue(type.TypeName, out var fields)) {
+            foreach (KnownMethodMember field in fields) {
+                if((isStatic && field.IsStatic) || (!isStatic && !field.IsStatic))
+                    if (field.Name == memberName && field.TryConvertPropertyAccess(ref line, flag, IsVisualBasicRuntime, qualifier, ref position)) {
                         return true;
                     }
             }
         }
         return false;
     }
-    public bool _g654(string line, int position) {
+    public bool IsInterface(string line, int position) {
         return DeclarationParser.ContainsInterface(line, position, interfaceInfos.AsDictionary);
     }
-    private readonly ConcurrentMultiMap<Copyright_LorriVik_g2481> interfaceInfos = new();
+    private readonly ConcurrentMultiMap<InterfaceSymbol> interfaceInfos = new();
     private readonly ConcurrentMultiMap<string> typeNamesByNamespace = new();
     private readonly ConcurrentMultiMap<NamedTypeEntry> namedTypesByNamespace = new();
     private readonly ConcurrentDictionary<string, NamedTypeEntry> namedTypesByName = new();
@@ -278,13 +278,13 @@ internal sealed partial class _g2164 : _g160 {
     private readonly ConcurrentMultiMap<string> instanceMethodsByType = new();
     private readonly ConcurrentMultiMap<string> instancePropertiesByType = new();
     private readonly ConcurrentDictionary<string, int> typesWithEqualityOperator = new();
-    private readonly ConcurrentMultiMap<_g2200> valueMembersByType = new();
-    private sealed class NamedTypeEntry : _g1759 {
-        public string _g308 { get; }
-        public int Copyright_LorriVik_g231 { get; }
+    private readonly ConcurrentMultiMap<KnownMethodMember> valueMembersByType = new();
+    private sealed class NamedTypeEntry : ITypeReference {
+        public string TypeName { get; }
+        public int TypeParameterCount { get; }
         public NamedTypeEntry(string typeName, int genericCount) {
-            _g308 = typeName;
-            Copyright_LorriVik_g231 = genericCount;
+            TypeName = typeName;
+            TypeParameterCount = genericCount;
         }
     }
     private readonly ConcurrentMultiMap<IndexedAccessor> indexedGettersByType = new();
@@ -297,23 +297,23 @@ internal sealed partial class _g2164 : _g160 {
             ParameterCount = parameterCount;
         }
     }
-    protected override void _g185(_g303 typeInfo) {
-        if (typeInfo._g307 == TypeKind.EnumType) {
-            _g217(typeInfo._g308, typeInfo._g309);
+    protected override void LoadType(DotNetTypeInfo typeInfo) {
+        if (typeInfo.Kind == TypeKind.EnumType) {
+            AddValueType(typeInfo.TypeName, typeInfo.Namespace);
         }
-        else if (typeInfo._g307 == TypeKind.DotNetStructType) {
-            Copyright_LorriVik_g216(typeInfo._g308, typeInfo._g309);
-            _g213(typeInfo);
+        else if (typeInfo.Kind == TypeKind.DotNetStructType) {
+            AddValueType(typeInfo.TypeName, typeInfo.Namespace);
+            RegisterMembers(typeInfo);
         }
-        else if (typeInfo._g307 == TypeKind.DotNetDelegateType) {
-            typeNamesByNamespace.AddValue(typeInfo._g309, typeInfo._g308);
+        else if (typeInfo.Kind == TypeKind.DotNetDelegateType) {
+            typeNamesByNamespace.AddValue(typeInfo.Namespace, typeInfo.TypeName);
             string parameterList = "";
             bool hasReturnValue = false;
             int parameterCount = 0;
             int requiredParameterCount = 0;
-            var parameterDetails = new List<_g2609>();
+            var parameterDetails = new List<ParameterSymbol>();
             List<string>  parameterTypes = null;
-            var invokeMethod = typeInfo._g310.GetMethod("Invoke");
+            var invokeMethod = typeInfo.ClrType.GetMethod("Invoke");
             if (invokeMethod != null) {
                 var parameters = invokeMethod.GetParameters();
                 parameterCount = parameters?.Length ?? 0;
@@ -324,9 +324,9 @@ internal sealed partial class _g2164 : _g160 {
                         if (!parameter.IsOptional)
                             requiredParameterCount++;
                         var parameterType = parameter.ParameterType;
-                        _g834._g847(parameterType, out string parameterTypeName, out string arrayPart, out string genericPart);
+                        ReflectionHelper.GetTypeNameParts(parameterType, out string parameterTypeName, out string arrayPart, out string genericPart);
                         int genericPosition = (parameterType.IsGenericParameter ? parameterType.GenericParameterPosition : -1);
-                        parameterDetails.Add(new _g2609(parameter.Name, _g2108._g2123(parameterTypeName), genericPart, arrayPart, "", false, false, new _g939(-1, genericPosition), false));
+                        parameterDetails.Add(new ParameterSymbol(parameter.Name, PostConversionAction.ToVBTypeName(parameterTypeName), genericPart, arrayPart, "", false, false, new GenericParameterInfo(-1, genericPosition), false));
                         string declaration = "ByVal " + parameter.Name + " As " + parameterTypeName + (arrayPart.Length > 0 ? GenericsHelper.ConvertGenericArguments(arrayPart) : "") + (genericPart.Length > 0 ? Copyright_LorriVik_g1536.ConvertArrayRank(genericPart) : "");
                         if (hasPrevious)
                             parameterList += ", " + declaration;
@@ -338,42 +338,42 @@ internal sealed partial class _g2164 : _g160 {
                 }
                 hasReturnValue = (invokeMethod.ReturnType.Name != "Void");
             }
-            Copyright_LorriVik_g221(typeInfo._g309, new Copyright_LorriVik_g2466(typeInfo._g308, hasReturnValue, parameterList, typeInfo.Copyright_LorriVik_g231, parameterCount, requiredParameterCount, parameterDetails, parameterTypes));
+            AddDelegate(typeInfo.Namespace, new DelegateSymbol(typeInfo.TypeName, hasReturnValue, parameterList, typeInfo.TypeParameterCount, parameterCount, requiredParameterCount, parameterDetails, parameterTypes));
         }
-        else if (typeInfo._g307 == TypeKind.InterfaceType || typeInfo._g307 == TypeKind.ClassType) {
-            if (typeInfo.Copyright_LorriVik_g311 != _g159.SystemString) {
-                typeNamesByNamespace.AddValue(typeInfo._g309, typeInfo._g308);
-                _g213(typeInfo);
-                if (typeInfo._g307 == TypeKind.ClassType) {
-                    _g235._g245(this, typeInfo._g310, _g168);
-                    var nestedTypes = typeInfo._g310.GetNestedTypes(BindingFlags.Public);
+        else if (typeInfo.Kind == TypeKind.InterfaceType || typeInfo.Kind == TypeKind.ClassType) {
+            if (typeInfo.WellKnownType != WellKnownType.SystemString) {
+                typeNamesByNamespace.AddValue(typeInfo.Namespace, typeInfo.TypeName);
+                RegisterMembers(typeInfo);
+                if (typeInfo.Kind == TypeKind.ClassType) {
+                    ExtensionMethodScanner.RegisterExtensionMethods(this, typeInfo.ClrType, IsVisualBasicRuntime);
+                    var nestedTypes = typeInfo.ClrType.GetNestedTypes(BindingFlags.Public);
                     if (nestedTypes != null) {
-                        _g303 registeredType;
-                        if (typeInfo._g310.IsGenericType)
-                            registeredType = _g209(typeInfo._g308, typeInfo.Copyright_LorriVik_g231);
+                        DotNetTypeInfo registeredType;
+                        if (typeInfo.ClrType.IsGenericType)
+                            registeredType = FindRegisteredType(typeInfo.TypeName, typeInfo.TypeParameterCount);
                         else
-                            registeredType = _g209(typeInfo._g308, 0);
+                            registeredType = FindRegisteredType(typeInfo.TypeName, 0);
                         if (registeredType != null) {
                             foreach (var nestedType in nestedTypes) {
-                                registeredType._g315(nestedType.Name);
+                                registeredType.AddNestedTypeName(nestedType.Name);
                             }
                         }
                     }
                 }
                 {
-                    var events = typeInfo._g310.GetEvents(_g834._g880);
+                    var events = typeInfo.ClrType.GetEvents(ReflectionHelper.AllMembers);
                     if (events != null && events.Length > 0) {
                         foreach (var eventInfo in events) {
                             string handlerType, rtnType, genericPart;
-                            _g834._g847(eventInfo.EventHandlerType, out handlerType, out rtnType, out genericPart);
+                            ReflectionHelper.GetTypeNameParts(eventInfo.EventHandlerType, out handlerType, out rtnType, out genericPart);
                             bool isShared = false;
                             int parameterCount = 0;
                             int requiredParameterCount = 0;
                             try {
-                                var memberInfo = new Copyright_LorriVik_g486(eventInfo.Name, isShared, false, false, parameterCount, requiredParameterCount, false, false, false);
-                                var eventEntry = new DotNetEventInfo(eventInfo.Name, typeInfo._g308, handlerType, GenericsHelper.ConvertGenericArguments(rtnType), memberInfo);
-                                _g204(typeInfo._g309, eventEntry);
-                                eventsByType.AddValue(typeInfo._g308, eventEntry);
+                                var memberInfo = new MethodSignature(eventInfo.Name, isShared, false, false, parameterCount, requiredParameterCount, false, false, false);
+                                var eventEntry = new DotNetEventInfo(eventInfo.Name, typeInfo.TypeName, handlerType, GenericsHelper.ConvertGenericArguments(rtnType), memberInfo);
+                                AddEvent(typeInfo.Namespace, eventEntry);
+                                eventsByType.AddValue(typeInfo.TypeName, eventEntry);
                             }
                             catch (Exception) {
                             }
@@ -382,51 +382,51 @@ internal sealed partial class _g2164 : _g160 {
                 }
             }
         }
-        if (typeInfo._g310.IsGenericType && (!_g168 || typeInfo._g310.FullName == null || typeInfo._g310.FullName != "System.Collections.Generic.IEnumerable`1")) {
-            if (_g834._g865(typeInfo._g310))
-                RegisterNamedType(typeInfo._g308, typeInfo._g309, typeInfo.Copyright_LorriVik_g231);
+        if (typeInfo.ClrType.IsGenericType && (!IsVisualBasicRuntime || typeInfo.ClrType.FullName == null || typeInfo.ClrType.FullName != "System.Collections.Generic.IEnumerable`1")) {
+            if (ReflectionHelper.IsGenericTypeDefinition(typeInfo.ClrType))
+                RegisterNamedType(typeInfo.TypeName, typeInfo.Namespace, typeInfo.TypeParameterCount);
         }
     }
-    protected override void Copyright_LorriVik_g186(Type type, _g303 typeInfo, string typeName, string fullName, Type[] genericArguments, int genericCount, bool skipInterfaceMembers) {
-        if (typeInfo._g307 != TypeKind.InterfaceType && typeInfo._g307 != TypeKind.EnumType)
+    protected override void LoadTypeMembers(Type type, DotNetTypeInfo typeInfo, string typeName, string fullName, Type[] genericArguments, int genericCount, bool skipInterfaceMembers) {
+        if (typeInfo.Kind != TypeKind.InterfaceType && typeInfo.Kind != TypeKind.EnumType)
             RegisterConstructors(type, fullName, typeName, genericCount, genericArguments);
-        if (typeInfo._g307 != TypeKind.EnumType)
+        if (typeInfo.Kind != TypeKind.EnumType)
             RegisterProperties(type, fullName, typeName, genericCount, typeInfo);
-        if (typeInfo._g307 != TypeKind.EnumType)
+        if (typeInfo.Kind != TypeKind.EnumType)
             RegisterMethods(type, fullName, typeName, genericCount, genericArguments, typeInfo);
-        if (typeInfo._g307 != TypeKind.InterfaceType)
+        if (typeInfo.Kind != TypeKind.InterfaceType)
             RegisterFields(type, fullName, typeName, genericCount, typeInfo);
-        if (typeInfo._g307 == TypeKind.InterfaceType && !skipInterfaceMembers)
+        if (typeInfo.Kind == TypeKind.InterfaceType && !skipInterfaceMembers)
             RegisterInterface(fullName, typeName, genericCount, type, genericArguments);
     }
     private void RegisterConstructors(Type type, string fullName, string typeName, int genericCount, Type[] genericArguments) {
-        List<_g2200> overloads = null;
+        List<KnownMethodMember> overloads = null;
         foreach (var constructor in type.GetConstructors()) {
             try {
                 ParameterInfo[] parameters = constructor.GetParameters();
                 if (parameters.Length == 0)
                     continue;
-                IReadOnlyList<_g2609> parameterDetails;
+                IReadOnlyList<ParameterSymbol> parameterDetails;
                 int requiredParameterCount;
                 bool hasParamArray;
-                parameterDetails = _g834._g879(parameters, genericArguments, null, out requiredParameterCount, out hasParamArray);
-                _g2200 member = new(_g375.Methods, typeName, typeName, false, constructor.IsStatic, type, typeName, fullName, genericCount, false, false, "", "", parameterDetails, requiredParameterCount, null, false, _g168, GetParameterTypeDescriptions(parameters, false, genericArguments, null), false, false, false, false);
-                if (member._g292._g492 > 0) {
+                parameterDetails = ReflectionHelper.CreateParameterSymbols(parameters, genericArguments, null, out requiredParameterCount, out hasParamArray);
+                KnownMethodMember member = new(MemberKind.Methods, typeName, typeName, false, constructor.IsStatic, type, typeName, fullName, genericCount, false, false, "", "", parameterDetails, requiredParameterCount, null, false, IsVisualBasicRuntime, GetParameterTypeDescriptions(parameters, false, genericArguments, null), false, false, false, false);
+                if (member.Signature.ParameterCount > 0) {
                     if (overloads == null)
-                        overloads = new List<_g2200>();
+                        overloads = new List<KnownMethodMember>();
                     else
-                        member._g299(overloads);
+                        member.SetOverloadIndex(overloads);
                     overloads.Add(member);
                 }
-                Copyright_LorriVik_g181.AddValue(typeName, member);
+                Constructors.AddValue(typeName, member);
             }
             catch (Exception) {
             }
         }
     }
-    private void RegisterProperties(Type type, string fullName, string typeName, int genericCount, _g303 typeInfo) {
-        var indexerNames = _g834._g878(type);
-        foreach (var property in type.GetProperties(_g834._g880)) {
+    private void RegisterProperties(Type type, string fullName, string typeName, int genericCount, DotNetTypeInfo typeInfo) {
+        var indexerNames = ReflectionHelper.GetIndexerNames(type);
+        foreach (var property in type.GetProperties(ReflectionHelper.AllMembers)) {
             if (indexerNames.Contains(property.Name)) {
                 if (!indexParametersCache.TryGetValue(property, out ParameterInfo[] indexParameters)) {
                     indexParameters = property.GetIndexParameters();
@@ -435,8 +435,8 @@ internal sealed partial class _g2164 : _g160 {
                 if (indexParameters.Length != 0)
                     continue;
             }
-            if (_g168 || !_g218(property.Name)) {
-                _g834._g860(property, out var getter, out var setter, out bool canRead, out bool canWrite, out bool isStatic, out bool isProtected, out bool isAbstract);
+            if (IsVisualBasicRuntime || !IsCompilerGeneratedName(property.Name)) {
+                ReflectionHelper.GetPropertyAccessors(property, out var getter, out var setter, out bool canRead, out bool canWrite, out bool isStatic, out bool isProtected, out bool isAbstract);
                 if (canRead || canWrite) {
                     bool hasGetter = false;
                     bool isInherited =  false;
@@ -451,77 +451,77 @@ internal sealed partial class _g2164 : _g160 {
                         string DeclaringType = getter.DeclaringType.FullName;
                         isInherited = (DeclaringType == null || DeclaringType != fullName);
                         hasGetter = true;
-                        if (!_g168 && !_g169) {
+                        if (!IsVisualBasicRuntime && !IsCoreAssembly) {
                             ParameterInfo[] getterParameters = getter.GetParameters();
                             if (getterParameters != null && getterParameters.Length > 0)
                                 indexedGettersByType.AddValue(fullName, new(name, getterParameters.Length));
                         }
                     }
                     if (canWrite) {
-                        if (!hasGetter || !_g168) {
+                        if (!hasGetter || !IsVisualBasicRuntime) {
                             string DeclaringType = setter.DeclaringType.FullName;
                             isInherited = (DeclaringType == null || DeclaringType != fullName);
-                            if (!_g168 && !_g169) {
+                            if (!IsVisualBasicRuntime && !IsCoreAssembly) {
                                 ParameterInfo[] setterParameters = setter.GetParameters();
                                 if (setterParameters != null && setterParameters.Length > 1)
                                     indexedSettersByType.AddValue(fullName, new(name, setterParameters.Length));
                             }
                         }
                     }
-                    if (typeInfo._g307 == TypeKind.ClassType && !type.IsSealed && !isStatic)
+                    if (typeInfo.Kind == TypeKind.ClassType && !type.IsSealed && !isStatic)
                         instancePropertiesByType.AddValue(fullName, name);
                     Type propertyType = property.PropertyType;
-                    _g834._g847(propertyType, out propertyTypeName, out string arrayPart, out string genericPart);
-                    var genericPosition = new _g939((propertyType.IsGenericParameter ? propertyType.GenericParameterPosition : -1), -1);
-                    var member = new _g2200(_g375.Properties, name, propertyTypeName, isProtected, isStatic, type, typeName, fullName, genericCount, canRead, canWrite, arrayPart, genericPart, null, 0, genericPosition, false, _g168, null, isInherited, isAbstract, false, false);
+                    ReflectionHelper.GetTypeNameParts(propertyType, out propertyTypeName, out string arrayPart, out string genericPart);
+                    var genericPosition = new GenericParameterInfo((propertyType.IsGenericParameter ? propertyType.GenericParameterPosition : -1), -1);
+                    var member = new KnownMethodMember(MemberKind.Properties, name, propertyTypeName, isProtected, isStatic, type, typeName, fullName, genericCount, canRead, canWrite, arrayPart, genericPart, null, 0, genericPosition, false, IsVisualBasicRuntime, null, isInherited, isAbstract, false, false);
                     if (!isAbstract)
-                        _g200(typeName, member);
+                        AddProperty(typeName, member);
                     if (!isProtected) {
-                        _g198(member);
+                        AddMemberByName(member);
                         if (isStatic)
-                            typeInfo._g317(name, genericPart, (_g168 ? MemberOrigin.VisualBasicRuntime : MemberOrigin.Framework));
-                        if (propertyType.IsValueType || _g190(propertyType) || (propertyType.FullName != null && propertyType.FullName == "System.String")) {
+                            typeInfo.AddStaticProperty(name, genericPart, (IsVisualBasicRuntime ? MemberOrigin.VisualBasicRuntime : MemberOrigin.Framework));
+                        if (propertyType.IsValueType || IsValueTypeParameter(propertyType) || (propertyType.FullName != null && propertyType.FullName == "System.String")) {
                             valueMembersByType.AddValue(fullName, member);
                         }
-                        _g178.AddValue(fullName, member);
+                        Properties.AddValue(fullName, member);
                     }
                 }
             }
         }
 
     }
-    private void RegisterMethods(Type type, string fullName, string typeName, int genericCount, Type[] genericArguments, _g303 typeInfo) {
-        var isConvertType = typeInfo.Copyright_LorriVik_g311 == _g159.SystemConvert;
-        foreach (var method in type.GetMethods(_g834._g880)){
+    private void RegisterMethods(Type type, string fullName, string typeName, int genericCount, Type[] genericArguments, DotNetTypeInfo typeInfo) {
+        var isConvertType = typeInfo.WellKnownType == WellKnownType.SystemConvert;
+        foreach (var method in type.GetMethods(ReflectionHelper.AllMembers)){
             if (method.IsPublic || method.IsFamily || method.IsFamilyOrAssembly) {
                 RegisterMethod(type, false, method, fullName, typeName, genericCount, typeInfo, genericArguments, false, isConvertType);
             }
         }
     }
-    private void RegisterFields(Type type, string fullName, string typeName, int genericCount, _g303 typeInfo) {
-        foreach (var field in type.GetFields(_g834._g880)) {
+    private void RegisterFields(Type type, string fullName, string typeName, int genericCount, DotNetTypeInfo typeInfo) {
+        foreach (var field in type.GetFields(ReflectionHelper.AllMembers)) {
             if (field.IsPublic || field.IsFamily || field.IsFamilyOrAssembly) {
                 if (!field.IsSpecialName) {
-                    if (_g168 || !_g218(field.Name)) {
+                    if (IsVisualBasicRuntime || !IsCompilerGeneratedName(field.Name)) {
                         string name;
                         if (KeywordHelper.IsCSharpKeyword(field.Name))
                             name = "@" + field.Name;
                         else
                             name = field.Name;
                         Type fieldType = field.FieldType;
-                        _g834._g847(fieldType, out string fieldTypeName, out string arrayPart, out string genericPart);
+                        ReflectionHelper.GetTypeNameParts(fieldType, out string fieldTypeName, out string arrayPart, out string genericPart);
                         bool isProtected = field.IsFamily;
-                        var genericPosition = new _g939(fieldType.IsGenericParameter ? fieldType.GenericParameterPosition : -1, -1);
-                        var member = new _g2200(_g375.Fields, name, fieldTypeName, isProtected, field.IsStatic, type, typeName, fullName, genericCount, false, false, arrayPart, genericPart, null, 0, genericPosition, false, _g168, null, false, false, false, false);
-                        _g199(typeName, member);
+                        var genericPosition = new GenericParameterInfo(fieldType.IsGenericParameter ? fieldType.GenericParameterPosition : -1, -1);
+                        var member = new KnownMethodMember(MemberKind.Fields, name, fieldTypeName, isProtected, field.IsStatic, type, typeName, fullName, genericCount, false, false, arrayPart, genericPart, null, 0, genericPosition, false, IsVisualBasicRuntime, null, false, false, false, false);
+                        AddField(typeName, member);
                         if (!isProtected) {
-                            _g198(member);
-                            if (member._g285)
-                                typeInfo._g318(name, genericPart, (_g168 ? MemberOrigin.VisualBasicRuntime : MemberOrigin.Framework));
-                            if (fieldType.IsValueType || _g190(fieldType) || (fieldType.FullName != null && fieldType.FullName == "System.String")) {
+                            AddMemberByName(member);
+                            if (member.IsStatic)
+                                typeInfo.AddStaticField(name, genericPart, (IsVisualBasicRuntime ? MemberOrigin.VisualBasicRuntime : MemberOrigin.Framework));
+                            if (fieldType.IsValueType || IsValueTypeParameter(fieldType) || (fieldType.FullName != null && fieldType.FullName == "System.String")) {
                                 valueMembersByType.AddValue(fullName, member);
                             }
-                            _g177.AddValue(fullName, member);
+                            Fields.AddValue(fullName, member);
                         }
                     }
                 }
@@ -529,11 +529,11 @@ internal sealed partial class _g2164 : _g160 {
         }
     }
     private void RegisterInterface(string fullName, string typeName, int genericCount, Type type, Type[] typeGenericArguments) {
-        var interfaceArguments = _g834._g868(type);
-        var typeParameters = new List<_g2478>();
-        Copyright_LorriVik_g2481 interfaceInfo;
+        var interfaceArguments = ReflectionHelper.GetGenericArguments(type);
+        var typeParameters = new List<TypeArgumentInfo>();
+        InterfaceSymbol interfaceInfo;
         for (int i = 0; i < interfaceArguments.Length; i++) {
-            _g834._g847(interfaceArguments[i], out var argumentName, out var arrayPart, out var genericPart);
+            ReflectionHelper.GetTypeNameParts(interfaceArguments[i], out var argumentName, out var arrayPart, out var genericPart);
             string arrayDescription;
             if (arrayPart.Length > 0)
                 arrayDescription = GenericsHelper.ConvertGenericArgumentSyntax(arrayPart);
@@ -541,17 +541,17 @@ internal sealed partial class _g2164 : _g160 {
                 arrayDescription = "";
             string rtnType;
             if (interfaceArguments[i].IsGenericType)
-                rtnType = _g834._g849(argumentName);
+                rtnType = ReflectionHelper.GetSimpleNameWithBacktick(argumentName);
             else
                 rtnType = argumentName;
             int rank = GenericsHelper.CountTypeArguments(arrayPart);
-            typeParameters.Add(new _g2478(rtnType, arrayDescription, rank));
+            typeParameters.Add(new TypeArgumentInfo(rtnType, arrayDescription, rank));
         }
-        interfaceInfo = new Copyright_LorriVik_g2481(fullName, typeParameters, genericCount);
-        foreach (var eventInfo in type.GetEvents(_g834._g880)) {
-            interfaceInfo._g2482(eventInfo.Name);
+        interfaceInfo = new InterfaceSymbol(fullName, typeParameters, genericCount);
+        foreach (var eventInfo in type.GetEvents(ReflectionHelper.AllMembers)) {
+            interfaceInfo.AddEvent(eventInfo.Name);
         } 
-        foreach (var method in type.GetMethods(_g834._g880)) {
+        foreach (var method in type.GetMethods(ReflectionHelper.AllMembers)) {
             if (method.IsPublic || method.IsFamily || method.IsFamilyOrAssembly) {
                 if (!method.IsSpecialName || method.Name == "get_Item") {
                     string name;
@@ -562,7 +562,7 @@ internal sealed partial class _g2164 : _g160 {
                     int parameterCount;
                     List<string> parameterTypes = null;
                     var parameters = method.GetParameters();
-                    var parameterDetails = new List<_g2609>();
+                    var parameterDetails = new List<ParameterSymbol>();
                     if (parameters == null)
                         parameterCount = 0;
                     else {
@@ -570,7 +570,7 @@ internal sealed partial class _g2164 : _g160 {
                         parameterTypes = GetParameterTypeDescriptions(parameters, false, typeGenericArguments, genericArguments);
                         parameterCount = parameters.Length;
                         for (int j = 0; j < parameters.Length; j++) {
-                            _g834._g847(parameters[j].ParameterType, out string parameterTypeName, out string arrayPart, out string genericPart);
+                            ReflectionHelper.GetTypeNameParts(parameters[j].ParameterType, out string parameterTypeName, out string arrayPart, out string genericPart);
                             string arrayDescription;
                             if (arrayPart.Length > 0)
                                 arrayDescription = GenericsHelper.ConvertGenericArguments(arrayPart);
@@ -581,12 +581,12 @@ internal sealed partial class _g2164 : _g160 {
                                 passByDesc = Copyright_LorriVik_g1536.ConvertArrayRank(genericPart);
                             else
                                 passByDesc = "";
-                            _g834.Copyright_LorriVik_g876(parameters[j], parameterTypeName, arrayPart, genericPart, genericArguments, typeGenericArguments, out int methodPosition, out int typePosition, out int methodArrayPosition, out int typeArrayPosition);
-                            _g939 genericPosition = new(methodPosition, typePosition, methodArrayPosition, typeArrayPosition);
-                            bool isParamArray = _g834._g843(parameters[j]);
+                            ReflectionHelper.TryGetGenericParameterPositions(parameters[j], parameterTypeName, arrayPart, genericPart, genericArguments, typeGenericArguments, out int methodPosition, out int typePosition, out int methodArrayPosition, out int typeArrayPosition);
+                            GenericParameterInfo genericPosition = new(methodPosition, typePosition, methodArrayPosition, typeArrayPosition);
+                            bool isParamArray = ReflectionHelper.IsParamArray(parameters[j]);
                             bool isByRef, isOut;
-                            _g834._g875(parameters[j], out isByRef, out isOut);
-                            var parameterDetail = new _g2609(parameters[j].Name, _g2108._g2123(parameterTypeName), passByDesc, arrayDescription, parameters[j].IsOptional ? _g834.Copyright_LorriVik_g851(parameters[j]) : "", isByRef, isOut, genericPosition, isParamArray);
+                            ReflectionHelper.GetPassingMode(parameters[j], out isByRef, out isOut);
+                            var parameterDetail = new ParameterSymbol(parameters[j].Name, PostConversionAction.ToVBTypeName(parameterTypeName), passByDesc, arrayDescription, parameters[j].IsOptional ? ReflectionHelper.GetDefaultValueText(parameters[j]) : "", isByRef, isOut, genericPosition, isParamArray);
                             parameterDetails.Add(parameterDetail);
                         }
                     }
@@ -600,12 +600,12 @@ internal sealed partial class _g2164 : _g160 {
                         if (tickIndex > -1 && tickIndex != returnTypeName.Length - 1)
                             returnTypeName = returnTypeName.Substring(0, tickIndex).Trim() + "`";
                     }
-                    interfaceInfo._g2483(name, parameterCount, parameterTypes, returnTypeName, parameterDetails, false, false, false, "");
+                    interfaceInfo.AddMember(name, parameterCount, parameterTypes, returnTypeName, parameterDetails, false, false, false, "");
                 }
             }
         }
-        foreach (var property in type.GetProperties(_g834._g880)) {
-            _g834._g860(property, out bool canRead, out bool canWrite, out bool isStatic, out bool isProtected, out bool isAbstract);
+        foreach (var property in type.GetProperties(ReflectionHelper.AllMembers)) {
+            ReflectionHelper.GetPropertyAccessors(property, out bool canRead, out bool canWrite, out bool isStatic, out bool isProtected, out bool isAbstract);
             if (canRead || canWrite) {
                 string name;
                 if (KeywordHelper.IsCSharpKeyword(property.Name))
@@ -621,21 +621,21 @@ internal sealed partial class _g2164 : _g160 {
                     if (tickIndex > -1 && tickIndex != propertyTypeName.Length - 1)
                         propertyTypeName = propertyTypeName.Substring(0, tickIndex).Trim() + "`";
                 }
-                interfaceInfo._g2483(name, 0, null, propertyTypeName, null, true, canRead, canWrite, "");
+                interfaceInfo.AddMember(name, 0, null, propertyTypeName, null, true, canRead, canWrite, "");
             }
         }
         interfaceInfos.AddValue(typeName, interfaceInfo);
     }
-    private void RegisterMethod(Type type, bool isExtension, MethodInfo method, string fullName, string typeName, int genericCount, _g303 typeInfo, Type[] genericArguments, bool extensionFlag, bool isConvertType) {
+    private void RegisterMethod(Type type, bool isExtension, MethodInfo method, string fullName, string typeName, int genericCount, DotNetTypeInfo typeInfo, Type[] genericArguments, bool extensionFlag, bool isConvertType) {
         bool isObjectMember = KnownNames.ObjectMembers.Contains(method.Name);
         if (isObjectMember && (!isConvertType || method.Name != "ToString") && method.Name != "GetType")
             return;
-        if (!_g168 && _g218(method.Name))
+        if (!IsVisualBasicRuntime && IsCompilerGeneratedName(method.Name))
             return;
         if (method.IsSpecialName) {
             // Check for op_Equality
             if (type.IsClass) {
-                if (method.Name == "op_Equality" && _g834._g844(type, typeName))
+                if (method.Name == "op_Equality" && ReflectionHelper.IsNamedNonDelegateType(type, typeName))
                     typesWithEqualityOperator.TryAdd(fullName, 0);
             }
             return;
@@ -649,7 +649,7 @@ internal sealed partial class _g2164 : _g160 {
         bool hasReturnValue = (returnType.Name != "Void");
         string returnTypeName, arrayPart, genericPart;
         if (hasReturnValue)
-            _g834._g847(returnType, out returnTypeName, out arrayPart, out genericPart);
+            ReflectionHelper.GetTypeNameParts(returnType, out returnTypeName, out arrayPart, out genericPart);
         else {
             returnTypeName = "";
             arrayPart = "";
@@ -668,14 +668,14 @@ internal sealed partial class _g2164 : _g160 {
         } 
         else
             methodGenericArguments = method.GetGenericArguments();
-        _g939 genericPosition;
+        GenericParameterInfo genericPosition;
         if (hasReturnValue) {
-            genericPosition = _g834._g838(genericArguments, methodGenericArguments, returnTypeName, arrayPart, genericPart);
+            genericPosition = ReflectionHelper.GetGenericParameterInfo(genericArguments, methodGenericArguments, returnTypeName, arrayPart, genericPart);
         }
         else
             genericPosition = null;
         var parameters = method.GetParameters();
-        List<_g2609> parameterDetails;
+        List<ParameterSymbol> parameterDetails;
         int requiredParameterCount;
         bool hasParamArray;
         if (parameters == null || parameters.Length == 0) {
@@ -684,7 +684,7 @@ internal sealed partial class _g2164 : _g160 {
             hasParamArray = false;
         } 
         else
-            parameterDetails = _g834._g879(parameters, methodGenericArguments, genericArguments, out requiredParameterCount, out hasParamArray);
+            parameterDetails = ReflectionHelper.CreateParameterSymbols(parameters, methodGenericArguments, genericArguments, out requiredParameterCount, out hasParamArray);
         int parameterCount = ((parameterDetails == null) ? 0 : parameterDetails.Count);
         bool isStatic;
         if (isExtension) {
@@ -701,45 +701,45 @@ internal sealed partial class _g2164 : _g160 {
         bool isProtected = method.IsFamily;
         bool isAbstract = method.IsAbstract;
         string DeclaringType = method.DeclaringType.FullName;
-        _g2200 member = new(_g375.Methods, name, returnTypeName, isProtected, isStatic, type, typeName, fullName, genericCount, false, false, arrayPart, genericPart, parameterDetails, requiredParameterCount, genericPosition, hasReturnValue, _g168, GetParameterTypeDescriptions(parameters, isExtension, genericArguments, methodGenericArguments), (DeclaringType == null || DeclaringType != fullName), isAbstract, extensionFlag, isGeneric);
+        KnownMethodMember member = new(MemberKind.Methods, name, returnTypeName, isProtected, isStatic, type, typeName, fullName, genericCount, false, false, arrayPart, genericPart, parameterDetails, requiredParameterCount, genericPosition, hasReturnValue, IsVisualBasicRuntime, GetParameterTypeDescriptions(parameters, isExtension, genericArguments, methodGenericArguments), (DeclaringType == null || DeclaringType != fullName), isAbstract, extensionFlag, isGeneric);
 
-        List<_g2200> overloads;
-        if (Copyright_LorriVik_g176.TryGetValue(type, out overloads)) {
-            if (member._g292._g492 > 0) {
-                member._g299(overloads);
+        List<KnownMethodMember> overloads;
+        if (MethodOverloads.TryGetValue(type, out overloads)) {
+            if (member.Signature.ParameterCount > 0) {
+                member.SetOverloadIndex(overloads);
                 overloads.Add(member);
             }
         }
         else {
-            overloads = new List<_g2200>() { member };
-            Copyright_LorriVik_g176.TryAdd(type, overloads);
+            overloads = new List<KnownMethodMember>() { member };
+            MethodOverloads.TryAdd(type, overloads);
         }
         if (!isAbstract)
-            Copyright_LorriVik_g201(typeName, member);
+            AddMethod(typeName, member);
         if (isProtected)
             return;
         if (hasReturnValue) {
             if (!isObjectMember || name != "ToString")
-                _g198(member);
-            if (returnType.IsValueType || _g190(returnType) || returnType.FullName != null && returnType.FullName == "System.String")
+                AddMemberByName(member);
+            if (returnType.IsValueType || IsValueTypeParameter(returnType) || returnType.FullName != null && returnType.FullName == "System.String")
                 valueMembersByType.AddValue(fullName, member);
         }
-        _g179.AddValue(fullName, member);
-        if (member._g285 && typeInfo != null)
-            typeInfo.Copyright_LorriVik_g316(name, hasReturnValue, parameterCount, requiredParameterCount, genericPart, (_g168 ? MemberOrigin.VisualBasicRuntime : MemberOrigin.Framework), isGeneric);
+        Methods.AddValue(fullName, member);
+        if (member.IsStatic && typeInfo != null)
+            typeInfo.AddStaticMethod(name, hasReturnValue, parameterCount, requiredParameterCount, genericPart, (IsVisualBasicRuntime ? MemberOrigin.VisualBasicRuntime : MemberOrigin.Framework), isGeneric);
         if (parameterCount > 0 && (!isConvertType || !StringUtils.StartsWithOrdinal(name, "To")))
-            _g180.AddValue(fullName, member);
+            MethodsWithParameters.AddValue(fullName, member);
     }
-    protected override void _g187(Type type, _g228 extensionGroup) {
+    protected override void LoadExtensionMethods(Type type, ExtensionMethodGroup extensionGroup) {
         bool skipCount = (type.FullName != null && typesWithCountProperty.ContainsKey(type.FullName));
-        for(int i = 0; i < extensionGroup._g234.Length; i++) {
+        for(int i = 0; i < extensionGroup.Methods.Length; i++) {
             if (AppCore.CancelRequested)
                 return;
-            var method = extensionGroup._g234[i];
+            var method = extensionGroup.Methods[i];
             if (skipCount && method.Name == "Count")
                 continue;
             if (method.IsPublic || method.IsFamily || method.IsFamilyOrAssembly) {
-                RegisterMethod(type, true, method, extensionGroup._g229, extensionGroup._g230, extensionGroup.Copyright_LorriVik_g231, null, extensionGroup._g232, extensionGroup._g233, false);
+                RegisterMethod(type, true, method, extensionGroup.FullName, extensionGroup.Name, extensionGroup.TypeParameterCount, null, extensionGroup.GenericArguments, extensionGroup.IsVisualBasicRuntime, false);
             }
         }
     }
@@ -752,9 +752,9 @@ internal sealed partial class _g2164 : _g160 {
             if (isExtension && i == 0)
                 continue;
             var parameter = parameters[i];
-            _g834._g847(parameter.ParameterType, out string parameterTypeName, out string arrayPart, out string genericPart);
+            ReflectionHelper.GetTypeNameParts(parameter.ParameterType, out string parameterTypeName, out string arrayPart, out string genericPart);
             int methodPosition, typePosition, methodArrayPosition, typeArrayPosition;
-            bool isGenericParameter = _g834.Copyright_LorriVik_g876(parameter, parameterTypeName, arrayPart, genericPart, methodGenericArguments, typeGenericArguments, out methodPosition, out typePosition, out methodArrayPosition, out typeArrayPosition);
+            bool isGenericParameter = ReflectionHelper.TryGetGenericParameterPositions(parameter, parameterTypeName, arrayPart, genericPart, methodGenericArguments, typeGenericArguments, out methodPosition, out typePosition, out methodArrayPosition, out typeArrayPosition);
             int methodIndex = -1;
             int typeIndex = -1;
             if (isGenericParameter) {

@@ -9,7 +9,7 @@ internal static partial class PostConversionAction
 				return true;
 			}
 		}
-		if(VbNetAssemblyTypes.Instance.DoesMethodExistOnDotNetType(typeName,position))
+		if(InstantVBLogic.OperationSupport.Instance.DoesMethodExistOnDotNetType(typeName,position))
 		{
 			return true;
 		}
@@ -25,7 +25,7 @@ internal static partial class PostConversionAction
 				return true;
 			}
 		}
-		if(VbNetAssemblyTypes.Instance.DoesPropertyExistOnDotNetType(typeName,position))
+		if(InstantVBLogic.OperationSupport.Instance.DoesPropertyExistOnDotNetType(typeName,position))
 		{
 			return true;
 		}
