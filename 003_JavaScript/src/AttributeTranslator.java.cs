@@ -36,7 +36,7 @@ internal sealed partial class KnownMethodMember : KnownMember
 		{
 			if (HasReturnType && !_returnTypeResolved && _returnTypeName.Length > 0)
 			{
-				string arraySuffix = _returnArraySuffix.Length > 0 ? TypeNameHelper.ConvertArrayRank(_returnArraySuffix) : "";
+				string arraySuffix = _returnArraySuffix.Length > 0 ? CodeParser.ConvertArrayRank(_returnArraySuffix) : "";
 				string genericPart = _returnGenericPart.Length > 0 ? GenericsHelper.ConvertGenericArguments(_returnGenericPart) : "";
 				_returnType = new MemberTypeInfo(_returnTypeName, genericPart, arraySuffix, GenericMap, _useShortQualifier);
 				_returnTypeResolved = true;
@@ -82,7 +82,7 @@ internal sealed partial class KnownMethodMember : KnownMember
 		if (!(ArgumentCount > 0 && Name == "Count"))
 		{
 			string extensionName;
-			if (!ExtensionMethodTable.Instance.TryGetExtensionMethod(Name, OwnerType, out extensionName) && SpecialCallConverter.TryConvert(ref code, ref position, Name, SearchScope.Global, Qualifier, OwnerType))
+			if (!ExtensionMethodTable.Instance.TryGetExtensionMethod(Name, OwnerType, out extensionName) && Adjustments.TryConvert(ref code, ref position, Name, SearchScope.Global, Qualifier, OwnerType))
 			{
 				return true;
 			}
@@ -174,7 +174,7 @@ internal sealed partial class KnownMethodMember : KnownMember
 		return false;
 	}
 
-	public bool TryConvertExtensionArguments(ref string code, int position, string objectType, int argumentsIndex, StringBuilder declarations, List<string> addedLines, int lineIndex, _g2323 context, ConversionSettings settings)
+	public bool TryConvertExtensionArguments(ref string code, int position, string objectType, int argumentsIndex, StringBuilder declarations, List<string> addedLines, int lineIndex, CSharpToVbConverter context, PreprocessorContext settings)
 	{
 		string arguments = Brackets.GetContents(code, argumentsIndex);
 		if (arguments.Length > 0)
@@ -188,7 +188,7 @@ internal sealed partial class KnownMethodMember : KnownMember
 		return false;
 	}
 
-	public bool TryConvertArguments(ref string code, int position, string indent, bool isStatement, StringBuilder declarations, List<string> addedLines, int lineIndex, bool useShortQualifier, _g2323 context, ConversionSettings settings)
+	public bool TryConvertArguments(ref string code, int position, string indent, bool isStatement, StringBuilder declarations, List<string> addedLines, int lineIndex, bool useShortQualifier, CSharpToVbConverter context, PreprocessorContext settings)
 	{
 		string target;
 		int callEnd, argumentIndex;
@@ -200,7 +200,7 @@ internal sealed partial class KnownMethodMember : KnownMember
 		return false;
 	}
 
-	private bool ConvertArguments(ref string code, string target, bool useAlternateName, int position, StringBuilder declarations, List<string> addedLines, int lineIndex, _g2323 context, ConversionSettings settings)
+	private bool ConvertArguments(ref string code, string target, bool useAlternateName, int position, StringBuilder declarations, List<string> addedLines, int lineIndex, CSharpToVbConverter context, PreprocessorContext settings)
 	{
 		string name;
 		if (useAlternateName)
@@ -217,7 +217,7 @@ internal sealed partial class KnownMethodMember : KnownMember
 		}
 		int argumentsStart;
 		string explicitTypeArguments;
-		argumentsStart = TypeNameHelper.FindArgumentListStart(code, position, name, out explicitTypeArguments);
+		argumentsStart = CodeParser.FindArgumentListStart(code, position, name, out explicitTypeArguments);
 		if (argumentsStart == -1)
 		{
 			return false;
@@ -227,7 +227,7 @@ internal sealed partial class KnownMethodMember : KnownMember
 		bool hasNamedArguments;
 		List<int> parameterIndexes;
 		bool unresolved;
-		hasNamedArguments = ArgumentListHelper.ResolveNamedArguments(ref arguments, Signature.ParameterCount, Parameters, out parameterIndexes, out unresolved);
+		hasNamedArguments = DeclarationHelper.ResolveNamedArguments(ref arguments, Signature.ParameterCount, Parameters, out parameterIndexes, out unresolved);
 		if (unresolved)
 		{
 			return false;
@@ -297,20 +297,20 @@ internal sealed partial class KnownMethodMember : KnownMember
 							}
 							else
 							{
-								TypeNameHelper.SplitTypeName(typeName, out baseType, out genericPart, out arraySuffix);
+								CodeParser.SplitTypeName(typeName, out baseType, out genericPart, out arraySuffix);
 							}
 						}
 						else
 						{
-							TypeNameHelper.SplitTypeName(typeName, out baseType, out genericPart, out arraySuffix);
+							CodeParser.SplitTypeName(typeName, out baseType, out genericPart, out arraySuffix);
 						}
 						variableName = parts[2].Trim();
 						argument = CSharpKeywords.Out + " " + variableName;
 						argumentList[argumentIndex] = argument;
-						location = TypeNameHelper.GetStatementLocation(code);
+						location = CodeParser.IdentifyLineCategory(code);
 						declaration = VBKeywords.Dim + " " + variableName + " " + VBKeywords.As + " " + typeName;
-						declaration = StatementConverter.Convert(declaration, true, context, false);
-						TypeNameHelper.InsertDeclaration(ref code, location, declarations, declaration, addedLines, lineIndex, out inserted, context, "", settings);
+						declaration = InstantVBLogic.VBHelper.TranslateCode(declaration, true, context, false);
+						CodeParser.InsertPrecedingLine(ref code, location, declarations, declaration, addedLines, lineIndex, out inserted, context, "", settings);
 						if (inserted)
 						{
 							position = CodeText.IndexOfWordOutsideLiterals(code, name, position + name.Length, true);
@@ -318,10 +318,10 @@ internal sealed partial class KnownMethodMember : KnownMember
 							{
 								return false;
 							}
-							argumentsStart = TypeNameHelper.FindArgumentListStart(code, position, name);
+							argumentsStart = CodeParser.FindArgumentListStart(code, position, name);
 							arguments = Brackets.GetContents(code, argumentsStart);
 						}
-						SymbolTable.Instance.AddVariable(variableName, false, baseType, context.BlockStack.Count, false, genericPart, arraySuffix, true, context.MethodName, (context.PropertyName.Length > 0));
+						SymbolTable.Instance.AddVariable(variableName, false, baseType, context.OpenBlocks.Count, false, genericPart, arraySuffix, true, context.MethodName, (context.MethodReturnType.Length > 0));
 					}
 				}
 			}

@@ -15,7 +15,7 @@ public static class DorbevoTempSpecialIfOperator
         string codeComment = "";
         int patternRuleMatchCount = 0;
         bool convertVariableDebug = GlobalContext.IsEnabled;
-        _g1288 regionTokens = new _g1288();
+        PreprocessorContext regionTokens = new PreprocessorContext();
 
         int lineIndex = -1;
         while (lineIndex < lines.Count - 1)
@@ -235,7 +235,7 @@ public static class DorbevoTempSpecialIfOperator
                             int memberNewIndex = -1;
                             while ((memberNewIndex = CodeText.IndexOfOutsideLiterals(code, ".New(", memberNewIndex + 1, true)) > -1)
                             {
-                                string qualifier = ExpressionParser.GetQualifier(code, memberNewIndex + 1);
+                                string qualifier = CodeParser.GetQualifier(code, memberNewIndex + 1);
                                 if (qualifier != "Me" && qualifier != "MyBase")
                                     code = StringUtils.ReplaceRange(code, memberNewIndex + 1, "New".Length, "[New]");
                             }
@@ -815,7 +815,7 @@ public static class DorbevoTempSpecialIfOperator
                                 else if (nextChar == '.')
                                 {
                                     int dotIndex = code.IndexOf('.', closeParenIndex + 1);
-                                    string memberName = _g1536.GetOperandAfter(code, dotIndex, OperandOptions.UnaryOps);
+                                    string memberName = CodeParser.GetOperandAfter(code, dotIndex, OperandOptions.UnaryOps);
                                     if (StringUtils.EndsWithOrdinal(memberName, "()"))
                                         memberName = memberName.Substring(0, memberName.Length - "()".Length);
                                     int memberEndIndex = dotIndex + memberName.Length + 1;

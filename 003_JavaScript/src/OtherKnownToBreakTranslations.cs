@@ -1,10 +1,5 @@
-global using _g2102 = AccessModifierHelper;
-
 internal static class AccessModifierHelper
 {
-    public static string _g2104(string csharpModifier) => ConvertAccessModifier(csharpModifier);
-    public static void _g2105(ref string line, bool isTypeDeclaration, bool addDefaultModifier) => ConvertModifiers(ref line, isTypeDeclaration, addDefaultModifier);
-
     public static bool HasVBAccessModifier(string line)
     {
         return CodeText.IndexOfWordOutsideLiterals(line, "Public", 0, true) > -1 || CodeText.IndexOfWordOutsideLiterals(line, "Protected", 0, true) > -1 || CodeText.IndexOfWordOutsideLiterals(line, "Friend", 0, true) > -1 || CodeText.IndexOfWordOutsideLiterals(line, "Private", 0, true) > -1;

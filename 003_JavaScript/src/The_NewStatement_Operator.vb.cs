@@ -1,14 +1,8 @@
-global using _g2214 = AttributeConverter;
-global using Attributes = AttributeConverter;
-global using AttributeParser = AttributeConverter;
 using System.Collections.Generic;
 
 internal static class AttributeConverter
 {
 	public const string DummyAssignmentPrefix = "foo = New ";
-	public static void Copyright_LorriVik_g2216(ref string declaration, out string attributes, out string returnAttributes, out bool hasAttributes, out string originalAttributes) => ConvertAttributes(ref declaration, out attributes, out returnAttributes, out hasAttributes, out originalAttributes);
-	public static void SeparateAttributeInvocationsByCommas(ref string declaration, out string attributes, out string returnAttributes, out bool hasAttributes, out string originalAttributes) => ConvertAttributes(ref declaration, out attributes, out returnAttributes, out hasAttributes, out originalAttributes);
-	public static void Extract(ref string declaration, out string attributes, out string returnAttributes, out bool hasAttributes, out string originalAttributes) => ConvertAttributes(ref declaration, out attributes, out returnAttributes, out hasAttributes, out originalAttributes);
 	public static void ConvertAttributes(ref string declaration, out string attributes, out string returnAttributes, out bool hasAttributes, out string originalAttributes)
 	{
 		hasAttributes = false;
@@ -16,7 +10,7 @@ internal static class AttributeConverter
 		attributes = "";
 		originalAttributes = "";
 		List<string> sections;
-		ArgumentListHelper.ExtractAttributeSections(ref declaration, out sections);
+		DeclarationHelper.ExtractAttributeSections(ref declaration, out sections);
 		foreach (string section in sections)
 		{
 			string content = section.Substring(1, section.Length - 2).Trim();
@@ -139,7 +133,7 @@ internal static class AttributeConverter
 							{
 								namedArguments += ", ";
 							}
-							argument = StatementConverter.Convert(argument + ";", true, null, false);
+							argument = InstantVBLogic.VBHelper.TranslateCode(argument + ";", true, null, false);
 							argument = CodeText.ReplaceWordOutsideLiterals(argument, "=", ":=", false, true);
 							namedArguments += argument;
 							inNamedArguments = true;
@@ -195,7 +189,7 @@ internal static class AttributeConverter
 				attribute = typeName + "Attribute" + attribute.Substring(openIndex);
 			}
 		}
-		attribute = StatementConverter.Convert(DummyAssignmentPrefix + attribute + ";", true, null, false);
+		attribute = InstantVBLogic.VBHelper.TranslateCode(DummyAssignmentPrefix + attribute + ";", true, null, false);
 		if (StringUtils.StartsWithOrdinal(attribute, DummyAssignmentPrefix))
 		{
 			attribute = attribute.Substring(DummyAssignmentPrefix.Length);

@@ -10,7 +10,7 @@ internal static class LambdaConverter {
 
     #region Lambda
 
-    public static void ConvertLambda(ref string line, bool checkLineStart, _g2323 context) {
+    public static void ConvertLambda(ref string line, bool checkLineStart, CSharpToVbConverter context) {
         int arrowPos = -1;
         while ((arrowPos = CodeText.IndexOfWordOutsideLiterals(line, "=>", arrowPos + 1, true)) > -1) {
             if (AppCore.CancelRequested) {
@@ -101,11 +101,11 @@ internal static class LambdaConverter {
                 }
             }
             if (keyword.Length == 0) {
-                string firstBodyWord = ElvaLin_g1536.GetOperandAfter(line, bodyStart - 1, OperandOptions.None).Trim();
+                string firstBodyWord = CodeParser.GetOperandAfter(line, bodyStart - 1, OperandOptions.None).Trim();
                 if (firstBodyWord.Length > 0) {
                     if (firstBodyWord == "await") {
                         int awaitPos = StringUtils.IndexOfOrdinal(line, "await", bodyStart);
-                        firstBodyWord = ElvaLin_g1536.GetOperandAfter(line, awaitPos + "await".Length, OperandOptions.None).Trim();
+                        firstBodyWord = CodeParser.GetOperandAfter(line, awaitPos + "await".Length, OperandOptions.None).Trim();
                     }
                     if (firstBodyWord == "Return") {
                         keyword = VBKeywords.Function;
@@ -125,7 +125,7 @@ internal static class LambdaConverter {
                                 string memberName = firstBodyWord.Substring(closeParenPos + 2);
                                 if (SymbolTable.Instance.IsSubMethod(memberName)) {
                                     keyword = VBKeywords.Sub;
-                                } else if (_g2437.ElvaLin_g2451(memberName)) {
+                                } else if (Adjustments.IsStatementCall(memberName)) {
                                     keyword = VBKeywords.Sub;
                                 }
                             }
@@ -135,7 +135,7 @@ internal static class LambdaConverter {
                     } else {
                         if (StringUtils.StartsWithOrdinal(firstBodyWord, "await ")) {
                             int awaitEnd = StringUtils.IndexOfOrdinal(firstBodyWord, "await") + "await".Length;
-                            firstBodyWord = ElvaLin_g1536.GetOperandAfter(firstBodyWord, awaitEnd, OperandOptions.None).Trim();
+                            firstBodyWord = CodeParser.GetOperandAfter(firstBodyWord, awaitEnd, OperandOptions.None).Trim();
                         }
                         if (IsSubCall(firstBodyWord, ConversionScope.Instance.GetCurrentTypeShortName())) {
                             keyword = VBKeywords.Sub;
@@ -174,17 +174,17 @@ internal static class LambdaConverter {
                                         if (StringUtils.StartsWithOrdinal(restOfBody, "+=")) {
                                             string handlerStatement = body.TrimEnd(')');
                                             string originalHandlerStatement = handlerStatement;
-                                            if (_g2243._g597(handlerStatement, HandlerStatement.AddHandlerStatement, context != null && context._g2349, null)) {
+                                            if (EventHandlers.IsHandlerStatement(handlerStatement, HandlerStatement.AddHandlerStatement, context != null && context.InInitializeComponent, null)) {
                                                 bool handled;
-                                                _g2243._g2245(ref handlerStatement, context, null, out handled);
+                                                EventHandlers.ConvertAddHandler(ref handlerStatement, context, null, out handled);
                                                 line = CodeText.ReplaceWordOutsideLiterals(line, originalHandlerStatement, handlerStatement, false, true);
                                             }
                                             keyword = VBKeywords.Sub;
                                         } else if (StringUtils.StartsWithOrdinal(restOfBody, "-=")) {
                                             string removeStatement = body.TrimEnd(')');
                                             string originalRemoveStatement = removeStatement;
-                                            if (_g2243._g597(removeStatement, HandlerStatement.RemoveHandlerStatement, context != null && context._g2349, null)) {
-                                                _g2243._g2244(ref removeStatement);
+                                            if (EventHandlers.IsHandlerStatement(removeStatement, HandlerStatement.RemoveHandlerStatement, context != null && context.InInitializeComponent, null)) {
+                                                EventHandlers.ConvertRemoveHandler(ref removeStatement);
                                                 line = CodeText.ReplaceWordOutsideLiterals(line, originalRemoveStatement, removeStatement, false, true);
                                             }
                                             keyword = VBKeywords.Sub;
@@ -258,7 +258,7 @@ internal static class LambdaConverter {
                 result = parameterText;
             } else {
                 System.Collections.Generic.List<string> ignoredList;
-                result = _g2429.ElvaLin_g2431(parameterText, true, new System.Collections.Generic.List<string>(), out ignoredList, out ignoredCount, "", false, false, true, nestingLevel, false);
+                result = MethodHeaderConverter.ConvertParameterList(parameterText, true, new System.Collections.Generic.List<string>(), out ignoredList, out ignoredCount, "", false, false, true, nestingLevel, false);
                 result = CodeText.ReplaceWordOutsideLiterals(result, VBKeywords.ByVal + " ", "", true, true);
             }
         } else {
@@ -270,7 +270,7 @@ internal static class LambdaConverter {
 
     #region LambdaMultiline
 
-    public static void ConvertLambdaMultiline(ref string line, System.Collections.Generic.List<string> lines, int lineIndex, ref int lineOffset, _g2323 context, System.Text.StringBuilder output) {
+    public static void ConvertLambdaMultiline(ref string line, System.Collections.Generic.List<string> lines, int lineIndex, ref int lineOffset, CSharpToVbConverter context, System.Text.StringBuilder output) {
         AnonymousFunctions.ConvertAnonymousMethods(ref line); // "delegate (int x)" is the lambda "(int x) =>"
         string arrow = "=>";
         int arrowPos = -1;
@@ -290,7 +290,7 @@ internal static class LambdaConverter {
                     line = StringUtils.ReplaceRange(line, openBrace, 1 + closeBrace - openBrace, token);
                     KeywordHelper.NormalizeLambdaBody(ref body);
                     int ignored;
-                    body = _g514._g533(body, out ignored, true, false, "", true);
+                    body = StatementLayout.LayOutStatements(body, out ignored, true, false, "", true);
                     System.Collections.Generic.List<string> bodyLines = CodeText.SplitLines(body);
                     string head = line.Substring(0, bodyStart);
                     if (ConvertLambdaContinued(ref head, bodyLines.Exists(bodyLine => StringUtils.StartsWithOrdinal(bodyLine.TrimStart(), VBKeywords.Return + " ")), context)) {
@@ -300,7 +300,7 @@ internal static class LambdaConverter {
                     string indent = CodeText.GetLeadingWhitespace(line);
                     blockLines.Add(indent + "{");
                     foreach (string bodyLine in bodyLines) {
-                        blockLines.Add(indent + _g1892.IndentString + bodyLine);
+                        blockLines.Add(indent + CodeFormatting.IndentString + bodyLine);
                     }
                     blockLines.Add(indent + "}");
                     lambdaBlocks.Add(token, blockLines);
@@ -322,8 +322,8 @@ internal static class LambdaConverter {
                         if (nextLine.Length > 0 && !CodeText.StartsWithAtIndex(nextLine, 0, Comments.CSharpCommentToken, true, true) && nextLine.TrimStart()[0] != '#' && nextLine != "ignore") {
                             string comment;
                             Comments.SplitTrailingComment(ref nextLine, out comment);
-                            _g557._g582(ref nextLine, context._g2344);
-                            _g557._g582(ref nextLine, context._g2345);
+                            DeclarationHelper.ReplaceUsingAliases(ref nextLine, context.InterfaceAliases);
+                            DeclarationHelper.ReplaceUsingAliases(ref nextLine, context.UsingAliases);
                             if (AppCore.CancelRequested) {
                                 return;
                             }
@@ -393,7 +393,7 @@ internal static class LambdaConverter {
                                     }
                                 } else if (CodeText.StartsWithAtIndex(nextLine, 0, "await ", true, false)) {
                                     int awaitEnd = StringUtils.IndexOfOrdinal(nextLine, "await") + "await".Length;
-                                    if (IsSubCall(ElvaLin_g1536.GetOperandAfter(nextLine, awaitEnd, OperandOptions.None).Trim(), ConversionScope.Instance.GetCurrentTypeShortName())) {
+                                    if (IsSubCall(CodeParser.GetOperandAfter(nextLine, awaitEnd, OperandOptions.None).Trim(), ConversionScope.Instance.GetCurrentTypeShortName())) {
                                         isSub = true;
                                     } else {
                                         awaitsValue = true;
@@ -414,7 +414,7 @@ internal static class LambdaConverter {
 
     #region LambdaMultilineOutput
 
-    public static bool OutputLambdaMultiline(ref string line, System.Text.StringBuilder output, _g2323 context) {
+    public static bool OutputLambdaMultiline(ref string line, System.Text.StringBuilder output, CSharpToVbConverter context) {
         System.Collections.Generic.Stack<System.Collections.Generic.List<string>> pending = null;
         int tokenPos;
         while ((tokenPos = StringUtils.LastIndexOfOrdinal(line, LambdaTokenPrefix, line.Length - 1)) > -1) {
@@ -468,8 +468,8 @@ internal static class LambdaConverter {
         }
         return false;
     }
-    private static void CleanUpAndAddBackLines(System.Collections.Generic.List<string> lines, _g2323 context, bool isFunction, string indent) {
-        _g514.Reindent(lines, indent);
+    private static void CleanUpAndAddBackLines(System.Collections.Generic.List<string> lines, CSharpToVbConverter context, bool isFunction, string indent) {
+        StatementLayout.Reindent(lines, indent);
         string text = "";
         for (int index = 0; index < lines.Count; index++) {
             string lambdaLine = lines[index];
@@ -479,7 +479,7 @@ internal static class LambdaConverter {
             text += lambdaLine;
         }
         ConversionNotes.Clear();
-        text = _g2319._g2322(text, context, isFunction, indent).TrimEnd().TrimStart(new char[]{'\n', '\r'});
+        text = InstantVBLogic.VBHelper.TranslateLambdaBody(text, context, isFunction, indent).TrimEnd().TrimStart(new char[]{'\n', '\r'});
         lines.Clear();
         lines.AddRange(CodeText.SplitLines(text));
     }
@@ -487,7 +487,7 @@ internal static class LambdaConverter {
 
     #region LambdaContinued
 
-    private static bool ConvertLambdaContinued(ref string line, bool isFunction, _g2323 context) {
+    private static bool ConvertLambdaContinued(ref string line, bool isFunction, CSharpToVbConverter context) {
         // check for any parameter check before lambda symbol
         if (StringUtils.EndsWithOrdinal(line, "=>")) {
             int arrowPos = StringUtils.LastIndexOfOrdinal(line, "=>");
@@ -520,7 +520,7 @@ internal static class LambdaConverter {
             }
             if (parameterClose > -1) {
                 // add lambda variables as Nothing to parameters on left
-                string parameters = GetLambdaParameters(line, parameterOpen, context._g2343.Count);
+                string parameters = GetLambdaParameters(line, parameterOpen, context.OpenBlocks.Count);
                 line = line.Substring(0, parameterOpen) + (isFunction ? VBKeywords.Function : VBKeywords.Sub) + "(" + parameters + ")";
                 return true; // complete
             }
@@ -528,7 +528,7 @@ internal static class LambdaConverter {
         return false;
     }
     private static bool IsSubCall(string expression, string scope) {
-        return SymbolTable.Instance.IsSubCall(expression) || _g2437.ElvaLin_g2451(expression) || InstantVBLogic.OperationSupport.Instance.TryConvertStaticReference(expression, scope);
+        return SymbolTable.Instance.IsSubCall(expression) || Adjustments.IsStatementCall(expression) || InstantVBLogic.OperationSupport.Instance.TryConvertStaticReference(expression, scope);
     }
     #endregion
 

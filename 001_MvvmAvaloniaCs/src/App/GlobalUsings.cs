@@ -7,7 +7,5 @@ global using fComments = Comments;
 global using _g2812 = AppUI;
 global using ProjConversion = ProjectConversion;
 global using SymbolTable = InstantVBLogic.Symbols.SymbolTable;
-global using _g2629 = LorriVik.GeneralConverter;
-global using ProjectConversionContext = LorriVik.GeneralConverter;
 global using UnhandledFilePattern = ProjectSpecialFile;
 global using ProjectTypeGuids = GeneralConstants;

@@ -10,7 +10,7 @@ internal static class InstantVBConvertProject
 	public static string CreateTargetPath(string filePathSource, string targetRootDir, string targetDir, bool createDir)
 	{
 		string fileName = CodeText.ReplaceText(filePathSource, InstantVBGlobals.SourceFileExt, InstantVBGlobals.TargetFileExt, true, false);
-		if (ProjectConversionContext.Current.IsWpfProject)
+		if (LorriVik.GeneralConverter.Instance.IsWpfProject)
 		{
 			if (InstantVBGlobals.vbToCSharp)
 			{
@@ -45,7 +45,7 @@ internal static class InstantVBConvertProject
 		InstantVBGlobals.sourceStartDir = sourceDir;
 		ConversionHistory.Reset();
 		SymbolTable.Instance.Reset();
-		ProjectConversionContext.Current.ResetProjectState();
+		LorriVik.GeneralConverter.Instance.ResetProjectState();
 
 		FileInfo projectFile = new FileInfo(sourceProjectPath);
 		string sourceNameWOutExt = "";
@@ -83,7 +83,7 @@ internal static class InstantVBConvertProject
 		}
 		if (webConfigFound || FileSystemIO.FilesExist(sourceDir, "*.aspx"))
 		{
-			ProjectConversionContext.Current.MarkAsWebSiteProject();
+			LorriVik.GeneralConverter.Instance.MarkAsWebSiteProject();
 		}
 
 		string userFilePath = sourceProjectPath + ".user";
@@ -134,15 +134,15 @@ internal static class InstantVBConvertProject
 				}
 			}
 
-			if (Options.CSharpConversionOptions.UseProjectSettings && !ProjectConversionContext.Current.ProjectSettingsLoaded)
+			if (Options.CSharpConversionOptions.UseProjectSettings && !LorriVik.GeneralConverter.Instance.ProjectSettingsLoaded)
 			{
-				ProjectConversionContext.Current.LoadProjectSettings(projectSettings);
+				LorriVik.GeneralConverter.Instance.LoadProjectSettings(projectSettings);
 			}
-			if (ProjectConversionContext.Current.ProjectSettingsLoaded)
+			if (LorriVik.GeneralConverter.Instance.ProjectSettingsLoaded)
 			{
 				ProjectSettings.Apply(projectContent);
 			}
-			ProjectConversionContext.Current.ConvertProjectFile(sourceNameWOutExt, ref projectContent, partOfSolution, solutionProjectNames, externalProjects, rootNamespace);
+			LorriVik.GeneralConverter.Instance.ConvertProjectFile(sourceNameWOutExt, ref projectContent, partOfSolution, solutionProjectNames, externalProjects, rootNamespace);
 
 			if (sourceFiles.Count > 0)
 			{
@@ -152,7 +152,7 @@ internal static class InstantVBConvertProject
 					{
 						string xamlContent;
 						FileSystemIO.ReadAllText(filesToCopy[i], out xamlContent);
-						ProjectConversionContext.Current.RegisterXamlFile(xamlContent);
+						LorriVik.GeneralConverter.Instance.AddXamlClass(xamlContent);
 					}
 				}
 
@@ -164,9 +164,9 @@ internal static class InstantVBConvertProject
 					return result;
 				}
 				result.ConvertedCount = conversionLogic.ConvertedCount;
-				if (ProjectConversionContext.Current.StartupObject.Length > 0)
+				if (LorriVik.GeneralConverter.Instance.StartupObject.Length > 0)
 				{
-					projectContent = projectContent.Replace("<StartupObject>Sub Main</StartupObject>", "<StartupObject>" + ProjectConversionContext.Current.StartupObject + "</StartupObject>");
+					projectContent = projectContent.Replace("<StartupObject>Sub Main</StartupObject>", "<StartupObject>" + LorriVik.GeneralConverter.Instance.StartupObject + "</StartupObject>");
 				}
 				InstantVBOper.ExportMappingFile(conversionLogic);
 			}
@@ -185,17 +185,17 @@ internal static class InstantVBConvertProject
 
 			CopyRemainingFiles(sourceDir, targetDir, sourceFiles, filesToCopy, linkedFiles);
 
-			if (!silent && ProjectConversionContext.Current.UnhandledFilePatterns.Count > 0)
+			if (!silent && LorriVik.GeneralConverter.Instance.ProjectSpecialFilesEncountered.Count > 0)
 			{
 				string warnings = "";
 				string dsign = InstantVBGlobals.TargetFileExt;
-				foreach (UnhandledFilePattern item in ProjectConversionContext.Current.UnhandledFilePatterns)
+				foreach (UnhandledFilePattern item in LorriVik.GeneralConverter.Instance.ProjectSpecialFilesEncountered)
 				{
 					switch (item)
 					{
 						case UnhandledFilePattern.ResourceDesignerFile:
 							warnings += "\n\n• Resources.Designer files are not included in the conversion output since they are auto-generated.";
-							if (ProjectConversionContext.Current.DesignerRegeneratedOnSave)
+							if (LorriVik.GeneralConverter.Instance.IsSdkStyleProject)
 							{
 								warnings += " To auto-generate a Resources.Designer" + dsign + " file, save the resx file.";
 							}
@@ -206,7 +206,7 @@ internal static class InstantVBConvertProject
 							break;
 						case UnhandledFilePattern.SettingsDesignerFile:
 							warnings += "\n\n• Settings.Designer files are not included in the conversion output since they are auto-generated.";
-							if (ProjectConversionContext.Current.DesignerRegeneratedOnSave)
+							if (LorriVik.GeneralConverter.Instance.IsSdkStyleProject)
 							{
 								warnings += " To auto-generate a Settings.Designer" + dsign + " file, save the Settings.settings file.";
 							}
@@ -229,7 +229,7 @@ internal static class InstantVBConvertProject
 		}
 		finally
 		{
-			ProjectConversionContext.Current.Reset();
+			LorriVik.GeneralConverter.Instance.Clear();
 		}
 
 		return result;
@@ -451,7 +451,7 @@ internal static class InstantVBConvertProject
 						int valueStart = pos + "add namespace=".Length;
 						string importedNamespace = CodeText.GetFirstQuotedString(fileContents.Substring(valueStart));
 						importedNamespace = importedNamespace.Substring(1, importedNamespace.Length - 2);
-						ProjectConversionContext.Current.AddImportedNamespace(importedNamespace);
+						LorriVik.GeneralConverter.Instance.AddImportedNamespace(importedNamespace);
 					}
 
 					try
@@ -466,9 +466,9 @@ internal static class InstantVBConvertProject
 							string replacement;
 							if (ReferenceConversion.TryGetReplacement(ref assemblyName, out replacement) || ReferenceConversion.IsKnownAssembly(ref assemblyName))
 							{
-								if (!ProjectConversionContext.Current.ReferencedAssemblies.Contains(assemblyName))
+								if (!LorriVik.GeneralConverter.Instance.SystemAssemblies.Contains(assemblyName))
 								{
-									ProjectConversionContext.Current.ReferencedAssemblies.Add(assemblyName);
+									LorriVik.GeneralConverter.Instance.SystemAssemblies.Add(assemblyName);
 								}
 							}
 						}
@@ -532,9 +532,9 @@ internal static class InstantVBConvertProject
 			}
 			else if (StringUtils.EndsWithIgnoreCase(fileName, ".XAML"))
 			{
-				if (ProjectConversionContext.Current.IsWpfProject)
+				if (LorriVik.GeneralConverter.Instance.IsWpfProject)
 				{
-					ProjectConversionContext.Current.ConvertXamlFile(ref fileContents, ref fileName, ref targetPath);
+					LorriVik.GeneralConverter.Instance.ConvertXaml(ref fileContents, ref fileName, ref targetPath);
 				}
 			}
 			else if (StringUtils.EndsWithIgnoreCase(fileName, ".USER"))
@@ -677,7 +677,7 @@ internal static class InstantVBConvertProject
 						}
 						projectPaths.Add(projectPath.Replace('\\', Path.DirectorySeparatorChar));
 						projectDirs.Add(projectDir.Replace('\\', Path.DirectorySeparatorChar));
-						ProjectTypeGuids.ConvertSolutionLine(ref line);
+						ProjectTypeGuids.ConvertProjectType(ref line);
 					}
 				}
 

@@ -1,5 +1,3 @@
-global using _g2312 = InstantVBLogic.MainVBDotNet;
-global using Loops = InstantVBLogic.MainVBDotNet;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -12,9 +10,6 @@ namespace InstantVBLogic
 {
     internal static class MainVBDotNet
     {
-        public static void _g2314(ref string line, StringBuilder output, _g2323 blockState, out string iteratorStatements) => ConvertForToWhileLoop(ref line, output, blockState, out iteratorStatements);
-        public static void _g2315(ref string line, List<string> lines, int lineIndex, int blockDepth, bool checkLimit, string scopeName, bool scopeFlag, out string loopVariable, out bool keepAsWhile, out string extraStatement) => ConvertForToForNext(ref line, lines, lineIndex, blockDepth, checkLimit, scopeName, scopeFlag, out loopVariable, out keepAsWhile, out extraStatement);
-
         // "} while (condition);" closing a do-while block becomes "Loop While condition"
         public static void ConvertDoWhileEnd(ref string line, bool startsWithClosingBrace, string indentation, StringBuilder output)
         {
@@ -33,7 +28,7 @@ namespace InstantVBLogic
             line = indentation + "Loop While " + condition;
         }
 
-        public static void ConvertForToWhileLoop(ref string line, StringBuilder output, _g2323 blockState, out string iteratorStatements)
+        public static void ConvertForToWhileLoop(ref string line, StringBuilder output, CSharpToVbConverter blockState, out string iteratorStatements)
         {
             StatementParsers.SplitForHeader(line, out var initializer, out var condition, out var iterator);
 
@@ -74,7 +69,7 @@ namespace InstantVBLogic
                             }
 
                             var vbType = PostConversionAction.ToVBTypeName(baseType);
-                            SymbolTable.Instance.AddVariable(name, false, vbType, blockState._g2343.Count, false, genericPart, "", true, blockState.Copyright_LorriVik_g2346, blockState._g2348.Length > 0);
+                            SymbolTable.Instance.AddVariable(name, false, vbType, blockState.OpenBlocks.Count, false, genericPart, "", true, blockState.MethodName, blockState.MethodReturnType.Length > 0);
                         }
 
                         if (declaredType.Length > 0 && index > 0)
@@ -101,7 +96,7 @@ namespace InstantVBLogic
                 {
                     var statement = statements[index].Trim();
 
-                    iteratorStatements += "\r\n" + indent + _g1892.IndentString + VBHelper.TranslateCode(statement + ";");
+                    iteratorStatements += "\r\n" + indent + CodeFormatting.IndentString + VBHelper.TranslateCode(statement + ";");
                 }
             }
 
@@ -362,7 +357,7 @@ namespace InstantVBLogic
             if (typeName.Length > 0)
             {
                 typeName = typeName.Replace('[', '(').Replace(']', ')');
-                Copyright_LorriVik_g1536.SplitTypeName(typeName, out var baseType, out var genericPart, out var typeSuffix);
+                CodeParser.SplitTypeName(typeName, out var baseType, out var genericPart, out var typeSuffix);
 
                 var vbType = PostConversionAction.ToVBTypeName(baseType);
 
@@ -424,7 +419,7 @@ namespace InstantVBLogic
                 return;
             }
 
-            if (_g2802._g2803(declaration, false, out _, out var typeName, out var typeSuffix, out var names, out _, out _, out var appendGeneric, out var genericPart))
+            if (DeclarationConverter.ParseDeclaration(declaration, false, out _, out var typeName, out var typeSuffix, out var names, out _, out _, out var appendGeneric, out var genericPart))
             {
                 loopVariable = names[0];
             }
@@ -480,7 +475,7 @@ namespace InstantVBLogic
                         }
                         else if (sourceGeneric.StartsWith('(') && sourceGeneric.EndsWith(')') && GenericsHelper.CountTypeArguments(sourceGeneric) == 1)
                         {
-                            Copyright_LorriVik_g1536.SplitTypeName(GenericsHelper.GetFirstGenericArgument(sourceGeneric), out var elementType, out var elementGeneric, out var elementSuffix);
+                            CodeParser.SplitTypeName(GenericsHelper.GetFirstGenericArgument(sourceGeneric), out var elementType, out var elementGeneric, out var elementSuffix);
 
                             if (IdentifierHelper.IsValidQualifiedName(elementType))
                             {
@@ -570,7 +565,7 @@ namespace InstantVBLogic
 
         private static bool IsLimitModifiedInLoop(List<string> lines, string limit, int lineIndex)
         {
-            if (Copyright_LorriVik_g1536.IsLiteral(limit))
+            if (CodeParser.IsLiteral(limit))
             {
                 return false;
             }
@@ -593,7 +588,7 @@ namespace InstantVBLogic
             string limitName;
             if (memberIndex > -1)
             {
-                limitName = Copyright_LorriVik_g1536.GetOperandBefore(limit, memberIndex, OperandOptions.None).Trim();
+                limitName = CodeParser.GetOperandBefore(limit, memberIndex, OperandOptions.None).Trim();
             }
             else
             {

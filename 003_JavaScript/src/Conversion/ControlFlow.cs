@@ -39,9 +39,9 @@ internal static class ControlFlow
     {
         string text = line.TrimEnd();
         string indent = CodeText.GetLeadingWhitespace(line);
-        string laidOut = text.EndsWith('{') && text.Trim().Length > 1 && _g514.IsBlockHeader(text.Substring(0, text.Length - 1).Trim(), "{") // a property's accessors follow on the next lines
+        string laidOut = text.EndsWith('{') && text.Trim().Length > 1 && StatementLayout.IsBlockHeader(text.Substring(0, text.Length - 1).Trim(), "{") // a property's accessors follow on the next lines
             ? text.Substring(0, text.Length - 1).TrimEnd() + "\r\n" + indent + "{"
-            : _g514._g533(line, out _, true, false, indent, true);
+            : StatementLayout.LayOutStatements(line, out _, true, false, indent, true);
         split = laidOut.IndexOf('\n') > -1;
         if (split)
             line = laidOut;

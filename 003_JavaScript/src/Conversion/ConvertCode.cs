@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 // Converts a C# snippet (Run), or one file of a project (ProjectCodeConverter: Start, AcquireSourceInfo over all files, Convert per file), to VB:
 //   1. lines that the Additions and Omissions tokens leave out become "ignore", and interpolated strings outside sections
-//      copied unconverted are written as String.Format calls (_g1288.LeavesOutOrCopies, StringInterpolation.ReplaceWithFormatCalls),
+//      copied unconverted are written as String.Format calls (PreprocessorContext.LeavesOutOrCopies, StringInterpolation.ReplaceWithFormatCalls),
 //   2. the source-info passes record the code's types and members (SourceInfoAcquisition),
 //   3. the main pass converts line by line (VBHelper.Execute),
 //   4. String.Format calls made from interpolated strings become $"..." again where VB allows (StringInterpolation.RestoreInterpolatedStrings),
@@ -61,7 +61,7 @@ public sealed class ConvertCode
         foreach (ConvertCode conversion in conversions)
         {
             List<string> lines = CodeText.SplitLines(conversion._sourceCode);
-            _g1288 regionTokens = new _g1288();
+            PreprocessorContext regionTokens = new PreprocessorContext();
             for (int index = 0; index < lines.Count; index++)
             {
                 string line = lines[index];

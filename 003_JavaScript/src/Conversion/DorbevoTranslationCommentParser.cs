@@ -12,12 +12,12 @@ internal static class DorbevoTranslationCommentParser
     // Applies the user's custom string replacements (text to find, replacement) to the converted line.
     public static void ProcessPatternRuleMatch(ref string code)
     {
-        foreach (StringReplacement replacement in _g1632.CustomStringReplacements)
+        foreach (StringReplacement replacement in UserFiles.CustomStringReplacements)
         {
             if (replacement._find.Length > 0)
                 code = code.Replace(replacement._find, replacement._replacement);
         }
     }
 
-    public static int FindNextCodeLine(List<string> lines, int startIndex) => Copyright_LorriVik_g1536.NextCodeLine(lines, startIndex);
+    public static int FindNextCodeLine(List<string> lines, int startIndex) => CodeParser.NextCodeLine(lines, startIndex);
 }

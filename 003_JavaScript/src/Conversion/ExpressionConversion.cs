@@ -1,4 +1,4 @@
-// C# "is" patterns and enum member values (main pass, see _g2323.ConvertIsOperators / ConvertEnumMemberLine).
+// C# "is" patterns and enum member values (main pass, see CSharpToVbConverter.ConvertIsOperators / ConvertEnumMemberLine).
 internal static class ExpressionConversion
 {
     // "x is not T" -> "x is @not T": the "not" of a negated pattern is marked so that it is not taken for an operand.

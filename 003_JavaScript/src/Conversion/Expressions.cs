@@ -24,7 +24,7 @@ internal sealed class Expressions
     /// <summary>
     /// Call arguments lose their `ref`, `out` and `in` modifiers (VB passes ByRef by the parameter).
     /// </summary>
-    public void ConvertInvocations(ref string line, List<string> lines, int lineIndex, StringBuilder output, _g2323 converter, _g1288 context)
+    public void ConvertInvocations(ref string line, List<string> lines, int lineIndex, StringBuilder output, CSharpToVbConverter converter, PreprocessorContext context)
     {
         int open = -1;
         while ((open = CodeText.IndexOfOutsideLiterals(line, '(', open + 1)) > -1)

@@ -75,14 +75,14 @@ internal static class LineConversions
         if (trimmed.EndsWith('{'))
         {
             string before = trimmed.Substring(0, trimmed.Length - 1).TrimEnd();
-            return !_g514.IsBlockHeader(before) && (before.EndsWith('=') || CodeText.IndexOfWordOutsideLiterals(before, "new", 0, true) > -1);
+            return !StatementLayout.IsBlockHeader(before) && (before.EndsWith('=') || CodeText.IndexOfWordOutsideLiterals(before, "new", 0, true) > -1);
         }
         string following = nextLine.TrimStart();
         if (following.StartsWith('{')) // after a statement or a variable declaration, not after a header
-            return CodeText.IndexOfWordOutsideLiterals(trimmed, "new", 0, true) > -1 && !_g514.IsBlockHeader(trimmed)
+            return CodeText.IndexOfWordOutsideLiterals(trimmed, "new", 0, true) > -1 && !StatementLayout.IsBlockHeader(trimmed)
                 && DeclarationParser.Categorize(trimmed, true, ConversionScope.Instance.GetCurrentTypeShortName(), false, out _) is StatementType.None or StatementType.FieldDeclaration;
         // the next line goes on with `.Member` or a binary operator (not a comment, ++ or --)
-        if (following.StartsWith('.') || _g1536.OperatorAfter(following, 0, out _).Length > 0 && !(following.StartsWith("//") || following.StartsWith("/*") || following.StartsWith("++") || following.StartsWith("--")))
+        if (following.StartsWith('.') || CodeParser.OperatorAfter(following, 0, out _).Length > 0 && !(following.StartsWith("//") || following.StartsWith("/*") || following.StartsWith("++") || following.StartsWith("--")))
             return true;
         int from = CodeText.IndexOfWordOutsideLiterals(trimmed, "from", 0, true);
         if (from == -1 || CodeText.IndexOfWordOutsideLiterals(trimmed, "in", from, true) == -1)

@@ -28,7 +28,7 @@ internal static class ObjectInitializerParser
             List<string> items = CodeText.SplitAtTopLevel(content, ',');
             List<string> newLines = new List<string>();
             for (int index = 0; index < items.Count; index++)
-                newLines.Add(indent + _g1892.IndentString + items[index].Trim() + (index < items.Count - 1 ? "," : ""));
+                newLines.Add(indent + CodeFormatting.IndentString + items[index].Trim() + (index < items.Count - 1 ? "," : ""));
             newLines.Add(indent + "}" + code.Substring(closeIndex + 1));
 
             code = code.Substring(0, braceIndex + 1);

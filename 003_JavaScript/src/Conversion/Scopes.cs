@@ -61,7 +61,7 @@ internal sealed class Scopes
     /// <summary>
     /// Compound assignments VB lacks: `x %= y` and `x ??= y`.
     /// </summary>
-    public void ConvertAssignments(ref string line, bool isDeclaration, _g2323 converter)
+    public void ConvertAssignments(ref string line, bool isDeclaration, CSharpToVbConverter converter)
     {
         if (isDeclaration)
             return;
@@ -84,7 +84,7 @@ internal sealed class Scopes
     /// Each use of a local (or parameter), field or property of the statement gets the rules of its type (MemberTypeInfo):
     /// a char in arithmetic gets AscW, an enum or object concatenated to a string gets ToString(), a string's `+` becomes `&amp;`.
     /// </summary>
-    public void ConvertLocalStatement(ref string line, bool isLocalDeclaration, _g2323 converter)
+    public void ConvertLocalStatement(ref string line, bool isLocalDeclaration, CSharpToVbConverter converter)
     {
         int index = -1;
         while ((index = FindIdentifier(line, index + 1, out string name)) > -1)
@@ -95,7 +95,7 @@ internal sealed class Scopes
             string memberType = "";
             if (local != null || unqualified && SymbolTable.Instance.TryGetMemberType(name, ConversionScope.Instance.CurrentTypeName, out memberType))
             {
-                _g1536.SplitTypeName(local?.TypeText ?? memberType, out string typeName, out string typeArguments, out string arraySuffix);
+                CodeParser.SplitTypeName(local?.TypeText ?? memberType, out string typeName, out string typeArguments, out string arraySuffix);
                 int tail = line.Length - end;
                 MemberTypeInfo.ConvertMemberExpression(new MemberTypeInfo(typeName, local?.TypeArguments.Length > 0 ? local.TypeArguments : typeArguments,
                     local?.ArraySuffix.Length > 0 ? local.ArraySuffix : arraySuffix, new GenericParameterInfo(), false), ref line, ref index, ref end, ConversionScope.Instance.GetCurrentTypeShortName());
@@ -109,7 +109,7 @@ internal sealed class Scopes
     /// A call of a method of the current type gets the rules of the type it returns (MemberTypeInfo): a string
     /// result's `+` becomes `&amp;`.
     /// </summary>
-    public void ConvertCalls(ref string line, List<string> lines, int lineIndex, StringBuilder output, bool isDeclaration, _g2323 converter, _g1288 context)
+    public void ConvertCalls(ref string line, List<string> lines, int lineIndex, StringBuilder output, bool isDeclaration, CSharpToVbConverter converter, PreprocessorContext context)
     {
         int index = -1;
         while ((index = FindIdentifier(line, index + 1, out string name)) > -1)
@@ -126,7 +126,7 @@ internal sealed class Scopes
     /// `new` (object and array creation) becomes New, and the type arguments of the created type take their VB form
     /// (`New List(Of Integer)`), as a declaration's do, so that its initializer is converted too.
     /// </summary>
-    public void ConvertNewExpressions(ref string line, List<string> lines, int lineIndex, StringBuilder output, bool isDeclaration, _g2323 converter, _g1288 context)
+    public void ConvertNewExpressions(ref string line, List<string> lines, int lineIndex, StringBuilder output, bool isDeclaration, CSharpToVbConverter converter, PreprocessorContext context)
     {
         line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.New, VBKeywords.New, true, true);
         int index = -1;
@@ -139,7 +139,7 @@ internal sealed class Scopes
             if (close == -1)
                 continue;
             string created = line.Substring(index, close + 1 - index);
-            GenericTypes.Convert(ref created);
+            GenericsVB.ConvertVBGenericsSyntax(ref created);
             line = line.Substring(0, index) + created + line.Substring(close + 1);
         }
     }
@@ -148,7 +148,7 @@ internal sealed class Scopes
     /// Element access `a[i]` becomes `a(i)` (attribute brackets at the start of a line are left alone, and so are
     /// array type suffixes `x[]`/`[,]` and array creation `New T[n]`, which the final pass turns into VB bounds).
     /// </summary>
-    public void ConvertIndexing(ref string line, List<string> lines, int lineIndex, StringBuilder output, bool isDeclaration, _g2323 converter, _g1288 context)
+    public void ConvertIndexing(ref string line, List<string> lines, int lineIndex, StringBuilder output, bool isDeclaration, CSharpToVbConverter converter, PreprocessorContext context)
     {
         int index = -1;
         while ((index = CodeText.IndexOfOutsideLiterals(line, '[', index + 1)) > -1)
@@ -168,7 +168,7 @@ internal sealed class Scopes
     /// Delegates: a method group of the current type (`BinaryOp f = Plus`, `Run(Plus)`) gets AddressOf (anonymous methods
     /// are lambdas by now: LambdaConverter.ConvertLambdaMultiline).
     /// </summary>
-    public void ConvertDelegates(ref string line, List<string> lines, int lineIndex, StringBuilder output, bool isDeclaration, _g2323 converter, _g1288 context)
+    public void ConvertDelegates(ref string line, List<string> lines, int lineIndex, StringBuilder output, bool isDeclaration, CSharpToVbConverter converter, PreprocessorContext context)
     {
         int index = -1;
         while ((index = FindIdentifier(line, index + 1, out string candidate)) > -1)

@@ -27,7 +27,7 @@ internal static class Tuples
         for (int index = 0; index < targets.Count; index++)
         {
             string target = targets[index].Trim();
-            if (target == "_" || target == _g2323._g2325)
+            if (target == "_" || target == CSharpToVbConverter.UnderscorePlaceholder)
                 continue;
             string element = "tempTuple.Item" + (index + 1);
             if (declares || target.IndexOf(' ') > -1)

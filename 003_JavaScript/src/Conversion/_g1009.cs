@@ -1,15 +1,13 @@
-global using CallMatcher = _g1009;
-
 using System.Collections.Generic;
 
 // Matches a reference to a known member (a method call or a member access) at a position of a VB-ish line:
 // the name, its qualifier (an expression of the member's owner type, the type itself, or none inside the
 // owner) and, for calls, the argument count of the member's signature.
-internal static class _g1009
+internal static class CallMatcher
 {
     // A call of a user method or constructor ("Me.New(", "MyBase.New(", "Name(") at position: qualifier = the
     // expression before the name, start..end = the call including the qualifier.
-    public static bool ElvaLin_g1016(string code, string name, int position, out string qualifier, out int start, out int end, bool checkArgumentCount, MethodSignature signature, IReadOnlyList<ParameterSymbol> parameters, bool acceptAnyArgumentCount, bool allowWithoutParentheses)
+    public static bool TryMatchCall(string code, string name, int position, out string qualifier, out int start, out int end, bool checkArgumentCount, MethodSignature signature, IReadOnlyList<ParameterSymbol> parameters, bool acceptAnyArgumentCount, bool allowWithoutParentheses)
     {
         qualifier = "";
         start = position;
@@ -29,19 +27,17 @@ internal static class _g1009
     }
 
     // The qualifier expression before ".name" at index ("" if the name is not qualified).
-    public static string _g1019(string line, int index)
+    public static string GetQualifier(string line, int index)
     {
         int start = index;
         return QualifierAt(line, index, ref start);
     }
 
-    public static string GetQualifier(string line, int index) => _g1019(line, index);
-
     // The .NET type named typeName ("List(Of T)()" allowed; isArray when it has an array suffix); an unqualified
     // name is also looked up in System unless exactName. Null if unknown.
-    public static DotNetTypeInfo _g1020(string typeName, out bool isArray, bool exactName)
+    public static DotNetTypeInfo FindFrameworkType(string typeName, out bool isArray, bool exactName)
     {
-        _g1536.SplitTypeName(typeName, out string baseName, out string typeArguments, out string arraySuffix);
+        CodeParser.SplitTypeName(typeName, out string baseName, out string typeArguments, out string arraySuffix);
         isArray = arraySuffix.Length > 0;
         int arity = GenericsHelper.CountTypeArguments(typeArguments);
         DotNetTypeInfo typeInfo = InstantVBLogic.OperationSupport.Instance.FindType(baseName, arity);
@@ -52,7 +48,7 @@ internal static class _g1009
 
     // A call (requireCall) or reference of the member name at index: target = its qualifier expression,
     // start..end = the whole expression, typeArguments = explicit "(Of ...)" type arguments.
-    public static bool Copyright_LorriVik_g1021(string line, string name, int index, SearchScope scope, string ownerTypeName, int ownerTypeParameterCount, List<string> ownerTypeNames, out string target, out int start, out int end, out string typeArguments, bool requireCall, string currentTypeName, MethodSignature signature, bool strictMatch, MemberOrigin origin, IReadOnlyList<ParameterSymbol> parameters, bool isResolved, bool isPending, bool allowUnqualified, bool isExtensionCall)
+    public static bool TryMatchMethodCall(string line, string name, int index, SearchScope scope, string ownerTypeName, int ownerTypeParameterCount, List<string> ownerTypeNames, out string target, out int start, out int end, out string typeArguments, bool requireCall, string currentTypeName, MethodSignature signature, bool strictMatch, MemberOrigin origin, IReadOnlyList<ParameterSymbol> parameters, bool isResolved, bool isPending, bool allowUnqualified, bool isExtensionCall)
     {
         target = "";
         start = index;
@@ -64,7 +60,7 @@ internal static class _g1009
         target = QualifierAt(line, index, ref start);
         if (target.Length > 0)
         {
-            if (!isExtensionCall && !_g1039(scope, ownerTypeName, ownerTypeParameterCount, ownerTypeNames, signature != null && signature.IsStatic, target, currentTypeName, origin, null))
+            if (!isExtensionCall && !IsQualifierMatch(scope, ownerTypeName, ownerTypeParameterCount, ownerTypeNames, signature != null && signature.IsStatic, target, currentTypeName, origin, null))
                 return false;
         }
         else if (scope == SearchScope.Global && !allowUnqualified && !IsOwner(currentTypeName, ownerTypeName))
@@ -81,10 +77,10 @@ internal static class _g1009
     }
 
     public static bool TryMatchMethodCall(string code, string name, int position, SearchScope scope, string ownerType, int ownerTypeParameterCount, List<string> ownerTypeNames, out string target, out int start, out int end, out string typeArguments, bool requireCall, string currentTypeName, MethodSignature signature, bool strictMatch, QualifierMode mode, IReadOnlyList<ParameterSymbol> parameters, bool isExtensionMethod, bool isPending, bool allowUnqualified, bool isExtensionCall)
-        => Copyright_LorriVik_g1021(code, name, position, scope, ownerType, ownerTypeParameterCount, ownerTypeNames, out target, out start, out end, out typeArguments, requireCall, currentTypeName, signature, strictMatch, MemberOrigin.Framework, parameters, isExtensionMethod, isPending, allowUnqualified, isExtensionCall || isExtensionMethod);
+        => TryMatchMethodCall(code, name, position, scope, ownerType, ownerTypeParameterCount, ownerTypeNames, out target, out start, out end, out typeArguments, requireCall, currentTypeName, signature, strictMatch, MemberOrigin.Framework, parameters, isExtensionMethod, isPending, allowUnqualified, isExtensionCall || isExtensionMethod);
 
     // A member access (no call): target = its qualifier, start..end = the expression, memberEnd = end of the name.
-    public static bool _g1022(string line, string name, int index, SearchScope scope, bool isStatic, string ownerTypeName, int ownerTypeParameterCount, List<string> ownerTypeNames, out string target, out int start, out int memberEnd, bool allowUnqualified, string currentTypeName, bool strictMatch, MemberOrigin origin, bool isExtensionCall)
+    public static bool TryMatchMemberAccess(string line, string name, int index, SearchScope scope, bool isStatic, string ownerTypeName, int ownerTypeParameterCount, List<string> ownerTypeNames, out string target, out int start, out int memberEnd, bool allowUnqualified, string currentTypeName, bool strictMatch, MemberOrigin origin, bool isExtensionCall)
     {
         target = "";
         start = index;
@@ -93,7 +89,7 @@ internal static class _g1009
             return false;
 
         target = QualifierAt(line, index, ref start);
-        if (target.Length > 0 ? !_g1039(scope, ownerTypeName, ownerTypeParameterCount, ownerTypeNames, isStatic, target, currentTypeName, origin, null) : scope == SearchScope.Global && !allowUnqualified && !IsOwner(currentTypeName, ownerTypeName))
+        if (target.Length > 0 ? !IsQualifierMatch(scope, ownerTypeName, ownerTypeParameterCount, ownerTypeNames, isStatic, target, currentTypeName, origin, null) : scope == SearchScope.Global && !allowUnqualified && !IsOwner(currentTypeName, ownerTypeName))
             return false;
 
         memberEnd = index + name.Length;
@@ -117,7 +113,7 @@ internal static class _g1009
     }
 
     // Is qualifier an expression of the owner type (or one of ownerTypeNames), the owner type itself, or Me/MyBase?
-    public static bool _g1039(SearchScope scope, string ownerTypeName, int ownerTypeParameterCount, List<string> ownerTypeNames, bool isStatic, string qualifier, string currentTypeName, MemberOrigin origin, ICollection<string> otherQualifiers)
+    public static bool IsQualifierMatch(SearchScope scope, string ownerTypeName, int ownerTypeParameterCount, List<string> ownerTypeNames, bool isStatic, string qualifier, string currentTypeName, MemberOrigin origin, ICollection<string> otherQualifiers)
     {
         if (otherQualifiers != null && otherQualifiers.Contains(qualifier))
             return true;
@@ -142,7 +138,7 @@ internal static class _g1009
         if (importedNamespaces != null && ownerType.IndexOf('.') > -1 && importedNamespaces.Contains(ownerType.Substring(0, ownerType.LastIndexOf('.'))) && qualifier == ownerType.Substring(ownerType.LastIndexOf('.') + 1))
             return true;
 
-        return _g1039(scope, ownerType, ownerTypeParameterCount, ownerTypeNames, false, qualifier, "", MemberOrigin.Framework, otherQualifiers);
+        return IsQualifierMatch(scope, ownerType, ownerTypeParameterCount, ownerTypeNames, false, qualifier, "", MemberOrigin.Framework, otherQualifiers);
     }
 
     // A type name (qualified or not) names the owner type.
@@ -151,7 +147,7 @@ internal static class _g1009
         if (typeName.Length == 0 || ownerTypeName.Length == 0)
             return false;
 
-        string baseName = _g2263._g2264(typeName, out _, out _);
+        string baseName = GenericsVB.SplitTypeArguments(typeName, out _, out _);
         return baseName == ownerTypeName || StringUtils.EndsWithOrdinal(ownerTypeName, "." + baseName) || StringUtils.EndsWithOrdinal(baseName, "." + ownerTypeName);
     }
 
@@ -174,7 +170,7 @@ internal static class _g1009
             return "";
 
         int operandEnd = dotIndex > 0 && line[dotIndex - 1] == '?' ? dotIndex - 1 : dotIndex;
-        string qualifier = _g1536.GetOperandBefore(line, operandEnd).Trim();
+        string qualifier = CodeParser.GetOperandBefore(line, operandEnd).Trim();
         if (qualifier.Length > 0)
             start = line.LastIndexOf(qualifier, operandEnd, System.StringComparison.Ordinal);
         return qualifier;

@@ -1,7 +1,3 @@
-global using ConversionSettings = _g1288;
-global using ClsConversionPhase1 = _g1288;
-global using MethodBlock = _g1288;
-
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -10,20 +6,20 @@ using System.Text;
 /// Per-file line context (LanguageConversion): the #If conditions that are open at the current line.
 /// Blocks keep a clone so that an End If written under another condition can be wrapped in the right #If.
 /// </summary>
-internal sealed class _g1288
+internal sealed class PreprocessorContext
 {
     private List<string> conditions = new List<string>();
 
     /// <summary>
     /// The condition of the innermost open #If/#ElseIf/#Else section ("" outside any).
     /// </summary>
-    public string _g1298 => conditions.Count > 0 ? conditions[conditions.Count - 1] : "";
+    public string CurrentCondition => conditions.Count > 0 ? conditions[conditions.Count - 1] : "";
 
-    public _g1288 _g357
+    public PreprocessorContext Clone
     {
         get
         {
-            _g1288 clone = (_g1288)MemberwiseClone();
+            PreprocessorContext clone = (PreprocessorContext)MemberwiseClone();
             clone.conditions = new List<string>(conditions);
             return clone;
         }
@@ -32,7 +28,7 @@ internal sealed class _g1288
     /// <summary>
     /// Updates the open conditions for a preprocessor line (C# or VB spelling).
     /// </summary>
-    public void _g1299(string directive)
+    public void HandleDirective(string directive)
     {
         string text = directive.Trim();
         string keyword = IdentifierHelper.ParseQualifiedNameAt(text, 1).ToLowerInvariant();
@@ -58,8 +54,6 @@ internal sealed class _g1288
                 break;
         }
     }
-
-    public void HandleDirective(string directive) => _g1299(directive);
 
     // Additions and Omissions: the tokens whose '#if' sections are left out of the output, or copied to it unconverted
     private readonly string[] omitTokens = Options.SavedOptions.OmitCodeRegionsTokens.Split(';', System.StringSplitOptions.TrimEntries | System.StringSplitOptions.RemoveEmptyEntries);

@@ -3,14 +3,14 @@ using System.Collections.Generic;
 using System.Text;
 using InstantVBLogic;
 
-internal static partial class _g1536
+internal static partial class CodeParser
 {
     /// <summary>
     /// Where a statement extracted from this line can go: before a plain statement (OtherLine), before an If
     /// (IfBlock), a Select Case (SwitchBlock) or another block header (OtherBlock); a loop condition
     /// (DoWhileBlock) is evaluated on every pass.
     /// </summary>
-    public static InsertionPoint _g1618(string line)
+    public static InsertionPoint IdentifyLineCategory(string line)
     {
         string trimmed = line.TrimStart();
         if (StartsWithWord(trimmed, "If") || StartsWithWord(trimmed, "ElseIf") || StartsWithWord(trimmed, "if") || StartsWithWord(trimmed, "else"))
@@ -32,7 +32,7 @@ internal static partial class _g1536
     /// statement before a loop condition would run only once: inserted is false there. For a While loop the
     /// statement given as repeatedStatement is also run at the end of each pass.
     /// </summary>
-    public static void _g1619(ref string line, InsertionPoint category, StringBuilder output, string statement, List<string> lines, int lineIndex, out bool inserted, _g2323 converter, string repeatedStatement, _g1288 context)
+    public static void InsertPrecedingLine(ref string line, InsertionPoint category, StringBuilder output, string statement, List<string> lines, int lineIndex, out bool inserted, CSharpToVbConverter converter, string repeatedStatement, PreprocessorContext context)
     {
         inserted = false;
         string trimmed = line.TrimStart();
@@ -44,8 +44,8 @@ internal static partial class _g1536
         foreach (string statementLine in CodeText.SplitLines(statement.Trim()))
             output.Append((output.Length == 0 ? "" : "\r\n") + indent + statementLine.Trim());
         inserted = true;
-        if (isWhileLoop && repeatedStatement.Trim().Length > 0 && converter != null && converter._g2343.Count > 0 && converter._g2343.Peek()._g2225 == _g2218.WhileBlock)
-            converter._g2343.Peek().SetForLoopEnd("", "", "\r\n" + indent + _g1892.IndentString + repeatedStatement.Trim());
+        if (isWhileLoop && repeatedStatement.Trim().Length > 0 && converter != null && converter.OpenBlocks.Count > 0 && converter.OpenBlocks.Peek().BlockType == BlockType.WhileBlock)
+            converter.OpenBlocks.Peek().SetForLoopEnd("", "", "\r\n" + indent + CodeFormatting.IndentString + repeatedStatement.Trim());
     }
 
     /// <summary>
@@ -53,7 +53,7 @@ internal static partial class _g1536
     /// for a statement that must run first, converted and placed before the line being converted.
     /// Only plain statements take a statement after them.
     /// </summary>
-    public static void _g1620(ref string line, InsertionPoint category, List<string> lines, int lineIndex, string statement, ref bool added, bool afterLine)
+    public static void AddStatement(ref string line, InsertionPoint category, List<string> lines, int lineIndex, string statement, ref bool added, bool afterLine)
     {
         if (lines == null || statement.Trim().Length == 0)
             return;
@@ -72,22 +72,6 @@ internal static partial class _g1536
         }
         added = true;
     }
-
-    public static InsertionPoint IdentifyLineCategory(string line) => _g1618(line);
-    public static InsertionPoint GetInsertionPoint(string line) => _g1618(line);
-    public static InsertionPoint GetStatementLocation(string line) => _g1618(line);
-
-    public static void InsertPrecedingLine(ref string line, InsertionPoint category, StringBuilder output, string statement, List<string> lines, int lineIndex, out bool inserted, _g2323 converter, string repeatedStatement, _g1288 context)
-        => _g1619(ref line, category, output, statement, lines, lineIndex, out inserted, converter, repeatedStatement, context);
-
-    public static void InsertBefore(ref string line, InsertionPoint category, StringBuilder output, string statement, List<string> lines, int lineIndex, out bool inserted, _g2323 converter, string repeatedStatement, _g1288 context)
-        => _g1619(ref line, category, output, statement, lines, lineIndex, out inserted, converter, repeatedStatement, context);
-
-    public static void InsertDeclaration(ref string line, InsertionPoint category, StringBuilder output, string statement, List<string> lines, int lineIndex, out bool inserted, _g2323 converter, string repeatedStatement, _g1288 context)
-        => _g1619(ref line, category, output, statement, lines, lineIndex, out inserted, converter, repeatedStatement, context);
-
-    public static void AddDeclarationStatement(ref string line, InsertionPoint category, List<string> lines, int lineIndex, string statement, ref bool added, bool afterLine)
-        => _g1620(ref line, category, lines, lineIndex, statement, ref added, afterLine);
 
     private static bool StartsWithWord(string text, string word)
     {

@@ -1,19 +1,19 @@
 using System.Collections.Generic;
 
-internal static partial class _g1892
+internal static partial class CodeFormatting
 {
     /// <summary>
     /// Conditional compilation in the main pass: at #if the converter state and the scope are saved; every
     /// #elif/#else branch starts again from the saved state (each branch is converted as if it were the only one);
     /// #endif drops the saved state, so conversion goes on with the state the last branch left.
     /// </summary>
-    public static void Copyright_LorriVik_g1911(string line, List<string> lines, int lineIndex, Stack<_g2323> stateStack, ref _g2323 state, Stack<ConversionScope> scopeStack)
+    public static void HandleConditionalDirective(string line, List<string> lines, int lineIndex, Stack<CSharpToVbConverter> stateStack, ref CSharpToVbConverter state, Stack<ConversionScope> scopeStack)
     {
         string keyword = IdentifierHelper.ParseQualifiedNameAt(line, 1).ToLowerInvariant();
         switch (keyword)
         {
             case "if":
-                stateStack.Push(state._g357);
+                stateStack.Push(state.Clone);
                 scopeStack.Push(ConversionScope.Instance.Snapshot);
                 break;
             case "elif":
@@ -21,7 +21,7 @@ internal static partial class _g1892
             case "else":
                 if (stateStack.Count > 0)
                 {
-                    state = stateStack.Peek()._g357;
+                    state = stateStack.Peek().Clone;
                     ConversionScope.RestoreFrom(scopeStack);
                 }
                 break;

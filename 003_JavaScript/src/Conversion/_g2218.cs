@@ -1,9 +1,7 @@
-global using BlockType = _g2218;
-
 /// <summary>
 /// Kinds of open blocks on the converter's block stack (BlockType).
 /// </summary>
-internal enum _g2218
+internal enum BlockType
 {
     UnknownBlock,
     NamespaceBlock,
@@ -44,7 +42,7 @@ internal enum _g2218
 /// <summary>
 /// State of an open block: its header was seen, or its opening brace was seen and it waits for the closing one.
 /// </summary>
-internal enum _g683
+internal enum BlockState
 {
     HeaderState,
     WaitingForClosingBrace

@@ -1,17 +1,14 @@
-global using EventHandlers = _g2243;
-global using StatementClassifier = _g2243;
-
 using System.Text;
 
 // Event subscriptions: "source.Event += handler;" becomes "AddHandler source.Event, AddressOf handler"
 // ("-=": RemoveHandler). In InitializeComponent the wireups of the class's own methods become 'Handles'
 // clauses of those methods instead (the pre-pass registers them with ClassScope.RegisterAddHandler).
-internal static class _g2243
+internal static class EventHandlers
 {
     // Is the statement an event subscription (+=) or unsubscription (-=) of a handler?
-    public static bool _g597(string statement, HandlerStatement kind, bool inInitializeComponent, StringBuilder output)
+    public static bool IsHandlerStatement(string statement, HandlerStatement kind, bool inInitializeComponent, StringBuilder output)
     {
-        _g2247(statement, kind, out string eventReference, out string handlerName, out bool isExcluded, out int start, out _);
+        SplitHandlerStatement(statement, kind, out string eventReference, out string handlerName, out bool isExcluded, out int start, out _);
         if (start == -1 || !IdentifierHelper.IsValidQualifiedName(eventReference))
             return false;
 
@@ -23,20 +20,15 @@ internal static class _g2243
         return handlerName.Length > 0 && (inInitializeComponent || SymbolTable.Instance.IsMethod(handlerName) || SymbolTable.Instance.IsEventInTypeHierarchy(IdentifierHelper.ParseIdentifierBefore(eventReference, -1)));
     }
 
-    public static bool IsStatement(string statement, HandlerStatement kind, bool inInitializeComponent, StringBuilder output) => _g597(statement, kind, inInitializeComponent, output);
-    public static bool Is(string statement, HandlerStatement kind, bool inInitializeComponent, StringBuilder output) => _g597(statement, kind, inInitializeComponent, output);
-
     // "x.E -= h;" -> "RemoveHandler x.E, AddressOf h"
-    public static void _g2244(ref string statement) => ConvertHandlerStatement(ref statement, HandlerStatement.RemoveHandlerStatement);
-
-    public static void ConvertRemoveHandler(ref string statement) => _g2244(ref statement);
+    public static void ConvertRemoveHandler(ref string statement) => ConvertHandlerStatement(ref statement, HandlerStatement.RemoveHandlerStatement);
 
     // "x.E += h;" -> "AddHandler x.E, AddressOf h"; in InitializeComponent a wireup that became a 'Handles'
     // clause is dropped (handled) and a note with the original line is written to output instead.
-    public static void _g2245(ref string statement, _g2323 context, StringBuilder output, out bool handled)
+    public static void ConvertAddHandler(ref string statement, CSharpToVbConverter context, StringBuilder output, out bool handled)
     {
-        _g2247(statement, HandlerStatement.AddHandlerStatement, out _, out string handlerName, out bool isExcluded, out _, out _);
-        handled = context != null && context._g2349 && Options.CSharpConversionOptions.ConvertInitializeComponentEventWireupsToHandles && handlerName.Length > 0 && !isExcluded;
+        SplitHandlerStatement(statement, HandlerStatement.AddHandlerStatement, out _, out string handlerName, out bool isExcluded, out _, out _);
+        handled = context != null && context.InInitializeComponent && Options.CSharpConversionOptions.ConvertInitializeComponentEventWireupsToHandles && handlerName.Length > 0 && !isExcluded;
         if (handled)
         {
             ConversionNotes.Add(WarningKind.InitializeComponentEventWireupsConvertedToHandles);
@@ -48,12 +40,10 @@ internal static class _g2243
         ConvertHandlerStatement(ref statement, HandlerStatement.AddHandlerStatement);
     }
 
-    public static void ConvertAddHandler(ref string statement, _g2323 context, StringBuilder output, out bool handled) => _g2245(ref statement, context, output, out handled);
-
     // Splits "source.Event += handler;": eventReference = "source.Event" (without this./Me.), handlerName = the
     // method of this class that handles it ("" for a lambda); isExcluded if the handler is not such a method
     // (another object's method). start..end = the handler expression (start -1 if not a subscription).
-    public static void _g2247(string statement, HandlerStatement kind, out string eventReference, out string handlerName, out bool isExcluded, out int start, out int end)
+    public static void SplitHandlerStatement(string statement, HandlerStatement kind, out string eventReference, out string handlerName, out bool isExcluded, out int start, out int end)
     {
         eventReference = "";
         handlerName = "";

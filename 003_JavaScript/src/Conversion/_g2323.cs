@@ -1,16 +1,11 @@
-global using CSharpToVbConverter = _g2323;
-global using BlockContext = _g2323;
-global using StaticOperatorsData = _g2323;
-
 using System.Collections.Generic;
 using System.Text;
 using InstantVBLogic;
 
 /// <summary>
-/// The per-line C#-to-VB converter (CSharpToVbConverter): state names used by ConvertLine and by the other passes,
-/// and the line rewrites that have no numbered counterpart.
+/// The per-line C#-to-VB converter: state used by ConvertLine and by the other passes, and line rewrites.
 /// </summary>
-internal sealed partial class _g2323
+internal sealed partial class CSharpToVbConverter
 {
     // inline comments of the line being converted (fresh per line: clones made for nested conversions must not share it)
     private List<string> protectedComments = new List<string>();
@@ -20,50 +15,14 @@ internal sealed partial class _g2323
 
     private bool firstEnumMember;
 
-    public void _g2355(ref string line, List<string> lines, ref int lineIndex, StringBuilder output, bool isFragment, bool ignoreAppend, _g1288 lineContext)
+    public void ConvertSourceLine(ref string line, List<string> lines, ref int lineIndex, StringBuilder output, bool isFragment, bool ignoreAppend, PreprocessorContext lineContext)
     {
         protectedComments = new List<string>();
         ConvertLine(ref line, lines, ref lineIndex, output, isFragment, ignoreAppend, lineContext);
     }
 
-    private Stack<_g2219> blocks => _g2343;
-    private List<string> pendingLines => _g2335;
-    private string scopeVariables => Copyright_LorriVik_g2346;
-    private string iteratorName => _g2348;
-    private InstantVBLogic.Utilities.SourceObjects.DeclaredTypeInfo returnConverter => _g2334;
-    private string underscorePlaceholder => _g2325;
-    private bool trackHandlers => _g2349;
-    private bool keepGetItem => Copyright_LorriVik_g2336;
-    private ref int accessorCount => ref _g2328;
-    private ref int caseCount => ref _g2327;
-
-    private bool inMethodBody
-    {
-        get => Copyright_LorriVik_g2351;
-        set => Copyright_LorriVik_g2351 = value;
-    }
-
-    private bool inEnum
-    {
-        get => _g2337;
-        set => _g2337 = value;
-    }
-
     // the members of a file-scoped namespace get one indent level more (VB has only block namespaces)
     private bool inFileScopedNamespace => ConversionScope.Instance.CurrentNamespace == ConversionScope.Instance.FileScopedNamespace;
-
-    // names other passes use for the same state (Adjustments: BlockContext; AttributeTranslator; Phase5 members)
-    public Stack<_g2219> OpenBlocks => _g2343;
-    public string MethodName => Copyright_LorriVik_g2346;
-    public string OuterMethodName => _g2348;
-    public Stack<_g2219> BlockStack => _g2343;
-    public string PropertyName => _g2348;
-    private Stack<_g2219> _localDeclarations => _g2343;
-    private string _currentScope => Copyright_LorriVik_g2346;
-    private string _currentMemberName => _g2348;
-
-    // statements can be extracted out of an expression only where statements are allowed
-    private bool ExtractAssignmentsWithinExpressions => Copyright_LorriVik_g2351;
 
     /// <summary>
     /// `default(T)` and the `default` literal become Nothing (a `default:` label is left to the switch handling).
@@ -95,8 +54,8 @@ internal sealed partial class _g2323
     /// </summary>
     private void ConvertIndexers(ref string line)
     {
-        _g2414(ref line);
-        Copyright_LorriVik_g2386(ref line);
+        ConvertToStringIndexers(ref line);
+        ConvertCharIndexes(ref line);
     }
 
     /// <summary>
@@ -123,7 +82,7 @@ internal sealed partial class _g2323
         while ((index = CodeText.IndexOfOutsideLiterals(line, "?.", index + 1, true)) > 0)
         {
             // the target is the whole operand before, an earlier ?. of the chain (already converted) included
-            string target = _g1536.GetOperandBefore(line, index).Trim().TrimStart('!', '~');
+            string target = CodeParser.GetOperandBefore(line, index).Trim().TrimStart('!', '~');
             if (target.Length == 0)
                 continue;
             int targetStart = index - target.Length;
@@ -150,7 +109,7 @@ internal sealed partial class _g2323
     private void ConvertTernaries(ref string line)
     {
         List<string> unused = null;
-        _g2383(ref line, ref unused, true);
+        ConvertTernaries(ref line, ref unused, true);
     }
 
     /// <summary>
@@ -217,9 +176,9 @@ internal sealed partial class _g2323
                 continue;
             string before = line.Substring(0, index).TrimEnd();
             string after = line.Substring(index + (isCompound ? 2 : 1)).TrimStart();
-            string leftOperand = _g1536.GetOperandBefore(line, index);
+            string leftOperand = CodeParser.GetOperandBefore(line, index);
             bool stringBefore = (before.EndsWith('"') || line.Substring(0, index - leftOperand.Length).TrimEnd().EndsWith(MemberTypeInfo.TempAmpersand) || TypeAnalysis.IsStringExpression(leftOperand.Trim())) && !isCompound;
-            bool stringAfter = after.StartsWith('"') || after.StartsWith("$\"", System.StringComparison.Ordinal) || TypeAnalysis.IsStringExpression(_g1536.GetOperandAfter(line, index + 1).Trim());
+            bool stringAfter = after.StartsWith('"') || after.StartsWith("$\"", System.StringComparison.Ordinal) || TypeAnalysis.IsStringExpression(CodeParser.GetOperandAfter(line, index + 1).Trim());
             if (!stringBefore && !stringAfter)
                 continue;
             if (isCompound)
@@ -236,7 +195,7 @@ internal sealed partial class _g2323
     private void ConvertArithmetic(ref string line, bool isUnchecked)
     {
         if (CodeText.IndexOfWordOutsideLiterals(line, "Operator", 0, true) == -1) // "Operator /(" names an overloaded operator, no division
-            _g2384(ref line);
+            ConvertIntegerDivision(ref line);
         Adjustments.ConvertHexLiterals(ref line);
         ConvertHexConstants(ref line, isUnchecked);
     }
@@ -249,15 +208,15 @@ internal sealed partial class _g2323
     /// </summary>
     private void ConvertRemainingExpressions(ref string line)
     {
-        _g2415(ref line);
-        _g2380(ref line);
-        Copyright_LorriVik_g2416(ref line);
-        _g2417(ref line);
-        _g2378(ref line);
-        _g2413(ref line);
-        _g2403(ref line);
-        _g2412(ref line, Copyright_LorriVik_g2346);
-        _g2385(ref line);
+        ConvertSizeOf(ref line);
+        ConvertCharArrayToString(ref line);
+        ConvertResourceManagerConstructor(ref line);
+        ConvertResourceAndSettingsAccess(ref line);
+        QualifyDialogResult(ref line);
+        ConvertDelegateCreations(ref line);
+        ConvertObjectInitializers(ref line);
+        ConvertCreatedObjectMembers(ref line, MethodName);
+        SpaceEscapedQuotes(ref line);
         QueryExpression.ConvertQueryExpression(ref line);
     }
 

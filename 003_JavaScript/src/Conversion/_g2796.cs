@@ -1,16 +1,14 @@
-global using Copyright_LorriVik_g2796 = _g2796;
-
 using System.Collections.Generic;
 
 // Type headers: class, structure and interface declarations with their base lists. The modifiers become VB
 // modifiers ("static"/"sealed" -> NotInheritable, "abstract" -> MustInherit, "partial" -> Partial first),
 // the base list is taken off the header (the caller writes the Inherits/Implements lines) and "where"
 // constraints move into the "(Of T As ...)" list.
-internal static class _g2796
+internal static class TypeHeaderConverter
 {
     // Class header. baseTypeName/baseTypeArguments: the base class ("" if none) and its "(Of ...)" part;
     // the interfaces go to implementsList (VB names) and inheritedInterfaces.
-    public static void _g2797(ref string line, string className, int typeParameterCount, List<string> implementsList, List<BaseTypeReference> inheritedInterfaces, ClassScope classInfo, out string baseTypeName, out string baseTypeArguments, out bool implementsInterfaces)
+    public static void ConvertClassHeader(ref string line, string className, int typeParameterCount, List<string> implementsList, List<BaseTypeReference> inheritedInterfaces, ClassScope classInfo, out string baseTypeName, out string baseTypeArguments, out bool implementsInterfaces)
     {
         baseTypeName = "";
         baseTypeArguments = "";
@@ -24,7 +22,7 @@ internal static class _g2796
             string vbType = ToVBTypeName(written);
             if (isBaseClass)
             {
-                baseTypeName = _g2263._g2264(vbType, out _, out baseTypeArguments);
+                baseTypeName = GenericsVB.SplitTypeArguments(vbType, out _, out baseTypeArguments);
                 continue;
             }
 
@@ -36,7 +34,7 @@ internal static class _g2796
     }
 
     // Structure header: its interfaces go to implementsList (VB names) and baseTypes.
-    public static void _g2798(ref string line, ClassScope typeInfo, List<string> implementsList, List<string> baseTypes)
+    public static void ConvertStructureHeader(ref string line, ClassScope typeInfo, List<string> implementsList, List<string> baseTypes)
     {
         ConvertModifiers(ref line, "struct", "Structure");
         foreach (string written in TakeBaseList(ref line))
@@ -48,7 +46,7 @@ internal static class _g2796
     }
 
     // Interface header: inheritsLine = "Inherits I1, I2" ("" if the interface has no base interfaces).
-    public static void _g2799(ref string line, ClassScope typeInfo, out string inheritsLine)
+    public static void ConvertInterfaceHeader(ref string line, ClassScope typeInfo, out string inheritsLine)
     {
         ConvertModifiers(ref line, "interface", "Interface");
         List<string> baseInterfaces = new List<string>();
@@ -119,9 +117,9 @@ internal static class _g2796
             line = line.Substring(0, colonIndex).TrimEnd() + (whereIndex == -1 ? "" : " " + line.Substring(whereIndex));
         }
 
-        _g2263._g2265(ref line);
+        GenericsVB.ConvertVBGenericsSyntax(ref line);
         if (CodeText.IndexOfWordOutsideLiterals(line, "where", 0, true) > -1)
-            _g2263.ConvertGenericAssignments(ref line, null);
+            GenericsVB.ConvertGenericAssignments(ref line, null);
         line = line.TrimEnd();
         return baseList;
     }
@@ -129,8 +127,8 @@ internal static class _g2796
     private static string ToVBTypeName(string written)
     {
         string typeName = written;
-        _g2263._g2265(ref typeName);
-        _g2437.Copyright_LorriVik_g2446(ref typeName);
+        GenericsVB.ConvertVBGenericsSyntax(ref typeName);
+        Adjustments.ConvertTypeNames(ref typeName);
         return typeName;
     }
 
@@ -144,7 +142,7 @@ internal static class _g2796
             arguments = written.Substring(angleIndex);
         }
         else
-            name = _g2263._g2264(written, out _, out arguments);
+            name = GenericsVB.SplitTypeArguments(written, out _, out arguments);
 
         string inner = arguments.Length == 0 ? "" : arguments.StartsWith('<') ? arguments.Substring(1, arguments.Length - 2) : arguments.Substring("(Of".Length, arguments.Length - "(Of".Length - 1);
         typeArguments = new List<string>();

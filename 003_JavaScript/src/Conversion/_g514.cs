@@ -11,7 +11,7 @@ using System.Text;
 //     }
 //     return false;
 // Braces of initializers and everything inside parentheses stay on their line.
-internal static class _g514
+internal static class StatementLayout
 {
     private static readonly string[] ControlKeywords = { "if", "else if", "for", "foreach", "while", "using", "lock", "fixed", "catch", "@when", "switch" };
     private static readonly string[] BlockKeywords = { "else", "do", "try", "finally", "checked", "unchecked", "unsafe" };
@@ -20,7 +20,7 @@ internal static class _g514
     // splitEmbeddedStatements: a control statement's body without braces goes on its own (indented) line;
     // keepBracesOnHeaderLine: "{" stays at the end of its header line; indentation: put before every line;
     // indentBlocks: block contents are indented by one unit per level. lineCount: the number of lines.
-    public static string _g533(string code, out int lineCount, bool splitEmbeddedStatements, bool keepBracesOnHeaderLine, string indentation, bool indentBlocks)
+    public static string LayOutStatements(string code, out int lineCount, bool splitEmbeddedStatements, bool keepBracesOnHeaderLine, string indentation, bool indentBlocks)
     {
         List<string> lines = new List<string>();
         StringBuilder current = new StringBuilder();
@@ -33,7 +33,7 @@ internal static class _g514
         void Emit(string text)
         {
             if (text.Trim().Length > 0)
-                lines.Add(indentation + CodeText.Repeat(indentBlocks ? depth + embedded + (depth >= section ? 1 : 0) : 0, _g1892.IndentString) + text.Trim());
+                lines.Add(indentation + CodeText.Repeat(indentBlocks ? depth + embedded + (depth >= section ? 1 : 0) : 0, CodeFormatting.IndentString) + text.Trim());
         }
 
         void EmitCurrent()
@@ -167,7 +167,7 @@ internal static class _g514
         for (int index = 1; index < lines.Count - 1; index++)
         {
             if (lines[index].Trim().Length > 0)
-                lines[index] = indentation + _g1892.IndentString + lines[index].Substring(least);
+                lines[index] = indentation + CodeFormatting.IndentString + lines[index].Substring(least);
         }
     }
 

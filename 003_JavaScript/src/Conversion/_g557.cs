@@ -1,14 +1,12 @@
-global using ArgumentListHelper = _g557;
-
 using System.Collections.Generic;
 using InstantVBLogic.Utilities.SourceObjects;
 
 // Declaration and argument-list helpers of the main pass: modifiers VB lacks, initializers converted to the
 // declared type, named arguments, collection initializer items, using-alias replacement and attribute sections.
-internal static class _g557
+internal static class DeclarationHelper
 {
     // Removes the C# modifiers a VB member declaration has no counterpart for ("required" gets a note).
-    public static void _g567(ref string line)
+    public static void RemoveUnsupportedModifiers(ref string line)
     {
         foreach (string modifier in new[] { "required", "unsafe", "file" })
         {
@@ -23,17 +21,17 @@ internal static class _g557
     }
 
     // Converts the initializer of a field or property ("value", or " = value;" after an auto-property) to the declared type.
-    public static bool _g569(ref string initializer, string typeName, string typeArguments, string arraySuffix)
+    public static bool ConvertInitializer(ref string initializer, string typeName, string typeArguments, string arraySuffix)
     {
         string value = initializer.Trim();
         bool hasEquals = value.StartsWith('=');
         bool hasSemicolon = value.EndsWith(';');
         value = value.TrimStart('=').TrimEnd(';').Trim();
         // An array creation "new T[n] {...}": its items are converted to the element type.
-        int braceIndex = arraySuffix.Length > 0 && value.StartsWith("new ", System.StringComparison.Ordinal) ? _g1536.FindInitializerBrace(value, 0) : -1;
+        int braceIndex = arraySuffix.Length > 0 && value.StartsWith("new ", System.StringComparison.Ordinal) ? CodeParser.FindInitializerBrace(value, 0) : -1;
         int closeBraceIndex = braceIndex > -1 ? Brackets.FindClosingBracket(value, braceIndex) : -1;
         if (closeBraceIndex > -1)
-            Copyright_LorriVik_g581(ref value, typeName + typeArguments, CollectionInitializerKind.ArrayType, braceIndex, ref closeBraceIndex);
+            ConvertCollectionInitializerItems(ref value, typeName + typeArguments, CollectionInitializerKind.ArrayType, braceIndex, ref closeBraceIndex);
         else if (value.Length == 0 || !new DeclaredTypeInfo(typeName, typeArguments, arraySuffix).TryConvertValue(ref value))
             return false;
 
@@ -42,7 +40,7 @@ internal static class _g557
     }
 
     // Removes a C# "readonly" member modifier (VB has no read-only struct members); true if one was removed.
-    public static bool _g577(ref string line)
+    public static bool RemoveReadOnlyModifier(ref string line)
     {
         int index = CodeText.IndexOfWordOutsideLiterals(line, "readonly ", 0, true);
         if (index == -1 || line.IndexOf('(') > -1 && index > line.IndexOf('('))
@@ -55,7 +53,7 @@ internal static class _g557
     // Puts named arguments ("name: value") in parameter order. positions[i] is the parameter index of the i-th
     // argument as written (-1 when positional); arguments becomes the values in parameter order (omitted
     // parameters left empty). Returns true if there are named arguments; unresolved is set for an unknown name.
-    public static bool _g578(ref string arguments, int maximumArgumentCount, IReadOnlyList<ParameterSymbol> parameters, out List<int> positions, out bool unresolved)
+    public static bool ResolveNamedArguments(ref string arguments, int maximumArgumentCount, IReadOnlyList<ParameterSymbol> parameters, out List<int> positions, out bool unresolved)
     {
         positions = null;
         unresolved = false;
@@ -100,8 +98,6 @@ internal static class _g557
         return true;
     }
 
-    public static bool ResolveNamedArguments(ref string arguments, int maximumArgumentCount, IReadOnlyList<ParameterSymbol> parameters, out List<int> positions, out bool unresolved) => _g578(ref arguments, maximumArgumentCount, parameters, out positions, out unresolved);
-
     // Index of the ':' after the parameter name of a named argument ("count: 3"), or -1.
     private static int NamedArgumentColon(string argument)
     {
@@ -118,13 +114,13 @@ internal static class _g557
     // Converts the items of a collection initializer {..} (braceIndex..closeBraceIndex) to the element type:
     // list and array items (the rows of a multi-dimensional array in turn), or the values of dictionary entries; C# index initializers "[key] = value"
     // become "{key, value}" entries. The items are separated by ", "; blanks inside the braces stay.
-    public static void Copyright_LorriVik_g581(ref string line, string elementType, CollectionInitializerKind kind, int braceIndex, ref int closeBraceIndex)
+    public static void ConvertCollectionInitializerItems(ref string line, string elementType, CollectionInitializerKind kind, int braceIndex, ref int closeBraceIndex)
     {
         string content = line.Substring(braceIndex + 1, closeBraceIndex - braceIndex - 1);
         if (string.IsNullOrWhiteSpace(content))
             return;
 
-        _g1536.SplitTypeName(elementType, out string typeName, out string typeArguments, out string arraySuffix);
+        CodeParser.SplitTypeName(elementType, out string typeName, out string typeArguments, out string arraySuffix);
         DeclaredTypeInfo valueType = new DeclaredTypeInfo(typeName, typeArguments, arraySuffix);
         List<string> items = CodeText.SplitAtTopLevel(content, ',');
         for (int index = 0; index < items.Count; index++)
@@ -155,7 +151,7 @@ internal static class _g557
             {
                 int rowClose = item.Length - 1;
                 if (kind == CollectionInitializerKind.ArrayType && item.StartsWith('{') && Brackets.FindClosingBracket(item, 0) == rowClose)
-                    Copyright_LorriVik_g581(ref item, elementType, kind, 0, ref rowClose);
+                    ConvertCollectionInitializerItems(ref item, elementType, kind, 0, ref rowClose);
                 else
                     valueType.TryConvertValue(ref item);
                 items[index] = item;
@@ -168,7 +164,7 @@ internal static class _g557
     }
 
     // Replaces the names of recorded using aliases by their targets (alias -> target).
-    public static void _g582(ref string line, Dictionary<string, string> aliases)
+    public static void ReplaceUsingAliases(ref string line, Dictionary<string, string> aliases)
     {
         foreach (KeyValuePair<string, string> alias in aliases)
         {

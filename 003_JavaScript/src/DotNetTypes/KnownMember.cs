@@ -58,7 +58,7 @@ internal sealed partial class KnownMethodMember
 {
     public bool UseShortQualifier => _useShortQualifier;
 
-    public string TypeText => PostConversionAction.ToVBTypeName(_returnTypeName) + (_returnGenericPart.Length > 0 ? GenericsHelper.ConvertGenericArguments(_returnGenericPart) : "") + (_returnArraySuffix.Length > 0 ? Copyright_LorriVik_g1536.ConvertArrayRank(_returnArraySuffix) : "");
+    public string TypeText => PostConversionAction.ToVBTypeName(_returnTypeName) + (_returnGenericPart.Length > 0 ? GenericsHelper.ConvertGenericArguments(_returnGenericPart) : "") + (_returnArraySuffix.Length > 0 ? CodeParser.ConvertArrayRank(_returnArraySuffix) : "");
 
     public void GetReturnTypeParts(out string delegateTypeText, out string genericPart, out string arraySuffix, out bool disablesDelegateOption)
     {

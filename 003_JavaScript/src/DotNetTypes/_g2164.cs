@@ -117,13 +117,13 @@ internal sealed partial class DotNetAssemblyTypes
         return IsSubCall(line, foundClass.Reference, scope, TypeLookup.GetMemberName(line, typePart), true);
     }
 
-    internal bool TryConvertConstructorCall(ref string line, List<string> arguments, int argumentStart, _g2323 context, string typeName, StringBuilder result, string qualifier, int position, _g1288 scope)
+    internal bool TryConvertConstructorCall(ref string line, List<string> arguments, int argumentStart, CSharpToVbConverter context, string typeName, StringBuilder result, string qualifier, int position, PreprocessorContext scope)
     {
         EnsureType(typeName);
         return TryConvertConstructorArguments(ref line, arguments, argumentStart, context, typeName, result, qualifier, position, scope);
     }
 
-    internal bool TryConvertStaticMethodCall(ref string line, ClassInfo foundClass, bool flag, string qualifier, string memberName, int position, StringBuilder result, List<string> arguments, int argumentStart, _g2323 context, _g1288 scope, bool isGenericType)
+    internal bool TryConvertStaticMethodCall(ref string line, ClassInfo foundClass, bool flag, string qualifier, string memberName, int position, StringBuilder result, List<string> arguments, int argumentStart, CSharpToVbConverter context, PreprocessorContext scope, bool isGenericType)
     {
         return TryConvertMethodArguments(ref line, foundClass.Reference, flag, qualifier, memberName, position, result, arguments, argumentStart, context, scope, true);
     }

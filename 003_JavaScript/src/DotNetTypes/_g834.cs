@@ -166,7 +166,7 @@ internal static class ReflectionHelper
             if (!parameter.IsOptional && !isParamArray)
                 requiredParameterCount++;
             GetPassingMode(parameter, out bool isByRef, out bool isOut);
-            details.Add(new ParameterSymbol(parameter.Name, PostConversionAction.ToVBTypeName(typeName), arrayPart.Length > 0 ? Copyright_LorriVik_g1536.ConvertArrayRank(arrayPart) : "", genericPart.Length > 0 ? GenericsHelper.ConvertGenericArguments(genericPart) : "",
+            details.Add(new ParameterSymbol(parameter.Name, PostConversionAction.ToVBTypeName(typeName), arrayPart.Length > 0 ? CodeParser.ConvertArrayRank(arrayPart) : "", genericPart.Length > 0 ? GenericsHelper.ConvertGenericArguments(genericPart) : "",
                 parameter.IsOptional ? GetDefaultValueText(parameter) : "", isByRef, isOut, new GenericParameterInfo(methodPosition, typePosition, methodArrayPosition, typeArrayPosition), isParamArray));
         }
         return details;

@@ -1,21 +1,15 @@
-global using _g2319 = InstantVBLogic.VBHelper;
-global using StatementConverter = InstantVBLogic.VBHelper;
 using System.Collections.Generic;
 
 namespace InstantVBLogic;
 
 public static class VBHelper
 {
-    internal static string Copyright_LorriVik_g2321(string code, bool stateOption = true, _g2323 parentState = null, bool ignoreAppend = false) => TranslateCode(code, stateOption, parentState, ignoreAppend);
-    internal static string Convert(string code, bool stateOption = true, _g2323 parentState = null, bool ignoreAppend = false) => TranslateCode(code, stateOption, parentState, ignoreAppend);
-    internal static string _g2322(string code, _g2323 parentState, bool isFunction, string indentation) => TranslateLambdaBody(code, parentState, isFunction, indentation);
-
-    internal static string TranslateCode(string code, bool stateOption = true, _g2323 parentState = null, bool ignoreAppend = false)
+    internal static string TranslateCode(string code, bool stateOption = true, CSharpToVbConverter parentState = null, bool ignoreAppend = false)
     {
         var previousState = sharedState;
         try
         {
-            sharedState = parentState == null ? null : parentState._g357;
+            sharedState = parentState == null ? null : parentState.Clone;
             return Execute(code, true, ignoreAppend, stateOption, "");
         }
         finally
@@ -24,7 +18,7 @@ public static class VBHelper
         }
     }
 
-    internal static string TranslateLambdaBody(string code, _g2323 parentState, bool isFunction, string lambdaHeader)
+    internal static string TranslateLambdaBody(string code, CSharpToVbConverter parentState, bool isFunction, string lambdaHeader)
     {
         if (parentState == null)
         {
@@ -34,17 +28,17 @@ public static class VBHelper
         var previousState = sharedState;
         try
         {
-            sharedState = parentState._g357;
+            sharedState = parentState.Clone;
 
-            sharedState._g2353(true);
+            sharedState.SetInMethodBody(true);
 
             if (isFunction)
             {
-                sharedState._g2343.Push(new _g2219(_g2218.FunctionLambdaBlock, _g683.HeaderState, lambdaHeader));
+                sharedState.OpenBlocks.Push(new BlockHeader(BlockType.FunctionLambdaBlock, BlockState.HeaderState, lambdaHeader));
             }
             else
             {
-                sharedState._g2343.Push(new _g2219(_g2218.SubLambdaBlock, _g683.HeaderState, lambdaHeader));
+                sharedState.OpenBlocks.Push(new BlockHeader(BlockType.SubLambdaBlock, BlockState.HeaderState, lambdaHeader));
             }
 
             // Must set ignoreAppend = true to prevent code after the lambda body is appended to the
@@ -57,13 +51,13 @@ public static class VBHelper
         }
     }
 
-    private static _g2323 sharedState;
+    private static CSharpToVbConverter sharedState;
 
     public static string Execute(string code, bool isFragment, bool ignoreAppend, bool stateOption, string fileName)
     {
         var startTicks = System.Environment.TickCount;
         var output = new System.Text.StringBuilder(code.Length);
-        _g2323 state;
+        CSharpToVbConverter state;
 
         if (isFragment && sharedState != null)
         {
@@ -73,15 +67,15 @@ public static class VBHelper
         }
         else
         {
-            state = new _g2323();
-            state._g2353(stateOption);
+            state = new CSharpToVbConverter();
+            state.SetInMethodBody(stateOption);
         }
-        var stateStack = new Stack<_g2323>();
+        var stateStack = new Stack<CSharpToVbConverter>();
         var scopeStack = new Stack<ConversionScope>();
 
         var lines = CodeText.SplitLines(code);
 
-        var lineContext = new _g1288();
+        var lineContext = new PreprocessorContext();
 
         bool logLines;
 
@@ -89,18 +83,18 @@ public static class VBHelper
         {
             ConversionScope.Instance.Reset(false, fileName);
 
-            state._g2354();
+            state.InitializeKeepGetItem();
 
             StateReset.ResetForFile();
-            _g1892.ResetTempNames();
-            _g1892.ResetTempNames();
+            CodeFormatting.ResetTempNames();
+            CodeFormatting.ResetTempNames();
 
-            if (_g2629.Copyright_LorriVik_g2136._g1308)
+            if (LorriVik.GeneralConverter.Instance.IsProjectConversion)
             {
                 foreach (var reference in GlobalUsings.Directives)
                 {
                     var referenceCode = reference.Code;
-                    _g2437._g2443(ref referenceCode, state._g2345, state._g2344, out _, out _, out _);
+                    Adjustments.ConvertUsingDirective(ref referenceCode, state.UsingAliases, state.InterfaceAliases, out _, out _, out _);
                 }
             }
             else
@@ -143,10 +137,10 @@ public static class VBHelper
             // Directive = #If, #Else, #End, etc.
             if (CodeText.StartsWithAtIndex(line, 0, '#', true))
             {
-                _g1892.Copyright_LorriVik_g1911(line.TrimStart(), lines, lineIndex, stateStack, ref state, scopeStack);
+                CodeFormatting.HandleConditionalDirective(line.TrimStart(), lines, lineIndex, stateStack, ref state, scopeStack);
             }
 
-            state._g2355(ref line, lines, ref lineIndex, output, isFragment, ignoreAppend, lineContext);
+            state.ConvertSourceLine(ref line, lines, ref lineIndex, output, isFragment, ignoreAppend, lineContext);
         }
 
         if (!isFragment)
@@ -160,7 +154,7 @@ public static class VBHelper
         }
 
         // close the namespace that was opened for the converted code
-        if (!ConversionState.IsSnippet && state._g2352 && Options.CSharpConversionOptions.UseCSharpDefaultNamespaceAsVBRootNamespace && _g2629.Copyright_LorriVik_g2136._g2633.Length > 0)
+        if (!ConversionState.IsSnippet && state.InGlobalNamespace && Options.CSharpConversionOptions.UseCSharpDefaultNamespaceAsVBRootNamespace && LorriVik.GeneralConverter.Instance.ClassNamespaceDifference.Length > 0)
         {
             output.Append("\r\nEnd Namespace");
         }

@@ -1,15 +1,15 @@
-internal sealed partial class _g2323
+internal sealed partial class CSharpToVbConverter
 {
-	private void Copyright_LorriVik_g2376(ref string line, System.Text.StringBuilder output)
+	private void OpenGlobalNamespaceIfNeeded(ref string line, System.Text.StringBuilder output)
 	{
 
 		if (ConversionScope.Instance.NamespaceDepth == 0)
 		{
-			_g2352 = true;
+			InGlobalNamespace = true;
 
 			//To automatically add the Global namespace around a Partial Module only file:
 
-			if (!ConversionState.IsSnippet && Options.CSharpConversionOptions.UseCSharpDefaultNamespaceAsVBRootNamespace && _g2629.Copyright_LorriVik_g2136._g2633.Length > 0)
+			if (!ConversionState.IsSnippet && Options.CSharpConversionOptions.UseCSharpDefaultNamespaceAsVBRootNamespace && LorriVik.GeneralConverter.Instance.ClassNamespaceDifference.Length > 0)
 			{
 				if (output.Length == 0)
 				{
@@ -20,13 +20,13 @@ internal sealed partial class _g2323
 					output.Append("\r\nNamespace Global");
 				}
 
-				line = _g1892.IndentString + line;
+				line = CodeFormatting.IndentString + line;
 			}
 		}
 
 	}
 
-	private bool _g2377(string line)
+	private bool ReportLambdaExpression(string line)
 	{
 
 		if (CodeText.IndexOfOutsideLiterals(line, "=>", 0, true) > -1)
@@ -39,7 +39,7 @@ internal sealed partial class _g2323
 
 	}
 
-	private void _g2378(ref string line)
+	private void QualifyDialogResult(ref string line)
 	{
 
 		string fileName = ConversionScope.Instance.SourceFileName;
@@ -54,7 +54,7 @@ internal sealed partial class _g2323
 
 	}
 
-	private void _g2380(ref string line)
+	private void ConvertCharArrayToString(ref string line)
 	{
 
 		if (line.IndexOf('(') == -1 || line.IndexOf('.') == -1)
@@ -62,7 +62,7 @@ internal sealed partial class _g2323
 			return;
 		}
 
-		foreach (string word in _g2379)
+		foreach (string word in convertToStringNames)
 		{
 			int wIndex = -1;    //Start at -1 so that the format's of Index would work just as well at position 0 as at position 1, eliminating the need to add + 1 to the below Index as would be required if the Index's were initialized to 0.
 
@@ -97,7 +97,7 @@ internal sealed partial class _g2323
 
 	}
 
-	private System.Collections.Generic.List<string> Copyright_LorriVik_g2381(string line)
+	private System.Collections.Generic.List<string> SplitAttributes(string line)
 	{
 
 		System.Collections.Generic.List<string> openedClosedTagList = new System.Collections.Generic.List<string>();
@@ -130,7 +130,7 @@ internal sealed partial class _g2323
 		return openedClosedTagList;
 	}
 
-	private void _g2382(ref string line, string declaration, System.Collections.Generic.List<string> newLines, bool replaceTypes, System.Collections.Generic.List<string> lines, ref int lineIndex)
+	private void InsertSplitTernaryLines(ref string line, string declaration, System.Collections.Generic.List<string> newLines, bool replaceTypes, System.Collections.Generic.List<string> lines, ref int lineIndex)
 	{
 
 		if (newLines == null)
@@ -177,7 +177,7 @@ internal sealed partial class _g2323
 		}
 	}
 
-	private void _g2383(ref string line, ref System.Collections.Generic.List<string> commentLines, bool convertNested)
+	private void ConvertTernaries(ref string line, ref System.Collections.Generic.List<string> commentLines, bool convertNested)
 	{
 		if (CodeText.IndexOfOutsideLiterals(line, '?', 0) == -1)
 		{
@@ -199,7 +199,7 @@ internal sealed partial class _g2323
 			if (!(i + 1 < line.Length && CodeText.NextNonWhitespaceChar(line, i + 1) == ')'))
 			{
 				int ifStart;
-				Copyright_LorriVik_g1536.FindTernaryConditionStart(line, i, true, out ifStart);
+				CodeParser.FindTernaryConditionStart(line, i, true, out ifStart);
 
 				if (!CodeText.StartsWithAtIndex(line, ifStart, "New ", true, true))
 				{
@@ -208,21 +208,21 @@ internal sealed partial class _g2323
 						return;
 					}
 
-					int delim2Start = Copyright_LorriVik_g1536.FindTernaryColon(line, i);
+					int delim2Start = CodeParser.FindTernaryColon(line, i);
 
 					if (delim2Start > -1)
 					{
 						int delim2End;
-						Copyright_LorriVik_g1536.FindTernaryElseEnd(line, delim2Start, out delim2End);
+						CodeParser.FindTernaryElseEnd(line, delim2Start, out delim2End);
 
 						if (delim2End > delim2Start)
 						{
 							string ifCond = line.Substring(ifStart, i - ifStart).Trim();
-							ifCond = Copyright_LorriVik_g1536.StripEnclosingParentheses(ifCond);
+							ifCond = CodeParser.StripEnclosingParentheses(ifCond);
 							string ifVal = line.Substring(i + 1, delim2Start - i - 1).Trim();
 							string elseVal = line.Substring(delim2Start + 1, delim2End - delim2Start).Trim();
 
-							if (Copyright_LorriVik_g1536.ContainsTernary(ifVal) || Copyright_LorriVik_g1536.ContainsTernary(elseVal))
+							if (CodeParser.ContainsTernary(ifVal) || CodeParser.ContainsTernary(elseVal))
 							{
 								wasTernaryOp = true;
 
@@ -260,7 +260,7 @@ internal sealed partial class _g2323
 				}
 
 				int ifStart;
-				Copyright_LorriVik_g1536.FindTernaryConditionStart(originalLine, i, true, out ifStart);
+				CodeParser.FindTernaryConditionStart(originalLine, i, true, out ifStart);
 
 				int delim2Start;
 				if (CodeText.StartsWithAtIndex(originalLine, ifStart, "New ", true, true))
@@ -278,23 +278,23 @@ internal sealed partial class _g2323
 					return;
 				}
 
-				delim2Start = Copyright_LorriVik_g1536.FindTernaryColon(originalLine, i);
+				delim2Start = CodeParser.FindTernaryColon(originalLine, i);
 
 				if (delim2Start > -1)
 				{
 					int delim2End;
-					Copyright_LorriVik_g1536.FindTernaryElseEnd(originalLine, delim2Start, out delim2End);
+					CodeParser.FindTernaryElseEnd(originalLine, delim2Start, out delim2End);
 
 					if (delim2End > delim2Start)
 					{
 						if (i > 0 && CodeText.LastIndexOfOutsideLiterals(originalLine, '?', i - 1) == -1)
 						{
 							string ifCond = originalLine.Substring(ifStart, i - ifStart).Trim();
-							ifCond = Copyright_LorriVik_g1536.StripEnclosingParentheses(ifCond);
+							ifCond = CodeParser.StripEnclosingParentheses(ifCond);
 							string ifVal = originalLine.Substring(i + 1, delim2Start - i - 1).Trim();
-							ifVal = Copyright_LorriVik_g1536.StripEnclosingParentheses(ifVal);
+							ifVal = CodeParser.StripEnclosingParentheses(ifVal);
 							string elseVal = originalLine.Substring(delim2Start + 1, delim2End - delim2Start).Trim();
-							elseVal = Copyright_LorriVik_g1536.StripEnclosingParentheses(elseVal);
+							elseVal = CodeParser.StripEnclosingParentheses(elseVal);
 
 							string newP0 = originalLine;
 							string newP0Else = originalLine;
@@ -302,8 +302,8 @@ internal sealed partial class _g2323
 							newP0 = StringUtils.ReplaceRange(newP0, ifStart, 1 + delim2End - ifStart, ifVal);
 							newP0Else = StringUtils.ReplaceRange(newP0Else, ifStart, 1 + delim2End - ifStart, elseVal);
 
-							newP0 = CodeText.ReplaceText(newP0, _g2324, ":", true, true);
-							newP0Else = CodeText.ReplaceText(newP0Else, _g2324, ":", true, true);
+							newP0 = CodeText.ReplaceText(newP0, ConditionalColonPlaceholder, ":", true, true);
+							newP0Else = CodeText.ReplaceText(newP0Else, ConditionalColonPlaceholder, ":", true, true);
 
 							if (!newP0Else.EndsWith(';'))
 							{
@@ -312,7 +312,7 @@ internal sealed partial class _g2323
 
 							commentLines = new System.Collections.Generic.List<string>();
 
-							commentLines.Insert(0, _g1892.IndentString + newP0Else);
+							commentLines.Insert(0, CodeFormatting.IndentString + newP0Else);
 							commentLines.Insert(0, commentStartDelim + CSharpKeywords.Else);
 
 							if (!newP0.EndsWith(';'))
@@ -320,12 +320,12 @@ internal sealed partial class _g2323
 								newP0 += ";";
 							}
 
-							commentLines.Insert(0, _g1892.IndentString + newP0);
+							commentLines.Insert(0, CodeFormatting.IndentString + newP0);
 							commentLines.Insert(0, commentStartDelim + CSharpKeywords.If + " (" + ifCond + ")");
 							return;
 						}
 
-						originalLine = StringUtils.ReplaceRange(originalLine, delim2Start, 1, _g2324);
+						originalLine = StringUtils.ReplaceRange(originalLine, delim2Start, 1, ConditionalColonPlaceholder);
 					}
 				}
 			}
@@ -333,7 +333,7 @@ internal sealed partial class _g2323
 
 	}
 
-	private void _g2384(ref string line)
+	private void ConvertIntegerDivision(ref string line)
 	{
 		int slashIndex = -1;
 
@@ -344,7 +344,7 @@ internal sealed partial class _g2323
 				return;
 			}
 
-			string leftSide = Copyright_LorriVik_g1536.GetOperandBefore(line, slashIndex, OperandOptions.None).Trim();
+			string leftSide = CodeParser.GetOperandBefore(line, slashIndex, OperandOptions.None).Trim();
 
 			if (leftSide.Length == 0)
 			{
@@ -367,11 +367,11 @@ internal sealed partial class _g2323
 
 			if (line[slashIndex + 1] == '=')
 			{
-				rightSide = Copyright_LorriVik_g1536.GetOperandAfter(line, slashIndex + 1, OperandOptions.None).Trim();
+				rightSide = CodeParser.GetOperandAfter(line, slashIndex + 1, OperandOptions.None).Trim();
 			}
 			else
 			{
-				rightSide = Copyright_LorriVik_g1536.GetOperandAfter(line, slashIndex, OperandOptions.None).Trim();
+				rightSide = CodeParser.GetOperandAfter(line, slashIndex, OperandOptions.None).Trim();
 			}
 
 			if (rightSide.Length == 0)
@@ -396,7 +396,7 @@ internal sealed partial class _g2323
 		}
 	}
 
-	private void _g2385(ref string line)
+	private void SpaceEscapedQuotes(ref string line)
 	{
 		//All escaped quotes are to have a space added surrounding them - whether already inside a string literal or not.  This is because a space is required outside the quote due to VB's odd way of handling them.  Escaped quote conversions have already been taken care of, so there should be no issue converting them here.
 		int quoteIndex = -1;
@@ -419,7 +419,7 @@ internal sealed partial class _g2323
 				string escapedQuotes = line.Substring(quoteIndex, 4);
 				int newQuoteIndex = quoteIndex + escapedQuotes.Length;
 
-				_g2437._g2458(ref line, escapedQuotes, ref quoteIndex, ref newQuoteIndex);
+				Adjustments.ConvertCharArithmetic(ref line, escapedQuotes, ref quoteIndex, ref newQuoteIndex);
 			}
 
 			quoteIndex = CodeText.ClosingQuoteIndex(line, quoteIndex);
@@ -431,7 +431,7 @@ internal sealed partial class _g2323
 		}
 	}
 
-	private void Copyright_LorriVik_g2386(ref string line)
+	private void ConvertCharIndexes(ref string line)
 	{
 
 		int sqIndex = -1;
@@ -496,7 +496,7 @@ internal sealed partial class _g2323
 		}
 	}
 
-	private void _g2387(ref string line, out string declarations)
+	private void ConvertUsingStatement(ref string line, out string declarations)
 	{
 		declarations = "";
 
@@ -533,7 +533,7 @@ internal sealed partial class _g2323
 							currCommaSepPart = prevType + " " + currCommaSepPart;
 						}
 
-						currType = _g2319.Copyright_LorriVik_g2321(currCommaSepPart, true, null, false).TrimStart();
+						currType = InstantVBLogic.VBHelper.TranslateCode(currCommaSepPart, true, null, false).TrimStart();
 
 						if (CodeText.StartsWithAtIndex(currType, 0, VBKeywords.Dim, false, true))
 						{
@@ -587,7 +587,7 @@ internal sealed partial class _g2323
 		}
 	}
 
-	private void _g2388(ref string line)
+	private void ConvertNewObjectStatement(ref string line)
 	{
 		if (CodeText.StartsWithAtIndex(line, 0, "(" + VBKeywords.New + " ", true, true) || CodeText.StartsWithAtIndex(line, 0, VBKeywords.New + " ", true, true))
 		{
@@ -644,7 +644,7 @@ internal sealed partial class _g2323
 
 			if (funcCallEnd == line.Length - 1 || CodeText.NextNonWhitespaceChar(line, funcCallEnd + 1) == ';')
 			{
-				string thisCanBeAnything = _g1892.NextTempName;
+				string thisCanBeAnything = CodeFormatting.NextTempName;
 
 				line = CodeText.GetLeadingWhitespace(line) + VBKeywords.Dim + " " + thisCanBeAnything + " " + VBKeywords.As + " " + funcName + " = " + line.TrimStart();
 			}
@@ -656,7 +656,7 @@ internal sealed partial class _g2323
 
 	}
 
-	private void _g2389(ref string line)
+	private void ConvertSwitchHeader(ref string line)
 	{
 		line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Switch, VBKeywords.SelectCase, false, true);
 
@@ -683,7 +683,7 @@ internal sealed partial class _g2323
 
 	}
 
-	private bool _g2390(System.Collections.Generic.List<string> lines, int switchIndex)
+	private bool MoveCasesBeforeDefault(System.Collections.Generic.List<string> lines, int switchIndex)
 	{
 
 		//For a Switch Case Statement; is called when need to find the End Select:
@@ -744,7 +744,7 @@ internal sealed partial class _g2323
 
 	}
 
-	private void Copyright_LorriVik_g2391(System.Collections.Generic.List<string> lines, int startIndex)
+	private void RemoveCaseLabelsAfterDefault(System.Collections.Generic.List<string> lines, int startIndex)
 	{
 		for (int i = startIndex + 1; i < lines.Count; i++)
 		{
@@ -765,7 +765,7 @@ internal sealed partial class _g2323
 		}
 	}
 
-	private void _g2392(ref string line, System.Text.StringBuilder output, System.Collections.Generic.List<string> lines, ref int lineIndex, _g1288 context)
+	private void ExtractEmbeddedAssignments(ref string line, System.Text.StringBuilder output, System.Collections.Generic.List<string> lines, ref int lineIndex, PreprocessorContext context)
 	{
 
 		bool hasAssignment = false;
@@ -795,12 +795,12 @@ internal sealed partial class _g2323
 						{
 							string newline = varName + " = " + val;
 
-							InsertionPoint statementParams = Copyright_LorriVik_g1536._g1618(line);
-							newline = _g2319.Copyright_LorriVik_g2321(newline, true, null, false);
+							InsertionPoint statementParams = CodeParser.IdentifyLineCategory(line);
+							newline = InstantVBLogic.VBHelper.TranslateCode(newline, true, null, false);
 
 							bool skipIf;
 
-							Copyright_LorriVik_g1536._g1619(ref line, statementParams, output, newline, lines, lineIndex, out skipIf, this, newline, context);
+							CodeParser.InsertPrecedingLine(ref line, statementParams, output, newline, lines, lineIndex, out skipIf, this, newline, context);
 
 							line = CodeText.GetLeadingWhitespace(line) + val + line.Substring(paramsEndIndex + 1);
 
@@ -943,18 +943,18 @@ internal sealed partial class _g2323
 
 							if (inCalc.EndsWith('/') || inCalc.EndsWith('*') || inCalc.EndsWith('+') || inCalc.EndsWith('-') || inCalc.EndsWith('%') || inCalc.EndsWith('&') || inCalc.EndsWith('|') || inCalc.EndsWith('^'))
 							{
-								leftSideChar = Copyright_LorriVik_g1536.GetOperandBefore(line, findex - 1, OperandOptions.None).Trim();
+								leftSideChar = CodeParser.GetOperandBefore(line, findex - 1, OperandOptions.None).Trim();
 								relOp = line.Substring(findex - 1, 2);
 							}
 							else
 							{
-								leftSideChar = Copyright_LorriVik_g1536.GetOperandBefore(line, findex, OperandOptions.None).Trim();
+								leftSideChar = CodeParser.GetOperandBefore(line, findex, OperandOptions.None).Trim();
 								relOp = "=";
 							}
 
-							if (!Copyright_LorriVik_g1536.IsLiteralOrEmpty(leftSideChar))
+							if (!CodeParser.IsLiteralOrEmpty(leftSideChar))
 							{
-								string rightSideChar = Copyright_LorriVik_g1536.GetOperandAfter(line, findex, OperandOptions.None).Trim();
+								string rightSideChar = CodeParser.GetOperandAfter(line, findex, OperandOptions.None).Trim();
 
 								int varIndex = StringUtils.LastIndexOfOrdinal(line, leftSideChar, findex - 1);
 
@@ -1009,9 +1009,9 @@ internal sealed partial class _g2323
 
 								string newline = leftSideChar + " " + relOp + " " + rightSideChar + ";";
 
-								newline = _g2319.Copyright_LorriVik_g2321(newline, true, null, false);
+								newline = InstantVBLogic.VBHelper.TranslateCode(newline, true, null, false);
 
-								InsertionPoint statementParams = Copyright_LorriVik_g1536._g1618(line);
+								InsertionPoint statementParams = CodeParser.IdentifyLineCategory(line);
 
 								foreach (string split in CodeText.SplitLines(newline))
 								{
@@ -1021,7 +1021,7 @@ internal sealed partial class _g2323
 									}
 									bool skipIf;
 
-									Copyright_LorriVik_g1536._g1619(ref line, statementParams, output, split, lines, lineIndex, out skipIf, this, newline, context);
+									CodeParser.InsertPrecedingLine(ref line, statementParams, output, split, lines, lineIndex, out skipIf, this, newline, context);
 								}
 
 								if (AppCore.CancelRequested)
@@ -1029,7 +1029,7 @@ internal sealed partial class _g2323
 									return;
 								}
 
-								_g2392(ref line, output, lines, ref lineIndex, context);
+								ExtractEmbeddedAssignments(ref line, output, lines, ref lineIndex, context);
 
 								ConversionNotes.Add(WarningKind.ExtractedAssignmentWithinExpression);
 
@@ -1047,17 +1047,17 @@ internal sealed partial class _g2323
 
 					string varPart = line.Substring(0, findex).Trim().Substring(VBKeywords.SelectCase.Length).Trim();
 
-					if (!Copyright_LorriVik_g1536.IsLiteralOrEmpty(varPart))
+					if (!CodeParser.IsLiteralOrEmpty(varPart))
 					{
 						string newline = varPart + " = " + line.Substring(findex + 1).TrimStart();
 
-						InsertionPoint statementParams = Copyright_LorriVik_g1536._g1618(line);
+						InsertionPoint statementParams = CodeParser.IdentifyLineCategory(line);
 
-						newline = _g2319.Copyright_LorriVik_g2321(newline, true, null, false);
+						newline = InstantVBLogic.VBHelper.TranslateCode(newline, true, null, false);
 
 						bool skipIf;
 
-						Copyright_LorriVik_g1536._g1619(ref line, statementParams, output, newline, lines, lineIndex, out skipIf, this, newline, context);
+						CodeParser.InsertPrecedingLine(ref line, statementParams, output, newline, lines, lineIndex, out skipIf, this, newline, context);
 
 						line = CodeText.GetLeadingWhitespace(line) + "Select Case " + varPart;
 
@@ -1085,7 +1085,7 @@ internal sealed partial class _g2323
 						//(unsupported case - must convert to declare statement):
 
 						//Need to now find the method name after the first relational operator:
-						string arg2Relop = Copyright_LorriVik_g1536.GetOperandAfter(line, findex, OperandOptions.None);
+						string arg2Relop = CodeParser.GetOperandAfter(line, findex, OperandOptions.None);
 
 						if (arg2Relop.Length > 0)
 						{
@@ -1104,9 +1104,9 @@ internal sealed partial class _g2323
 								{
 									bool skipIf = false;
 
-									InsertionPoint statementParams = Copyright_LorriVik_g1536._g1618(line);
+									InsertionPoint statementParams = CodeParser.IdentifyLineCategory(line);
 
-									Copyright_LorriVik_g1536._g1620(ref line, statementParams, lines, lineIndex, firstPart, ref skipIf, true);
+									CodeParser.AddStatement(ref line, statementParams, lines, lineIndex, firstPart, ref skipIf, true);
 								}
 
 								ConversionNotes.Add(WarningKind.ExtractedAssignmentWithinExpression);

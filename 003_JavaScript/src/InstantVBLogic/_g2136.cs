@@ -399,7 +399,7 @@ internal sealed partial class SymbolTable : SymbolTableBase
             newName = Options.MiscOptions.Rename(name, RenameStyle.None);
             AddRenameNote(name, false, isParameter, renameReason);
         }
-        string arraySuffix = _g1536.ConvertArrayRank(arraySuffixText);
+        string arraySuffix = CodeParser.ConvertArrayRank(arraySuffixText);
         string matchingTypeName;
         string upperName;
         matchingTypeName = FindTypeForCapitalizedName(name, out upperName);
@@ -424,7 +424,7 @@ internal sealed partial class SymbolTable : SymbolTableBase
         {
             newName = Options.MiscOptions.Rename(name, RenameStyle.None);
         }
-        string arraySuffix = _g1536.ConvertArrayRank(arraySuffixText);
+        string arraySuffix = CodeParser.ConvertArrayRank(arraySuffixText);
         string matchingTypeName;
         string upperName;
         if (isWithEvents || isPropertyBacking)
@@ -498,7 +498,7 @@ internal sealed partial class SymbolTable : SymbolTableBase
     }
     public EventConversion? AddMethod(string header, StatementType kind, List<string>? lines, int lineIndex, string ownerTypeName, bool isInterfaceMember, bool hasInlineAccessors, bool isPreprocessed, bool isGenerated)
     {
-        DeclarationCleaner.RemoveAttributes(ref header);
+        GenericsVB.RemoveAttributes(ref header);
         bool isProperty = kind == StatementType.PropertyMethodHeader;
         if (isProperty && isPreprocessed == false)
         {
@@ -510,7 +510,7 @@ internal sealed partial class SymbolTable : SymbolTableBase
             int parameterListIndex = DeclarationParser.IndexOfParameterList(header);
             if (parameterListIndex > -1)
             {
-                DeclarationCleaner.ExtractConstraints(ref header, ref parameterListIndex, null, out _);
+                GenericsVB.ExtractConstraints(ref header, ref parameterListIndex, null, out _);
             }
         }
         string name = DeclarationParser.GetMemberName(header);
@@ -616,7 +616,7 @@ internal sealed partial class SymbolTable : SymbolTableBase
                 {
                     qualifierName = IdentifierHelper.ParseQualifiedNameBefore(header, openIndex - 1);
                     qualifierTypeArguments = header[openIndex..(closeIndex + 1)];
-                    VBSyntax.ConvertTypeArguments(ref qualifierTypeArguments);
+                    GenericsVB.ConvertVBGenericsSyntax(ref qualifierTypeArguments);
                 }
             }
             else
@@ -630,7 +630,7 @@ internal sealed partial class SymbolTable : SymbolTableBase
         string returnArraySuffix;
         if (hasParameterList || isProperty)
         {
-            _g1536.SplitTypeName(DeclarationParser.GetReturnType(header), out returnBaseType, out returnGenericArguments, out returnArraySuffix);
+            CodeParser.SplitTypeName(DeclarationParser.GetReturnType(header), out returnBaseType, out returnGenericArguments, out returnArraySuffix);
         }
         else
         {

@@ -144,7 +144,7 @@ internal sealed class ImportsOptimizer
             {
                 if (entry._active)
                 {
-                    if (ConversionState.IsSnippet || _g2629.ElvaLin_g2136._g1304 || !Options.CSharpConversionOptions.AddProjectLevelImports || !ElvaLin_g2056._g2058.Contains(entry._name) && (!_g2629.ElvaLin_g2136._g1307 || !ElvaLin_g2056.ElvaLin_g2061.Contains(entry._name)))
+                    if (ConversionState.IsSnippet || LorriVik.GeneralConverter.Instance.IsSdkStyleProject || !Options.CSharpConversionOptions.AddProjectLevelImports || !ProjectImports.CommonImports.Contains(entry._name) && (!LorriVik.GeneralConverter.Instance.IsWindowsFormsProject || !ProjectImports.WindowsFormsImports.Contains(entry._name)))
                         result.Add(entry._name);
                 }
             }

@@ -62,7 +62,7 @@ internal sealed class MemberTypeInfo
             GenericArguments = genericArguments;
 
             string temp = GenericArguments;
-            ExpressionConverter.NormalizeGenericArguments(ref temp);
+            Adjustments.ConvertTypeNames(ref temp);
             GenericArguments = temp;
 
             _genericParameterCount = GenericsHelper.CountTypeArguments(GenericArguments);
@@ -317,7 +317,7 @@ internal sealed class MemberTypeInfo
         string memberName = PropertyTypeMap.Instance.GetReplacementType(TypeName);
         if (memberName.Length > 0)
         {
-            ExpressionParser.SplitTypeName(memberName, out string throwawayString, out string typeName, out _);
+            CodeParser.SplitTypeName(memberName, out string throwawayString, out string typeName, out _);
             if (typeName.Length <= 0 || TypeName != GenericsHelper.GetFirstGenericArgument(typeName))
             {
                 TypeName = TypeConversionRules.ToUnconvertedTypeName(throwawayString);
@@ -501,7 +501,7 @@ internal sealed class MemberTypeInfo
     {
         if (GenericArguments.Length > 0)
         {
-            _isGenericCollection = ExpressionParser.IsGenericCollectionType(TypeName);
+            _isGenericCollection = CodeParser.IsGenericCollectionType(TypeName);
             if (_isGenericCollection)
             {
                 if (StringUtils.EndsWithOrdinal(GenericArguments, ".Enumerator") ||
@@ -528,7 +528,7 @@ internal sealed class MemberTypeInfo
 
                 HasIndexer = true;
 
-                ExpressionParser.SplitTypeName(name, out var memberName, out var typeName, out var namespaceName);
+                CodeParser.SplitTypeName(name, out var memberName, out var typeName, out var namespaceName);
                 _collectionElementType = new MemberTypeInfo(memberName, typeName, namespaceName, new GenericParameterInfo(), nameIsTypeName);
             }
         }
@@ -538,9 +538,9 @@ internal sealed class MemberTypeInfo
             {
                 if (Indexers is not null)
                 {
-                    ExpressionParser.SplitTypeName(Indexers[0].ReturnType, out var memberName, out var typeName, out var namespaceName);
+                    CodeParser.SplitTypeName(Indexers[0].ReturnType, out var memberName, out var typeName, out var namespaceName);
 
-                    string typeNameName = ExpressionParser.GetSimpleName(memberName);
+                    string typeNameName = CodeParser.GetSimpleName(memberName);
                     _resolvingIndexerType = TypeName == typeNameName ||
                         StringUtils.EndsWithOrdinal(TypeName, "." + typeNameName);
                     try
@@ -636,7 +636,7 @@ internal sealed class MemberTypeInfo
 
     public static void ConvertMemberExpression(MemberTypeInfo memberType, ref string expression, ref int startIndex, ref int endIndex, string scopeName)
     {
-        bool isWithinParentheses = ExpressionParser.IsWithinParentheses(expression, startIndex, endIndex);
+        bool isWithinParentheses = CodeParser.IsWithinParentheses(expression, startIndex, endIndex);
 
         if (isWithinParentheses)
         {
@@ -664,7 +664,7 @@ internal sealed class MemberTypeInfo
 
                 if (memberType._isChar && memberType.ArraySuffix.Length == 0)
                 {
-                    ExpressionConverter.ConvertCharMember(ref expression, memberName, ref startIndex, ref endIndex);
+                    Adjustments.ConvertCharArithmetic(ref expression, memberName, ref startIndex, ref endIndex);
                 }
 
                 memberType._memberNameAdjuster.Adjust(ref expression, ref startIndex, ref endIndex);
@@ -676,7 +676,7 @@ internal sealed class MemberTypeInfo
                         continue;
                     }
 
-                    ExpressionConverter.ConvertReferenceComparison(ref expression, memberName, scopeName, ref startIndex, ref endIndex);
+                    Adjustments.ConvertReferenceComparison(ref expression, memberName, scopeName, ref startIndex, ref endIndex);
 
                     break;
                 }
@@ -751,7 +751,7 @@ internal sealed class MemberTypeInfo
                 {
                     if (!memberType._hasEqualityOperator)
                     {
-                        ExpressionConverter.ConvertReferenceComparison(ref expression, memberName, scopeName, ref startIndex, ref endIndex);
+                        Adjustments.ConvertReferenceComparison(ref expression, memberName, scopeName, ref startIndex, ref endIndex);
                     }
                 }
                 else if (!memberType._isNullable && !memberType._isString)
@@ -807,7 +807,7 @@ internal sealed class MemberTypeInfo
             if (charBefore == '*' || charBefore == '/' || charBefore == '+' || charBefore == '-' || charBefore == '%')
             {
                 int stringIndex = expression.LastIndexOf(charBefore, startIndex - 1);
-                string before = ExpressionParser.GetOperandBefore(expression, stringIndex, OperandOptions.None).Trim();
+                string before = CodeParser.GetOperandBefore(expression, stringIndex, OperandOptions.None).Trim();
 
                 if (TypeAnalysis.TryGetPrimitiveType(before, out PrimitiveType nameType) && nameType == PrimitiveType.Int)
                 {
@@ -834,7 +834,7 @@ internal sealed class MemberTypeInfo
                 int stringIndex = expression.IndexOf(charAfter, endIndex);
                 if (CodeText.NextNonWhitespaceChar(expression, stringIndex + 1) != '=')
                 {
-                    string after = ExpressionParser.GetOperandAfter(expression, stringIndex, OperandOptions.None).Trim();
+                    string after = CodeParser.GetOperandAfter(expression, stringIndex, OperandOptions.None).Trim();
 
                     if (TypeAnalysis.TryGetPrimitiveType(after, out PrimitiveType nameType) && nameType == PrimitiveType.Int)
                     {
@@ -864,7 +864,7 @@ internal sealed class MemberTypeInfo
             if (charBefore == '*' || charBefore == '/' || charBefore == '+' || charBefore == '-' || charBefore == '%')
             {
                 int stringIndex = expression.LastIndexOf(charBefore, startIndex - 1);
-                string before = ExpressionParser.GetOperandBefore(expression, stringIndex, OperandOptions.None).Trim();
+                string before = CodeParser.GetOperandBefore(expression, stringIndex, OperandOptions.None).Trim();
 
                 if (TypeAnalysis.TryGetPrimitiveType(before, out PrimitiveType nameType, out var unconvertedUnsignedType) && 
                     (nameType == PrimitiveType.Int || nameType == PrimitiveType.Long || (nameType == PrimitiveType.UnsignedInt && !unconvertedUnsignedType)))
@@ -892,7 +892,7 @@ internal sealed class MemberTypeInfo
                 int stringIndex = expression.IndexOf(charAfter, endIndex);
                 if (CodeText.NextNonWhitespaceChar(expression, stringIndex + 1) != '=')
                 {
-                    string after = ExpressionParser.GetOperandAfter(expression, stringIndex, OperandOptions.None).Trim();
+                    string after = CodeParser.GetOperandAfter(expression, stringIndex, OperandOptions.None).Trim();
 
                     if (TypeAnalysis.TryGetPrimitiveType(after, out PrimitiveType nameType, out var unconvertedUnsignedType) &&
                         (nameType == PrimitiveType.Int || nameType == PrimitiveType.Long || (nameType == PrimitiveType.UnsignedInt && !unconvertedUnsignedType)))
@@ -935,7 +935,7 @@ internal sealed class MemberTypeInfo
                     int endingBracketIndexPlusOne = ending + 1;
                     int before = startIndex;
 
-                    ExpressionConverter.ConvertCharMember(ref expression, expression.Substring(startIndex, 1 + ending - startIndex), ref startIndex, ref endingBracketIndexPlusOne);
+                    Adjustments.ConvertCharArithmetic(ref expression, expression.Substring(startIndex, 1 + ending - startIndex), ref startIndex, ref endingBracketIndexPlusOne);
 
                     if (before != startIndex)
                         endIndex += startIndex - before;
@@ -990,7 +990,7 @@ internal sealed class MemberTypeInfo
         {
             int notEqualsIndex = StringUtils.IndexOfOrdinal(expression, "!=", endIndex);
 
-            string afterExpression = ExpressionParser.GetOperandAfter(expression, notEqualsIndex + 1, OperandOptions.None);
+            string afterExpression = CodeParser.GetOperandAfter(expression, notEqualsIndex + 1, OperandOptions.None);
             int indexOfAfterExpression = StringUtils.IndexOfOrdinal(expression, afterExpression, notEqualsIndex + 1);
 
             expression = StringUtils.ReplaceRange(expression, startIndex, indexOfAfterExpression + afterExpression.Length - startIndex, "Not " + memberName +
@@ -1002,7 +1002,7 @@ internal sealed class MemberTypeInfo
         {
             int equalsIndex = StringUtils.IndexOfOrdinal(expression, "==", endIndex);
 
-            string afterExpression = ExpressionParser.GetOperandAfter(expression, equalsIndex + 1, OperandOptions.None);
+            string afterExpression = CodeParser.GetOperandAfter(expression, equalsIndex + 1, OperandOptions.None);
             int indexOfAfterExpression = StringUtils.IndexOfOrdinal(expression, afterExpression, equalsIndex + 1);
 
             expression = StringUtils.ReplaceRange(expression, startIndex, indexOfAfterExpression + afterExpression.Length - startIndex, memberName +
@@ -1012,7 +1012,7 @@ internal sealed class MemberTypeInfo
         {
             int notEqualsIndex = StringUtils.LastIndexOfOrdinal(expression, "!=", startIndex);
 
-            var beforeExpression = ExpressionParser.GetOperandBefore(expression, notEqualsIndex, OperandOptions.None);
+            var beforeExpression = CodeParser.GetOperandBefore(expression, notEqualsIndex, OperandOptions.None);
             if (beforeExpression.Length > 0)
             {
                 int indexOfBeforeExpression = StringUtils.LastIndexOfOrdinal(expression, beforeExpression, notEqualsIndex);
@@ -1028,7 +1028,7 @@ internal sealed class MemberTypeInfo
         {
             int equalsIndex = StringUtils.LastIndexOfOrdinal(expression, "==", startIndex);
 
-            var beforeExpression = ExpressionParser.GetOperandBefore(expression, equalsIndex, OperandOptions.None);
+            var beforeExpression = CodeParser.GetOperandBefore(expression, equalsIndex, OperandOptions.None);
             if (beforeExpression.Length > 0)
             {
                 int indexOfBeforeExpression = StringUtils.LastIndexOfOrdinal(expression, beforeExpression, equalsIndex);
@@ -1081,7 +1081,7 @@ internal sealed class MemberTypeInfo
             if (!isPlusEquals && !isMinusEquals)
                 return;
 
-            var beforeExpression = ExpressionParser.GetOperandBefore(expression, operationIndex, OperandOptions.None).Trim();
+            var beforeExpression = CodeParser.GetOperandBefore(expression, operationIndex, OperandOptions.None).Trim();
             if (beforeExpression.Length == 0)
                 return;
 
@@ -1164,7 +1164,7 @@ internal sealed class MemberTypeInfo
                 isPlusEquals = false;
             }
 
-            if (TypeAnalysis.IsStringExpression(ExpressionParser.GetOperandAfter(expression, indexOfTextAfterOperator, OperandOptions.None).Trim()))
+            if (TypeAnalysis.IsStringExpression(CodeParser.GetOperandAfter(expression, indexOfTextAfterOperator, OperandOptions.None).Trim()))
             {
                 if (isPlusEquals)
                 {
@@ -1185,7 +1185,7 @@ internal sealed class MemberTypeInfo
         {
             int plusIndex = expression.LastIndexOf('+', startIndex);
 
-            if (TypeAnalysis.IsStringExpression(ExpressionParser.GetOperandBefore(expression, plusIndex, OperandOptions.None).Trim()))
+            if (TypeAnalysis.IsStringExpression(CodeParser.GetOperandBefore(expression, plusIndex, OperandOptions.None).Trim()))
             {
                 if (plusIndex > 0 && expression[plusIndex - 1] != ' ')
                 {
@@ -1212,11 +1212,11 @@ internal sealed class MemberTypeInfo
         if (StringUtils.IndexOfOrdinal(expression, "==") == -1 && StringUtils.IndexOfOrdinal(expression, "!=") == -1)
             return;
 
-        ExpressionConverter.ReplaceComparisonOperator(ref expression, memberName, "Is", "", "Equals", scopeName, ref startIndex, ref endIndex);
+        Adjustments.ConvertEqualityOperator(ref expression, memberName, "Is", "", "Equals", scopeName, ref startIndex, ref endIndex);
 
-        ExpressionConverter.ReplaceComparisonOperator(ref expression, memberName, "==", "", "Equals", scopeName, ref startIndex, ref endIndex);
+        Adjustments.ConvertEqualityOperator(ref expression, memberName, "==", "", "Equals", scopeName, ref startIndex, ref endIndex);
 
-        ExpressionConverter.ReplaceComparisonOperator(ref expression, memberName, "!=", "", "Equals", scopeName, ref startIndex, ref endIndex);
+        Adjustments.ConvertEqualityOperator(ref expression, memberName, "!=", "", "Equals", scopeName, ref startIndex, ref endIndex);
     }
 
     private static void AppendToStringForConcatenation(ref string expression, ref int startIndex, ref int endIndex)
@@ -1249,7 +1249,7 @@ internal sealed class MemberTypeInfo
                 indexOfTextAfterOperator = expression.IndexOf('+', plusIndex);
             }
 
-            if (TypeAnalysis.IsStringExpression(ExpressionParser.GetOperandAfter(expression, indexOfTextAfterOperator, OperandOptions.None).Trim()))
+            if (TypeAnalysis.IsStringExpression(CodeParser.GetOperandAfter(expression, indexOfTextAfterOperator, OperandOptions.None).Trim()))
             {
                 expression = expression.Insert(endIndex, ".ToString()");
             }
@@ -1261,7 +1261,7 @@ internal sealed class MemberTypeInfo
             {
                 int plusIndex = expression.LastIndexOf('+', startIndex);
 
-                if (TypeAnalysis.IsStringExpression(ExpressionParser.GetOperandBefore(expression, plusIndex, OperandOptions.None).Trim()))
+                if (TypeAnalysis.IsStringExpression(CodeParser.GetOperandBefore(expression, plusIndex, OperandOptions.None).Trim()))
                 {
                     if (plusIndex > 0 && expression[plusIndex - 1] != ' ')
                     {

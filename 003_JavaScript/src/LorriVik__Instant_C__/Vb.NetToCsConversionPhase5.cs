@@ -2,9 +2,9 @@ using System.Collections.Generic;
 using System.Text;
 
 using ClassTranslator;
-	internal sealed partial class _g2323
+	internal sealed partial class CSharpToVbConverter
 	{
-		private void ConvertIsOperators(ref string line, StringBuilder output, List<string> lines, int lineIndex, ClsConversionPhase1 phase1)
+		private void ConvertIsOperators(ref string line, StringBuilder output, List<string> lines, int lineIndex, PreprocessorContext phase1)
 		{
 			ExpressionConversion.NormalizeIsOperators(ref line);
 			int ndx = line.Length;
@@ -26,7 +26,7 @@ using ClassTranslator;
 					line = line.Insert(afterKeywordIndex, " ");
 
 				// the type following the 'is' keyword:
-				string type = Methods.GetOperandAfter(line, afterKeywordIndex, OperandOptions.None);
+				string type = CodeParser.GetOperandAfter(line, afterKeywordIndex, OperandOptions.None);
 				if (type.Length == 0)
 				{
 					if (isNot)
@@ -48,7 +48,7 @@ using ClassTranslator;
 
 				int typeVarIndex = CodeText.IndexOfWordOutsideLiterals(line, pattern, afterKeywordIndex);
 
-				string conditionalExpr = Methods.GetOperandBefore(line, ndx, OperandOptions.None);
+				string conditionalExpr = CodeParser.GetOperandBefore(line, ndx, OperandOptions.None);
 
 				int patternEndIndex = typeVarIndex + pattern.Length;
 
@@ -61,10 +61,10 @@ using ClassTranslator;
 						bool operatorPatternVariableHandled = false;
 						if (lines != null && lineIndex > -1)
 						{
-							string negationExpr = Methods.GetOperandBefore(line, ndx, OperandOptions.None).Trim();
+							string negationExpr = CodeParser.GetOperandBefore(line, ndx, OperandOptions.None).Trim();
 							if (negationExpr.Length > 0 && !CodeText.StartsWithAtIndex(line, 0, VBKeywords.Else, true, true))
 							{
-								InsertionPoint lineCat = Methods.IdentifyLineCategory(line);
+								InsertionPoint lineCat = CodeParser.IdentifyLineCategory(line);
 								int typeVarIndex2 = CodeText.IndexOfWordOutsideLiterals(line, typeVar, patternEndIndex);
 								int typeVarEndIndex = typeVarIndex2 + typeVar.Length;
 
@@ -73,7 +73,7 @@ using ClassTranslator;
 									line = line.Remove(typeVarIndex2, typeVar.Length);
 									string declStatement = pattern + " " + typeVar + " = (" + pattern + ")" + negationExpr + ";";
 									bool declAdded = false;
-									Methods.AddDeclarationStatement(ref line, lineCat, lines, lineIndex, declStatement, ref declAdded, false);
+									CodeParser.AddStatement(ref line, lineCat, lines, lineIndex, declStatement, ref declAdded, false);
 									operatorPatternVariableHandled = true;
 								}
 								else
@@ -84,8 +84,8 @@ using ClassTranslator;
 										outerCondition = "bool " + refVarName + " = ! (" + conditionalExpr.Trim() + " is " + pattern.Trim() + ")";
 									else
 										outerCondition = "bool " + refVarName + " = " + conditionalExpr.Trim() + " is " + pattern.Trim();
-									string conditional = ExpressionConverter.ConvertExpressionsBeforeOperatorProcessing(outerCondition, true, this, false);
-									Methods.InsertPrecedingLine(ref line, lineCat, output, conditional, lines, lineIndex, out bool inserted, this, "", phase1);
+									string conditional = InstantVBLogic.VBHelper.TranslateCode(outerCondition, true, this, false);
+									CodeParser.InsertPrecedingLine(ref line, lineCat, output, conditional, lines, lineIndex, out bool inserted, this, "", phase1);
 									if (inserted)
 										lineCat = InsertionPoint.IfBlock;
 
@@ -94,19 +94,19 @@ using ClassTranslator;
 										assignStatement = pattern + " " + typeVar + " = " + refVarName + " ? Nothing : (" + pattern.Trim() + ")" + negationExpr + ";";
 									else
 										assignStatement = pattern + " " + typeVar + " = " + refVarName + " ? (" + pattern.Trim() + ")" + negationExpr + " : Nothing;";
-									string assignment = ExpressionConverter.ConvertExpressionsBeforeOperatorProcessing(assignStatement, true, this, false);
-									Methods.InsertPrecedingLine(ref line, lineCat, output, assignment, lines, lineIndex, out inserted, this, "", phase1);
+									string assignment = InstantVBLogic.VBHelper.TranslateCode(assignStatement, true, this, false);
+									CodeParser.InsertPrecedingLine(ref line, lineCat, output, assignment, lines, lineIndex, out inserted, this, "", phase1);
 
 									int ndx1 = CodeText.LastIndexOfWholeWord(line, conditionalExpr.Trim(), ndx);
 									typeVarIndex2 = CodeText.IndexOfWordOutsideLiterals(line, typeVar, patternEndIndex);
 									typeVarEndIndex = typeVarIndex2 + typeVar.Length;
 									line = StringUtils.ReplaceRange(line, ndx1, typeVarEndIndex - ndx1, refVarName);
 
-									Methods.SplitTypeName(type, out string baseType, out string genericArgs, out string dims);
+									CodeParser.SplitTypeName(type, out string baseType, out string genericArgs, out string dims);
 									string convertedType = PostConversionAction.ToVBTypeName(baseType);
-									string convertedGenericArgs = TypeFormatting.ConvertBracketsAndParensAndSpacing(genericArgs);
+									string convertedGenericArgs = GenericsVB.ConvertBracketsAndParensAndSpacing(genericArgs);
 
-									SymbolTable.Instance.AddVariable(typeVar, false, convertedType, _localDeclarations.Count, false, convertedGenericArgs, dims, true, _currentScope, _currentMemberName.Length > 0);
+									SymbolTable.Instance.AddVariable(typeVar, false, convertedType, OpenBlocks.Count, false, convertedGenericArgs, dims, true, MethodName, MethodReturnType.Length > 0);
 									continue;
 								}
 							}
@@ -153,7 +153,7 @@ using ClassTranslator;
 
 					string attributeInfo;
 					if (dim.StartsWith('['))
-						Attributes.SeparateAttributeInvocationsByCommas(ref dim, out attributeInfo, out _, out _, out _);
+						AttributeConverter.ConvertAttributes(ref dim, out attributeInfo, out _, out _, out _);
 					else
 						attributeInfo = "";
 
@@ -173,13 +173,13 @@ using ClassTranslator;
 						array = dim;
 					}
 
-					if (_g2338.Length > 0)
+					if (currentEnumName.Length > 0)
 					{
 						string qualName;
 						if (ConversionScope.Instance.CurrentNamespace.Length > 0)
-							qualName = ConversionScope.Instance.CurrentNamespace + "." + _g2338;
+							qualName = ConversionScope.Instance.CurrentNamespace + "." + currentEnumName;
 						else
-							qualName = _g2338;
+							qualName = currentEnumName;
 						SymbolTable.Instance.QualifyIfEnum(ref dim, qualName);
 					}
 
@@ -202,7 +202,7 @@ using ClassTranslator;
 			}
 		}
 
-		private void ConvertIncrementAndDecrement(ref string line, List<string> lines, int lineIndex, StringBuilder output, ClsConversionPhase1 phase1)
+		private void ConvertIncrementAndDecrement(ref string line, List<string> lines, int lineIndex, StringBuilder output, PreprocessorContext phase1)
 		{
 			foreach (string oper in new string[] { "+", "-" })
 			{
@@ -303,7 +303,7 @@ using ClassTranslator;
 			isPrefix = false;
 		}
 
-		private void ConvertPrefixOperator(ref string line, int index, char op, List<string> lines, int lineIndex, StringBuilder output, ClsConversionPhase1 phase1)
+		private void ConvertPrefixOperator(ref string line, int index, char op, List<string> lines, int lineIndex, StringBuilder output, PreprocessorContext phase1)
 		{
 			if (index > 0)
 			{
@@ -323,7 +323,7 @@ using ClassTranslator;
 				}
 			}
 
-			string lValString = Methods.GetOperandAfter(line, index + 1, OperandOptions.None).Trim();
+			string lValString = CodeParser.GetOperandAfter(line, index + 1, OperandOptions.None).Trim();
 			if (lValString.Length > 0)
 			{
 				string rValString = line.TrimStart();
@@ -370,9 +370,9 @@ using ClassTranslator;
 					{
 						line = line.Remove(index, 2);
 						string expression = lValString + " " + op + "= 1";
-						var lineCat = Methods.IdentifyLineCategory(line);
-						expression = ExpressionConverter.ConvertExpressionsBeforeOperatorProcessing(expression, true, null, false);
-						Methods.InsertPrecedingLine(ref line, lineCat, output, expression, lines, lineIndex, out bool inserted, this, expression, phase1);
+						var lineCat = CodeParser.IdentifyLineCategory(line);
+						expression = InstantVBLogic.VBHelper.TranslateCode(expression, true, null, false);
+						CodeParser.InsertPrecedingLine(ref line, lineCat, output, expression, lines, lineIndex, out bool inserted, this, expression, phase1);
 						if (!inserted) // nothing can go before an else-if or the condition ending a do loop: the operator stays
 						{
 							line = line.Insert(index, expr);
@@ -397,7 +397,7 @@ using ClassTranslator;
 				}
 			}
 
-			string lVal = Methods.GetOperandBefore(line, index, OperandOptions.None).Trim();
+			string lVal = CodeParser.GetOperandBefore(line, index, OperandOptions.None).Trim();
 			if (lVal.Length > 0)
 			{
 				int lValIndex = CodeText.LastIndexOfWholeWord(line, lVal, index, true);
@@ -444,8 +444,8 @@ using ClassTranslator;
 					{
 						line = line.Remove(index, 2);
 						bool declAdded = false;
-						var lineCat = Methods.IdentifyLineCategory(line);
-						Methods.AddDeclarationStatement(ref line, lineCat, lines, lineIndex, lVal + " " + op + "= 1;", ref declAdded, true);
+						var lineCat = CodeParser.IdentifyLineCategory(line);
+						CodeParser.AddStatement(ref line, lineCat, lines, lineIndex, lVal + " " + op + "= 1;", ref declAdded, true);
 						ConversionNotes.Add(WarningKind.ExtractedAssignmentWithinExpression);
 					}
 				}
@@ -609,7 +609,7 @@ using ClassTranslator;
 			}
 		}
 
-		private void ConvertNullCoalescing(ref string line, StringBuilder output, List<string> lines, int lineIndex, out bool linesAdded, ClsConversionPhase1 phase1)
+		private void ConvertNullCoalescing(ref string line, StringBuilder output, List<string> lines, int lineIndex, out bool linesAdded, PreprocessorContext phase1)
 		{
 			linesAdded = false;
 			int ndx = -2;
@@ -618,10 +618,10 @@ using ClassTranslator;
 				if (AppCore.CancelRequested)
 					return;
 
-				string lValString = Methods.GetOperandBefore(line, ndx, OperandOptions.None).Trim();
+				string lValString = CodeParser.GetOperandBefore(line, ndx, OperandOptions.None).Trim();
 				if (lValString.Length > 0)
 				{
-					string rValString = Methods.GetOperandAfter(line, ndx + 1, OperandOptions.None).Trim();
+					string rValString = CodeParser.GetOperandAfter(line, ndx + 1, OperandOptions.None).Trim();
 					if (rValString.Length > 0)
 					{
 						if (line[ndx + 2] != ' ')
@@ -630,19 +630,19 @@ using ClassTranslator;
 							line = line.Insert(ndx, " ");
 
 						string lValStringWithPossibleParens;
-						if (Methods.IsNumericConstant(lValString))
+						if (CodeParser.IsNumericConstant(lValString))
 							lValStringWithPossibleParens = "(" + lValString + ")";
 						else
 							lValStringWithPossibleParens = lValString;
 
 						int lValInd = CodeText.LastIndexOfWholeWord(line, lValString, ndx);
-						var curLineCategory = Methods.IdentifyLineCategory(line);
-						if (!rValString.StartsWith('(') || !Methods.RValCoversEntireExpression(rValString))
+						var curLineCategory = CodeParser.IdentifyLineCategory(line);
+						if (!rValString.StartsWith('(') || !CodeParser.RValCoversEntireExpression(rValString))
 						{
-							if (ExtractAssignmentsWithinExpressions && curLineCategory == InsertionPoint.OtherLine && StringUtils.StartsWithOrdinal(rValString, "throw ") && lValInd > 0 && CodeText.PreviousNonWhitespaceChar(line, lValInd - 1) == '=')
+							if (InMethodBody && curLineCategory == InsertionPoint.OtherLine && StringUtils.StartsWithOrdinal(rValString, "throw ") && lValInd > 0 && CodeText.PreviousNonWhitespaceChar(line, lValInd - 1) == '=')
 							{
 								int equalsInd = line.LastIndexOf('=', lValInd - 1);
-								if (!Methods.IsOperatorChar(CodeText.PreviousNonWhitespaceChar(line, equalsInd - 1)))
+								if (!CodeParser.IsOperatorChar(CodeText.PreviousNonWhitespaceChar(line, equalsInd - 1)))
 								{
 									string newLVal = line[0..equalsInd].Trim();
 									string ws = CodeText.GetLeadingWhitespace(line);
@@ -685,8 +685,8 @@ using ClassTranslator;
 									initialization = type + " " + tempVarName + " = " + lValString + ";";
 								else
 									initialization = "var " + tempVarName + " = " + lValString + ";";
-								string csInit = ExpressionConverter.ConvertExpressionsBeforeOperatorProcessing(initialization, true, null, false);
-								Methods.InsertPrecedingLine(ref line, curLineCategory, output, csInit, lines, lineIndex, out _, this, precedingLine, phase1);
+								string csInit = InstantVBLogic.VBHelper.TranslateCode(initialization, true, null, false);
+								CodeParser.InsertPrecedingLine(ref line, curLineCategory, output, csInit, lines, lineIndex, out _, this, precedingLine, phase1);
 							}
 
 							bool needsParens = lValInd > 0 && CodeText.PreviousNonWhitespaceChar(line, lValInd - 1) == ':';

@@ -10,22 +10,19 @@ public abstract class Converter
     private readonly List<string> RemovedItemPatterns = [];
 
     // .NET system assemblies referenced by the project
-    internal List<string> _g1302 { get; } = [];
+    internal List<string> SystemAssemblies { get; } = [];
 
     // the project targets .NET Core / .NET 5+ (assemblies come from the shared framework)
-    internal bool _g1303 { get; private set; }
+    internal bool TargetsDotNetCore { get; private set; }
 
     // SDK-style project (implicit compile items)
-    internal bool _g1304 { get; private set; }
-
-    // the project gets the Windows Forms project-level imports
-    internal bool _g1307 => IsWindowsFormsProject;
+    internal bool IsSdkStyleProject { get; private set; }
 
     // a whole project is being converted (not a single file or snippet)
-    internal bool _g1308 { get; set; }
+    internal bool IsProjectConversion { get; set; }
 
     // base names of resource designer files found in the project folders
-    internal List<string> _g1309 { get; } = [];
+    internal List<string> ResourceDesignerFileNames { get; } = [];
 
     // the engine converts C# input only
     internal bool IsVBInput => false;
@@ -34,6 +31,7 @@ public abstract class Converter
 
     internal bool IsWpfProject { get; private set; }
 
+    // the project gets the Windows Forms project-level imports
     internal bool IsWindowsFormsProject { get; private set; }
 
     internal bool ProjectSettingsLoaded { get; set; }
@@ -41,11 +39,11 @@ public abstract class Converter
     public virtual void Clear()
     {
         RemovedItemPatterns.Clear();
-        _g1302.Clear();
-        _g1309.Clear();
-        _g1303 = false;
-        _g1304 = false;
-        _g1308 = false;
+        SystemAssemblies.Clear();
+        ResourceDesignerFileNames.Clear();
+        TargetsDotNetCore = false;
+        IsSdkStyleProject = false;
+        IsProjectConversion = false;
         IsWebProject = false;
         IsWpfProject = false;
         IsWindowsFormsProject = false;
@@ -53,7 +51,7 @@ public abstract class Converter
     }
 
     // Value of the attribute whose name starts at position, e.g. (text, "<Reference Include", i) -> "System.Data".
-    internal string Copyright_LorriVik_g1311(string projectText, string attributeName, int position)
+    internal string GetAttributeValue(string projectText, string attributeName, int position)
     {
         int index = position + attributeName.Length;
         while (index < projectText.Length && (projectText[index] == ' ' || projectText[index] == '='))
@@ -67,7 +65,7 @@ public abstract class Converter
     }
 
     // Inner text of the element whose start tag (e.g. "<HintPath>") begins at position.
-    internal string _g1312(string projectText, string startTag, int position)
+    internal string GetElementText(string projectText, string startTag, int position)
     {
         int start = position + startTag.Length;
         int end = projectText.IndexOf('<', start);
@@ -75,22 +73,22 @@ public abstract class Converter
     }
 
     // Undoes MSBuild escaping (%20, %3B, ...).
-    internal string _g1313(string text)
+    internal string UnescapeMSBuildValue(string text)
     {
         return Uri.UnescapeDataString(text);
     }
 
     // Classifies the project; legacy pre-MSBuild projects (no <Project element) are skipped.
-    internal void _g1314(string projectText, out bool skipProject)
+    internal void ClassifyProject(string projectText, out bool skipProject)
     {
         RemovedItemPatterns.Clear();
         skipProject = !projectText.Contains("<Project", StringComparison.Ordinal);
-        _g1304 = projectText.Contains("Sdk=\"", StringComparison.OrdinalIgnoreCase);
+        IsSdkStyleProject = projectText.Contains("Sdk=\"", StringComparison.OrdinalIgnoreCase);
 
         int frameworkTag = projectText.IndexOf("<TargetFramework", StringComparison.Ordinal);
         int frameworkTagEnd = frameworkTag == -1 ? -1 : projectText.IndexOf('>', frameworkTag);
-        string framework = frameworkTagEnd == -1 ? "" : _g1312(projectText, ">", frameworkTagEnd).Split(';')[0];
-        _g1303 = framework.StartsWith("net", StringComparison.OrdinalIgnoreCase) && (framework.Contains('.') || framework.StartsWith("netcoreapp", StringComparison.OrdinalIgnoreCase));
+        string framework = frameworkTagEnd == -1 ? "" : GetElementText(projectText, ">", frameworkTagEnd).Split(';')[0];
+        TargetsDotNetCore = framework.StartsWith("net", StringComparison.OrdinalIgnoreCase) && (framework.Contains('.') || framework.StartsWith("netcoreapp", StringComparison.OrdinalIgnoreCase));
 
         IsWebProject = projectText.Contains("{349c5851-65df-11da-9384-00065b846f21}", StringComparison.OrdinalIgnoreCase);
         IsWpfProject = projectText.Contains("<UseWPF>true", StringComparison.OrdinalIgnoreCase) || projectText.Contains("\"PresentationFramework", StringComparison.OrdinalIgnoreCase);
@@ -99,13 +97,13 @@ public abstract class Converter
         // folder-level removals such as <Compile Remove="Tests\**" />; single-file removals are usually re-included as another item type
         int remove = -1;
         while ((remove = projectText.IndexOf(" Remove=", remove + 1, StringComparison.Ordinal)) > -1)
-            foreach (string pattern in Copyright_LorriVik_g1311(projectText, " Remove", remove).Split(';'))
+            foreach (string pattern in GetAttributeValue(projectText, " Remove", remove).Split(';'))
                 if (pattern.Trim().IndexOf('*') > 0)
                     RemovedItemPatterns.Add(pattern.Trim().Replace('/', '\\'));
     }
 
     // True for an include or file path under a folder the project removes, or one that refers to items, not files.
-    internal bool _g1315(string path)
+    internal bool IsExcludedItemPath(string path)
     {
         if (path.Contains("@(", StringComparison.Ordinal))
             return true;

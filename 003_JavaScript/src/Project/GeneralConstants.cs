@@ -30,8 +30,6 @@ internal static class GeneralConstants
         line = line.Replace(CSharpProjectGuid, VBProjectGuid, StringComparison.OrdinalIgnoreCase).Replace(CSharpSdkProjectGuid, VBSdkProjectGuid, StringComparison.OrdinalIgnoreCase);
     }
 
-    internal static void ConvertSolutionLine(ref string line) => ConvertProjectType(ref line);
-
     // Applies user API/type conversion definitions ("Old=New") to a project line, except those whose old text is excluded.
     internal static void ConvertMultipleLines(string input, ref string line, List<string> apiDefinitions, IEnumerable<string> typeDefinitions, List<string> exclusions)
     {

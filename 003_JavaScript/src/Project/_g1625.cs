@@ -2,35 +2,35 @@ using System.Collections.Generic;
 using System.IO;
 
 // A project of a project group: the project file to convert and the folder to write its conversion to.
-internal sealed class _g1625
+internal sealed class ProjectGroupEntry
 {
-    internal _g1625(string projectPath, string targetFolder)
+    internal ProjectGroupEntry(string projectPath, string targetFolder)
     {
-        Copyright_LorriVik_g1626 = projectPath;
-        _g1627 = targetFolder;
+        ProjectPath = projectPath;
+        TargetFolder = targetFolder;
     }
 
-    internal string Copyright_LorriVik_g1626 { get; }
+    internal string ProjectPath { get; }
 
-    internal string _g1627 { get; }
+    internal string TargetFolder { get; }
 }
 
-internal static partial class _g1632
+internal static partial class UserFiles
 {
     // The projects of a project group file: one project a line, its project file and its target folder
     // separated by a tab (relative paths are taken from the group file's folder). Null if the file can't be read.
-    internal static IReadOnlyList<_g1625> _g1702(string projectGroupPath)
+    internal static IReadOnlyList<ProjectGroupEntry> ReadProjectGroup(string projectGroupPath)
     {
         if (!File.Exists(projectGroupPath))
             return null;
 
         string groupFolder = Path.GetDirectoryName(Path.GetFullPath(projectGroupPath));
-        List<_g1625> projects = [];
+        List<ProjectGroupEntry> projects = [];
         foreach (string line in File.ReadAllLines(projectGroupPath))
         {
             string[] fields = line.Split('\t');
             if (fields.Length == 2 && fields[0].Trim().Length > 0)
-                projects.Add(new _g1625(Path.Combine(groupFolder, fields[0].Trim()), Path.Combine(groupFolder, fields[1].Trim())));
+                projects.Add(new ProjectGroupEntry(Path.Combine(groupFolder, fields[0].Trim()), Path.Combine(groupFolder, fields[1].Trim())));
         }
         return projects;
     }

@@ -19,7 +19,7 @@ internal sealed class ConverterOptions
     }
 
     // namespaces every converted file sees without an Imports line (the VB project-level imports)
-    internal ICollection<string> GetImportedNamespaces() => _g2056._g2058;
+    internal ICollection<string> GetImportedNamespaces() => ProjectImports.CommonImports;
 }
 
 internal static class TypeSettings

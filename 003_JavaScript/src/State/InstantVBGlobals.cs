@@ -20,7 +20,7 @@ internal static class InstantVBGlobals
     internal static string sourceStartDir = "";
     internal static string targetStartDir = "";
 
-    // numbered names
+    // the same direction, as the shared passes ask for it
     internal static readonly bool TargetIsCSharp = false;     // target is C#
     internal static readonly bool TargetIsVB = true;             // target is VB
     internal static readonly bool SourceIsVB = false;            // source is VB

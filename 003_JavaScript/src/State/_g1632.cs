@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 
-// (The project-group file parser _g1702 belongs to the project converter and is declared there.)
+// (The project-group file parser ReadProjectGroup belongs to the project converter and is declared there.)
 // Custom string replacements of the user (StringReplacements.txt in the settings folder: one replacement
 // a line, the text to find and its replacement separated by a tab).
-internal static partial class _g1632
+internal static partial class UserFiles
 {
     private static string ReplacementsFile => Path.Combine(OptionsHelper.SettingsFolder, "StringReplacements.txt");
 

@@ -6,7 +6,7 @@ internal static class StateReset
     {
         AppCore.CancelRequested = false;
         AppCore.Copyright_LorriVik_g56 = false;
-        _g2323._g12();
+        CSharpToVbConverter.ResetForConversionRun();
         ResetForFile();
     }
 
@@ -18,6 +18,6 @@ internal static class StateReset
         PostConversionAction.RevertSubstitutions();
         LambdaConverter.Reset();
         ConversionNotes.Clear();
-        _g1892.ResetTempNames();
+        CodeFormatting.ResetTempNames();
     }
 }

@@ -13,7 +13,7 @@ internal sealed class BaseTypeReference : ITypeReference
 
     public string TypeName => Name;
     /// <summary>The entry as a VB type, e.g. "IComparable(Of Money)" (the type's base list the members' Implements are looked up in).</summary>
-    public string VbTypeName => _g2263.ConvertBracketsAndParensAndSpacing(Name + Arguments);
+    public string VbTypeName => GenericsVB.ConvertBracketsAndParensAndSpacing(Name + Arguments);
     public int TypeParameterCount => Arity;
 
     public BaseTypeReference(string fullName, string name, string arguments, List<string> typeArguments)

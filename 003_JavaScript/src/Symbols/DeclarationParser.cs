@@ -590,7 +590,7 @@ internal static class DeclarationParser
             {
                 continue;
             }
-            _g1536.SplitTypeName(entry, out string name, out string typeArguments, out _);
+            CodeParser.SplitTypeName(entry, out string name, out string typeArguments, out _);
             List<string> arguments = typeArguments.Length > 0 ? [.. GenericsHelper.GetTypeArgumentList(typeArguments)] : [];
             BaseTypeReference reference = new(CodeHelper.QualifyTypeName(name), name, typeArguments, arguments);
             baseTypes.Add(reference);
@@ -726,7 +726,7 @@ internal static class DeclarationParser
         name = typeLength < text.Length ? text.Substring(typeLength).Trim() : isLambda ? text : "";
         isVoidPointer = type.StartsWith("void*", StringComparison.Ordinal);
         isNullable = type.EndsWith('?');
-        _g1536.SplitTypeName(type, out typeName, out typeArguments, out arraySuffix);
+        CodeParser.SplitTypeName(type, out typeName, out typeArguments, out arraySuffix);
     }
 
     /// <summary>Parameter record of one C# parameter, or null for an empty item.</summary>
@@ -782,7 +782,7 @@ internal static class DeclarationParser
         bool firstIsGeneric = IsGenericPart(firstPart); // callers give (generic, array) or (array, generic)
         string genericPart = firstIsGeneric ? firstPart : IsGenericPart(secondPart) ? secondPart : "";
         string arrayPart = firstIsGeneric ? secondPart : genericPart.Length > 0 ? firstPart : firstPart + secondPart;
-        string arrayKey = _g1536.ConvertArrayRank(arrayPart);
+        string arrayKey = CodeParser.ConvertArrayRank(arrayPart);
         if (isGenericParameter)
         {
             return (methodIndex > -1 ? "M" + methodIndex : "T" + typeIndex) + arrayKey;
@@ -849,7 +849,7 @@ internal static class DeclarationParser
         {
             return false;
         }
-        int openLine = _g1536.NextCodeLine(lines, lineIndex + 1, true);
+        int openLine = CodeParser.NextCodeLine(lines, lineIndex + 1, true);
         if (openLine == -1 || !lines[openLine].Trim().StartsWith('{'))
         {
             return false;

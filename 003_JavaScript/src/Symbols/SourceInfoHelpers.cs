@@ -288,7 +288,7 @@ internal static class InitializerHelper
         string typeText = DeclarationParser.GetReturnType(StripInitializer(declarators[0]));
         bool isStatic = CodeText.IndexOfWordOutsideLiterals(line, "static", 0, true) > -1;
         bool isConstant = CodeText.IndexOfWordOutsideLiterals(line, "const", 0, true) > -1;
-        _g1536.SplitTypeName(typeText, out string typeName, out string typeArguments, out string arraySuffix);
+        CodeParser.SplitTypeName(typeText, out string typeName, out string typeArguments, out string arraySuffix);
         string vbTypeArguments = typeArguments.Length > 0 ? GenericsHelper.ConvertGenericArgumentSyntax(typeArguments) : "";
         for (int index = 0; index < declarators.Count; index++)
         {
@@ -296,7 +296,7 @@ internal static class InitializerHelper
             string name = index == 0 ? DeclarationParser.GetMemberName(declarator) : declarator.Trim();
             if (name.Length > 0)
             {
-                SymbolTable.Instance.AddField(name, false, ConversionScope.Instance.GetCurrentTypeShortName(), PostConversionAction.ToVBTypeName(typeName), isStatic, isConstant, vbTypeArguments, _g1536.ConvertArrayRank(arraySuffix), true, false);
+                SymbolTable.Instance.AddField(name, false, ConversionScope.Instance.GetCurrentTypeShortName(), PostConversionAction.ToVBTypeName(typeName), isStatic, isConstant, vbTypeArguments, CodeParser.ConvertArrayRank(arraySuffix), true, false);
             }
         }
     }

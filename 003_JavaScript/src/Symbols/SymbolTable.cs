@@ -131,7 +131,7 @@ internal sealed partial class SymbolTable
         else
         {
             // the member key's return type part, built as ConvertMethodHeader builds it for the lookup
-            _g1536.SplitTypeName(returnType, out string typeName, out string typeArguments, out string arraySuffix);
+            CodeParser.SplitTypeName(returnType, out string typeName, out string typeArguments, out string arraySuffix);
             bool isTypeParameter = GenericsHelper.TryFindTypeParameter(ConversionScope.Instance.TypeParametersInScope, typeName, typeArguments, out int methodIndex, out int typeIndex);
             returnType = DeclarationParser.GetSignatureTypeKey(typeName, typeArguments, arraySuffix, isTypeParameter, methodIndex, typeIndex);
         }
@@ -398,7 +398,7 @@ internal sealed partial class SymbolTable
     }
 
     /// <summary>Give the property being converted the name the pre-pass chose for it (with its note).</summary>
-    public void ApplyPropertyRename(ref string line, List<string> lines, int lineIndex, System.Text.StringBuilder output, bool isInterface, _g2323 converter, _g1288 parentBlock)
+    public void ApplyPropertyRename(ref string line, List<string> lines, int lineIndex, System.Text.StringBuilder output, bool isInterface, CSharpToVbConverter converter, PreprocessorContext parentBlock)
     {
         string propertyName = ConversionScope.Instance.MemberName;
         EventConversion property = FindMethod(CurrentTypeName, propertyName, true);
@@ -410,7 +410,7 @@ internal sealed partial class SymbolTable
     }
 
     /// <summary>An auto-property with only a getter (or only a setter) is ReadOnly (WriteOnly) in VB.</summary>
-    public void AddReadOnlyOrWriteOnly(ref string line, bool isInterface, _g2323 converter)
+    public void AddReadOnlyOrWriteOnly(ref string line, bool isInterface, CSharpToVbConverter converter)
     {
         EventConversion property = FindMethod(CurrentTypeName, ConversionScope.Instance.MemberName, true);
         if (property == null || CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.ReadOnly, 0, true) > -1 || CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.WriteOnly, 0, true) > -1)

@@ -146,7 +146,7 @@ internal static class VbTypeNames
         {
             genericPart = GenericsHelper.ConvertGenericArgumentSyntax(genericPart);
         }
-        arraySuffix = _g1536.ConvertArrayRank(arraySuffix);
+        arraySuffix = CodeParser.ConvertArrayRank(arraySuffix);
     }
 }
 

@@ -211,7 +211,7 @@ internal static class TypeAnalysis
         typeName = "";
         typeArguments = "";
         arraySuffix = "";
-        string text = _g1536.StripEnclosingParentheses(expression);
+        string text = CodeParser.StripEnclosingParentheses(expression);
         if (text.Length == 0)
         {
             return false;
@@ -231,11 +231,11 @@ internal static class TypeAnalysis
         string createdType = CreatedType(text);
         if (createdType.Length == 0)
         {
-            createdType = _g1536.GetCastType(text);
+            createdType = CodeParser.GetCastType(text);
         }
         if (createdType.Length > 0)
         {
-            _g1536.SplitTypeName(createdType, out typeName, out typeArguments, out arraySuffix);
+            CodeParser.SplitTypeName(createdType, out typeName, out typeArguments, out arraySuffix);
             return typeName.Length > 0;
         }
         // a prefix operator keeps the type of its operand; arithmetic on operands of one type has that type
@@ -243,12 +243,12 @@ internal static class TypeAnalysis
         {
             return TryGetExpressionType(text.Substring(1), out typeName, out typeArguments, out arraySuffix, allowMethodCalls, isStrict);
         }
-        if (_g1536.GetOperandAfter(text, -1).Length < text.Length)
+        if (CodeParser.GetOperandAfter(text, -1).Length < text.Length)
         {
             int position = -1;
             while (position < text.Length)
             {
-                string operand = _g1536.GetOperandAfter(text, position);
+                string operand = CodeParser.GetOperandAfter(text, position);
                 if (operand.Trim().Length == 0 || !TryGetExpressionType(operand, out string operandType, out _, out string operandSuffix, allowMethodCalls, isStrict) ||
                     operandSuffix.Length > 0 || typeName.Length > 0 && operandType != typeName)
                 {
@@ -259,7 +259,7 @@ internal static class TypeAnalysis
                 position += 1 + operand.Length;
                 if (position >= text.Length)
                     break;
-                if (_g1536.OperatorAfter(text, position, out int operatorIndex) is not ("+" or "-" or "*" or "/" or "%"))
+                if (CodeParser.OperatorAfter(text, position, out int operatorIndex) is not ("+" or "-" or "*" or "/" or "%"))
                 {
                     typeName = "";
                     return false;
@@ -290,7 +290,7 @@ internal static class TypeAnalysis
         {
             return false;
         }
-        _g1536.SplitTypeName(variable.TypeText, out typeName, out string declaredArguments, out string declaredSuffix);
+        CodeParser.SplitTypeName(variable.TypeText, out typeName, out string declaredArguments, out string declaredSuffix);
         typeArguments = variable.TypeArguments.Length > 0 ? variable.TypeArguments : declaredArguments;
         arraySuffix = variable.ArraySuffix.Length > 0 ? variable.ArraySuffix : declaredSuffix;
         return typeName.Length > 0;
@@ -352,7 +352,7 @@ internal static class TypeAnalysis
         {
             return false;
         }
-        _g1536.SplitTypeName(arguments[^1], out typeName, out typeArguments, out arraySuffix);
+        CodeParser.SplitTypeName(arguments[^1], out typeName, out typeArguments, out arraySuffix);
         return typeName.Length > 0;
     }
 

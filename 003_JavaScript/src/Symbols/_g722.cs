@@ -24,7 +24,7 @@ internal static class BlockLines
         {
             return true;
         }
-        int nextLine = _g1536.NextCodeLine(lines, lineIndex + 1, true);
+        int nextLine = CodeParser.NextCodeLine(lines, lineIndex + 1, true);
         return nextLine > -1 && lines[nextLine].TrimStart().StartsWith('{');
     }
 
@@ -85,7 +85,7 @@ internal static class BlockLines
     /// <summary>Index of the closing-brace line of the block that follows the line, or -1.</summary>
     public static int FindBlockEnd(List<string> lines, int lineIndex)
     {
-        int braceLine = lines[lineIndex].TrimEnd().EndsWith('{') ? lineIndex : _g1536.NextCodeLine(lines, lineIndex + 1, true);
+        int braceLine = lines[lineIndex].TrimEnd().EndsWith('{') ? lineIndex : CodeParser.NextCodeLine(lines, lineIndex + 1, true);
         return braceLine > -1 && (braceLine == lineIndex || lines[braceLine].TrimStart().StartsWith('{')) ? FindClosingBrace(lines, braceLine) : -1;
     }
 
@@ -118,7 +118,7 @@ internal static class BlockLines
     public static void SkipMemberBody(List<string> lines, int lineIndex)
     {
         int endLine = FindBlockEnd(lines, lineIndex);
-        int startLine = lines[lineIndex].TrimEnd().EndsWith('{') ? lineIndex + 1 : _g1536.NextCodeLine(lines, lineIndex + 1, true);
+        int startLine = lines[lineIndex].TrimEnd().EndsWith('{') ? lineIndex + 1 : CodeParser.NextCodeLine(lines, lineIndex + 1, true);
         for (int index = startLine; endLine > -1 && index <= endLine; index++)
         {
             lines[index] = "ignore";
@@ -160,7 +160,7 @@ internal static class BlockLines
         {
             return;
         }
-        int whileLine = _g1536.NextCodeLine(lines, endLine + 1, true);
+        int whileLine = CodeParser.NextCodeLine(lines, endLine + 1, true);
         if (whileLine > -1 && CodeText.StartsWithAtIndex(lines[whileLine].TrimStart(), 0, "while", false, true))
         {
             lines[endLine] = lines[endLine].TrimEnd() + " " + lines[whileLine].Trim();
@@ -178,7 +178,7 @@ internal static class BlockLines
         {
             return;
         }
-        int bodyLine = _g1536.NextCodeLine(lines, lineIndex + 1, true);
+        int bodyLine = CodeParser.NextCodeLine(lines, lineIndex + 1, true);
         if (bodyLine == -1)
         {
             return;
@@ -227,7 +227,7 @@ internal static class BlockLines
         }
         if (LeadingKeyword(text).Length > 0 && !HasInlineBody(text))
         {
-            int bodyLine = _g1536.NextCodeLine(lines, startLine + 1, true);
+            int bodyLine = CodeParser.NextCodeLine(lines, startLine + 1, true);
             return bodyLine == -1 ? startLine : WithElse(lines, StatementEnd(lines, bodyLine), text);
         }
         int endLine = startLine;
@@ -245,7 +245,7 @@ internal static class BlockLines
         {
             return endLine;
         }
-        int nextLine = _g1536.NextCodeLine(lines, endLine + 1, true);
+        int nextLine = CodeParser.NextCodeLine(lines, endLine + 1, true);
         return nextLine > -1 && LeadingKeyword(lines[nextLine].Trim()) == "else" ? StatementEnd(lines, nextLine) : endLine;
     }
 }

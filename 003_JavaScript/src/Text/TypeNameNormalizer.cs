@@ -5,6 +5,6 @@ internal static class TypeNameNormalizer
     {
         if (genericPart.TrimStart().StartsWith('<'))
             genericPart = GenericsHelper.ConvertGenericArguments(genericPart);
-        arraySuffix = _g1536.ConvertArrayRank(arraySuffix);
+        arraySuffix = CodeParser.ConvertArrayRank(arraySuffix);
     }
 }

@@ -253,7 +253,7 @@ internal static class CodeText
     // The next code line after lineNumber ("" if none).
     internal static string NextLine(List<string> lines, int lineNumber)
     {
-        int index = _g1536.NextCodeLine(lines, lineNumber + 1);
+        int index = CodeParser.NextCodeLine(lines, lineNumber + 1);
         return index > -1 ? lines[index] : "";
     }
 

@@ -1,18 +1,9 @@
-global using Copyright_LorriVik_g1536 = _g1536;
-global using ElvaLin_g1536 = _g1536;
-global using LineFunctions = _g1536;
-global using CodeLines = _g1536;
-global using ExpressionParser = _g1536;
-global using TypeNameHelper = _g1536;
-global using Methods = _g1536;
-global using CodeParser = _g1536;
-global using TypeNameParsing = _g1536;
 using System;
 using System.Collections.Generic;
 
 // Expression and line helpers: operands before/after an index, ternary parts, literals, type-name splitting,
-// next/previous code line. (Statement insertion, _g1618-_g1620, is added by the line converter in its own file.)
-internal static partial class _g1536
+// next/previous code line. (Statement insertion, IdentifyLineCategory to AddStatement, is added by the line converter in its own file.)
+internal static partial class CodeParser
 {
     private const string operatorChars = "+-*/%&|^<>!=?~:";
     private static readonly string[] binaryOperators =
@@ -751,7 +742,7 @@ internal static partial class _g1536
 // The type-text part of TypeNames (SymbolTable's name for these helpers).
 internal static partial class TypeNames
 {
-    public static void SplitGenericArguments(string typeName, out string baseName, out string genericPart) => _g1536.SplitTypeName(typeName, out baseName, out genericPart, out _);
+    public static void SplitGenericArguments(string typeName, out string baseName, out string genericPart) => CodeParser.SplitTypeName(typeName, out baseName, out genericPart, out _);
 }
 
 namespace InstantVBLogic

@@ -1,8 +1,5 @@
-global using CodeFormatting = _g1892;
-global using Formatting = _g1892;
-
 // Formatting of generated code: the indent unit and temporary variable names.
-internal static partial class _g1892
+internal static partial class CodeFormatting
 {
     // One indentation level of the generated code.
     internal const string IndentString = "\t";

@@ -13,7 +13,4 @@ internal static class CopyHelper
 
     // The stack enumerates from the top, so the copy is built from the reversed sequence.
     internal static Stack<T> Clone<T>(Stack<T> source, Func<T, T> cloner) => source == null ? null : new Stack<T>(source.Reverse().Select(cloner ?? (item => item)));
-
-    // Readable name.
-    internal static HashSet<T> Copy<T>(HashSet<T> source, Func<T, T> cloner) => Clone(source, cloner);
 }

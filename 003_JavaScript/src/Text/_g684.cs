@@ -100,7 +100,7 @@ internal static class StatementParsers
         if (open < 0 || closeParenIndex == -1 || (open > 0 && (IdentifierHelper.IsIdentifierCharacter(line[open - 1]) || line[open - 1] == ')' || line[open - 1] == ']')))
             return false;
         string type = line.Substring(open + 1, closeParenIndex - open - 1).Trim();
-        _g1536.SplitTypeName(type, out string baseName, out _, out string suffix);
+        CodeParser.SplitTypeName(type, out string baseName, out _, out string suffix);
         if (baseName.Length == 0 || !IdentifierHelper.IsValidQualifiedName(baseName) || suffix.Trim('[', ']', ',', '?', ' ').Length > 0)
             return false;
         string after = line.Substring(closeParenIndex + 1).TrimStart();
@@ -118,7 +118,7 @@ internal static class StatementParsers
         if (!builtIn && KeywordHelper.IsCSharpKeyword(firstWord) && firstWord != "new" && firstWord != "this" && firstWord != "base" && firstWord != "typeof" && firstWord != "default")
             return false;
         castType = type;
-        operand = _g1536.GetOperandAfter(line, closeParenIndex);
+        operand = CodeParser.GetOperandAfter(line, closeParenIndex);
         return operand.Trim().Length > 0;
     }
 }

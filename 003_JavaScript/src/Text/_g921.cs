@@ -69,16 +69,16 @@ internal static class GenericsHelper
     // The type argument of declaredType that a generic parameter named "T<n>" stands for.
     public static string GetTypeArgument(string declaredType, string parameterName)
     {
-        _g1536.SplitTypeName(declaredType, out _, out string genericPart, out _);
+        CodeParser.SplitTypeName(declaredType, out _, out string genericPart, out _);
         return parameterName.StartsWith('T') && int.TryParse(parameterName.Substring(1), out int index) ? GetTypeArgument(genericPart, index) : "";
     }
 
     // A C# type in VB form: type names converted, "<...>" -> "(Of ...)", "[]" -> "()".
     private static string TypeToVB(string type, bool convertNames)
     {
-        _g1536.SplitTypeName(type, out string baseName, out string genericPart, out string suffix);
+        CodeParser.SplitTypeName(type, out string baseName, out string genericPart, out string suffix);
         string name = convertNames ? PostConversionAction.ToVBTypeName(baseName) : baseName;
-        return name + (genericPart.Length > 0 ? "(Of " + ListToVB(Inner(genericPart), convertNames) + ")" : "") + _g1536.ConvertArrayRank(suffix);
+        return name + (genericPart.Length > 0 ? "(Of " + ListToVB(Inner(genericPart), convertNames) + ")" : "") + CodeParser.ConvertArrayRank(suffix);
     }
 
     private static string ListToVB(string list, bool convertNames)
@@ -171,11 +171,11 @@ internal static class GenericsHelper
         string argument = GetTypeArgument(typeArguments, position);
         if (argument.Length == 0)
             return false;
-        _g1536.SplitTypeName(argument, out string name, out string argumentGeneric, out string argumentSuffix);
+        CodeParser.SplitTypeName(argument, out string name, out string argumentGeneric, out string argumentSuffix);
         typeName = name;
         genericPart = useVBSyntax && argumentGeneric.Length > 0 ? ConvertGenericArguments(argumentGeneric) : argumentGeneric;
         string suffix = argumentSuffix + (context.MethodArrayPosition > -1 ? arraySuffix : "");
-        arraySuffix = useVBSyntax ? _g1536.ConvertArrayRank(suffix) : suffix;
+        arraySuffix = useVBSyntax ? CodeParser.ConvertArrayRank(suffix) : suffix;
         return true;
     }
 

@@ -1,23 +1,23 @@
 #pragma warning disable CS8625
 using System.Collections.Generic;
 
-internal sealed partial class _g2323
+internal sealed partial class CSharpToVbConverter
 {
     /// <summary>
     /// Resets the state kept for the current method block.
     /// </summary>
-    private void Copyright_LorriVik_g2356()
+    private void ResetMethodBlockState()
     {
-        Copyright_LorriVik_g2351 = false;
-        _g2347 = false;
-        _g2349 = false;
+        InMethodBody = false;
+        InSharedMember = false;
+        InInitializeComponent = false;
 
-        Copyright_LorriVik_g2346 = "";
-        _g2348 = "";
-        _g2334 = null;
-        _g2350.Clear();
+        MethodName = "";
+        MethodReturnType = "";
+        returnConverter = null;
+        TypeParameterConstraints.Clear();
         ConversionScope.Instance.EndMember();
-        _g1892.ResetTempNames();
+        CodeFormatting.ResetTempNames();
     }
 
     /// <summary>
@@ -28,19 +28,19 @@ internal sealed partial class _g2323
     /// <param name="arrLines">Source code lines</param>
     /// <param name="intLineNum">Line number</param>
     /// <param name="bInvalidFunctionBlock">Bool variable that receives true only if the conversion block is invalid</param>
-    private void _g2357(ref string sLine, System.Text.StringBuilder sbXMLCode, System.Collections.Generic.List<string> arrLines, int intLineNum, out bool bInvalidFunctionBlock, ref string sPendingText)
+    private void ConvertMethodHeader(ref string sLine, System.Text.StringBuilder sbXMLCode, System.Collections.Generic.List<string> arrLines, int intLineNum, out bool bInvalidFunctionBlock, ref string sPendingText)
     {
         bInvalidFunctionBlock = false;
 
         sLine = CodeText.ReplaceWordOutsideLiterals(sLine, CSharpKeywords.Extern + " ", "", false, true);
 
-        Copyright_LorriVik_g2351 = true;
+        InMethodBody = true;
 
         //Set whether function/sub/operator/property block is shared
-        _g2347 = (CodeText.IndexOfWordOutsideLiterals(sLine, CSharpKeywords.Static, 0, true) > -1);
+        InSharedMember = (CodeText.IndexOfWordOutsideLiterals(sLine, CSharpKeywords.Static, 0, true) > -1);
 
-        _g2328 = 0;
-        _g2327 = 0;
+        catchVariableCount = 0;
+        caseCount = 0;
 
         // remove "partial" when it comes before the parameter list
         int pSubOrFunction = CodeText.IndexOfWordOutsideLiterals(sLine, "partial ", 0, true);
@@ -55,14 +55,14 @@ internal sealed partial class _g2323
 
         System.Collections.Generic.List<string> lstParamNames = new System.Collections.Generic.List<string>();
 
-        _g2218 vbTypeEx;
+        BlockType vbTypeEx;
         string PreventNULL;
         TypeNameParts paramBlock;
 
-        _g2429._g2430(ref sLine, arrLines, intLineNum, out vbTypeEx, ConversionScope.Instance.GetCurrentTypeShortName(), false, false, false, false, out PreventNULL, sPendingText, ConversionScope.Instance.CurrentBaseTypes, ConversionScope.Instance.CurrentBaseTypeName, ConversionScope.Instance.CurrentBaseTypeArity, false, true, lstParamNames, out string sXMLComment, out bInvalidFunctionBlock, false, _g2350, out _, out paramBlock);
+        MethodHeaderConverter.ConvertMethodHeader(ref sLine, arrLines, intLineNum, out vbTypeEx, ConversionScope.Instance.GetCurrentTypeShortName(), false, false, false, false, out PreventNULL, sPendingText, ConversionScope.Instance.CurrentBaseTypes, ConversionScope.Instance.CurrentBaseTypeName, ConversionScope.Instance.CurrentBaseTypeArity, false, true, lstParamNames, out string sXMLComment, out bInvalidFunctionBlock, false, TypeParameterConstraints, out _, out paramBlock);
 
-        _g2348 = PreventNULL;
-        Copyright_LorriVik_g2346 = sXMLComment;
+        MethodReturnType = PreventNULL;
+        MethodName = sXMLComment;
 
         //Handle accessibility of function/sub/operator/property blocks.
         RenameReason accessibilityKind;
@@ -71,21 +71,21 @@ internal sealed partial class _g2323
         {
             if ((accessibilityKind != RenameReason.None))
             {
-                SymbolTable.Instance.AddRenameNote(Copyright_LorriVik_g2346, (vbTypeEx == _g2218.PropertyBlock), false,
+                SymbolTable.Instance.AddRenameNote(MethodName, (vbTypeEx == BlockType.PropertyBlock), false,
                     accessibilityKind);
             }
 
-            sLine = CodeText.ReplaceWordOutsideLiterals(sLine, Copyright_LorriVik_g2346, sAccessibility, false, true);
-            Copyright_LorriVik_g2346 = sAccessibility;
+            sLine = CodeText.ReplaceWordOutsideLiterals(sLine, MethodName, sAccessibility, false, true);
+            MethodName = sAccessibility;
         }
 
         if ((paramBlock != null))
         {
-            _g2334 = new InstantVBLogic.Utilities.SourceObjects.DeclaredTypeInfo(paramBlock.TypeName, paramBlock.TypeArguments, paramBlock.ArraySuffix);
+            returnConverter = new InstantVBLogic.Utilities.SourceObjects.DeclaredTypeInfo(paramBlock.TypeName, paramBlock.TypeArguments, paramBlock.ArraySuffix);
         }
         else
         {
-            _g2334 = null;
+            returnConverter = null;
         }
 
         foreach (string s in lstParamNames)
@@ -96,12 +96,12 @@ internal sealed partial class _g2323
         // flag when the line ends with InitializeComponent()
         if ((CodeText.EndsWithAtIndex(sLine, (sLine.Length - 1), "InitializeComponent()", true, true)) && (CodeText.IndexOfWordOutsideLiterals(sLine.Trim(), VBKeywords.Sub, 0, true) > -1))
         {
-            _g2349 = true;
+            InInitializeComponent = true;
         }
 
         sPendingText = "";
 
-        _g2343.Push(new _g2219(vbTypeEx, CodeText.GetLeadingWhitespace(sLine), null));
+        OpenBlocks.Push(new InstantVBLogic.BlockHeader(vbTypeEx, CodeText.GetLeadingWhitespace(sLine), null));
     }
 
     /// <summary>
@@ -111,18 +111,18 @@ internal sealed partial class _g2323
     /// <param name="sbXMLCode">xml code line</param>
     /// <param name="arrLines">Source code lines</param>
     /// <param name="intLineNum">Line number</param>
-    private void _g2358(ref string sLine, System.Text.StringBuilder sbXMLCode, System.Collections.Generic.List<string> arrLines, int intLineNum)
+    private void ConvertConstructorHeader(ref string sLine, System.Text.StringBuilder sbXMLCode, System.Collections.Generic.List<string> arrLines, int intLineNum)
     {
         sLine = CodeText.ReplaceWordOutsideLiterals(sLine, CSharpKeywords.Extern + " ", "", false, true);
 
-        Copyright_LorriVik_g2351 = true; //Set
+        InMethodBody = true; //Set
 
         //Set whether function/sub/operator/property block is shared
-        _g2347 = (CodeText.IndexOfWordOutsideLiterals(sLine, CSharpKeywords.Static, 0, true) > -1);
+        InSharedMember = (CodeText.IndexOfWordOutsideLiterals(sLine, CSharpKeywords.Static, 0, true) > -1);
 
-        _g2328 = 0;
-        _g2327 = 0;
-        _g2334 = null;
+        catchVariableCount = 0;
+        caseCount = 0;
+        returnConverter = null;
 
         ConversionScope.Instance.BeginMember(CodeText.JoinDeclarationLines(arrLines, intLineNum));
 
@@ -130,9 +130,9 @@ internal sealed partial class _g2323
 
         System.Collections.Generic.List<string> lstParamNames = new System.Collections.Generic.List<string>();
 
-        _g2429._g2430(ref sLine, arrLines, intLineNum, out _g2218 vbTypeEx, ConversionScope.Instance.GetCurrentTypeShortName(), false, false, false, false, out string PreventNULL, "",
+        MethodHeaderConverter.ConvertMethodHeader(ref sLine, arrLines, intLineNum, out BlockType vbTypeEx, ConversionScope.Instance.GetCurrentTypeShortName(), false, false, false, false, out string PreventNULL, "",
             ConversionScope.Instance.CurrentBaseTypes, ConversionScope.Instance.CurrentBaseTypeName,
-            ConversionScope.Instance.CurrentBaseTypeArity, true, true, lstParamNames, out string sXMLComment, out _, false, _g2350,
+            ConversionScope.Instance.CurrentBaseTypeArity, true, true, lstParamNames, out string sXMLComment, out _, false, TypeParameterConstraints,
             out string _, out _);
 
         foreach (string s in lstParamNames)
@@ -140,7 +140,7 @@ internal sealed partial class _g2323
             sbXMLCode.Replace(("param name=\"" + (s + "\"")), ("param name=\"" + (Options.MiscOptions.Rename(s, RenameStyle.None) + "\"")));
         }
 
-        _g2343.Push(new _g2219(vbTypeEx, CodeText.GetLeadingWhitespace(sLine), null));
+        OpenBlocks.Push(new InstantVBLogic.BlockHeader(vbTypeEx, CodeText.GetLeadingWhitespace(sLine), null));
     }
 
     /// <summary>
@@ -150,13 +150,13 @@ internal sealed partial class _g2323
     /// <param name="sbXMLCode">xml code line</param>
     /// <param name="arrLines">Source code lines</param>
     /// <param name="intLineNum">Line number</param>
-    private void _g2359(ref string sLine, System.Text.StringBuilder sbXMLCode, System.Collections.Generic.List<string> arrLines, int intLineNum, ref string sPendingText)
+    private void ConvertOperatorHeader(ref string sLine, System.Text.StringBuilder sbXMLCode, System.Collections.Generic.List<string> arrLines, int intLineNum, ref string sPendingText)
     {
-        Copyright_LorriVik_g2351 = true; //Set
-        _g2347 = true; //Set
+        InMethodBody = true; //Set
+        InSharedMember = true; //Set
 
-        _g2328 = 0;
-        _g2327 = 0;
+        catchVariableCount = 0;
+        caseCount = 0;
 
         sLine = CodeText.ReplaceWordOutsideLiterals(sLine, CSharpKeywords.Extern + " ", "", false, true);
 
@@ -164,21 +164,21 @@ internal sealed partial class _g2323
 
         System.Collections.Generic.List<string> lstParamNames = new System.Collections.Generic.List<string>();
 
-        _g2429._g2430(ref sLine, arrLines, intLineNum, out _g2218 vbTypeEx, ConversionScope.Instance.GetCurrentTypeShortName(), true, false, false, false, out string PreventNULL, sPendingText,
+        MethodHeaderConverter.ConvertMethodHeader(ref sLine, arrLines, intLineNum, out BlockType vbTypeEx, ConversionScope.Instance.GetCurrentTypeShortName(), true, false, false, false, out string PreventNULL, sPendingText,
             ConversionScope.Instance.CurrentBaseTypes, ConversionScope.Instance.CurrentBaseTypeName,
-            ConversionScope.Instance.CurrentBaseTypeArity, false, true, lstParamNames, out string sXMLComment, out _, false, _g2350,
+            ConversionScope.Instance.CurrentBaseTypeArity, false, true, lstParamNames, out string sXMLComment, out _, false, TypeParameterConstraints,
             out _, out TypeNameParts paramBlock);
 
-        _g2348 = PreventNULL;
-        Copyright_LorriVik_g2346 = sXMLComment;
+        MethodReturnType = PreventNULL;
+        MethodName = sXMLComment;
 
         if ((paramBlock != null))
         {
-            _g2334 = new InstantVBLogic.Utilities.SourceObjects.DeclaredTypeInfo(paramBlock.TypeName, paramBlock.TypeArguments, paramBlock.ArraySuffix);
+            returnConverter = new InstantVBLogic.Utilities.SourceObjects.DeclaredTypeInfo(paramBlock.TypeName, paramBlock.TypeArguments, paramBlock.ArraySuffix);
         }
         else
         {
-            _g2334 = null;
+            returnConverter = null;
         }
 
         foreach (string s in lstParamNames)
@@ -188,7 +188,7 @@ internal sealed partial class _g2323
 
         sPendingText = "";
 
-        _g2343.Push(new _g2219(vbTypeEx, CodeText.GetLeadingWhitespace(sLine), null));
+        OpenBlocks.Push(new InstantVBLogic.BlockHeader(vbTypeEx, CodeText.GetLeadingWhitespace(sLine), null));
     }
 
     /// <summary>
@@ -202,11 +202,11 @@ internal sealed partial class _g2323
     /// <param name="strEndMethodOrProperty">Variable that receives the converted End block for method/property</param>
     /// <param name="bInvalidFunctionBlock">Bool variable that receives true only if the conversion block is invalid</param>
     /// <param name="sMethodOrProperty">Variable that receives the method/property keyword</param>
-    private void _g2360(ref string sLine, System.Collections.Generic.List<string> arrLines, int intLineNum, out bool bInvalidMethodOrProperty, out string strSubOrFunctionOrPropertyLine, out string strEndMethodOrProperty, out bool bInvalidFunctionBlock, out string sMethodOrProperty)
+    private void ConvertLeadingAttributes(ref string sLine, System.Collections.Generic.List<string> arrLines, int intLineNum, out bool bInvalidMethodOrProperty, out string strSubOrFunctionOrPropertyLine, out string strEndMethodOrProperty, out bool bInvalidFunctionBlock, out string sMethodOrProperty)
     {
         bInvalidFunctionBlock = false;
 
-        _g2214.Copyright_LorriVik_g2216(ref sLine, out strSubOrFunctionOrPropertyLine, out strEndMethodOrProperty, out bInvalidMethodOrProperty, out sMethodOrProperty);
+        AttributeConverter.ConvertAttributes(ref sLine, out strSubOrFunctionOrPropertyLine, out strEndMethodOrProperty, out bInvalidMethodOrProperty, out sMethodOrProperty);
 
         if ((string.IsNullOrWhiteSpace(sLine)))
         {
@@ -216,7 +216,7 @@ internal sealed partial class _g2323
             }
             else
             {
-                int pNextNonBlankLine = Copyright_LorriVik_g1536.NextNonBlankLine(arrLines, (intLineNum + 1));
+                int pNextNonBlankLine = CodeParser.NextNonBlankLine(arrLines, (intLineNum + 1));
                 if ((((pNextNonBlankLine > -1))
                             && ((CodeText.StartsWithAtIndex(arrLines[pNextNonBlankLine], 0, "#", true, true) && (!CodeText.StartsWithAtIndex(arrLines[pNextNonBlankLine], 0, "#Region", true, false))))))
                 {
@@ -230,12 +230,12 @@ internal sealed partial class _g2323
         }
     }
 
-    private void Copyright_LorriVik_g2361(ref string sLine, System.Collections.Generic.List<string> arrLines, int intLineNum, ref string sPendingText)
+    private void ConvertDelegateDeclaration(ref string sLine, System.Collections.Generic.List<string> arrLines, int intLineNum, ref string sPendingText)
     {
         ConversionScope.Instance.BeginMember(CodeText.JoinDeclarationLines(arrLines, intLineNum));
 
-        _g2339 = true;
-        _g2429._g2430(ref sLine, arrLines, intLineNum, out _, ConversionScope.Instance.GetCurrentTypeShortName(), false, false, false, false, out _, sPendingText, null, "", 0, false, false, null, out _, out _, true, null, out _, out _);
+        declarationsStarted = true;
+        MethodHeaderConverter.ConvertMethodHeader(ref sLine, arrLines, intLineNum, out _, ConversionScope.Instance.GetCurrentTypeShortName(), false, false, false, false, out _, sPendingText, null, "", 0, false, false, null, out _, out _, true, null, out _, out _);
         ConversionScope.Instance.EndMember();
 
         sPendingText = "";
@@ -244,11 +244,11 @@ internal sealed partial class _g2323
         sLine = CodeText.ReplaceWordOutsideLiterals(sLine, VBKeywords.ParamArray, "<@ParamArray>", false, true);
     }
 
-    private void _g2362(ref string sLine, System.Collections.Generic.List<string> arrLines, int intLineNum, ref string sPendingText, out string sEndBlock)
+    private void ConvertApiDeclaration(ref string sLine, System.Collections.Generic.List<string> arrLines, int intLineNum, ref string sPendingText, out string sEndBlock)
     {
         sEndBlock = "";
 
-        _g2429._g2430(ref sLine, arrLines, intLineNum, out _g2218 vbTypeEx, ConversionScope.Instance.GetCurrentTypeShortName(), false, false, false, false, out _, sPendingText, null, "", 0, false, false, null, out _, out _, false, null, out _, out _);
+        MethodHeaderConverter.ConvertMethodHeader(ref sLine, arrLines, intLineNum, out BlockType vbTypeEx, ConversionScope.Instance.GetCurrentTypeShortName(), false, false, false, false, out _, sPendingText, null, "", 0, false, false, null, out _, out _, false, null, out _, out _);
 
         sPendingText = "";
 
@@ -256,14 +256,14 @@ internal sealed partial class _g2323
 
         switch (vbTypeEx)
         {
-            case _g2218.SubBlock: sEndBlock = ("\r\n" + (CodeText.GetLeadingWhitespace(sLine) + VBKeywords.EndSub)); break;
-            case _g2218.FunctionBlock: sEndBlock = ("\r\n" + (CodeText.GetLeadingWhitespace(sLine) + VBKeywords.EndFunction)); break;
-            case _g2218.PropertyBlock: sEndBlock = ("\r\n" + (CodeText.GetLeadingWhitespace(sLine) + VBKeywords.EndProperty)); break;
+            case BlockType.SubBlock: sEndBlock = ("\r\n" + (CodeText.GetLeadingWhitespace(sLine) + VBKeywords.EndSub)); break;
+            case BlockType.FunctionBlock: sEndBlock = ("\r\n" + (CodeText.GetLeadingWhitespace(sLine) + VBKeywords.EndFunction)); break;
+            case BlockType.PropertyBlock: sEndBlock = ("\r\n" + (CodeText.GetLeadingWhitespace(sLine) + VBKeywords.EndProperty)); break;
         }
     }
 
-    private void _g2363(ref string sLine, System.Text.StringBuilder sbCode, System.Collections.Generic.List<string> arrLines, int intLineNum, bool bHasPrecedingLine, string sPrecedingLine, ref string sPendingText, out bool bExpanded,
-        _g1288 parentBlock)
+    private void ConvertAutoProperty(ref string sLine, System.Text.StringBuilder sbCode, System.Collections.Generic.List<string> arrLines, int intLineNum, bool bHasPrecedingLine, string sPrecedingLine, ref string sPendingText, out bool bExpanded,
+        PreprocessorContext parentBlock)
     {
         bExpanded = false;
         int pOpenBrace = sLine.IndexOf('{');
@@ -323,7 +323,7 @@ internal sealed partial class _g2323
         }
 
         bool sharedProperty = (CodeText.IndexOfWordOutsideLiterals(sLine, CSharpKeywords.Static, 0, true) > -1);
-        _g2429._g2430(ref sLine, arrLines, intLineNum, out _, ConversionScope.Instance.GetCurrentTypeShortName(), false, true, true, false, out string sType, sPendingText, ConversionScope.Instance.CurrentBaseTypes, ConversionScope.Instance.CurrentBaseTypeName,
+        MethodHeaderConverter.ConvertMethodHeader(ref sLine, arrLines, intLineNum, out _, ConversionScope.Instance.GetCurrentTypeShortName(), false, true, true, false, out string sType, sPendingText, ConversionScope.Instance.CurrentBaseTypes, ConversionScope.Instance.CurrentBaseTypeName,
             ConversionScope.Instance.CurrentBaseTypeArity, false, false, null, out string sPropName, out _, false, null, out string sParamsReset, out _);
 
         SymbolTable.Instance.ApplyPropertyRename(ref sLine, arrLines, intLineNum, sbCode, false, this, parentBlock);
@@ -391,17 +391,17 @@ internal sealed partial class _g2323
             // getter
             if ((hasGetter))
             {
-                sbCode.Append(("\r\n" + (sTabs + (_g1892.IndentString + ((getModifier.Length > 0 ? getModifier + " " : "") + "Get")))));
-                sbCode.Append(("\r\n" + (sTabs + (_g1892.IndentString + (_g1892.IndentString + ("Return " + backingField))))));
-                sbCode.Append(("\r\n" + (sTabs + (_g1892.IndentString + "End Get"))));
+                sbCode.Append(("\r\n" + (sTabs + (CodeFormatting.IndentString + ((getModifier.Length > 0 ? getModifier + " " : "") + "Get")))));
+                sbCode.Append(("\r\n" + (sTabs + (CodeFormatting.IndentString + (CodeFormatting.IndentString + ("Return " + backingField))))));
+                sbCode.Append(("\r\n" + (sTabs + (CodeFormatting.IndentString + "End Get"))));
             }
 
             // setter
             if ((hasSetter))
             {
-                sbCode.Append(("\r\n" + (sTabs + (_g1892.IndentString + ((setModifier.Length > 0 ? setModifier + " " : "") + ("Set(ByVal value As " + (sType + ")")))))));
-                sbCode.Append(("\r\n" + (sTabs + (_g1892.IndentString + (_g1892.IndentString + (backingField + " = value"))))));
-                sbCode.Append(("\r\n" + (sTabs + (_g1892.IndentString + "End Set"))));
+                sbCode.Append(("\r\n" + (sTabs + (CodeFormatting.IndentString + ((setModifier.Length > 0 ? setModifier + " " : "") + ("Set(ByVal value As " + (sType + ")")))))));
+                sbCode.Append(("\r\n" + (sTabs + (CodeFormatting.IndentString + (CodeFormatting.IndentString + (backingField + " = value"))))));
+                sbCode.Append(("\r\n" + (sTabs + (CodeFormatting.IndentString + "End Set"))));
             }
 
             sbCode.Append(("\r\n" + (sTabs + VBKeywords.EndProperty)));
@@ -414,10 +414,10 @@ internal sealed partial class _g2323
     /// </summary>
     /// <param name="sLine">Reference of code line</param>
     /// <param name="sbClassBlock">Variable that receives the initialized members code in visual basic</param>
-    private void _g2364(ref string sLine, ref string sbClassBlock)
+    private void ConvertClassHeader(ref string sLine, ref string sbClassBlock)
     {
-        _g1892.ResetTempNames();
-        _g2339 = true; //Set
+        CodeFormatting.ResetTempNames();
+        declarationsStarted = true; //Set
 
         System.Collections.Generic.List<string> arrClassInterfacesAndBaseClasses;
         System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<string>> dictInheritedTypes;
@@ -434,10 +434,10 @@ internal sealed partial class _g2323
 
         DeclarationParser.CheckPrimaryConstructor(sLine, sClassName);
 
-        ClassScope classInfo = Copyright_LorriVik_g2371(sClassName, arrClassInterfacesAndBaseClasses);
+        ClassScope classInfo = FindClassScope(sClassName, arrClassInterfacesAndBaseClasses);
         int pInterfaceCount = classInfo == null ? 0 : classInfo.TypeParameterCount;
 
-        Copyright_LorriVik_g2796._g2797(ref sLine, sClassName, pInterfaceCount, lstImplements, lstInheritedInterfaces, classInfo, out sAttributesClass, out sModifierClass, out bImplementsInterfaces);
+        TypeHeaderConverter.ConvertClassHeader(ref sLine, sClassName, pInterfaceCount, lstImplements, lstInheritedInterfaces, classInfo, out sAttributesClass, out sModifierClass, out bImplementsInterfaces);
 
         bool bImplementsIsNotLastWord = false;
 
@@ -454,16 +454,16 @@ internal sealed partial class _g2323
                 }
 
                 bImplementsIsNotLastWord = true;
-                _g2343.Push(new _g2219(_g2218.ModuleBlock, CodeText.GetLeadingWhitespace(sLine), null));
+                OpenBlocks.Push(new InstantVBLogic.BlockHeader(BlockType.ModuleBlock, CodeText.GetLeadingWhitespace(sLine), null));
             }
             else
             {
-                _g2343.Push(new _g2219(_g2218.ClassBlock, CodeText.GetLeadingWhitespace(sLine), null));
+                OpenBlocks.Push(new InstantVBLogic.BlockHeader(BlockType.ClassBlock, CodeText.GetLeadingWhitespace(sLine), null));
             }
         }
         else
         {
-            _g2343.Push(new _g2219(_g2218.ClassBlock, CodeText.GetLeadingWhitespace(sLine), null));
+            OpenBlocks.Push(new InstantVBLogic.BlockHeader(BlockType.ClassBlock, CodeText.GetLeadingWhitespace(sLine), null));
         }
 
         List<string> inheritedList = [];
@@ -485,12 +485,12 @@ internal sealed partial class _g2323
         {
             if ((ConversionState.OriginalLine.IndexOf(':') > -1))
             {
-                sbClassBlock = sbClassBlock + "\r\n" + CodeText.GetLeadingWhitespace(sLine) + _g1892.IndentString + VBKeywords.Inherits + " " + sAttributesClass + sModifierClass;
+                sbClassBlock = sbClassBlock + "\r\n" + CodeText.GetLeadingWhitespace(sLine) + CodeFormatting.IndentString + VBKeywords.Inherits + " " + sAttributesClass + sModifierClass;
             }
 
-            if (((lstInheritedInterfaces.Count > 0) && !Copyright_LorriVik_g2326.Contains(ConversionScope.Instance.CurrentTypeName)))
+            if (((lstInheritedInterfaces.Count > 0) && !typesWithInterfaceImplementations.Contains(ConversionScope.Instance.CurrentTypeName)))
             {
-                Copyright_LorriVik_g2326.Add(ConversionScope.Instance.CurrentTypeName);
+                typesWithInterfaceImplementations.Add(ConversionScope.Instance.CurrentTypeName);
 
                 int iModifierValue = (!string.IsNullOrEmpty(sModifierClass)) ? GenericsHelper.CountTypeArguments(sModifierClass) : 0;
 
@@ -506,10 +506,10 @@ internal sealed partial class _g2323
                     {
                         foreach (string strCurInterfEvent in strInterfEventsFromCSharp)
                         {
-                            if ((SymbolTable.Instance.CountEvents(strCurInterfEvent) == 0 && _g2375(sAttributesClass, strCurInterfEvent, iModifierValue,
+                            if ((SymbolTable.Instance.CountEvents(strCurInterfEvent) == 0 && TryFindBaseTypeEvent(sAttributesClass, strCurInterfEvent, iModifierValue,
                                 out string strImplementedVBEventEntity, out string strModifier)))
                             {
-                                string SimpleInterfaceName = Copyright_LorriVik_g1536.GetSimpleName(strCurInterf);
+                                string SimpleInterfaceName = CodeParser.GetSimpleName(strCurInterf);
                                 if ((strImplementedVBEventEntity.Length > 0))
                                 {
                                     if ((strImplementedVBEventEntity == SimpleInterfaceName) || (strImplementedVBEventEntity == strCurInterf) || TypeAnalysis.AreEquivalent(strImplementedVBEventEntity, strCurInterf)) continue;
@@ -524,12 +524,12 @@ internal sealed partial class _g2323
                                     eventInLine.Add(strUniqueThisCall);
                                     string sTabs = CodeText.GetLeadingWhitespace(sLine);
 
-                                    if (_g2335.Count > 0)
+                                    if (pendingLines.Count > 0)
                                     {
-                                        _g2335.Add(("\r\n"));
+                                        pendingLines.Add(("\r\n"));
                                     }
 
-                                    _g2335.Add(("\r\n" + (sTabs + (_g1892.IndentString + (VBKeywords.Private + (" Event " + (SimpleInterfaceName + ("_" + (strCurInterfEvent.TrimStart('@') + (" " + (VBKeywords.As + (" " + (strModifier + (" " + (VBKeywords.Implements + (" " + strQualifiedEvent))))))))))))))));
+                                    pendingLines.Add(("\r\n" + (sTabs + (CodeFormatting.IndentString + (VBKeywords.Private + (" Event " + (SimpleInterfaceName + ("_" + (strCurInterfEvent.TrimStart('@') + (" " + (VBKeywords.As + (" " + (strModifier + (" " + (VBKeywords.Implements + (" " + strQualifiedEvent))))))))))))))));
                                 }
                             }
                         }
@@ -545,7 +545,7 @@ internal sealed partial class _g2323
                             string strCurInterfMethod = curInterfMethod.MethodName;
                             if ((SymbolTable.Instance.FindMethods(strCurInterfMethod).Count == 0) && (SymbolTable.Instance.HasMember(sAttributesClass, strCurInterfMethod, out string strImplementedVBMemberEntity) || InstantVBLogic.OperationSupport.Instance.IsStaticMemberAccess(sAttributesClass, strCurInterfMethod, iModifierValue)))
                             {
-                                string SimpleInterfaceName = Copyright_LorriVik_g1536.GetSimpleName(strCurInterf);
+                                string SimpleInterfaceName = CodeParser.GetSimpleName(strCurInterf);
                                 if ((strImplementedVBMemberEntity.Length > 0))
                                 {
                                     if ((strImplementedVBMemberEntity == SimpleInterfaceName) || (strImplementedVBMemberEntity == strCurInterf) || TypeAnalysis.AreEquivalent(strImplementedVBMemberEntity, strCurInterf)) continue;
@@ -560,9 +560,9 @@ internal sealed partial class _g2323
                                     eventInLine.Add(strUniqueThisCall);
                                     string sTabs = CodeText.GetLeadingWhitespace(sLine);
 
-                                    if (_g2335.Count > 0)
+                                    if (pendingLines.Count > 0)
                                     {
-                                        _g2335.Add(("\r\n"));
+                                        pendingLines.Add(("\r\n"));
                                     }
 
                                     string sModifierType;
@@ -595,63 +595,63 @@ internal sealed partial class _g2323
 
                                         if ((curInterfMethod.IsIndexer))
                                         {
-                                            _g2335.Add(("\r\n" + (sTabs + (_g1892.IndentString + (VBKeywords.Private + (" " + (((sPropType.Length > 0 ? sPropType + " " : "")) + (sModifierType + (" " + (SimpleInterfaceName + ("_Item(" + (curInterfMethod.ParameterList + (") " + (VBKeywords.As + (" " + (curInterfMethod.ReturnTypeName + (" " + (VBKeywords.Implements + (" " + (strParent + ".Item"))))))))))))))))))));
+                                            pendingLines.Add(("\r\n" + (sTabs + (CodeFormatting.IndentString + (VBKeywords.Private + (" " + (((sPropType.Length > 0 ? sPropType + " " : "")) + (sModifierType + (" " + (SimpleInterfaceName + ("_Item(" + (curInterfMethod.ParameterList + (") " + (VBKeywords.As + (" " + (curInterfMethod.ReturnTypeName + (" " + (VBKeywords.Implements + (" " + (strParent + ".Item"))))))))))))))))))));
                                         }
                                         else
                                         {
-                                            _g2335.Add(("\r\n" + (sTabs + (_g1892.IndentString + (VBKeywords.Private + (" " + (((sPropType.Length > 0 ? sPropType + " " : "")) + (sModifierType + (" " + (SimpleInterfaceName + ("_" + (strCurInterfMethod.TrimStart('@') + ("(" + (curInterfMethod.ParameterList + (") " + (VBKeywords.As + (" " + (curInterfMethod.ReturnTypeName + (" " + (VBKeywords.Implements + (" " + strQualifiedMember)))))))))))))))))))));
+                                            pendingLines.Add(("\r\n" + (sTabs + (CodeFormatting.IndentString + (VBKeywords.Private + (" " + (((sPropType.Length > 0 ? sPropType + " " : "")) + (sModifierType + (" " + (SimpleInterfaceName + ("_" + (strCurInterfMethod.TrimStart('@') + ("(" + (curInterfMethod.ParameterList + (") " + (VBKeywords.As + (" " + (curInterfMethod.ReturnTypeName + (" " + (VBKeywords.Implements + (" " + strQualifiedMember)))))))))))))))))))));
                                         }
                                     }
                                     else if ((curInterfMethod.IsFunction))
                                     {
-                                        _g2335.Add(("\r\n" + (sTabs + (_g1892.IndentString + (VBKeywords.Private + (" " + (sModifierType + (" " + (SimpleInterfaceName + ("_" + (strCurInterfMethod.TrimStart('@') + ("(" + (curInterfMethod.ParameterList + (") " + (VBKeywords.As + (" " + (curInterfMethod.ReturnTypeName + (" " + (VBKeywords.Implements + (" " + strQualifiedMember))))))))))))))))))));
+                                        pendingLines.Add(("\r\n" + (sTabs + (CodeFormatting.IndentString + (VBKeywords.Private + (" " + (sModifierType + (" " + (SimpleInterfaceName + ("_" + (strCurInterfMethod.TrimStart('@') + ("(" + (curInterfMethod.ParameterList + (") " + (VBKeywords.As + (" " + (curInterfMethod.ReturnTypeName + (" " + (VBKeywords.Implements + (" " + strQualifiedMember))))))))))))))))))));
                                     }
                                     else
                                     {
-                                        _g2335.Add(("\r\n" + (sTabs + (_g1892.IndentString + (VBKeywords.Private + (" " + (sModifierType + (" " + (SimpleInterfaceName + ("_" + (strCurInterfMethod.TrimStart('@') + ("(" + (curInterfMethod.ParameterList + (") " + (VBKeywords.Implements + (" " + strQualifiedMember))))))))))))))));
+                                        pendingLines.Add(("\r\n" + (sTabs + (CodeFormatting.IndentString + (VBKeywords.Private + (" " + (sModifierType + (" " + (SimpleInterfaceName + ("_" + (strCurInterfMethod.TrimStart('@') + ("(" + (curInterfMethod.ParameterList + (") " + (VBKeywords.Implements + (" " + strQualifiedMember))))))))))))))));
                                     }
 
                                     if ((curInterfMethod.IsFunction))
                                     {
-                                        _g2335.Add(("\r\n" + ((sTabs + (_g1892.IndentString + _g1892.IndentString)) + (VBKeywords.Return + (" " + (VBKeywords.MyBase + ("." + (strCurInterfMethod + ("(" + (curInterfMethod.ArgumentList + ")"))))))))));
+                                        pendingLines.Add(("\r\n" + ((sTabs + (CodeFormatting.IndentString + CodeFormatting.IndentString)) + (VBKeywords.Return + (" " + (VBKeywords.MyBase + ("." + (strCurInterfMethod + ("(" + (curInterfMethod.ArgumentList + ")"))))))))));
                                     }
                                     else if ((curInterfMethod.IsProperty))
                                     {
                                         if ((curInterfMethod.CanRead))
                                         {
-                                            _g2335.Add(("\r\n" + ((sTabs + (_g1892.IndentString + _g1892.IndentString)) + VBKeywords.Get)));
+                                            pendingLines.Add(("\r\n" + ((sTabs + (CodeFormatting.IndentString + CodeFormatting.IndentString)) + VBKeywords.Get)));
 
                                             if ((curInterfMethod.IsIndexer))
                                             {
-                                                _g2335.Add(("\r\n" + ((sTabs + (_g1892.IndentString + (_g1892.IndentString + _g1892.IndentString))) + (VBKeywords.Return + (" " + (VBKeywords.MyBase + (".Item(" + (curInterfMethod.ArgumentList + ")"))))))));
+                                                pendingLines.Add(("\r\n" + ((sTabs + (CodeFormatting.IndentString + (CodeFormatting.IndentString + CodeFormatting.IndentString))) + (VBKeywords.Return + (" " + (VBKeywords.MyBase + (".Item(" + (curInterfMethod.ArgumentList + ")"))))))));
                                             }
                                             else
                                             {
-                                                _g2335.Add(("\r\n" + ((sTabs + (_g1892.IndentString + (_g1892.IndentString + _g1892.IndentString))) + (VBKeywords.Return + (" " + (VBKeywords.MyBase + ("." + strCurInterfMethod)))))));
+                                                pendingLines.Add(("\r\n" + ((sTabs + (CodeFormatting.IndentString + (CodeFormatting.IndentString + CodeFormatting.IndentString))) + (VBKeywords.Return + (" " + (VBKeywords.MyBase + ("." + strCurInterfMethod)))))));
                                             }
-                                            _g2335.Add(("\r\n" + ((sTabs + (_g1892.IndentString + _g1892.IndentString)) + VBKeywords.EndGet)));
+                                            pendingLines.Add(("\r\n" + ((sTabs + (CodeFormatting.IndentString + CodeFormatting.IndentString)) + VBKeywords.EndGet)));
                                         }
                                         if ((curInterfMethod.CanWrite))
                                         {
-                                            _g2335.Add(("\r\n" + ((sTabs + (_g1892.IndentString + _g1892.IndentString)) + VBKeywords.Set)));
+                                            pendingLines.Add(("\r\n" + ((sTabs + (CodeFormatting.IndentString + CodeFormatting.IndentString)) + VBKeywords.Set)));
 
                                             if (curInterfMethod.IsIndexer)
                                             {
-                                                _g2335.Add(("\r\n" + ((sTabs + (_g1892.IndentString + (_g1892.IndentString + _g1892.IndentString))) + (VBKeywords.MyBase + (".Item(" + (curInterfMethod.ArgumentList + (") = " + (CSharpKeywords.Value))))))));
+                                                pendingLines.Add(("\r\n" + ((sTabs + (CodeFormatting.IndentString + (CodeFormatting.IndentString + CodeFormatting.IndentString))) + (VBKeywords.MyBase + (".Item(" + (curInterfMethod.ArgumentList + (") = " + (CSharpKeywords.Value))))))));
                                             }
                                             else
                                             {
-                                                _g2335.Add(("\r\n" + ((sTabs + (_g1892.IndentString + (_g1892.IndentString + _g1892.IndentString))) + (VBKeywords.MyBase + ("." + (strCurInterfMethod + (" = " + CSharpKeywords.Value)))))));
+                                                pendingLines.Add(("\r\n" + ((sTabs + (CodeFormatting.IndentString + (CodeFormatting.IndentString + CodeFormatting.IndentString))) + (VBKeywords.MyBase + ("." + (strCurInterfMethod + (" = " + CSharpKeywords.Value)))))));
                                             }
 
-                                            _g2335.Add(("\r\n" + ((sTabs + (_g1892.IndentString + _g1892.IndentString)) + VBKeywords.EndSet)));
+                                            pendingLines.Add(("\r\n" + ((sTabs + (CodeFormatting.IndentString + CodeFormatting.IndentString)) + VBKeywords.EndSet)));
                                         }
                                     }
                                     else
                                     {
-                                        _g2335.Add(("\r\n" + ((sTabs + (_g1892.IndentString + _g1892.IndentString)) + (VBKeywords.MyBase + ("." + (strCurInterfMethod + ("(" + (curInterfMethod.ArgumentList + ")"))))))));
+                                        pendingLines.Add(("\r\n" + ((sTabs + (CodeFormatting.IndentString + CodeFormatting.IndentString)) + (VBKeywords.MyBase + ("." + (strCurInterfMethod + ("(" + (curInterfMethod.ArgumentList + ")"))))))));
                                     }
-                                    _g2335.Add(("\r\n" + (sTabs + (_g1892.IndentString + ("End " + sModifierType)))));
+                                    pendingLines.Add(("\r\n" + (sTabs + (CodeFormatting.IndentString + ("End " + sModifierType)))));
                                 }
                             }
                         }
@@ -666,7 +666,7 @@ internal sealed partial class _g2323
             {
                 if (strInterfaces.Length == 0) strInterfaces = strCurInterf; else strInterfaces = strInterfaces + ", " + strCurInterf;
             }
-            sbClassBlock = sbClassBlock + "\r\n" + CodeText.GetLeadingWhitespace(sLine) + _g1892.IndentString + VBKeywords.Implements + " " + strInterfaces;
+            sbClassBlock = sbClassBlock + "\r\n" + CodeText.GetLeadingWhitespace(sLine) + CodeFormatting.IndentString + VBKeywords.Implements + " " + strInterfaces;
         }
     }
 
@@ -677,13 +677,13 @@ internal sealed partial class _g2323
     /// <param name="sbXMLCode">xml code line</param>
     /// <param name="arrLines">Code lines</param>
     /// <param name="intLineNum">Line number</param>
-    private void _g2365(ref string sLine, System.Text.StringBuilder sbXMLCode, System.Collections.Generic.List<string> arrLines, int intLineNum, string sLinestring, bool bOption)
+    private void ConvertForLoop(ref string sLine, System.Text.StringBuilder sbXMLCode, System.Collections.Generic.List<string> arrLines, int intLineNum, string sLinestring, bool bOption)
     {
         bool bSingleLineControlStatement = false;
         bool bBodyIsOnTheSameLine = false;
 
         //Check for situation when there are no braces
-        int pNextNonBlankLine = Copyright_LorriVik_g1536.NextCodeLine(arrLines, (intLineNum + 1), true);
+        int pNextNonBlankLine = CodeParser.NextCodeLine(arrLines, (intLineNum + 1), true);
 
         if ((pNextNonBlankLine > -1))
         {
@@ -700,27 +700,27 @@ internal sealed partial class _g2323
             }
         }
 
-        _g2312._g2315(ref sLine, arrLines, intLineNum, _g2343.Count, (bBodyIsOnTheSameLine || bSingleLineControlStatement), sLinestring, bOption, out string sGoToLabel, out bool isWhileLoop, out string sStartingCommentsAfterLoop);
+        InstantVBLogic.MainVBDotNet.ConvertForToForNext(ref sLine, arrLines, intLineNum, OpenBlocks.Count, (bBodyIsOnTheSameLine || bSingleLineControlStatement), sLinestring, bOption, out string sGoToLabel, out bool isWhileLoop, out string sStartingCommentsAfterLoop);
 
-        _g2219 newBlock;
+        InstantVBLogic.BlockHeader newBlock;
         string convertedControlStatement;
 
         // Convert the statement accordingly
         if ((isWhileLoop))
         {
-            newBlock = new _g2219(_g2218.WhileBlock, CodeText.GetLeadingWhitespace(sLine), null);
+            newBlock = new InstantVBLogic.BlockHeader(BlockType.WhileBlock, CodeText.GetLeadingWhitespace(sLine), null);
 
-            _g2312._g2314(ref sLine, sbXMLCode, this, out convertedControlStatement);
+            InstantVBLogic.MainVBDotNet.ConvertForToWhileLoop(ref sLine, sbXMLCode, this, out convertedControlStatement);
         }
         else
         {
             convertedControlStatement = "";
 
-            newBlock = new _g2219(_g2218.ForBlock, CodeText.GetLeadingWhitespace(sLine), null);
+            newBlock = new InstantVBLogic.BlockHeader(BlockType.ForBlock, CodeText.GetLeadingWhitespace(sLine), null);
         }
 
-        newBlock._g2232(sStartingCommentsAfterLoop, sGoToLabel, convertedControlStatement);
-        _g2343.Push(newBlock);
+        newBlock.SetForLoopEnd(sStartingCommentsAfterLoop, sGoToLabel, convertedControlStatement);
+        OpenBlocks.Push(newBlock);
 
         return;
     }

@@ -107,7 +107,7 @@ internal static class ProjectConversion
 
 	public static async Task ConvertProjectGroupAsync(string projectGroupPath)
 	{
-		IReadOnlyList<_g1625> projectPaths = _g1632._g1702(projectGroupPath);
+		IReadOnlyList<ProjectGroupEntry> projectPaths = UserFiles.ReadProjectGroup(projectGroupPath);
 
 		if (projectPaths == null)
 			return;
@@ -122,8 +122,8 @@ internal static class ProjectConversion
 
 		for (int project = 0; project < numberOfProjects; project++)
 		{
-			string projectPath = projectPaths[project].Copyright_LorriVik_g1626;
-			string targetPath = projectPaths[project]._g1627; // e.g. c:\MyProject\VBNET_WPF
+			string projectPath = projectPaths[project].ProjectPath;
+			string targetPath = projectPaths[project].TargetFolder; // e.g. c:\MyProject\VBNET_WPF
 
 			_g2812.Copyright_LorriVik_g2816.SpecifiedProjectSource = projectPath;
 			_g2812.Copyright_LorriVik_g2816.SpecifiedTarget = targetPath;
@@ -203,7 +203,7 @@ internal static class ProjectConversion
 
 		try
 		{
-			_g2629.Copyright_LorriVik_g2136._g1302.Clear(); // Clear for system assemblies of earlier projects
+			LorriVik.GeneralConverter.Instance.SystemAssemblies.Clear(); // Clear for system assemblies of earlier projects
 			string simpleProjectFileName = Path.GetFileName(projectFilePath); // e.g. MyForms.csproj
 
 			_g3205._g3218();
@@ -215,7 +215,7 @@ internal static class ProjectConversion
 
 			if (projectBinAssemblyFound == false)
 			{
-				if (_g2629.Copyright_LorriVik_g2136._g1304)
+				if (LorriVik.GeneralConverter.Instance.IsSdkStyleProject)
 				{
 					if (await _g2812.Copyright_LorriVik_g2821("No assembly was found in the bin folder for the " + simpleProjectFileName + " project (this is used to determine the .NET system assemblies used by the project).\n" + "You should build the project to create the bin assembly before converting. Cancel conversion?"))
 					{
@@ -228,8 +228,8 @@ internal static class ProjectConversion
 				}
 			}
 
-			if (_g2629.Copyright_LorriVik_g2136._g1303 == false)
-				_g2629.Copyright_LorriVik_g2136._g1302.Add("System.Core"); // Always required for LINQ methods
+			if (LorriVik.GeneralConverter.Instance.TargetsDotNetCore == false)
+				LorriVik.GeneralConverter.Instance.SystemAssemblies.Add("System.Core"); // Always required for LINQ methods
 
 			if (assembliesForUserToFind.Count > 0 && silent == false && Options.AssemblyResolutionOptions.NeverShowAssemblyResolution == false)
 			{
@@ -312,7 +312,7 @@ internal static class ProjectConversion
 
 		while ((i = StringUtils.IndexOfOrdinal(projectFileData, "<PackageReference Include", i + 1)) > -1)
 		{
-			string nugetPackageName = _g2629.Copyright_LorriVik_g2136.Copyright_LorriVik_g1311(projectFileData, "<PackageReference Include", i);
+			string nugetPackageName = LorriVik.GeneralConverter.Instance.GetAttributeValue(projectFileData, "<PackageReference Include", i);
 
 			// try <PackageReference Include="DocumentFormat.OpenXml" />
 
@@ -346,7 +346,7 @@ internal static class ProjectConversion
 						{
 							uniqueAssemblyNames.Add(assemblyName);
 
-							if (_g2629.Copyright_LorriVik_g2136._g1303)
+							if (LorriVik.GeneralConverter.Instance.TargetsDotNetCore)
 							{
 								if (!_g3205._g3225(ref assemblyName))
 									notDirectPackageDependencies.Add(fp); // Different version than that specified - need to find this one later
@@ -378,7 +378,7 @@ internal static class ProjectConversion
 					string version;
 
 					if (v > -1 && v < k)
-						version = _g2629.Copyright_LorriVik_g2136.Copyright_LorriVik_g1311(projectFileData, "Version", v);
+						version = LorriVik.GeneralConverter.Instance.GetAttributeValue(projectFileData, "Version", v);
 					else
 						version = ""; // find any version
 
@@ -559,7 +559,7 @@ internal static class ProjectConversion
 
 				data = projectFileData.Substring(i, end - i);
 
-				data = _g2629.Copyright_LorriVik_g2136._g1313(data);
+				data = LorriVik.GeneralConverter.Instance.UnescapeMSBuildValue(data);
 
 				int n = StringUtils.IndexOfIgnoreCase(data, "<Name>", 0);
 				if (n > -1)
@@ -587,7 +587,7 @@ internal static class ProjectConversion
 
 				data = projectFileData.Substring(i, end - i);
 
-				data = _g2629.Copyright_LorriVik_g2136._g1313(data);
+				data = LorriVik.GeneralConverter.Instance.UnescapeMSBuildValue(data);
 
 				int csp = StringUtils.IndexOfIgnoreCase(data, ".vbproj");
 
@@ -648,7 +648,7 @@ internal static class ProjectConversion
 							{
 								int start = an + "<AssemblyName>".Length;
 								assemblyName = projectData.Substring(start, end2 - start).Trim();
-								assemblyName = _g2629.Copyright_LorriVik_g2136._g1313(assemblyName);
+								assemblyName = LorriVik.GeneralConverter.Instance.UnescapeMSBuildValue(assemblyName);
 							}
 						}
 
@@ -690,7 +690,7 @@ internal static class ProjectConversion
 
 		if (asmName > -1)
 		{
-			asmName1 = _g2629.Copyright_LorriVik_g2136._g1312(projectFileData, "<AssemblyName>", asmName);
+			asmName1 = LorriVik.GeneralConverter.Instance.GetElementText(projectFileData, "<AssemblyName>", asmName);
 		}
 		else
 		{
@@ -707,7 +707,7 @@ internal static class ProjectConversion
 
 		if (FileSystemIO.FindFile(projectFolder + (projectFolder.Contains("/", StringComparison.Ordinal) ? '/' : '\\') + "bin", text2, out string result1) == false)
 		{
-			if (_g2629.Copyright_LorriVik_g2136._g1303 || FileSystemIO.FindFile(projectFolder + (projectFolder.Contains("/", StringComparison.Ordinal) ? '/' : '\\') + "bin", assemblyFilenameForExe, out result1) == false)
+			if (LorriVik.GeneralConverter.Instance.TargetsDotNetCore || FileSystemIO.FindFile(projectFolder + (projectFolder.Contains("/", StringComparison.Ordinal) ? '/' : '\\') + "bin", assemblyFilenameForExe, out result1) == false)
 			{
 				return;
 			}
@@ -721,7 +721,7 @@ internal static class ProjectConversion
 		{
 			string name = similar.Name; // e.g. Microsoft.CSharp
 
-			if (_g2629.Copyright_LorriVik_g2136._g1303)
+			if (LorriVik.GeneralConverter.Instance.TargetsDotNetCore)
 			{
 				if (_g3205._g3225(ref name) == false) // not a standard .NET assembly
 					continue;
@@ -763,7 +763,7 @@ internal static class ProjectConversion
 
 		while ((i = StringUtils.IndexOfIgnoreCase(projectFileData, "<Reference Include", i + 1)) > -1)
 		{
-			string assemblyName = ReflectionHelper.GetShortAssemblyName(_g2629.Copyright_LorriVik_g2136.Copyright_LorriVik_g1311(projectFileData, "<Reference Include", i));
+			string assemblyName = ReflectionHelper.GetShortAssemblyName(LorriVik.GeneralConverter.Instance.GetAttributeValue(projectFileData, "<Reference Include", i));
 
 			if (_g3205.Copyright_LorriVik_g3226(ref assemblyName, out string version))
 			{
@@ -784,7 +784,7 @@ internal static class ProjectConversion
 
 						if (i2 > -1 && i2 < end)
 						{
-							hintPath = _g2629.Copyright_LorriVik_g2136._g1312(projectFileData, "<HintPath>", i2);
+							hintPath = LorriVik.GeneralConverter.Instance.GetElementText(projectFileData, "<HintPath>", i2);
 						}
 					}
 				}
@@ -802,7 +802,7 @@ internal static class ProjectConversion
 
 		while ((i = StringUtils.IndexOfIgnoreCase(projectFileData, "<COMReference Include", i + 1)) > -1)
 		{
-			string comObjName = _g2629.Copyright_LorriVik_g2136.Copyright_LorriVik_g1311(projectFileData, "<COMReference Include", i);
+			string comObjName = LorriVik.GeneralConverter.Instance.GetAttributeValue(projectFileData, "<COMReference Include", i);
 
 			if (comObjName == "Microsoft.Office.Core")
 				comObjName = "office";
@@ -821,7 +821,7 @@ internal static class ProjectConversion
 
 					if (i2 > -1 && i2 < end)
 					{
-						hintPath = _g2629.Copyright_LorriVik_g2136._g1312(projectFileData, "<HintPath>", i2);
+						hintPath = LorriVik.GeneralConverter.Instance.GetElementText(projectFileData, "<HintPath>", i2);
 					}
 				}
 			}
@@ -843,19 +843,19 @@ internal static class ProjectConversion
 		string name = ReflectionHelper.GetShortAssemblyName(assemblyReference); // e.g. used for handling: "System.Data.DataSetExtensions, Version=4.1.0.0, PublicKeyToken=b03f5f7f11d50a3a"
 
 		string nonPublicSharedFolderPath = "";
-		if (_g2629.Copyright_LorriVik_g2136._g1303 == false && _g3205.Copyright_LorriVik_g3226(ref name, out nonPublicSharedFolderPath) && nonPublicSharedFolderPath.Length == 0)
+		if (LorriVik.GeneralConverter.Instance.TargetsDotNetCore == false && _g3205.Copyright_LorriVik_g3226(ref name, out nonPublicSharedFolderPath) && nonPublicSharedFolderPath.Length == 0)
 		{
-			if (!_g2629.Copyright_LorriVik_g2136._g1302.Contains(name))
+			if (!LorriVik.GeneralConverter.Instance.SystemAssemblies.Contains(name))
 			{
-				_g2629.Copyright_LorriVik_g2136._g1302.Add(name); // .NET Framework assembly
+				LorriVik.GeneralConverter.Instance.SystemAssemblies.Add(name); // .NET Framework assembly
 				return;
 			}
 		}
-		else if (_g2629.Copyright_LorriVik_g2136._g1303 && _g3205._g3225(ref name))
+		else if (LorriVik.GeneralConverter.Instance.TargetsDotNetCore && _g3205._g3225(ref name))
 		{
-			if (!_g2629.Copyright_LorriVik_g2136._g1302.Contains(name))
+			if (!LorriVik.GeneralConverter.Instance.SystemAssemblies.Contains(name))
 			{
-				_g2629.Copyright_LorriVik_g2136._g1302.Add(name);
+				LorriVik.GeneralConverter.Instance.SystemAssemblies.Add(name);
 				return;
 			}
 		}
@@ -1135,7 +1135,7 @@ internal static class ProjectConversion
 			if (AppCore.CancelRequested)
 				break;
 
-			string path = _g2629.Copyright_LorriVik_g2136.Copyright_LorriVik_g1311(resolvedProjectFileData, "<Import Project", i); // e.g. "$(MSBuildExtensionsPath)\$(MSBuildToolsVersion)\Bin\Microsoft.CodeAnalysis.VisualBasic.targets"
+			string path = LorriVik.GeneralConverter.Instance.GetAttributeValue(resolvedProjectFileData, "<Import Project", i); // e.g. "$(MSBuildExtensionsPath)\$(MSBuildToolsVersion)\Bin\Microsoft.CodeAnalysis.VisualBasic.targets"
 
 			if (path.StartsWith('$')) // built-in, e.g. paths with build environment variables
 				continue;
@@ -1176,7 +1176,7 @@ internal static class ProjectConversion
 			}
 		}
 
-		_g2629.Copyright_LorriVik_g2136._g1314(projectFileData, out skipProject);
+		LorriVik.GeneralConverter.Instance.ClassifyProject(projectFileData, out skipProject);
 
 		if (skipProject)
 			return;
@@ -1192,7 +1192,7 @@ internal static class ProjectConversion
 	{
 		NormalizeAttributeSpacing(ref projectFileData, "Include");
 
-		if (_g2629.Copyright_LorriVik_g2136._g1304)
+		if (LorriVik.GeneralConverter.Instance.IsSdkStyleProject)
 			projectFileData = "<Compile Include=\"**\\*.*\" />\r\n" + projectFileData; // Helps in case of no Compile Include in the project file data
 
 		try
@@ -1347,9 +1347,9 @@ internal static class ProjectConversion
 				if (before == "Reference" || before == "PackageReference" || before == "Folder" || before == "WebReferenceUrl" || before == "Import" || before == "AppDesigner" || before == "BinFile" || before == "ProjectReference" || before == "BootstrapperPackage")
 					continue;
 
-				string includedFile = _g2629.Copyright_LorriVik_g2136.Copyright_LorriVik_g1311(projectFileData, "Include", start); // e.g. Include="Form1.cs;Form2.cs" PackagePath="lib" />
+				string includedFile = LorriVik.GeneralConverter.Instance.GetAttributeValue(projectFileData, "Include", start); // e.g. Include="Form1.cs;Form2.cs" PackagePath="lib" />
 
-				if (_g2629.Copyright_LorriVik_g2136._g1315(includedFile))
+				if (LorriVik.GeneralConverter.Instance.IsExcludedItemPath(includedFile))
 					continue;
 
 				includedFile = includedFile.Replace("&amp;", "&");
@@ -1506,8 +1506,8 @@ internal static class ProjectConversion
 													if (StringUtils.IndexOfIgnoreCase(resxPath, Path.DirectorySeparatorChar + "Properties" + Path.DirectorySeparatorChar) == -1) // in VB.NET projects the SettingsNotes.Designer.vb and Settings.Designer.vb files have corresponding .resx files, but because they're in the Properties folder are not converted
 													{
 														shouldProcessDesignerFile = true;
-														_g2629.Copyright_LorriVik_g2136._g1309.Add(designerFilenameWithoutExtension); // Keeps track of where Resource designer files found, in case of no data in the project file
-														_g2629.Copyright_LorriVik_g2136.Copyright_LorriVik_g2636(0); // Keeps track of whether the process has used this path so far or not
+														LorriVik.GeneralConverter.Instance.ResourceDesignerFileNames.Add(designerFilenameWithoutExtension); // Keeps track of where Resource designer files found, in case of no data in the project file
+														LorriVik.GeneralConverter.Instance.AddProjectSpecialFileEncountered(0); // Keeps track of whether the process has used this path so far or not
 													}
 												}
 											}
@@ -1559,7 +1559,7 @@ internal static class ProjectConversion
 		finally
 		{
 			// Remove the Compile Include line added above
-			if (_g2629.Copyright_LorriVik_g2136._g1304)
+			if (LorriVik.GeneralConverter.Instance.IsSdkStyleProject)
 			{
 				int i2 = StringUtils.IndexOfOrdinal(projectFileData, "<Compile Include=\"**\\*.*\" />\r\n");
 
@@ -1588,7 +1588,7 @@ internal static class ProjectConversion
 			return true;
 		}
 
-		if (_g2629.Copyright_LorriVik_g2136._g1315(path))
+		if (LorriVik.GeneralConverter.Instance.IsExcludedItemPath(path))
 			return true;
 
 		return false;

@@ -27,7 +27,7 @@ namespace Dorbevo
 
         private void cmdOK_Click(object sender, RoutedEventArgs e)
         {
-            _g1632.SaveReplacements(_viewModel._stringReplacementList);
+            UserFiles.SaveReplacements(_viewModel._stringReplacementList);
             Close();
         }
 

@@ -8,7 +8,7 @@ public class CustomStringReplacementsViewModel : ViewModelBase
 
 	public CustomStringReplacementsViewModel()
 	{
-		_stringReplacementList = new ObservableCollection<StringReplacement>(_g1632.CustomStringReplacements);
+		_stringReplacementList = new ObservableCollection<StringReplacement>(UserFiles.CustomStringReplacements);
 	}
 
 } // class CustomStringReplacementsViewModel

@@ -1,16 +1,16 @@
 using System;
 using System.Collections.Generic;
 
-internal sealed partial class _g2323
+internal sealed partial class CSharpToVbConverter
 {
-    private void _g2403(ref string line)
+    private void ConvertObjectInitializers(ref string line)
     {
         int pos = -1;
         while ((pos = CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.New, pos + 1, true)) > -1)
         {
             if (AppCore.CancelRequested)
                 return;
-            int braceIndex = Copyright_LorriVik_g1536.FindInitializerBrace(line, pos);
+            int braceIndex = CodeParser.FindInitializerBrace(line, pos);
             if (braceIndex != -1)
             {
                 bool isAnonymous = false;
@@ -62,9 +62,9 @@ internal sealed partial class _g2323
                             {
                                 IReadOnlyList<string> typeArgs = GenericsHelper.GetTypeArgumentList(genericPart);
                                 if (typeArgs.Count == 1)
-                                    _g557.Copyright_LorriVik_g581(ref line, typeArgs[0], CollectionInitializerKind.ListType, braceIndex, ref closingBrace);
+                                    DeclarationHelper.ConvertCollectionInitializerItems(ref line, typeArgs[0], CollectionInitializerKind.ListType, braceIndex, ref closingBrace);
                                 else if (typeArgs.Count == 2)
-                                    _g557.Copyright_LorriVik_g581(ref line, typeArgs[1], CollectionInitializerKind.DictionaryType, braceIndex, ref closingBrace);
+                                    DeclarationHelper.ConvertCollectionInitializerItems(ref line, typeArgs[1], CollectionInitializerKind.DictionaryType, braceIndex, ref closingBrace);
                             }
                             string initializerContent = Brackets.GetRawContents(line, braceIndex, closingBrace);
                             if (string.IsNullOrWhiteSpace(initializerContent))
@@ -147,12 +147,12 @@ internal sealed partial class _g2323
         }
     }
 
-    private void _g2404(ref string line, bool skipModifierConversion, bool isCustomEvent, List<string> lines, int lineIndex)
+    private void ConvertEventDeclaration(ref string line, bool skipModifierConversion, bool isCustomEvent, List<string> lines, int lineIndex)
     {
-        if (isCustomEvent && _g557._g577(ref line))
+        if (isCustomEvent && DeclarationHelper.RemoveReadOnlyModifier(ref line))
             ConversionNotes.Add(WarningKind.NoEquivalentToReadOnlyStructMembers);
         if (!skipModifierConversion)
-            _g2102._g2105(ref line, false, ConversionScope.Instance.GetCurrentTypeShortName().Length > 0);
+            AccessModifierHelper.ConvertModifiers(ref line, false, ConversionScope.Instance.GetCurrentTypeShortName().Length > 0);
         line = CodeText.ReplaceWordOutsideLiterals(line, VBKeywords.New, VBKeywords.Shadows, false, true);
         line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Abstract + ' ', "", false, true);
         line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Sealed + ' ', "", false, true);
@@ -189,7 +189,7 @@ internal sealed partial class _g2323
         string delegateType;
         if (spaceIndex > -1)
         {
-            delegateType = Copyright_LorriVik_g1536.GetOperandBefore(line, spaceIndex, OperandOptions.None);
+            delegateType = CodeParser.GetOperandBefore(line, spaceIndex, OperandOptions.None);
             if (SymbolTable.Instance.IsFunctionDelegate(delegateType, 0))
                 ConversionNotes.Add(WarningKind.EventWithNonVoidDelegateType);
             if (isCustomEvent)
@@ -202,7 +202,7 @@ internal sealed partial class _g2323
             delegateType = "";
         if (isCustomEvent)
         {
-            _g2340 = delegateType;
+            customEventDelegateType = delegateType;
             int blockEnd = BlockLines.FindBlockEnd(lines, lineIndex);
             if (blockEnd > -1)
             {
@@ -217,12 +217,12 @@ internal sealed partial class _g2323
                         {
                             if (SymbolTable.Instance.IsDelegateField(target))
                             {
-                                _g2342 = target;
+                                customEventBackingField = target;
                                 break;
                             }
                             else if (SymbolTable.Instance.IsEventInCurrentType(target))
                             {
-                                Copyright_LorriVik_g2341 = target;
+                                customEventWrappedEvent = target;
                                 break;
                             }
                         }
@@ -242,7 +242,7 @@ internal sealed partial class _g2323
                 bool hasImplements = false;
                 foreach (string baseType in baseTypes)
                 {
-                    string baseName = _g2263._g2264(baseType, out bool isGeneric, out string genericSuffix);
+                    string baseName = GenericsVB.SplitTypeArguments(baseType, out bool isGeneric, out string genericSuffix);
                     int typeParamCount;
                     if (isGeneric)
                     {
@@ -266,11 +266,11 @@ internal sealed partial class _g2323
                         string qualifiedType;
                         if (isGeneric)
                         {
-                            qualifiedType = Copyright_LorriVik_g1536.GetSimpleName(declaringType) + genericSuffix;
+                            qualifiedType = CodeParser.GetSimpleName(declaringType) + genericSuffix;
                             declaringType += genericSuffix;
                         }
                         else
-                            qualifiedType = Copyright_LorriVik_g1536.GetSimpleName(declaringType);
+                            qualifiedType = CodeParser.GetSimpleName(declaringType);
                         if (StringUtils.IndexOfOrdinal(implementsClause, qualifiedType + "." + eventName) == -1)
                         {
                             if (StringUtils.IndexOfOrdinal(declaringType, baseType) > -1)
@@ -291,9 +291,9 @@ internal sealed partial class _g2323
             line = line + implementsClause;
     }
 
-    private void Copyright_LorriVik_g2406(ref string line)
+    private void ConvertTrimMethods(ref string line)
     {
-        foreach (string methodName in _g2405.Keys)
+        foreach (string methodName in trimMethodReplacements.Keys)
         {
             string callText = "." + methodName + "()";
             int pos = -1;
@@ -301,17 +301,17 @@ internal sealed partial class _g2323
             {
                 if (AppCore.CancelRequested)
                     return;
-                string target = Copyright_LorriVik_g1536.GetOperandBefore(line, pos, OperandOptions.None);
+                string target = CodeParser.GetOperandBefore(line, pos, OperandOptions.None);
                 int targetIndex = CodeText.LastIndexOfOutsideLiterals(line, target, pos, true);
-                string replacement = _g2405[methodName];
+                string replacement = trimMethodReplacements[methodName];
                 line = StringUtils.ReplaceRange(line, targetIndex, target.Length + callText.Length, replacement + '(' + target + ')');
             }
         }
     }
 
-    private void _g2408(ref string line)
+    private void ConvertToUpperAndToLower(ref string line)
     {
-        foreach (string methodName in _g2407.Keys)
+        foreach (string methodName in caseMethodReplacements.Keys)
         {
             string callText = "." + methodName + "()";
             int pos = -1;
@@ -319,15 +319,15 @@ internal sealed partial class _g2323
             {
                 if (AppCore.CancelRequested)
                     return;
-                string target = Copyright_LorriVik_g1536.GetOperandBefore(line, pos, OperandOptions.None);
+                string target = CodeParser.GetOperandBefore(line, pos, OperandOptions.None);
                 int targetIndex = CodeText.LastIndexOfOutsideLiterals(line, target, pos, true);
-                string replacement = _g2407[methodName];
+                string replacement = caseMethodReplacements[methodName];
                 line = StringUtils.ReplaceRange(line, targetIndex, target.Length + callText.Length, replacement + '(' + target + ')');
             }
         }
     }
 
-    private void _g2409(ref string line)
+    private void ConvertToStringToCStr(ref string line)
     {
         string toStringCall = ".ToString()";
         int pos = -1;
@@ -335,13 +335,13 @@ internal sealed partial class _g2323
         {
             if (AppCore.CancelRequested)
                 return;
-            string target = Copyright_LorriVik_g1536.GetOperandBefore(line, pos, OperandOptions.None);
+            string target = CodeParser.GetOperandBefore(line, pos, OperandOptions.None);
             int targetIndex = CodeText.LastIndexOfOutsideLiterals(line, target, pos, true);
             line = StringUtils.ReplaceRange(line, targetIndex, target.Length + toStringCall.Length, "CStr(" + target + ')');
         }
     }
 
-    private void _g2410(ref string line)
+    private void ConvertStringLengthToLen(ref string line)
     {
         int pos = -1;
         while (pos + 1 < line.Length && (pos = CodeText.IndexOfOutsideLiterals(line, ".Length", pos + 1, true)) > -1)
@@ -355,7 +355,7 @@ internal sealed partial class _g2323
                 case '[':
                     break;
                 default:
-                    string target = Copyright_LorriVik_g1536.GetOperandBefore(line, pos, OperandOptions.None);
+                    string target = CodeParser.GetOperandBefore(line, pos, OperandOptions.None);
                     if (TypeAnalysis.IsStringExpression(target))
                     {
                         int targetIndex = CodeText.LastIndexOfOutsideLiterals(line, target, pos, true);
@@ -366,7 +366,7 @@ internal sealed partial class _g2323
         }
     }
 
-    private void Copyright_LorriVik_g2411(ref string line, List<string> lines, int lineIndex)
+    private void ConvertCatchClause(ref string line, List<string> lines, int lineIndex)
     {
         line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Catch, VBKeywords.Catch, false, true);
         int openParen = line.IndexOf('(');
@@ -394,8 +394,8 @@ internal sealed partial class _g2323
                 }
                 string variableName = IdentifierHelper.ParseQualifiedNameBefore(declaration, -1), newDeclaration = variableName + ' ' + VBKeywords.As + ' ' + exceptionType + typeArgs;
                 line = StringUtils.ReplaceRange(line, openParen + 1, declaration.Length, newDeclaration);
-                SymbolTable.Instance.AddVariable(variableName, false, exceptionType, _g2343.Count + 1, false, typeArgs, "", true, "", false);
-                int nextIndex = Copyright_LorriVik_g1536.NextCodeLine(lines, lineIndex + 1, true);
+                SymbolTable.Instance.AddVariable(variableName, false, exceptionType, OpenBlocks.Count + 1, false, typeArgs, "", true, "", false);
+                int nextIndex = CodeParser.NextCodeLine(lines, lineIndex + 1, true);
                 if (nextIndex > -1)
                 {
                     string nextLine = lines[nextIndex].Trim();
@@ -427,8 +427,8 @@ internal sealed partial class _g2323
             }
             else
             {
-                _g2328++;
-                string generated = "e" + _g2328 + " As " + declaration;
+                catchVariableCount++;
+                string generated = "e" + catchVariableCount + " As " + declaration;
                 line = StringUtils.ReplaceRange(line, openParen + 1, declaration.Length, generated);
             }
             int closeParen = Brackets.FindClosingBracket(line, openParen);
@@ -440,7 +440,7 @@ internal sealed partial class _g2323
         }
     }
 
-    private void _g2412(ref string line, string scope)
+    private void ConvertCreatedObjectMembers(ref string line, string scope)
     {
         int pos = -1;
         while ((pos = CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.New, pos + 1, true)) > -1)
@@ -481,7 +481,7 @@ internal sealed partial class _g2323
                             argsParen = firstParen;
                             typeArgs = "";
                         }
-                        if (Copyright_LorriVik_g1536.TryGetArgumentRange(ref line, ref pos, ref argsParen, out argsStart, out argsEnd))
+                        if (CodeParser.TryGetArgumentRange(ref line, ref pos, ref argsParen, out argsStart, out argsEnd))
                         {
                             MemberTypeInfo creation = new MemberTypeInfo(PostConversionAction.ToVBTypeName(typeName), typeArgs, "", new GenericParameterInfo(), false);
                             afterArgs = argsEnd + 1;
@@ -493,7 +493,7 @@ internal sealed partial class _g2323
         }
     }
 
-    private void _g2413(ref string line)
+    private void ConvertDelegateCreations(ref string line)
     {
         bool changed = false;
         int pos = -1;
@@ -535,12 +535,12 @@ internal sealed partial class _g2323
                                 line = StringUtils.ReplaceRange(line, openParen + 1, closeParen - openParen - 1, argList[0]);
                             }
                         }
-                        if (argList.Count == 1 && argList[0].Trim().IndexOf(' ') == -1 && !Copyright_LorriVik_g1536.IsLiteral(argList[0].Trim()))
+                        if (argList.Count == 1 && argList[0].Trim().IndexOf(' ') == -1 && !CodeParser.IsLiteral(argList[0].Trim()))
                         {
                             line = line.Insert(openParen + 1, VBKeywords.AddressOf + ' ');
                             changed = true;
                         }
-                        else if (argList.Count == 2 && argList[0].Trim().IndexOf(' ') == -1 && argList[1].Trim().IndexOf(' ') == -1 && !Copyright_LorriVik_g1536.IsLiteral(argList[1].Trim()))
+                        else if (argList.Count == 2 && argList[0].Trim().IndexOf(' ') == -1 && argList[1].Trim().IndexOf(' ') == -1 && !CodeParser.IsLiteral(argList[1].Trim()))
                         {
                             string newArgs = argList[0].Trim() + ", " + VBKeywords.AddressOf + ' ' + argList[1].Trim();
                             line = StringUtils.ReplaceRange(line, openParen + 1, args.Length, newArgs);
@@ -567,7 +567,7 @@ internal sealed partial class _g2323
         }
     }
 
-    private void _g2414(ref string line)
+    private void ConvertToStringIndexers(ref string line)
     {
         line = CodeText.ReplaceWordOutsideLiterals(line, ".ToString() [", ".ToString()[", true, true);
         int pos = -1;
@@ -581,7 +581,7 @@ internal sealed partial class _g2323
         }
     }
 
-    private void _g2415(ref string line)
+    private void ConvertSizeOf(ref string line)
     {
         int pos = -1;
         while ((pos = CodeText.IndexOfWordOutsideLiterals(line, "sizeof(", pos + 1, true)) > -1)
@@ -608,7 +608,7 @@ internal sealed partial class _g2323
         }
     }
 
-    private void Copyright_LorriVik_g2416(ref string line)
+    private void ConvertResourceManagerConstructor(ref string line)
     {
         if (StringUtils.IndexOfOrdinal(line, "ResourceManager") > -1)
         {
@@ -649,29 +649,29 @@ internal sealed partial class _g2323
         }
     }
 
-    private void _g2417(ref string line)
+    private void ConvertResourceAndSettingsAccess(ref string line)
     {
         if (line.IndexOf('.') > -1)
         {
-            if (_g2629.Copyright_LorriVik_g2136._g2633.Length > 0)
+            if (LorriVik.GeneralConverter.Instance.ClassNamespaceDifference.Length > 0)
             {
-                line = CodeText.ReplaceWordOutsideLiterals(line, ( "DorbevoGlobalScope." + _g2629.Copyright_LorriVik_g2136._g2633 + ".Properties.Resources." ), ( "My.Resources." ), true, true);
-                line = CodeText.ReplaceWordOutsideLiterals(line, ( "DorbevoGlobalScope." + _g2629.Copyright_LorriVik_g2136._g2633 + ".Properties.Settings." ), ( "My.Settings." ), true, true);
-                line = CodeText.ReplaceWordOutsideLiterals(line, ( _g2629.Copyright_LorriVik_g2136._g2633 + ".Properties.Resources." ), ( "My.Resources." ), true, true);
-                line = CodeText.ReplaceWordOutsideLiterals(line, ( _g2629.Copyright_LorriVik_g2136._g2633 + ".Properties.Settings." ), ( "My.Settings." ), true, true);
-                if (Copyright_LorriVik_g2331)
+                line = CodeText.ReplaceWordOutsideLiterals(line, ( "DorbevoGlobalScope." + LorriVik.GeneralConverter.Instance.ClassNamespaceDifference + ".Properties.Resources." ), ( "My.Resources." ), true, true);
+                line = CodeText.ReplaceWordOutsideLiterals(line, ( "DorbevoGlobalScope." + LorriVik.GeneralConverter.Instance.ClassNamespaceDifference + ".Properties.Settings." ), ( "My.Settings." ), true, true);
+                line = CodeText.ReplaceWordOutsideLiterals(line, ( LorriVik.GeneralConverter.Instance.ClassNamespaceDifference + ".Properties.Resources." ), ( "My.Resources." ), true, true);
+                line = CodeText.ReplaceWordOutsideLiterals(line, ( LorriVik.GeneralConverter.Instance.ClassNamespaceDifference + ".Properties.Settings." ), ( "My.Settings." ), true, true);
+                if (importsPropertiesNamespace)
                 {
                     line = CodeText.ReplaceWordOutsideLiterals(line, "Resources.", "My.Resources.", true, true);
                     line = CodeText.ReplaceWordOutsideLiterals(line, "Settings.", "My.Settings.", true, true);
                 }
             }
-            if (_g2329.Length > 0)
+            if (declaredNamespace.Length > 0)
             {
-                line = CodeText.ReplaceWordOutsideLiterals(line, ( "DorbevoGlobalScope." + _g2329 + ".Properties.Resources." ), ( "My.Resources." ), true, true);
-                line = CodeText.ReplaceWordOutsideLiterals(line, ( "DorbevoGlobalScope." + _g2329 + ".Properties.Settings." ), ( "My.Settings." ), true, true);
-                line = CodeText.ReplaceWordOutsideLiterals(line, ( _g2329 + ".Properties.Resources." ), ( "My.Resources." ), true, true);
-                line = CodeText.ReplaceWordOutsideLiterals(line, ( _g2329 + ".Properties.Settings." ), ( "My.Settings." ), true, true);
-                if (_g2329 == "Properties" || CodeText.IndexOfOutsideLiterals(_g2329, ".Properties", 0, true) > -1)
+                line = CodeText.ReplaceWordOutsideLiterals(line, ( "DorbevoGlobalScope." + declaredNamespace + ".Properties.Resources." ), ( "My.Resources." ), true, true);
+                line = CodeText.ReplaceWordOutsideLiterals(line, ( "DorbevoGlobalScope." + declaredNamespace + ".Properties.Settings." ), ( "My.Settings." ), true, true);
+                line = CodeText.ReplaceWordOutsideLiterals(line, ( declaredNamespace + ".Properties.Resources." ), ( "My.Resources." ), true, true);
+                line = CodeText.ReplaceWordOutsideLiterals(line, ( declaredNamespace + ".Properties.Settings." ), ( "My.Settings." ), true, true);
+                if (declaredNamespace == "Properties" || CodeText.IndexOfOutsideLiterals(declaredNamespace, ".Properties", 0, true) > -1)
                 {
                     line = CodeText.ReplaceWordOutsideLiterals(line, "Resources.Culture.", "My.Resources.Culture.", true, true);
                     line = CodeText.ReplaceWordOutsideLiterals(line, "Resources.ResourceManager.", "My.Resources.ResourceManager.", true, true);
@@ -685,7 +685,7 @@ internal sealed partial class _g2323
         }
     }
 
-    private void _g2418(ref string line)
+    private void AddCallBeforeAwaitExpression(ref string line)
     {
         if (CodeText.StartsWithAtIndex(line, 0, "(await ", true, true))
         {

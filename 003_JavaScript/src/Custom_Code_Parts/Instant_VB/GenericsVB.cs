@@ -1,20 +1,8 @@
-global using _g2263 = GenericsVB;
-global using GenericTypes = GenericsVB;
-global using GenericNames = GenericsVB;
-global using DeclarationCleaner = GenericsVB;
-global using VBSyntax = GenericsVB;
-global using TypeFormatting = GenericsVB;
 using System.Collections.Generic;
 
 internal static class GenericsVB
 {
-    public static string _g2264(string identifier, out bool hasTypeArguments, out string typeArguments) => ConvertVBEscapedIdentifierToVBUnescaped(identifier, out hasTypeArguments, out typeArguments);
-    public static string Split(string identifier, out bool hasTypeArguments, out string typeArguments) => ConvertVBEscapedIdentifierToVBUnescaped(identifier, out hasTypeArguments, out typeArguments);
-    public static void _g2265(ref string code) => ConvertVBGenericsSyntax(ref code);
-    public static void Convert(ref string code) => ConvertVBGenericsSyntax(ref code);
-    public static void ConvertTypeArguments(ref string code) => ConvertVBGenericsSyntax(ref code);
     public static string ConvertBracketsAndParensAndSpacing(string code) { ConvertVBGenericsSyntax(ref code); return code; }
-    public static void _g2267(ref string declaration, ref int methodEndParenIndex, Dictionary<string, string> assignmentSimplifications, out string extractedGenericsCode) => ExtractConstraints(ref declaration, ref methodEndParenIndex, assignmentSimplifications, out extractedGenericsCode);
     // The C# header's type parameter list ("Name<T>(") is cut in its VB form ("Name(Of T)(").
     public static void ExtractConstraints(ref string declaration, ref int methodEndParenIndex, Dictionary<string, string> assignmentSimplifications, out string extractedGenericsCode)
     {
@@ -26,9 +14,9 @@ internal static class GenericsVB
         }
         ExtractGenerictCodeToConvertSeparatelyLater(ref declaration, ref methodEndParenIndex, assignmentSimplifications, out extractedGenericsCode);
     }
-    public static void RemoveAttributes(ref string declaration) => ArgumentListHelper.ExtractAttributeSections(ref declaration, out _);
+    public static void RemoveAttributes(ref string declaration) => DeclarationHelper.ExtractAttributeSections(ref declaration, out _);
 
-    public static string ConvertVBEscapedIdentifierToVBUnescaped(string identifier, out bool isVBUnescapedEscaped, out string vbUnescapedEscaped_StringRemoved)
+    public static string SplitTypeArguments(string identifier, out bool isVBUnescapedEscaped, out string vbUnescapedEscaped_StringRemoved)
     {
         int vbUnescapedIndex = CodeText.IndexOfOutsideLiterals(identifier, "(Of", 0, true);
         if (vbUnescapedIndex > -1)

@@ -1,4 +1,3 @@
-global using Casts = InstantVBLogic.CastConversion;
 using System;
 using System.Collections.Generic;
 
@@ -6,9 +5,6 @@ namespace InstantVBLogic;
 
 internal static class CastConversion
 {
-	public static void Convert(ref string line, bool allowUnsafeConversions) => ConvertCasts(ref line, allowUnsafeConversions);
-	public static void ConvertTypeChecks(ref string line, string context) => ConvertTypeConversions(ref line, context);
-
 	public static void ConvertCasts(ref string line, bool allowUnsafeConversions)
 	{
 		int i = -1;
@@ -22,7 +18,7 @@ internal static class CastConversion
 			{
 				int end = closeParenIndex + newTypeName.Length;
 				newTypeName = newTypeName.Trim();
-				newTypeName = Copyright_LorriVik_g1536.StripEnclosingParentheses(newTypeName);
+				newTypeName = CodeParser.StripEnclosingParentheses(newTypeName);
 				if (string.IsNullOrWhiteSpace(newTypeName)
 						&& end + 1 < line.Length
 						&& StringUtils.StartsWithOrdinal(line.Substring(end + 1).TrimStart(), "=>"))
@@ -52,9 +48,9 @@ internal static class CastConversion
 								goBackToFindExtraParen = true;
 						}
 					}
-					
+
 					string replacementString = GetCastReplacement(newCast, newTypeName, allowUnsafeConversions);
-					
+
 					if (CodeText.LastIndexOfOutsideLiterals(line, "Not", i, true) == i - 3)
 					{
 						line = line.Insert(i, " ");
@@ -86,7 +82,7 @@ internal static class CastConversion
 		if (expression.Length == 0 || targetType.Length == 0)
 			return "";
 
-		bool handleUnsafeCastToObject = Copyright_LorriVik_g2056._g2063(ConversionScope.Instance.MemberName);
+		bool handleUnsafeCastToObject = ProjectImports.IsCommonImport(ConversionScope.Instance.MemberName);
 
 		if (expression == VBKeywords.Nothing && !handleUnsafeCastToObject)
 			return "DirectCast(" + expression + ", " + targetType + ")";
@@ -129,7 +125,7 @@ internal static class CastConversion
 				preConversionString = "AscW";
 			else
 			{
-				string lastCharString = Copyright_LorriVik_g1536.GetLastOperand(expression);
+				string lastCharString = CodeParser.GetLastOperand(expression);
 				bool lastCharExpressionIsNumber = lastCharString.Length > 0 && KnownNames.IsNumericLiteral(lastCharString);
 				if (lastCharExpressionIsNumber)
 				{
@@ -253,7 +249,7 @@ internal static class CastConversion
 				}
 			}
 			return preConversionString + "(" + expression + ")";
-			
+
 		}
 
 		if (targetPrimitiveType == PrimitiveType.UnsignedShort)
@@ -290,10 +286,10 @@ internal static class CastConversion
 	                        string argType = arg.Substring(0, arrayStart).TrimEnd();
 	                        if (argType.Length > 0)
 	                        {
-	                            Copyright_LorriVik_g1536.SplitTypeName(argType, out var argTypeName, out var argArrayInfo, out var argNullable);
+	                            CodeParser.SplitTypeName(argType, out var argTypeName, out var argArrayInfo, out var argNullable);
 	                            string argPrimitiveType = PostConversionAction.ToVBTypeName(argTypeName);
 	                            string argArrayTokens = GenericsHelper.ConvertGenericArguments(argArrayInfo);
-	                            string argNullableToken = Copyright_LorriVik_g1536.ConvertArrayRank(argNullable);
+	                            string argNullableToken = CodeParser.ConvertArrayRank(argNullable);
 	                            csharpConversion += argArrayRanks + " As " + argPrimitiveType + argArrayTokens + argNullableToken;
 	                        }
 	                        else
@@ -311,7 +307,7 @@ internal static class CastConversion
                 return "DirectCast(" + expression + ", " + targetType + ")";
             if (expressionTypeName.Length > 0 && DeclarationParser.IsInterface(expressionTypeName, 0))
                 return "DirectCast(" + expression + ", " + targetType + ")";
-            Copyright_LorriVik_g1536.SplitTypeName(targetType, out var targetTypeName, out var targetArrayRanks, out _);
+            CodeParser.SplitTypeName(targetType, out var targetTypeName, out var targetArrayRanks, out _);
             if (expressionTypeName.Length > 0 && SymbolTable.Instance.DerivesFrom(
                 expressionTypeName, expressionArrayRankCount,
                 targetTypeName, GenericsHelper.CountTypeArguments(targetArrayRanks)))
@@ -386,10 +382,10 @@ internal static class CastConversion
 			if (AppCore.CancelRequested)
 				return;
 
-			string leftExpression = Copyright_LorriVik_g1536.GetOperandBefore(line, index, OperandOptions.None).Trim();
-			string rightExpression = Copyright_LorriVik_g1536.GetOperandAfter(line, index + 2, OperandOptions.None).Trim();
+			string leftExpression = CodeParser.GetOperandBefore(line, index, OperandOptions.None).Trim();
+			string rightExpression = CodeParser.GetOperandAfter(line, index + 2, OperandOptions.None).Trim();
 			string type, arrayInfo, nullableToken;
-			Copyright_LorriVik_g1536.SplitTypeName(rightExpression, out type, out arrayInfo, out nullableToken);
+			CodeParser.SplitTypeName(rightExpression, out type, out arrayInfo, out nullableToken);
 			string primitiveType = PostConversionAction.ToVBTypeName(type);
 			string prefix;
 			if (TypeAnalysis.IsValueType(type))
@@ -533,7 +529,7 @@ internal static class CastConversion
 						List<string> argList = CodeText.SplitAtTopLevel(args, ',', false);
 						if (argList.Count == 2)
 						{
-							Copyright_LorriVik_g1536.SplitTypeName(CodeText.ReplaceWordOutsideLiterals(CodeText.ReplaceWordOutsideLiterals(argList[1].Trim(), "[", "(", true, true), "]", ")", true, true), out var typeName, out var arrayInfo, out var nullableToken);
+							CodeParser.SplitTypeName(CodeText.ReplaceWordOutsideLiterals(CodeText.ReplaceWordOutsideLiterals(argList[1].Trim(), "[", "(", true, true), "]", ")", true, true), out var typeName, out var arrayInfo, out var nullableToken);
 
 							VbTypeNames.ConvertTypeParts(ref arrayInfo, ref nullableToken);
 							MemberTypeInfo.ConvertMemberExpression(new MemberTypeInfo(PostConversionAction.ToVBTypeName(typeName), arrayInfo, nullableToken, new GenericParameterInfo(), false), ref line, ref i, ref replacementEndIndex, context);

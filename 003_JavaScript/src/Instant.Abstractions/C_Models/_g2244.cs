@@ -8,31 +8,31 @@ namespace InstantVBLogic;
 internal sealed partial class BlockHeader
 {
 	private bool writesEndLine = false;
-	private _g1288 preprocessorContext = null;
+	private PreprocessorContext preprocessorContext = null;
 
-	public _g2218 BlockType {get; private set;}
-	public _g683 State {get; private set;}
+	public BlockType BlockType {get; private set;}
+	public BlockState State {get; private set;}
 
 	private readonly string indentation = "";
 	private string customEndText = "";
 	private string endLine = "";
 	public string TrailingCode { get; private set; } = "";
 
-	public BlockHeader(_g2218 blockType, string indentation, _g1288 context)
+	public BlockHeader(BlockType blockType, string indentation, PreprocessorContext context)
 	{
 	    BlockType = blockType;
-	    State = _g683.HeaderState;
+	    State = BlockState.HeaderState;
 	    this.indentation = indentation;
 	    if (context is not null)
 	    {
-	        if (blockType == _g2218.IfBlock || blockType == _g2218.ElseIfBlock)
+	        if (blockType == BlockType.IfBlock || blockType == BlockType.ElseIfBlock)
 	        {
-	            preprocessorContext = context._g357;
+	            preprocessorContext = context.Clone;
 	        }
 	    }
 	}
 
-	public BlockHeader(_g2218 blockType, _g683 state, string indentation)
+	public BlockHeader(BlockType blockType, BlockState state, string indentation)
 	{
 		BlockType = blockType;
 		State = state;
@@ -41,13 +41,13 @@ internal sealed partial class BlockHeader
 
 	public void WaitForClosingBrace()
 	{
-		State = _g683.WaitingForClosingBrace;
+		State = BlockState.WaitingForClosingBrace;
 	}
 
 	public void ConvertElseIfToElse()
 	{
-		if (BlockType == _g2218.ElseIfBlock)
-		    BlockType = _g2218.ElseBlock;
+		if (BlockType == BlockType.ElseIfBlock)
+		    BlockType = BlockType.ElseBlock;
 	}
 
 	public BlockHeader Clone
@@ -57,7 +57,7 @@ internal sealed partial class BlockHeader
 		    var c = (BlockHeader)MemberwiseClone();
 
 		    if (preprocessorContext is not null)
-		        c.preprocessorContext = preprocessorContext._g357;
+		        c.preprocessorContext = preprocessorContext.Clone;
 
 		    return c;
 		}
@@ -84,62 +84,62 @@ internal sealed partial class BlockHeader
 		    endLine = "";
 	}
 
-	private static string GetEndKeyword(_g2218 blockType)
+	private static string GetEndKeyword(BlockType blockType)
 	{
 		switch (blockType)
 		{
-	        case _g2218.IfBlock:
-	        case _g2218.ElseIfBlock:
-	        case _g2218.ElseBlock:
+	        case BlockType.IfBlock:
+	        case BlockType.ElseIfBlock:
+	        case BlockType.ElseBlock:
 	            return VBKeywords.EndIf;
-	        case _g2218.SwitchBlock:
+	        case BlockType.SwitchBlock:
 	            return VBKeywords.EndSelect;
-	        case _g2218.ForBlock:
-	        case _g2218.ForEachBlock:
+	        case BlockType.ForBlock:
+	        case BlockType.ForEachBlock:
 	            return VBKeywords.Next;
-	        case _g2218.WhileBlock:
+	        case BlockType.WhileBlock:
 	            return VBKeywords.Loop;
-	        case _g2218.SubBlock:
+	        case BlockType.SubBlock:
 	            return VBKeywords.EndSub;
-	        case _g2218.FunctionBlock:
+	        case BlockType.FunctionBlock:
 	            return VBKeywords.EndFunction;
-	        case _g2218.PropertyBlock:
+	        case BlockType.PropertyBlock:
 	            return VBKeywords.EndProperty;
-	        case _g2218.OperatorBlock:
+	        case BlockType.OperatorBlock:
 	            return VBKeywords.EndOperator;
-	        case _g2218.GetBlock:
+	        case BlockType.GetBlock:
 	            return VBKeywords.EndGet;
-	        case _g2218.SetBlock:
+	        case BlockType.SetBlock:
 	            return VBKeywords.EndSet;
-	        case _g2218.CustomEventBlock:
+	        case BlockType.CustomEventBlock:
 	            return VBKeywords.EndEvent;
-	        case _g2218.EventAddHandlerBlock:
+	        case BlockType.EventAddHandlerBlock:
 	            return VBKeywords.End + " " + VBKeywords.AddHandler;
-	        case _g2218.EventRemoveHandlerBlock:
+	        case BlockType.EventRemoveHandlerBlock:
 	            return VBKeywords.End + " " + VBKeywords.RemoveHandler;
-	        case _g2218.TryBlock:
-	        case _g2218.CatchBlock:
-	        case _g2218.FinallyBlock:
+	        case BlockType.TryBlock:
+	        case BlockType.CatchBlock:
+	        case BlockType.FinallyBlock:
 	            return VBKeywords.EndTry;
-	        case _g2218.NamespaceBlock:
+	        case BlockType.NamespaceBlock:
 	            return VBKeywords.EndNamespace;
-	        case _g2218.ClassBlock:
+	        case BlockType.ClassBlock:
 	            return VBKeywords.EndClass;
-	        case _g2218.ModuleBlock:
+	        case BlockType.ModuleBlock:
 	            return VBKeywords.EndModule;
-	        case _g2218.StructBlock:
+	        case BlockType.StructBlock:
 	            return VBKeywords.EndStructure;
-	        case _g2218.EnumBlock:
+	        case BlockType.EnumBlock:
 	            return VBKeywords.EndEnum;
-	        case _g2218.InterfaceBlock:
+	        case BlockType.InterfaceBlock:
 	            return VBKeywords.EndInterface;
-	        case _g2218.FunctionLambdaBlock:
+	        case BlockType.FunctionLambdaBlock:
 	            return VBKeywords.EndFunction;
-	        case _g2218.SubLambdaBlock:
+	        case BlockType.SubLambdaBlock:
 	            return VBKeywords.EndSub;
-	        case _g2218.LockBlock:
+	        case BlockType.LockBlock:
 	            return VBKeywords.EndSyncLock;
-	        case _g2218.UsingBlock:
+	        case BlockType.UsingBlock:
 	            return VBKeywords.EndUsing;
 	        default:
 	            return "";
@@ -148,7 +148,7 @@ internal sealed partial class BlockHeader
 
 	public void SetForLoopEnd(string loopVariable, string alternateVariable, string whileTrailer)
 	{
-		if (BlockType == _g2218.WhileBlock)
+		if (BlockType == BlockType.WhileBlock)
 		{
 		    TrailingCode = whileTrailer;
 		    return;
@@ -178,7 +178,7 @@ internal sealed partial class BlockHeader
 		    customEndText = VBKeywords.Next;
 	}
 
-	public void AppendEnd(List<string> lines, int lineIndex, StringBuilder output, _g1288 context, ref string trailingComment)
+	public void AppendEnd(List<string> lines, int lineIndex, StringBuilder output, PreprocessorContext context, ref string trailingComment)
 	{
 		if (endLine.Trim() == "End If")
 		{
@@ -188,7 +188,7 @@ internal sealed partial class BlockHeader
 		        output.Append("\r\n" + lines[popIndex]);
 		        if (lines[popIndex].Trim() == "#End If")
 		        {
-		            context._g1299(lines[popIndex].Trim());
+		            context.HandleDirective(lines[popIndex].Trim());
 		            preprocessorContext = null;
 		        }
 		        lines[popIndex] = "ignore";
@@ -205,10 +205,10 @@ internal sealed partial class BlockHeader
 		    var end = context is not null
 					&& preprocessorContext is not null
 		            && endLine.TrimStart() == "End If"
-		            && preprocessorContext._g1298.Length > 0
-		            && context._g1298 != preprocessorContext._g1298;
+		            && preprocessorContext.CurrentCondition.Length > 0
+		            && context.CurrentCondition != preprocessorContext.CurrentCondition;
 		    if (end)
-		        output.Append("\r\n" + "#If " + preprocessorContext._g1298 + " Then");
+		        output.Append("\r\n" + "#If " + preprocessorContext.CurrentCondition + " Then");
 		    output.Append("\r\n" + endLine);
 		    if (end)
 		        output.Append("\r\n" + "#End If");
@@ -223,7 +223,7 @@ internal sealed partial class BlockHeader
 
 	private static bool HasEndIfDirectiveAfter(List<string> lines, int lineIndex, out int nextLineIndex)
 	{
-		nextLineIndex = Copyright_LorriVik_g1536.NextNonBlankLine(lines, lineIndex + 1);
+		nextLineIndex = CodeParser.NextNonBlankLine(lines, lineIndex + 1);
 		if (nextLineIndex > -1)
 		{
 			if (CodeText.StartsWithAtIndex(lines[nextLineIndex], 0, "#End If", true, true))
@@ -231,13 +231,13 @@ internal sealed partial class BlockHeader
 				int m = FindOpeningBraceLine(lines, lineIndex);
 				if (m > -1)
 				{
-					int previousCodeLineIndex = Copyright_LorriVik_g1536.PreviousCodeLine(lines, m - 1);
+					int previousCodeLineIndex = CodeParser.PreviousCodeLine(lines, m - 1);
 					if (previousCodeLineIndex > -1)
 					{
 						string previousCodeLine = lines[previousCodeLineIndex];
 						if (CodeText.StartsWithAtIndex(previousCodeLine, 0, CSharpKeywords.Else, true, false))
 						{
-							int codeLineIndex = Copyright_LorriVik_g1536.PreviousCodeLine(lines, previousCodeLineIndex - 1);
+							int codeLineIndex = CodeParser.PreviousCodeLine(lines, previousCodeLineIndex - 1);
 							if (codeLineIndex > -1)
 							{
 								if (CodeText.StartsWithAtIndex(lines[codeLineIndex], 0, "#If", true, true)

@@ -1,16 +1,9 @@
-global using _g2429 = MethodHeaderConverter;
-global using MethodHeaders = MethodHeaderConverter;
 using System;
 using System.Collections.Generic;
 
 internal static class MethodHeaderConverter
 {
-    public static void _g2430(ref string line, List<string> lines, int lineIndex, out _g2218 blockType, string className, bool isOperator, bool isAutoProperty, bool hasInlineAccessors, bool skipModifiers, out string convertedReturnType, string returnTypeAttributes, IReadOnlyList<string> implementedInterfaces, string baseClassName, int baseGenericCount, bool isConstructor, bool renameParameters, List<string> renamedParameters, out string methodName, out bool isExtensionMethod, bool isDelegate, Dictionary<string, string> typeParameterMap, out string initializer, out TypeNameParts returnTypeInfo) => ConvertMethodHeader(ref line, lines, lineIndex, out blockType, className, isOperator, isAutoProperty, hasInlineAccessors, skipModifiers, out convertedReturnType, returnTypeAttributes, implementedInterfaces, baseClassName, baseGenericCount, isConstructor, renameParameters, renamedParameters, out methodName, out isExtensionMethod, isDelegate, typeParameterMap, out initializer, out returnTypeInfo);
-    public static void Convert(ref string line, List<string> lines, int lineIndex, out _g2218 blockType, string className, bool isOperator, bool isAutoProperty, bool hasInlineAccessors, bool skipModifiers, out string convertedReturnType, string returnTypeAttributes, IReadOnlyList<string> implementedInterfaces, string baseClassName, int baseGenericCount, bool isConstructor, bool renameParameters, List<string> renamedParameters, out string methodName, out bool isExtensionMethod, bool isDelegate, Dictionary<string, string> typeParameterMap, out string initializer, out TypeNameParts returnTypeInfo) => ConvertMethodHeader(ref line, lines, lineIndex, out blockType, className, isOperator, isAutoProperty, hasInlineAccessors, skipModifiers, out convertedReturnType, returnTypeAttributes, implementedInterfaces, baseClassName, baseGenericCount, isConstructor, renameParameters, renamedParameters, out methodName, out isExtensionMethod, isDelegate, typeParameterMap, out initializer, out returnTypeInfo);
-    public static string Copyright_LorriVik_g2431(string parameterText, bool renameParameters, List<string> renamedParameters, out List<string> parameterTypes, out int parameterCount, string methodName, bool returnsValue, bool isVisible, bool isLambda, int lambdaIndex, bool isTupleType) => ConvertParameterList(parameterText, renameParameters, renamedParameters, out parameterTypes, out parameterCount, methodName, returnsValue, isVisible, isLambda, lambdaIndex, isTupleType);
-    public static string ElvaLin_g2431(string parameterText, bool renameParameters, List<string> renamedParameters, out List<string> parameterTypes, out int parameterCount, string methodName, bool returnsValue, bool isVisible, bool isLambda, int lambdaIndex, bool isTupleType) => ConvertParameterList(parameterText, renameParameters, renamedParameters, out parameterTypes, out parameterCount, methodName, returnsValue, isVisible, isLambda, lambdaIndex, isTupleType);
-
-    public static void ConvertMethodHeader(ref string line, List<string> lines, int lineIndex, out _g2218 blockType, string className, bool isOperator, bool isAutoProperty, bool hasInlineAccessors, bool skipModifiers, out string convertedReturnType, string returnTypeAttributes, IReadOnlyList<string> implementedInterfaces, string baseClassName, int baseGenericCount, bool isConstructor, bool renameParameters, List<string> renamedParameters, out string methodName, out bool isExtensionMethod, bool isDelegate, Dictionary<string, string> typeParameterMap, out string initializer, out TypeNameParts returnTypeInfo)
+    public static void ConvertMethodHeader(ref string line, List<string> lines, int lineIndex, out BlockType blockType, string className, bool isOperator, bool isAutoProperty, bool hasInlineAccessors, bool skipModifiers, out string convertedReturnType, string returnTypeAttributes, IReadOnlyList<string> implementedInterfaces, string baseClassName, int baseGenericCount, bool isConstructor, bool renameParameters, List<string> renamedParameters, out string methodName, out bool isExtensionMethod, bool isDelegate, Dictionary<string, string> typeParameterMap, out string initializer, out TypeNameParts returnTypeInfo)
     {
         methodName = "";
         convertedReturnType = "";
@@ -18,7 +11,7 @@ internal static class MethodHeaderConverter
         initializer = "";
         returnTypeInfo = null;
 
-        if (_g557._g577(ref line))
+        if (DeclarationHelper.RemoveReadOnlyModifier(ref line))
             ConversionNotes.Add(WarningKind.NoEquivalentToReadOnlyStructMembers);
 
         int parameterCount = 0;
@@ -31,7 +24,7 @@ internal static class MethodHeaderConverter
 
         int parenIndex = DeclarationParser.IndexOfParameterList(line);
         string typeParameters;
-        _g2263._g2267(ref line, ref parenIndex, typeParameterMap, out typeParameters);
+        GenericsVB.ExtractConstraints(ref line, ref parenIndex, typeParameterMap, out typeParameters);
 
         string interfaceTypeArguments = "";
         int ofIndex = CodeText.IndexOfOutsideLiterals(line, "(Of", 0, true);
@@ -66,7 +59,7 @@ internal static class MethodHeaderConverter
                 }
                 else
                 {
-                    typeArguments = Copyright_LorriVik_g1536.GetOperandAfter(line, ofIndex - 1, OperandOptions.UnaryOps);
+                    typeArguments = CodeParser.GetOperandAfter(line, ofIndex - 1, OperandOptions.UnaryOps);
                     line = line.Remove(ofIndex, typeArguments.Length);
                 }
             }
@@ -104,8 +97,8 @@ internal static class MethodHeaderConverter
                 defaultPublic = false;
                 if (CodeText.StartsWithAtIndex(line, 0, "private ", true, true))
                     line = CodeText.ReplaceWordOutsideLiterals(line, "private ", "Public ", false, true);
-                if (_g2629.Copyright_LorriVik_g2136._g1308)
-                    _g2629.Copyright_LorriVik_g2136._g2637(ConversionScope.Instance.CurrentTypeName);
+                if (LorriVik.GeneralConverter.Instance.IsProjectConversion)
+                    LorriVik.GeneralConverter.Instance.SetStartupObject(ConversionScope.Instance.CurrentTypeName);
             }
             else if (isDelegate)
             {
@@ -125,7 +118,7 @@ internal static class MethodHeaderConverter
                     if (CodeText.StartsWithAtIndex(line, 0, '~', true))
                     {
                         line = CodeText.GetLeadingWhitespace(line) + "Protected Overrides Sub Finalize()";
-                        blockType = _g2218.SubBlock;
+                        blockType = BlockType.SubBlock;
                         return;
                     }
                     defaultPublic = true;
@@ -140,7 +133,7 @@ internal static class MethodHeaderConverter
                 defaultPublic = false;
             }
 
-            _g2102._g2105(ref line, outsideClass, defaultPublic);
+            AccessModifierHelper.ConvertModifiers(ref line, outsideClass, defaultPublic);
         }
 
         if (isStatic && !CodeText.EndsWithAtIndex(line, line.Length - 1, CSharpKeywords.Static, false, true))
@@ -288,7 +281,7 @@ internal static class MethodHeaderConverter
             if (isConstructor ||
                 sourceReturnType == CSharpKeywords.Void)
             {
-                blockType = _g2218.SubBlock;
+                blockType = BlockType.SubBlock;
                 line = indent + (modifiers.Length > 0 ? modifiers + ' ' : "") + VBKeywords.Sub + ' ' + methodName + typeParameters + '(' + parameters + ')';
             }
             else
@@ -326,7 +319,7 @@ internal static class MethodHeaderConverter
 
                 if (isOperator)
                 {
-                    blockType = _g2218.OperatorBlock;
+                    blockType = BlockType.OperatorBlock;
 
                     if (methodName == "True")
                         methodName = "IsTrue";
@@ -340,7 +333,7 @@ internal static class MethodHeaderConverter
                 }
                 else if (isIndexer)
                 {
-                    blockType = _g2218.PropertyBlock;
+                    blockType = BlockType.PropertyBlock;
 
                     if (hasInlineAccessors)
                     {
@@ -377,15 +370,15 @@ internal static class MethodHeaderConverter
                 }
                 else
                 {
-                    blockType = _g2218.FunctionBlock;
+                    blockType = BlockType.FunctionBlock;
                     line = indent + (modifiers.Length > 0 ? modifiers + ' ' : "") + VBKeywords.Function + ' ' + methodName + typeParameters + '(' + parameters + ") " + VBKeywords.As + ' ' + (returnTypeAttributes.Length > 0 ? returnTypeAttributes + ' ' : "") + returnTypeText;
                 }
             }
         }
         else
         {
-            blockType = _g2218.PropertyBlock;
-            _g557._g567(ref line);
+            blockType = BlockType.PropertyBlock;
+            DeclarationHelper.RemoveUnsupportedModifiers(ref line);
 
             string accessorBlock = "";
             if (hasInlineAccessors)
@@ -424,7 +417,7 @@ internal static class MethodHeaderConverter
             }
 
             if (initializer.Length > 0)
-                _g557._g569(ref initializer, baseType, typeArguments, arrayRank);
+                DeclarationHelper.ConvertInitializer(ref initializer, baseType, typeArguments, arrayRank);
 
             string convertedType = PostConversionAction.ToVBTypeName(baseType);
             string propertyTypeText = convertedType + arrayRank;
@@ -460,10 +453,10 @@ internal static class MethodHeaderConverter
                         int insertIndex = BlockLines.FindBlockEnd(lines, lineIndex);
                         if (insertIndex > -1)
                         {
-                            lines.Insert(insertIndex, indent + _g1892.IndentString + '}');
-                            lines.Insert(insertIndex, indent + _g1892.IndentString + _g1892.IndentString + "MyBase." + methodName + " = value;");
-                            lines.Insert(insertIndex, indent + _g1892.IndentString + '{');
-                            lines.Insert(insertIndex, indent + _g1892.IndentString + "set");
+                            lines.Insert(insertIndex, indent + CodeFormatting.IndentString + '}');
+                            lines.Insert(insertIndex, indent + CodeFormatting.IndentString + CodeFormatting.IndentString + "MyBase." + methodName + " = value;");
+                            lines.Insert(insertIndex, indent + CodeFormatting.IndentString + '{');
+                            lines.Insert(insertIndex, indent + CodeFormatting.IndentString + "set");
                             setterAdded = true;
                         }
                     }
@@ -480,10 +473,10 @@ internal static class MethodHeaderConverter
                         int insertIndex = BlockLines.FindBlockEnd(lines, lineIndex);
                         if (insertIndex > -1)
                         {
-                            lines.Insert(insertIndex, indent + _g1892.IndentString + '}');
-                            lines.Insert(insertIndex, indent + _g1892.IndentString + _g1892.IndentString + "Return MyBase." + methodName + ';');
-                            lines.Insert(insertIndex, indent + _g1892.IndentString + '{');
-                            lines.Insert(insertIndex, indent + _g1892.IndentString + "get");
+                            lines.Insert(insertIndex, indent + CodeFormatting.IndentString + '}');
+                            lines.Insert(insertIndex, indent + CodeFormatting.IndentString + CodeFormatting.IndentString + "Return MyBase." + methodName + ';');
+                            lines.Insert(insertIndex, indent + CodeFormatting.IndentString + '{');
+                            lines.Insert(insertIndex, indent + CodeFormatting.IndentString + "get");
                             getterAdded = true;
                         }
                     }
@@ -554,13 +547,13 @@ internal static class MethodHeaderConverter
             if (handledEvents.Count > 0)
             {
                 int bodyStartIndex;
-                int nextLineIndex = Copyright_LorriVik_g1536.NextCodeLine(lines, lineIndex + 1, true);
+                int nextLineIndex = CodeParser.NextCodeLine(lines, lineIndex + 1, true);
                 if (nextLineIndex > -1 && lines[nextLineIndex].Trim() == "{")
                     bodyStartIndex = nextLineIndex;
                 else
                     bodyStartIndex = -1;
 
-                string bodyIndent = CodeText.GetLeadingWhitespace(line) + _g1892.IndentString;
+                string bodyIndent = CodeText.GetLeadingWhitespace(line) + CodeFormatting.IndentString;
                 HashSet<string> guardedControls = new HashSet<string>();
                 string handlesClause = " " + VBKeywords.Handles;
                 for (int eventIndex = 0; eventIndex < handledEvents.Count; eventIndex++)
@@ -652,7 +645,7 @@ internal static class MethodHeaderConverter
                     }
                     else
                     {
-                        Copyright_LorriVik_g1536.SplitTypeName(sourceReturnType, out string typeName, out string typeNameArguments, out string typeRank);
+                        CodeParser.SplitTypeName(sourceReturnType, out string typeName, out string typeNameArguments, out string typeRank);
                         bool isTypeParameter;
                         int typeParameterIndex, typeParameterOwner;
                         if (GenericsHelper.TryFindTypeParameter(ConversionScope.Instance.TypeParametersInScope, typeName, typeNameArguments, out typeParameterIndex, out typeParameterOwner))
@@ -699,15 +692,15 @@ internal static class MethodHeaderConverter
                         string typeArgumentList;
                         string convertedTypeArguments = "";
 
-                        string baseInterface = _g2263._g2264(interfaceType, out bool isGeneric, out string genericPart);
+                        string baseInterface = GenericsVB.SplitTypeArguments(interfaceType, out bool isGeneric, out string genericPart);
                         int arity;
                         if (isGeneric)
                         {
                             typeArgumentList = Brackets.GetRawContents(genericPart, 0).Substring("Of".Length + 1).Trim();
                             _ = CodeText.SplitAtTopLevel(typeArgumentList, ',', false);
                             convertedTypeArguments = genericPart;
-                            _g2263._g2265(ref convertedTypeArguments);
-                            _g2437.Copyright_LorriVik_g2446(ref convertedTypeArguments);
+                            GenericsVB.ConvertVBGenericsSyntax(ref convertedTypeArguments);
+                            Adjustments.ConvertTypeNames(ref convertedTypeArguments);
                             arity = GenericsHelper.CountTypeArguments(genericPart);
                         }
                         else
@@ -730,7 +723,7 @@ internal static class MethodHeaderConverter
                         }
                         else
                         {
-                            Copyright_LorriVik_g1536.SplitTypeName(sourceReturnType, out string typeName, out string typeNameArguments, out string typeRank);
+                            CodeParser.SplitTypeName(sourceReturnType, out string typeName, out string typeNameArguments, out string typeRank);
                             bool isTypeParameter;
                             int typeParameterIndex, typeParameterOwner;
                             if (GenericsHelper.TryFindTypeParameter(ConversionScope.Instance.TypeParametersInScope, typeName, typeNameArguments, out typeParameterIndex, out typeParameterOwner))
@@ -770,7 +763,7 @@ internal static class MethodHeaderConverter
                                 {
                                     if (matchedTypeParameterList.Length > 0)
                                     {
-                                        _g2437.Copyright_LorriVik_g2446(ref matchedTypeParameterList);
+                                        Adjustments.ConvertTypeNames(ref matchedTypeParameterList);
                                         interfaceTypeArgumentText = "(Of " + GenericsHelper.ConvertGenericArguments(matchedTypeParameterList) + ")";
                                     }
                                     else
@@ -793,7 +786,7 @@ internal static class MethodHeaderConverter
                                 if (!isIndexer)
                                     ApplyOptionalDefaults(ref line, optionalDefaults, parameterCount);
 
-                                Copyright_LorriVik_g1536.GetSimpleName(implementedInterface);
+                                CodeParser.GetSimpleName(implementedInterface);
 
                                 string interfaceKey, memberLabel;
                                 if (interfaceTypeArgumentText.Length > 0)
@@ -801,18 +794,18 @@ internal static class MethodHeaderConverter
                                     if (matchedTypeParameterList.Length > 0)
                                     {
                                         string ofClause = "(Of " + GenericsHelper.ConvertGenericArguments(matchedTypeParameterList) + ")";
-                                        interfaceKey = Copyright_LorriVik_g1536.GetSimpleName(implementedInterface) + ofClause;
+                                        interfaceKey = CodeParser.GetSimpleName(implementedInterface) + ofClause;
                                         implementedInterface += ofClause;
                                     }
                                     else
                                     {
-                                        interfaceKey = Copyright_LorriVik_g1536.GetSimpleName(implementedInterface) + genericPart;
+                                        interfaceKey = CodeParser.GetSimpleName(implementedInterface) + genericPart;
                                         implementedInterface += genericPart;
                                     }
                                 }
                                 else
                                 {
-                                    interfaceKey = Copyright_LorriVik_g1536.GetSimpleName(implementedInterface);
+                                    interfaceKey = CodeParser.GetSimpleName(implementedInterface);
                                 }
 
                                 if (lookupName == "get_Item")
@@ -863,15 +856,15 @@ internal static class MethodHeaderConverter
                 {
                     line = StringUtils.ReplaceRange(line, overloadsIndex, VBKeywords.Overloads.Length, VBKeywords.Shadows);
                 }
-                else if (blockType == _g2218.SubBlock)
+                else if (blockType == BlockType.SubBlock)
                 {
                     line = CodeText.ReplaceWordOutsideLiterals(line, VBKeywords.Sub, VBKeywords.Shadows + ' ' + VBKeywords.Sub, false, true);
                 }
-                else if (blockType == _g2218.FunctionBlock)
+                else if (blockType == BlockType.FunctionBlock)
                 {
                     line = CodeText.ReplaceWordOutsideLiterals(line, VBKeywords.Function, VBKeywords.Shadows + ' ' + VBKeywords.Function, false, true);
                 }
-                else if (blockType == _g2218.PropertyBlock)
+                else if (blockType == BlockType.PropertyBlock)
                 {
                     if (CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.ReadOnly + ' ' + VBKeywords.Property, 0, true) > -1)
                         line = CodeText.ReplaceWordOutsideLiterals(line, VBKeywords.ReadOnly + ' ' + VBKeywords.Property, VBKeywords.Shadows + ' ' + VBKeywords.ReadOnly + ' ' + VBKeywords.Property, false, true);
@@ -881,20 +874,20 @@ internal static class MethodHeaderConverter
             }
         }
 
-        if (blockType == _g2218.PropertyBlock && SymbolTable.Instance.HasPropertyDifferingInCase(methodName, parameterCount))
+        if (blockType == BlockType.PropertyBlock && SymbolTable.Instance.HasPropertyDifferingInCase(methodName, parameterCount))
             line = CodeText.ReplaceWordOutsideLiterals(line, methodName + '(', Options.CSharpConversionOptions.UpdateImportsForPropertyConversion(methodName) + '(', false, true);
 
-        if ((blockType == _g2218.PropertyBlock && !isAutoProperty) ||
-            blockType == _g2218.FunctionBlock)
+        if ((blockType == BlockType.PropertyBlock && !isAutoProperty) ||
+            blockType == BlockType.FunctionBlock)
         {
             if (BlockLines.FindInBlock((IReadOnlyList<string>)lines, "yield ", lineIndex + 1, false, true, out int yieldLine, "", false))
             {
-                if (blockType == _g2218.PropertyBlock)
+                if (blockType == BlockType.PropertyBlock)
                 {
                     line = CodeText.ReplaceWordOutsideLiterals(line, VBKeywords.Property, "Iterator " + VBKeywords.Property, false, true);
                     return;
                 }
-                else if (blockType == _g2218.FunctionBlock)
+                else if (blockType == BlockType.FunctionBlock)
                 {
                     line = CodeText.ReplaceWordOutsideLiterals(line, VBKeywords.Function, "Iterator " + VBKeywords.Function, false, true);
                 }
@@ -966,7 +959,7 @@ internal static class MethodHeaderConverter
 
             if (modifiers.StartsWith('['))
             {
-                _g2214.Copyright_LorriVik_g2216(ref modifiers, out attributes, out string unusedTarget, out bool unusedFlag2, out string unusedText);
+                AttributeConverter.ConvertAttributes(ref modifiers, out attributes, out string unusedTarget, out bool unusedFlag2, out string unusedText);
                 if (StringUtils.IndexOfOrdinal(attributes, "Optional") > -1)
                 {
                     attributes = attributes.TrimStart('<').TrimEnd('>');
@@ -1043,7 +1036,7 @@ internal static class MethodHeaderConverter
         return result;
     }
 
-    private static void AddOverloadsModifier(ref string line, string methodName, string baseClassName, _g2218 blockType, int baseGenericCount)
+    private static void AddOverloadsModifier(ref string line, string methodName, string baseClassName, BlockType blockType, int baseGenericCount)
     {
         if (CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.Shadows, 0, true) > -1)
             return;
@@ -1103,13 +1096,13 @@ internal static class MethodHeaderConverter
                 string keyword;
                 switch (blockType)
                 {
-                    case _g2218.SubBlock:
+                    case BlockType.SubBlock:
                         keyword = VBKeywords.Sub;
                         break;
-                    case _g2218.FunctionBlock:
+                    case BlockType.FunctionBlock:
                         keyword = VBKeywords.Function;
                         break;
-                    case _g2218.PropertyBlock:
+                    case BlockType.PropertyBlock:
                         keyword = VBKeywords.Property;
                         break;
                     default:

@@ -58,7 +58,7 @@ internal sealed partial class ClassScope : ClassScopeBase {
     public void RegisterAddHandler(string statement) { //we only receive event add handler assignments that are added to the class' scope
                                     //or are added to a private instance variable in the class scope
 
-        _g2243._g2247(statement, HandlerStatement.AddHandlerStatement,
+        EventHandlers.SplitHandlerStatement(statement, HandlerStatement.AddHandlerStatement,
             out string eventReference, out string handlerName, out bool isExcluded, out int start, out int end);
 
         if (handlerName != null && handlerName.Length > 0 && isExcluded == false) {

@@ -410,7 +410,7 @@ if (methodName.Length == 0)
 {
 continue;
 }
-string typePart = _g1536.GetOperandBefore(inDottedName, dottedIndex, OperandOptions.None);
+string typePart = CodeParser.GetOperandBefore(inDottedName, dottedIndex, OperandOptions.None);
 if (typePart.Length == 0)
 {
 continue;
@@ -507,7 +507,7 @@ return true;
 }
 return false;
 }
-    internal void ConvertConstructorCalls(ref string line, List<string> argsFound, int lineStartsNewStatement, StringBuilder lineReuse, StaticOperatorsData staticOperatorsData, MethodBlock methodCollection)
+    internal void ConvertConstructorCalls(ref string line, List<string> argsFound, int lineStartsNewStatement, StringBuilder lineReuse, CSharpToVbConverter staticOperatorsData, PreprocessorContext methodCollection)
 {
 int dottedIndex = -1;
 while ((dottedIndex = CodeText.IndexOfOutsideLiterals(line, '(', dottedIndex + 1)) > -1)
@@ -563,7 +563,7 @@ break;
 }
 }
 }
-    internal void ConvertStaticMethodCalls(ref string line, bool lineStartsNewStatement, string instanceType, StringBuilder lineReuse, List<string> argsFound, int lastMatchedUsageType, StaticOperatorsData staticOperatorsData, MethodBlock methodCollection)
+    internal void ConvertStaticMethodCalls(ref string line, bool lineStartsNewStatement, string instanceType, StringBuilder lineReuse, List<string> argsFound, int lastMatchedUsageType, CSharpToVbConverter staticOperatorsData, PreprocessorContext methodCollection)
 {
 int dottedIndex = -1;
 while ((dottedIndex = CodeText.IndexOfOutsideLiterals(line, '.', dottedIndex + 1)) > -1)
@@ -586,7 +586,7 @@ continue;
 int methodEndParens = line.IndexOf('(', methodEndIndex);
 if (methodEndParens + 1 >= line.Length || CodeText.NextNonWhitespaceChar(line, methodEndParens + 1) != ')')
 {
-string typePart = _g1536.GetOperandBefore(line, dottedIndex, OperandOptions.None);
+string typePart = CodeParser.GetOperandBefore(line, dottedIndex, OperandOptions.None);
 if (typePart.Length == 0)
 {
 continue;
@@ -648,7 +648,7 @@ if (methodEndIndex == line.Length || CodeText.NextNonWhitespaceChar(line, method
 {
 continue;
 }
-string typePart = _g1536.GetOperandBefore(line, dottedIndex, OperandOptions.None);
+string typePart = CodeParser.GetOperandBefore(line, dottedIndex, OperandOptions.None);
 if (typePart.Length == 0)
 {
 continue;
@@ -696,7 +696,7 @@ if (methodEndIndex == line.Length || CodeText.NextNonWhitespaceChar(line, method
 {
 continue;
 }
-string typePart = _g1536.GetOperandBefore(line, dottedIndex, OperandOptions.None);
+string typePart = CodeParser.GetOperandBefore(line, dottedIndex, OperandOptions.None);
 if (typePart.Length == 0)
 {
 continue;
@@ -742,7 +742,7 @@ if (methodName.Length == 0)
 {
 continue;
 }
-string typePart = _g1536.GetOperandBefore(line, dottedIndex, OperandOptions.None);
+string typePart = CodeParser.GetOperandBefore(line, dottedIndex, OperandOptions.None);
 if (typePart.Length == 0)
 {
 continue;
@@ -790,7 +790,7 @@ continue;
 }
 int methodEndIndex = methodStartIndex + methodName.Length;
 bool methodIsInvoked = methodEndIndex < line.Length && CodeText.NextNonWhitespaceChar(line, methodEndIndex) == '(';
-string typePart = _g1536.GetOperandBefore(line, dottedIndex, OperandOptions.None);
+string typePart = CodeParser.GetOperandBefore(line, dottedIndex, OperandOptions.None);
 if (typePart.Length == 0)
 {
 continue;

@@ -180,7 +180,7 @@ public static class SourceInfoAcquisition
                                         string attributeName, attributeTarget;
                                         bool attributeFlag;
                                         string attributeArguments;
-                                        AttributeParser.Extract(ref member, out attributeName, out attributeTarget, out attributeFlag, out attributeArguments);
+                                        AttributeConverter.ConvertAttributes(ref member, out attributeName, out attributeTarget, out attributeFlag, out attributeArguments);
                                     }
 
                                     if (ConversionScope.Instance.CurrentTypeName.Length > 0)
@@ -776,7 +776,7 @@ public static class SourceInfoAcquisition
                             {
                                 bool isAlias;
                                 string aliasName, aliasTarget;
-                                UsingDirectiveParser.Parse(ref line, namespaceAliases, typeAliases, out isAlias, out aliasName, out aliasTarget);
+                                Adjustments.ConvertUsingDirective(ref line, namespaceAliases, typeAliases, out isAlias, out aliasName, out aliasTarget);
                             }
                             break;
                         case StatementType.NamespaceStatement:
@@ -789,7 +789,7 @@ public static class SourceInfoAcquisition
                         case StatementType.MethodLogic:
                             if (pass == SourceInfoPassKind.Members)
                             {
-                                if (inInitializeComponent && StatementClassifier.Is(line, HandlerStatement.AddHandlerStatement, true, null))
+                                if (inInitializeComponent && EventHandlers.IsHandlerStatement(line, HandlerStatement.AddHandlerStatement, true, null))
                                 {
                                     ClassScope handlerOwner = SymbolTable.Instance.CurrentType;
                                     if (handlerOwner != null)
@@ -882,7 +882,7 @@ public static class SourceInfoAcquisition
             string propertyName = DeclarationParser.GetMemberName(line);
 
             string typeName, typeArguments, arraySuffix;
-            _g1536.SplitTypeName(DeclarationParser.GetReturnType(line), out typeName, out typeArguments, out arraySuffix);
+            CodeParser.SplitTypeName(DeclarationParser.GetReturnType(line), out typeName, out typeArguments, out arraySuffix);
 
             bool isStatic;
             if (CodeText.IndexOfWordOutsideLiterals(line, "static", 0, true) > -1)

@@ -4,13 +4,13 @@ using System.Text;
 
 using InstantVBLogic;
 
-internal sealed partial class _g2323
+internal sealed partial class CSharpToVbConverter
 {
     /// <summary>
     /// Converts the given line of C# code and appends the VB result to the output block.
     /// </summary>
     public void ConvertLine(ref string Line, List<string> Lines, ref int LineNumber,
-        StringBuilder block, bool ConvertIndividualLine, bool proc, _g1288 converter)
+        StringBuilder block, bool ConvertIndividualLine, bool proc, PreprocessorContext converter)
     {
         int originalLineNumber = LineNumber;
         if (!ConvertIndividualLine)
@@ -48,12 +48,12 @@ internal sealed partial class _g2323
                 {
                     if (closingFileScopedNamespace)
                     {
-                        if (ConversionScope.Instance.CurrentNamespace == ConversionScope.Instance.FileScopedNamespace && StringUtils.StartsWithOrdinal(Line, Formatting.IndentString))
-                            Line = Line.Substring(Formatting.IndentString.Length);
+                        if (ConversionScope.Instance.CurrentNamespace == ConversionScope.Instance.FileScopedNamespace && StringUtils.StartsWithOrdinal(Line, CodeFormatting.IndentString))
+                            Line = Line.Substring(CodeFormatting.IndentString.Length);
                     }
                     else if (Line.Length > 0 && inFileScopedNamespace && !CodeText.StartsWithAtIndex(Line, 0, "namespace ", true, true))
                     {
-                        Line = Formatting.IndentString + Line;
+                        Line = CodeFormatting.IndentString + Line;
                     }
                 }
                 pendingLines.Clear();
@@ -65,7 +65,7 @@ internal sealed partial class _g2323
                         if (CodeText.StartsWithAtIndex(Line, 0, "#Region", true, true) || CodeText.StartsWithAtIndex(Line, 0, "#End Region", true, true))
                         {
                             //regions are not allowed inside method bodies
-                            if (inMethodBody)
+                            if (InMethodBody)
                                 Line = Comments.CommentOut(Line);
                         }
                         else
@@ -75,8 +75,8 @@ internal sealed partial class _g2323
                     {
                         if (Line.IndexOf('(') > -1 && StringUtils.StartsWithOrdinal(StringUtils.RemoveWhitespace(Line), "fixed("))
                         {
-                            inMethodBody = true;
-                            blocks.Push(new Block(BlockType.FixedBlock, CodeText.GetLeadingWhitespace(Line), null));
+                            InMethodBody = true;
+                            OpenBlocks.Push(new BlockHeader(BlockType.FixedBlock, CodeText.GetLeadingWhitespace(Line), null));
                             ConversionNotes.Add(WarningKind.FixedBlock);
                             Line = Comments.CommentOut(Line);
                         }
@@ -113,7 +113,7 @@ internal sealed partial class _g2323
                             if (Line.IndexOf('[') > -1 && CodeText.StartsWithAtIndex(Line, 0, '[', true))
                             {
                                 ConversionState.CurrentLine = Line;
-                                _g2360(ref Line, Lines, LineNumber, out hasAttributes, out attributes, out returnAttributes, out attributeLineDone, out originalAttributes);
+                                ConvertLeadingAttributes(ref Line, Lines, LineNumber, out hasAttributes, out attributes, out returnAttributes, out attributeLineDone, out originalAttributes);
                             }
 
                             if (!attributeLineDone)
@@ -123,7 +123,7 @@ internal sealed partial class _g2323
                                 LineConversions.PrepareLine(ref Line);
 
                                 bool isBlockLine, stopConversion;
-                                Copyright_LorriVik_g2366(ref Line, out isBlockLine, out stopConversion, ConvertIndividualLine, block, Lines, LineNumber,
+                                ConvertBlockLine(ref Line, out isBlockLine, out stopConversion, ConvertIndividualLine, block, Lines, LineNumber,
                                     ref originalLineNumber, ref trailingComment, ref closedDoWhile, converter);
                                 if (stopConversion)
                                     return;
@@ -177,9 +177,9 @@ internal sealed partial class _g2323
                                             }
                                             else if (preliminaryType == StatementType.EventDeclaration)
                                             {
-                                                _g2404(ref Line, true, false, Lines, LineNumber);
+                                                ConvertEventDeclaration(ref Line, true, false, Lines, LineNumber);
                                                 LineConversions.Restore(ref Line, protectedComments);
-                                                GenericTypes.Convert(ref Line);
+                                                GenericsVB.ConvertVBGenericsSyntax(ref Line);
                                                 done = true;
                                             }
                                             else if (!StatementTypes.IsInterfaceMemberType(preliminaryType))
@@ -199,7 +199,7 @@ internal sealed partial class _g2323
                                                         done = true;
                                                     else
                                                     {
-                                                        MethodHeaders.Convert(ref Line, Lines, LineNumber, out _, "", false, false,
+                                                        MethodHeaderConverter.ConvertMethodHeader(ref Line, Lines, LineNumber, out _, "", false, false,
                                                             preliminaryType == StatementType.PropertyMethodHeader, true, out _, returnAttributes, null, "", 0,
                                                             false, false, null, out _, out isExtensionMethod, false, null, out _, out _);
                                                         ConversionScope.Instance.ClearNextLine();
@@ -228,7 +228,7 @@ internal sealed partial class _g2323
 
                                     if (!done)
                                     {
-                                        if (inMethodBody)
+                                        if (InMethodBody)
                                             statementType = StatementType.None;
                                         else if (preliminaryType == StatementType.StandardMethodHeader)
                                             statementType = StatementType.StandardMethodHeader;
@@ -256,7 +256,7 @@ internal sealed partial class _g2323
                                                         done = true;
                                                         break;
                                                     }
-                                                    _g2362(ref Line, Lines, LineNumber, ref returnAttributes, out apiDeclarationSuffix);
+                                                    ConvertApiDeclaration(ref Line, Lines, LineNumber, ref returnAttributes, out apiDeclarationSuffix);
                                                     break;
                                                 case StatementType.DelegateDeclaration:
                                                     if (StatementTypes.IsUnconvertible(Line))
@@ -265,8 +265,8 @@ internal sealed partial class _g2323
                                                         done = true;
                                                         break;
                                                     }
-                                                    Copyright_LorriVik_g2376(ref Line, block);
-                                                    Copyright_LorriVik_g2361(ref Line, Lines, LineNumber, ref returnAttributes);
+                                                    OpenGlobalNamespaceIfNeeded(ref Line, block);
+                                                    ConvertDelegateDeclaration(ref Line, Lines, LineNumber, ref returnAttributes);
                                                     break;
                                                 case StatementType.PartialConstructorDefinition:
                                                     ConversionNotes.Add(WarningKind.PartialConstructors);
@@ -286,7 +286,7 @@ internal sealed partial class _g2323
                                                         done = true;
                                                         break;
                                                     }
-                                                    _g2358(ref Line, block, Lines, LineNumber);
+                                                    ConvertConstructorHeader(ref Line, block, Lines, LineNumber);
                                                     break;
                                                 case StatementType.OperatorMethodHeader:
                                                     if (StatementTypes.IsCompoundAssignmentOperator(Line))
@@ -316,7 +316,7 @@ internal sealed partial class _g2323
                                                         done = true;
                                                         break;
                                                     }
-                                                    _g2359(ref Line, block, Lines, LineNumber, ref returnAttributes);
+                                                    ConvertOperatorHeader(ref Line, block, Lines, LineNumber, ref returnAttributes);
                                                     break;
                                                 case StatementType.StandardMethodHeader:
                                                 case StatementType.PropertyMethodHeader:
@@ -337,7 +337,7 @@ internal sealed partial class _g2323
                                                     if (isAutoProperty)
                                                     {
                                                         bool autoPropertyDone;
-                                                        _g2363(ref Line, block, Lines, LineNumber, hasAttributes, attributes, ref returnAttributes, out autoPropertyDone, converter);
+                                                        ConvertAutoProperty(ref Line, block, Lines, LineNumber, hasAttributes, attributes, ref returnAttributes, out autoPropertyDone, converter);
                                                         if (!autoPropertyDone)
                                                             break;
                                                         ConversionNotes.Flush(block);
@@ -359,7 +359,7 @@ internal sealed partial class _g2323
                                                             done = true;
                                                             break;
                                                         }
-                                                        _g2373(ref Line, Lines, LineNumber, ref returnAttributes, out isExtensionMethod, out headerSuffix);
+                                                        ConvertPartialMethodHeader(ref Line, Lines, LineNumber, ref returnAttributes, out isExtensionMethod, out headerSuffix);
                                                     }
                                                     else if (StatementTypes.IsBodyless(Line))
                                                     {
@@ -370,7 +370,7 @@ internal sealed partial class _g2323
                                                             done = true;
                                                             break;
                                                         }
-                                                        _g2372(ref Line, statementType, Lines, LineNumber, ref returnAttributes);
+                                                        ConvertBodylessMethodHeader(ref Line, statementType, Lines, LineNumber, ref returnAttributes);
                                                     }
                                                     else
                                                     {
@@ -381,7 +381,7 @@ internal sealed partial class _g2323
                                                             done = true;
                                                             break;
                                                         }
-                                                        _g2357(ref Line, block, Lines, LineNumber, out isExtensionMethod, ref returnAttributes);
+                                                        ConvertMethodHeader(ref Line, block, Lines, LineNumber, out isExtensionMethod, ref returnAttributes);
                                                     }
                                                     break;
                                                 case StatementType.ClassHeader:
@@ -391,9 +391,9 @@ internal sealed partial class _g2323
                                                         done = true;
                                                         break;
                                                     }
-                                                    Copyright_LorriVik_g2376(ref Line, block);
+                                                    OpenGlobalNamespaceIfNeeded(ref Line, block);
                                                     isClassHeader = true;
-                                                    _g2364(ref Line, ref typeHeaderSuffix);
+                                                    ConvertClassHeader(ref Line, ref typeHeaderSuffix);
                                                     break;
                                                 case StatementType.StructureHeader:
                                                     if (StatementTypes.IsUnconvertible(Line))
@@ -402,8 +402,8 @@ internal sealed partial class _g2323
                                                         done = true;
                                                         break;
                                                     }
-                                                    Copyright_LorriVik_g2376(ref Line, block);
-                                                    _g2370(ref Line, ref typeHeaderSuffix);
+                                                    OpenGlobalNamespaceIfNeeded(ref Line, block);
+                                                    ConvertStructureHeader(ref Line, ref typeHeaderSuffix);
                                                     break;
                                                 case StatementType.InterfaceHeader:
                                                     if (StatementTypes.IsUnconvertible(Line))
@@ -412,8 +412,8 @@ internal sealed partial class _g2323
                                                         done = true;
                                                         break;
                                                     }
-                                                    Copyright_LorriVik_g2376(ref Line, block);
-                                                    _g2369(ref Line, ref typeHeaderSuffix);
+                                                    OpenGlobalNamespaceIfNeeded(ref Line, block);
+                                                    ConvertInterfaceHeader(ref Line, ref typeHeaderSuffix);
                                                     break;
                                                 case StatementType.RecordHeader:
                                                     ConversionNotes.Add(WarningKind.RecordsNotConverted);
@@ -424,12 +424,12 @@ internal sealed partial class _g2323
                                                     done = true;
                                                     break;
                                                 case StatementType.EnumHeader:
-                                                    Copyright_LorriVik_g2376(ref Line, block);
+                                                    OpenGlobalNamespaceIfNeeded(ref Line, block);
                                                     firstEnumMember = true;
                                                     inEnum = true;
-                                                    _g2338 = DeclarationParser.GetEnumName(Line);
+                                                    currentEnumName = DeclarationParser.GetEnumName(Line);
                                                     Enums.ConvertHeader(ref Line);
-                                                    blocks.Push(new Block(BlockType.EnumBlock, CodeText.GetLeadingWhitespace(Line), null));
+                                                    OpenBlocks.Push(new BlockHeader(BlockType.EnumBlock, CodeText.GetLeadingWhitespace(Line), null));
                                                     break;
                                                 case StatementType.EventDeclaration:
                                                     if (StatementTypes.IsPartialEvent(Line, isFollowedByBlock))
@@ -448,8 +448,8 @@ internal sealed partial class _g2323
                                                     LineConversions.JoinDeclaration(ref Line, Lines, LineNumber);
                                                     if (Line.EndsWith(';'))
                                                         Line = Line.TrimEnd(';');
-                                                    _g2404(ref Line, false, false, Lines, LineNumber);
-                                                    _g2377(Line);
+                                                    ConvertEventDeclaration(ref Line, false, false, Lines, LineNumber);
+                                                    ReportLambdaExpression(Line);
                                                     isDeclaration = true;
                                                     if (hasAttributes && attributes.Contains("NonSerialized"))
                                                     {
@@ -472,11 +472,11 @@ internal sealed partial class _g2323
                                                         done = true;
                                                         break;
                                                     }
-                                                    inMethodBody = true;
-                                                    accessorCount = 0;
+                                                    InMethodBody = true;
+                                                    catchVariableCount = 0;
                                                     caseCount = 0;
-                                                    _g2404(ref Line, false, true, Lines, LineNumber);
-                                                    blocks.Push(new Block(BlockType.CustomEventBlock, CodeText.GetLeadingWhitespace(Line), null));
+                                                    ConvertEventDeclaration(ref Line, false, true, Lines, LineNumber);
+                                                    OpenBlocks.Push(new BlockHeader(BlockType.CustomEventBlock, CodeText.GetLeadingWhitespace(Line), null));
                                                     break;
                                                 case StatementType.FieldDeclaration:
                                                     if (StatementTypes.IsUnconvertible(Line))
@@ -494,21 +494,21 @@ internal sealed partial class _g2323
                                                     }
                                                     LineConversions.ExtractUnchecked(ref Line, out isUnchecked);
                                                     if (isConstantField)
-                                                        VariableDeclarations.ConvertConstant(ref Line, true);
+                                                        DeclarationConverter.ConvertMemberDeclaration(ref Line, true);
                                                     else
-                                                        VariableDeclarations.ConvertField(ref Line, false);
+                                                        DeclarationConverter.ConvertField(ref Line, false);
                                                     isDeclaration = true;
                                                     break;
                                                 case StatementType.UsingDirective:
                                                     bool usingHandled;
-                                                    _g2368(ref Line, block, out usingHandled);
+                                                    ConvertUsingDirective(ref Line, block, out usingHandled);
                                                     if (usingHandled)
                                                         return;
                                                     done = true;
                                                     break;
                                                 case StatementType.NamespaceStatement:
                                                     bool namespaceHandled;
-                                                    _g2367(ref Line, block, out namespaceHandled);
+                                                    ConvertNamespaceDeclaration(ref Line, block, out namespaceHandled);
                                                     if (namespaceHandled)
                                                         return;
                                                     done = true;
@@ -537,7 +537,7 @@ internal sealed partial class _g2323
                                     if (!done)
                                     {
                                         bool isConstant = false;
-                                        isLocalDeclaration = statementType == StatementType.None && CodeLines.IsVariableDeclaration(Line, out isConstant);
+                                        isLocalDeclaration = statementType == StatementType.None && CodeParser.IsVariableDeclaration(Line, out isConstant);
                                         if (statementType == StatementType.None || statementType == StatementType.FieldDeclaration || isAutoProperty)
                                         {
                                             LineConversions.ConvertDeclarationKeywords(ref Line);
@@ -547,14 +547,14 @@ internal sealed partial class _g2323
 
                                         if (statementType == StatementType.None)
                                         {
-                                            inMethodBody = true;
+                                            InMethodBody = true;
                                             LineConversions.ExtractUnchecked(ref Line, out isUnchecked);
                                             if (isLocalDeclaration)
                                             {
                                                 if (isConstant)
-                                                    VariableDeclarations.ConvertConstant(ref Line, false);
+                                                    DeclarationConverter.ConvertMemberDeclaration(ref Line, false);
                                                 else
-                                                    VariableDeclarations.ConvertLocal(ref Line, this, Lines, ref originalLineNumber);
+                                                    DeclarationConverter.ConvertLocalDeclaration(ref Line, this, Lines, ref originalLineNumber);
                                             }
                                             else if (ControlFlow.IsIf(Line))
                                             {
@@ -563,11 +563,11 @@ internal sealed partial class _g2323
                                                 Line = CodeText.ReplaceWordOutsideLiterals(Line, CSharpKeywords.If + "(", VBKeywords.If + " ", false, true);
                                                 Line = Line.Remove(Line.Length - 1, 1);
                                                 Line = Line + " " + VBKeywords.Then;
-                                                int previousLine = CodeLines.PreviousCodeLine(Lines, LineNumber - 1);
+                                                int previousLine = CodeParser.PreviousCodeLine(Lines, LineNumber - 1);
                                                 if (previousLine > -1 && CodeText.StartsWithAtIndex(Lines[previousLine], 0, "#Else", true, true))
-                                                    blocks.Push(new Block(BlockType.IfBlock, CodeText.GetLeadingWhitespace(Line), null));
+                                                    OpenBlocks.Push(new BlockHeader(BlockType.IfBlock, CodeText.GetLeadingWhitespace(Line), null));
                                                 else
-                                                    blocks.Push(new Block(BlockType.IfBlock, CodeText.GetLeadingWhitespace(Line), converter));
+                                                    OpenBlocks.Push(new BlockHeader(BlockType.IfBlock, CodeText.GetLeadingWhitespace(Line), converter));
                                             }
                                             else if (ControlFlow.IsElseIf(Line))
                                             {
@@ -576,16 +576,16 @@ internal sealed partial class _g2323
                                                 Line = CodeText.ReplaceWordOutsideLiterals(Line, CSharpKeywords.ElseIf + "(", VBKeywords.ElseIf + " ", false, true);
                                                 Line = Line.Remove(Line.Length - 1, 1);
                                                 Line = Line + " " + VBKeywords.Then;
-                                                int previousLine = CodeLines.PreviousCodeLine(Lines, LineNumber - 1);
+                                                int previousLine = CodeParser.PreviousCodeLine(Lines, LineNumber - 1);
                                                 if (previousLine > -1 && CodeText.StartsWithAtIndex(Lines[previousLine], 0, "#If ", true, true))
-                                                    blocks.Push(new Block(BlockType.ElseIfBlock, CodeText.GetLeadingWhitespace(Line), null));
+                                                    OpenBlocks.Push(new BlockHeader(BlockType.ElseIfBlock, CodeText.GetLeadingWhitespace(Line), null));
                                                 else
-                                                    blocks.Push(new Block(BlockType.ElseIfBlock, CodeText.GetLeadingWhitespace(Line), converter));
+                                                    OpenBlocks.Push(new BlockHeader(BlockType.ElseIfBlock, CodeText.GetLeadingWhitespace(Line), converter));
                                             }
                                             else if (ControlFlow.IsFor(Line))
                                             {
                                                 BlockLines.RemoveOpeningBrace(Lines, LineNumber);
-                                                _g2365(ref Line, block, Lines, LineNumber, scopeVariables, iteratorName.Length > 0);
+                                                ConvertForLoop(ref Line, block, Lines, LineNumber, MethodName, MethodReturnType.Length > 0);
                                             }
                                             else
                                             {
@@ -599,10 +599,10 @@ internal sealed partial class _g2323
                                                     }
                                                     BlockLines.RemoveOpeningBrace(Lines, LineNumber);
                                                     string loopVariable, loopType;
-                                                    Loops.ConvertForEach(ref Line, blocks.Count, scopeVariables, iteratorName.Length > 0, out loopVariable, out loopType);
-                                                    Block forEachBlock = new Block(BlockType.ForEachBlock, CodeText.GetLeadingWhitespace(Line), null);
+                                                    MainVBDotNet.ConvertForEach(ref Line, OpenBlocks.Count, MethodName, MethodReturnType.Length > 0, out loopVariable, out loopType);
+                                                    BlockHeader forEachBlock = new BlockHeader(BlockType.ForEachBlock, CodeText.GetLeadingWhitespace(Line), null);
                                                     forEachBlock.SetForEachEnd(loopType, loopVariable);
-                                                    blocks.Push(forEachBlock);
+                                                    OpenBlocks.Push(forEachBlock);
                                                     if (isAwaitForEach)
                                                         Line = CodeText.GetLeadingWhitespace(Line) + "await " + Line.TrimStart();
                                                 }
@@ -615,7 +615,7 @@ internal sealed partial class _g2323
                                                         {
                                                             if (endsWithSemicolon)
                                                             {
-                                                                Lines.Insert(LineNumber + 1, CodeText.GetLeadingWhitespace(Line) + Formatting.IndentString + ";");
+                                                                Lines.Insert(LineNumber + 1, CodeText.GetLeadingWhitespace(Line) + CodeFormatting.IndentString + ";");
                                                                 endsWithSemicolon = false;
                                                             }
                                                             BlockLines.RemoveOpeningBrace(Lines, LineNumber);
@@ -623,16 +623,16 @@ internal sealed partial class _g2323
                                                             Line = CodeText.ReplaceWordOutsideLiterals(Line, CSharpKeywords.While + " (", whileStart, false, true);
                                                             Line = CodeText.ReplaceWordOutsideLiterals(Line, CSharpKeywords.While + "(", whileStart, false, true);
                                                             Line = Line.Remove(Line.Length - 1, 1);
-                                                            Block whileBlock = new Block(BlockType.WhileBlock, CodeText.GetLeadingWhitespace(Line), null);
-                                                            blocks.Push(whileBlock);
+                                                            BlockHeader whileBlock = new BlockHeader(BlockType.WhileBlock, CodeText.GetLeadingWhitespace(Line), null);
+                                                            OpenBlocks.Push(whileBlock);
                                                         }
-                                                        else if (isDoWhileEnd && blocks.Count > 0)
+                                                        else if (isDoWhileEnd && OpenBlocks.Count > 0)
                                                         {
-                                                            Block currentBlock = blocks.Peek();
+                                                            BlockHeader currentBlock = OpenBlocks.Peek();
                                                             if (currentBlock.BlockType == BlockType.DoWhileBlock)
                                                             {
                                                                 closedDoWhile = true;
-                                                                Loops.ConvertDoWhileEnd(ref Line, StringUtils.StartsWithOrdinal(StringUtils.RemoveWhitespace(Line.TrimStart()), "}while"), currentBlock.Indent, block);
+                                                                MainVBDotNet.ConvertDoWhileEnd(ref Line, StringUtils.StartsWithOrdinal(StringUtils.RemoveWhitespace(Line.TrimStart()), "}while"), currentBlock.Indent, block);
                                                             }
                                                         }
                                                     }
@@ -651,8 +651,8 @@ internal sealed partial class _g2323
                                                     }
                                                     else if (CodeText.StartsWithAtIndex(Line, 0, CSharpKeywords.Catch, true, true))
                                                     {
-                                                        Copyright_LorriVik_g2411(ref Line, Lines, LineNumber);
-                                                        blocks.Push(new Block(BlockType.CatchBlock, CodeText.GetLeadingWhitespace(Line), null));
+                                                        ConvertCatchClause(ref Line, Lines, LineNumber);
+                                                        OpenBlocks.Push(new BlockHeader(BlockType.CatchBlock, CodeText.GetLeadingWhitespace(Line), null));
                                                     }
                                                     else if (CodeText.StartsWithAtIndex(Line, 0, CSharpKeywords.Throw, true, true))
                                                     {
@@ -661,7 +661,7 @@ internal sealed partial class _g2323
                                                     else if (CodeText.StartsWithAtIndex(Line, 0, CSharpKeywords.Case, true, true))
                                                     {
                                                         bool stopAfterCase;
-                                                        _g2374(ref Line, Lines, LineNumber, out stopAfterCase);
+                                                        ConvertCaseLabel(ref Line, Lines, LineNumber, out stopAfterCase);
                                                         if (stopAfterCase)
                                                             return;
                                                     }
@@ -677,22 +677,22 @@ internal sealed partial class _g2323
                                                         }
                                                         else
                                                         {
-                                                            _g2389(ref Line);
-                                                            blocks.Push(new Block(BlockType.SwitchBlock, CodeText.GetLeadingWhitespace(Line), null));
+                                                            ConvertSwitchHeader(ref Line);
+                                                            OpenBlocks.Push(new BlockHeader(BlockType.SwitchBlock, CodeText.GetLeadingWhitespace(Line), null));
                                                             LineConversions.CountCases(Lines, LineNumber, ref caseCount);
                                                         }
                                                     }
                                                     else if (StringUtils.RemoveWhitespace(Line) == CSharpKeywords.Default + ":")
                                                     {
-                                                        Copyright_LorriVik_g2391(Lines, LineNumber);
-                                                        if (_g2390(Lines, LineNumber))
+                                                        RemoveCaseLabelsAfterDefault(Lines, LineNumber);
+                                                        if (MoveCasesBeforeDefault(Lines, LineNumber))
                                                         {
                                                             LineNumber = LineNumber - 1;
                                                             return;
                                                         }
                                                         Line = CodeText.ReplaceWordOutsideLiterals(Line, CSharpKeywords.Default, VBKeywords.CaseElse, false, true);
                                                         Line = Line.TrimEnd(':');
-                                                        SymbolTable.Instance.CloseBlock(blocks.Count);
+                                                        SymbolTable.Instance.CloseBlock(OpenBlocks.Count);
                                                     }
                                                     else if (CodeText.StartsWithAtIndex(Line, 0, "yield", true, true))
                                                     {
@@ -703,7 +703,7 @@ internal sealed partial class _g2323
                                                     {
                                                         BlockLines.RemoveOpeningBrace(Lines, LineNumber);
                                                         ConvertLockStatement(ref Line);
-                                                        blocks.Push(new Block(BlockType.LockBlock, CodeText.GetLeadingWhitespace(Line), null));
+                                                        OpenBlocks.Push(new BlockHeader(BlockType.LockBlock, CodeText.GetLeadingWhitespace(Line), null));
                                                     }
                                                     else if (CodeText.StartsWithAtIndex(Line, 0, CSharpKeywords.Using, true, true))
                                                     {
@@ -714,7 +714,7 @@ internal sealed partial class _g2323
                                                         {
                                                             if (BlockLines.IsFollowedByBlock(Line, Lines, LineNumber))
                                                             {
-                                                                int braceLine = CodeLines.NextCodeLine(Lines, LineNumber + 1, true);
+                                                                int braceLine = CodeParser.NextCodeLine(Lines, LineNumber + 1, true);
                                                                 int closingBraceLine = BlockLines.FindClosingBrace(Lines, braceLine);
                                                                 if (closingBraceLine > -1)
                                                                 {
@@ -727,11 +727,11 @@ internal sealed partial class _g2323
                                                         else
                                                         {
                                                             string usingPrefix;
-                                                            _g2387(ref Line, out usingPrefix);
+                                                            ConvertUsingStatement(ref Line, out usingPrefix);
                                                             if (usingPrefix.Length > 0)
                                                                 block.Append(usingPrefix);
-                                                            Block usingBlock = new Block(BlockType.UsingBlock, CodeText.GetLeadingWhitespace(Line), null);
-                                                            blocks.Push(usingBlock);
+                                                            BlockHeader usingBlock = new BlockHeader(BlockType.UsingBlock, CodeText.GetLeadingWhitespace(Line), null);
+                                                            OpenBlocks.Push(usingBlock);
                                                         }
                                                         if (usingNothing)
                                                             return;
@@ -760,21 +760,21 @@ internal sealed partial class _g2323
                                                 if (!keepGetItem)
                                                     Line = CodeText.ReplaceWordOutsideLiterals(Line, "get_Item", "Item", true, true);
                                                 ConvertIndexers(ref Line);
-                                                _g2388(ref Line);
-                                                if (EventHandlers.IsStatement(Line, HandlerStatement.AddHandlerStatement, trackHandlers, block))
+                                                ConvertNewObjectStatement(ref Line);
+                                                if (EventHandlers.IsHandlerStatement(Line, HandlerStatement.AddHandlerStatement, InInitializeComponent, block))
                                                 {
                                                     bool handlerDone;
                                                     EventHandlers.ConvertAddHandler(ref Line, this, block, out handlerDone);
                                                     if (handlerDone)
                                                         return;
                                                 }
-                                                else if (EventHandlers.IsStatement(Line, HandlerStatement.RemoveHandlerStatement, false, block))
+                                                else if (EventHandlers.IsHandlerStatement(Line, HandlerStatement.RemoveHandlerStatement, false, block))
                                                 {
                                                     EventHandlers.ConvertRemoveHandler(ref Line);
                                                 }
-                                                _g2377(Line);
-                                                _g2418(ref Line);
-                                                _g2423(ref Line, statementType);
+                                                ReportLambdaExpression(Line);
+                                                AddCallBeforeAwaitExpression(ref Line);
+                                                ConvertAwait(ref Line, statementType);
                                             }
                                         }
 
@@ -801,7 +801,7 @@ internal sealed partial class _g2323
                                             if (statementType == StatementType.None)
                                                 Tuples.ConvertDeconstruction(ref Line);
 
-                                            _g2420(ref Line);
+                                            ConvertTypeOf(ref Line);
                                             if (CodeText.IndexOfOutsideLiterals(Line, "Assembly.GetManifestResourceNames", 0, true) > -1)
                                                 ConversionNotes.Add(WarningKind.DifferentFormatsForEmbeddedResourceNames);
                                             if (CodeText.IndexOfWordOutsideLiterals(Line, "stackalloc", 0, true) > -1)
@@ -815,8 +815,8 @@ internal sealed partial class _g2323
                                                 Scopes.Instance.ConvertEventWiring(ref Line, statementType, Lines, LineNumber);
                                                 if (Line == "ignore")
                                                 {
-                                                    if (blocks.Count > 0 && blocks.Peek().BlockType == BlockType.IfBlock)
-                                                        blocks.Pop();
+                                                    if (OpenBlocks.Count > 0 && OpenBlocks.Peek().BlockType == BlockType.IfBlock)
+                                                        OpenBlocks.Pop();
                                                     return;
                                                 }
                                             }
@@ -825,13 +825,13 @@ internal sealed partial class _g2323
                                             {
                                                 ConvertNameOf(ref Line);
                                                 QualifyUnqualifiedCalls(ref Line, "GetType()", VBKeywords.Me);
-                                                _g2425(ref Line, block, Lines, LineNumber, converter);
-                                                _g2424(ref Line);
+                                                ExtractOutVariableDeclarations(ref Line, block, Lines, LineNumber, converter);
+                                                ConvertImplicitlyTypedArrays(ref Line);
                                                 string typeName = ConversionScope.Instance.GetCurrentTypeShortName();
                                                 if (StringUtils.IndexOfOrdinal(Line, "==") > -1 || StringUtils.IndexOfOrdinal(Line, "!=") > -1)
                                                     ConvertEqualityChecks(ref Line, typeName);
                                                 CastConversion.ConvertAsOperators(ref Line);
-                                                Casts.Convert(ref Line, false);
+                                                CastConversion.ConvertCasts(ref Line, false);
                                                 if (Line.IndexOf('(') > -1)
                                                 {
                                                     Expressions.Instance.ConvertInvocations(ref Line, Lines, LineNumber, block, this, converter);
@@ -839,7 +839,7 @@ internal sealed partial class _g2323
                                                 if (Line.IndexOf('.') > -1)
                                                     Expressions.Instance.ConvertMemberAccess(ref Line, typeName, isDeclaration || isLocalDeclaration);
                                                 ConvertTypeComparisons(ref Line, typeName);
-                                                Casts.ConvertTypeChecks(ref Line, typeName);
+                                                CastConversion.ConvertTypeConversions(ref Line, typeName);
                                             }
 
                                             if (statementType == StatementType.None || statementType == StatementType.FieldDeclaration)
@@ -862,10 +862,10 @@ internal sealed partial class _g2323
                                                 ConvertRemainingExpressions(ref Line);
                                                 List<string> splitLines = null;
                                                 string unsplitLine = Line;
-                                                _g2383(ref Line, ref splitLines, isDeclaration);
+                                                ConvertTernaries(ref Line, ref splitLines, isDeclaration);
                                                 if (splitLines != null)
                                                 {
-                                                    _g2382(ref Line, unsplitLine, splitLines, isLocalDeclaration, Lines, ref originalLineNumber);
+                                                    InsertSplitTernaryLines(ref Line, unsplitLine, splitLines, isLocalDeclaration, Lines, ref originalLineNumber);
                                                     if (!isLocalDeclaration)
                                                         return;
                                                 }
@@ -885,7 +885,7 @@ internal sealed partial class _g2323
                                                     statementType != StatementType.ConstructorMethodHeader &&
                                                     statementType != StatementType.DelegateDeclaration)
                                                 {
-                                                    _g2392(ref Line, block, Lines, ref originalLineNumber, converter);
+                                                    ExtractEmbeddedAssignments(ref Line, block, Lines, ref originalLineNumber, converter);
                                                     if (Line == "ignore")
                                                         return;
                                                 }
@@ -899,16 +899,16 @@ internal sealed partial class _g2323
                                                 statementType != StatementType.OperatorMethodHeader &&
                                                 statementType != StatementType.ConstructorMethodHeader)
                                             {
-                                                Copyright_LorriVik_g2421(ref Line);
+                                                ConvertNamedArguments(ref Line);
                                             }
                                             ConvertStringConcatenation(ref Line);
                                             if (statementType == StatementType.None || statementType == StatementType.FieldDeclaration || statementType == StatementType.OperatorMethodHeader)
                                                 Adjustments.ConvertLogicalOperators(ref Line);
-                                            bool isUncheckedContext = isUnchecked || blocks.Count > 0 && blocks.Peek().BlockType == BlockType.UncheckedBlock;
+                                            bool isUncheckedContext = isUnchecked || OpenBlocks.Count > 0 && OpenBlocks.Peek().BlockType == BlockType.UncheckedBlock;
                                             ConvertArithmetic(ref Line, isUncheckedContext);
                                             if (statementType == StatementType.None || statementType == StatementType.FieldDeclaration)
                                             {
-                                                _g2422(ref Line);
+                                                ConvertUnsignedRightShift(ref Line);
                                                 LineConversions.ConvertLiterals(ref Line);
                                             }
 
@@ -929,11 +929,11 @@ internal sealed partial class _g2323
                                                 LineConversions.FinishStatement(ref Line);
                                             }
 
-                                            if (CodeText.IndexOfWordOutsideLiterals(Line, underscorePlaceholder, 0, true) > -1)
+                                            if (CodeText.IndexOfWordOutsideLiterals(Line, UnderscorePlaceholder, 0, true) > -1)
                                             {
-                                                ConversionState.CurrentLine = CodeText.ReplaceWordOutsideLiterals(ConversionState.CurrentLine, underscorePlaceholder, "_", true, true);
-                                                Line = CodeText.ReplaceWordOutsideLiterals(Line, underscorePlaceholder, "underscore", true, true);
-                                                if (Scopes.Instance.IsLocalVariable(underscorePlaceholder) || Scopes.Instance.IsParameter(underscorePlaceholder))
+                                                ConversionState.CurrentLine = CodeText.ReplaceWordOutsideLiterals(ConversionState.CurrentLine, UnderscorePlaceholder, "_", true, true);
+                                                Line = CodeText.ReplaceWordOutsideLiterals(Line, UnderscorePlaceholder, "underscore", true, true);
+                                                if (Scopes.Instance.IsLocalVariable(UnderscorePlaceholder) || Scopes.Instance.IsParameter(UnderscorePlaceholder))
                                                     ConversionNotes.Add(WarningKind.UnderscoreIdentifier);
                                                 else if (statementType == StatementType.None)
                                                     ConversionNotes.Add(WarningKind.UnderscoreDiscard);
@@ -941,15 +941,15 @@ internal sealed partial class _g2323
 
                                             ConvertIdentifiers(ref Line);
                                             if (Options.CSharpConversionOptions.ConvertTrimMethodsToVBFunctions)
-                                                Copyright_LorriVik_g2406(ref Line);
+                                                ConvertTrimMethods(ref Line);
                                             if (Options.CSharpConversionOptions.ConvertToUpperAndToLowerMethodsToVBFunctions)
-                                                _g2408(ref Line);
+                                                ConvertToUpperAndToLower(ref Line);
                                             if (Options.CSharpConversionOptions.ConvertToStringMethodToVBCStrCast)
-                                                _g2409(ref Line);
+                                                ConvertToStringToCStr(ref Line);
                                             if (Options.CSharpConversionOptions.ConvertStringLengthToVBLen)
-                                                _g2410(ref Line);
+                                                ConvertStringLengthToLen(ref Line);
                                             LineConversions.Restore(ref Line, protectedComments);
-                                            GenericTypes.Convert(ref Line);
+                                            GenericsVB.ConvertVBGenericsSyntax(ref Line);
                                         }
                                     }
                                 }
@@ -964,7 +964,7 @@ internal sealed partial class _g2323
                 //static classes get a private constructor to prevent instantiation
                 if (ConversionScope.Instance.IsStaticClass && !ConversionScope.Instance.InModule)
                 {
-                    string memberIndent = ConversionScope.Instance.TypeIndent + Formatting.IndentString;
+                    string memberIndent = ConversionScope.Instance.TypeIndent + CodeFormatting.IndentString;
                     block.Append("\r\n\r\n" + memberIndent + VBKeywords.Private + " " + VBKeywords.Sub + " " + VBKeywords.New + "()\r\n" + memberIndent + VBKeywords.EndSub);
                     if (LineNumber + 1 < Lines.Count && !string.IsNullOrWhiteSpace(Lines[LineNumber + 1]))
                         block.Append("\r\n");
@@ -981,7 +981,7 @@ internal sealed partial class _g2323
                     block.Append("\r\n" + Comments.CommentOut(CodeText.GetLeadingWhitespace(ConversionState.CurrentLine) + originalAttributes));
                 else
                 {
-                    foreach (string attributeLine in Copyright_LorriVik_g2381(attributes))
+                    foreach (string attributeLine in SplitAttributes(attributes))
                     {
                         if (Options.CSharpConversionOptions.ImplicitLineContinuations)
                             block.Append((block.Length == 0 ? "" : "\r\n") + CodeText.GetLeadingWhitespace(Line) + attributeLine);
@@ -1010,10 +1010,10 @@ internal sealed partial class _g2323
             else if (headerSuffix.Length > 0)
                 block.Append(headerSuffix);
 
-            if (closedDoWhile && blocks.Count > 0)
+            if (closedDoWhile && OpenBlocks.Count > 0)
             {
-                Copyright_LorriVik_g2426(Lines, LineNumber, false, out _, out _, out _, out _, out _, out _, out _, out _);
-                SymbolTable.Instance.CloseBlock(blocks.Count + 1);
+                CloseCurrentBlock(Lines, LineNumber, false, out _, out _, out _, out _, out _, out _, out _, out _);
+                SymbolTable.Instance.CloseBlock(OpenBlocks.Count + 1);
             }
 
             if (typeHeaderSuffix.Length > 0)

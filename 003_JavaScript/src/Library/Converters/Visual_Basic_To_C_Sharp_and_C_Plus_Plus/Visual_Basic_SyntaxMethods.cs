@@ -18,14 +18,14 @@ using Object = System.Object;
 
 using InstantVBLogic;
 
-internal sealed partial class _g2323
+internal sealed partial class CSharpToVbConverter
 {
-    private void Copyright_LorriVik_g2366(ref string line, out bool isBlockLine, out bool handled, bool suppressFlush, StringBuilder output, List<string> lines, int index, ref int lineOffset, ref string trailingComment, ref bool pendingFlag, _g1288 blockContext)
+    private void ConvertBlockLine(ref string line, out bool isBlockLine, out bool handled, bool suppressFlush, StringBuilder output, List<string> lines, int index, ref int lineOffset, ref string trailingComment, ref bool pendingFlag, PreprocessorContext blockContext)
     {
         handled = false;
 
         bool isTry, isCatch, isFinally, isGet, isSet, isElse, isDoWhile, isChecked, isUnchecked, isUnsafe, isOpenBrace, isCloseBrace, isBreak, closesPendingBlock, isAddAccessor, isRemoveAccessor;
-        _g2419(ref line, out isBlockLine, out isTry, out isCatch, out isFinally, out isGet, out isSet, out isElse, out isDoWhile, out isChecked, out isUnchecked, out isUnsafe, out isOpenBrace, out isCloseBrace, out isBreak, out closesPendingBlock, out isAddAccessor, out isRemoveAccessor);
+        ConvertBlockKeyword(ref line, out isBlockLine, out isTry, out isCatch, out isFinally, out isGet, out isSet, out isElse, out isDoWhile, out isChecked, out isUnchecked, out isUnsafe, out isOpenBrace, out isCloseBrace, out isBreak, out closesPendingBlock, out isAddAccessor, out isRemoveAccessor);
 
         if (isBlockLine)
         {
@@ -33,25 +33,25 @@ internal sealed partial class _g2323
 
             if (isOpenBrace)
             {
-                _g2219 currentBlock;
-                if (_g2343.Count > 0)
-                    currentBlock = _g2343.Peek();
+                BlockHeader currentBlock;
+                if (OpenBlocks.Count > 0)
+                    currentBlock = OpenBlocks.Peek();
                 else
-                    currentBlock = new _g2219(_g2218.UnknownBlock, "");
+                    currentBlock = new BlockHeader(BlockType.UnknownBlock, "");
 
-                if (_g2343.Count > 0 && currentBlock.Copyright_LorriVik_g2226 != _g683.WaitingForClosingBrace)
-                    currentBlock._g2228();
-                else if ((!Copyright_LorriVik_g2351 || _g2343.Count > 0 && currentBlock._g2225 == _g2218.SwitchBlock))
-                    _g2343.Push(new _g2219(_g2218.UnknownBlock, _g683.WaitingForClosingBrace, CodeText.GetLeadingWhitespace(line)));
-                else if (Copyright_LorriVik_g2351)
+                if (OpenBlocks.Count > 0 && currentBlock.State != BlockState.WaitingForClosingBrace)
+                    currentBlock.WaitForClosingBrace();
+                else if ((!InMethodBody || OpenBlocks.Count > 0 && currentBlock.BlockType == BlockType.SwitchBlock))
+                    OpenBlocks.Push(new BlockHeader(BlockType.UnknownBlock, BlockState.WaitingForClosingBrace, CodeText.GetLeadingWhitespace(line)));
+                else if (InMethodBody)
                 {
                     string indent = CodeText.GetLeadingWhitespace(line);
 
-                    _g2343.Push(new _g2219(_g2218.IfBlock, _g683.WaitingForClosingBrace, indent));
+                    OpenBlocks.Push(new BlockHeader(BlockType.IfBlock, BlockState.WaitingForClosingBrace, indent));
                     output.Append("\r\n" + indent + VBKeywords.If + " True " + VBKeywords.Then);
                 }
-                else if (currentBlock.Copyright_LorriVik_g2226 == _g683.WaitingForClosingBrace)
-                    currentBlock._g2228();
+                else if (currentBlock.State == BlockState.WaitingForClosingBrace)
+                    currentBlock.WaitForClosingBrace();
 
                 if (trailingComment.Length > 0)
                 {
@@ -64,31 +64,31 @@ internal sealed partial class _g2323
             }
             else if (isCloseBrace)
             {
-                if (_g2343.Count > 0)
+                if (OpenBlocks.Count > 0)
                 {
                     bool closedClass, closedStruct, closedModule, closedEnum, closedInterface, closedEvent, namespaceClosed, hasRaiseMethod;
-                    _g2219 closedBlock = Copyright_LorriVik_g2426(lines, index, true, out closedClass, out closedStruct, out closedModule, out closedEnum, out closedInterface, out closedEvent, out namespaceClosed, out hasRaiseMethod);
+                    BlockHeader closedBlock = CloseCurrentBlock(lines, index, true, out closedClass, out closedStruct, out closedModule, out closedEnum, out closedInterface, out closedEvent, out namespaceClosed, out hasRaiseMethod);
 
                     if (closedEvent)
                     {
-                        Copyright_LorriVik_g2356();
+                        ResetMethodBlockState();
 
                         if (hasRaiseMethod)
                         {
                             string parameters;
                             string typeArguments;
-                            int ofIndex = CodeText.IndexOfOutsideLiterals(_g2340, "(Of ", 0, true);
+                            int ofIndex = CodeText.IndexOfOutsideLiterals(customEventDelegateType, "(Of ", 0, true);
                             if (ofIndex > -1)
                             {
-                                parameters = _g2148(_g2340.Substring(0, ofIndex), GenericsHelper.CountTypeArguments(_g2340.Substring(ofIndex)));
-                                typeArguments = _g2340.Substring(ofIndex);
+                                parameters = GetDelegateParameterList(customEventDelegateType.Substring(0, ofIndex), GenericsHelper.CountTypeArguments(customEventDelegateType.Substring(ofIndex)));
+                                typeArguments = customEventDelegateType.Substring(ofIndex);
                             }
                             else
                             {
-                                parameters = _g2148(_g2340, 0);
+                                parameters = GetDelegateParameterList(customEventDelegateType, 0);
                                 typeArguments = "";
                             }
-                            string bodyIndent = CodeText.GetLeadingWhitespace(line) + _g1892.IndentString;
+                            string bodyIndent = CodeText.GetLeadingWhitespace(line) + CodeFormatting.IndentString;
 
 
                             if (parameters is null)
@@ -112,7 +112,7 @@ internal sealed partial class _g2323
 
                             output.Append("\r\n" + bodyIndent + VBKeywords.RaiseEvent + "(" + parameters + ")");
 
-                            if (Copyright_LorriVik_g2341.Length > 0 || _g2342.Length > 0)
+                            if (customEventWrappedEvent.Length > 0 || customEventBackingField.Length > 0)
                             {
                                 List<string> parameterList = CodeText.SplitAtTopLevel(parameters, ',');
 
@@ -136,73 +136,73 @@ internal sealed partial class _g2323
                                     }
                                 }
 
-                                if (Copyright_LorriVik_g2341.Length > 0)
+                                if (customEventWrappedEvent.Length > 0)
                                 {
-                                    if (StringUtils.StartsWithOrdinal(Copyright_LorriVik_g2341, VBKeywords.MyBase + "."))
+                                    if (StringUtils.StartsWithOrdinal(customEventWrappedEvent, VBKeywords.MyBase + "."))
                                     {
-                                        int dotIndex = Copyright_LorriVik_g2341.IndexOf('.');
-                                        string onMethodName = VBKeywords.MyBase + ".On" + Copyright_LorriVik_g2341.Substring(dotIndex + 1);
+                                        int dotIndex = customEventWrappedEvent.IndexOf('.');
+                                        string onMethodName = VBKeywords.MyBase + ".On" + customEventWrappedEvent.Substring(dotIndex + 1);
 
-                                        output.Append("\r\n" + bodyIndent + _g1892.IndentString + onMethodName + "(" + forwardedArguments + ")");
+                                        output.Append("\r\n" + bodyIndent + CodeFormatting.IndentString + onMethodName + "(" + forwardedArguments + ")");
                                     }
-                                    else if (Copyright_LorriVik_g2341.IndexOf('.') == -1 || StringUtils.StartsWithOrdinal(Copyright_LorriVik_g2341, VBKeywords.Me + "."))
+                                    else if (customEventWrappedEvent.IndexOf('.') == -1 || StringUtils.StartsWithOrdinal(customEventWrappedEvent, VBKeywords.Me + "."))
                                     {
-                                        string handlerName = IdentifierHelper.ParseIdentifierBefore(Copyright_LorriVik_g2341, -1);
+                                        string handlerName = IdentifierHelper.ParseIdentifierBefore(customEventWrappedEvent, -1);
 
-                                        output.Append("\r\n" + bodyIndent + _g1892.IndentString + VBKeywords.RaiseEvent + " " + handlerName + "(" + argumentNames + ")");
+                                        output.Append("\r\n" + bodyIndent + CodeFormatting.IndentString + VBKeywords.RaiseEvent + " " + handlerName + "(" + argumentNames + ")");
                                     }
                                 }
-                                else if (_g2342.Length > 0)
+                                else if (customEventBackingField.Length > 0)
                                 {
-                                    string memberName = IdentifierHelper.ParseIdentifierBefore(_g2342, -1);
+                                    string memberName = IdentifierHelper.ParseIdentifierBefore(customEventBackingField, -1);
                                     RenameReason memberKind;
-                                    SymbolTable.Instance.DetermineRenameReason(true, memberName, true, Copyright_LorriVik_g2346, false, 0, out memberKind);
+                                    SymbolTable.Instance.DetermineRenameReason(true, memberName, true, MethodName, false, 0, out memberKind);
                                     string invokeTarget;
                                     if (memberKind != RenameReason.InvalidPosition)
                                     {
-                                        int lastDot = _g2342.LastIndexOf('.');
+                                        int lastDot = customEventBackingField.LastIndexOf('.');
                                         if (lastDot > -1)
-                                            invokeTarget = _g2342.Substring(0, lastDot) + "." + Options.MiscOptions.Rename(memberName, RenameStyle.None);
+                                            invokeTarget = customEventBackingField.Substring(0, lastDot) + "." + Options.MiscOptions.Rename(memberName, RenameStyle.None);
                                         else
                                             invokeTarget = Options.MiscOptions.Rename(memberName, RenameStyle.None);
                                     }
                                     else
-                                        invokeTarget = _g2342;
+                                        invokeTarget = customEventBackingField;
 
-                                    output.Append("\r\n" + bodyIndent + _g1892.IndentString + "If " + invokeTarget + " IsNot Nothing Then");
-                                    output.Append("\r\n" + bodyIndent + _g1892.IndentString + _g1892.IndentString + invokeTarget + ".Invoke(" + argumentNames + ")");
-                                    output.Append("\r\n" + bodyIndent + _g1892.IndentString + "End If");
+                                    output.Append("\r\n" + bodyIndent + CodeFormatting.IndentString + "If " + invokeTarget + " IsNot Nothing Then");
+                                    output.Append("\r\n" + bodyIndent + CodeFormatting.IndentString + CodeFormatting.IndentString + invokeTarget + ".Invoke(" + argumentNames + ")");
+                                    output.Append("\r\n" + bodyIndent + CodeFormatting.IndentString + "End If");
                                 }
                             }
 
                             output.Append("\r\n" + bodyIndent + "End " + VBKeywords.RaiseEvent);
 
-                            _g2340 = "";
-                            Copyright_LorriVik_g2341 = "";
-                            _g2342 = "";
+                            customEventDelegateType = "";
+                            customEventWrappedEvent = "";
+                            customEventBackingField = "";
                         }
                     }
 
                     if (closedInterface)
-                        _g2333 = "";
+                        currentInterfaceName = "";
                     else if (closedEnum)
                     {
-                        _g2337 = false;
-                        _g2338 = "";
+                        inEnum = false;
+                        currentEnumName = "";
                     }
 
                     if (closedClass || closedStruct || closedModule || closedInterface)
                         ConversionScope.Instance.ExitType();
 
                     if (closedClass || closedStruct || closedModule)
-                        _g1892.ResetTempNames();
+                        CodeFormatting.ResetTempNames();
                     else if (namespaceClosed && ConversionScope.Instance.NamespaceDepth > 0)
                     {
                         string poppedNamespace = ConversionScope.Instance.PopNamespace();
-                        if (!ConversionState.IsSnippet && ConversionScope.Instance.CurrentNamespace.Length == 0 && _g2332)
+                        if (!ConversionState.IsSnippet && ConversionScope.Instance.CurrentNamespace.Length == 0 && inRootNamespace)
                         {
-                            _g2332 = false;
-                            if (poppedNamespace == _g2629.Copyright_LorriVik_g2136._g2633 && Options.CSharpConversionOptions.UseCSharpDefaultNamespaceAsVBRootNamespace)
+                            inRootNamespace = false;
+                            if (poppedNamespace == LorriVik.GeneralConverter.Instance.ClassNamespaceDifference && Options.CSharpConversionOptions.UseCSharpDefaultNamespaceAsVBRootNamespace)
                             {
                                 handled = true;
                                 return;
@@ -214,34 +214,34 @@ internal sealed partial class _g2323
                         ConversionNotes.Flush(output);
 
                     if (closedBlock is not null)
-                        closedBlock._g2234(lines, index, output, blockContext, ref trailingComment);
+                        closedBlock.AppendEnd(lines, index, output, blockContext, ref trailingComment);
 
-                    SymbolTable.Instance.CloseBlock(_g2343.Count + 1);
+                    SymbolTable.Instance.CloseBlock(OpenBlocks.Count + 1);
 
                     handled = true;
                     return;
                 }
                 else
                 {
-                    SymbolTable.Instance.CloseBlock(_g2343.Count + 1);
+                    SymbolTable.Instance.CloseBlock(OpenBlocks.Count + 1);
                     return;
                 }
             }
-            else if (_g2343.Count > 0)
+            else if (OpenBlocks.Count > 0)
             {
-                _ = _g2343.Peek().Copyright_LorriVik_g2226;
+                _ = OpenBlocks.Peek().State;
 
                 if (closesPendingBlock)
                 {
-                    _g2219 pendingBlock = _g2427();
+                    BlockHeader pendingBlock = FindInnermostLoop();
 
-                    if (pendingBlock is not null && pendingBlock._g2227.Length > 0)
-                        output.Append("\r\n" + CodeText.GetLeadingWhitespace(line) + pendingBlock._g2227.TrimStart());
+                    if (pendingBlock is not null && pendingBlock.TrailingCode.Length > 0)
+                        output.Append("\r\n" + CodeText.GetLeadingWhitespace(line) + pendingBlock.TrailingCode.TrimStart());
                 }
 
                 if (isBreak)
                 {
-                    int nextIndex = Copyright_LorriVik_g1536.NextCodeLine(lines, index + 1);
+                    int nextIndex = CodeParser.NextCodeLine(lines, index + 1);
                     if (nextIndex > -1)
                     {
                         if (CodeText.StartsWithAtIndex(lines[nextIndex], 0, CSharpKeywords.Case, true) || CodeText.StartsWithAtIndex(lines[nextIndex], 0, CSharpKeywords.Default, true))
@@ -251,20 +251,20 @@ internal sealed partial class _g2323
                         }
                         else
                         {
-                            _g2219[] blocks = _g2343.ToArray();
-                            _g2219 innerBlock = blocks[0];
-                            _g2219 outerBlock;
-                            if (_g2343.Count > 1)
+                            BlockHeader[] blocks = OpenBlocks.ToArray();
+                            BlockHeader innerBlock = blocks[0];
+                            BlockHeader outerBlock;
+                            if (OpenBlocks.Count > 1)
                                 outerBlock = blocks[1];
                             else
                                 outerBlock = null;
 
-                            if (innerBlock._g2225 == _g2218.SwitchBlock && innerBlock.Copyright_LorriVik_g2226 == _g683.WaitingForClosingBrace && CodeText.StartsWithAtIndex(lines[nextIndex], 0, '}', true))
+                            if (innerBlock.BlockType == BlockType.SwitchBlock && innerBlock.State == BlockState.WaitingForClosingBrace && CodeText.StartsWithAtIndex(lines[nextIndex], 0, '}', true))
                             {
                                 handled = true;
                                 return;
                             }
-                            else if (!(outerBlock is null) && outerBlock._g2225 == _g2218.SwitchBlock && outerBlock.Copyright_LorriVik_g2226 == _g683.WaitingForClosingBrace && innerBlock._g2225 == _g2218.UnknownBlock && innerBlock.Copyright_LorriVik_g2226 == _g683.WaitingForClosingBrace && CodeText.StartsWithAtIndex(lines[nextIndex], 0, '}', true))
+                            else if (!(outerBlock is null) && outerBlock.BlockType == BlockType.SwitchBlock && outerBlock.State == BlockState.WaitingForClosingBrace && innerBlock.BlockType == BlockType.UnknownBlock && innerBlock.State == BlockState.WaitingForClosingBrace && CodeText.StartsWithAtIndex(lines[nextIndex], 0, '}', true))
                             {
                                 handled = true;
                                 return;
@@ -279,50 +279,50 @@ internal sealed partial class _g2323
             if (isElse)
             {
                 BlockLines.RemoveOpeningBrace(lines, index);
-                int previousIndex = Copyright_LorriVik_g1536.PreviousCodeLine(lines, index - 1);
+                int previousIndex = CodeParser.PreviousCodeLine(lines, index - 1);
 
                 if (previousIndex > -1 && CodeText.StartsWithAtIndex(lines[previousIndex], 0, "#If ", true))
-                    _g2343.Push(new _g2219(_g2218.ElseBlock, CodeText.GetLeadingWhitespace(line)));
+                    OpenBlocks.Push(new BlockHeader(BlockType.ElseBlock, CodeText.GetLeadingWhitespace(line)));
                 else
-                    _g2343.Push(new _g2219(_g2218.ElseBlock, CodeText.GetLeadingWhitespace(line), blockContext));
+                    OpenBlocks.Push(new BlockHeader(BlockType.ElseBlock, CodeText.GetLeadingWhitespace(line), blockContext));
             }
             else if (isTry)
             {
-                Copyright_LorriVik_g2351 = true;
+                InMethodBody = true;
 
-                _g2343.Push(new _g2219(_g2218.TryBlock, CodeText.GetLeadingWhitespace(line)));
+                OpenBlocks.Push(new BlockHeader(BlockType.TryBlock, CodeText.GetLeadingWhitespace(line)));
             }
             else if (isCatch)
-                _g2343.Push(new _g2219(_g2218.CatchBlock, CodeText.GetLeadingWhitespace(line)));
+                OpenBlocks.Push(new BlockHeader(BlockType.CatchBlock, CodeText.GetLeadingWhitespace(line)));
             else if (isFinally)
-                _g2343.Push(new _g2219(_g2218.FinallyBlock, CodeText.GetLeadingWhitespace(line)));
+                OpenBlocks.Push(new BlockHeader(BlockType.FinallyBlock, CodeText.GetLeadingWhitespace(line)));
             else if (isGet)
             {
-                Copyright_LorriVik_g2351 = true;
+                InMethodBody = true;
 
-                _g2343.Push(new _g2219(_g2218.GetBlock, CodeText.GetLeadingWhitespace(line)));
+                OpenBlocks.Push(new BlockHeader(BlockType.GetBlock, CodeText.GetLeadingWhitespace(line)));
             }
             else if (isSet)
             {
-                Copyright_LorriVik_g2351 = true;
+                InMethodBody = true;
 
-                _g2343.Push(new _g2219(_g2218.SetBlock, CodeText.GetLeadingWhitespace(line)));
+                OpenBlocks.Push(new BlockHeader(BlockType.SetBlock, CodeText.GetLeadingWhitespace(line)));
 
                 string valueType;
                 string arraySuffix = "";
-                if (_g2348.EndsWith(']'))
+                if (MethodReturnType.EndsWith(']'))
                 {
-                    int bracketStart = Brackets.FindArrayBracketsStart(_g2348, _g2348.Length - 1);
+                    int bracketStart = Brackets.FindArrayBracketsStart(MethodReturnType, MethodReturnType.Length - 1);
                     if (bracketStart > -1)
                     {
-                        arraySuffix = _g2348.Substring(bracketStart);
-                        valueType = _g2348.Substring(0, bracketStart).TrimEnd();
+                        arraySuffix = MethodReturnType.Substring(bracketStart);
+                        valueType = MethodReturnType.Substring(0, bracketStart).TrimEnd();
                     }
                     else
-                        valueType = _g2348;
+                        valueType = MethodReturnType;
                 }
                 else
-                    valueType = _g2348;
+                    valueType = MethodReturnType;
 
                 string baseType;
                 string typeArgs;
@@ -342,62 +342,62 @@ internal sealed partial class _g2323
                     typeArgs = "";
                 }
 
-                SymbolTable.Instance.AddVariable(CSharpKeywords.Value, true, baseType, _g2343.Count, false, typeArgs, arraySuffix, false, "", false);
+                SymbolTable.Instance.AddVariable(CSharpKeywords.Value, true, baseType, OpenBlocks.Count, false, typeArgs, arraySuffix, false, "", false);
 
-                if (_g2348.Length > 0)
+                if (MethodReturnType.Length > 0)
                 {
                     if (Options.CSharpConversionOptions.OmitByVal)
-                        line = line + "(" + CSharpKeywords.Value + " " + VBKeywords.As + " " + _g2348 + ")";
+                        line = line + "(" + CSharpKeywords.Value + " " + VBKeywords.As + " " + MethodReturnType + ")";
                     else
-                        line = line + "(" + VBKeywords.ByVal + " " + CSharpKeywords.Value + " " + VBKeywords.As + " " + _g2348 + ")";
+                        line = line + "(" + VBKeywords.ByVal + " " + CSharpKeywords.Value + " " + VBKeywords.As + " " + MethodReturnType + ")";
                 }
             }
             else if (isDoWhile)
             {
-                Copyright_LorriVik_g2351 = true;
+                InMethodBody = true;
 
                 BlockLines.JoinDoWhileCondition(lines, index);
 
-                _g2343.Push(new _g2219(_g2218.DoWhileBlock, CodeText.GetLeadingWhitespace(line)));
+                OpenBlocks.Push(new BlockHeader(BlockType.DoWhileBlock, CodeText.GetLeadingWhitespace(line)));
             }
             else if (isChecked)
             {
-                Copyright_LorriVik_g2351 = true;
+                InMethodBody = true;
 
-                _g2343.Push(new _g2219(_g2218.CheckedBlock, CodeText.GetLeadingWhitespace(line)));
+                OpenBlocks.Push(new BlockHeader(BlockType.CheckedBlock, CodeText.GetLeadingWhitespace(line)));
 
                 ConversionNotes.Add(WarningKind.CheckedBlock);
                 line = Comments.CommentOut(line);
             }
             else if (isUnchecked)
             {
-                Copyright_LorriVik_g2351 = true;
+                InMethodBody = true;
 
-                _g2343.Push(new _g2219(_g2218.UncheckedBlock, CodeText.GetLeadingWhitespace(line)));
+                OpenBlocks.Push(new BlockHeader(BlockType.UncheckedBlock, CodeText.GetLeadingWhitespace(line)));
 
                 ConversionNotes.Add(WarningKind.UncheckedBlock);
                 line = Comments.CommentOut(line);
             }
             else if (isUnsafe)
             {
-                Copyright_LorriVik_g2351 = true;
+                InMethodBody = true;
 
                 ConversionNotes.Add(WarningKind.CSharpUnsafeCode);
                 BlockLines.CommentOutBlock(ref line, lines, index);
             }
             else if (isAddAccessor || isRemoveAccessor)
             {
-                Copyright_LorriVik_g2351 = true;
+                InMethodBody = true;
 
                 string valueParameter;
-                if (_g2340.Length > 0)
+                if (customEventDelegateType.Length > 0)
                 {
                     if (Options.CSharpConversionOptions.OmitByVal)
-                        valueParameter = "(" + CSharpKeywords.Value + " " + VBKeywords.As + " " + _g2340 + ")";
+                        valueParameter = "(" + CSharpKeywords.Value + " " + VBKeywords.As + " " + customEventDelegateType + ")";
                     else
-                        valueParameter = "(" + VBKeywords.ByVal + " " + CSharpKeywords.Value + " " + VBKeywords.As + " " + _g2340 + ")";
+                        valueParameter = "(" + VBKeywords.ByVal + " " + CSharpKeywords.Value + " " + VBKeywords.As + " " + customEventDelegateType + ")";
 
-                    SymbolTable.Instance.AddVariable(CSharpKeywords.Value, true, _g2340, 0, false, "", "", false, "", false);
+                    SymbolTable.Instance.AddVariable(CSharpKeywords.Value, true, customEventDelegateType, 0, false, "", "", false, "", false);
                 }
                 else
                     valueParameter = "";
@@ -406,19 +406,19 @@ internal sealed partial class _g2323
                 {
                     line = CodeText.ReplaceWordOutsideLiterals(line, "add", VBKeywords.AddHandler + valueParameter, false);
 
-                    _g2343.Push(new _g2219(_g2218.EventAddHandlerBlock, CodeText.GetLeadingWhitespace(line)));
+                    OpenBlocks.Push(new BlockHeader(BlockType.EventAddHandlerBlock, CodeText.GetLeadingWhitespace(line)));
                 }
                 else if (isRemoveAccessor)
                 {
                     line = CodeText.ReplaceWordOutsideLiterals(line, "remove", VBKeywords.RemoveHandler + valueParameter, false);
 
-                    _g2343.Push(new _g2219(_g2218.EventRemoveHandlerBlock, CodeText.GetLeadingWhitespace(line)));
+                    OpenBlocks.Push(new BlockHeader(BlockType.EventRemoveHandlerBlock, CodeText.GetLeadingWhitespace(line)));
                 }
             }
         }
     }
 
-    private string _g2148(string name, int typeArgCount)
+    private string GetDelegateParameterList(string name, int typeArgCount)
     {
         if (SymbolTable.Instance.IsDelegate(name, typeArgCount))
             return SymbolTable.Instance.GetDelegateParameterList(name, typeArgCount);
@@ -429,54 +429,54 @@ internal sealed partial class _g2323
         return null;
     }
 
-    private void _g2367(ref string line, StringBuilder output, out bool skipLine)
+    private void ConvertNamespaceDeclaration(ref string line, StringBuilder output, out bool skipLine)
     {
         skipLine = false;
 
-        _g2339 = true;
+        declarationsStarted = true;
 
         line = CodeText.ReplaceWordOutsideLiterals(line, "namespace", "Namespace", false);
 
-        _g2329 = line.Trim().Substring("namespace".Length).Trim();
+        declaredNamespace = line.Trim().Substring("namespace".Length).Trim();
 
-        ConversionScope.Instance.EnterNamespace(_g2329);
-        _g2343.Push(new _g2219(_g2218.NamespaceBlock, CodeText.GetLeadingWhitespace(line)));
+        ConversionScope.Instance.EnterNamespace(declaredNamespace);
+        OpenBlocks.Push(new BlockHeader(BlockType.NamespaceBlock, CodeText.GetLeadingWhitespace(line)));
 
-        if (!ConversionState.IsSnippet && _g2352 && Options.CSharpConversionOptions.UseCSharpDefaultNamespaceAsVBRootNamespace && _g2629.Copyright_LorriVik_g2136._g2633.Length > 0)
+        if (!ConversionState.IsSnippet && InGlobalNamespace && Options.CSharpConversionOptions.UseCSharpDefaultNamespaceAsVBRootNamespace && LorriVik.GeneralConverter.Instance.ClassNamespaceDifference.Length > 0)
             output.Append("\r\nEnd Namespace\r\n");
 
-        _g2352 = false;
+        InGlobalNamespace = false;
 
-        if (!ConversionState.IsSnippet && _g2629.Copyright_LorriVik_g2136._g2633.Length > 0)
+        if (!ConversionState.IsSnippet && LorriVik.GeneralConverter.Instance.ClassNamespaceDifference.Length > 0)
         {
-            if (ConversionScope.Instance.CurrentNamespace == _g2629.Copyright_LorriVik_g2136._g2633)
+            if (ConversionScope.Instance.CurrentNamespace == LorriVik.GeneralConverter.Instance.ClassNamespaceDifference)
             {
-                _g2332 = true;
+                inRootNamespace = true;
 
                 if (Options.CSharpConversionOptions.UseCSharpDefaultNamespaceAsVBRootNamespace)
                     skipLine = true;
             }
-            else if (StringUtils.StartsWithOrdinal(ConversionScope.Instance.CurrentNamespace, _g2629.Copyright_LorriVik_g2136._g2633 + ".") && _g2329 == ConversionScope.Instance.CurrentNamespace)
+            else if (StringUtils.StartsWithOrdinal(ConversionScope.Instance.CurrentNamespace, LorriVik.GeneralConverter.Instance.ClassNamespaceDifference + ".") && declaredNamespace == ConversionScope.Instance.CurrentNamespace)
             {
-                _g2332 = true;
+                inRootNamespace = true;
 
                 if (Options.CSharpConversionOptions.UseCSharpDefaultNamespaceAsVBRootNamespace)
-                    line = CodeText.ReplaceWordOutsideLiterals(line, _g2629.Copyright_LorriVik_g2136._g2633 + ".", "", false);
+                    line = CodeText.ReplaceWordOutsideLiterals(line, LorriVik.GeneralConverter.Instance.ClassNamespaceDifference + ".", "", false);
             }
         }
     }
 
-    private void _g2368(ref string line, StringBuilder output, out bool skipLine)
+    private void ConvertUsingDirective(ref string line, StringBuilder output, out bool skipLine)
     {
         skipLine = false;
 
-        int importCount = _g2344.Count;
+        int importCount = InterfaceAliases.Count;
 
-        _g2437._g2443(ref line, _g2345, _g2344, out bool isIgnored, out string importedName, out string extraLine);
+        Adjustments.ConvertUsingDirective(ref line, UsingAliases, InterfaceAliases, out bool isIgnored, out string importedName, out string extraLine);
 
-        if (_g2629.Copyright_LorriVik_g2136._g2633.Length > 0 && importedName == _g2629.Copyright_LorriVik_g2136._g2633 + ".Properties")
+        if (LorriVik.GeneralConverter.Instance.ClassNamespaceDifference.Length > 0 && importedName == LorriVik.GeneralConverter.Instance.ClassNamespaceDifference + ".Properties")
         {
-            Copyright_LorriVik_g2331 = true;
+            importsPropertiesNamespace = true;
 
             skipLine = true;
             return;
@@ -489,17 +489,17 @@ internal sealed partial class _g2323
             return;
         }
 
-        bool addedAlias = _g2344.Count > importCount;
+        bool addedAlias = InterfaceAliases.Count > importCount;
 
-        if (_g2330.Contains(importedName) && line.IndexOf('=') == -1)
+        if (importedNamespaces.Contains(importedName) && line.IndexOf('=') == -1)
         {
             skipLine = true;
             return;
         }
-        else if (!_g2330.Contains(importedName))
-            _g2330.Add(importedName);
+        else if (!importedNamespaces.Contains(importedName))
+            importedNamespaces.Add(importedName);
 
-        if (_g2339)
+        if (declarationsStarted)
         {
             ConversionNotes.Flush(output);
 
@@ -554,32 +554,32 @@ internal sealed partial class _g2323
         }
     }
 
-    private void _g2369(ref string line, ref string trailingLines)
+    private void ConvertInterfaceHeader(ref string line, ref string trailingLines)
     {
-        _g2339 = true;
+        declarationsStarted = true;
 
         DeclarationParser.GetTypeParameters(GenericsHelper.ConvertOfToAngleBrackets(line), out List<string> typeParameters, out Dictionary<string, List<string>> constraints);
 
-        _g2333 = DeclarationParser.GetInterfaceName(line);
+        currentInterfaceName = DeclarationParser.GetInterfaceName(line);
 
-        ClassScope typeInfo = Copyright_LorriVik_g2371(_g2333, typeParameters);
+        ClassScope typeInfo = FindClassScope(currentInterfaceName, typeParameters);
 
         string inheritsLine;
-        Copyright_LorriVik_g2796._g2799(ref line, typeInfo, out inheritsLine);
+        TypeHeaderConverter.ConvertInterfaceHeader(ref line, typeInfo, out inheritsLine);
 
-        _g2343.Push(new _g2219(_g2218.InterfaceBlock, CodeText.GetLeadingWhitespace(line)));
+        OpenBlocks.Push(new BlockHeader(BlockType.InterfaceBlock, CodeText.GetLeadingWhitespace(line)));
 
         if (inheritsLine.Length > 0)
-            trailingLines = trailingLines + "\r\n" + CodeText.GetLeadingWhitespace(line) + _g1892.IndentString + inheritsLine;
+            trailingLines = trailingLines + "\r\n" + CodeText.GetLeadingWhitespace(line) + CodeFormatting.IndentString + inheritsLine;
 
-        ConversionScope.Instance.EnterType(_g2333, typeParameters, constraints, TypeKind.InterfaceType, false, [], false, CodeText.GetLeadingWhitespace(line), false);
+        ConversionScope.Instance.EnterType(currentInterfaceName, typeParameters, constraints, TypeKind.InterfaceType, false, [], false, CodeText.GetLeadingWhitespace(line), false);
     }
 
-    private void _g2370(ref string line, ref string trailingLines)
+    private void ConvertStructureHeader(ref string line, ref string trailingLines)
     {
-        _g1892.ResetTempNames();
+        CodeFormatting.ResetTempNames();
 
-        _g2339 = true;
+        declarationsStarted = true;
 
         DeclarationParser.GetTypeParameters(line.Replace("(Of ", "<").Replace(')', '>'), out List<string> typeParameters, out Dictionary<string, List<string>> constraints);
 
@@ -589,11 +589,11 @@ internal sealed partial class _g2323
         string structName = DeclarationParser.GetStructName(line);
         DeclarationParser.CheckPrimaryConstructor(line, structName);
 
-        ClassScope typeInfo = Copyright_LorriVik_g2371(structName, typeParameters);
+        ClassScope typeInfo = FindClassScope(structName, typeParameters);
 
-        Copyright_LorriVik_g2796._g2798(ref line, typeInfo, implementsList, baseTypes);
+        TypeHeaderConverter.ConvertStructureHeader(ref line, typeInfo, implementsList, baseTypes);
 
-        _g2343.Push(new _g2219(_g2218.StructBlock, CodeText.GetLeadingWhitespace(line)));
+        OpenBlocks.Push(new BlockHeader(BlockType.StructBlock, CodeText.GetLeadingWhitespace(line)));
 
         ConversionScope.Instance.EnterType(structName, typeParameters, constraints, TypeKind.DotNetStructType, false, baseTypes, true, CodeText.GetLeadingWhitespace(line), false);
         ConversionScope.Instance.AddBaseTypes(baseTypes);
@@ -609,11 +609,11 @@ internal sealed partial class _g2323
                     joined = joined + ", " + item;
             }
 
-            trailingLines = trailingLines + "\r\n" + CodeText.GetLeadingWhitespace(line) + _g1892.IndentString + VBKeywords.Implements + " " + joined;
+            trailingLines = trailingLines + "\r\n" + CodeText.GetLeadingWhitespace(line) + CodeFormatting.IndentString + VBKeywords.Implements + " " + joined;
         }
     }
 
-    private ClassScope Copyright_LorriVik_g2371(string typeName, List<string> typeParameters)
+    private ClassScope FindClassScope(string typeName, List<string> typeParameters)
     {
         if (typeName.Length > 0)
         {
@@ -641,24 +641,24 @@ internal sealed partial class _g2323
         return null;
     }
 
-    private void _g2372(ref string line, StatementType headerKind, List<string> lines, int index, ref string comment)
+    private void ConvertBodylessMethodHeader(ref string line, StatementType headerKind, List<string> lines, int index, ref string comment)
     {
         ConversionScope.Instance.BeginMember(CodeText.JoinDeclarationLines(lines, index));
 
-        _g2429._g2430(ref line, lines, index, out _g2218 blockKind, ConversionScope.Instance.GetCurrentTypeShortName(), false, false, headerKind == StatementType.PropertyMethodHeader, false, out string trailing, comment, ConversionScope.Instance.CurrentBaseTypes, ConversionScope.Instance.CurrentBaseTypeName, ConversionScope.Instance.CurrentBaseTypeArity, false, false, null, out _, out _, false, null, out _, out TypeNameParts _);
+        MethodHeaderConverter.ConvertMethodHeader(ref line, lines, index, out BlockType blockKind, ConversionScope.Instance.GetCurrentTypeShortName(), false, false, headerKind == StatementType.PropertyMethodHeader, false, out string trailing, comment, ConversionScope.Instance.CurrentBaseTypes, ConversionScope.Instance.CurrentBaseTypeName, ConversionScope.Instance.CurrentBaseTypeArity, false, false, null, out _, out _, false, null, out _, out TypeNameParts _);
         ConversionScope.Instance.EndMember();
 
         comment = "";
     }
 
-    private void _g2373(ref string line, List<string> lines, int index, ref string comment, out bool isPartial, out string endLine)
+    private void ConvertPartialMethodHeader(ref string line, List<string> lines, int index, ref string comment, out bool isPartial, out string endLine)
     {
         isPartial = false;
         endLine = "";
 
         ConversionScope.Instance.BeginMember(CodeText.JoinDeclarationLines(lines, index));
 
-        _g2429._g2430(ref line, lines, index, out _g2218 blockKind, "", false, false, false, false, out string trailing, comment, null, "", 0, false, false, null, out _, out isPartial, false, null, out _, out TypeNameParts _);
+        MethodHeaderConverter.ConvertMethodHeader(ref line, lines, index, out BlockType blockKind, "", false, false, false, false, out string trailing, comment, null, "", 0, false, false, null, out _, out isPartial, false, null, out _, out TypeNameParts _);
         ConversionScope.Instance.EndMember();
 
         comment = "";
@@ -667,21 +667,21 @@ internal sealed partial class _g2323
 
         switch (blockKind)
         {
-            case _g2218.SubBlock:
+            case BlockType.SubBlock:
                 endLine = "\r\n" + CodeText.GetLeadingWhitespace(line) + VBKeywords.EndSub;
                 break;
 
-            case _g2218.FunctionBlock:
+            case BlockType.FunctionBlock:
                 endLine = "\r\n" + CodeText.GetLeadingWhitespace(line) + VBKeywords.EndFunction;
                 break;
 
-            case _g2218.PropertyBlock:
+            case BlockType.PropertyBlock:
                 endLine = "\r\n" + CodeText.GetLeadingWhitespace(line) + VBKeywords.EndProperty;
                 break;
         }
     }
 
-    private void _g2374(ref string line, List<string> lines, int index, out bool fallsIntoDefault)
+    private void ConvertCaseLabel(ref string line, List<string> lines, int index, out bool fallsIntoDefault)
     {
         fallsIntoDefault = false;
 
@@ -694,7 +694,7 @@ internal sealed partial class _g2323
         else if (CodeText.IndexOfWordOutsideLiterals(line, "@when", 0, true) > -1)
             ConversionNotes.Add(WarningKind.CaseWhenKeyword);
 
-        SymbolTable.Instance.CloseBlock(_g2343.Count);
+        SymbolTable.Instance.CloseBlock(OpenBlocks.Count);
 
         line = CodeText.ReplaceWordOutsideLiterals(line, CSharpKeywords.Case, VBKeywords.Case, false);
         line = line.TrimEnd(':');
@@ -725,7 +725,7 @@ internal sealed partial class _g2323
         }
     }
 
-    private bool _g2375(string typeName, string memberName, int argCount, out string resultType, out string resultName)
+    private bool TryFindBaseTypeEvent(string typeName, string memberName, int argCount, out string resultType, out string resultName)
     {
         resultType = "";
         resultName = "";

@@ -85,7 +85,7 @@ internal sealed partial class EventConversion {
         if (delegateTypeText.Length > 0) {
             string delegateName = PostConversionAction.ToVBTypeName(delegateTypeText);
             string delegateParameters = GenericsHelper.ConvertGenericArguments(parametersText);
-            string delegateReturn = Copyright_LorriVik_g1536.ConvertArrayRank(returnText);
+            string delegateReturn = CodeParser.ConvertArrayRank(returnText);
             DelegateSignature = new MemberTypeInfo(delegateName, delegateParameters, delegateReturn,
                 new GenericParameterInfo(delegateName, delegateParameters), delegateOption);
         }
@@ -198,8 +198,8 @@ internal sealed partial class EventConversion {
     }
 
     public bool ConvertEventReference(ref string line, ref int index, List<string> lines, int lineIndex,
-        System.Text.StringBuilder output, bool strictMatch, _g2323 context,
-        _g1288 converterState) {
+        System.Text.StringBuilder output, bool strictMatch, CSharpToVbConverter context,
+        PreprocessorContext converterState) {
         //Member - value represents either an event name, or a method name
 
         if (Signature.IsAbstract)
@@ -209,7 +209,7 @@ internal sealed partial class EventConversion {
             if (Signature.IsProperty && DelegateSignature.IsDelegate)
                 AddEmptyParentheses(ref line, index, SearchScope.Global);
 
-            if (_g1009.Copyright_LorriVik_g1021(line,
+            if (CallMatcher.TryMatchMethodCall(line,
                 Signature._name, index, SearchScope.Global,
                 OwnerTypeName, TypeParameterCount, OwnerTypeNames, out string targetType, out int expressionStart, out int expressionEnd, out string argumentText,
                 true, ConversionScope.Instance.GetCurrentTypeShortName(), Signature, strictMatch, MemberOrigin.UserCode, Parameters, IsResolved,
@@ -224,7 +224,7 @@ internal sealed partial class EventConversion {
 
             if (Signature.IsProperty == false) {
                 if (!(TypeParameterCount > 0 && Signature._name == "Count")) {
-                    if (_g2437._g2448(ref line, ref index, Signature._name,
+                    if (Adjustments.InsertAddressOf(ref line, ref index, Signature._name,
                         SearchScope.Global, Signature.IsStatic, OwnerTypeName)) {
                         //not converted to a property - so this might be a method call
 
@@ -244,11 +244,11 @@ internal sealed partial class EventConversion {
         SearchScope scope) {
         string qualifier;
         if (IdentifierHelper.HasQualifier(line, index))
-            qualifier = _g1009._g1019(line, index);
+            qualifier = CallMatcher.GetQualifier(line, index);
         else
             qualifier = "";
 
-        if (qualifier.Length == 0 || _g1009._g1039(scope, OwnerTypeName, TypeParameterCount, OwnerTypeNames, Signature.IsStatic,
+        if (qualifier.Length == 0 || CallMatcher.IsQualifierMatch(scope, OwnerTypeName, TypeParameterCount, OwnerTypeNames, Signature.IsStatic,
             qualifier, ConversionScope.Instance.GetCurrentTypeShortName(), MemberOrigin.UserCode, null)) {
             //this event should be converted from a field to an extra property
 
@@ -269,7 +269,7 @@ internal sealed partial class EventConversion {
     }
 
     public void ConvertAttributeReferences(ref string line, List<string> lines, int lineIndex, System.Text.StringBuilder output, 
-        bool strictMatch, _g2323 context, _g1288 converterState) {
+        bool strictMatch, CSharpToVbConverter context, PreprocessorContext converterState) {
         //Member value represents the name of a custom attribute
 
         if (Signature.IsAbstract)
@@ -298,7 +298,7 @@ internal sealed partial class EventConversion {
     }
 
     public void ConvertSharedVariableReferences(ref string line, List<string> lines, int lineIndex, System.Text.StringBuilder output,
-        bool strictMatch, _g2323 context, _g1288 converterState) {
+        bool strictMatch, CSharpToVbConverter context, PreprocessorContext converterState) {
         //Member value represents the name of a shared variable - at class-level but not a field
 
         if (Signature.IsAbstract)
@@ -319,10 +319,10 @@ internal sealed partial class EventConversion {
     }
 
     public bool ConvertInvocation(ref string line, string name, string targetType, string argumentText,
-        SearchScope scope, _g2323 context,
+        SearchScope scope, CSharpToVbConverter context,
         List<string> lines, int lineIndex, System.Text.StringBuilder output,
         string currentContext, ref int expressionStart, ref int nameIndex, ref int expressionEnd,
-        _g1288 converterState) {
+        PreprocessorContext converterState) {
 
         //could be just one link in a chain of arguments to an invoked anonymous delegate 
         //that receives the event as an argument
@@ -362,7 +362,7 @@ internal sealed partial class EventConversion {
                     name, false, true)) {
 
                     int openParen;
-                    openParen = Copyright_LorriVik_g1536.FindArgumentListStart(line, nameIndex,
+                    openParen = CodeParser.FindArgumentListStart(line, nameIndex,
                         name, out argumentText);
 
                     if (openParen == -1) {
@@ -384,7 +384,7 @@ internal sealed partial class EventConversion {
                         bool argumentsChanged;
                         List<int> positions;
                         bool abort;
-                        argumentsChanged = _g557._g578(ref arguments, Signature.ParameterCount, Parameters,
+                        argumentsChanged = DeclarationHelper.ResolveNamedArguments(ref arguments, Signature.ParameterCount, Parameters,
                             out positions, out abort);
 
                         if (abort)
@@ -393,7 +393,7 @@ internal sealed partial class EventConversion {
                         bool moved;
                         bool replaceArguments;
 
-                        string newArguments = _g2437.Copyright_LorriVik_g2441(ref line, arguments, Signature, Parameters, targetType,
+                        string newArguments = Adjustments.ConvertArguments(ref line, arguments, Signature, Parameters, targetType,
                             argumentsChanged, argumentText, output, lines, lineIndex,
                             context, positions, converterState,
                             out moved, out replaceArguments);
@@ -406,7 +406,7 @@ internal sealed partial class EventConversion {
                                 return false;
 
                             string movedArgumentText;
-                            openParen = Copyright_LorriVik_g1536.FindArgumentListStart(line, nameIndex,
+                            openParen = CodeParser.FindArgumentListStart(line, nameIndex,
                                 name, out movedArgumentText);
 
                             expressionEnd = Brackets.FindClosingBracket(line, openParen) + 1;
@@ -431,8 +431,8 @@ internal sealed partial class EventConversion {
                 if (nameIndex < line.Length &&
                     CodeText.StartsWithAtIndex(line, nameIndex,
                     name, false, true)) {
-                    if (_g2437._g2463(ref line, name, targetType, ref nameIndex,
-                        Signature.IsStatic, context._g2347, currentContext, out resolvedType)) {
+                    if (Adjustments.QualifyMemberReference(ref line, name, targetType, ref nameIndex,
+                        Signature.IsStatic, context.InSharedMember, currentContext, out resolvedType)) {
                         targetType = resolvedType;
                     }
                 }
@@ -454,7 +454,7 @@ internal sealed partial class EventConversion {
 
     public void ConvertAllReferences(ref string line, List<string> lines, int lineIndex,
         System.Text.StringBuilder output, string name, SearchScope scope, bool strictMatch,
-        _g2323 context, bool ignoreAssignment, _g1288 converterState) {
+        CSharpToVbConverter context, bool ignoreAssignment, PreprocessorContext converterState) {
         //assumes an event body - or an attribute body
 
         if (skipConversion)
@@ -478,7 +478,7 @@ internal sealed partial class EventConversion {
             if (AppCore.CancelRequested)
                 return;
 
-            if (_g1009.Copyright_LorriVik_g1021(line,
+            if (CallMatcher.TryMatchMethodCall(line,
                 name, index, scope, OwnerTypeName, TypeParameterCount, OwnerTypeNames, out string targetType, out int expressionStart, out int expressionEnd, out string argumentText,
                 false, ConversionScope.Instance.GetCurrentTypeShortName(), Signature, strictMatch, MemberOrigin.UserCode, Parameters, IsResolved,
                 IsPending, false, false)) {
@@ -522,7 +522,7 @@ internal sealed partial class EventConversion {
 
                             if (CodeText.EndsWithAtIndex(line, nameIndex - 1, "To", true,
                                 true) == false) {
-                                _g2437._g2448(ref line, ref nameIndex, name, scope, Signature.IsStatic, OwnerTypeName);
+                                Adjustments.InsertAddressOf(ref line, ref nameIndex, name, scope, Signature.IsStatic, OwnerTypeName);
                                      
                             }
                         }
@@ -550,7 +550,7 @@ internal sealed partial class EventConversion {
         if (DelegateSignature.GenericMap.TypePosition > -1) {
             string declaration = ConversionScope.Instance.GetTypeParameterConstraint(DelegateSignature.GenericMap.TypePosition);
             if (declaration.Length > 0) {
-                Copyright_LorriVik_g1536.SplitTypeName(declaration, out string typeText,
+                CodeParser.SplitTypeName(declaration, out string typeText,
                     out string parametersText, out string returnText);
 
                 string delegateName = PostConversionAction.ToVBTypeName(typeText);

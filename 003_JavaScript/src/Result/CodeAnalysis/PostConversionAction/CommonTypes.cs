@@ -290,7 +290,7 @@ internal static partial class PostConversionAction
 		case "ULong":
 			return "UInt64";
 		default:
-			return TypeNameParsing.GetBaseName(unifiedTypeName);
+			return CodeParser.GetBaseName(unifiedTypeName);
 		}
 	}
 

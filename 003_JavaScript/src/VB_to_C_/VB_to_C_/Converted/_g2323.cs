@@ -2,13 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 
-internal sealed partial class _g2323
+internal sealed partial class CSharpToVbConverter
 {
 
 		#region VBLogicPartsConverter
 
 
-		public _g2323()
+		public CSharpToVbConverter()
 		{
 		}
 
@@ -17,56 +17,56 @@ internal sealed partial class _g2323
 		/// <summary>
 		/// Keeps track of each open block the converter is currently inside of.
 		/// </summary>
-		public System.Collections.Generic.Stack<_g2219> _g2343 { get; private set; } = new System.Collections.Generic.Stack<_g2219>();
+		public System.Collections.Generic.Stack<InstantVBLogic.BlockHeader> OpenBlocks { get; private set; } = new System.Collections.Generic.Stack<InstantVBLogic.BlockHeader>();
 
 		#endregion // Stacks
 
 		#region KeyWord Replacement Dictionaries
 
-		public System.Collections.Generic.Dictionary<string, string> _g2344 { get; private set; } = new System.Collections.Generic.Dictionary<string, string>();
+		public System.Collections.Generic.Dictionary<string, string> InterfaceAliases { get; private set; } = new System.Collections.Generic.Dictionary<string, string>();
 
-		public System.Collections.Generic.Dictionary<string, string> _g2345 { get; private set; } = new System.Collections.Generic.Dictionary<string, string>();
+		public System.Collections.Generic.Dictionary<string, string> UsingAliases { get; private set; } = new System.Collections.Generic.Dictionary<string, string>();
 
 
 		#endregion // KeyWord Replacement Dictionaries
 
 		#region Cached Variables?
 
-		public string Copyright_LorriVik_g2346 { get; private set; } = "";
+		public string MethodName { get; private set; } = "";
 
-		public string _g2348 { get; private set; } = "";
+		public string MethodReturnType { get; private set; } = "";
 
-		public System.Collections.Generic.Dictionary<string, string> _g2350 { get; private set; } = new System.Collections.Generic.Dictionary<string, string>();
+		public System.Collections.Generic.Dictionary<string, string> TypeParameterConstraints { get; private set; } = new System.Collections.Generic.Dictionary<string, string>();
 
 		#endregion // Cached Variables?
 
-		private string _g2329 = "";
-		private System.Collections.Generic.HashSet<string> _g2330 = new System.Collections.Generic.HashSet<string>();
-		private string _g2333 = "";
-		private System.Collections.Generic.List<string> _g2335 = new System.Collections.Generic.List<string>();
-		private string _g2338 = "";
-		private string _g2340 = "";
-		private string Copyright_LorriVik_g2341 = "";
-		private string _g2342 = "";
-		private static readonly System.Collections.Generic.HashSet<string> Copyright_LorriVik_g2326 = new System.Collections.Generic.HashSet<string>();
+		private string declaredNamespace = "";
+		private System.Collections.Generic.HashSet<string> importedNamespaces = new System.Collections.Generic.HashSet<string>();
+		private string currentInterfaceName = "";
+		private System.Collections.Generic.List<string> pendingLines = new System.Collections.Generic.List<string>();
+		private string currentEnumName = "";
+		private string customEventDelegateType = "";
+		private string customEventWrappedEvent = "";
+		private string customEventBackingField = "";
+		private static readonly System.Collections.Generic.HashSet<string> typesWithInterfaceImplementations = new System.Collections.Generic.HashSet<string>();
 
-		private readonly System.Collections.Generic.IReadOnlyList<string> _g2379 = new b<string>(["Convert.ToString", "System.Convert.ToString"]);
+		private readonly System.Collections.Generic.IReadOnlyList<string> convertToStringNames = new b<string>(["Convert.ToString", "System.Convert.ToString"]);
 
-		private readonly System.Collections.Generic.Dictionary<string, string> _g2405 = new System.Collections.Generic.Dictionary<string, string>()
+		private readonly System.Collections.Generic.Dictionary<string, string> trimMethodReplacements = new System.Collections.Generic.Dictionary<string, string>()
 			{
 				{"Trim", "Microsoft.VisualBasic.Strings.Trim"},
 				{"TrimStart", "Microsoft.VisualBasic.Strings.LTrim"}, 
 				{"TrimEnd", "Microsoft.VisualBasic.Strings.RTrim"}
 			};
 
-		private readonly System.Collections.Generic.Dictionary<string, string> _g2407 = new System.Collections.Generic.Dictionary<string, string>()
+		private readonly System.Collections.Generic.Dictionary<string, string> caseMethodReplacements = new System.Collections.Generic.Dictionary<string, string>()
 			{
 				{"ToUpper", "Microsoft.VisualBasic.Strings.UCase"}, 
 				{"ToLower", "Microsoft.VisualBasic.Strings.LCase"}
 			};
 
 
-		private void _g2419(ref string line, out bool handled, out bool isDo, out bool isTry, out bool isFinally, out bool isCase, out bool isDefault, out bool isElse, out bool isCatch, out bool isChecked, out bool isUnchecked, out bool isUnsafe, out bool isOpenBrace, out bool isCloseBrace, out bool isSwitchExit, out bool isContinue, out bool isAddAccessor, out bool isRemoveAccessor)
+		private void ConvertBlockKeyword(ref string line, out bool handled, out bool isDo, out bool isTry, out bool isFinally, out bool isCase, out bool isDefault, out bool isElse, out bool isCatch, out bool isChecked, out bool isUnchecked, out bool isUnsafe, out bool isOpenBrace, out bool isCloseBrace, out bool isSwitchExit, out bool isContinue, out bool isAddAccessor, out bool isRemoveAccessor)
 		{
 				string trimmed = line.TrimEnd(new char[] {';', ' '}).Trim();
 
@@ -98,7 +98,7 @@ internal sealed partial class _g2323
 				}
 				else
 				{
-					if (_g2337)
+					if (inEnum)
 					{
 						handled = false;
 						return;
@@ -120,7 +120,7 @@ internal sealed partial class _g2323
 					else if ((CodeText.IndexOfWordOutsideLiterals(trimmed, CSharpKeywords.Get) > -1) && (CodeText.IndexOfWordOutsideLiterals(trimmed, CSharpKeywords.Abstract) == -1)) // Else If - look for other spacing between the words
 					{
 						string stripped = line;
-						_g2102._g2105(ref stripped, false, false);
+						AccessModifierHelper.ConvertModifiers(ref stripped, false, false);
 						trimmed = stripped.TrimEnd(new char[]{';',' '}).Trim();
 						bool qualifiedCase = false;
 						if (trimmed == VBKeywords.Private + " " + CSharpKeywords.Get)
@@ -159,7 +159,7 @@ internal sealed partial class _g2323
 					else if ((CodeText.IndexOfWordOutsideLiterals(trimmed, CSharpKeywords.Set) > -1) && (CodeText.IndexOfWordOutsideLiterals(trimmed, CSharpKeywords.Abstract) == -1)) // Else If - look for other spacing between the words
 					{
 						string stripped = line;
-						_g2102._g2105(ref stripped, false, false);
+						AccessModifierHelper.ConvertModifiers(ref stripped, false, false);
 						trimmed = stripped.TrimEnd(new char[]{';',' '}).Trim();
 						bool qualifiedCase = false;
 						if (trimmed == VBKeywords.Private + " " + CSharpKeywords.Set)
@@ -194,17 +194,17 @@ internal sealed partial class _g2323
 					{
 						isContinue = true;
 						string replacement = "";
-						_g2219 loop = _g2427();
+						InstantVBLogic.BlockHeader loop = FindInnermostLoop();
 						if (loop != null)
 						{
-							switch (loop._g2225)
+							switch (loop.BlockType)
 							{
-								case _g2218.ForBlock:
-								case _g2218.ForEachBlock:
+								case BlockType.ForBlock:
+								case BlockType.ForEachBlock:
 									replacement = VBKeywords.ContinueFor;
 									break;
-								case _g2218.WhileBlock:
-								case _g2218.DoWhileBlock:
+								case BlockType.WhileBlock:
+								case BlockType.DoWhileBlock:
 									replacement = VBKeywords.ContinueDo;
 									break;
 							}
@@ -242,20 +242,20 @@ internal sealed partial class _g2323
 					else if (trimmed == CSharpKeywords.Break) // Exit
 					{
 						string replacement = "";
-						_g2219 block = _g2428();
+						InstantVBLogic.BlockHeader block = FindInnermostLoopOrSwitch();
 						if (block != null)
 						{
-							switch (block._g2225)
+							switch (block.BlockType)
 							{
-								case _g2218.ForBlock:
-								case _g2218.ForEachBlock:
+								case BlockType.ForBlock:
+								case BlockType.ForEachBlock:
 									replacement = VBKeywords.ExitFor;
 									break;
-								case _g2218.WhileBlock:
-								case _g2218.DoWhileBlock:
+								case BlockType.WhileBlock:
+								case BlockType.DoWhileBlock:
 									replacement = VBKeywords.ExitDo;
 									break;
-								case _g2218.SwitchBlock:
+								case BlockType.SwitchBlock:
 									isSwitchExit = true;
 									break;
 							}
@@ -294,7 +294,7 @@ internal sealed partial class _g2323
 				}
 		}
 
-		private void _g2420(ref string line)
+		private void ConvertTypeOf(ref string line)
 		{
 			int i = -1;
 			while ((i = CodeText.IndexOfWordOutsideLiterals(line, "typeof(", i + 1, true)) > -1) // typeof becomes GetType
@@ -306,7 +306,7 @@ internal sealed partial class _g2323
 				string type = Brackets.GetContents(line, paren1, paren2);
 
 				string copy = type;
-				_g2437.Copyright_LorriVik_g2446(ref type); // replacement types
+				Adjustments.ConvertTypeNames(ref type); // replacement types
 				if (type != copy)
 				{
 					line = StringUtils.ReplaceRange(line, paren1 + 1, paren2 - paren1 - 1, type);
@@ -314,7 +314,7 @@ internal sealed partial class _g2323
 			}
 		}
 
-		private void Copyright_LorriVik_g2421(ref string line)
+		private void ConvertNamedArguments(ref string line)
 		{
 			if (line.IndexOf(':') == -1)
 			{
@@ -350,7 +350,7 @@ internal sealed partial class _g2323
 			}
 		}
 
-		private void _g2422(ref string line)
+		private void ConvertUnsignedRightShift(ref string line)
 		{
 			int i = -1;
 			while ((i = CodeText.IndexOfOutsideLiterals(line, ">>>", i + 1, true)) > -1)
@@ -364,7 +364,7 @@ internal sealed partial class _g2323
 					continue;
 				}
 
-				string leftHandSide = Copyright_LorriVik_g1536.GetOperandBefore(line, i).Trim();
+				string leftHandSide = CodeParser.GetOperandBefore(line, i).Trim();
 				string type = TypeAnalysis.GetExpressionType(leftHandSide, false);
 
 				int leftHandStart = StringUtils.LastIndexOfOrdinal(line, leftHandSide, i);
@@ -387,7 +387,7 @@ internal sealed partial class _g2323
 						break;
 				}
 
-				string rightHandSide = Copyright_LorriVik_g1536.GetOperandAfter(line, i + 2);
+				string rightHandSide = CodeParser.GetOperandAfter(line, i + 2);
 				if (rightHandSide.Length > 0)
 				{
 					int insertAt = StringUtils.IndexOfOrdinal(line, rightHandSide, i + 2) + rightHandSide.Length;
@@ -398,7 +398,7 @@ internal sealed partial class _g2323
 			}
 		}
 
-		private void _g2423(ref string line, StatementType mode)
+		private void ConvertAwait(ref string line, StatementType mode)
 		{
 			if (mode != StatementType.None)
 			{
@@ -414,7 +414,7 @@ internal sealed partial class _g2323
 			}
 		}
 
-		private void _g2424(ref string line)
+		private void ConvertImplicitlyTypedArrays(ref string line)
 		{ // ParamArray
 
 			line = CodeText.ReplaceWordOutsideLiterals(line, KeywordHelper.NewKeyword + " [" , KeywordHelper.NewKeyword + "[", true);
@@ -461,7 +461,7 @@ internal sealed partial class _g2323
 								{
 									int genericClose = line.LastIndexOf('>', i);
 									int genericOpen = Brackets.FindOpeningBracket(line, genericClose);
-									if (genericOpen > -1 && Copyright_LorriVik_g1536.IsGenericCollectionType(IdentifierHelper.ParseQualifiedNameBefore(line, genericOpen - 1)))
+									if (genericOpen > -1 && CodeParser.IsGenericCollectionType(IdentifierHelper.ParseQualifiedNameBefore(line, genericOpen - 1)))
 									{
 										type = Brackets.GetContents(line, genericOpen, genericClose);
 									}
@@ -488,7 +488,7 @@ internal sealed partial class _g2323
 			}
 		}
 
-		private void _g2425(ref string line, System.Text.StringBuilder output, System.Collections.Generic.List<string> lines, int lineIndex, _g1288 context)
+		private void ExtractOutVariableDeclarations(ref string line, System.Text.StringBuilder output, System.Collections.Generic.List<string> lines, int lineIndex, PreprocessorContext context)
 		{
 
 			int i = -1;
@@ -530,13 +530,13 @@ internal sealed partial class _g2323
 							string varType = pParts[2].Trim();
 							string vType = CSharpKeywords.Out + " " + varType;
 							newParams += vType;
-							int depth = DeclarationParser.OpensBlock(line) ? _g2343.Count - 1 : _g2343.Count;
+							int depth = DeclarationParser.OpensBlock(line) ? OpenBlocks.Count - 1 : OpenBlocks.Count;
 							string declaration = varName + " " + varType + ";";
-							declaration = _g2319.Copyright_LorriVik_g2321(declaration, true, null, false);
+							declaration = InstantVBLogic.VBHelper.TranslateCode(declaration, true, null, false);
 							SymbolTable.Instance.AddVariable(varType, false, varName, depth, false, "", "", true, "", false);
-							InsertionPoint indent = Copyright_LorriVik_g1536._g1618(line);
+							InsertionPoint indent = CodeParser.IdentifyLineCategory(line);
 							bool inserted;
-							Copyright_LorriVik_g1536._g1619(ref line, indent, output, declaration, lines, lineIndex, out inserted, this, "", context);
+							CodeParser.InsertPrecedingLine(ref line, indent, output, declaration, lines, lineIndex, out inserted, this, "", context);
 							i = line.LastIndexOf('(', i);
 							close = Brackets.FindClosingBracket(line, i);
 						}
@@ -557,7 +557,7 @@ internal sealed partial class _g2323
 			}
 		}
 
-		private _g2219 Copyright_LorriVik_g2426(System.Collections.Generic.List<string> lines, int lineIndex, bool closingBrace, out bool isClass, out bool isModule, out bool isStruct, out bool isEnum, out bool isInterface, out bool isMethod, out bool isNamespace, out bool isCustomEvent)
+		private InstantVBLogic.BlockHeader CloseCurrentBlock(System.Collections.Generic.List<string> lines, int lineIndex, bool closingBrace, out bool isClass, out bool isModule, out bool isStruct, out bool isEnum, out bool isInterface, out bool isMethod, out bool isNamespace, out bool isCustomEvent)
 		{
 			isClass = false;
 			isModule = false;
@@ -568,54 +568,54 @@ internal sealed partial class _g2323
 			isNamespace = false;
 			isCustomEvent = false;
 
-			if (_g2343.Count == 0)
+			if (OpenBlocks.Count == 0)
 			{ // huh?
 				return null;
 			}
 
-			_g2219 block = _g2343.Pop();
+			InstantVBLogic.BlockHeader block = OpenBlocks.Pop();
 			bool emitEnd = true;
 
-			if ((closingBrace == true) && (block.Copyright_LorriVik_g2226 != _g683.WaitingForClosingBrace))
+			if ((closingBrace == true) && (block.State != BlockState.WaitingForClosingBrace))
 			{ // Huh?
 				return null;
 			}
 
-			switch (block._g2225)
+			switch (block.BlockType)
 			{
-				case _g2218.UnknownBlock:
+				case BlockType.UnknownBlock:
 					if (closingBrace)
 					{
 						emitEnd = false;
 					}
 					break;
-				case _g2218.CheckedBlock:
+				case BlockType.CheckedBlock:
 					ConversionNotes.Add(WarningKind.EndOfCheckedBlock);
 					emitEnd = false;
 					break;
-				case _g2218.UncheckedBlock:
+				case BlockType.UncheckedBlock:
 					ConversionNotes.Add(WarningKind.EndOfUnCheckedBlock);
 					emitEnd = false;
 					break;
-				case _g2218.FixedBlock:
+				case BlockType.FixedBlock:
 					ConversionNotes.Add(WarningKind.EndOfFixedBlock);
 					emitEnd = false;
 					break;
-				case _g2218.IfBlock:
-				case _g2218.ElseIfBlock:
-					int index = Copyright_LorriVik_g1536.NextCodeLine(lines, lineIndex + 1, true);
+				case BlockType.IfBlock:
+				case BlockType.ElseIfBlock:
+					int index = CodeParser.NextCodeLine(lines, lineIndex + 1, true);
 					if ((index > -1) && (CodeText.StartsWithAtIndex(lines[index], 0, CSharpKeywords.Else, true) == true))
 					{ // If ... Else
 						emitEnd = false;
 					}
 					break;
-				case _g2218.DoWhileBlock:
+				case BlockType.DoWhileBlock:
 					// We waited for the "Loop While" or "Loop Until" to print the while condition, so don't print a closing double-brace "}}".
 					emitEnd = false;
 					break;
-				case _g2218.TryBlock:
-				case _g2218.CatchBlock:
-					index = Copyright_LorriVik_g1536.NextCodeLine(lines, lineIndex + 1, true);
+				case BlockType.TryBlock:
+				case BlockType.CatchBlock:
+					index = CodeParser.NextCodeLine(lines, lineIndex + 1, true);
 					if (index > -1)
 					{
 						if ((CodeText.StartsWithAtIndex(lines[index], 0, CSharpKeywords.Catch, true) == true) || (CodeText.StartsWithAtIndex(lines[index], 0, CSharpKeywords.Finally, true) == true))
@@ -624,82 +624,82 @@ internal sealed partial class _g2323
 						}
 					}
 					break;
-				case _g2218.SubBlock:
-				case _g2218.FunctionBlock:
-				case _g2218.OperatorBlock:
+				case BlockType.SubBlock:
+				case BlockType.FunctionBlock:
+				case BlockType.OperatorBlock:
 					isMethod = true;
 					break;
-				case _g2218.CustomEventBlock:
+				case BlockType.CustomEventBlock:
 					isMethod = true;
 					isCustomEvent = true;
 					break;
-				case _g2218.PropertyBlock:
+				case BlockType.PropertyBlock:
 					isMethod = true;
 					break;
-				case _g2218.EnumBlock:
+				case BlockType.EnumBlock:
 					isEnum = true;
 					break;
-				case _g2218.InterfaceBlock:
+				case BlockType.InterfaceBlock:
 					isInterface = true;
 					break;
-				case _g2218.ClassBlock:
+				case BlockType.ClassBlock:
 					isClass = true;
 					break;
-				case _g2218.ModuleBlock:
+				case BlockType.ModuleBlock:
 					isModule = true;
 					break;
-				case _g2218.StructBlock:
+				case BlockType.StructBlock:
 					isStruct = true;
 					break;
-				case _g2218.NamespaceBlock:
+				case BlockType.NamespaceBlock:
 					isNamespace = true;
 					break;
-				case _g2218.FinallyBlock:
+				case BlockType.FinallyBlock:
 					break;
-				case _g2218.FunctionLambdaBlock:
+				case BlockType.FunctionLambdaBlock:
 					break;
-				case _g2218.SubLambdaBlock:
+				case BlockType.SubLambdaBlock:
 					break;
 			}
 
-			block._g2230(emitEnd); // if false, don't include the stack's constructor's block code in the stack element's section of the output.
+			block.SetEnd(emitEnd); // if false, don't include the stack's constructor's block code in the stack element's section of the output.
 
 			return block;
 		}
 
-		private _g2219 _g2427()
+		private InstantVBLogic.BlockHeader FindInnermostLoop()
 		{ // Continue
-			if ((_g2343 != null) && (_g2343.Count > 0))
+			if ((OpenBlocks != null) && (OpenBlocks.Count > 0))
 			{
-				_g2219[] blocks = _g2343.ToArray(); // yay ToArray doesn't remove elements.
+				InstantVBLogic.BlockHeader[] blocks = OpenBlocks.ToArray(); // yay ToArray doesn't remove elements.
 				for (int i = 0; i < blocks.Length; i++)
 				{
-					switch (blocks[i]._g2225)
+					switch (blocks[i].BlockType)
 					{
-						case _g2218.ForBlock:
-						case _g2218.ForEachBlock:
-						case _g2218.WhileBlock:
-						case _g2218.DoWhileBlock:
+						case BlockType.ForBlock:
+						case BlockType.ForEachBlock:
+						case BlockType.WhileBlock:
+						case BlockType.DoWhileBlock:
 							return blocks[i];
 					}
 				}
 			}
 			return null;
 		}
-		private _g2219 _g2428()
+		private InstantVBLogic.BlockHeader FindInnermostLoopOrSwitch()
 		{ // Exit
-			if ((_g2343 != null) && (_g2343.Count > 0))
+			if ((OpenBlocks != null) && (OpenBlocks.Count > 0))
 			{
-				_g2219[] blocks = _g2343.ToArray(); // yay ToArray doesn't remove elements.
+				InstantVBLogic.BlockHeader[] blocks = OpenBlocks.ToArray(); // yay ToArray doesn't remove elements.
 				for (int i = 0; i < blocks.Length; i++)
 				{
-					switch (blocks[i]._g2225)
+					switch (blocks[i].BlockType)
 					{
-						case _g2218.ForBlock:
-						case _g2218.ForEachBlock:
-						case _g2218.WhileBlock:
-						case _g2218.DoWhileBlock:
-						case _g2218.SwitchBlock:
+						case BlockType.ForBlock:
+						case BlockType.ForEachBlock:
+						case BlockType.WhileBlock:
+						case BlockType.DoWhileBlock:
+						case BlockType.SwitchBlock:
 							return blocks[i];
 					}
 				}

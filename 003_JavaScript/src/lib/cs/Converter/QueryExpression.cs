@@ -310,7 +310,7 @@ internal static class QueryExpression
                 {
                     if (!CodeText.StartsWithAtIndex(code, 0, "Return " + keyword, true, true))
                     {
-                        code = code.Substring(0, indexOfMethodChainKeyword).TrimEnd() + ((putBeforeKeyword && charBeforeFromKeyword != ')') ? "" : " _") + "\r\n" + continuationIndentString + _g1892.IndentString + code.Substring(indexOfMethodChainKeyword);
+                        code = code.Substring(0, indexOfMethodChainKeyword).TrimEnd() + ((putBeforeKeyword && charBeforeFromKeyword != ')') ? "" : " _") + "\r\n" + continuationIndentString + CodeFormatting.IndentString + code.Substring(indexOfMethodChainKeyword);
                         indexOfMethodChainKeyword = CodeText.IndexOfWordOutsideLiterals(code, keyword, 0, true);
                     }
                 }
@@ -362,9 +362,9 @@ internal static class QueryExpression
                             int methodChainStartLineIndex = Brackets.GetDepth(code, indexOfMethodChainSuffix);
                             string continuationIndent;
                             if (styleThatIndentsTheMethodChain)
-                                continuationIndent = CodeText.Repeat(methodChainStartLineIndex + 1 - startOfMethodChain, _g1892.IndentString);
+                                continuationIndent = CodeText.Repeat(methodChainStartLineIndex + 1 - startOfMethodChain, CodeFormatting.IndentString);
                             else
-                                continuationIndent = _g1892.IndentString + CodeText.Repeat(methodChainStartLineIndex - startOfMethodChain, _g1892.IndentString);
+                                continuationIndent = CodeFormatting.IndentString + CodeText.Repeat(methodChainStartLineIndex - startOfMethodChain, CodeFormatting.IndentString);
 
                             code = code.Substring(0, indexOfMethodChainSuffix).TrimEnd() + (putBeforeKeyword ? "" : " _") + "\r\n" + continuationIndentString + continuationIndent + code.Substring(indexOfMethodChainSuffix);
                             indexOfMethodChainSuffix += methodChainKeyword.Length + (putBeforeKeyword ? 0 : 2) + "\r\n".Length + continuationIndentString.Length + continuationIndent.Length;
@@ -402,7 +402,7 @@ internal static class QueryExpression
                 return;
 
             int endOfSelectKeyword = indexOfSelectKeyword + CSharpSelect.Length;
-            string expression = Copyright_LorriVik_g1536.GetOperandAfter(code, endOfSelectKeyword, OperandOptions.None);
+            string expression = CodeParser.GetOperandAfter(code, endOfSelectKeyword, OperandOptions.None);
             if (expression.Length > 0)
             {
                 int startOfSelectedExpression = StringUtils.IndexOfOrdinal(code, expression, endOfSelectKeyword);
@@ -421,7 +421,7 @@ internal static class QueryExpression
                     int endOfIntoKeyword = StringUtils.IndexOfOrdinal(code, CSharpInto, positionAfterExpression) + CSharpInto.Length;
                     if (endOfIntoKeyword < code.Length)
                     {
-                        string resultName = Copyright_LorriVik_g1536.GetOperandAfter(code, endOfIntoKeyword, OperandOptions.None);
+                        string resultName = CodeParser.GetOperandAfter(code, endOfIntoKeyword, OperandOptions.None);
                         if (resultName.Length > 0)
                         {
                             int endOfResultName = StringUtils.IndexOfOrdinal(code, resultName, endOfIntoKeyword) + resultName.Length;

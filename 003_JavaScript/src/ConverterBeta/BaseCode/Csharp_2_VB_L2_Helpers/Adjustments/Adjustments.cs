@@ -1,33 +1,14 @@
-global using _g2437 = Adjustments;
-global using ExpressionConverter = Adjustments;
-global using SpecialCallConverter = Adjustments;
-global using UsingDirectiveParser = Adjustments;
 using System.Collections.Generic;
 using System.Text;
 
 internal static class Adjustments
 {
-    public static string Copyright_LorriVik_g2441(ref string line, string argumentText, MethodSignature signature, IReadOnlyList<ParameterSymbol> parameters, string typeArguments, bool useNamedArguments, string methodName, StringBuilder declarations, List<string> lines, int lineIndex, BlockContext context, List<int> argumentMapping, ConversionSettings settings, out bool declarationAdded, out bool argumentsChanged) => ConvertArguments(ref line, argumentText, signature, parameters, typeArguments, useNamedArguments, methodName, declarations, lines, lineIndex, context, argumentMapping, settings, out declarationAdded, out argumentsChanged);
-    public static string ElvaLin_g2441(ref string line, string argumentText, MethodSignature signature, IReadOnlyList<ParameterSymbol> parameters, string typeArguments, bool useNamedArguments, string methodName, StringBuilder declarations, List<string> lines, int lineIndex, BlockContext context, List<int> argumentMapping, ConversionSettings settings, out bool declarationAdded, out bool argumentsChanged) => ConvertArguments(ref line, argumentText, signature, parameters, typeArguments, useNamedArguments, methodName, declarations, lines, lineIndex, context, argumentMapping, settings, out declarationAdded, out argumentsChanged);
-    public static void _g2443(ref string line, Dictionary<string, string> aliases, Dictionary<string, string> interfaceAliases, out bool removeLine, out string namespaceName, out string replacementNamespace) => ConvertUsingDirective(ref line, aliases, interfaceAliases, out removeLine, out namespaceName, out replacementNamespace);
-    public static void Parse(ref string line, Dictionary<string, string> aliases, Dictionary<string, string> interfaceAliases, out bool removeLine, out string namespaceName, out string replacementNamespace) => ConvertUsingDirective(ref line, aliases, interfaceAliases, out removeLine, out namespaceName, out replacementNamespace);
-    public static void Copyright_LorriVik_g2446(ref string line) => ConvertTypeNames(ref line);
-    public static void NormalizeGenericArguments(ref string line) => ConvertTypeNames(ref line);
-    public static void _g2447(ref string line, string handlerName, string eventName, string qualifier, ref int index, List<string> lines, int lineIndex, out bool converted) => ConvertEventUsage(ref line, handlerName, eventName, qualifier, ref index, lines, lineIndex, out converted);
-    public static bool _g2448(ref string line, ref int index, string methodName, SearchScope scope, bool matchQualifier, string qualifierType) => InsertAddressOf(ref line, ref index, methodName, scope, matchQualifier, qualifierType);
     public static bool TryConvert(ref string line, ref int index, string methodName, SearchScope scope, string qualifier, string qualifierType) => InsertAddressOf(ref line, ref index, methodName, scope, qualifier.Length > 0, qualifier.Length > 0 ? qualifier : qualifierType);
-    public static bool ElvaLin_g2451(string expression) => IsStatementCall(expression);
-    public static void _g2458(ref string line, string variableName, ref int startIndex, ref int endIndex) => ConvertCharArithmetic(ref line, variableName, ref startIndex, ref endIndex);
-    public static void ConvertCharMember(ref string line, string variableName, ref int startIndex, ref int endIndex) => ConvertCharArithmetic(ref line, variableName, ref startIndex, ref endIndex);
-    public static void ReplaceComparisonOperator(ref string line, string operand, string csOperator, string vbOperator, string methodName, string typeName, ref int startIndex, ref int endIndex) => ConvertEqualityOperator(ref line, operand, csOperator, vbOperator, methodName, typeName, ref startIndex, ref endIndex);
-    public static void ConvertReferenceComparison(ref string line, string operand, string typeName, ref int startIndex, ref int endIndex) => ConvertNullComparisons(ref line, operand, typeName, ref startIndex, ref endIndex);
-    public static bool _g2463(ref string line, string memberName, string existingQualifier, ref int index, bool isShared, bool isInModule, string typeName, out string addedQualifier) => QualifyMemberReference(ref line, memberName, existingQualifier, ref index, isShared, isInModule, typeName, out addedQualifier);
-    public static string ConvertExpressionsBeforeOperatorProcessing(string code, bool stateOption, BlockContext parentState, bool ignoreAppend) => InstantVBLogic.VBHelper.TranslateCode(code, stateOption, parentState, ignoreAppend);
 
     private const string TempDoubleQuote = "DorbevoTempDoubleQuote";
     private const string TempBackslash = "DorbevoTempBackslash";
 
-    public static string ConvertArguments(ref string line, string argumentText, MethodSignature signature, IReadOnlyList<ParameterSymbol> parameters, string typeArguments, bool useNamedArguments, string methodName, StringBuilder declarations, List<string> lines, int lineIndex, BlockContext context, List<int> argumentMapping, ConversionSettings settings, out bool declarationAdded, out bool argumentsChanged)
+    public static string ConvertArguments(ref string line, string argumentText, MethodSignature signature, IReadOnlyList<ParameterSymbol> parameters, string typeArguments, bool useNamedArguments, string methodName, StringBuilder declarations, List<string> lines, int lineIndex, CSharpToVbConverter context, List<int> argumentMapping, PreprocessorContext settings, out bool declarationAdded, out bool argumentsChanged)
     {
         declarationAdded = false;
         argumentsChanged = false;
@@ -82,15 +63,15 @@ internal static class Adjustments
                     }
                     else
                     {
-                        LineFunctions.SplitTypeName(declaredType, out baseType, out typeArgs, out suffix);
+                        CodeParser.SplitTypeName(declaredType, out baseType, out typeArgs, out suffix);
                     }
                     string variableName = parts[2].Trim();
                     argument = CSharpKeywords.Out + " " + variableName;
                     arguments[i] = argument;
-                    InsertionPoint insertionPoint = LineFunctions.GetInsertionPoint(line);
-                    string declaration = DeclarationConverter.Convert(declaredType + " " + variableName + ";", true, context, false);
+                    InsertionPoint insertionPoint = CodeParser.IdentifyLineCategory(line);
+                    string declaration = InstantVBLogic.VBHelper.TranslateCode(declaredType + " " + variableName + ";", true, context, false);
                     bool inserted;
-                    LineFunctions.InsertBefore(ref line, insertionPoint, declarations, declaration, lines, lineIndex, out inserted, context, "", settings);
+                    CodeParser.InsertPrecedingLine(ref line, insertionPoint, declarations, declaration, lines, lineIndex, out inserted, context, "", settings);
                     if (inserted)
                         declarationAdded = true;
                     int blockDepth;
@@ -98,7 +79,7 @@ internal static class Adjustments
                         blockDepth = context.OpenBlocks.Count - 1;
                     else
                         blockDepth = context.OpenBlocks.Count;
-                    SymbolTable.Instance.AddVariable(variableName, false, baseType, blockDepth, false, typeArgs, suffix, true, context.MethodName, context.OuterMethodName.Length > 0);
+                    SymbolTable.Instance.AddVariable(variableName, false, baseType, blockDepth, false, typeArgs, suffix, true, context.MethodName, context.MethodReturnType.Length > 0);
                 }
             }
             if (StringUtils.StartsWithOrdinal(argument, "in "))
@@ -194,7 +175,7 @@ internal static class Adjustments
             string aliasName = line.Substring(0, equalsIndex).Trim().Substring(CSharpKeywords.Using.Length + 1).Trim();
             bool hasTypeArguments;
             string typeArgumentText;
-            string targetName = GenericNames.Split(aliasTarget, out hasTypeArguments, out typeArgumentText);
+            string targetName = GenericsVB.SplitTypeArguments(aliasTarget, out hasTypeArguments, out typeArgumentText);
             int arity = GenericsHelper.CountTypeArguments(typeArgumentText);
             if (DeclarationParser.IsInterface(targetName, arity))
             {
@@ -216,7 +197,7 @@ internal static class Adjustments
 
     public static void ConvertPreprocessorDirective(ref string line)
     {
-        line = LineFunctions.TrimDirective(line);
+        line = CodeParser.TrimDirective(line);
         string trimmed = line.TrimStart();
         if (CodeText.StartsWithAtIndex(trimmed, 0, "#if", false, true))
         {
@@ -399,20 +380,20 @@ internal static class Adjustments
                 bool hasBraces = false;
                 int openBraceLine = -1;
                 int closeBraceLine = -1;
-                int bodyLine = LineFunctions.NextCodeLine(lines, lineIndex + 1);
+                int bodyLine = CodeParser.NextCodeLine(lines, lineIndex + 1);
                 if (bodyLine > -1)
                 {
                     bool followedByElse = false;
                     if (CodeText.StartsWithAtIndex(lines[bodyLine], 0, '{', true))
                     {
                         openBraceLine = bodyLine;
-                        bodyLine = LineFunctions.NextCodeLine(lines, bodyLine + 1);
+                        bodyLine = CodeParser.NextCodeLine(lines, bodyLine + 1);
                         if (bodyLine > -1)
                         {
-                            closeBraceLine = LineFunctions.NextCodeLine(lines, bodyLine + 1);
+                            closeBraceLine = CodeParser.NextCodeLine(lines, bodyLine + 1);
                             if (closeBraceLine > -1 && CodeText.StartsWithAtIndex(lines[closeBraceLine], 0, '}', true))
                             {
-                                int afterLine = LineFunctions.NextCodeLine(lines, closeBraceLine + 1);
+                                int afterLine = CodeParser.NextCodeLine(lines, closeBraceLine + 1);
                                 if (afterLine > -1 && (CodeText.StartsWithAtIndex(lines[afterLine], 0, CSharpKeywords.Else, true, true) || CodeText.StartsWithAtIndex(lines[afterLine], 0, CSharpKeywords.ElseIf, true, true)))
                                     followedByElse = true;
                                 hasBraces = true;
@@ -429,7 +410,7 @@ internal static class Adjustments
                     }
                     else
                     {
-                        int afterLine = LineFunctions.NextCodeLine(lines, bodyLine + 1);
+                        int afterLine = CodeParser.NextCodeLine(lines, bodyLine + 1);
                         if (afterLine > -1 && (CodeText.StartsWithAtIndex(lines[afterLine], 0, CSharpKeywords.Else, true, true) || CodeText.StartsWithAtIndex(lines[afterLine], 0, CSharpKeywords.ElseIf, true, true)))
                             followedByElse = true;
                     }
@@ -495,12 +476,12 @@ internal static class Adjustments
     public static bool InsertAddressOf(ref string line, ref int index, string methodName, SearchScope scope, bool matchQualifier, string qualifierType)
     {
         char next = CodeText.NextNonWhitespaceChar(line, index + methodName.Length);
-        if (next == '[' || next == '.' || LineFunctions.IsOperatorChar(next))
+        if (next == '[' || next == '.' || CodeParser.IsOperatorChar(next))
             return false;
         if (index > 0)
         {
             char prior = CodeText.PreviousNonWhitespaceChar(line, index - 1);
-            if (LineFunctions.IsOperatorChar(prior) && prior != '=')
+            if (CodeParser.IsOperatorChar(prior) && prior != '=')
                 return false;
         }
         if (next == '(')
@@ -1118,7 +1099,7 @@ internal static class Adjustments
                             if (line[operatorIndex - 1] == '=' || line[operatorIndex - 1] == '!')
                             {
                                 isComparison = true;
-                                string leftOperand = LineFunctions.GetOperandBefore(line, operatorIndex - 1, OperandOptions.None);
+                                string leftOperand = CodeParser.GetOperandBefore(line, operatorIndex - 1, OperandOptions.None);
                                 string baseType, genericPart, arraySuffix;
                                 if (TypeAnalysis.IsNumericLiteral(leftOperand))
                                     needsAscW = true;
@@ -1163,7 +1144,7 @@ internal static class Adjustments
                             if (endIndex < line.Length && CodeText.StartsWithAtIndex(line, endIndex, '.', true))
                                 break;
                             operatorIndex = line.LastIndexOf(prior, startIndex);
-                            string leftOperand = LineFunctions.GetOperandBefore(line, operatorIndex, OperandOptions.None).Trim();
+                            string leftOperand = CodeParser.GetOperandBefore(line, operatorIndex, OperandOptions.None).Trim();
                             if (leftOperand.Length > 0 && TypeAnalysis.GetLiteralKind(leftOperand) != LiteralKind.String)
                                 needsAscW = true;
                             break;
@@ -1219,7 +1200,7 @@ internal static class Adjustments
                                 needsAscW = true;
                                 break;
                             }
-                            string leftOperand = LineFunctions.GetOperandBefore(line, operatorIndex, OperandOptions.None);
+                            string leftOperand = CodeParser.GetOperandBefore(line, operatorIndex, OperandOptions.None);
                             string baseType, genericPart, arraySuffix;
                             if (TypeAnalysis.IsNumericLiteral(leftOperand))
                                 needsAscW = true;
@@ -1256,7 +1237,7 @@ internal static class Adjustments
                                     needsAscW = true;
                                     break;
                                 }
-                                string rightOperand = LineFunctions.GetOperandAfter(line, operatorIndex + 1, OperandOptions.None);
+                                string rightOperand = CodeParser.GetOperandAfter(line, operatorIndex + 1, OperandOptions.None);
                                 if (rightOperand.Length <= 0)
                                     break;
                                 string baseType, genericPart, arraySuffix;
@@ -1269,7 +1250,7 @@ internal static class Adjustments
                         case '+':
                             {
                                 operatorIndex = line.IndexOf(following, startIndex);
-                                string rightOperand = LineFunctions.GetOperandAfter(line, operatorIndex, OperandOptions.None).Trim();
+                                string rightOperand = CodeParser.GetOperandAfter(line, operatorIndex, OperandOptions.None).Trim();
                                 if (rightOperand.Length > 0 && TypeAnalysis.GetLiteralKind(rightOperand) != LiteralKind.String)
                                     needsAscW = true;
                                 break;
@@ -1310,7 +1291,7 @@ internal static class Adjustments
                                     operatorLength = 2;
                                 else
                                     operatorLength = 1;
-                                string rightOperand = LineFunctions.GetOperandAfter(line, operatorIndex + (operatorLength - 1), OperandOptions.None);
+                                string rightOperand = CodeParser.GetOperandAfter(line, operatorIndex + (operatorLength - 1), OperandOptions.None);
                                 if (rightOperand.Length <= 0)
                                     break;
                                 string baseType, genericPart, arraySuffix;
@@ -1357,7 +1338,7 @@ internal static class Adjustments
                 if (operatorIndex < line.Length - operatorLength && line[operatorIndex + operatorLength] != ' ')
                     line = line.Insert(operatorIndex + operatorLength, " ");
 
-                string rightOperand = LineFunctions.GetOperandAfter(line, operatorIndex + operatorLength - 1, OperandOptions.None).Trim();
+                string rightOperand = CodeParser.GetOperandAfter(line, operatorIndex + operatorLength - 1, OperandOptions.None).Trim();
                 if (rightOperand.Length == 0)
                     return;
                 string baseType, genericPart, arraySuffix;
@@ -1369,7 +1350,7 @@ internal static class Adjustments
                     if (PrefixOperatorChars.Contains(prior))
                         return;
                 }
-                string rightType = LineFunctions.GetCastType(rightOperand);
+                string rightType = CodeParser.GetCastType(rightOperand);
                 if (rightType.Length > 0 && TypeAnalysis.IsValueType(rightType))
                     return;
 
@@ -1410,7 +1391,7 @@ internal static class Adjustments
                     startIndex = startIndex + 1;
                     endIndex = endIndex + 1;
                 }
-                string leftOperand = LineFunctions.GetOperandBefore(line, operatorIndex - 1, OperandOptions.None).Trim();
+                string leftOperand = CodeParser.GetOperandBefore(line, operatorIndex - 1, OperandOptions.None).Trim();
                 string baseType, genericPart, arraySuffix;
                 if (TypeAnalysis.TryGetExpressionType(leftOperand, out baseType, out genericPart, out arraySuffix, false, false) && genericPart.Length == 0 && arraySuffix.Length == 0 && PostConversionAction.IsValueTypeName(baseType))
                     return;
@@ -1454,7 +1435,7 @@ internal static class Adjustments
                 {
                     if (operand != VBKeywords.Nothing)
                     {
-                        string leftType = LineFunctions.GetCastType(leftOperand);
+                        string leftType = CodeParser.GetCastType(leftOperand);
                         if (leftType.Length > 0 && TypeAnalysis.IsValueType(leftType))
                             return;
                     }
@@ -1480,7 +1461,7 @@ internal static class Adjustments
         }
     }
 
-    public static void ConvertNullComparisons(ref string line, string operand, string typeName, ref int startIndex, ref int endIndex)
+    public static void ConvertReferenceComparison(ref string line, string operand, string typeName, ref int startIndex, ref int endIndex)
     {
         if (StringUtils.IndexOfOrdinal(line, "==") == -1 && StringUtils.IndexOfOrdinal(line, "!=") == -1)
             return;
@@ -1595,7 +1576,7 @@ internal static class Adjustments
             }
             if (caretIndex + 1 < line.Length && line[caretIndex + 1] == '=')
             {
-                string target = LineFunctions.GetOperandBefore(line, caretIndex, OperandOptions.None).Trim();
+                string target = CodeParser.GetOperandBefore(line, caretIndex, OperandOptions.None).Trim();
                 line = StringUtils.ReplaceRange(line, caretIndex, "^=".Length, " = " + target + " Xor ");
                 CodeText.RemoveDoubleSpaces(ref line);
             }
@@ -1603,7 +1584,7 @@ internal static class Adjustments
             {
                 if (CodeText.LastIndexOfWordOutsideLiterals(line, "Operator", caretIndex, true) == -1)
                 {
-                    string leftOperand = LineFunctions.GetOperandBefore(line, caretIndex, OperandOptions.None).Trim();
+                    string leftOperand = CodeParser.GetOperandBefore(line, caretIndex, OperandOptions.None).Trim();
                     if (leftOperand.Length > 0)
                     {
                         int leftIndex = StringUtils.LastIndexOfOrdinal(line, leftOperand, caretIndex);
@@ -1611,7 +1592,7 @@ internal static class Adjustments
                         {
                             string before = line.Substring(0, leftIndex).TrimEnd();
                             bool needsParentheses = StringUtils.EndsWithOrdinal(before, "&&") || StringUtils.EndsWithOrdinal(before, "||") || before.EndsWith('|');
-                            string rightOperand = LineFunctions.GetOperandAfter(line, caretIndex, OperandOptions.None).Trim();
+                            string rightOperand = CodeParser.GetOperandAfter(line, caretIndex, OperandOptions.None).Trim();
                             int rightEnd = StringUtils.IndexOfOrdinal(line, rightOperand, caretIndex) + rightOperand.Length;
                             if (!needsParentheses && rightEnd < line.Length)
                             {
@@ -1649,7 +1630,7 @@ internal static class Adjustments
             {
                 if (ampersandIndex + 1 < line.Length && line[ampersandIndex + 1] == '=')
                 {
-                    string target = LineFunctions.GetOperandBefore(line, ampersandIndex, OperandOptions.None);
+                    string target = CodeParser.GetOperandBefore(line, ampersandIndex, OperandOptions.None);
                     if (CodeText.LastIndexOfOutsideLiterals(line, target, ampersandIndex, true) > -1)
                     {
                         string spacer;
@@ -1675,7 +1656,7 @@ internal static class Adjustments
                 return;
             if (pipeIndex + 1 < line.Length && line[pipeIndex + 1] == '=')
             {
-                string target = LineFunctions.GetOperandBefore(line, pipeIndex, OperandOptions.None);
+                string target = CodeParser.GetOperandBefore(line, pipeIndex, OperandOptions.None);
                 if (CodeText.LastIndexOfOutsideLiterals(line, target, pipeIndex, true) > -1)
                 {
                     string spacer;
@@ -1690,14 +1671,14 @@ internal static class Adjustments
             {
                 if (CodeText.LastIndexOfWordOutsideLiterals(line, "Operator", pipeIndex, true) == -1)
                 {
-                    string leftOperand = LineFunctions.GetOperandBefore(line, pipeIndex, OperandOptions.None).Trim();
+                    string leftOperand = CodeParser.GetOperandBefore(line, pipeIndex, OperandOptions.None).Trim();
                     if (leftOperand.Length > 0)
                     {
                         int leftIndex = StringUtils.LastIndexOfOrdinal(line, leftOperand, pipeIndex);
                         if (leftIndex > 0)
                         {
                             bool needsParentheses = StringUtils.EndsWithOrdinal(line.Substring(0, leftIndex).TrimEnd(), "AndAlso");
-                            string rightOperand = LineFunctions.GetOperandAfter(line, pipeIndex, OperandOptions.None).Trim();
+                            string rightOperand = CodeParser.GetOperandAfter(line, pipeIndex, OperandOptions.None).Trim();
                             int rightEnd = StringUtils.IndexOfOrdinal(line, rightOperand, pipeIndex) + rightOperand.Length;
                             if (!needsParentheses && rightEnd < line.Length)
                                 needsParentheses = StringUtils.StartsWithOrdinal(line.Substring(rightEnd).TrimStart(), "AndAlso");
@@ -1727,7 +1708,7 @@ internal static class Adjustments
                     line = StringUtils.ReplaceCharAt(line, notIndex, "Not");
                     return;
                 }
-                string operand = LineFunctions.GetOperandAfter(line, notIndex, OperandOptions.None);
+                string operand = CodeParser.GetOperandAfter(line, notIndex, OperandOptions.None);
                 if (operand.Length == 0)
                     continue;
 

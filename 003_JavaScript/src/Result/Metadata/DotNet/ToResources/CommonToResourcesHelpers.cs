@@ -61,7 +61,7 @@ internal static partial class PostConversionAction
 
 	public static InterfaceSymbol? FindMethod(string name, int parameterCount, IReadOnlyDictionary<string,List<InterfaceSymbol>> dataDictionary)
 	{
-		string scrubbedName = TypeNameParsing.GetBaseName(name);
+		string scrubbedName = CodeParser.GetBaseName(name);
 		if (dataDictionary.ContainsKey(scrubbedName))
 		{
 			foreach(InterfaceSymbol method in dataDictionary[scrubbedName])
@@ -78,7 +78,7 @@ internal static partial class PostConversionAction
 
 	public static InterfaceSymbol? FindMethodForTypeInHierarchy(string typeName, int parameterCount, IReadOnlyDictionary<string,List<InterfaceSymbol>> dataDictionary)
 	{
-		string scrubbedName = TypeNameParsing.GetBaseName(typeName);
+		string scrubbedName = CodeParser.GetBaseName(typeName);
 		if (dataDictionary.ContainsKey(scrubbedName))
 		{
 			InterfaceSymbol? found=CommonTypeResolution.FindStringInSortedStringList<InterfaceSymbol>(typeName, parameterCount, dataDictionary[scrubbedName]);
@@ -121,7 +121,7 @@ internal static partial class PostConversionAction
 				foreach (string typeArgument in CodeText.SplitAtTopLevel(typeArguments, ',', false))
 				{
 					string baseName, genericPart, suffix;
-					TypeNameParsing.SplitTypeName(typeArgument.Trim(), out baseName, out genericPart, out suffix);
+					CodeParser.SplitTypeName(typeArgument.Trim(), out baseName, out genericPart, out suffix);
 					simpleTypeArguments.Add(TypeAliases.GetSimpleName(baseName) + (genericPart.Length > 0 ? "`" : ""));
 				}
 			}

@@ -1,47 +1,48 @@
-internal sealed partial class _g2323
+internal sealed partial class CSharpToVbConverter
 {
-    public const string _g2324 = "DorbevoTempConditionalFlag_";
-    public const string _g2325 = "DorbevoTempUnderscore";
-    private int _g2327;
-    private int _g2328;
-    private bool Copyright_LorriVik_g2331;
-    private bool _g2332;
-    private InstantVBLogic.Utilities.SourceObjects.DeclaredTypeInfo _g2334;
-    private bool Copyright_LorriVik_g2336;
-    private bool _g2337;
-    private bool _g2339;
-    public bool _g2347 { get; private set; }
-    public bool _g2349 { get; private set; }
-    public bool Copyright_LorriVik_g2351 { get; private set; }
-    public bool _g2352 { get; private set; }
+    public const string ConditionalColonPlaceholder = "DorbevoTempConditionalFlag_";
+    public const string UnderscorePlaceholder = "DorbevoTempUnderscore";
+    private int caseCount;
+    private int catchVariableCount;
+    private bool importsPropertiesNamespace;
+    private bool inRootNamespace;
+    private InstantVBLogic.Utilities.SourceObjects.DeclaredTypeInfo returnConverter;
+    private bool keepGetItem;
+    private bool inEnum;
+    private bool declarationsStarted;
+    public bool InSharedMember { get; private set; }
+    public bool InInitializeComponent { get; private set; }
+    // statements can be extracted out of an expression only where statements are allowed
+    public bool InMethodBody { get; private set; }
+    public bool InGlobalNamespace { get; private set; }
 
-    public void _g2353(bool _p0)
+    public void SetInMethodBody(bool _p0)
     {
-        Copyright_LorriVik_g2351 = _p0;
+        InMethodBody = _p0;
     }
 
-    public void _g2354()
+    public void InitializeKeepGetItem()
     {
-        Copyright_LorriVik_g2336 = SymbolTable.Instance.HasDefaultIndexer;
+        keepGetItem = SymbolTable.Instance.HasDefaultIndexer;
     }
 
-    public _g2323 _g357
+    public CSharpToVbConverter Clone
     {
         get
         {
-            _g2323 e = (_g2323) MemberwiseClone();
-            e._g2344 = CopyHelper.Clone<string, string>(_g2344);
-            e._g2345 = CopyHelper.Clone<string, string>(_g2345);
-            e._g2343 = CopyHelper.Clone<_g2219>(_g2343, (_g2219 c) => {return c._g357;});
-            e._g2350 = CopyHelper.Clone<string, string>(_g2350);
-            e._g2330 = CopyHelper.Clone<string>(_g2330, null);
-            e._g2335 = CopyHelper.Clone<string>(_g2335, null);
+            CSharpToVbConverter e = (CSharpToVbConverter) MemberwiseClone();
+            e.InterfaceAliases = CopyHelper.Clone<string, string>(InterfaceAliases);
+            e.UsingAliases = CopyHelper.Clone<string, string>(UsingAliases);
+            e.OpenBlocks = CopyHelper.Clone<InstantVBLogic.BlockHeader>(OpenBlocks, (InstantVBLogic.BlockHeader c) => {return c.Clone;});
+            e.TypeParameterConstraints = CopyHelper.Clone<string, string>(TypeParameterConstraints);
+            e.importedNamespaces = CopyHelper.Clone<string>(importedNamespaces, null);
+            e.pendingLines = CopyHelper.Clone<string>(pendingLines, null);
             return e;
         }
     }
 
-    public static void _g12()
+    public static void ResetForConversionRun()
     {
-        Copyright_LorriVik_g2326.Clear();
+        typesWithInterfaceImplementations.Clear();
     }
 }

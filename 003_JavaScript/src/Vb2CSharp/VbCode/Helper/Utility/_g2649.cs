@@ -23,57 +23,57 @@ internal sealed class CallConverter
         _flag = true;
     }
 
-    public bool ConvertMeNewCall(ref string code, int position, List<string> lines, int lineIndex, StringBuilder output, bool option, _g2323 context, _g1288 state)
+    public bool ConvertMeNewCall(ref string code, int position, List<string> lines, int lineIndex, StringBuilder output, bool option, CSharpToVbConverter context, PreprocessorContext state)
     {
-        var fullyQualifiedMatch = _g1009.ElvaLin_g1016(code, "Me.New", position, out var qualifier, out _, out var rightParenthesis, option, Member, Parameters, _flag, false);
+        var fullyQualifiedMatch = CallMatcher.TryMatchCall(code, "Me.New", position, out var qualifier, out _, out var rightParenthesis, option, Member, Parameters, _flag, false);
 
         return fullyQualifiedMatch &&
                ConvertCall(ref code, "Me.New", qualifier, context, lines, lineIndex, 
                        output, ref position, ref rightParenthesis, state);
     }
 
-    public bool ConvertMyBaseNewCall(ref string code, ref int position, string className, List<string> lines, int lineIndex, StringBuilder output, bool option, _g2323 context, _g1288 state)
+    public bool ConvertMyBaseNewCall(ref string code, ref int position, string className, List<string> lines, int lineIndex, StringBuilder output, bool option, CSharpToVbConverter context, PreprocessorContext state)
     {
         if (_className != className)
         {
             return false;
         }
 
-        var fullyQualifiedMatch = _g1009.ElvaLin_g1016(code, "MyBase.New", position, out var qualifier, out _, out var rightParenthesis, option, Member, Parameters, _flag, false);
+        var fullyQualifiedMatch = CallMatcher.TryMatchCall(code, "MyBase.New", position, out var qualifier, out _, out var rightParenthesis, option, Member, Parameters, _flag, false);
 
         return fullyQualifiedMatch &&
                ConvertCall(ref code, "MyBase.New", qualifier, context, lines, lineIndex, 
                        output, ref position, ref rightParenthesis, state);
     }
 
-    public bool ConvertMethodCall(ref string code, string callName, int startIndex, List<string> lines, int lineIndex, StringBuilder output, bool option, _g2323 context, _g1288 state)
+    public bool ConvertMethodCall(ref string code, string callName, int startIndex, List<string> lines, int lineIndex, StringBuilder output, bool option, CSharpToVbConverter context, PreprocessorContext state)
     {
         var position = StringUtils.IndexOfOrdinal(code, callName, startIndex);
-        var fullyQualifiedMatch = _g1009.ElvaLin_g1016(code, callName, position, out var qualifier, out _, out var rightParenthesis, option, Member, Parameters, _flag, false);
+        var fullyQualifiedMatch = CallMatcher.TryMatchCall(code, callName, position, out var qualifier, out _, out var rightParenthesis, option, Member, Parameters, _flag, false);
 
         return fullyQualifiedMatch &&
                ConvertCall(ref code, callName, qualifier, 
                        context, lines, lineIndex, output, ref position, ref rightParenthesis, state);
     }
 
-    private bool ConvertCall(ref string code, string callName, string qualifier, _g2323 context, List<string> lines, int lineIndex, 
-                                StringBuilder output, ref int position, ref int end, _g1288 state)
+    private bool ConvertCall(ref string code, string callName, string qualifier, CSharpToVbConverter context, List<string> lines, int lineIndex, 
+                                StringBuilder output, ref int position, ref int end, PreprocessorContext state)
     {
         if (Parameters != null && position < code.Length && CodeText.StartsWithAtIndex(code, position, callName, false, true))
         {
-            var methodcallParenthesesEnd = ElvaLin_g1536.FindArgumentListStart(code, position, callName, out var arguments);
+            var methodcallParenthesesEnd = CodeParser.FindArgumentListStart(code, position, callName, out var arguments);
             var argumentsList = Brackets.GetContents(code, methodcallParenthesesEnd);
 
             if (argumentsList.Length > 0)
             {
-                var isRef = _g557._g578(ref argumentsList, Member.ParameterCount, Parameters, out var refOrOutIndexes, out var refOrOutCountError);
+                var isRef = DeclarationHelper.ResolveNamedArguments(ref argumentsList, Member.ParameterCount, Parameters, out var refOrOutIndexes, out var refOrOutCountError);
 
                 if (refOrOutCountError)
                 {
                     return false;
                 }
 
-                var startControlMethodCall = _g2437.ElvaLin_g2441(ref code, argumentsList, Member, Parameters, qualifier, isRef, arguments, output, lines, lineIndex, context, refOrOutIndexes, state, out var repositionNeeded, out var insertStatements);
+                var startControlMethodCall = Adjustments.ConvertArguments(ref code, argumentsList, Member, Parameters, qualifier, isRef, arguments, output, lines, lineIndex, context, refOrOutIndexes, state, out var repositionNeeded, out var insertStatements);
 
                 if (repositionNeeded)
                 {
@@ -83,7 +83,7 @@ internal sealed class CallConverter
                         return false;
                     }
 
-                    methodcallParenthesesEnd = ElvaLin_g1536.FindArgumentListStart(code, position, callName, out _);
+                    methodcallParenthesesEnd = CodeParser.FindArgumentListStart(code, position, callName, out _);
                     end = Brackets.FindClosingBracket(code, methodcallParenthesesEnd) + 1;
                 }
 

@@ -115,10 +115,10 @@ internal sealed partial class EventStub
 
         RaiseMethodLines =
         [
-            $"{_g1892.IndentString}'This method was added to allow the '{eventName}' event to be raised from the nested class:",
-            $"{_g1892.IndentString}Private Sub {methodName}{newCode}",
-            $"{_g1892.IndentString}{_g1892.IndentString}RaiseEvent {eventName}({parameterList})",
-            $"{_g1892.IndentString}End Sub"
+            $"{CodeFormatting.IndentString}'This method was added to allow the '{eventName}' event to be raised from the nested class:",
+            $"{CodeFormatting.IndentString}Private Sub {methodName}{newCode}",
+            $"{CodeFormatting.IndentString}{CodeFormatting.IndentString}RaiseEvent {eventName}({parameterList})",
+            $"{CodeFormatting.IndentString}End Sub"
         ];
 
         HasRaiseMethod = true;

@@ -1,17 +1,10 @@
-global using _g2802 = DeclarationConverter;
-global using VariableDeclarations = DeclarationConverter;
-
 internal static class DeclarationConverter
 {
-	public static bool _g2803(string line, bool parseModifiers, out string modifiers, out string typeName, out string arrayRank, out System.Collections.Generic.List<string> names, out bool hasInitializer, out System.Collections.Generic.List<string> initializers, out bool hasTypeArguments, out string typeArguments) => ParseDeclaration(line, parseModifiers, out modifiers, out typeName, out arrayRank, out names, out hasInitializer, out initializers, out hasTypeArguments, out typeArguments);
 	public static void ConvertField(ref string line, bool isClassLevel)
 	{
 		LineConversions.ConvertDeclarationTypes(ref line); // a nullable type (int? x) is read as Nullable<int>
 		ConvertMemberDeclaration(ref line, isClassLevel);
 	}
-	public static void ConvertConstant(ref string line, bool isClassLevel) => ConvertMemberDeclaration(ref line, isClassLevel);
-	public static void ConvertLocal(ref string line, _g2323 method, System.Collections.Generic.List<string> lines, ref int lineIndex) => ConvertLocalDeclaration(ref line, method, lines, ref lineIndex);
-	public static string Convert(string code, bool stateOption, _g2323 parentState, bool ignoreAppend) => InstantVBLogic.VBHelper.TranslateCode(code, stateOption, parentState, ignoreAppend);
 
 	public static bool ParseDeclaration(string line, bool parseModifiers, out string modifiers, out string typeName, out string arrayRank, out System.Collections.Generic.List<string> names, out bool hasInitializer, out System.Collections.Generic.List<string> initializers, out bool hasTypeArguments, out string typeArguments)
 	{
@@ -25,7 +18,7 @@ internal static class DeclarationConverter
 		hasTypeArguments = false;
 
 		line = line.Trim();
-		_g2263._g2265(ref line);
+		GenericsVB.ConvertVBGenericsSyntax(ref line);
 
 		if (CodeText.IndexOfWordOutsideLiterals(line, CSharpKeywords.Const, 0, true) > -1)
 		{
@@ -102,7 +95,7 @@ internal static class DeclarationConverter
 				hasTypeArguments = true;
 				if (rest.Length > closePos + 1 && rest[closePos + 1] == '.')
 				{
-					string memberAccess = Copyright_LorriVik_g1536.GetOperandAfter(rest, closePos + 1, OperandOptions.UnaryOps);
+					string memberAccess = CodeParser.GetOperandAfter(rest, closePos + 1, OperandOptions.UnaryOps);
 					typeArguments = typeArguments + "." + memberAccess;
 					rest = rest.Remove(closePos + 1, memberAccess.Length + 1);
 				}
@@ -159,8 +152,8 @@ internal static class DeclarationConverter
 	{
 		string currentMember = ConversionScope.Instance.GetCurrentTypeShortName();
 
-		_g557._g567(ref line);
-		_g2102._g2105(ref line, false, true);
+		DeclarationHelper.RemoveUnsupportedModifiers(ref line);
+		AccessModifierHelper.ConvertModifiers(ref line, false, true);
 
 		int keywordPos = CodeText.IndexOfWordOutsideLiterals(line, VBKeywords.New, 0, true);
 		if (keywordPos > -1)
@@ -208,7 +201,7 @@ internal static class DeclarationConverter
 					if (initializers[i].Length > 0)
 					{
 						string initializer = initializers[i];
-						if (_g557._g569(ref initializer, typeName, typeArguments, arrayRank))
+						if (DeclarationHelper.ConvertInitializer(ref initializer, typeName, typeArguments, arrayRank))
 						{
 							initializers[i] = initializer;
 						}
@@ -253,7 +246,7 @@ internal static class DeclarationConverter
 		}
 	}
 
-	public static void ConvertLocalDeclaration(ref string line, _g2323 method, System.Collections.Generic.List<string> lines, ref int lineIndex)
+	public static void ConvertLocalDeclaration(ref string line, CSharpToVbConverter method, System.Collections.Generic.List<string> lines, ref int lineIndex)
 	{
 		string modifiers;
 		string typeName;
@@ -327,7 +320,7 @@ internal static class DeclarationConverter
 												string memberTypeArguments;
 												string memberArrayRank;
 												if (TypeAnalysis.TryGetExpressionType(memberValue, out memberType, out memberTypeArguments, out memberArrayRank, false, false))
-													SymbolTable.Instance.AddVariable(names[i] + "." + memberName, false, memberType, method._g2343.Count, false, memberTypeArguments, memberArrayRank, false, method.Copyright_LorriVik_g2346, (method._g2348.Length > 0));
+													SymbolTable.Instance.AddVariable(names[i] + "." + memberName, false, memberType, method.OpenBlocks.Count, false, memberTypeArguments, memberArrayRank, false, method.MethodName, (method.MethodReturnType.Length > 0));
 											}
 										}
 									}
@@ -362,7 +355,7 @@ internal static class DeclarationConverter
 						if (initializers[i].Length > 0)
 						{
 							string initializer = initializers[i];
-							if (_g557._g569(ref initializer, typeName, typeArguments, arrayRank))
+							if (DeclarationHelper.ConvertInitializer(ref initializer, typeName, typeArguments, arrayRank))
 							{
 								initializers[i] = initializer;
 							}
@@ -382,8 +375,8 @@ internal static class DeclarationConverter
 				string recordedType;
 				if (inferredType.Length > 0)
 					recordedType = inferredType;
-				else if (method._g2350 != null && method._g2350.ContainsKey(typeName))
-					recordedType = method._g2350[typeName];
+				else if (method.TypeParameterConstraints != null && method.TypeParameterConstraints.ContainsKey(typeName))
+					recordedType = method.TypeParameterConstraints[typeName];
 				else
 					recordedType = typeName;
 
@@ -400,7 +393,7 @@ internal static class DeclarationConverter
 					recordedArrayRank = arrayRank;
 
 				bool hasModifier = CodeText.IndexOfWordOutsideLiterals(modifiers, VBKeywords.Const, 0, true) > -1;
-				SymbolTable.Instance.AddVariable(names[i], false, recordedType, method._g2343.Count, hasModifier, recordedTypeArguments, recordedArrayRank, true, method.Copyright_LorriVik_g2346, (method._g2348.Length > 0));
+				SymbolTable.Instance.AddVariable(names[i], false, recordedType, method.OpenBlocks.Count, hasModifier, recordedTypeArguments, recordedArrayRank, true, method.MethodName, (method.MethodReturnType.Length > 0));
 			}
 
 			if (hasInitializer == false && hasTypeArguments == false)
@@ -415,7 +408,7 @@ internal static class DeclarationConverter
 			{
 				int bracePos = line.IndexOf('{', assignPos + 1);
 				int closeBracePos = Brackets.FindClosingBracket(line, bracePos);
-				_g557.Copyright_LorriVik_g581(ref line, typeName, CollectionInitializerKind.ArrayType, bracePos, ref closeBracePos);
+				DeclarationHelper.ConvertCollectionInitializerItems(ref line, typeName, CollectionInitializerKind.ArrayType, bracePos, ref closeBracePos);
 			}
 		}
 	}
@@ -430,7 +423,7 @@ internal static class DeclarationConverter
 			{
 				int accessPos = CodeText.IndexOfWordOutsideLiterals(line, accessModifier, 0, true);
 				line = line.Remove(accessPos, (accessModifier + " ").Length);
-				modifierPrefix = modifierPrefix + _g2102._g2104(accessModifier) + " ";
+				modifierPrefix = modifierPrefix + AccessModifierHelper.ConvertAccessModifier(accessModifier) + " ";
 			}
 			else
 				modifierPrefix += "Private ";
@@ -480,7 +473,7 @@ internal static class DeclarationConverter
 					char nextChar = CodeText.NextNonWhitespaceChar(line, nameEnd);
 					if (nameEnd == line.Length || nextChar == '=')
 					{
-						string tupleTypes = _g2429.Copyright_LorriVik_g2431(Brackets.GetContents(line, openParenPos, closeParenPos), true, null, out System.Collections.Generic.List<string> tupleNames, out int tupleCount, "", false, false, false, -1, true);
+						string tupleTypes = MethodHeaderConverter.ConvertParameterList(Brackets.GetContents(line, openParenPos, closeParenPos), true, null, out System.Collections.Generic.List<string> tupleNames, out int tupleCount, "", false, false, false, -1, true);
 
 						string initializer;
 						if (nextChar == '=')

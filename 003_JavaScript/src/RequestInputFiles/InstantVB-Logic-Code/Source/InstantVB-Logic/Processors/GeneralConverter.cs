@@ -30,7 +30,8 @@ public sealed partial class GeneralConverter : Converter
 
     public string ClassNamespaceDifference { get; private set; } = "";
 
-    public string RootNamespace { get; private set; } = "";
+    // the qualified name of the type with the static Main method (set from its header)
+    public string StartupObject { get; private set; } = "";
 
     public HashSet<ProjectSpecialFile> ProjectSpecialFilesEncountered { get; private set; } = [];
 
@@ -44,7 +45,7 @@ public sealed partial class GeneralConverter : Converter
         NumericAttributesEncountered.Clear();
         XamlClasses.Clear();
         ClassNamespaceDifference = "";
-        RootNamespace = "";
+        StartupObject = "";
         base.Clear();
     }
 
@@ -53,9 +54,9 @@ public sealed partial class GeneralConverter : Converter
         _ = ProjectSpecialFilesEncountered.Add(file);
     }
 
-    public void SetRootNamespace(string text)
+    public void SetStartupObject(string text)
     {
-        RootNamespace = text;
+        StartupObject = text;
     }
 
     public void AddNumericAttributeEncountered(string attribute)

@@ -9,7 +9,7 @@ internal sealed partial class DotNetAssemblyTypes : AssemblyTypeLoader {
     }
     public DotNetAssemblyTypes(Assembly assembly, string assemblyFile, bool isCore) : base(assembly, assemblyFile, isCore) {
     }
-    public bool TryConvertConstructorArguments(ref string line, List<string> arguments, int argumentStart, _g2323 context, string typeName, StringBuilder result, string qualifier, int position, _g1288 scope) {
+    public bool TryConvertConstructorArguments(ref string line, List<string> arguments, int argumentStart, CSharpToVbConverter context, string typeName, StringBuilder result, string qualifier, int position, PreprocessorContext scope) {
         if (Constructors.TryGetValue(typeName, out var constructors)) {
             foreach (KnownMethodMember constructor in constructors) {
                 int index = StringUtils.LastIndexOfOrdinal(line, typeName, position);
@@ -20,7 +20,7 @@ internal sealed partial class DotNetAssemblyTypes : AssemblyTypeLoader {
         }
         return false;
     }
-    public bool TryConvertMethodArguments(ref string line, TypeNameParts type, bool flag, string qualifier, string memberName, int position, StringBuilder result, List<string> arguments, int argumentStart, _g2323 context, _g1288 scope, bool isStatic) {
+    public bool TryConvertMethodArguments(ref string line, TypeNameParts type, bool flag, string qualifier, string memberName, int position, StringBuilder result, List<string> arguments, int argumentStart, CSharpToVbConverter context, PreprocessorContext scope, bool isStatic) {
         if (MethodsWithParameters.TryGetValue(type.TypeName, out var methods)) {
             foreach (KnownMethodMember method in methods) {
                 if ((isStatic && method.IsStatic) || (!isStatic && !method.IsStatic))
@@ -36,8 +36,8 @@ internal sealed partial class DotNetAssemblyTypes : AssemblyTypeLoader {
             foreach (DotNetEventInfo eventEntry in events) {
                 if ((isStatic && eventEntry.Member.IsStatic) || (!isStatic && !eventEntry.Member.IsStatic))
                     if (eventEntry._name == eventName) {
-                        if (_g1009._g1022(line, eventName, position, SearchScope.Global, false, eventEntry.DeclaringTypeName, 0, null, out string handler, out int start, out int end, true, ConversionScope.Instance.GetCurrentTypeShortName(), flag, IsVisualBasicRuntime ? MemberOrigin.VisualBasicRuntime : MemberOrigin.Framework, false)) {
-                            _g2437._g2447(ref line, eventName, eventName, handler, ref position, arguments, argumentStart, out _);
+                        if (CallMatcher.TryMatchMemberAccess(line, eventName, position, SearchScope.Global, false, eventEntry.DeclaringTypeName, 0, null, out string handler, out int start, out int end, true, ConversionScope.Instance.GetCurrentTypeShortName(), flag, IsVisualBasicRuntime ? MemberOrigin.VisualBasicRuntime : MemberOrigin.Framework, false)) {
+                            Adjustments.ConvertEventUsage(ref line, eventName, eventName, handler, ref position, arguments, argumentStart, out _);
                             return true;
                         }
                     }
@@ -82,7 +82,7 @@ internal sealed partial class DotNetAssemblyTypes : AssemblyTypeLoader {
         return null;
     }
     public bool IsDelegateField(string memberName, string typeName, string qualifier) {
-        var type = _g1009._g1020(typeName, out bool isArray, false);
+        var type = CallMatcher.FindFrameworkType(typeName, out bool isArray, false);
         if (type == null)
             return false;
         var member = FindMember(memberName, MemberKind.Fields, typeName, type, qualifier, false, out _, isArray);
@@ -327,7 +327,7 @@ internal sealed partial class DotNetAssemblyTypes : AssemblyTypeLoader {
                         ReflectionHelper.GetTypeNameParts(parameterType, out string parameterTypeName, out string arrayPart, out string genericPart);
                         int genericPosition = (parameterType.IsGenericParameter ? parameterType.GenericParameterPosition : -1);
                         parameterDetails.Add(new ParameterSymbol(parameter.Name, PostConversionAction.ToVBTypeName(parameterTypeName), genericPart, arrayPart, "", false, false, new GenericParameterInfo(-1, genericPosition), false));
-                        string declaration = "ByVal " + parameter.Name + " As " + parameterTypeName + (arrayPart.Length > 0 ? GenericsHelper.ConvertGenericArguments(arrayPart) : "") + (genericPart.Length > 0 ? Copyright_LorriVik_g1536.ConvertArrayRank(genericPart) : "");
+                        string declaration = "ByVal " + parameter.Name + " As " + parameterTypeName + (arrayPart.Length > 0 ? GenericsHelper.ConvertGenericArguments(arrayPart) : "") + (genericPart.Length > 0 ? CodeParser.ConvertArrayRank(genericPart) : "");
                         if (hasPrevious)
                             parameterList += ", " + declaration;
                         else {
@@ -578,7 +578,7 @@ internal sealed partial class DotNetAssemblyTypes : AssemblyTypeLoader {
                                 arrayDescription = "";
                             string passByDesc;
                             if (genericPart.Length > 0)
-                                passByDesc = Copyright_LorriVik_g1536.ConvertArrayRank(genericPart);
+                                passByDesc = CodeParser.ConvertArrayRank(genericPart);
                             else
                                 passByDesc = "";
                             ReflectionHelper.TryGetGenericParameterPositions(parameters[j], parameterTypeName, arrayPart, genericPart, genericArguments, typeGenericArguments, out int methodPosition, out int typePosition, out int methodArrayPosition, out int typeArrayPosition);

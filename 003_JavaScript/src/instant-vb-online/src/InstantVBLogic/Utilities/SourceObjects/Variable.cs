@@ -78,7 +78,7 @@ internal sealed class Variable
 
             if (AssignedTypes != null)
             {
-                copy.AssignedTypes = CopyHelper.Copy<PrimitiveType>(AssignedTypes, null);
+                copy.AssignedTypes = CopyHelper.Clone<PrimitiveType>(AssignedTypes, null);
             }
 
             if (Number != null)
