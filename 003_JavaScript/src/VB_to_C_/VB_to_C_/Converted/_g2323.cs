@@ -50,7 +50,7 @@ internal sealed partial class CSharpToVbConverter
 		private string customEventBackingField = "";
 		private static readonly System.Collections.Generic.HashSet<string> typesWithInterfaceImplementations = new System.Collections.Generic.HashSet<string>();
 
-		private readonly System.Collections.Generic.IReadOnlyList<string> convertToStringNames = new b<string>(["Convert.ToString", "System.Convert.ToString"]);
+		private readonly System.Collections.Generic.IReadOnlyList<string> convertToStringNames = ["Convert.ToString", "System.Convert.ToString"];
 
 		private readonly System.Collections.Generic.Dictionary<string, string> trimMethodReplacements = new System.Collections.Generic.Dictionary<string, string>()
 			{
