@@ -379,7 +379,7 @@ public static class DorbevoTempSpecialIfOperator
                 return;
 
             string newArg = code.Substring(newIndex + "New".Length + 1);
-            string trimmedName = IdentifierHelper.ParseName(newArg, 0);
+            string trimmedName = IdentifierHelper.ParseIdentifierAt(newArg, 0);
             bool isAssignment = CodeText.PreviousNonWhitespaceChar(code, newIndex - 1) == '=';
             int newTypeEndIndex;
             if (StringUtils.StartsWithOrdinal(CodeText.TrimTerminators(newArg), trimmedName + "(Of"))
@@ -466,7 +466,7 @@ public static class DorbevoTempSpecialIfOperator
 
                 if ((hasInitializedArrayBrackets || hasEmptyArrayBrackets) && Options.CSharpConversionOptions.UseImplicitArrayCreation && CodeText.IndexOfWordOutsideLiterals(code, VBKeywords.Sub, 0, true) == -1)
                 {
-                    string trimmedNewName = IdentifierHelper.ParseName(code, 0);
+                    string trimmedNewName = IdentifierHelper.ParseIdentifierAt(code, 0);
                     if (trimmedNewName == VBKeywords.Dim || trimmedNewName == VBKeywords.Private || ArrayParser.HasFunctionName(code))
                     {
                         int equalIndex = code.LastIndexOf('=', newIndex);
@@ -790,7 +790,7 @@ public static class DorbevoTempSpecialIfOperator
                     return;
 
                 int typeStartIndex = newIndex + "= ".Length + "New".Length;
-                string typeName = IdentifierHelper.ParseName(code, typeStartIndex);
+                string typeName = IdentifierHelper.ParseIdentifierAt(code, typeStartIndex);
                 if (typeName.Length > 0)
                 {
                     string fullTypeName;
@@ -958,7 +958,7 @@ public static class DorbevoTempSpecialIfOperator
                 return;
 
             int typeStartIndex = newIndex + VBKeywords.New.Length;
-            string typeName = IdentifierHelper.ParseName(code, typeStartIndex);
+            string typeName = IdentifierHelper.ParseIdentifierAt(code, typeStartIndex);
             int typeNameEndIndex = StringUtils.IndexOfOrdinal(code, typeName, typeStartIndex) + typeName.Length;
             if (CodeText.NextNonWhitespaceChar(code, typeNameEndIndex) == '(')
             {

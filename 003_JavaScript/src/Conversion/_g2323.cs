@@ -233,7 +233,7 @@ internal sealed partial class CSharpToVbConverter
                 index = literalEnd;
             else if (IdentifierHelper.IsLetterOrUnderscore(line[index]) && (index == 0 || !IdentifierHelper.IsIdentifierCharacter(line[index - 1]) && line[index - 1] != '.'))
             {
-                string name = IdentifierHelper.ParseIdentifier(line, index);
+                string name = IdentifierHelper.ParseIdentifierAt(line, index);
                 VariableSymbol local = SymbolTable.Instance.FindVariable(name);
                 string newName = local != null && local.NewName.Length > 0 ? local.NewName : name;
                 line = line.Substring(0, index) + newName + line.Substring(index + name.Length);

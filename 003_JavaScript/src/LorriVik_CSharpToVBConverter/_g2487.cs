@@ -763,7 +763,7 @@ internal sealed class MemberTypeInfo
                 if (endIndex < expression.Length && expression[endIndex] == '.' && memberType._staticMemberNames is not null && memberType._staticMemberNames.Count > 0 && 
                     !memberName.StartsWith('(') && startIndex > 0 && !string.IsNullOrWhiteSpace(expression.Substring(0, startIndex)))
                 {
-                    string subMemberName = IdentifierHelper.ReadIdentifier(expression, endIndex + 1);
+                    string subMemberName = IdentifierHelper.ParseIdentifierAt(expression, endIndex + 1);
                     if (subMemberName.Length > 0)
                     {
                         int indexAfterSubMemberName = (endIndex + 1) + subMemberName.Length;

@@ -8,7 +8,7 @@ using ClassTranslator;
 		{
 			ExpressionConversion.NormalizeIsOperators(ref line);
 			int ndx = line.Length;
-			while (ndx > 0 && (ndx = CodeText.LastIndexOfWholeWord(line, "is", ndx - 1, true)) > -1)
+			while (ndx > 0 && (ndx = CodeText.LastIndexOfWordOutsideLiterals(line, "is", ndx - 1, true)) > -1)
 			{
 				if (AppCore.CancelRequested)
 					return;
@@ -55,7 +55,7 @@ using ClassTranslator;
 				if (patternEndIndex < line.Length)
 				{
 					// A pattern variable is nothing more than a simple identifier:
-					string typeVar = IdentifierHelper.GetIdentifierAt(line, patternEndIndex);
+					string typeVar = IdentifierHelper.ParseIdentifierAt(line, patternEndIndex);
 					if (typeVar.Length > 0 && !ClassTranslator.TypeHelper.IsClosingDelimiter(typeVar))
 					{
 						bool operatorPatternVariableHandled = false;
@@ -97,7 +97,7 @@ using ClassTranslator;
 									string assignment = InstantVBLogic.VBHelper.TranslateCode(assignStatement, true, this, false);
 									CodeParser.InsertPrecedingLine(ref line, lineCat, output, assignment, lines, lineIndex, out inserted, this, "", phase1);
 
-									int ndx1 = CodeText.LastIndexOfWholeWord(line, conditionalExpr.Trim(), ndx);
+									int ndx1 = CodeText.LastIndexOfWordOutsideLiterals(line, conditionalExpr.Trim(), ndx, true);
 									typeVarIndex2 = CodeText.IndexOfWordOutsideLiterals(line, typeVar, patternEndIndex);
 									typeVarEndIndex = typeVarIndex2 + typeVar.Length;
 									line = StringUtils.ReplaceRange(line, ndx1, typeVarEndIndex - ndx1, refVarName);
@@ -285,7 +285,7 @@ using ClassTranslator;
 			string rValString = line[(index + 2)..].Trim();
 			if (rValString.Length > 0 && IdentifierHelper.IsIdentifierStartCharacter(rValString[0]))
 			{
-				string possibleIdentifier = IdentifierHelper.GetIdentifierAt(rValString, 0);
+				string possibleIdentifier = IdentifierHelper.ParseIdentifierAt(rValString, 0);
 				if (KeywordHelper.IsVBKeyword(possibleIdentifier))
 				{
 					isPrefix = false;
@@ -400,7 +400,7 @@ using ClassTranslator;
 			string lVal = CodeParser.GetOperandBefore(line, index, OperandOptions.None).Trim();
 			if (lVal.Length > 0)
 			{
-				int lValIndex = CodeText.LastIndexOfWholeWord(line, lVal, index, true);
+				int lValIndex = CodeText.LastIndexOfWordOutsideLiterals(line, lVal, index, true);
 				if (CodeText.EndsWithAtIndex(line, lValIndex - 1, "select", true, true))
 				{
 					ConversionNotes.Add(WarningKind.AssignmentsWithinExpressions);
@@ -559,7 +559,7 @@ using ClassTranslator;
 					if (IdentifierHelper.HasQualifier(line, ndx))
 					{
 						string before = IdentifierHelper.ParseQualifiedNameBefore(line, ndx - 1 - 1);
-						startIndex = CodeText.LastIndexOfWholeWord(line, before, ndx);
+						startIndex = CodeText.LastIndexOfWordOutsideLiterals(line, before, ndx, true);
 					}
 					else
 					{
@@ -579,7 +579,7 @@ using ClassTranslator;
 				if (IdentifierHelper.HasQualifier(line, ndx))
 				{
 					string before = IdentifierHelper.ParseQualifiedNameBefore(line, ndx - 1 - 1);
-					startIndex = CodeText.LastIndexOfWholeWord(line, before, ndx);
+					startIndex = CodeText.LastIndexOfWordOutsideLiterals(line, before, ndx, true);
 				}
 				else
 				{
@@ -635,7 +635,7 @@ using ClassTranslator;
 						else
 							lValStringWithPossibleParens = lValString;
 
-						int lValInd = CodeText.LastIndexOfWholeWord(line, lValString, ndx);
+						int lValInd = CodeText.LastIndexOfWordOutsideLiterals(line, lValString, ndx, true);
 						var curLineCategory = CodeParser.IdentifyLineCategory(line);
 						if (!rValString.StartsWith('(') || !CodeParser.RValCoversEntireExpression(rValString))
 						{

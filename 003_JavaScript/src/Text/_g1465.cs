@@ -274,7 +274,6 @@ internal static class CodeText
     }
 
     internal static int FindIndex(string text, string value) => IndexOfOutsideLiterals(text, value, 0);
-    internal static int LastIndexOfWholeWord(string text, string word, int start, bool caseSensitive = true) => LastIndexOfWordOutsideLiterals(text, word, start, caseSensitive);
 
     private static StringComparison Comparison(bool caseSensitive) => caseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
 

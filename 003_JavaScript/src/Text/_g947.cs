@@ -119,12 +119,4 @@ internal static class IdentifierHelper
             return -1;
         return text.LastIndexOf(name, System.Math.Min(index, text.Length) - 1, System.StringComparison.Ordinal);
     }
-
-    public static bool IsLetter(char c) => char.IsLetter(c);
-    public static string ParseName(string text, int index) => NameAt(text, index, false);
-    public static string ReadIdentifier(string text, int index) => NameAt(text, index, false);
-    public static string GetIdentifierAt(string text, int index) => NameAt(text, index, false);
-    public static string ParseIdentifier(string text, int index) => NameAt(text, index, false);
-    public static string GetFirstIdentifier(string text, int index) => NameAt(text, index, false);
-    public static string NextWord(string text, int index) => NameAt(text, index, false);
 }

@@ -405,7 +405,7 @@ if (dottedIndex == inDottedName.Length - 1)
 break;
 }
 int methodStart = dottedIndex + 1;
-string methodName = IdentifierHelper.ParseIdentifier(inDottedName, methodStart);
+string methodName = IdentifierHelper.ParseIdentifierAt(inDottedName, methodStart);
 if (methodName.Length == 0)
 {
 continue;
@@ -573,7 +573,7 @@ if (AppCore.CancelRequested)
 return;
 }
 int methodStartIndex = dottedIndex + 1;
-string methodName = IdentifierHelper.ParseIdentifier(line, methodStartIndex);
+string methodName = IdentifierHelper.ParseIdentifierAt(line, methodStartIndex);
 if (methodName.Length == 0)
 {
 continue;
@@ -638,7 +638,7 @@ if (AppCore.CancelRequested)
 return;
 }
 int methodStartIndex = dottedIndex + 1;
-string methodName = IdentifierHelper.ParseIdentifier(line, methodStartIndex);
+string methodName = IdentifierHelper.ParseIdentifierAt(line, methodStartIndex);
 if (methodName.Length == 0)
 {
 continue;
@@ -686,7 +686,7 @@ if (AppCore.CancelRequested)
 return;
 }
 int methodStartIndex = dottedIndex + 1;
-string methodName = IdentifierHelper.ParseIdentifier(line, methodStartIndex);
+string methodName = IdentifierHelper.ParseIdentifierAt(line, methodStartIndex);
 if (methodName.Length == 0)
 {
 continue;
@@ -737,7 +737,7 @@ if (AppCore.CancelRequested)
 return;
 }
 int methodStartIndex = dottedIndex + 1;
-string methodName = IdentifierHelper.ParseIdentifier(line, methodStartIndex);
+string methodName = IdentifierHelper.ParseIdentifierAt(line, methodStartIndex);
 if (methodName.Length == 0)
 {
 continue;
@@ -783,7 +783,7 @@ if (AppCore.CancelRequested)
 return;
 }
 int methodStartIndex = dottedIndex + 1;
-string methodName = IdentifierHelper.ParseIdentifier(line, methodStartIndex);
+string methodName = IdentifierHelper.ParseIdentifierAt(line, methodStartIndex);
 if (methodName.Length == 0)
 {
 continue;

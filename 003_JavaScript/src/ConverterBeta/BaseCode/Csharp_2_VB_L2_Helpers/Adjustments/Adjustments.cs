@@ -1480,14 +1480,14 @@ internal static class Adjustments
                 continue;
             if (prefixIndex + 1 == line.Length - 1)
                 return;
-            if (!IdentifierHelper.IsLetter(line[prefixIndex - 1]) && !char.IsDigit(line[prefixIndex - 1]) && line[prefixIndex - 1] != '_')
+            if (!char.IsLetter(line[prefixIndex - 1]) && !char.IsDigit(line[prefixIndex - 1]) && line[prefixIndex - 1] != '_')
             {
                 line = StringUtils.ReplaceRange(line, prefixIndex, 2, "&H");
                 for (int digitIndex = prefixIndex + 2; digitIndex < line.Length; digitIndex++)
                 {
                     if (line[digitIndex] != '0')
                         break;
-                    if (digitIndex + 1 < line.Length && (IdentifierHelper.IsLetter(line[digitIndex + 1]) || char.IsDigit(line[digitIndex + 1])))
+                    if (digitIndex + 1 < line.Length && (char.IsLetter(line[digitIndex + 1]) || char.IsDigit(line[digitIndex + 1])))
                     {
                         char suffix = char.ToUpper(line[digitIndex + 1]);
                         if (suffix == 'I' || suffix == 'L' || suffix == 'S' || suffix == 'U')
@@ -1513,7 +1513,7 @@ internal static class Adjustments
                 continue;
             if (prefixIndex + 1 == line.Length - 1)
                 return;
-            if (!IdentifierHelper.IsLetter(line[prefixIndex - 1]) && !char.IsDigit(line[prefixIndex - 1]) && line[prefixIndex - 1] != '_')
+            if (!char.IsLetter(line[prefixIndex - 1]) && !char.IsDigit(line[prefixIndex - 1]) && line[prefixIndex - 1] != '_')
             {
                 line = StringUtils.ReplaceRange(line, prefixIndex, 2, "&B");
                 if (prefixIndex > 0 && line[prefixIndex - 1] == '&')
@@ -1623,7 +1623,7 @@ internal static class Adjustments
             if (ampersandIndex > 0)
             {
                 char prior = CodeText.PreviousNonWhitespaceChar(line, ampersandIndex - 1);
-                if (!IdentifierHelper.IsLetter(prior) && !char.IsDigit(prior) && prior != '_' && prior != ')' && prior != ']' && prior != '"')
+                if (!char.IsLetter(prior) && !char.IsDigit(prior) && prior != '_' && prior != ')' && prior != ']' && prior != '"')
                     continue;
             }
             if (ampersandIndex + 1 >= line.Length || line[ampersandIndex + 1] != 'H')
@@ -1781,7 +1781,7 @@ internal static class Adjustments
                             }
                             else
                             {
-                                string nextWord = IdentifierHelper.NextWord(line, operandEnd);
+                                string nextWord = IdentifierHelper.ParseIdentifierAt(line, operandEnd);
                                 if (nextWord.Length > 0)
                                 {
                                     if (nextWord == "AndAlso" || nextWord == "OrElse" || nextWord == "And" || nextWord == "Or" || nextWord == "Xor" || nextWord == "Then")

@@ -119,7 +119,7 @@ public sealed partial class GeneralConverter : Converter
                 if (leftIndex > -1)
                 {
                     string typeName;
-                    string rootElementName = IdentifierHelper.GetFirstIdentifier(code[(leftIndex + 1)..], 0);
+                    string rootElementName = IdentifierHelper.ParseIdentifierAt(code[(leftIndex + 1)..], 0);
                     if (rootElementName.Length > 0)
                     {
                         if (IsWpfProject)
