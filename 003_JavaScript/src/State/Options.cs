@@ -7,7 +7,7 @@ internal enum RenameStyle
     None
 }
 
-// The C#-to-VB option store, Options.CSharpConversionOptions (OptionsOld.cs holds its other part), and the
+// The C#-to-VB option store, Options.CSharpConversionOptions (CSharpConversionOptions.cs holds its other part), and the
 // other option classes of namespace Options.
 namespace Options
 {

@@ -1,4 +1,4 @@
-// Namespaces imported by InstantVBLogic/_g2136.cs whose members live elsewhere (global aliases).
+// Namespaces imported by Symbols/SymbolTable.LocalsAndConflicts.cs whose members live elsewhere (global aliases).
 namespace InstantVBLogic.Settings
 {
 }

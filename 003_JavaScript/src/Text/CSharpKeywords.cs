@@ -51,7 +51,7 @@ internal static class CSharpKeywords
     public const string While = "while";
 }
 
-// SymbolTable (_g2136.cs) imports this namespace for the keyword tables, which live in the global namespace.
+// SymbolTable (SymbolTable.LocalsAndConflicts.cs) imports this namespace for the keyword tables, which live in the global namespace.
 namespace InstantVBLogic.Keywords
 {
 }
