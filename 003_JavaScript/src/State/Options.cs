@@ -164,7 +164,3 @@ namespace Options
         }
     }
 }
-
-namespace InstantVBLogic.Settings
-{
-}

@@ -1,10 +1,6 @@
 using InstantVBLogic.Conversion;
-using InstantVBLogic.Keywords;
 using InstantVBLogic.Notes;
 using InstantVBLogic.Parsing;
-using InstantVBLogic.Settings;
-using InstantVBLogic.Text;
-using InstantVBLogic.Types;
 using System;
 using System.Collections.Generic;
 namespace InstantVBLogic.Symbols;

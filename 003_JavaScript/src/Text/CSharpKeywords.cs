@@ -50,8 +50,3 @@ internal static class CSharpKeywords
     public const string Volatile = "volatile";
     public const string While = "while";
 }
-
-// SymbolTable (SymbolTable.LocalsAndConflicts.cs) imports this namespace for the keyword tables, which live in the global namespace.
-namespace InstantVBLogic.Keywords
-{
-}
