@@ -6,7 +6,7 @@ internal static class ProjectImports
     // imports of every converted project
     internal static readonly ICollection<string> CommonImports = GeneralConstants.CommonResourceReferences;
 
-    // further imports of Windows Forms projects (see _g2629._g1307)
+    // further imports of Windows Forms projects (see Converter.IsWindowsFormsProject)
     internal static readonly ICollection<string> WindowsFormsImports = GeneralConstants.WindowsFormsReferences_VB;
 
     // true if the namespace is a project-level import of every converted project

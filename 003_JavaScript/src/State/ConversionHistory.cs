@@ -53,7 +53,7 @@ internal static class ConversionHistory
         runReported = true;
     }
 
-    // assembly path the user located for a reference of the project ("" if none); stored with _g1672 under this key
+    // assembly path the user located for a reference of the project ("" if none); stored with OptionsHelper.SetValue under this key
     internal static string GetResolvedAssembly(string projectFolder, string projectName) => OptionsHelper.GetValue(ResolvedAssemblyKey(projectFolder, projectName), "");
 
     internal static void SetResolvedAssembly(string projectFolder, string projectName, string assemblyPath) => OptionsHelper.SetValue(ResolvedAssemblyKey(projectFolder, projectName), assemblyPath);
