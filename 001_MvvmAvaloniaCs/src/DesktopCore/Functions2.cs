@@ -101,7 +101,7 @@ internal static class fSnippetConversion
 
                 if (StringUtils.IndexOfIgnoreCase(sourceCode, "page language") > -1 || StringUtils.IndexOfIgnoreCase(sourceCode, "script language") > -1)
                 {
-                    fComments.Reset();
+                    Comments.Reset();
                     var lines = CodeText.SplitLines(sourceCode);
                     String comment = null;
 
@@ -109,9 +109,9 @@ internal static class fSnippetConversion
                     {
                         var strippedLine = lines[i].Trim();
 
-                        if (strippedLine.Length != 0 && !StringUtils.StartsWithOrdinal(strippedLine, fComments.CSharpCommentToken))
+                        if (strippedLine.Length != 0 && !StringUtils.StartsWithOrdinal(strippedLine, Comments.CSharpCommentToken))
                         {
-                            fComments.StripComment(ref strippedLine, ref comment);
+                            Comments.StripComment(ref strippedLine, ref comment);
 
                             if (CodeText.IndexOfOutsideLiterals(strippedLine, "page language", 0, false) > -1 || CodeText.IndexOfOutsideLiterals(strippedLine, "script language", 0, false) > -1)
                             {

@@ -1,7 +1,7 @@
 using Avalonia;
 using System.Linq;
 
-// The application object as the first-commit code reaches it.
+// The running application object.
 internal static class AppHost
 {
     public static Application Current => Application.Current;

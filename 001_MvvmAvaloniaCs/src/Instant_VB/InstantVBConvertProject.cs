@@ -38,9 +38,9 @@ internal static class InstantVBConvertProject
 		return targetPath + Path.DirectorySeparatorChar + fileName;
 	}
 
-	public static async Task<ProjConversion.ConversionResult> ConvertProject(string sourceDir, string sourceProjectPath, string targetDir, string targetProjectPath, bool partOfSolution, bool silent, List<string> solutionProjectNames = null, List<string> externalProjects = null)
+	public static async Task<ProjectConversion.ConversionResult> ConvertProject(string sourceDir, string sourceProjectPath, string targetDir, string targetProjectPath, bool partOfSolution, bool silent, List<string> solutionProjectNames = null, List<string> externalProjects = null)
 	{
-		ProjConversion.ConversionResult result = new ProjConversion.ConversionResult();
+		ProjectConversion.ConversionResult result = new ProjectConversion.ConversionResult();
 		InstantVBGlobals.targetStartDir = targetDir;
 		InstantVBGlobals.sourceStartDir = sourceDir;
 		ConversionHistory.Reset();
@@ -66,8 +66,8 @@ internal static class InstantVBConvertProject
 		FileSystemIO.ReadAllText(sourceProjectPath, out projectContent, out encoding);
 
 		string projectSettings;
-		ProjConversion.ResolveProjectFile(sourceDir, projectContent, out projectSettings, sourceFiles, sourceFileDirs, filesToCopy, filesToCopyDir, linkedFiles, linkedFileDirs, out result.ConversionMappingErrors);
-		if (result.ConversionMappingErrors)
+		ProjectConversion.ResolveProjectFile(sourceDir, projectContent, out projectSettings, sourceFiles, sourceFileDirs, filesToCopy, filesToCopyDir, linkedFiles, linkedFileDirs, out result.IsLegacyProject);
+		if (result.IsLegacyProject)
 		{
 			return result;
 		}
@@ -78,7 +78,7 @@ internal static class InstantVBConvertProject
 		{
 			foreach (string message in webConfigMessages)
 			{
-				await AppUI.ShowMessage(message);
+				await MainWindow.ShowMessage(message);
 			}
 		}
 		if (webConfigFound || FileSystemIO.FilesExist(sourceDir, "*.aspx"))
@@ -87,11 +87,11 @@ internal static class InstantVBConvertProject
 		}
 
 		string userFilePath = sourceProjectPath + ".user";
-		if (!await ProjConversion.ResolveProjectAssembliesAsync(sourceDir, projectSettings, userFilePath, silent, sourceProjectPath))
+		if (!await ProjectConversion.ResolveProjectAssembliesAsync(sourceDir, projectSettings, userFilePath, silent, sourceProjectPath))
 		{
 			return result;
 		}
-		if (!await ProjConversion.CheckLinkedFileTargetAsync(targetDir, sourceFiles, sourceDir, sourceFileDirs))
+		if (!await ProjectConversion.CheckLinkedFileTargetAsync(targetDir, sourceFiles, sourceDir, sourceFileDirs))
 		{
 			return result;
 		}
@@ -157,7 +157,7 @@ internal static class InstantVBConvertProject
 				}
 
 				ProjectCodeConverter conversionLogic = new ProjectCodeConverter(sourceFiles, sourceDir, targetDir, sourceFileDirs, false);
-				await new winWait("Converting...", "", true, async () => await Task.Run(() => conversionLogic.ConvertAsync())).ShowDialog(AppUI.MainWindow);
+				await new winWait("Converting...", "", true, async () => await Task.Run(() => conversionLogic.ConvertAsync())).ShowDialog(MainWindow.Instance);
 
 				if (AppCore.CancelRequested)
 				{
@@ -172,7 +172,7 @@ internal static class InstantVBConvertProject
 			}
 			else
 			{
-				await AppUI.ShowMessage("No " + InstantVBGlobals.SourceFileExt + " code files were found for the project (" + Path.GetFileName(sourceProjectPath) + ").");
+				await MainWindow.ShowMessage("No " + InstantVBGlobals.SourceFileExt + " code files were found for the project (" + Path.GetFileName(sourceProjectPath) + ").");
 			}
 
 			FileSystemIO.WriteAllText(targetProjectPath, projectContent, encoding);
@@ -189,11 +189,11 @@ internal static class InstantVBConvertProject
 			{
 				string warnings = "";
 				string dsign = InstantVBGlobals.TargetFileExt;
-				foreach (UnhandledFilePattern item in LorriVik.GeneralConverter.Instance.ProjectSpecialFilesEncountered)
+				foreach (ProjectSpecialFile item in LorriVik.GeneralConverter.Instance.ProjectSpecialFilesEncountered)
 				{
 					switch (item)
 					{
-						case UnhandledFilePattern.ResourceDesignerFile:
+						case ProjectSpecialFile.ResourceDesignerFile:
 							warnings += "\n\n• Resources.Designer files are not included in the conversion output since they are auto-generated.";
 							if (LorriVik.GeneralConverter.Instance.IsSdkStyleProject)
 							{
@@ -204,7 +204,7 @@ internal static class InstantVBConvertProject
 								warnings += " To auto-generate a Resources.Designer" + dsign + " file, right-click on the resx file and select 'Run Custom Tool'.";
 							}
 							break;
-						case UnhandledFilePattern.SettingsDesignerFile:
+						case ProjectSpecialFile.SettingsDesignerFile:
 							warnings += "\n\n• Settings.Designer files are not included in the conversion output since they are auto-generated.";
 							if (LorriVik.GeneralConverter.Instance.IsSdkStyleProject)
 							{
@@ -221,7 +221,7 @@ internal static class InstantVBConvertProject
 				if (warnings.Length > 0)
 				{
 					warnings = warnings.TrimStart();
-					await new winHelp("Project Conversion Notes for " + sourceNameWOutExt, warnings).ShowDialog(AppUI.MainWindow);
+					await new winHelp("Project Conversion Notes for " + sourceNameWOutExt, warnings).ShowDialog(MainWindow.Instance);
 				}
 			}
 
@@ -239,14 +239,14 @@ internal static class InstantVBConvertProject
 	{
 		if (solutionFilePath.Length == 0)
 		{
-			await AppUI.ShowMessage("Select a solution to convert.");
-			AppUI.MainWindow.FocusOnProjectSource();
+			await MainWindow.ShowMessage("Select a solution to convert.");
+			MainWindow.Instance.FocusOnProjectSource();
 			return false;
 		}
 		if (!File.Exists(solutionFilePath))
 		{
-			await AppUI.ShowMessage("The solution specified does not exist.");
-			AppUI.MainWindow.FocusOnProjectSource();
+			await MainWindow.ShowMessage("The solution specified does not exist.");
+			MainWindow.Instance.FocusOnProjectSource();
 			return false;
 		}
 
@@ -256,8 +256,8 @@ internal static class InstantVBConvertProject
 		string errorMessage;
 		if (!FileSystemIO.ValidateTargetDirectory(targetDir, solutionDir, out errorMessage))
 		{
-			await AppUI.ShowMessage(errorMessage);
-			AppUI.MainWindow.FocusOnTarget();
+			await MainWindow.ShowMessage(errorMessage);
+			MainWindow.Instance.FocusOnTarget();
 			return false;
 		}
 		if (File.Exists(solutionOut))
@@ -268,7 +268,7 @@ internal static class InstantVBConvertProject
 			}
 		}
 
-		AppUI.MainWindow.SolutionConversionEnabled = false;
+		MainWindow.Instance.SolutionConversionEnabled = false;
 		try
 		{
 			string solutionContent;
@@ -331,26 +331,26 @@ internal static class InstantVBConvertProject
 						Directory.CreateDirectory(targetProjectDir);
 					}
 
-					ProjConversion.ConversionResult convResult = await ConvertProject(projectFile.DirectoryName, sourceProjectPath, targetProjectDir, targetProjectPath, true, silent, projectFileNames, externalProjects);
-					if (convResult.ConversionMappingErrors)
+					ProjectConversion.ConversionResult convResult = await ConvertProject(projectFile.DirectoryName, sourceProjectPath, targetProjectDir, targetProjectPath, true, silent, projectFileNames, externalProjects);
+					if (convResult.IsLegacyProject)
 					{
-						await AppUI.ShowMessage(ProjConversion.LegacyProjectMessage);
+						await MainWindow.ShowMessage(ProjectConversion.LegacyProjectMessage);
 						return false;
 					}
 					convertedCount += convResult.ConvertedCount;
 					if (AppCore.CancelRequested)
 					{
-						await AppUI.ShowMessage(ConversionMessages.CancelledMessage);
+						await MainWindow.ShowMessage(ConversionMessages.CancelledMessage);
 						return false;
 					}
 					if (AppCore.ConversionIncomplete)
 					{
-						await AppUI.ShowMessage(ConversionMessages.IncompleteMessage);
+						await MainWindow.ShowMessage(ConversionMessages.IncompleteMessage);
 					}
 				}
 				else
 				{
-					await AppUI.ShowMessage("The project file " + sourceProjectPath + " was not found.");
+					await MainWindow.ShowMessage("The project file " + sourceProjectPath + " was not found.");
 				}
 			}
 
@@ -360,10 +360,10 @@ internal static class InstantVBConvertProject
 			if (convertedCount > 0 && Licensing.IsFreeEdition && Licensing.ShowFreeEditionNag)
 			{
 				Licensing.ShowFreeEditionNag = false;
-				await new winFreeEditionNag().ShowDialog(AppUI.MainWindow);
+				await new winFreeEditionNag().ShowDialog(MainWindow.Instance);
 			}
 
-			await AppUI.ShowMessage(ConversionMessages.CompletedMessage(startTicks, convertedCount));
+			await MainWindow.ShowMessage(ConversionMessages.CompletedMessage(startTicks, convertedCount));
 
 			int firstTotal = 0;
 			int secondTotal = 0;
@@ -373,7 +373,7 @@ internal static class InstantVBConvertProject
 		}
 		finally
 		{
-			AppUI.MainWindow.SolutionConversionEnabled = true;
+			MainWindow.Instance.SolutionConversionEnabled = true;
 		}
 
 		return true;
@@ -464,7 +464,7 @@ internal static class InstantVBConvertProject
 							assemblyValue = assemblyValue.Substring(1, assemblyValue.Length - 2);
 							string assemblyName = ReflectionHelper.GetShortAssemblyName(assemblyValue);
 							string replacement;
-							if (ReferenceConversion.TryGetReplacement(ref assemblyName, out replacement) || ReferenceConversion.IsKnownAssembly(ref assemblyName))
+							if (AssemblyResolution.IsSharedFrameworkAssembly(ref assemblyName, out replacement) || AssemblyResolution.IsRuntimeAssembly(ref assemblyName))
 							{
 								if (!LorriVik.GeneralConverter.Instance.SystemAssemblies.Contains(assemblyName))
 								{
@@ -520,7 +520,7 @@ internal static class InstantVBConvertProject
 
 			if (StringUtils.EndsWithIgnoreCase(fileName, "WEB.CONFIG"))
 			{
-				ConvertWebConfig(ref fileContents);
+				ConvertConfig(ref fileContents);
 			}
 			else if (StringUtils.EndsWithIgnoreCase(fileName, ".CONFIG"))
 			{
@@ -677,7 +677,7 @@ internal static class InstantVBConvertProject
 						}
 						projectPaths.Add(projectPath.Replace('\\', Path.DirectorySeparatorChar));
 						projectDirs.Add(projectDir.Replace('\\', Path.DirectorySeparatorChar));
-						ProjectTypeGuids.ConvertProjectType(ref line);
+						GeneralConstants.ConvertProjectType(ref line);
 					}
 				}
 
@@ -696,11 +696,6 @@ internal static class InstantVBConvertProject
 			}
 		}
 		solutionContent = newContent.ToString();
-	}
-
-	private static void ConvertWebConfig(ref string fileContents)
-	{
-		ConvertConfig(ref fileContents);
 	}
 
 	private static void ConvertSharedProject(ref string fileContents)

@@ -1,30 +1,29 @@
-global using Copyright_LorriVik_g2851 = _g2851;
 using System.Collections.Generic;
 using System.IO;
 
 // An assembly of a package, project or COM reference to load for the project's types
 // (a COM reference's interop assembly is read like any other).
-internal sealed class _g3167
+internal sealed class ReferencedAssembly
 {
-    internal _g3167(string path, bool isComReference)
+    internal ReferencedAssembly(string path, bool isComReference)
     {
-        _g2927 = path;
-        _g3168 = Path.GetFileNameWithoutExtension(path);
+        AssemblyPath = path;
+        AssemblyName = Path.GetFileNameWithoutExtension(path);
     }
 
-    internal string _g2927 { get; }
+    internal string AssemblyPath { get; }
 
     // the assembly name (the file name without extension)
-    internal string _g3168 { get; }
+    internal string AssemblyName { get; }
 
     // the assembly is already covered by another path of the resolver, so it is not loaded from this one
-    internal bool _g3169 { get; set; }
+    internal bool IsDuplicate { get; set; }
 }
 
 // A referenced assembly (or referenced project) that was not found and the user may locate.
-internal sealed class _g2851
+internal sealed class UnresolvedReference
 {
-    private _g2851(string assemblyName, string projectName, bool isComReference)
+    private UnresolvedReference(string assemblyName, string projectName, bool isComReference)
     {
         AssemblyName = assemblyName;
         ProjectName = projectName;
@@ -41,15 +40,15 @@ internal sealed class _g2851
     internal string Name => ProjectName.Length > 0 ? ProjectName : AssemblyName;
 
     // adds the reference to the list unless it is there already
-    internal static void Copyright_LorriVik_g2856(List<_g2851> references, string assemblyName, string projectName, bool isComReference)
+    internal static void AddIfNew(List<UnresolvedReference> references, string assemblyName, string projectName, bool isComReference)
     {
         if (!references.Exists(reference => reference.AssemblyName == assemblyName && reference.ProjectName == projectName))
-            references.Add(new _g2851(assemblyName, projectName, isComReference));
+            references.Add(new UnresolvedReference(assemblyName, projectName, isComReference));
     }
 }
 
 // The core assembly of the MetadataLoadContext that reads referenced assemblies.
-internal static class _g258
+internal static class CoreAssembly
 {
-    internal static readonly string Copyright_LorriVik_g271 = typeof(object).Assembly.GetName().Name;
+    internal static readonly string Name = typeof(object).Assembly.GetName().Name;
 }

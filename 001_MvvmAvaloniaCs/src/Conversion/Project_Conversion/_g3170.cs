@@ -14,20 +14,20 @@ internal static class ProjectConversion
 	{
 		if (ConversionState.Copyright_LorriVik_g26)
 		{
-			await _g2812._g2818(ConversionMessages.NotAvailableMessage);
+			await MainWindow.ShowMessage(ConversionMessages.NotAvailableMessage);
 			return false;
 		}
 
 		if (projectSourcePath.Length == 0)
 		{
-			await _g2812._g2818("Select a " + InstantVBGlobals.SourceLanguage + " project to convert.");
-			_g2812.Copyright_LorriVik_g2816.FocusOnProjectSource();
+			await MainWindow.ShowMessage("Select a " + InstantVBGlobals.SourceLanguage + " project to convert.");
+			MainWindow.Instance.FocusOnProjectSource();
 			return false;
 		}
 		else if (File.Exists(projectSourcePath) == false)
 		{
-			await _g2812._g2818("The " + InstantVBGlobals.SourceLanguage + " project specified does not exist.");
-			_g2812.Copyright_LorriVik_g2816.FocusOnProjectSource();
+			await MainWindow.ShowMessage("The " + InstantVBGlobals.SourceLanguage + " project specified does not exist.");
+			MainWindow.Instance.FocusOnProjectSource();
 			return false;
 		}
 
@@ -36,8 +36,8 @@ internal static class ProjectConversion
 
 		if (FileSystemIO.ValidateTargetDirectory(targetFolder, projectFolder, out string s) == false)
 		{
-			await _g2812._g2818(s);
-			_g2812.Copyright_LorriVik_g2816.FocusOnTarget();
+			await MainWindow.ShowMessage(s);
+			MainWindow.Instance.FocusOnTarget();
 			return false;
 		}
 
@@ -52,11 +52,11 @@ internal static class ProjectConversion
 
 		if (partOfProjectGroup == false && File.Exists(projectFilePath))
 		{
-			if (await _g2812.Copyright_LorriVik_g2821("The converted " + InstantVBGlobals.TargetLanguage + " project has already been written to the target directory. Overwrite these files with a new conversion?") == false)
+			if (await AppUI.Confirm("The converted " + InstantVBGlobals.TargetLanguage + " project has already been written to the target directory. Overwrite these files with a new conversion?") == false)
 				return false;
 		}
 
-		_g2812.Copyright_LorriVik_g2816.ProjectConversionEnabled = false;
+		MainWindow.Instance.ProjectConversionEnabled = false;
 
 		StateReset.ResetForConversionRun();
 
@@ -69,21 +69,21 @@ internal static class ProjectConversion
 
 			if (conversionResultInfo.IsLegacyProject)
 			{
-				await _g2812._g2818(ProjectConversion.LegacyProjectMessage);
+				await MainWindow.ShowMessage(ProjectConversion.LegacyProjectMessage);
 				return false;
 			}
 			else if (AppCore.CancelRequested)
 			{
-				await _g2812._g2818(ConversionMessages.CancelledMessage);
+				await MainWindow.ShowMessage(ConversionMessages.CancelledMessage);
 				return false;
 			}
 			else if (AppCore.Copyright_LorriVik_g56)
 			{
-				await _g2812._g2818(ConversionMessages.IncompleteMessage);
+				await MainWindow.ShowMessage(ConversionMessages.IncompleteMessage);
 			}
 
 			if (!partOfProjectGroup)
-				await _g2812._g2818(ConversionMessages.CompletedMessage(startTickCount, conversionResultInfo.ConvertedFileCount));
+				await MainWindow.ShowMessage(ConversionMessages.CompletedMessage(startTickCount, conversionResultInfo.ConvertedCount));
 
 			int lineCount = 0;
 			int reusableLineCount = 0;
@@ -92,16 +92,16 @@ internal static class ProjectConversion
 
 			ConversionHistory.AddHistoryRow(projectSourcePath, targetFolder, lineCount, reusableLineCount, linesLeft);
 
-			if (conversionResultInfo.ConvertedFileCount > 0 && ConversionState._g23 && ConversionState._g28)
+			if (conversionResultInfo.ConvertedCount > 0 && ConversionState._g23 && ConversionState._g28)
 			{
 				ConversionState._g28 = false;
-				await new Dorbevo.winFreeEditionNag().ShowDialog(_g2812.Copyright_LorriVik_g2816);
+				await new Dorbevo.winFreeEditionNag().ShowDialog(MainWindow.Instance);
 			}
 			return true;
 		}
 		finally
 		{
-			_g2812.Copyright_LorriVik_g2816.ProjectConversionEnabled = true;
+			MainWindow.Instance.ProjectConversionEnabled = true;
 		}
 	}
 
@@ -116,7 +116,7 @@ internal static class ProjectConversion
 
 		if (numberOfProjects == 0)
 		{
-			await _g2812._g2818("The project group " + projectGroupPath + " has no projects.");
+			await MainWindow.ShowMessage("The project group " + projectGroupPath + " has no projects.");
 			return;
 		}
 
@@ -125,29 +125,29 @@ internal static class ProjectConversion
 			string projectPath = projectPaths[project].ProjectPath;
 			string targetPath = projectPaths[project].TargetFolder; // e.g. c:\MyProject\VBNET_WPF
 
-			_g2812.Copyright_LorriVik_g2816.SpecifiedProjectSource = projectPath;
-			_g2812.Copyright_LorriVik_g2816.SpecifiedTarget = targetPath;
+			MainWindow.Instance.SpecifiedProjectSource = projectPath;
+			MainWindow.Instance.SpecifiedTarget = targetPath;
 
 			await ConvertProjectAsync(projectPath, targetPath, true);
 
 			if (AppCore.CancelRequested)
 			{
-				await _g2812._g2818(ConversionMessages.CancelledMessage);
+				await MainWindow.ShowMessage(ConversionMessages.CancelledMessage);
 				return;
 			}
 			else if (AppCore.Copyright_LorriVik_g56)
 			{
-				await _g2812._g2818(ConversionMessages.IncompleteMessage);
+				await MainWindow.ShowMessage(ConversionMessages.IncompleteMessage);
 			}
 		}
 
 		if (ConversionState._g23 && ConversionState._g28)
 		{
 			ConversionState._g28 = false;
-			await new Dorbevo.winFreeEditionNag().ShowDialog(_g2812.Copyright_LorriVik_g2816);
+			await new Dorbevo.winFreeEditionNag().ShowDialog(MainWindow.Instance);
 		}
 
-		await _g2812._g2818("The conversion of the project group " + projectGroupPath + " is complete.");
+		await MainWindow.ShowMessage("The conversion of the project group " + projectGroupPath + " is complete.");
 	}
 
 	public static async Task<bool> CheckLinkedFileTargetAsync(string targetFolder, List<string> sourceFiles, string sourceFolder, List<string> relativeFolders)
@@ -167,13 +167,13 @@ internal static class ProjectConversion
 			{
 				if (x > folderDepth)
 				{
-					await _g2812._g2818("The target path must be deep enough to contain the relative paths of the converted files (original file: " + sourceFiles[i] + ").");
+					await MainWindow.ShowMessage("The target path must be deep enough to contain the relative paths of the converted files (original file: " + sourceFiles[i] + ").");
 					return false;
 				}
 
 				if (FileSystemIO.FoldersOverlap(sourceFolder, targetFolder))
 				{
-					await _g2812._g2818("The target folder cannot have any path in common with the source project folder when the source project has linked files.");
+					await MainWindow.ShowMessage("The target folder cannot have any path in common with the source project folder when the source project has linked files.");
 					return false;
 				}
 			}
@@ -190,7 +190,7 @@ internal static class ProjectConversion
 
 		bool projectHasBinAssembly = File.Exists(referencePathFile);
 
-		var assembliesForUserToFind = new List<Copyright_LorriVik_g2851>();
+		var assembliesForUserToFind = new List<UnresolvedReference>();
 
 		var referencePathFolders = new List<string>();
 
@@ -206,18 +206,18 @@ internal static class ProjectConversion
 			LorriVik.GeneralConverter.Instance.SystemAssemblies.Clear(); // Clear for system assemblies of earlier projects
 			string simpleProjectFileName = Path.GetFileName(projectFilePath); // e.g. MyForms.csproj
 
-			_g3205._g3218();
+			AssemblyResolution.Reset();
 
 			FindReferencedAssemblies(projectFolder, simpleProjectFileName, projectFileData, assembliesForUserToFind, referencePathFolders, out projectBinAssemblyFound);
 
-			if (_g3205.Copyright_LorriVik_g3206.Length > 0)
-				await _g2812._g2818(_g3205.Copyright_LorriVik_g3206);
+			if (AssemblyResolution.Messages.Length > 0)
+				await MainWindow.ShowMessage(AssemblyResolution.Messages);
 
 			if (projectBinAssemblyFound == false)
 			{
 				if (LorriVik.GeneralConverter.Instance.IsSdkStyleProject)
 				{
-					if (await _g2812.Copyright_LorriVik_g2821("No assembly was found in the bin folder for the " + simpleProjectFileName + " project (this is used to determine the .NET system assemblies used by the project).\n" + "You should build the project to create the bin assembly before converting. Cancel conversion?"))
+					if (await AppUI.Confirm("No assembly was found in the bin folder for the " + simpleProjectFileName + " project (this is used to determine the .NET system assemblies used by the project).\n" + "You should build the project to create the bin assembly before converting. Cancel conversion?"))
 					{
 						return false;
 					}
@@ -233,9 +233,9 @@ internal static class ProjectConversion
 
 			if (assembliesForUserToFind.Count > 0 && silent == false && Options.AssemblyResolutionOptions.NeverShowAssemblyResolution == false)
 			{
-				if (_g3205._g1657.Length == 0) // .NET installation folder not found
+				if (AssemblyResolution.SharedFrameworkFolder.Length == 0) // .NET installation folder not found
 				{
-					await _g2812._g2818("Assemblies were not resolved since the .NET shared folder was not found.");
+					await MainWindow.ShowMessage("Assemblies were not resolved since the .NET shared folder was not found.");
 				}
 				else
 				{
@@ -244,7 +244,7 @@ internal static class ProjectConversion
 
 					if (!cancel)
 					{
-						await inst.ShowDialog(_g2812.Copyright_LorriVik_g2816);
+						await inst.ShowDialog(MainWindow.Instance);
 						stopConversion = !inst.ContinueWithConversion;
 
 						if (stopConversion)
@@ -261,18 +261,18 @@ internal static class ProjectConversion
 			{
 				InstantVBLogic.OperationSupport.Instance.CoreAssemblies.LoadAll();
 
-				_g3205._g3218();
+				AssemblyResolution.Reset();
 
 				if (InstantVBLogic.OperationSupport.Instance.CoreAssemblies.HasLoadFailures)
-					await _g2812._g2813();
+					await AppUI.ShowSystemAssembliesNotReadMessage();
 
 				if (projectBinAssemblyFound == false)
 				{
 					if (InstantVBLogic.OperationSupport.Instance.ProjectAssemblies.HasLoadFailures)
-						await _g2812._g2814();
+						await AppUI.ShowReferencedAssembliesNotReadMessage();
 
-					if (_g3205.Copyright_LorriVik_g3206.Length > 0)
-						await _g2812._g2818(_g3205.Copyright_LorriVik_g3206);
+					if (AssemblyResolution.Messages.Length > 0)
+						await MainWindow.ShowMessage(AssemblyResolution.Messages);
 				}
 			}
 		}
@@ -280,7 +280,7 @@ internal static class ProjectConversion
 		return true;
 	}
 
-	private static void FindReferencedAssemblies(string projectFolder, string projectFileName, string projectFileData, List<Copyright_LorriVik_g2851> assembliesForUserToFind, List<string> referencePathFolders, out bool projectBinAssemblyFound)
+	private static void FindReferencedAssemblies(string projectFolder, string projectFileName, string projectFileData, List<UnresolvedReference> assembliesForUserToFind, List<string> referencePathFolders, out bool projectBinAssemblyFound)
 	{
 		AddPackageReferences(projectFolder, projectFileData, assembliesForUserToFind);
 
@@ -300,12 +300,12 @@ internal static class ProjectConversion
 		}
 	}
 
-	private static void AddPackageReferences(string projectFolder, string projectFileData, List<Copyright_LorriVik_g2851> assembliesForUserToFind)
+	private static void AddPackageReferences(string projectFolder, string projectFileData, List<UnresolvedReference> assembliesForUserToFind)
 	{
 		if (string.IsNullOrEmpty(NuGetPackagesFolder))
 			return;
 
-		var packageInfos = new List<_g3167>();
+		var packageInfos = new List<ReferencedAssembly>();
 		var notDirectPackageDependencies = new HashSet<string>(); // will contain dlls from bin folder
 
 		int i = -1;
@@ -318,7 +318,7 @@ internal static class ProjectConversion
 
 			if (FindNewestBuildOutput(projectFolder, nugetPackageName + ".dll", out string foundPath))
 			{
-				packageInfos.Add(new _g3167(foundPath, false));
+				packageInfos.Add(new ReferencedAssembly(foundPath, false));
 
 				var fi = new FileInfo(foundPath);
 				string assemblyFolder = fi.Directory.FullName;
@@ -330,7 +330,7 @@ internal static class ProjectConversion
 
 				foreach (string fp in assemblies)
 				{
-					if (_g3205._g3232(fp))
+					if (AssemblyResolution.IsManagedAssembly(fp))
 					{
 						var fi2 = new FileInfo(fp);
 
@@ -348,12 +348,12 @@ internal static class ProjectConversion
 
 							if (LorriVik.GeneralConverter.Instance.TargetsDotNetCore)
 							{
-								if (!_g3205._g3225(ref assemblyName))
+								if (!AssemblyResolution.IsRuntimeAssembly(ref assemblyName))
 									notDirectPackageDependencies.Add(fp); // Different version than that specified - need to find this one later
 							}
 							else
 							{
-								if (!_g3205.Copyright_LorriVik_g3226(ref assemblyName, out string _))
+								if (!AssemblyResolution.IsSharedFrameworkAssembly(ref assemblyName, out string _))
 									notDirectPackageDependencies.Add(fp); // Different version or file not found - need to find it later
 							}
 						}
@@ -368,7 +368,7 @@ internal static class ProjectConversion
 
 				if (FindAssemblyInKnownLocations(projectFolder, nugetPackageName, nugetPackageName, false, out string path1))
 				{
-					packageInfos.Add(new _g3167(path1, false));
+					packageInfos.Add(new ReferencedAssembly(path1, false));
 				}
 				else
 				{
@@ -449,14 +449,14 @@ internal static class ProjectConversion
 																	string path2 = NuGetPackagesFolder + Path.DirectorySeparatorChar + packagesPath + Path.DirectorySeparatorChar + filename;
 																	path2 = path2.Replace('/', Path.DirectorySeparatorChar);
 
-																	if (File.Exists(path2) && _g3205._g3232(path2))
+																	if (File.Exists(path2) && AssemblyResolution.IsManagedAssembly(path2))
 																	{
 																		string assemblyName = new FileInfo(path2).Name;
 
 																		if (!addedAssemblyNames.Contains(assemblyName))
 																		{
 																			addedAssemblyNames.Add(assemblyName);
-																			packageInfos.Add(new _g3167(path2, false));
+																			packageInfos.Add(new ReferencedAssembly(path2, false));
 																		}
 																	}
 																}
@@ -475,7 +475,7 @@ internal static class ProjectConversion
 						}
 					}
 
-					Copyright_LorriVik_g2851.Copyright_LorriVik_g2856(assembliesForUserToFind, nugetPackageName, "", false);
+					UnresolvedReference.AddIfNew(assembliesForUserToFind, nugetPackageName, "", false);
 				}
 			}
 		}
@@ -484,27 +484,27 @@ internal static class ProjectConversion
 			LoadPackageAssemblies(packageInfos, notDirectPackageDependencies);
 	}
 
-	public static void LoadPackageAssemblies(List<_g3167> packageInfos, HashSet<string> notDirectPackageDependencies)
+	public static void LoadPackageAssemblies(List<ReferencedAssembly> packageInfos, HashSet<string> notDirectPackageDependencies)
 	{
-		List<string> fullPaths = _g3205.Copyright_LorriVik_g3236;
+		List<string> fullPaths = AssemblyResolution.ResolverPaths;
 
 		foreach (var packageInfo in packageInfos)
 		{
-			if (fullPaths.Contains(packageInfo._g2927) == false)
+			if (fullPaths.Contains(packageInfo.AssemblyPath) == false)
 			{
 				foreach (string path in fullPaths)
 				{
 					int i = StringUtils.LastIndexOfPathSeparator(path, -1);
-					if (i > -1 && StringUtils.EqualsIgnoreCase(path.Substring(i + 1), packageInfo._g3168 + ".dll"))
+					if (i > -1 && StringUtils.EqualsIgnoreCase(path.Substring(i + 1), packageInfo.AssemblyName + ".dll"))
 					{
-						packageInfo._g3169 = true; // found a path for a package we only have a .dll for
+						packageInfo.IsDuplicate = true; // found a path for a package we only have a .dll for
 						break;
 					}
 				}
 
-				if (packageInfo._g3169 == false)
+				if (packageInfo.IsDuplicate == false)
 				{
-					fullPaths.Add(packageInfo._g2927);
+					fullPaths.Add(packageInfo.AssemblyPath);
 				}
 			}
 		}
@@ -522,20 +522,20 @@ internal static class ProjectConversion
 
 		var resolver = new System.Reflection.PathAssemblyResolver(fullPaths);
 
-		var mlc = new MetadataLoadContext(resolver, _g258.Copyright_LorriVik_g271);
+		var mlc = new MetadataLoadContext(resolver, CoreAssembly.Name);
 
 		foreach (var packageInfo in packageInfos)
 		{
-			if (packageInfo._g3169 == false)
+			if (packageInfo.IsDuplicate == false)
 			{
-				_g3205._g3235(mlc, packageInfo);
+				AssemblyResolution.LoadAssemblyTypes(mlc, packageInfo);
 			}
 		}
 	}
 
-	private static void AddProjectReferences(string projectFolder, string projectFileData, List<Copyright_LorriVik_g2851> assembliesForUserToFind, bool referencedProject = false)
+	private static void AddProjectReferences(string projectFolder, string projectFileData, List<UnresolvedReference> assembliesForUserToFind, bool referencedProject = false)
 	{
-		var packageInfos = new List<_g3167>();
+		var packageInfos = new List<ReferencedAssembly>();
 
 		int i = -1;
 
@@ -660,19 +660,19 @@ internal static class ProjectConversion
 
 			if (FindNewestBuildOutput(projectFolder, assemblyName + ".dll", out string fullPath))
 			{
-				packageInfos.Add(new _g3167(fullPath, false));
+				packageInfos.Add(new ReferencedAssembly(fullPath, false));
 			}
 			else if (FindNewestBuildOutput(projectFolder, assemblyName + ".exe", out string fullPath2))
 			{
-				packageInfos.Add(new _g3167(fullPath2, false));
+				packageInfos.Add(new ReferencedAssembly(fullPath2, false));
 			}
 			else if (FindAssemblyInKnownLocations(projectFolder, projectName, assemblyName, true, out string assemblyPath))
 			{
-				packageInfos.Add(new _g3167(assemblyPath, false));
+				packageInfos.Add(new ReferencedAssembly(assemblyPath, false));
 			}
 			else
 			{
-				Copyright_LorriVik_g2851.Copyright_LorriVik_g2856(assembliesForUserToFind, "", projectName, false);
+				UnresolvedReference.AddIfNew(assembliesForUserToFind, "", projectName, false);
 			}
 		}
 
@@ -680,7 +680,7 @@ internal static class ProjectConversion
 			LoadPackageAssemblies(packageInfos, null);
 	}
 
-	private static void AddBinAssemblyReferences(string projectFolder, string projectFileName, string projectFileData, List<Copyright_LorriVik_g2851> assembliesForUserToFind, List<string> referencePathFolders, out bool projectBinAssemblyFound)
+	private static void AddBinAssemblyReferences(string projectFolder, string projectFileName, string projectFileData, List<UnresolvedReference> assembliesForUserToFind, List<string> referencePathFolders, out bool projectBinAssemblyFound)
 	{
 		projectBinAssemblyFound = false;
 
@@ -723,12 +723,12 @@ internal static class ProjectConversion
 
 			if (LorriVik.GeneralConverter.Instance.TargetsDotNetCore)
 			{
-				if (_g3205._g3225(ref name) == false) // not a standard .NET assembly
+				if (AssemblyResolution.IsRuntimeAssembly(ref name) == false) // not a standard .NET assembly
 					continue;
 			}
 			else
 			{
-				if (_g3205.Copyright_LorriVik_g3226(ref name, out string _) == false) // not a standard .NET assembly
+				if (AssemblyResolution.IsSharedFrameworkAssembly(ref name, out string _) == false) // not a standard .NET assembly
 					continue;
 			}
 
@@ -739,7 +739,7 @@ internal static class ProjectConversion
 	[UnconditionalSuppressMessage("ReflectionAnalysis", "IL2026", Justification = "This method inspects user-provided assemblies at runtime, not trimmed application assemblies.")]
 	private static AssemblyName[] GetReferencedAssemblies(string dllPath)
 	{
-		List<string> fullPaths = _g3205.Copyright_LorriVik_g3236;
+		List<string> fullPaths = AssemblyResolution.ResolverPaths;
 
 		if (fullPaths.Contains(dllPath) == false)
 		{
@@ -748,7 +748,7 @@ internal static class ProjectConversion
 
 		var resolver = new System.Reflection.PathAssemblyResolver(fullPaths);
 
-		using var mlc = new MetadataLoadContext(resolver, _g258.Copyright_LorriVik_g271);
+		using var mlc = new MetadataLoadContext(resolver, CoreAssembly.Name);
 		Assembly a = mlc.LoadFromAssemblyPath(dllPath);
 
 		if (a != null)
@@ -757,7 +757,7 @@ internal static class ProjectConversion
 		return null;
 	}
 
-	private static void AddAssemblyReferences(string projectFolder, string projectFileData, List<Copyright_LorriVik_g2851> assembliesForUserToFind, List<string> referencePathFolders)
+	private static void AddAssemblyReferences(string projectFolder, string projectFileData, List<UnresolvedReference> assembliesForUserToFind, List<string> referencePathFolders)
 	{
 		int i = -1;
 
@@ -765,7 +765,7 @@ internal static class ProjectConversion
 		{
 			string assemblyName = ReflectionHelper.GetShortAssemblyName(LorriVik.GeneralConverter.Instance.GetAttributeValue(projectFileData, "<Reference Include", i));
 
-			if (_g3205.Copyright_LorriVik_g3226(ref assemblyName, out string version))
+			if (AssemblyResolution.IsSharedFrameworkAssembly(ref assemblyName, out string version))
 			{
 				string hintPath = "";
 
@@ -794,9 +794,9 @@ internal static class ProjectConversion
 		}
 	}
 
-	private static void AddComReferences(string projectFolder, string projectFileData, List<Copyright_LorriVik_g2851> assembliesForUserToFind, List<string> referencePathFolders)
+	private static void AddComReferences(string projectFolder, string projectFileData, List<UnresolvedReference> assembliesForUserToFind, List<string> referencePathFolders)
 	{
-		var packageInfos = new List<_g3167>(); // Don't send to "LoadPackageAssemblies" until finished processing .NET assemblies first
+		var packageInfos = new List<ReferencedAssembly>(); // Don't send to "LoadPackageAssemblies" until finished processing .NET assemblies first
 
 		int i = -1;
 
@@ -829,21 +829,21 @@ internal static class ProjectConversion
 			ResolveAssembly(projectFileData, hintPath, comObjName, true, projectFolder, referencePathFolders, assembliesForUserToFind, out string pathOfCOMAssembly);
 
 			if (pathOfCOMAssembly.Length > 0)
-				packageInfos.Add(new _g3167(pathOfCOMAssembly, true));
+				packageInfos.Add(new ReferencedAssembly(pathOfCOMAssembly, true));
 		}
 
 		if (packageInfos.Count > 0)
 			LoadPackageAssemblies(packageInfos, null);
 	}
 
-	private static void ResolveAssembly(string projectFileData, string hintPath, string assemblyReference, bool isComReference, string projectFolder, List<string> referencePathFolders, List<Copyright_LorriVik_g2851> assembliesForUserToFind, out string resolvedPath)
+	private static void ResolveAssembly(string projectFileData, string hintPath, string assemblyReference, bool isComReference, string projectFolder, List<string> referencePathFolders, List<UnresolvedReference> assembliesForUserToFind, out string resolvedPath)
 	{
 		resolvedPath = "";
 
 		string name = ReflectionHelper.GetShortAssemblyName(assemblyReference); // e.g. used for handling: "System.Data.DataSetExtensions, Version=4.1.0.0, PublicKeyToken=b03f5f7f11d50a3a"
 
 		string nonPublicSharedFolderPath = "";
-		if (LorriVik.GeneralConverter.Instance.TargetsDotNetCore == false && _g3205.Copyright_LorriVik_g3226(ref name, out nonPublicSharedFolderPath) && nonPublicSharedFolderPath.Length == 0)
+		if (LorriVik.GeneralConverter.Instance.TargetsDotNetCore == false && AssemblyResolution.IsSharedFrameworkAssembly(ref name, out nonPublicSharedFolderPath) && nonPublicSharedFolderPath.Length == 0)
 		{
 			if (!LorriVik.GeneralConverter.Instance.SystemAssemblies.Contains(name))
 			{
@@ -851,7 +851,7 @@ internal static class ProjectConversion
 				return;
 			}
 		}
-		else if (LorriVik.GeneralConverter.Instance.TargetsDotNetCore && _g3205._g3225(ref name))
+		else if (LorriVik.GeneralConverter.Instance.TargetsDotNetCore && AssemblyResolution.IsRuntimeAssembly(ref name))
 		{
 			if (!LorriVik.GeneralConverter.Instance.SystemAssemblies.Contains(name))
 			{
@@ -861,7 +861,7 @@ internal static class ProjectConversion
 		}
 		else
 		{
-			if (_g3205._g3229(assemblyReference))
+			if (AssemblyResolution.IsAssemblyLoaded(assemblyReference))
 			{
 				return;
 			}
@@ -911,7 +911,7 @@ internal static class ProjectConversion
 
 			if (HasStrongNameParts(assemblyReference)) // Version, Culture, PublicKeyToken
 			{
-				resolvedPath = _g3205.Copyright_LorriVik_g3231(name);
+				resolvedPath = AssemblyResolution.FindInGlobalAssemblyCache(name);
 
 				if (resolvedPath.Length > 0)
 					return;
@@ -959,7 +959,7 @@ internal static class ProjectConversion
 				return;
 			}
 
-			Copyright_LorriVik_g2851.Copyright_LorriVik_g2856(assembliesForUserToFind, name, "", isComReference);
+			UnresolvedReference.AddIfNew(assembliesForUserToFind, name, "", isComReference);
 		}
 	}
 
@@ -1608,10 +1608,8 @@ internal static class ProjectConversion
 	{
 		public bool Completed;
 		public int ConvertedCount;
-		public bool ConversionMappingErrors;
+		public bool IsLegacyProject;
 		public string WebUrlPath = "";
-		public int ConvertedFileCount => ConvertedCount;
-		public bool IsLegacyProject => ConversionMappingErrors;
 	}
 }
 #pragma warning restore IDE0022

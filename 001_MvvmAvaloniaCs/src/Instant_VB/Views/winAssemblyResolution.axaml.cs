@@ -12,7 +12,7 @@ namespace Dorbevo
     internal partial class winAssemblyResolution : Window
     {
         private readonly string _projectFolder;
-        private readonly List<_g2851> _references;
+        private readonly List<UnresolvedReference> _references;
         private readonly List<TextBox> _paths = [];
 
         public winAssemblyResolution()
@@ -21,13 +21,13 @@ namespace Dorbevo
         }
 
         // cancel: there is nothing to locate, so the window need not open
-        public winAssemblyResolution(string projectFolder, string projectFileName, List<_g2851> references, out bool cancel) : this()
+        public winAssemblyResolution(string projectFolder, string projectFileName, List<UnresolvedReference> references, out bool cancel) : this()
         {
             _projectFolder = projectFolder;
             _references = references;
             cancel = references.Count == 0;
             lblIntro.Text = "These references of " + projectFileName + " were not found. Locate their assemblies so that the conversion knows their types, or continue without them.";
-            foreach (_g2851 reference in references)
+            foreach (UnresolvedReference reference in references)
             {
                 var path = new TextBox { Width = 440 };
                 var browse = new Button { Content = "Browse..." };
@@ -43,7 +43,7 @@ namespace Dorbevo
 
         public bool ContinueWithConversion { get; private set; }
 
-        private async System.Threading.Tasks.Task Browse(_g2851 reference, TextBox path)
+        private async System.Threading.Tasks.Task Browse(UnresolvedReference reference, TextBox path)
         {
             var files = await StorageProvider.OpenFilePickerAsync(new FilePickerOpenOptions
             {
@@ -58,7 +58,7 @@ namespace Dorbevo
         // The located assemblies are remembered and read for this conversion.
         private void cmdContinue_Click(object sender, RoutedEventArgs e)
         {
-            var located = new List<_g3167>();
+            var located = new List<ReferencedAssembly>();
             for (int i = 0; i < _references.Count; i++)
             {
                 string path = (_paths[i].Text ?? "").Trim();
@@ -66,7 +66,7 @@ namespace Dorbevo
                 {
                     ConversionHistory.SetResolvedAssembly(_projectFolder, _references[i].Name, path);
                     ProjectConversion.LastAssemblyResolutionFolder = Path.GetDirectoryName(path);
-                    located.Add(new _g3167(path, _references[i].IsComReference));
+                    located.Add(new ReferencedAssembly(path, _references[i].IsComReference));
                 }
             }
             if (located.Count > 0)

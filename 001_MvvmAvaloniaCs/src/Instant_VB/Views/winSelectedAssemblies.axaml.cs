@@ -15,7 +15,7 @@ namespace Dorbevo
             InitializeComponent();
             // without a saved selection every assembly is read
             if (_options.SelectedAssemblies.Count == 0)
-                _options.SelectedAssemblies.AddRange(_g3205.Copyright_LorriVik_g3221(_options.DotNetVersion) ?? []);
+                _options.SelectedAssemblies.AddRange(AssemblyResolution.GetAssembliesOfVersion(_options.DotNetVersion) ?? []);
             _viewModel = new SnippetAndFolderDotNetCoreSelectedAssembliesViewModel(_options);
             DataContext = _viewModel;
         }

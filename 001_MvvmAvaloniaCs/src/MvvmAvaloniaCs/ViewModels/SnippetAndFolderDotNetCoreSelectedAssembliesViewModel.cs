@@ -13,7 +13,7 @@ public class SnippetAndFolderDotNetCoreSelectedAssembliesViewModel : ViewModelBa
 	{
 		_assemblies = new ObservableCollection<NETAssembly>();
 
-		IReadOnlyList<string> assemblyLocations = _g3205.Copyright_LorriVik_g3221(options.DotNetVersion);
+		IReadOnlyList<string> assemblyLocations = AssemblyResolution.GetAssembliesOfVersion(options.DotNetVersion);
 		if (assemblyLocations == null)
 			return;
 
