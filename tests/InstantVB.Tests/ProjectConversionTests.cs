@@ -10,7 +10,7 @@ using System.Linq;
 using System.Threading;
 using Xunit;
 
-// The Project tab as a user drives it: ProjectConversion (_g3170.cs) and InstantVBConvertProject joined to the main window.
+// The Project tab as a user drives it: ProjectConversion (ProjectConversion.cs) and InstantVBConvertProject joined to the main window.
 public class ProjectConversionTests
 {
     private static readonly string[] ProjectFiles =
