@@ -1,13 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Diagnostics.CodeAnalysis;
-using System.Reflection.Metadata;
-using System.Reflection.Metadata.Ecma335;
-using System.Runtime.CompilerServices;
-using System.Runtime.Versioning;
-using Microsoft.VisualBasic;
-using Microsoft.VisualBasic.CompilerServices;
 using InstantVBLogic;
 
 public sealed class SourceFileEntry
