@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Text;
-using System.Runtime.CompilerServices;
 namespace InstantVBLogic;
 
 public sealed partial class OperationSupport : ObjectSupport

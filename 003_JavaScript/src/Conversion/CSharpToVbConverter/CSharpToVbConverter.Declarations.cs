@@ -1,20 +1,9 @@
 using System.Collections.Generic;
 using System.Text;
 
-
 using System;
-using System.IO.Compression;
 using System.Linq;
-using Array = System.Array;
 using System.Collections.Concurrent;
-using System.Collections.Immutable;
-
-
-
-using System.Runtime.InteropServices;
-
-
-using Object = System.Object;
 
 using InstantVBLogic;
 
