@@ -1,5 +1,4 @@
 using System;
-using Microsoft.Win32;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Input;
