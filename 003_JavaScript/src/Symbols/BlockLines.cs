@@ -172,7 +172,7 @@ internal static class BlockLines
     /// Give the body of the control statement at lineIndex braces when it has none (a `{` line before and a `}` line
     /// after the single body statement, with the header's indent); nothing when a `{` follows or the body is on the line.
     /// </summary>
-    public static void RemoveOpeningBrace(List<string> lines, int lineIndex)
+    public static void AddMissingBraces(List<string> lines, int lineIndex)
     {
         if (IsFollowedByBlock(lines[lineIndex], lines, lineIndex) || HasInlineBody(lines[lineIndex]))
         {

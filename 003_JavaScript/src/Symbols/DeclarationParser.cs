@@ -542,7 +542,7 @@ internal static class DeclarationParser
     }
 
     /// <summary>Type parameters of a type header (null when not generic).</summary>
-    public static List<string> GetTypeModifiers(string line)
+    public static List<string> GetTypeParameterNames(string line)
     {
         GetTypeParameters(line, out List<string> typeParameters, out _);
         return typeParameters;

@@ -544,7 +544,7 @@ public static class SourceInfoAcquisition
 
                                         if (classType == null)
                                         {
-                                            classType = new ClassScope(className, fullClassName, TypeKind.ClassType, isPartial, access, isStatic, DeclarationParser.GetTypeModifiers(line));
+                                            classType = new ClassScope(className, fullClassName, TypeKind.ClassType, isPartial, access, isStatic, DeclarationParser.GetTypeParameterNames(line));
                                             SymbolTable.Instance.AddType(className, classType);
                                         }
                                         else
@@ -614,7 +614,7 @@ public static class SourceInfoAcquisition
                                         {
                                             bool isPartial = CodeText.IndexOfWordOutsideLiterals(line, "partial ", 0, true) > -1;
                                             bool isStatic = CodeText.IndexOfWordOutsideLiterals(line, CSharpKeywords.Static + " ", 0, true) > -1;
-                                            structType = new ClassScope(structName, fullStructName, TypeKind.DotNetStructType, isPartial, DeclarationParser.GetAccessModifier(line), isStatic, DeclarationParser.GetTypeModifiers(line));
+                                            structType = new ClassScope(structName, fullStructName, TypeKind.DotNetStructType, isPartial, DeclarationParser.GetAccessModifier(line), isStatic, DeclarationParser.GetTypeParameterNames(line));
                                             SymbolTable.Instance.AddType(structName, structType);
                                         }
                                         else

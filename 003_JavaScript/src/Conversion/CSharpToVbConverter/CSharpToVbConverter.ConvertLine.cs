@@ -558,7 +558,7 @@ internal sealed partial class CSharpToVbConverter
                                             }
                                             else if (ControlFlow.IsIf(Line))
                                             {
-                                                BlockLines.RemoveOpeningBrace(Lines, LineNumber);
+                                                BlockLines.AddMissingBraces(Lines, LineNumber);
                                                 Line = CodeText.ReplaceWordOutsideLiterals(Line, CSharpKeywords.If + " (", VBKeywords.If + " ", false, true);
                                                 Line = CodeText.ReplaceWordOutsideLiterals(Line, CSharpKeywords.If + "(", VBKeywords.If + " ", false, true);
                                                 Line = Line.Remove(Line.Length - 1, 1);
@@ -571,7 +571,7 @@ internal sealed partial class CSharpToVbConverter
                                             }
                                             else if (ControlFlow.IsElseIf(Line))
                                             {
-                                                BlockLines.RemoveOpeningBrace(Lines, LineNumber);
+                                                BlockLines.AddMissingBraces(Lines, LineNumber);
                                                 Line = CodeText.ReplaceWordOutsideLiterals(Line, CSharpKeywords.ElseIf + " (", VBKeywords.ElseIf + " ", false, true);
                                                 Line = CodeText.ReplaceWordOutsideLiterals(Line, CSharpKeywords.ElseIf + "(", VBKeywords.ElseIf + " ", false, true);
                                                 Line = Line.Remove(Line.Length - 1, 1);
@@ -584,7 +584,7 @@ internal sealed partial class CSharpToVbConverter
                                             }
                                             else if (ControlFlow.IsFor(Line))
                                             {
-                                                BlockLines.RemoveOpeningBrace(Lines, LineNumber);
+                                                BlockLines.AddMissingBraces(Lines, LineNumber);
                                                 ConvertForLoop(ref Line, block, Lines, LineNumber, MethodName, MethodReturnType.Length > 0);
                                             }
                                             else
@@ -597,7 +597,7 @@ internal sealed partial class CSharpToVbConverter
                                                         Line = CodeText.ReplaceWordOutsideLiterals(Line, "await ", "", false, true);
                                                         ConversionNotes.Add(WarningKind.NoEquivalentToAwaitForEach);
                                                     }
-                                                    BlockLines.RemoveOpeningBrace(Lines, LineNumber);
+                                                    BlockLines.AddMissingBraces(Lines, LineNumber);
                                                     string loopVariable, loopType;
                                                     MainVBDotNet.ConvertForEach(ref Line, OpenBlocks.Count, MethodName, MethodReturnType.Length > 0, out loopVariable, out loopType);
                                                     BlockHeader forEachBlock = new BlockHeader(BlockType.ForEachBlock, CodeText.GetLeadingWhitespace(Line), null);
@@ -618,7 +618,7 @@ internal sealed partial class CSharpToVbConverter
                                                                 Lines.Insert(LineNumber + 1, CodeText.GetLeadingWhitespace(Line) + CodeFormatting.IndentString + ";");
                                                                 endsWithSemicolon = false;
                                                             }
-                                                            BlockLines.RemoveOpeningBrace(Lines, LineNumber);
+                                                            BlockLines.AddMissingBraces(Lines, LineNumber);
                                                             string whileStart = VBKeywords.DoWhile + " ";
                                                             Line = CodeText.ReplaceWordOutsideLiterals(Line, CSharpKeywords.While + " (", whileStart, false, true);
                                                             Line = CodeText.ReplaceWordOutsideLiterals(Line, CSharpKeywords.While + "(", whileStart, false, true);
@@ -701,7 +701,7 @@ internal sealed partial class CSharpToVbConverter
                                                     }
                                                     else if (CodeText.StartsWithAtIndex(Line, 0, "lock", true, true))
                                                     {
-                                                        BlockLines.RemoveOpeningBrace(Lines, LineNumber);
+                                                        BlockLines.AddMissingBraces(Lines, LineNumber);
                                                         ConvertLockStatement(ref Line);
                                                         OpenBlocks.Push(new BlockHeader(BlockType.LockBlock, CodeText.GetLeadingWhitespace(Line), null));
                                                     }
@@ -709,7 +709,7 @@ internal sealed partial class CSharpToVbConverter
                                                     {
                                                         LineConversions.JoinUsingStatement(ref Line, Lines, LineNumber);
                                                         bool usingNothing = false;
-                                                        BlockLines.RemoveOpeningBrace(Lines, LineNumber);
+                                                        BlockLines.AddMissingBraces(Lines, LineNumber);
                                                         if (StringUtils.RemoveWhitespace(Line) == "using(Nothing)")
                                                         {
                                                             if (BlockLines.IsFollowedByBlock(Line, Lines, LineNumber))

@@ -267,7 +267,7 @@ internal sealed partial class CSharpToVbConverter
 
             if (isElse)
             {
-                BlockLines.RemoveOpeningBrace(lines, index);
+                BlockLines.AddMissingBraces(lines, index);
                 int previousIndex = CodeParser.PreviousCodeLine(lines, index - 1);
 
                 if (previousIndex > -1 && CodeText.StartsWithAtIndex(lines[previousIndex], 0, "#If ", true))
