@@ -45,6 +45,7 @@ internal static class NumericLiteral
         return false;
     }
 
+    // Parses a number ("12", "-3", "5L"); throws when the text is not one.
     public static int ParseInt(string text) => int.Parse(Digits(text), NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture);
     public static long ParseLong(string text) => long.Parse(Digits(text), NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture);
 
