@@ -53,7 +53,7 @@ namespace Options
         public static void RecordOriginal(string line, List<string> lines, int lineNumber, ref int originalLineNumber) => ConversionNotes.ShowOriginalLine();
     }
 
-    // names of the project converter (GeneralConverter) and of phase 5
+    // an option the project converter derives from a stored one
     internal static class Instance
     {
         internal static bool RemoveIntegerChecks => !CSharpConversionOptions.ReproduceProjectIntegerOverflowSetting;
