@@ -8,7 +8,7 @@ using System.Linq;
 using Xunit;
 using static UiDriver;
 
-// The Snippet tab as a user drives it: Functions2.cs's flow joined to the main window.
+// The Snippet tab as a user drives it: fSnippetConversion's flow joined to the main window.
 public class SnippetTests
 {
     private static Dorbevo.MainWindow OpenMainWindow()

@@ -1,5 +1,5 @@
 // Snippets that the Free Edition does not convert: two that only the licensed editions convert, and two that are never
-// converted here. Functions2.cs compares the source with these texts before a conversion.
+// converted here. fSnippetConversion compares the source with these texts before a conversion.
 internal static class SampleSnippets
 {
     public static string LicensedOnlySampleA()
